@@ -1,0 +1,13 @@
+public enum GachaBallType : int {
+	Normal = 0,
+	Silver,
+	Gold,
+	Rainbow,
+	RareRainbow,
+	SuperRainbow,
+	Etc,
+	/// <summary>
+	/// Count sentinel; add new types before it.
+	/// </summary>
+	BALL_TYPE_COUNT,	// 終端の識別用
+};

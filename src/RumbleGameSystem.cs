@@ -1,0 +1,9 @@
+/// <summary>
+/// Has no members and holds no state.
+/// </summary>
+public class RumbleGameSystem
+{
+	public RumbleGameSystem()
+	{
+	}
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Has no members and holds no state.
+/// </summary>
+public class RumbleLobbySystem
+{
+	public RumbleLobbySystem()
+	{
+
+	}
+}
