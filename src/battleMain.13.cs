@@ -360,14 +360,6 @@ public partial class battleMain : MonoBehaviour {
 
 	#region パズルチュートリアル
 
-    private enum _SUB_SEQ_PUZZLE_TUTORIAL1
-    {
-        _SUB_SEQ_PUZZLE_TUTORIAL1_INIT,                     // 初期化
-        _SUB_SEQ_PUZZLE_TUTORIAL1_SKILL_TUTORIAL_INIT,      // ブロックスキルのチュートリアル初期化
-        _SUB_SEQ_PUZZLE_TUTORIAL1_SKILL_TUTORIAL,           // ブロックスキルのチュートリアル
-        _SUB_SEQ_PUZZLE_TUTORIAL1_END,                      // 終了
-    }
-
     // パズルチュートリアル１メイン
     private bool puzzleTutorial1Main()
     {
@@ -409,14 +401,6 @@ public partial class battleMain : MonoBehaviour {
 
         return _result;
     }
-
-	private enum _SUB_SEQ_PUZZLE_TUTORIAL2
-	{
-		_SUB_SEQ_PUZZLE_TUTORIAL2_INIT,							// 初期化
-		_SUB_SEQ_PUZZLE_TUTORIAL2_ATTACK_BUTTON_TUTORIAL_INIT,	// 攻撃領域のチュートリアル初期化
-		_SUB_SEQ_PUZZLE_TUTORIAL2_ATTACK_BUTTON_TUTORIAL,		// 攻撃領域のチュートリアル
-		_SUB_SEQ_PUZZLE_TUTORIAL2_END,							// 終了
-	}
 
 	// パズルチュートリアル２メイン
     private bool puzzleTutorial2Main()
@@ -478,16 +462,6 @@ public partial class battleMain : MonoBehaviour {
 		return _result;
 	}
 	
-	private enum _SUB_SEQ_PUZZLE_TUTORIAL3
-	{
-		_SUB_SEQ_PUZZLE_TUTORIAL3_INIT,							// 初期化
-		_SUB_SEQ_PUZZLE_TUTORIAL3_SKILL_END_TUTORIAL_INIT,		// スキル終了チュートリアル初期化
-		_SUB_SEQ_PUZZLE_TUTORIAL3_SKILL_END_TUTORIAL,			// スキル終了チュートリアル
-		_SUB_SEQ_PUZZLE_TUTORIAL3_AUTO_TUTORIAL_INIT,			// オートチュートリアル初期化
-		_SUB_SEQ_PUZZLE_TUTORIAL3_AUTO_TUTORIAL,				// オートチュートリアル
-		_SUB_SEQ_PUZZLE_TUTORIAL3_END,							// 終了
-	}
-
 	// パズルチュートリアル３メイン
     private bool puzzleTutorial3Main()
 	{
@@ -539,15 +513,6 @@ public partial class battleMain : MonoBehaviour {
 		return _result;
 	}
 	
-	private enum _SUB_SEQ_PUZZLE_TUTORIAL4
-	{
-		_SUB_SEQ_PUZZLE_TUTORIAL4_INIT,							// 初期化
-		_SUB_SEQ_PUZZLE_TUTORIAL4_SKILL_INFO_TUTORIAL_INIT,		// スキル情報チュートリアル初期化
-		_SUB_SEQ_PUZZLE_TUTORIAL4_SKILL_INFO_TUTORIAL,			// スキル情報チュートリアル
-		_SUB_SEQ_PUZZLE_TUTORIAL4_SKILL_INFO_TOUCH_INIT,		// スキル情報タッチ初期化
-		_SUB_SEQ_PUZZLE_TUTORIAL4_SKILL_INFO_TOUCH,				// スキル情報タッチ
-		_SUB_SEQ_PUZZLE_TUTORIAL4_END,							// 終了
-	}
 	
 	// パズルチュートリアル４メイン
     private bool puzzleTutorial4Main()
@@ -629,15 +594,6 @@ public partial class battleMain : MonoBehaviour {
 		return _result;
 	}
 	
-	private enum _SUB_SEQ_PUZZLE_TUTORIAL5
-	{
-		_SUB_SEQ_PUZZLE_TUTORIAL5_INIT,							// 初期化
-		_SUB_SEQ_PUZZLE_TUTORIAL5_AUTO_BUTTON_TUTORIAL_INIT,	// オートボタンチュートリアル初期化
-		_SUB_SEQ_PUZZLE_TUTORIAL5_AUTO_BUTTON_TUTORIAL,			// オートボタンチュートリアル
-		_SUB_SEQ_PUZZLE_TUTORIAL5_AUTO_BUTTON_TUTORIAL2_INIT,	// オートボタンチュートリアル2初期化
-		_SUB_SEQ_PUZZLE_TUTORIAL5_AUTO_BUTTON_TUTORIAL2,		// オートボタンチュートリアル2
-		_SUB_SEQ_PUZZLE_TUTORIAL5_END,							// 終了
-	}
 	
 	// パズルチュートリアル５メイン
     private bool puzzleTutorial5Main()
@@ -747,17 +703,6 @@ public partial class battleMain : MonoBehaviour {
 		
 		return _result;
 	}	
-
-	// オートオフチュートリアル用
-	private enum _SUB_SEQ_PUZZLE_TUTORIAL_AUTO_OFF
-	{
-		INIT,										// 初期化処理
-		AUTO_BUTTON_TUTORIAL_INIT,					// オートボタンチュートリアル初期化
-		AUTO_BUTTON_TUTORIAL,						// オートボタンチュートリアル
-		ATTACK_EREA_TUTORIAL_INIT,					// 攻撃エリアチュートリアル初期化
-		ATTACK_EREA_TUTORIAL,						// 攻撃エリアチュートリアル
-		END,										// 終了処理
-	}
 
 	// チュートリアル用オートオフ処理メイン
     private bool puzzleTutorialAutoOffMain()

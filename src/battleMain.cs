@@ -10,6 +10,630 @@ public partial class battleMain : MonoBehaviour
     private static int m_statusWin = 1;	// 勝ちステータス
     private static int m_statusLose = 2;	// 負けステータス
 
+    // パズル
+    private const int _PUZZLE_MAX = 30;                 // コマ数(6x5)
+    private const int _PUZZLE_MAS_LINE = 6;             // 盤面の列数
+    private const int _PUZZLE_MAS_COLUMN = 5;           // 盤面の行数
+    private const float TIME_EFFECT_PARTICLE_REACH = 0.3f;  // エフェクト到達時間(コマのタッチ幅)
+    private const float TIME_EFFECT_PARTICLE_DELAY = 0.2f;  // エフェクト遅延時間
+    private const float progressDistanceMax = 400.0f;   // 階層プログレスアイコンの移動距離
+
+    public class GAMECOMMON
+    {
+        public enum _PZL_PZL_NUM
+        {
+            _MAX_X = _PUZZLE_MAS_COLUMN,
+            _MAX_Y = _PUZZLE_MAS_LINE,
+        }
+
+        public enum _PZL_TYPE
+        {
+            _PZL_TYPE_KIND_NONE = (int)monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_NONE,
+        }
+    }
+
+    // バトル結果
+    private enum _RESULT_STATE
+    {
+        _RESULT_STATE_RETIRE,
+    }
+
+    // マルチ勝利時エモーション
+    private enum _EMOTION_STATE
+    {
+        _NORMAL,
+        _WIN,
+    }
+
+    // ダメージ表示種類
+    public enum _DMG_VIEW_TYPE
+    {
+        _NORMAL,
+    }
+
+    // アビリティ発動条件(0は条件無し)
+    private enum _ABILITY_TRIGGER_TYPE
+    {
+        _ABILITY_TRIGGER_TYPE_MONSTERTYPE = 1,
+        _ABILITY_TRIGGER_TYPE_WEAPON,
+        _ABILITY_TRIGGER_TYPE_WEAPON_NOT,
+        _ABILITY_TRIGGER_TYPE_WEAPON_GROWTH,
+    }
+
+    // 状態異常ガード
+    private enum ABILITY_STATE_GUARD
+    {
+        ABILITY_STATE_GUARD_BIND,
+    }
+
+    // ギミック対象コマ
+    private enum GIMMICK_TARGE_PIECE
+    {
+        NONE,
+    }
+
+    // ギミック消去時オプション
+    private enum GIMMICK_OPTION_ERASED
+    {
+        NONE,
+    }
+
+    // トラッキングイベント
+    private enum FOX_TRACKING_EVENT
+    {
+        TUTO_GUIDE_END,
+    }
+
+    private enum _SEQ_ACTION_SKILL_CHANGE_COLOR
+    {
+        _SEQ_ACTION_SKILL_CHANGE_COLOR_INIT,
+    }
+
+    private enum _SEQ_ACTION_SKILL_CHECK
+    {
+        _SEQ_ACTION_SKILL_CHECK_INIT,
+    }
+
+    private enum _SEQ_BREAK_MODE_PUZZLE_START
+    {
+        INIT,
+    }
+
+    private enum _SEQ_BREAK_MODE_PUZZLE_SKILL
+    {
+        INIT,
+    }
+
+    private enum _SEQ_FIELD_SNOW
+    {
+        INIT,
+    }
+
+    private enum _SEQ_FLOOR_BOARD_GIMMICK
+    {
+        INIT,
+    }
+
+    private enum _SEQ_FLOOR_BOARD_GIMMICK_WIND_STORM
+    {
+        INIT,
+    }
+
+    private enum _SEQ_LIMIT_TURN_START
+    {
+        INIT,
+    }
+
+    private enum _SEQ_MAX_COMBO_START
+    {
+        INIT,
+    }
+
+    private enum SEQ_WEAPON
+    {
+        INIT,
+    }
+
+    // スコアイベント情報
+    public class SCORE_EVENT_DATA
+    {
+        public int overKillPoint;       // オーバーキルポイント
+        public int overKillEnemyHp;     // オーバーキルした敵の最大HP
+        public int turnNum;             // ターン数
+        public int damagePoint;         // ダメージポイント
+        public int comboNum;            // コンボ数
+        public int pieceMoveCount;      // コマ移動数
+        public float pieceOperationTime;    // コマ操作時間
+    }
+
+    // 武器フィールド効果
+    public struct WEAPON_FIELD_EFFECT
+    {
+        public int attribute;
+        public int turn;
+    }
+
+    // アビリティ 魔法の手情報
+    public struct MAGIC_HAND_DATA
+    {
+    }
+
+    // アビリティ ワールドオブプロテクト情報
+    public struct WORLD_OF_PROTECT
+    {
+    }
+
+    // スキル ワールドオブプロスペリティ情報
+    public struct WORLD_OF_PROSPERITY_TURN
+    {
+        public int point;
+        public int num;
+    }
+
+    // コンボ情報
+    private struct COMBO_INFO
+    {
+        public int index;   // コンボ表示オブジェクトの番号(-1:無し)
+    }
+
+    // コンボ表示オブジェクト
+    private struct COMBO_OBJECT_DATA
+    {
+        public GameObject effectObj;
+    }
+
+    // オートセーブ
+    private battleAutoSaveController autoSaveController = new battleAutoSaveController();
+
+    // シーケンス
+    private _SEQ_PUZZLE mSeq;
+    private _SUB_SEQ_GAME_END mSubSeq;
+    private _SUB_SEQ_PLAY_PUZZLE mSeqPlay;
+    private _SUB_SEQ_PUZZLE_SELECT mSeqPuzzleSelect;
+    private _SUB_SEQ_PUZZLE_DROP mSeqPuzzleDrop;
+    private _SUB_SEQ_BOARD_RELOCATION mSeqBoardRelocation;
+    private _SEQ_UNIT_SILENCE mSeqUnitSilence;
+    private _SEQ_ACTION_SKILL_CHANGE_COLOR mSeqActionSkillChangeColor;
+    private _SEQ_ACTION_SKILL_CHECK mSeqActionSkillCheck;
+    private _SEQ_BREAK_MODE_PUZZLE_START m_seqBreakModePuzzleStart;
+    private _SEQ_BREAK_MODE_PUZZLE_SKILL m_seqBreakModePuzzleSkill;
+    private _SEQ_FIELD_SNOW m_seqFieldSnow;
+    private _SEQ_FLOOR_BOARD_GIMMICK m_seqFloorBoardGimmick;
+    private _SEQ_FLOOR_BOARD_GIMMICK_WIND_STORM m_seqFloorBoardGimmickWindStorm;
+    private _SEQ_LIMIT_TURN_START m_seqLimitTurnStart;
+    private _SEQ_MAX_COMBO_START m_seqMaxComboStart;
+    private _SEQ_PLAYER_BATTLE_START_ABILITY m_seqPlayerBattleStartAbility;
+    private _SEQ_PLAYER_HEAL_BOARD_RECOVER m_seqPlayerHealBoardRecover;
+    private _SEQ_PLAYER_PIECE_DARKNESS m_seqPlayerPieceDarkness;
+    private _SEQ_PLAYER_PIECE_FREEZE_TRANS m_seqPlayerPieceFreezeTrans;
+    private _SEQ_PLAYER_TURN_START_ABILITY m_seqPlayerTurnStartAbility;
+    private _SUB_SEQ_PUZZLE_TUTORIAL1 m_seqPuzzleTutorial1;
+    private _SUB_SEQ_PUZZLE_TUTORIAL2 m_seqPuzzleTutorial2;
+    private _SUB_SEQ_PUZZLE_TUTORIAL3 m_seqPuzzleTutorial3;
+    private _SUB_SEQ_PUZZLE_TUTORIAL4 m_seqPuzzleTutorial4;
+    private _SUB_SEQ_PUZZLE_TUTORIAL5 m_seqPuzzleTutorial5;
+    private _SUB_SEQ_PUZZLE_TUTORIAL_AUTO_OFF m_seqPuzzleTutorialAutoOff;
+    private _SUB_SEQ_PUZZLE_TUTORIAL_COMBO m_seqPuzzleTutorialCombo;
+    private _SUB_SEQ_PUZZLE_TUTORIAL_SKILL m_seqPuzzleTutorialSkill;
+    private _SUB_SEQ_TUTORIAL_TRANS_START m_seqTutorialTransStart;
+    private _SUB_SEQ_TUTORIAL_TRANS_SKILL m_seqTutorialTransSkill;
+    private _SUB_SEQ_TUTORIAL_TRANS_FLOOR1_END m_seqTutorialTransFloor1End;
+    private _SUB_SEQ_TUTORIAL_TRANS_FLOOR2_START m_seqTutorialTransFloor2Start;
+    private _SUB_SEQ_TUTORIAL_TRANS_FLOOR2_END m_seqTutorialTransFloor2End;
+    private SEQ_WEAPON m_seqWeapon;
+    private _SEQ_WEAPON_START m_seqWeaponStart;
+    private _SEQ_WEAPON_PUZZLE_START m_seqWeaponPuzzleStart;
+    private _SEQ_WEAPON_FIELD_EFFECT m_seqWeaponFieldEffect;
+    private _SEQ_WEAPON_BOARD_REFRESH m_seqWeaponBoardRefresh;
+    private float pzlSeqWaitTime;       // パズルシーケンス待ち時間
+    private float resultWaitTime;       // リザルト待ち時間
+    private float attackBreathInterval = 0.5f;  // 攻撃の間隔
+    private float m_playerBattleStartAbilityWait;
+    private float m_tutorialTransSkillTime;
+    private _RESULT_STATE resultState;
+    private bool gameOverFlag;
+    private bool m_bSelectTimeStart;    // コマ選択時間計測開始
+
+    // パズル
+    private gb2Puzzle[] pzl = new gb2Puzzle[_PUZZLE_MAX];
+    private PUZZLE_MAS[][] pzlMas = newPuzzleMas();
+    private bool[][] checkPzlHor = newPuzzleMasFlag();
+    private bool[][] checkPzlVar = newPuzzleMasFlag();
+    private bool[][] checkPzlDeleteHor = newPuzzleMasFlag();
+    private bool[][] checkPzlDeleteVar = newPuzzleMasFlag();
+    private int pzlDelCountHor;
+    private int pzlDelCountVar;
+    private int[] puzzleChargeForecastNum = new int[(int)gb2Puzzle._PZL_TYPE._PZL_TYPE_DROP_MAX];
+    private float pieceGatherX;
+    private float pieceGatherY;
+    private float pieceGatherWorldX;
+    private float pieceGatherWorldY;
+    private bool m_bfDropFlg;
+    private List<COMBO_INFO> comboInfoList = new List<COMBO_INFO>();
+    private COMBO_OBJECT_DATA[] comboObjectData = new COMBO_OBJECT_DATA[0];
+    private List<int> corePieceList = new List<int>();
+    private List<int> destinationList = new List<int>();
+    private List<int> skillPieceTargetList = new List<int>();
+    private Dictionary<int, int> m_abilityPieceReserveInfo = new Dictionary<int, int>();
+
+    // プレイヤー
+    private battlePlayerData battlePlayer;
+    private battlePlayerData battleEnemyPlayer;
+    private battlePlayerData turnBattlePlayer;
+    private battlePlayerData turnBattleEnemyPlayer;
+    private battlePlayerData backUpPlayer;
+    private battleMultiData battleMultiData = new battleMultiData();
+    private List<battleSkillData> battleSkillDataList = new List<battleSkillData>();
+
+    // 敵
+    private List<gb2Enemy> enemyList = new List<gb2Enemy>();
+    private List<int> enemyEscapeList = new List<int>();
+    private List<DEAD_ENEMY> deadEnemyList = new List<DEAD_ENEMY>();
+    private List<int> floorEnemyList = new List<int>();
+    private int floorEnemyMax;
+    private int actEnemy;
+    private int changeEnemyIndex = -1;
+    private bool bossFloor;
+    private bool episodeBossFloor;
+    private int playerSkillEnemyAddDepth = -10;     // スキル演出中の敵の表示順
+
+    // ステージ情報
+    private int stageNo;
+    private int dropUserExp;
+    private int dropMana;
+    private int dropMonsterExp;
+    private List<gb2EnemyDropData> itemDropList = new List<gb2EnemyDropData>();
+    private int manaNum;
+    private int expNum;
+    private int expBigBattlePoint = 1000;   // 大きい経験値アイコンにする経験値量
+    private bool expViewFlag;
+
+    // データ収集用
+    private int continueCount;
+    private int turnCount;
+    private int skillTurnCount;
+    private int deadCount;
+    private int maxDamage;
+    private int battleTotalDamage;
+    private int maxCombo;
+    private int autoCount;
+    private int[] floorContinueNum = new int[0];
+    private int loadCount;
+    private int totalCombo;
+    private bool unitSkillAllFlag;
+    private int unitSkillMaxPieceCount;
+    private int coreBreakMaxPieceCount;
+    private int coreBreakPieceCount;
+    private bool pieceAllDeleteFlag;
+    private int poisonDeletePieceCount;
+    private int paralysisNumDeletePieceCount;
+    private int brainwashingNumDeletePieceCount;
+    private int finalWaveTurnCount;
+    private int waveTurnCount;
+    private int recoverSkillCount;
+    private int allCoreBreakPieceCount;
+    private int refreshMaxPieceCount;
+    private int refreshPieceCount;
+    private int allRefreshPieceCount;
+    private bool setBossLastBgmFlag;
+
+    // スコア
+    public int[] m_ScoreBreakCoreCount = new int[(int)SCORE_CORE_TYPE.MAX];
+    public int[] m_ScorePieceStatusGuard = new int[(int)SCORE_PIECE_STATUS_TYPE.MAX];
+    public int[] m_ScorePieceStatusRefresh = new int[(int)SCORE_PIECE_STATUS_TYPE.MAX];
+    private int m_ScoreAttackUnitIndex = -1;
+    private int m_ScoreAttackUnitSkillId;
+    private int m_ScoreUnitTotalDamage;
+    private int m_ScoreEnemyDamage;
+    private bool m_ScoreInfoSetFlag;
+    private int scoreEventUnitTotalHp;
+    public List<SCORE_EVENT_DATA> scoreEventDataList = new List<SCORE_EVENT_DATA>();
+    private int coreLvParamMaxHp;
+    private int coreLvParamMaxAtk;
+
+    // 天候
+    private masterDataManager.WEATHER m_stageWeather;
+    private int m_stageWeatherLv;
+    private int m_weatherPoisonDamageRatio = 10;    // 自パーティと敵パーティのユニット番号を分ける値
+    private bool abilitySkillEndChangeWeather;
+
+    // ギミック
+    private bool m_gimmickTurnLimit;
+    private int m_gimmickTurnLimitCount;
+    private int m_stageSaveStartBossHp;
+    private int m_floorBoardGimmickTurn;
+    private bool m_floorMoveFirstTurn;
+    private int m_playExtraEpisodeMonsterCategoryId;
+
+    // 武器
+    private WEAPON_FIELD_EFFECT m_weaponFieldEffectPieceStatusGuard;
+    private int m_weaponFieldEffectAttribute;
+    private bool m_weaponDarknessPieceUsed;
+
+    // ギルドレイド
+    private int m_guildRaidTurn;
+    private int m_guildRaidDamage;
+    private int m_guildRaidServerHistoryId;
+    private int m_guildRaidSendHistoryNum;
+    private int m_guildRaidJoinNum;
+    public List<GUILD_RAID_HISTORY> m_guildRaidHistoryList = new List<GUILD_RAID_HISTORY>();
+
+    // ステージミッション
+    private int m_floorMissionComboNumMax;
+    private int m_floorMissionNoDropComboNumMax;
+    private int m_floorMissionTurnNum;
+    private int m_floorMissionMaxDamage;
+    private int[] m_floorMissionBreakCoreCount = new int[(int)SCORE_CORE_TYPE.MAX];
+    private int m_floorMissionPoint;
+    private List<FLOOR_MISSION_SUCCESS_INFO> m_floorMissionSuccessInfoList = new List<FLOOR_MISSION_SUCCESS_INFO>();
+
+    // ブレイクチャンス
+    private bool m_breakChanceMode;
+    private int m_breakChancePieceCallAttribute;
+    private List<BREAK_CHANCE_BEFORE_BOARD_INFO> m_breakChanceBeforeBoardInfoList = new List<BREAK_CHANCE_BEFORE_BOARD_INFO>();
+
+    // コラボイベント
+    private int m_maxComboNum;
+    private int[] m_collaboScoreNum = new int[0];
+
+    // イベントバトル
+    public List<int> eventSkillPatternSkillIdList = new List<int>();
+    public int skillEventBonusPoint;
+    private WORLD_OF_PROSPERITY_TURN skillWorldOfProsperityTurn;
+    private int abilityWorldOfProsperity;
+    private bool playSkillAuraSe;
+
+    // マルチ
+    private _EMOTION_STATE multiWinEmotionMode;
+    private bool m_puzzleAutoFlag;
+    private bool m_canViewMonsterInfoFlg;
+
+    // 階層プログレス
+    private int progressValue;
+    private int progressValueTarget;
+    private int progressValueMax = 100;
+    private int progressValueAdd = 1;
+    private float progressAddWait;
+    private float progressIconBasePostionX;
+
+    // コントローラー
+    private battleTutorialController tutorialController = new battleTutorialController();
+    private battleFpsController fpsController = new battleFpsController();
+    private battleMapController mapController;
+
+    // オブジェクト
+    private GameObject eggPanel;
+    private GameObject centerPanel;
+    private GameObject puzzleDeleteEffectRoot;
+    private GameObject pieceNotSelectObject;
+    private GameObject manaWindowObject;
+    private GameObject manaWindowObjectBasePosition;
+    private float manaWindowBasePositionY;
+    private GameObject manaIconObject;
+    private UILabel manaNumLabel;
+    private GameObject expWindowObject;
+    private GameObject expWindowObjectBasePosition;
+    private float expWindowBasePositionY;
+    private GameObject expIconObject;
+    private UILabel expNumLabel;
+    private Transform progressIconTransform;
+    private GameObject[] multiPlayerInfoName = new GameObject[0];
+    private GameObject tutorialBattleCautionObject;
+    private GameObject tutorialBattleNextObject;
+    private GameObject tutorialPieceBallonObject;
+    private GameObject tutorialPieceCoverObject;
+    private UISprite[] tutorialPieceCoverSprite = new UISprite[0];
+    private GameObject tutorialSkillDescriptionObject;
+    private GameObject tutorialSkillIconEffect;
+    private GameObject bossEffectObject;
+    private GameObject m_weaponSkillEffectObject;
+    private GameObject m_pieceDarknessEffectObject;
+    private GameObject m_floorBoardGimmickUnitCurseOnEffectObject;
+
+    // プレハブ
+    private GameObject puzzlePrefab;
+    private GameObject pieceMagicSquarePrefab;
+    private GameObject puzzleSkillMatchEffectPrefab;
+    private GameObject manaEffectPrefab;
+    private GameObject getExpPrefab;
+    private GameObject getExpLargePrefab;
+    private GameObject bossEffectPrefab;
+    private GameObject reviveEffectPrefab;
+    private GameObject guardEffectParticlePrefab;
+    private GameObject damageUpEffectPrefab;
+    private GameObject deathDamageEffectPrefab;
+    private GameObject unitTargetEffectPrefab;
+    private GameObject skillKyojinNoChikaraPrefab;
+    private GameObject pieceRefreshEffectParticlePrefab;
+    private GameObject pieceFireEffectPrefab;
+    private GameObject pieceFreezeEffectPrefab;
+    private GameObject pieceFreezingEffectPrefab;
+    private GameObject pieceFreezeEndEffectPrefab;
+    private GameObject unitQuickBuffEffectPrefab;
+    private GameObject pieceHealBoardPrefab;
+    private GameObject pieceHealBoardEnemyPrefab;
+    private GameObject pieceHealBoardEffectPrefab;
+    private GameObject pieceBlindnessEffectPrefab;
+    private GameObject pieceWhirlWindEffectPrefab;
+    private GameObject pieceWhirlWindEnemyEffectPrefab;
+    private GameObject pieceDoubleBoardPrefab;
+    private GameObject pieceDoubleBoardEffectPrefab;
+    private GameObject pieceRefreshBoardPrefab;
+    private GameObject damageEffectData;
+    private GameObject pieceChangeColorEffectData;
+    private GameObject comboChargeEffectData;
+
+    // 盤面(列x行)を作る
+    private static PUZZLE_MAS[][] newPuzzleMas()
+    {
+        PUZZLE_MAS[][] mas = new PUZZLE_MAS[_PUZZLE_MAS_LINE][];
+        for (int i = 0; i < mas.Length; i++)
+        {
+            mas[i] = new PUZZLE_MAS[_PUZZLE_MAS_COLUMN];
+            for (int j = 0; j < mas[i].Length; j++)
+            {
+                mas[i][j] = new PUZZLE_MAS();
+            }
+        }
+        return mas;
+    }
+
+    private static bool[][] newPuzzleMasFlag()
+    {
+        bool[][] flag = new bool[_PUZZLE_MAS_LINE][];
+        for (int i = 0; i < flag.Length; i++)
+        {
+            flag[i] = new bool[_PUZZLE_MAS_COLUMN];
+        }
+        return flag;
+    }
+
+    // オートセーブ用
+    public battleMultiData BattleMultiData
+    {
+        get { return battleMultiData; }
+    }
+
+    public bool SetBossLastBgmFlag
+    {
+        get { return setBossLastBgmFlag; }
+    }
+
+    public int ScoreEventUnitTotalHp
+    {
+        get { return scoreEventUnitTotalHp; }
+    }
+
+    public int CoreLvParamMaxHp
+    {
+        get { return coreLvParamMaxHp; }
+    }
+
+    public int CoreLvParamMaxAtk
+    {
+        get { return coreLvParamMaxAtk; }
+    }
+
+    public masterDataManager.WEATHER StageWeather
+    {
+        get { return m_stageWeather; }
+    }
+
+    public int StageWeatherLv
+    {
+        get { return m_stageWeatherLv; }
+    }
+
+    public int GimmickTurnLimitCount
+    {
+        get { return m_gimmickTurnLimitCount; }
+    }
+
+    public int StageSaveStartBossHp
+    {
+        get { return m_stageSaveStartBossHp; }
+    }
+
+    public int PlayExtraEpisodeMonsterCategoryId
+    {
+        get { return m_playExtraEpisodeMonsterCategoryId; }
+    }
+
+    public int GuildRaidTurn
+    {
+        get { return m_guildRaidTurn; }
+    }
+
+    public int GuildRaidDamage
+    {
+        get { return m_guildRaidDamage; }
+    }
+
+    public int GuildRaidServerHistoryId
+    {
+        get { return m_guildRaidServerHistoryId; }
+    }
+
+    public int GuildRaidSendHistoryNum
+    {
+        get { return m_guildRaidSendHistoryNum; }
+    }
+
+    public int GuildRaidJoinNum
+    {
+        get { return m_guildRaidJoinNum; }
+    }
+
+    public int FloorMissionComboNumMax
+    {
+        get { return m_floorMissionComboNumMax; }
+    }
+
+    public int FloorMissionNoDropComboNumMax
+    {
+        get { return m_floorMissionNoDropComboNumMax; }
+    }
+
+    public int FloorMissionTurnNum
+    {
+        get { return m_floorMissionTurnNum; }
+    }
+
+    public int FloorMissionMaxDamage
+    {
+        get { return m_floorMissionMaxDamage; }
+    }
+
+    public int[] FloorMissionBreakCoreCount
+    {
+        get { return m_floorMissionBreakCoreCount; }
+    }
+
+    public int FloorMissionPoint
+    {
+        get { return m_floorMissionPoint; }
+    }
+
+    public List<FLOOR_MISSION_SUCCESS_INFO> FloorMissionSuccessInfoList
+    {
+        get { return m_floorMissionSuccessInfoList; }
+    }
+
+    public bool BreakChanceMode
+    {
+        get { return m_breakChanceMode; }
+    }
+
+    public int BreakChancePieceCallAttribute
+    {
+        get { return m_breakChancePieceCallAttribute; }
+    }
+
+    public List<BREAK_CHANCE_BEFORE_BOARD_INFO> BreakChanceBeforeBoardInfoList
+    {
+        get { return m_breakChanceBeforeBoardInfoList; }
+    }
+
+    public int FloorBoardGimmickTurn
+    {
+        get { return m_floorBoardGimmickTurn; }
+    }
+
+    public int MaxComboNum
+    {
+        get { return m_maxComboNum; }
+    }
+
+    public int[] CollaboScoreNum
+    {
+        get { return m_collaboScoreNum; }
+    }
+
+    public WORLD_OF_PROSPERITY_TURN SkillWorldOfProsperityTurn
+    {
+        get { return skillWorldOfProsperityTurn; }
+    }
+
     /// パズル配置状態
     public gb2Puzzle[] Pzl
     {
