@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using masterDataManager;
+using static masterDataManager;
 
 public partial class battleMain : MonoBehaviour {
     // メンバーのダメージ吸収参照(救世主)

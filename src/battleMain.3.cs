@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using MultiplayerSystem;
+using static MultiplayerSystem;
 using BridgeSystem;
 
 using LinqTools;

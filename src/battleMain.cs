@@ -235,7 +235,7 @@ public partial class battleMain : MonoBehaviour
     private bool m_bSelectTimeStart;    // コマ選択時間計測開始
 
     // パズル
-    private gb2Puzzle[] pzl = new gb2Puzzle[_PUZZLE_MAX];
+    private gb2Puzzle[] pzl = newPuzzle();
     private PUZZLE_MAS[][] pzlMas = newPuzzleMas();
     private bool[][] checkPzlHor = newPuzzleMasFlag();
     private bool[][] checkPzlVar = newPuzzleMasFlag();
@@ -462,6 +462,17 @@ public partial class battleMain : MonoBehaviour
     private GameObject damageEffectData;
     private GameObject pieceChangeColorEffectData;
     private GameObject comboChargeEffectData;
+
+    // コマを作る
+    private static gb2Puzzle[] newPuzzle()
+    {
+        gb2Puzzle[] puzzle = new gb2Puzzle[_PUZZLE_MAX];
+        for (int i = 0; i < puzzle.Length; i++)
+        {
+            puzzle[i] = new gb2Puzzle();
+        }
+        return puzzle;
+    }
 
     // 盤面(列x行)を作る
     private static PUZZLE_MAS[][] newPuzzleMas()

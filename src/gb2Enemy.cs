@@ -1,7 +1,271 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 public partial class gb2Enemy
 {
+	// ダメージ量表示のフェードアウトフレーム数
+	private const int _ENEMY_DAMAGE_FADE_COUNT = 80;
+
+	// 怒りゲージのバフ種類
+	private enum AI_BUFF_TYPE
+	{
+		ATK_UP,
+		DEF_UP,
+		DAMAGE_CUT,
+	}
+
+	// 基本情報
+	public int id;							//	モンスターID
+	public int positionId;					//	配置位置
+	public _ENEMY_STATE state;				//	状態
+	public monsterMasterData.MONSTER_ATTRIBUTE attribute;		//	属性
+	public monsterMasterData.MONSTER_ATTRIBUTE subAttribute;	//	副属性
+	public BattleEnemyList battleEnemyList;	//	敵情報
+	public int hp;							//	HP
+	public int maxHp;						//	最大HP
+	public int bossStartHp;					//	ボス戦開始時HP
+	public int hpGauge;						//	ゲージ表示用HP
+	public float hpPresentValue;			//	ゲージの表示割合
+	public float hpGuageSpeed;				//	ゲージの速度
+	public float totalDamage;				//	受けたダメージ合計
+	public float totalDamageCountUp;		//	ダメージ表示カウントアップ値
+	public float totalDamageCountUpTarget;	//	ダメージ表示カウントアップ目標値
+	public int fadeOutDamageCnt;			//	ダメージ表示フェードアウトカウント
+	public float simulateDamage;			//	ダメージ予測
+	public bool simulateDead;				//	死亡予測
+	public int dropMonster;					//	ドロップモンスター
+	public int dropMana;					//	ドロップマナ
+	public int dropExp;						//	ドロップ経験値
+	public bool viewBossFlag;				//	ボス表示
+	public bool reviveFlag;					//	復活
+	public bool callFlag;					//	呼び出し
+	public bool escapeFlag;					//	逃走
+	public int escapeTurn;					//	逃走までのターン数
+	public bool deadEscapeFlag;				//	死亡時逃走
+	public bool guardFlag;					//	ガード
+	public bool counterFlag;				//	カウンター
+	public bool turnNotAttackFlag;			//	ターン中攻撃しない
+	public bool turnTransformFlag;			//	ターン中変身
+	public bool turnTransformActionFlag;	//	ターン中変身行動
+	public bool turnCancel;					//	ターンキャンセル
+
+	// 攻撃
+	public int attackTurn;					//	攻撃までのターン数
+	public int attackTurnDelayCount;		//	攻撃ターン遅延回数
+	public bool attackTarget;				//	攻撃対象
+	public int attackUnitIndex;				//	攻撃対象ユニット
+	public bool actionTurnFlag;				//	行動済み
+	public bool attackTurnFlashFlag;		//	攻撃ターン点滅
+	public bool attackTurnFlashChange;
+	public int attackTurnFlashCount;
+	public int coreAttackNum;				//	攻撃コア数
+	public int coreBarrierNum;				//	バリアコア数
+	public int coreHealNum;					//	回復コア数
+	public int pieceBrainwashingNum;		//	洗脳コマ数
+
+	// AI
+	public DungeonFloorMonsterAI aiData;	//	AI設定
+	public List<DungeonFloorMonsterAIPattern> lotAiDataList = new List<DungeonFloorMonsterAIPattern>();	//	今回の抽選対象
+	public List<int> aiActionUsedList = new List<int>();	//	使用済みのAI番号
+	public Dictionary<int, int> aiPriorityEndIndexDic = new Dictionary<int, int>();	//	優先順位の終了番号
+	public ENEMY_AI_PATTERN_INFO aiPatternInfo;	//	AI判定情報
+	public int aiTurnPriority;				//	ターン優先順位
+	public int aiCounterPriority;			//	カウンター優先順位
+	public int aiFirstPriority;				//	最初の優先順位
+	public int aiFirstCounterPriority;		//	最初のカウンター優先順位
+	public bool aiFirstAttackCheck;			//	先制攻撃判定
+	public bool aiContinue;					//	連続行動
+	public bool aiFinalAction;				//	最終行動
+	public int aiBeforeTurnDamage;			//	前のターンのダメージ
+	public int oldMaxRange;					//	前回の判定情報
+	public int oldMinRange;
+	public int oldOptionType;
+	public int oldOptionNum;
+	public int oldPartyNum;
+	public int oldEnemyNum;
+	public int oldTargetMonsterId;
+	public int oldTargetMonsterCategoryId;
+	public int oldTargetWorldEnemyId;
+	public int oldNotTargetWorldEnemyId;
+
+	// 怒りゲージ
+	public bool aiDangerGauge;				//	怒りゲージ有り
+	public bool aiDangerMode;				//	怒り状態
+	public bool aiDangerModeWait;
+	public bool aiDangerModeEndWait;
+	public int aiDangerModeAnimeStep;
+	public int aiDangerModeIndex;
+	public int aiDangerGaugeIndex;
+	public float aiDangerTime;
+	public float aiDangerWaitTime;
+	public float aiDangerEndWaitTime;
+	public int aiDangerAtkUp;
+	public int aiDangerDefUp;
+	public int aiDangerDamageCut;
+	public int aiDangerGaugeDangerPercent;
+	public int aiDangerGaugeSurfacePercent;
+	public float aiDangerGaugeDangerAnimePercent;
+	public float aiDangerGaugeDangerAnimeTargetPercent;
+	public Vector3 aiDangerGaugeDangerBaseVec;
+	public Vector3 aiDangerGaugeSurfaceBaseVec;
+
+	// ステータス変化
+	public List<ENEMY_PARAMUP> attackUp = new List<ENEMY_PARAMUP>();
+	public List<ENEMY_PARAMUP> defenseUp = new List<ENEMY_PARAMUP>();
+	public List<ENEMY_PARAMUP> defenseFixingUp = new List<ENEMY_PARAMUP>();
+	public List<ENEMY_PARAMUP> damageUp = new List<ENEMY_PARAMUP>();
+	public List<ENEMY_PARAMUP> attackDown = new List<ENEMY_PARAMUP>();
+	public List<ENEMY_PARAMUP> defenseDown = new List<ENEMY_PARAMUP>();
+	public List<ENEMY_PARAMUP> countDefenseUp = new List<ENEMY_PARAMUP>();
+	public List<ENEMY_PARAMUP> countAttributeDefenseUp = new List<ENEMY_PARAMUP>();
+	public List<ENEMY_PARAMUP> countTribeDefenseUp = new List<ENEMY_PARAMUP>();
+	public List<ENEMY_PARAMUP> guardCombo = new List<ENEMY_PARAMUP>();
+	public List<ENEMY_PARAMUP> comboBarrier = new List<ENEMY_PARAMUP>();
+	public List<ENEMY_PARAMUP> pieceCall = new List<ENEMY_PARAMUP>();
+	public ENEMY_PARAMUP attackUpNum;
+	public ENEMY_PARAMUP attackDownNum;
+	public ENEMY_PARAMUP attackDownTurn;
+	public ENEMY_CHANGE_TRIBE changeTribeTurn;
+	public List<CONTINUE_DAMAGE> continueDamage = new List<CONTINUE_DAMAGE>();
+	public List<CONTINUE_DAMAGE> poisonState = new List<CONTINUE_DAMAGE>();
+	public List<CONTINUE_DAMAGE> trapState = new List<CONTINUE_DAMAGE>();
+	public int poisonPermanentState;
+	public int healProtectStateTurn;
+	public int burnDamageStateTurn;
+	public int turnEndFixationDamage;
+	public int attackWeakeningTurn;
+	public int counterTurn;
+	public int counterNum;
+	public int delayGuardTurn;
+	public int attackGuardTurn;
+	public bool actionSKillSinEngraved;
+	public bool actionSKillAndySinEngraved;
+	public bool m_extraDebuffFlag;
+	public int m_extraDebuffAtkDownValue;
+	public int m_extraDebuffDefDownValue;
+	public bool m_resistDeath;
+	public bool m_resistRatioDamage;
+	public bool m_immortality;
+	public int m_counterAttackTurn;
+	public List<int> killerAbilityIdList = new List<int>();
+	public List<int> guardAbilityIdList = new List<int>();
+
+	// ブレイク
+	public BREAK_INFO m_breakInfo;
+	public float m_breakGaugePercent;
+	public float m_breakGaugeTargetPercent;
+	public float m_breakGaugeStartFillAmount;
+	public int m_breakGaugeDamage;
+	public List<int> m_breakWeakSkillFormPieceIndexList = new List<int>();
+
+	// オブジェクト
+	public GameObject enemyPrefab;
+	public GameObject enemyObj;
+	public GameObject enemyThumTex;
+	public Material startMaterial;
+	public Animation animation;
+	public GameObject enemyShadow;
+	public GameObject hpGaugeObj;
+	public GameObject enemyHpBarObj;
+	public UISprite enemyHpBarSprite;
+	public Vector3 enemyHpBarVec = new Vector3(1.0f, 1.0f, 1.0f);
+	public GameObject enemyHpFrameObj;
+	public GameObject enemyHpFrameFrontObj;
+	public GameObject enemyHpFrameBgObj;
+	public GameObject enemyAttackTurnLabel;
+	public GameObject enemyAttributeIconObj;
+	public GameObject enemySubAttributeIconObj;
+	public GameObject enemyAttributeIconFrameObj;
+	public UISprite enemyAttributeIconSprite;
+	public UISprite enemySubAttributeIconSprite;
+	public GameObject totalDamageObj;
+	public GameObject attackTargetObj;
+	public GameObject aiDangerHpBarDangerObject;
+	public GameObject aiDangerHpBarSurfaceObject;
+	public GameObject aiDangerFrame1Object;
+	public GameObject aiDangerFrame2Object;
+	public GameObject aiDangerTargetObject;
+	public GameObject aiDangerEffect;
+	public GameObject aiDangerClearEffect;
+	public GameObject enemyAtkUpEffectObject;
+	public GameObject enemyCoreAttackEffectObject;
+	public GameObject enemyCoreDefenseEffectObject;
+	public GameObject enemyCoreHealEffectObject;
+	public GameObject poisonStateEffectObj;
+	public GameObject unitToastObj;
+	public gb2PlayerUnitToast unitToast;
+	public GameObject atkUpIconObject;
+	public GameObject defUpIconObject;
+	public GameObject atkDownIconObject;
+	public GameObject defDownIconObject;
+	public GameObject damageIconObject;
+	public GameObject angerIconObject;
+	public GameObject countDefUpIconObject;
+	public UISprite countDefUpIconSprite;
+	public UILabel countDefUpIconLabel;
+	public GameObject countAttributeDefUpIconObject;
+	public UISprite countAttributeDefUpIconSprite;
+	public UILabel countAttributeDefUpIconLabel;
+	public GameObject countTribeDefUpIconObject;
+	public UISprite countTribeDefUpIconSprite;
+	public UILabel countTribeDefUpIconLabel;
+	public GameObject comboGuardIconObject;
+	public UISprite comboGuardIconSprite;
+	public UILabel comboGuardIconLabel;
+	public GameObject comboBarrierIconObject;
+	public UISprite comboBarrierIconSprite;
+	public UILabel comboBarrierIconLabel;
+	public GameObject actionSkillSinMarkIconObject;
+	public GameObject actionSkillAndyMarkIconObject;
+	public GameObject delayGuardIconObject;
+	public GameObject attackGuardIconObject;
+	public GameObject m_extraDebuffIconObject;
+	public GameObject resistDeathIconObject;
+	public GameObject resistRatioDamageIconObject;
+	public GameObject counterAttackIconObject;
+	public GameObject trapDamageIconObject;
+	public GameObject healProtectIconObject;
+	public GameObject burnDamageIconObject;
+	public GameObject poisonDamageIconObject;
+	public GameObject m_breakObj;
+	public Animation m_breakGaugeAnimation;
+	public GameObject m_breakWrapObj;
+	public GameObject m_breakGaugeObj;
+	public UISprite m_breakGaugeSprite;
+	public GameObject m_breakGaugeCoverObj;
+	public GameObject m_breakGaugeBgObj;
+	public GameObject m_breakGaugeTextObj;
+	public GameObject m_breakGaugeTextDefaultObj;
+	public GameObject m_breakGaugeTextBreakObj;
+	public GameObject m_breakGaugeTextBreakChanceObj;
+	public GameObject m_breakSkillIconObj;
+	public GameObject m_breakStatusEffectObject;
+
+	// 表示順
+	public int depthMonster;
+	public int depthShadow;
+	public int depthHpBar;
+	public int depthHpBarDanger;
+	public int depthHpBarSurface;
+	public int depthHpFrame;
+	public int depthHpFrameFront;
+	public int depthHpFrameBg;
+	public int depthHpTurnNum;
+	public int depthHpAttribute;
+	public int depthHpSubAttribute;
+	public int depthHpAttributeFrame;
+	public int depthDamageLabel;
+	public int depthTarget;
+	public int depthAngerFrame1;
+	public int depthAngerFrame2;
+	public int m_breakGaugeDepth;
+	public int m_breakGaugeCoverDepth;
+	public int m_breakGaugeBgDepth;
+	public int m_breakSkillIconDepth;
+	public int m_brealGaugeTextDefaultDepth;
+	public int m_brealGaugeTextBreakDepth;
+	public int m_brealGaugeTextBreakChanceDepth;
+
 	/// <summary>
 	/// Builds the candidate list for this turn, lotAiDataList, from aiData.Patterns, stopping at
 	/// the first rule that settles the turn. Two kinds of pattern exist. A plain pattern is added
