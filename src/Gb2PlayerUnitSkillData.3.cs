@@ -154,7 +154,9 @@ public partial class gb2PlayerUnitSkillData
         POWER_UP = 1,
         PIECE_STATUS_GUARD = 2,
         DAMAGE_CUT = 3,
-        PIECE_CALL = 4
+        PIECE_CALL = 4,
+        REFLECT = PIECE_STATUS_GUARD, // 踊る輝きリフレクト(コマ状態ガード)
+        CALL = PIECE_CALL, // ドーンコール(コマ召喚)
     }
 
 

@@ -1,7 +1,172 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 public partial class gb2PlayerUnitSkillData
 {
+	// アクションスキルの特殊条件(0は条件無し)
+	public static class SKILL_SPECIAL_TYPE
+	{
+		public const int ACTIVE_SKILL_IDS_ACTIVATED = 1;	// 指定スキル発動済み
+		public const int USE_ABILITYSKILL_LV = 2;			// 魔力を消費
+		public const int CHECK_ABILITYSKILL_LV = 3;		// 魔力を確認
+		public const int RECOVER_ABILITYSKILL_LV = 4;		// 魔力を回復
+		public const int SPLIT_ABILITYSKILL_LV = 5;		// 魔力を分割
+		public const int USE_ABILITYSKILL_PARTY_NUM = 6;	// パーティ数分の魔力を消費
+		public const int SEALED_SKILL_RELEASE = 7;		// 封印解除
+		public const int SEALED_SKILL_CHECK = 8;			// 封印確認
+		public const int SEALED_SKILL_CHECK_SEAL = 9;		// 封印中確認
+		public const int ARENA_TRANSFER = 10;				// アリーナ転移
+	}
+
+	// スキル
+	public List<ABILITY_DATA> abilityList = new List<ABILITY_DATA>();					//	アビリティ
+	public List<ACTIONSKILL_DATA> actionSkillList = new List<ACTIONSKILL_DATA>();		//	アクションスキル
+	public int actionSkillSelect;			//	選択中のアクションスキル
+	public int actionSkillAddPieceNum;		//	アクションスキルの追加コマ数
+	public int attackAnimationId;			//	攻撃演出
+	public CHARGE_SKILL_DATA actionSkillChargeData;		//	チャージスキル
+	public DANCE_SKILL_DATA actionSkillDanceData;		//	ダンス効果スキル
+	public ABILITY_SKILL_LV_INFO abilitySkillLvInfo;	//	魔力
+	public List<int> attackTargetEnemyList = new List<int>();	//	攻撃対象の敵
+
+	// アクションスキル効果
+	public int actionParamUpAtk;
+	public int actionParamUpBaseAtk;
+	public int actionParamUpAtkSkillSealed;
+	public int actionParamStatusUpAtkSkillSealed;
+	public int actionParamUpChangeMonster;
+	public int actionParamDownAtk;
+	public int actionParamAtkWeakening;
+	public int actionParamUpDef;
+	public int actionParamUpFixedDef;
+	public int actionParamUpBaseDef;
+	public int actionParamUpDefAttackAll;
+	public int actionParamUpDamageReverse;
+	public int actionParamParry;
+	public int actionParamParryNum;
+	public int actionParamSkillUsedParry;
+	public int actionParamContinueAttackNumUp;
+	public int actionSkillContinueId;
+	public int actionSkillContinueNum;
+	public int actionSkillPatienceNum;
+	public int actionSKillChargePoint;
+	public int actionSkillSealedTurn;
+	public int actionSkillTargetedTurn;
+	public int actionSkillDamageTargetTurn;
+	public int actionSkillCoreDamageNum;
+	public int actionSkillPieceGuardNum;
+	public int actionSkillPieceRefreshNum;
+	public int actionSkillSkillAttackUpCharge;
+	public int actionSkillGrantPoisonPoint;
+	public bool actionSKillSinEngraved;
+	public bool actionSKillAndySinEngraved;
+	public bool actionSkillPermanentSkillSealed;
+	public bool actionSkillQuickSkill;
+	public bool actionSkillSilenceState;
+	public bool sealedSkillRelease;
+	public int extraPlayerBuffAttack;
+	public int floorBoardGimmickParamUpAtk;
+	public int floorBoardGimmickParamDownAtk;
+	public int pvpReversalParamUpAtk;
+	public UNIT_TURN_PARAMUP actionParamUpDefAttackAllTurn;
+	public UNIT_TURN_PARAMUP actionParamUpWeaponAttackUpTurn;
+	public UNIT_TURN_PARAMUP actionSkillParamAtkUpTurn;
+	public UNIT_TURN_PARAMUP actionSkillParamAtkUpNum;
+	public UNIT_TURN_PARAMUP actionSkillParamDefUpTurn;
+	public UNIT_TURN_PARAMUP actionSkillParamDefUpNum;
+	public UNIT_TURN_PARAMUP actionSkillNormalAttackUp;
+	public UNIT_TURN_PARAMUP actionSkillSkillAttackUp;
+	public UNIT_TURN_PARAMUP actionSkillTargetSkillAttackUp;
+	public UNIT_TURN_PARAMUP actionSkillRegenerationGrantTurn;
+	public UNIT_TURN_PARAMUP skillTurnParry;
+	public UNIT_TURN_PARAMUP destructPowerUp;
+	public UNIT_TURN_PARAMUP pieceGuard;
+	public List<UNIT_TURN_PARAMUP> actionSkillTargetAttributeGuardTurn = new List<UNIT_TURN_PARAMUP>();
+	public UNIT_CHANGE_TRIBE actionSKillChangeTribeTurn;
+	public UNIT_CHANGE_TRIBE actionSKillChangeTribeCount;
+	public UNIT_SKILL_GROUP_UP actionSkillAttackSkillGroupUp;
+	public UNIT_SKILL_CONTINUE actionSkillTurnEndMagic;
+	public UNIT_FIXING_BARRIER actionSKillFixingBarrier;
+
+	// 武器スキル効果
+	public UNIT_TURN_PARAMUP weaponSkillFixingGuard;
+	public UNIT_TURN_PARAMUP weaponSkillGrantHpDrain;
+	public WEAPON_EVERY_TURN_ATK_UP weaponEveryTurnAtkUp;
+	public WEAPON_SKILL_DAMAGE_UP weaponSkillDamageUp;
+	public int weaponSkillGrantPoisonPoint;
+	public int weaponSkillCoefficientBadAddPoint;
+
+	// アビリティ効果
+	public bool abilityUseRevive;
+	public bool abilityAttackHalf;
+	public bool abilityFrontEnemySkillSealed;
+	public bool abilitySilentGuard;
+	public int abilityDamageProtection;
+	public int abilityInvincibleTurn;
+	public int abilityInvincibleChangeMonsterId;
+	public int abilitySingleAttackParryNum;
+	public int abilityArenaReverseSkillAttackUp;
+	public int abilityComboWinParamUpAtk;
+	public int abilityComboWinParamUpDef;
+	public int abilityGrantFervor;
+	public int abilityMaxHpOverHealPercent;
+	public UNIT_SKILL_SUPPORT abilityGrantInvincible;
+	public bool[] abilityCoreBreaker = new bool[7];		//	コアブレイカー(硬化・毒・暗闇・詠唱・闇・水・光)
+	public bool[] abilityPieceGuard = new bool[3];		//	コマガード
+
+	// 覚醒アビリティ
+	public bool arousalAbilityLearn;
+	public int arousalAbilityStepLog;
+	public int arousalAbilityEventSkillId;
+	public int arousalAbilityEventTurn;
+	public bool arousalAbilityEventSuccess;
+
+	// 状態異常
+	public List<CONTINUE_DAMAGE> continueDamage = new List<CONTINUE_DAMAGE>();
+	public List<CONTINUE_DAMAGE> poisonState = new List<CONTINUE_DAMAGE>();
+	public List<CONTINUE_DAMAGE> trapState = new List<CONTINUE_DAMAGE>();
+	public int poisonPermanentState;
+	public int healProtectStateTurn;
+	public int burnDamageStateTurn;
+	public int turnEndFixationDamage;
+	public int pieceConfusePoint;
+
+	// 部族・属性・性別ガード
+	public List<int> tribeProtectionList = new List<int>();
+	public bool[] tribeProtectionFlag = new bool[(int)monsterMasterData.MONSTER_TRIBE.TRIBE_NATURE];
+	public int tribeProtectionIconIndex;
+	public float tribeProtectionChangeWait;
+	public UISprite tribeProtectionIconSprite;
+	public List<int> attributeProtectionList = new List<int>();
+	public bool[] attributeProtectionFlag = new bool[(int)monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_MAX];
+	public int attributeProtectionIconIndex;
+	public float attributeProtectionChangeWait;
+	public UISprite attributeProtectionIconSprite;
+	public List<TURN_PROTECTION> genderTurnProtectionList = new List<TURN_PROTECTION>();
+
+	// エフェクト
+	public GameObject atkUpEffectObject;
+	public GameObject defUpEffectObject;
+	public GameObject atkDefUpEffectObject;
+	public GameObject healEffectObject;
+	public GameObject danceEffectObject;
+	public GameObject vacuumEffectObject;
+	public GameObject arousalEffectObject;
+	public Transform arousalEffectTransform;
+	public float arousalPositionY;
+	public bool arousalFlag;
+	public bool atkUpEffectFlag;
+	public bool defUpEffectFlag;
+	public bool atkDefUpEffectFlag;
+	public bool healEffectFlag;
+	public List<ParticleSystem> targetParticles = new List<ParticleSystem>();
+	public GameObject abilitySkillLvIconObject;
+	public GameObject abilitySkillLvNumObject;
+	public UILabel abilitySkillLvNumLabel;
+	public GameObject abilitySkillLvNumEffectObject;
+	public GameObject abilitySkillLvMaxObject;
+	public GameObject abilitySkillLvMaxEffectObject;
+
 	//戦闘で発生する、自動スキルの発動状態を示すフラグ
 	//見た目が上下するだけで効果がないスキルもあるため、別扱いとする。
 	public bool checkStrength()
