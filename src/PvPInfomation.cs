@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// 【PvP用】対戦相手情報保持用
 /// </summary>
-public class PvPInfomation
+public partial class PvPInfomation
 {
 	/// <summary>
 	/// Upper limit on monsters per deck.
