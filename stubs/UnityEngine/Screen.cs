@@ -1,0 +1,126 @@
+// Stand-in for the Unity engine: the device (Screen, Input, SystemInfo and the handheld settings). There is no
+// display, touch or sensor: the screen keeps the values set on it, and no key or button is ever pressed.
+using System;
+
+namespace UnityEngine
+{
+	public static class Screen
+	{
+		public static int width { get; private set; } = 640;
+		public static int height { get; private set; } = 1136;
+		public static float dpi { get { return 326f; } }
+		public static bool fullScreen { get; set; } = true;
+		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
+		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+
+		public static void SetResolution(int width, int height, bool fullscreen)
+		{
+			Screen.width = width;
+			Screen.height = height;
+			fullScreen = fullscreen;
+		}
+	}
+
+	public enum ScreenOrientation
+	{
+		Unknown = 0,
+		Portrait = 1,
+		PortraitUpsideDown = 2,
+		LandscapeLeft = 3,
+		LandscapeRight = 4,
+		AutoRotation = 5
+	}
+
+	public static class SleepTimeout
+	{
+		public const int NeverSleep = -1;
+		public const int SystemSetting = -2;
+	}
+
+	public static class Input
+	{
+		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		public static int touchCount { get { return 0; } }
+		public static Touch[] touches { get { return new Touch[0]; } }
+		public static bool multiTouchEnabled { get; set; } = true;
+		public static bool GetMouseButton(int button) { return false; }
+		public static bool GetMouseButtonDown(int button) { return false; }
+		public static bool GetMouseButtonUp(int button) { return false; }
+		public static bool GetKey(KeyCode key) { return false; }
+		public static bool GetKeyDown(KeyCode key) { return false; }
+		public static bool GetKeyUp(KeyCode key) { return false; }
+		public static Touch GetTouch(int index) { throw new ArgumentOutOfRangeException("index", "Index out of bounds."); }
+	}
+
+	public struct Touch
+	{
+		public int fingerId { get; set; }
+		public Vector2 position { get; set; }
+		public Vector2 deltaPosition { get; set; }
+		public float deltaTime { get; set; }
+		public int tapCount { get; set; }
+		public TouchPhase phase { get; set; }
+	}
+
+	public enum TouchPhase
+	{
+		Began,
+		Moved,
+		Stationary,
+		Ended,
+		Canceled
+	}
+
+	public enum KeyCode
+	{
+		None = 0,
+		Backspace = 8,
+		Return = 13,
+		Escape = 27,
+		Space = 32
+	}
+
+	public static class SystemInfo
+	{
+		public static string deviceName { get { return Environment.MachineName; } }
+		public static string deviceModel { get { return "PC"; } }
+		public static string deviceUniqueIdentifier { get { return Environment.MachineName; } }
+		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
+		public static string graphicsDeviceName { get { return "None"; } }
+		public static int processorCount { get { return Environment.ProcessorCount; } }
+		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
+		public static bool supportsImageEffects { get { return false; } }
+		public static bool SupportsRenderTextureFormat(RenderTextureFormat format) { return false; }
+	}
+
+	public static class iPhoneSettings
+	{
+		public static string systemVersion { get { return ""; } }
+	}
+
+	public enum FullScreenMovieControlMode
+	{
+		Full,
+		Minimal,
+		CancelOnInput,
+		Hidden
+	}
+
+	public enum FullScreenMovieScalingMode
+	{
+		None,
+		AspectFit,
+		AspectFill,
+		Fill
+	}
+
+	public static class Handheld
+	{
+		// There is no screen to play a movie on: it ends at once.
+		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode)
+		{
+			Debug.Log("Handheld.PlayFullScreenMovie: " + path + " (nothing is shown)");
+			return false;
+		}
+	}
+}
