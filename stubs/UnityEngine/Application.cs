@@ -56,7 +56,12 @@ namespace UnityEngine
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.Japanese; } }
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
-		public static void Quit() { EngineHost.s_QuitRequested = true; }
+		// Stops the frame loop; as on a device, the preferences are written on the way out.
+		public static void Quit()
+		{
+			EngineHost.s_QuitRequested = true;
+			PlayerPrefs.Save();
+		}
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
 		public static void CaptureScreenshot(string filename) { Debug.Log("Application.CaptureScreenshot: " + filename + " (nothing is drawn)"); }
 	}

@@ -39,6 +39,7 @@ namespace UnityEngine
 
 	public static class Input
 	{
+		public static LocationService location { get; } = new LocationService();
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 		public static int touchCount { get { return 0; } }
 		public static Touch[] touches { get { return new Touch[0]; } }
@@ -50,6 +51,21 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) { return false; }
 		public static bool GetKeyUp(KeyCode key) { return false; }
 		public static Touch GetTouch(int index) { throw new ArgumentOutOfRangeException("index", "Index out of bounds."); }
+	}
+
+	// There is no location sensor: the service is never enabled by the user, and stays stopped.
+	public sealed class LocationService
+	{
+		public bool isEnabledByUser { get { return false; } }
+		public LocationServiceStatus status { get { return LocationServiceStatus.Stopped; } }
+	}
+
+	public enum LocationServiceStatus
+	{
+		Stopped,
+		Initializing,
+		Running,
+		Failed
 	}
 
 	public struct Touch
@@ -95,7 +111,7 @@ namespace UnityEngine
 
 	public static class iPhoneSettings
 	{
-		public static string systemVersion { get { return ""; } }
+		public static string systemVersion { get { return Environment.OSVersion.Version.ToString(); } }
 	}
 
 	public enum FullScreenMovieControlMode
@@ -122,5 +138,19 @@ namespace UnityEngine
 			Debug.Log("Handheld.PlayFullScreenMovie: " + path + " (nothing is shown)");
 			return false;
 		}
+	}
+}
+
+namespace UnityEngine
+{
+	// Immediate-mode GUI: nothing is drawn and nothing is pressed; a field gives back what it was given.
+	public static class GUI
+	{
+		public static Color color { get; set; } = Color.white;
+
+		public static bool Button(Rect position, string text) { return false; }
+		public static void Label(Rect position, string text) { }
+		public static string TextField(Rect position, string text, int maxLength) { return text; }
+		public static bool Toggle(Rect position, bool value, string text) { return value; }
 	}
 }
