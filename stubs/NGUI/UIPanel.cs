@@ -17,6 +17,8 @@ public class UIPanel : UIRect
 	public Vector2 clipSoftness = new Vector2(4f, 4f);
 	public int startingRenderQueue = 3000;
 	public bool widgetsAreStatic;
+	public int sortingOrder;
+	public string sortingLayer = "Default";
 	public OnClippingMoved onClipMove;
 	/// <summary>The draw calls of this panel: none, as nothing is drawn.</summary>
 	public readonly List<UIDrawCall> drawCalls = new List<UIDrawCall>();

@@ -31,6 +31,20 @@ public abstract class UIRect : MonoBehaviour
 
 	public abstract float alpha { get; set; }
 
+	/// <summary>The nearest rect among the parents.</summary>
+	public UIRect parent
+	{
+		get
+		{
+			for (Transform t = transform.parent; t != null; t = t.parent)
+			{
+				UIRect r = t.GetComponent<UIRect>();
+				if (r != null) return r;
+			}
+			return null;
+		}
+	}
+
 	/// <summary>Anchors all four sides to the target with no offset (the widget then fills it).</summary>
 	public void SetAnchor(Transform t)
 	{
