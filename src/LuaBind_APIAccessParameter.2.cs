@@ -1,13 +1,5 @@
 using UniLua;
 
-using SELLEVIK.Zenbevan.Game;
-using SELLEVIK.Zenbevan.API;
-using SELLEVIK.Zenbevan.Map;
-using SELLEVIK.Zenbevan.Map.Component;
-using SELLEVIK.Zenbevan.Map.Effect;
-using SELLEVIK.Zenbevan.Map.Cutin;
-using SELLEVIK.Zenbevan.Utility;
-using SELLEVIK.Zenbevan.Dialog;
 using SELLEVIK.Zenbevan.Script;
 
 public sealed partial class LuaBind_APIAccessParameter : ICpLuaModule

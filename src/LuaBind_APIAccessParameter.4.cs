@@ -1,10 +1,4 @@
 using SELLEVIK.Zenbevan.Script;
-using SELLEVIK.Zenbevan.Battle;
-using SELLEVIK.Zenbevan.Util.Math;
-using SELLEVIK.Zenbevan.Util;
-using SELLEVIK.Zenbevan.Battle.Minigame;
-using SELLEVIK.Zenbevan.BingoPanic;
-using Dalratia.MWFParty.Battle.GameMain;
 
 public sealed partial class LuaBind_APIAccessParameter : ICpLuaModule {
 	/// <summary>

@@ -1,4 +1,4 @@
-using AbilityGrowthTable;
+using static AbilityGrowthTable;
 using SELLEVIK.Zenbevan.Script;
 using System;
 using UniLua;

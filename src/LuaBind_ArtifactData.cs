@@ -1,4 +1,4 @@
-using ArtifactTable;
+using static ArtifactTable;
 using SELLEVIK.Zenbevan.Script;
 using System;
 using UniLua;

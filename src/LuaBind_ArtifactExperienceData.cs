@@ -1,4 +1,4 @@
-using ArtifactExperienceTable;
+using static ArtifactExperienceTable;
 using SELLEVIK.Zenbevan.Script;
 using System;
 using UniLua;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using SELLEVIK.PJFLibrary;
 
 public sealed partial class LuaBind_GameSoundManager : SELLEVIK.Zenbevan.Script.ICpLuaModule
 {

@@ -1,7 +1,6 @@
 using System ;
 using UniLua ;
 using SELLEVIK.Zenbevan.Script ;
-using _g = global ;
 
 public sealed class LuaBind_LuaAPICaller : ICpLuaModule
 {
@@ -31,15 +30,15 @@ public sealed class LuaBind_LuaAPICaller : ICpLuaModule
 	/// </summary>
 	static int __New ( ILuaState lua )
 	{
-		var owner = lua . ToObject ( 1 ) as _g . UnityEngine . GameObject ;
-		var comp = owner.AddComponent< _g . LuaAPICaller >() ;
+		var owner = lua . ToObject ( 1 ) as global::UnityEngine . GameObject ;
+		var comp = owner.AddComponent< global::LuaAPICaller >() ;
 		lua.PushInstance( "LuaAPICaller", comp ) ;
 		return 1 ;
 	}
 	public static int __GetComponent ( ILuaState lua )
 	{
-		var owner = lua . ToObject ( 1 ) as _g . UnityEngine . GameObject ;
-		var comp = owner . GetComponent< _g . LuaAPICaller >() ;
+		var owner = lua . ToObject ( 1 ) as global::UnityEngine . GameObject ;
+		var comp = owner . GetComponent< global::LuaAPICaller >() ;
 		lua.PushInstance( "LuaAPICaller", comp ) ;
 		return 1 ;
 	}
@@ -56,7 +55,7 @@ public sealed class LuaBind_LuaAPICaller : ICpLuaModule
 		LuaAPICaller p1 = lua.ToInstance( 1 ) as LuaAPICaller ;
 
 		// _g.SELLEVIK.Zenbevan.Script.CpLuaSandbox pSandbox
-		CpLuaSandbox p2 = (_g.SELLEVIK.Zenbevan.Script.CpLuaSandbox)lua.ToObject( 2 ) ;
+		CpLuaSandbox p2 = (global::SELLEVIK.Zenbevan.Script.CpLuaSandbox)lua.ToObject( 2 ) ;
 
 		// System.Int32 nFuncRef
 		int p3 = (int)lua.ToInteger( 3 ) ;

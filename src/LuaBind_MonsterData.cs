@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using UniLua;
 using SELLEVIK.Zenbevan.Script;
-using MonsterTable;
+using static MonsterTable;
 
 
 /// <summary>

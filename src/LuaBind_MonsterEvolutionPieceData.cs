@@ -7,7 +7,7 @@ using UnityEngine;
 using SELLEVIK.Zenbevan.Script;
 using UniLua;
 
-using MonsterEvolutionPieceTable;
+using static MonsterEvolutionPieceTable;
 
 /// <summary>
 /// Binds MonsterEvolutionPieceData to scripts as a module of a constructor and read-only getters;

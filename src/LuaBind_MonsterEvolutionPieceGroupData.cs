@@ -7,7 +7,7 @@ using UnityEngine;
 using SELLEVIK.Zenbevan.Script;
 using UniLua;
 
-using MonsterEvolutionPieceGroupTable;
+using static MonsterEvolutionPieceGroupTable;
 
 /// <summary>
 /// Module for MonsterEvolutionPieceGroupData; scripts only read its fields through the getters

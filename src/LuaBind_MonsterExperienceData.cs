@@ -7,7 +7,7 @@ using UnityEngine;
 using SELLEVIK.Zenbevan.Script;
 using UniLua;
 
-using MonsterExperienceTable;
+using static MonsterExperienceTable;
 
 /// <summary>
 /// Module for MonsterExperienceData, giving scripts read-only access to a level's experience entry.

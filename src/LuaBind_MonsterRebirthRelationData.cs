@@ -7,7 +7,7 @@ using UnityEngine;
 using SELLEVIK.Zenbevan.Script;
 using UniLua;
 
-using MonsterRebirthRelationTable;
+using static MonsterRebirthRelationTable;
 
 /// <summary>
 /// Module for MonsterRebirthRelationData; unlike the other tables here it registers no Get_Version.

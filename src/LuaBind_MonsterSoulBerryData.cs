@@ -7,7 +7,7 @@ using UnityEngine;
 using SELLEVIK.Zenbevan.Script;
 using UniLua;
 
-using MonsterSoulBerryTable;
+using static MonsterSoulBerryTable;
 
 /// <summary>
 /// Module for MonsterSoulBerryData with read-only getters for its id, text, rank and other fields.

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UniLua;
-using LuaFramework;
 using System;
-using SELLEVIK.Zenbevan.Util;
 using SELLEVIK.Zenbevan.Script;
 
 /// <summary>

@@ -1,9 +1,7 @@
 using System;
 using UniLua;
 using SELLEVIK.Zenbevan.Script;
-using WeaponGrowthTable;
-namespace WeaponGrowthTable
-{
+using static WeaponGrowthTable;
 /// <summary>
 /// Lua binding for WeaponGrowthData records, registered under the name "WeaponGrowthData" with one
 /// getter per field and New for an empty record.
@@ -112,5 +110,4 @@ public sealed class LuaBind_WeaponGrowthData : global::SELLEVIK.Zenbevan.Script.
          return 1;
     }
 
-}
 }

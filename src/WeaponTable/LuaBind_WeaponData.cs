@@ -1,9 +1,7 @@
 using System;
 using UniLua;
 using SELLEVIK.Zenbevan.Script;
-using WeaponTable;
-namespace WeaponTable
-{
+using static WeaponTable;
 /// <summary>
 /// Lua binding for WeaponData records: registers a library table named by Name whose functions read
 /// one field each, plus New to create an empty record.
@@ -186,5 +184,4 @@ public sealed class LuaBind_WeaponData : global::SELLEVIK.Zenbevan.Script.ICpLua
          return 1;
     }
 
-}
 }

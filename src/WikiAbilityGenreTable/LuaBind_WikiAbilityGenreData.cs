@@ -1,9 +1,7 @@
 using System;
 using UniLua;
 using SELLEVIK.Zenbevan.Script;
-using WikiAbilityGenreTable;
-namespace WikiAbilityGenreTable
-{
+using static WikiAbilityGenreTable;
 /// <summary>
 /// Lua binding for WikiAbilityGenreData records, with getters for the id, name, parent id, priority
 /// and relation flag, plus New.
@@ -113,5 +111,4 @@ public sealed class LuaBind_WikiAbilityGenreData : global::SELLEVIK.Zenbevan.Scr
          return 1;
     }
 
-}
 }

@@ -1,9 +1,7 @@
 using System;
 using UniLua;
 using SELLEVIK.Zenbevan.Script;
-using WikiSkillGenreTable;
-namespace WikiSkillGenreTable
-{
+using static WikiSkillGenreTable;
 /// <summary>
 /// Lua binding for WikiSkillGenreData records, built the same way as the ability genre binding with
 /// the same set of getters.
@@ -111,5 +109,4 @@ public sealed class LuaBind_WikiSkillGenreData : global::SELLEVIK.Zenbevan.Scrip
          return 1;
     }
 
-}
 }
