@@ -256,6 +256,12 @@ public class JSONObject
 		return o == null ? null : o.GetIntArray();
 	}
 
+	public int[] GetIntArray(int index)
+	{
+		JSONObject o = this[index];
+		return o == null ? null : o.GetIntArray();
+	}
+
 	public int[][] GetIntArray2D(string key)
 	{
 		JSONObject o = GetField(key);
