@@ -9,6 +9,7 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading;
 using System.Threading.Tasks;
+using UnityEngine;
 
 public class NpWWWPlus
 {
@@ -22,6 +23,20 @@ public class NpWWWPlus
 	public bool isDone { get; private set; }
 	public string error { get; private set; }
 	public string text { get; private set; }
+
+	public NpWWWPlus(string url, WWWForm form)
+	{
+		this.url = NpSettings.Url(url);
+		if (form != null)
+		{
+			content = new ByteArrayContent(form.data ?? new byte[0]);
+			foreach (KeyValuePair<string, string> header in form.headers)
+			{
+				if (header.Key.Equals("Content-Type", StringComparison.OrdinalIgnoreCase)) content.Headers.ContentType = MediaTypeHeaderValue.Parse(header.Value);
+				else headers[header.Key] = header.Value;
+			}
+		}
+	}
 
 	/// <summary>A form post of the fields (values as invariant text), or a GET when fields is null.</summary>
 	internal NpWWWPlus(string url, Dictionary<string, object> fields, Dictionary<string, string> headers)
