@@ -61,7 +61,7 @@ public class NpWWWPlus
 		if (total > 0) timeout = TimeSpan.FromSeconds(total);
 	}
 
-	public void SetUseRequestVersion(bool useNewRequest)
+	public void SetUseRequestVersion(int requestVersion)
 	{
 		// The device's old and new request paths are one HttpClient here: nothing to switch.
 	}
