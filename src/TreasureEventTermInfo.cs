@@ -8,7 +8,6 @@ public class TreasureEventTermInfo
 {
 	public TreasureEventTermInfo(JSONObject json)
 	{
-		Description = json.GetString("description", string.Empty);
 		StartTime = json.GetInt("startTime", 0);
 		EndTime = json.GetInt("endTime", 0);
 		SkillPatternDataList = new List<EventSkillPatternData>();
@@ -27,9 +26,8 @@ public class TreasureEventTermInfo
 		}
 	}
 
-	public string Description { get; private set; }
-	public int StartTime { get; private set; }
-	public int EndTime { get; private set; }
+	private int StartTime { get; set; }
+	private int EndTime { get; set; }
 	public List<EventSkillPatternData> SkillPatternDataList { get; private set; }
 	public EventSettingInfoData EventSettingInfo { get; private set; }
 
