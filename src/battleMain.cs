@@ -78,10 +78,10 @@ public partial class battleMain : MonoBehaviour
         NONE,
     }
 
-    // トラッキングイベント
-    private enum FOX_TRACKING_EVENT
+    // トラッキングイベント(TWFoxtrack.sendEvent の番号。チュートリアルの 30505..30509 に続く)
+    private static class FOX_TRACKING_EVENT
     {
-        TUTO_GUIDE_END,
+        public const int TUTO_GUIDE_END = 30510;
     }
 
     private enum _SEQ_ACTION_SKILL_CHANGE_COLOR
