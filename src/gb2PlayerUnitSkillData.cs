@@ -29,6 +29,13 @@ public partial class gb2PlayerUnitSkillData
 	public ABILITY_SKILL_LV_INFO abilitySkillLvInfo;	//	魔力
 	public List<int> attackTargetEnemyList = new List<int>();	//	攻撃対象の敵
 
+	public int actionBeforeTurnSkillSelect = -1;	//	前のターンに選んだアクションスキル
+	public bool actionSkillTrigger;			//	アクションスキル発動
+	public bool cooperationFlag;			//	連携
+	public bool parryFlag;					//	受け流し発動
+	public int actionSkillMetamorphoseMonsterId;	//	形態変化先モンスターID
+	public int actionSkillAddPieceNumAbilityUp;	//	アビリティによる追加コマ数
+
 	// アクションスキル効果
 	public int actionParamUpAtk;
 	public int actionParamUpBaseAtk;
@@ -114,12 +121,49 @@ public partial class gb2PlayerUnitSkillData
 	public bool[] abilityCoreBreaker = new bool[7];		//	コアブレイカー(硬化・毒・暗闇・詠唱・闇・水・光)
 	public bool[] abilityPieceGuard = new bool[3];		//	コマガード
 
+	public List<ABILITY_STATUS_UP_ALL> abilityStatusUpAllList = new List<ABILITY_STATUS_UP_ALL>();	//	全体ステータスアップ
+	public int abilityAtkUpAll;
+	public int abilityHpUpAll;
+	public int abilityHpPercentUpAll;
+	public int abilityAtkUpTargetMonster;
+	public int abilityHpUpTargetMonster;
+	public int calcAtkUpValue;
+	public int calcHpUpValue;
+	public int calcAtkUpAllValue;
+	public int calcHpUpAllValue;
+	public int abilityAtkUpRevenger;
+	public int abilityTurnAtkUp;
+	public int abilityBattleStartDamagePercent;
+	public int abilityRecoverValue;
+	public int abilityRecoverFixedValue;
+	public bool abilityRecoverEffectLarge;
+	public bool abilityBerserk;
+	public bool abilityBerserkTrue;
+	public bool abilityPartyCounter;
+	public bool abilityUsePartyCounter;
+	public bool abilityUseAttackCounter;
+	public bool abilitySkillCounter;
+	public bool abilityUseSkillCounter;
+	public int abilitySkillCounterBackUpSkillSelect;
+	public bool abilityLastSkill;
+	public bool abilityUseLastSkill;
+	public bool abilityUseSkillSealedCounter;
+	public bool abilityUseDamageUpCounter;
+	public UNIT_TURN_PARAMUP actionParamDownAtkTurn;
+
+	public List<UNIT_TURN_PARAMUP> damageUp = new List<UNIT_TURN_PARAMUP>();			//	被ダメージ上昇
+	public List<UNIT_TURN_PARAMUP> attributeEnchant = new List<UNIT_TURN_PARAMUP>();	//	属性エンチャント
+
 	// 覚醒アビリティ
 	public bool arousalAbilityLearn;
 	public int arousalAbilityStepLog;
 	public int arousalAbilityEventSkillId;
 	public int arousalAbilityEventTurn;
 	public bool arousalAbilityEventSuccess;
+	public int arousalAbilityId;				//	覚醒アビリティID
+	public bool arousalAbilityLotStep1;
+	public bool arousalAbilityLotStep2;
+	public _ABILITY_AROUSAL_LOT_TYPE arousalAbilityLotType;
 
 	// 状態異常
 	public List<CONTINUE_DAMAGE> continueDamage = new List<CONTINUE_DAMAGE>();
@@ -1599,6 +1643,517 @@ public partial class gb2PlayerUnitSkillData
 				attributeProtectionIconSprite.spriteName = getAttributeProtectionIconSpriteName();
 				attributeProtectionChangeWait = 3.0f;
 			}
+		}
+	}
+	//================================================================================
+	// アビリティ
+	//================================================================================
+	// アビリティを追加する(覚醒アビリティは覚醒済みとして持つ)
+	public void setAbilitySkill(int _abilityId, bool _arousal)
+	{
+		AbilityTable.AbilityData record = MasterDataAssets.GetAbilityRecord(_abilityId);
+		if(record == null){
+			return;
+		}
+		ABILITY_DATA data = new ABILITY_DATA();
+		data.autoSkillId = _abilityId;
+		data.autoSkillData = record;
+		data.abilityUseCount = 0;
+		data.arousalAbility = _arousal;
+		data.abilityTrigger = true;
+		abilityList.Add(data);
+	}
+
+	// 発動条件で使えるかを切り替える
+	public void setAbilityTrigger(int _index, bool _trigger)
+	{
+		if(_index < 0 || _index >= abilityList.Count){
+			return;
+		}
+		ABILITY_DATA data = abilityList[_index];
+		data.abilityTrigger = _trigger;
+		abilityList[_index] = data;
+	}
+
+	// 指定番号のアビリティが指定の効果か(発動条件を満たしているもののみ)
+	public bool checkAbilitySingle(int _index, masterDataManager.AUTO_SKILL_EFFECT _type)
+	{
+		if(_index < 0 || _index >= abilityList.Count){
+			return false;
+		}
+		if(!abilityList[_index].abilityTrigger || abilityList[_index].autoSkillData == null){
+			return false;
+		}
+		return abilityList[_index].autoSkillData.Type == (int)_type;
+	}
+
+	// 指定の効果のアビリティを持っているか
+	public bool checkAbility(masterDataManager.AUTO_SKILL_EFFECT _type)
+	{
+		for(int i=0; i<abilityList.Count; i++){
+			if(checkAbilitySingle(i, _type)){
+				return true;
+			}
+		}
+		return false;
+	}
+
+	// 指定IDのアビリティを持っているか
+	public bool checkAbilityId(int _abilityId)
+	{
+		for(int i=0; i<abilityList.Count; i++){
+			if(abilityList[i].abilityTrigger && abilityList[i].autoSkillId == _abilityId){
+				return true;
+			}
+		}
+		return false;
+	}
+
+	// アビリティの効果量(対人戦はアリーナ用の値があればそちら)
+	public int getAbilityEffectValue(int _index)
+	{
+		if(_index < 0 || _index >= abilityList.Count || abilityList[_index].autoSkillData == null){
+			return 0;
+		}
+		AbilityTable.AbilityData data = abilityList[_index].autoSkillData;
+		if(GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_PVP && data.ArenaEffectValue != 0){
+			return data.ArenaEffectValue;
+		}
+		return data.EffectValue;
+	}
+
+	// 指定の効果のアビリティの効果量の合計
+	public int getAbilityTypeEffectValue(masterDataManager.AUTO_SKILL_EFFECT _type)
+	{
+		int value = 0;
+		for(int i=0; i<abilityList.Count; i++){
+			if(checkAbilitySingle(i, _type)){
+				value += getAbilityEffectValue(i);
+			}
+		}
+		return value;
+	}
+
+	// 指定の効果のアビリティの演出レベル(一番高いもの)
+	public int getAbilityAnimationLevel(masterDataManager.AUTO_SKILL_EFFECT _type)
+	{
+		int level = 0;
+		for(int i=0; i<abilityList.Count; i++){
+			if(checkAbilitySingle(i, _type) && level < abilityList[i].autoSkillData.AnimationLevel){
+				level = abilityList[i].autoSkillData.AnimationLevel;
+			}
+		}
+		return level;
+	}
+
+	// 使用回数が上限未満か
+	public bool checkAbilityUse(int _index, int _limit)
+	{
+		if(_index < 0 || _index >= abilityList.Count){
+			return false;
+		}
+		return abilityList[_index].abilityUseCount < _limit;
+	}
+
+	public void addAbilityUseCount(int _index)
+	{
+		if(_index < 0 || _index >= abilityList.Count){
+			return;
+		}
+		ABILITY_DATA data = abilityList[_index];
+		data.abilityUseCount++;
+		abilityList[_index] = data;
+	}
+
+	// 威圧(敵の攻撃を遅らせる確率)
+	public int getAbilityThreatValue()
+	{
+		return getAbilityTypeEffectValue(masterDataManager.AUTO_SKILL_EFFECT.AUTO_SKILL_EFFECT_THREAT);
+	}
+
+	// 継承(死亡時に仲間を回復する基本量)
+	public int getAbilityInheritanceValue()
+	{
+		return getAbilityTypeEffectValue(masterDataManager.AUTO_SKILL_EFFECT.AUTO_SKILL_EFFECT_INHERITANCE);
+	}
+
+	// 連続攻撃(消したコマ数が効果量以上なら攻撃回数が増える)
+	public int getAbilityContinuousAttackValue(int _match)
+	{
+		int num = 0;
+		for(int i=0; i<abilityList.Count; i++){
+			if(checkAbilitySingle(i, masterDataManager.AUTO_SKILL_EFFECT.AUTO_SKILL_EFFECT_CONTINUOUS_ATTACK) && abilityList[i].autoSkillData.OptionValue <= _match){
+				num += getAbilityEffectValue(i);
+			}
+		}
+		return num;
+	}
+
+	// キラー(属性・部族が合う相手への攻撃力上昇)
+	public int getAbilityKillerUpValue(int _monsterAttribute, int _monsterTribe, int _killerAttribute, int _killerTribe)
+	{
+		int value = 0;
+		for(int i=0; i<abilityList.Count; i++){
+			if(!checkAbilitySingle(i, masterDataManager.AUTO_SKILL_EFFECT.AUTO_SKILL_EFFECT_KILLER)){
+				continue;
+			}
+			AbilityTable.AbilityData data = abilityList[i].autoSkillData;
+			bool attribute = data.Attribute == 0 || data.Attribute == _monsterAttribute || data.Attribute == _killerAttribute;
+			bool tribe = data.Tribe == 0 || data.Tribe == _monsterTribe || data.Tribe == _killerTribe;
+			if(attribute && tribe){
+				value += getAbilityEffectValue(i);
+			}
+		}
+		return value;
+	}
+
+	// 全体ステータスアップの対象か
+	public bool checkAbilityStatusUpAll(int _index, int _type, monsterMasterData.MONSTER_ATTRIBUTE _attribute, monsterMasterData.MONSTER_TRIBE _tribe)
+	{
+		if(!checkAbilitySingle(_index, (masterDataManager.AUTO_SKILL_EFFECT)_type)){
+			return false;
+		}
+		AbilityTable.AbilityData data = abilityList[_index].autoSkillData;
+		if(data.Attribute != 0 && data.Attribute != (int)_attribute){
+			return false;
+		}
+		if(data.Tribe != 0 && data.Tribe != (int)_tribe){
+			return false;
+		}
+		return true;
+	}
+
+	// 全体ステータスアップを登録する(同じアビリティは1つだけ)
+	public void setAbilityStatusUpAllList(int _abilityId, int _conditionType, int _attribute, int _secondAttribute, int _tribe, int _gender, int _point)
+	{
+		for(int i=0; i<abilityStatusUpAllList.Count; i++){
+			if(abilityStatusUpAllList[i].abilityId == _abilityId){
+				return;
+			}
+		}
+		ABILITY_STATUS_UP_ALL data = new ABILITY_STATUS_UP_ALL();
+		data.abilityId = _abilityId;
+		data.conditionType = _conditionType;
+		data.attribute = _attribute;
+		data.secondAttribute = _secondAttribute;
+		data.tribe = _tribe;
+		data.gender = _gender;
+		data.point = _point;
+		abilityStatusUpAllList.Add(data);
+	}
+
+	// 全体ステータスアップを重ねて登録する
+	public void setAbilityStatusUpAllListOverLap(int _conditionType, int _attribute, int _secondAttribute, int _tribe, int _gender, int _point)
+	{
+		ABILITY_STATUS_UP_ALL data = new ABILITY_STATUS_UP_ALL();
+		data.abilityId = 0;
+		data.conditionType = _conditionType;
+		data.attribute = _attribute;
+		data.secondAttribute = _secondAttribute;
+		data.tribe = _tribe;
+		data.gender = _gender;
+		data.point = _point;
+		abilityStatusUpAllList.Add(data);
+	}
+
+	// アクションスキルの効果量アップ(全スキル)
+	public void setAbilitySkillEffectValueUpAll(int _point)
+	{
+		for(int i=0; i<actionSkillList.Count; i++){
+			ACTIONSKILL_DATA par = actionSkillList[i];
+			par.actionSkillEffectValueUp += _point;
+			actionSkillList[i] = par;
+		}
+	}
+
+	// アクションスキルの効果量アップ(スキルグループ)
+	public void setAbilitySkillEffectValueUpGroup(int _group, int _point)
+	{
+		for(int i=0; i<actionSkillList.Count; i++){
+			if(actionSkillList[i].actionSkillData == null || actionSkillList[i].actionSkillData.SkillGroupID != _group){
+				continue;
+			}
+			ACTIONSKILL_DATA par = actionSkillList[i];
+			par.actionSkillEffectValueUp += _point;
+			actionSkillList[i] = par;
+		}
+	}
+
+	//================================================================================
+	// アクションスキル効果
+	//================================================================================
+	public void setActionSkillAttackUp(int _point, bool _icon = true)
+	{
+		if(actionParamUpAtk < _point){
+			actionParamUpAtk = _point;
+		}
+		if(_icon){
+			updateActionSKillParamUpIcon();
+			updateActiveParamUpEffect(true);
+		}
+	}
+
+	public void clearActionSkillAttackUp()
+	{
+		actionParamUpAtk = 0;
+		updateActionSKillParamUpIcon();
+		updateActiveParamUpEffect(false);
+	}
+
+	public void setActionSkillAttackUpSkillSealed(int _point)
+	{
+		if(actionParamUpAtkSkillSealed < _point){
+			actionParamUpAtkSkillSealed = _point;
+		}
+		updateActionSKillParamUpIcon();
+		updateActiveParamUpEffect(true);
+	}
+
+	public void setActionSkillAttackDown(int _point)
+	{
+		if(actionParamDownAtk < _point){
+			actionParamDownAtk = _point;
+		}
+		updateActionSKillParamUpIcon();
+	}
+
+	public void setActionSkillAttackWeakening(int _point)
+	{
+		if(actionParamAtkWeakening < _point){
+			actionParamAtkWeakening = _point;
+		}
+		updateActionSKillParamUpIcon();
+	}
+
+	public void setActionSkillDamageReverseBarrier(int _point)
+	{
+		if(actionParamUpDamageReverse < _point){
+			actionParamUpDamageReverse = _point;
+		}
+		updateActionSKillParamUpIcon();
+		updateActiveParamUpEffect(true);
+	}
+
+	public void clearActionSkillChangeMonster()
+	{
+		actionParamUpChangeMonster = 0;
+		updateActionSKillParamUpIcon();
+		updateActiveParamUpEffect(false);
+	}
+
+	// 1回分の防御アップ(全体攻撃用を含むか)
+	public int getActionSkillDefenseUp(bool _attackAll)
+	{
+		int point = actionParamUpDef + actionParamUpBaseDef;
+		if(_attackAll){
+			point += actionParamUpDefAttackAll;
+		}
+		return point;
+	}
+
+	public void clearActionSkillDefenseUp(bool _attackAll)
+	{
+		actionParamUpDef = 0;
+		if(_attackAll){
+			actionParamUpDefAttackAll = 0;
+		}
+		updateActionSKillParamUpIcon();
+		updateActiveParamUpEffect(false);
+	}
+
+	// ターン中の防御アップ
+	public int getActionSkillTurnDefenseUp()
+	{
+		int point = getActionSkillDefenseUpNumPoint() + getActionSkillDefenseUpAttackAllTurnPoint();
+		if(actionSkillParamDefUpTurn.turn > 0){
+			point += actionSkillParamDefUpTurn.point;
+		}
+		return point;
+	}
+
+	public int getActionSkillFixedDefenseUp()
+	{
+		return actionParamUpFixedDef;
+	}
+
+	public void clearActionSkillFixedDefenseUp()
+	{
+		actionParamUpFixedDef = 0;
+		updateActionSKillParamUpIcon();
+		updateActiveParamUpEffect(false);
+	}
+
+	// 固定ダメージ軽減(武器とバリア)
+	public int getActionSkillFixingGuard()
+	{
+		int point = getWeaponSkillFixingGuard();
+		if(actionSKillFixingBarrier.fixingPoint > 0){
+			point += actionSKillFixingBarrier.defPoint;
+		}
+		return point;
+	}
+
+	// バリアの耐久をダメージ分減らす
+	public void subTractionActionSkillFixingBarrier(int _damage)
+	{
+		if(actionSKillFixingBarrier.fixingPoint <= 0){
+			return;
+		}
+		actionSKillFixingBarrier.fixingPoint -= _damage;
+		if(actionSKillFixingBarrier.fixingPoint <= 0){
+			actionSKillFixingBarrier.fixingPoint = 0;
+			actionSKillFixingBarrier.defPoint = 0;
+			updateActionSKillParamUpIcon();
+			updateActiveParamUpEffect(false);
+		}
+	}
+
+	// 被ダメージ上昇(属性・ターン数・倍率%)
+	public void setDamageUp(int _attribute, int _num, int _point)
+	{
+		damageUp.Clear();
+		UNIT_TURN_PARAMUP item = default(UNIT_TURN_PARAMUP);
+		item.point = _point;
+		item.turn = _num;
+		item.attribute = _attribute;
+		damageUp.Add(item);
+		updateActionSKillParamUpIcon();
+	}
+
+	public float getDamageUp(bool _damageUpUse)
+	{
+		float num = 1f;
+		int num2 = 0;
+		for(int i=0; i<damageUp.Count; i++){
+			if(damageUp[i].turn > 0){
+				num2 += damageUp[i].point - 100;
+			}
+		}
+		num += (float)num2 / 100f;
+		if(num < 1f){
+			num = 1f;
+		}
+		if(_damageUpUse){
+			for(int i=damageUp.Count-1; i>=0; i--){
+				UNIT_TURN_PARAMUP value = damageUp[i];
+				value.turn--;
+				damageUp[i] = value;
+				if(damageUp[i].turn <= 0){
+					damageUp.RemoveAt(i);
+				}
+			}
+			updateActionSKillParamUpIcon();
+		}
+		return num;
+	}
+
+	// 属性エンチャント
+	public void setAttributeEnchant(int _attribute, int _turn)
+	{
+		for(int i=0; i<attributeEnchant.Count; i++){
+			if(attributeEnchant[i].attribute == _attribute){
+				UNIT_TURN_PARAMUP item = attributeEnchant[i];
+				if(item.turn < _turn){
+					item.turn = _turn;
+				}
+				attributeEnchant[i] = item;
+				return;
+			}
+		}
+		UNIT_TURN_PARAMUP add = default(UNIT_TURN_PARAMUP);
+		add.attribute = _attribute;
+		add.turn = _turn;
+		attributeEnchant.Add(add);
+		updateActionSKillParamUpIcon();
+	}
+
+	// 色変えスキルか(コマの色を変えるアクションスキル)
+	public bool checkSkillTypeChangeColor(int _skillIndex, bool _onlyChangeColor)
+	{
+		if(_skillIndex < 0 || _skillIndex >= actionSkillList.Count || actionSkillList[_skillIndex].actionSkillData == null){
+			return false;
+		}
+		// 色変えスキルはコマを変える先の属性を持つ。色変えだけのものは攻撃しない
+		actionSkillMasterData data = actionSkillList[_skillIndex].actionSkillData;
+		bool change = data.Result_attribute > 0;
+		if(_onlyChangeColor){
+			return change && data.Point <= 0;
+		}
+		return change;
+	}
+
+	//================================================================================
+	// 表示
+	//================================================================================
+	// 攻撃力アップを表示するか(スキル攻撃アップを含むか)
+	public bool checkDispActionSkillAttackUp(bool _skillAttack)
+	{
+		if (0 < actionParamUpAtk ||
+			0 < actionParamUpBaseAtk ||
+			0 < actionParamUpAtkSkillSealed ||
+			0 < actionParamStatusUpAtkSkillSealed ||
+			0 < actionParamUpChangeMonster ||
+			0 < getDestructPowerUpAtk() ||
+			0 < getActionSkillNormalAttackUp() ||
+			0 < floorBoardGimmickParamUpAtk ||
+			0 < getActionSkillWeaponAttackUpTurnPoint() ||
+			0 < getActionSkillAttackUpTurnPoint() ||
+			0 < getActionSkillAttackUpNumPoint() ||
+			0 < getWeaponSkillAttackDamageUp()) {
+			return true;
+		}
+		return _skillAttack && checkActionSkillSkillAttackUp();
+	}
+
+	// 防御アップを表示するか
+	private bool checkDispActionSkillDefenseUp()
+	{
+		return 0 < getActionSkillDefenseUp(true) ||
+			0 < actionParamUpFixedDef ||
+			0 < actionParamUpDamageReverse ||
+			0 < getActionSkillTurnDefenseUp() ||
+			0 < getActionSkillFixingGuard();
+	}
+
+	// 状態アイコンを更新する
+	public void updateActionSKillParamUpIcon()
+	{
+		setTribeProtectionFlag();
+		updateTribeProtectionIconSprite();
+		setAttributeProtectionFlag();
+		updateAttributeProtectionIconSprite();
+	}
+
+	// 攻撃・防御アップのエフェクトを状態に合わせる(_playなら再生し直す)
+	public void updateActiveParamUpEffect(bool _play)
+	{
+		bool atk = checkDispActionSkillAttackUp(true);
+		bool def = checkDispActionSkillDefenseUp();
+		atkUpEffectFlag = atk && !def;
+		defUpEffectFlag = def && !atk;
+		atkDefUpEffectFlag = atk && def;
+		setParamUpEffectActive(atkUpEffectObject, atkUpEffectFlag, _play);
+		setParamUpEffectActive(defUpEffectObject, defUpEffectFlag, _play);
+		setParamUpEffectActive(atkDefUpEffectObject, atkDefUpEffectFlag, _play);
+	}
+
+	private void setParamUpEffectActive(GameObject _obj, bool _active, bool _play)
+	{
+		if(_obj == null){
+			return;
+		}
+		if(!_active){
+			if(_obj.activeSelf){
+				changeRenderEnable(_obj, false);
+			}
+			return;
+		}
+		changeRenderEnable(_obj, true);
+		_obj.SetActive(true);
+		if(_play && _obj.particleSystem != null){
+			_obj.particleSystem.Stop();
+			_obj.particleSystem.Clear();
+			_obj.particleSystem.Play();
 		}
 	}
 }
