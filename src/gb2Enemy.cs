@@ -1231,4 +1231,158 @@ public partial class gb2Enemy
         }
         return false;
 	}
+	/// <summary>
+	/// 状態アイコンを今の状態に合わせる
+	/// </summary>
+	public void paramUpIconUpdate()
+	{
+		setIconActive(atkUpIconObject, checkParamTurn(attackUp) || attackUpNum.turn > 0);
+		setIconActive(defUpIconObject, checkParamTurn(defenseUp) || checkParamTurn(defenseFixingUp));
+		setIconActive(atkDownIconObject, checkParamTurn(attackDown) || attackDownNum.turn > 0 || attackDownTurn.turn > 0 || attackWeakeningTurn > 0);
+		setIconActive(defDownIconObject, checkParamTurn(defenseDown));
+		setIconActive(damageIconObject, checkParamTurn(damageUp));
+		setIconActive(countDefUpIconObject, checkParamTurn(countDefenseUp));
+		setIconActive(countAttributeDefUpIconObject, checkParamTurn(countAttributeDefenseUp));
+		setIconActive(countTribeDefUpIconObject, checkParamTurn(countTribeDefenseUp));
+		setIconActive(comboGuardIconObject, checkParamTurn(guardCombo));
+		setIconActive(comboBarrierIconObject, checkParamTurn(comboBarrier));
+		setIconActive(poisonDamageIconObject, poisonState.Count > 0 || poisonPermanentState > 0);
+		setIconActive(trapDamageIconObject, trapState.Count > 0);
+		setIconActive(healProtectIconObject, healProtectStateTurn > 0);
+		setIconActive(burnDamageIconObject, burnDamageStateTurn > 0);
+		setIconActive(delayGuardIconObject, delayGuardTurn > 0);
+		setIconActive(attackGuardIconObject, attackGuardTurn > 0);
+		setIconActive(counterAttackIconObject, m_counterAttackTurn > 0);
+		setIconActive(resistDeathIconObject, m_resistDeath);
+		setIconActive(resistRatioDamageIconObject, m_resistRatioDamage);
+		setIconActive(actionSkillSinMarkIconObject, actionSKillSinEngraved);
+		setIconActive(actionSkillAndyMarkIconObject, actionSKillAndySinEngraved);
+		setIconActive(m_extraDebuffIconObject, m_extraDebuffFlag);
+		setIconActive(angerIconObject, aiDangerMode);
+	}
+
+	private static bool checkParamTurn(List<ENEMY_PARAMUP> _list)
+	{
+		for (int i = 0; i < _list.Count; i++)
+		{
+			if (_list[i].turn > 0)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	private static void setIconActive(GameObject _obj, bool _active)
+	{
+		if (_obj != null && _obj.activeSelf != _active)
+		{
+			_obj.SetActive(_active);
+		}
+	}
+
+	/// <summary>
+	/// 盤面にある指定種類のコマの数(AI判定用)
+	/// </summary>
+	public int getAiPatternPieceTypeNum(int _type)
+	{
+		return getAiPatternNum(aiPatternInfo.pieceTypeNum, _type);
+	}
+
+	/// <summary>
+	/// 対象のワールド内モンスターが出ているか
+	/// </summary>
+	public bool checkAiPatternWorldEnemyId(int _id)
+	{
+		return getAiPatternNum(aiPatternInfo.worldEnemyIdNum, _id) > 0;
+	}
+
+	/// <summary>
+	/// 相手パーティに指定のモンスターがいるか
+	/// </summary>
+	public bool checkAiPatternUnitMonsterId(int _id)
+	{
+		return getAiPatternNum(aiPatternInfo.enemyMonsterIdNum, _id) > 0;
+	}
+
+	/// <summary>
+	/// 相手パーティに指定のカテゴリのモンスターがいるか
+	/// </summary>
+	public bool checkAiPatternUnitMonsterCategoryId(int _id)
+	{
+		return getAiPatternNum(aiPatternInfo.enemyMonsterCategoryIdNum, _id) > 0;
+	}
+
+	/// <summary>
+	/// 指定モンスターのワールドイベントが起きているか
+	/// </summary>
+	public bool checkAiPatternUnitMonsterEventArousal(int _id)
+	{
+		return getAiPatternNum(aiPatternInfo.enemyMonsterEventArousalNum, _id) > 0;
+	}
+
+	private static int getAiPatternNum(Dictionary<int, int> _dic, int _key)
+	{
+		if (_dic == null || !_dic.ContainsKey(_key))
+		{
+			return 0;
+		}
+		return _dic[_key];
+	}
+
+	/// <summary>
+	/// 連続行動中なら、続きの行動を持つパターンだけを候補にする
+	/// </summary>
+	private bool setContinueAiPatternLotList()
+	{
+		if (!this.aiContinue)
+		{
+			return false;
+		}
+		this.aiContinue = false;
+		for (int index = 0; index < this.aiData.Patterns.Length; index++)
+		{
+			DungeonFloorMonsterAIPattern pattern = this.aiData.Patterns[index];
+			if (pattern.ActionUsed == 1)
+			{
+				continue;
+			}
+			if (pattern.ContinueActAiSkillId1 != 0 || pattern.ContinueActAiSkillId2 != 0)
+			{
+				this.lotAiDataList.Add(pattern);
+			}
+		}
+		return this.lotAiDataList.Count > 0;
+	}
+
+	/// <summary>
+	/// 被ダメージへの反撃(カウンター優先順位)のパターンがあればそれだけを候補にする
+	/// </summary>
+	private bool setPriorityAiPatternLotList()
+	{
+		if (this.aiBeforeTurnDamage <= 0 || this.aiCounterPriority <= 0)
+		{
+			return false;
+		}
+		for (int index = 0; index < this.aiData.Patterns.Length; index++)
+		{
+			DungeonFloorMonsterAIPattern pattern = this.aiData.Patterns[index];
+			if (pattern.ActionUsed == 1 || pattern.Priority != this.aiCounterPriority)
+			{
+				continue;
+			}
+			this.lotAiDataList.Add(pattern);
+			// 次のカウンターは次の順位から、最後まで行けば最初の順位に戻る
+			if (this.aiPriorityEndIndexDic.ContainsKey(index) && index == this.aiPriorityEndIndexDic[index])
+			{
+				this.aiCounterPriority = this.aiFirstCounterPriority;
+			}
+			else
+			{
+				this.aiCounterPriority = pattern.Priority + 1;
+			}
+			return true;
+		}
+		return false;
+	}
 }
