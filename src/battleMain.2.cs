@@ -378,7 +378,7 @@ public partial class battleMain : MonoBehaviour
         {
             if (i != _enemy)
             {
-                if (enemyList[i].enemyId == enemyList[_enemy].enemyId)
+                if (enemyList[i].id == enemyList[_enemy].id)
                 {
                     deleteMaterialFlag = false;
                 }

@@ -20,6 +20,9 @@ public partial class gb2Enemy
 	public _ENEMY_STATE state;				//	状態
 	public monsterMasterData.MONSTER_ATTRIBUTE attribute;		//	属性
 	public monsterMasterData.MONSTER_ATTRIBUTE subAttribute;	//	副属性
+	public monsterMasterData.MONSTER_TRIBE tribe;				//	部族
+	public bool bossFlag;					//	ボス
+	public Vector3 basePosition;			//	配置座標
 	public BattleEnemyList battleEnemyList;	//	敵情報
 	public int hp;							//	HP
 	public int maxHp;						//	最大HP
@@ -61,6 +64,8 @@ public partial class gb2Enemy
 	public int coreAttackNum;				//	攻撃コア数
 	public int coreBarrierNum;				//	バリアコア数
 	public int coreHealNum;					//	回復コア数
+	public int coreBarrierPoint;			//	バリアコアのダメージ軽減率
+	public int abilityBattleStartDamagePercent;	//	バトル開始時ダメージ(%)
 	public int pieceBrainwashingNum;		//	洗脳コマ数
 
 	// AI
@@ -77,6 +82,7 @@ public partial class gb2Enemy
 	public bool aiContinue;					//	連続行動
 	public bool aiFinalAction;				//	最終行動
 	public int aiBeforeTurnDamage;			//	前のターンのダメージ
+	public DungeonFloorMonsterAIPattern attackLotAiData;	//	今回の行動
 	public int oldMaxRange;					//	前回の判定情報
 	public int oldMinRange;
 	public int oldOptionType;
@@ -1384,5 +1390,125 @@ public partial class gb2Enemy
 			return true;
 		}
 		return false;
+	}
+	/// <summary>
+	/// 部族(ターン中の部族変化を含む)
+	/// </summary>
+	public monsterMasterData.MONSTER_TRIBE getMonsterTribe()
+	{
+		monsterMasterData.MONSTER_TRIBE change = getChangeTribeTurn();
+		if (change != monsterMasterData.MONSTER_TRIBE.TRIBE_NONE)
+		{
+			return change;
+		}
+		return tribe;
+	}
+
+	/// <summary>
+	/// 行動の抽選範囲(候補の確率の合計)
+	/// </summary>
+	public int getAttackLotRange()
+	{
+		int range = 0;
+		for (int i = 0; i < lotAiDataList.Count; i++)
+		{
+			range += lotAiDataList[i].Rate;
+		}
+		return range;
+	}
+
+	/// <summary>
+	/// 抽選値から今回の行動を決める
+	/// </summary>
+	public void getAttackLot(int _lot)
+	{
+		attackLotAiData = null;
+		int total = 0;
+		for (int i = 0; i < lotAiDataList.Count; i++)
+		{
+			total += lotAiDataList[i].Rate;
+			if (_lot < total)
+			{
+				attackLotAiData = lotAiDataList[i];
+				return;
+			}
+		}
+		if (lotAiDataList.Count > 0)
+		{
+			attackLotAiData = lotAiDataList[lotAiDataList.Count - 1];
+		}
+	}
+
+	/// <summary>
+	/// 中断データから使用済みのAIを戻す
+	/// </summary>
+	public void loadActionUsedData(int _index)
+	{
+		if (aiData == null || _index < 0 || _index >= aiData.Patterns.Length)
+		{
+			return;
+		}
+		aiData.Patterns[_index].ActionUsed = 1;
+		if (!aiActionUsedList.Contains(_index))
+		{
+			aiActionUsedList.Add(_index);
+		}
+	}
+
+	/// <summary>
+	/// ターン中の固定防御(ダメージから引く値)
+	/// </summary>
+	public int getTurnDefense()
+	{
+		int point = 0;
+		for (int i = 0; i < defenseFixingUp.Count; i++)
+		{
+			if (defenseFixingUp[i].turn > 0)
+			{
+				point += defenseFixingUp[i].point;
+			}
+		}
+		return point;
+	}
+
+	/// <summary>
+	/// スキルを受けた回数で減る防御アップを1回分減らす
+	/// </summary>
+	public void skillNumSubstraction()
+	{
+		subtractionCount(countDefenseUp, countDefUpIconLabel);
+		subtractionCount(countAttributeDefenseUp, countAttributeDefUpIconLabel);
+		subtractionCount(countTribeDefenseUp, countTribeDefUpIconLabel);
+		paramUpIconUpdate();
+	}
+
+	private static void subtractionCount(List<ENEMY_PARAMUP> _list, UILabel _label)
+	{
+		for (int i = _list.Count - 1; i >= 0; i--)
+		{
+			ENEMY_PARAMUP item = _list[i];
+			item.turn--;
+			_list[i] = item;
+			if (_label != null)
+			{
+				_label.text = item.turn.ToString();
+			}
+			if (item.turn <= 0)
+			{
+				_list.RemoveAt(i);
+			}
+		}
+	}
+
+	/// <summary>
+	/// エクストラデバフ(攻撃・防御ダウン)の表示を状態に合わせる
+	/// </summary>
+	public void updateExtraDebuff()
+	{
+		if (m_extraDebuffAtkDownValue <= 0 && m_extraDebuffDefDownValue <= 0)
+		{
+			m_extraDebuffFlag = false;
+		}
+		paramUpIconUpdate();
 	}
 }

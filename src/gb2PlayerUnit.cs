@@ -33,6 +33,25 @@ public class gb2PlayerUnit
 	public class UNIT_ATTACK_LABEL
 	{
 		public GameObject UnitAttackLabel;
+
+		/// <summary>
+		/// ダメージ量を表示する
+		/// </summary>
+		public void setDamageLabel(int _damage, float _x, float _y)
+		{
+			if (UnitAttackLabel == null) {
+				return;
+			}
+			UILabel label = UnitAttackLabel.GetComponent<UILabel>();
+			if (label != null) {
+				label.text = string.Format("{0:n0}", _damage);
+			}
+			Vector3 pos = UnitAttackLabel.transform.position;
+			pos.x = _x;
+			pos.y = _y;
+			UnitAttackLabel.transform.position = pos;
+			UnitAttackLabel.SetActive(true);
+		}
 	}
 
 	// モンスター情報
@@ -117,6 +136,8 @@ public class gb2PlayerUnit
 	public GameObject skillIconBgObj;		//	スキルアイコン背景
 	public GameObject unitTouchObject;		//	タッチ判定
 	public GameObject deadObj;				//	死亡表示
+	public int baseDepth;					//	表示順の基準
+	public bool weaponStartAnimation;		//	開始時の武器演出中
 
 	/// <summary>
 	/// 毎フレームの更新
@@ -495,6 +516,7 @@ public class gb2PlayerUnit
 		if (equipWeaponData == null) {
 			equipWeaponData = new battlePlayerUnitWeaponData();
 		}
+		weaponStartAnimation = equipWeaponData.checkEquip();
 	}
 
 	/// <summary>
@@ -542,5 +564,34 @@ public class gb2PlayerUnit
 			return getWorldPos();
 		}
 		return thumTex.transform.position;
+	}
+	/// <summary>
+	/// 表示順をずらす(スキル演出中に後ろに下げる)
+	/// </summary>
+	public void addDepth(int _depth)
+	{
+		if (thumTex == null) {
+			return;
+		}
+		UITexture tex = thumTex.GetComponent<UITexture>();
+		if (tex != null) {
+			tex.depth = baseDepth + _depth;
+		}
+	}
+
+	/// <summary>
+	/// 開始時の武器演出が終わったか
+	/// </summary>
+	public bool checkWeaponStartAnimationEnd()
+	{
+		return !weaponStartAnimation;
+	}
+
+	/// <summary>
+	/// 開始時の武器演出を終える
+	/// </summary>
+	public void setStartWeaponEnd()
+	{
+		weaponStartAnimation = false;
 	}
 }

@@ -1790,7 +1790,7 @@ public partial class gb2PlayerUnitSkillData
 	}
 
 	// キラー(属性・部族が合う相手への攻撃力上昇)
-	public int getAbilityKillerUpValue(int _monsterAttribute, int _monsterTribe, int _killerAttribute, int _killerTribe)
+	public int getAbilityKillerUpValue(monsterMasterData.MONSTER_ATTRIBUTE _monsterAttribute, monsterMasterData.MONSTER_TRIBE _monsterTribe, monsterMasterData.MONSTER_ATTRIBUTE _killerAttribute, monsterMasterData.MONSTER_TRIBE _killerTribe)
 	{
 		int value = 0;
 		for(int i=0; i<abilityList.Count; i++){
@@ -1798,8 +1798,8 @@ public partial class gb2PlayerUnitSkillData
 				continue;
 			}
 			AbilityTable.AbilityData data = abilityList[i].autoSkillData;
-			bool attribute = data.Attribute == 0 || data.Attribute == _monsterAttribute || data.Attribute == _killerAttribute;
-			bool tribe = data.Tribe == 0 || data.Tribe == _monsterTribe || data.Tribe == _killerTribe;
+			bool attribute = data.Attribute == 0 || data.Attribute == (int)_monsterAttribute || data.Attribute == (int)_killerAttribute;
+			bool tribe = data.Tribe == 0 || data.Tribe == (int)_monsterTribe || data.Tribe == (int)_killerTribe;
 			if(attribute && tribe){
 				value += getAbilityEffectValue(i);
 			}
@@ -1808,9 +1808,9 @@ public partial class gb2PlayerUnitSkillData
 	}
 
 	// 全体ステータスアップの対象か
-	public bool checkAbilityStatusUpAll(int _index, int _type, monsterMasterData.MONSTER_ATTRIBUTE _attribute, monsterMasterData.MONSTER_TRIBE _tribe)
+	public bool checkAbilityStatusUpAll(int _index, masterDataManager.AUTO_SKILL_EFFECT _type, monsterMasterData.MONSTER_ATTRIBUTE _attribute, monsterMasterData.MONSTER_TRIBE _tribe)
 	{
-		if(!checkAbilitySingle(_index, (masterDataManager.AUTO_SKILL_EFFECT)_type)){
+		if(!checkAbilitySingle(_index, _type)){
 			return false;
 		}
 		AbilityTable.AbilityData data = abilityList[_index].autoSkillData;
@@ -2155,5 +2155,23 @@ public partial class gb2PlayerUnitSkillData
 			_obj.particleSystem.Clear();
 			_obj.particleSystem.Play();
 		}
+	}
+	// アクションスキルの効果量アップ(指定スキル)
+	public void setAbilitySkillEffectValueUp(int _skillId, int _point)
+	{
+		for(int i=0; i<actionSkillList.Count; i++){
+			if(actionSkillList[i].actionSkillId != _skillId){
+				continue;
+			}
+			ACTIONSKILL_DATA par = actionSkillList[i];
+			par.actionSkillEffectValueUp += _point;
+			actionSkillList[i] = par;
+		}
+	}
+
+	// 攻撃力アップ状態か
+	public bool checkActionSkillAttackUp()
+	{
+		return checkDispActionSkillAttackUp(false);
 	}
 }
