@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -880,5 +881,280 @@ public partial class battleMain : MonoBehaviour
         // This frees assets left from the previous scene. The unload runs asynchronously and is
         // not awaited here.
         Resources.UnloadUnusedAssets();
+    }
+    /**************************************************************
+	 * 共通
+	 **************************************************************/
+
+    // 演出用の乱数(シード値の流れを変えない)
+    private System.Random notSeedRandomGenerator = new System.Random();
+
+    // 乱数(シード値で再現される。中断からの再開でも同じ結果になる)
+    public int random(int _min, int _max)
+    {
+        return Random.Range(_min, _max);
+    }
+
+    // 演出用の乱数
+    public float notSeedRandom(float _min, float _max)
+    {
+        return _min + (float)notSeedRandomGenerator.NextDouble() * (_max - _min);
+    }
+
+    // 相手がプレイヤーのパーティか(対人戦・ギルド戦)
+    public bool checkEnemyPlayerBattle()
+    {
+        return GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_PVP ||
+               GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_GUILD_WAR;
+    }
+
+    // 割合(%)で値を求める
+    public int getSkillParam(int _base, int _percent)
+    {
+        return (int)((long)_base * _percent / 100);
+    }
+
+    // モンスター属性に対応するコマの種類
+    public gb2Puzzle._PZL_TYPE getMonsterAttributeEggType(monsterMasterData.MONSTER_ATTRIBUTE _attribute)
+    {
+        switch (_attribute)
+        {
+            case monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_RED: return gb2Puzzle._PZL_TYPE._PZL_TYPE_RED;
+            case monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_BLUE: return gb2Puzzle._PZL_TYPE._PZL_TYPE_BLUE;
+            case monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_GREEN: return gb2Puzzle._PZL_TYPE._PZL_TYPE_GREEN;
+            case monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_YELLOW: return gb2Puzzle._PZL_TYPE._PZL_TYPE_YELLOW;
+            case monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_PURPLE: return gb2Puzzle._PZL_TYPE._PZL_TYPE_PURPLE;
+        }
+        return gb2Puzzle._PZL_TYPE._PZL_TYPE_NONE;
+    }
+
+    // コマの種類が属性と同じか
+    public bool equalAttribute(gb2Puzzle._PZL_TYPE _type, monsterMasterData.MONSTER_ATTRIBUTE _attribute)
+    {
+        return _type != gb2Puzzle._PZL_TYPE._PZL_TYPE_NONE && getMonsterAttributeEggType(_attribute) == _type;
+    }
+
+    // 盤面にある指定の種類のコマの数
+    public int getPieceTypeNum(gb2Puzzle._PZL_TYPE _type)
+    {
+        int num = 0;
+        for (int x = 0; x < pzlMas.Length; x++)
+        {
+            for (int y = 0; y < pzlMas[x].Length; y++)
+            {
+                int p = pzlMas[x][y].pzl;
+                if (p != -1 && pzl[p].type == _type)
+                {
+                    num++;
+                }
+            }
+        }
+        return num;
+    }
+
+    // コマの置かれたマスを探す(無ければ-1)
+    private SELECT_MAS_INDEX searchPuzzleMas(int _piece)
+    {
+        SELECT_MAS_INDEX index;
+        index.indexX = -1;
+        index.indexY = -1;
+        for (int x = 0; x < pzlMas.Length; x++)
+        {
+            for (int y = 0; y < pzlMas[x].Length; y++)
+            {
+                if (pzlMas[x][y].pzl == _piece)
+                {
+                    index.indexX = x;
+                    index.indexY = y;
+                    return index;
+                }
+            }
+        }
+        return index;
+    }
+
+    // 盤面のコマが全て指定の状態か
+    private bool allCheckPzlState(gb2Puzzle._PZL_STATE _state)
+    {
+        return allCheckPzlStateNum(_state) == countBoardPiece();
+    }
+
+    // 盤面のコマのうち指定の状態のものの数
+    private int allCheckPzlStateNum(gb2Puzzle._PZL_STATE _state)
+    {
+        int num = 0;
+        for (int x = 0; x < pzlMas.Length; x++)
+        {
+            for (int y = 0; y < pzlMas[x].Length; y++)
+            {
+                int p = pzlMas[x][y].pzl;
+                if (p != -1 && pzl[p].state == _state)
+                {
+                    num++;
+                }
+            }
+        }
+        return num;
+    }
+
+    private int countBoardPiece()
+    {
+        int num = 0;
+        for (int x = 0; x < pzlMas.Length; x++)
+        {
+            for (int y = 0; y < pzlMas[x].Length; y++)
+            {
+                if (pzlMas[x][y].pzl != -1)
+                {
+                    num++;
+                }
+            }
+        }
+        return num;
+    }
+
+    // 壊れたマス(穴)のコマか
+    public bool checkBrokenSpace(int _piece)
+    {
+        return pzl[_piece].type == gb2Puzzle._PZL_TYPE._PZL_TYPE_SP_BROKEN;
+    }
+
+    // ギミックのコマ(火山・キノコ・本)か
+    public bool checkGimmickPiece(int _piece)
+    {
+        gb2Puzzle._PZL_TYPE type = pzl[_piece].type;
+        return type == gb2Puzzle._PZL_TYPE._PZL_TYPE_VOLCANO ||
+               type == gb2Puzzle._PZL_TYPE._PZL_TYPE_MUSHROOM ||
+               type == gb2Puzzle._PZL_TYPE._PZL_TYPE_BOOK;
+    }
+
+    // 敵のコアか(_playerCoreならプレイヤーのコアも含む)
+    public bool checkEnemyCore(gb2Puzzle._PZL_TYPE _type, bool _playerCore = false)
+    {
+        if (_type >= gb2Puzzle._PZL_TYPE._PZL_TYPE_ENEMY_CORE_ATTACK && _type <= gb2Puzzle._PZL_TYPE._PZL_TYPE_ENEMY_CORE_ROCK)
+        {
+            return _type != gb2Puzzle._PZL_TYPE._PZL_TYPE_SP_BROKEN;
+        }
+        if (_playerCore && _type >= gb2Puzzle._PZL_TYPE._PZL_TYPE_PLAYER_CORE_ATTACK && _type <= gb2Puzzle._PZL_TYPE._PZL_TYPE_PLAYER_CORE_COLOR_SEALED)
+        {
+            return true;
+        }
+        return false;
+    }
+
+    // スキルの対象にできない状態のコマか(氷結・竜巻・呪縛)
+    private bool checkNotTargetPieceCondition(int _piece)
+    {
+        gb2Puzzle._PIECE_CONDITION condition = pzl[_piece].conditionType;
+        return condition == gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_FREEZE ||
+               condition == gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_WHIRLWIND ||
+               condition == gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_CURSE;
+    }
+
+    // 敵が生きているか
+    private bool checkEnemyLive(int _index)
+    {
+        if (checkEnemyPlayerBattle())
+        {
+            return _index >= 0 && _index < BattleEnemyPlayer.unitData.Length && !BattleEnemyPlayer.unitData[_index].checkDead();
+        }
+        return _index >= 0 && _index < enemyList.Count &&
+               enemyList[_index].state != gb2Enemy._ENEMY_STATE._ENEMY_STATE_DEAD &&
+               enemyList[_index].state != gb2Enemy._ENEMY_STATE._ENEMY_STATE_ESCAPE;
+    }
+
+    // エフェクトを出す(_time秒後に消す。_destroyでなければ隠すだけ)
+    public GameObject loadEffectDataParticle(GameObject _prefab, float _x, float _y, float _time, bool _destroy = true)
+    {
+        GameObject obj = createEffect(_prefab, _x, _y);
+        if (obj == null)
+        {
+            return null;
+        }
+        if (_destroy)
+        {
+            Destroy(obj, _time);
+        }
+        else
+        {
+            StartCoroutine(hideEffect(obj, _time, null));
+        }
+        return obj;
+    }
+
+    // エフェクトを出し、_time秒後に名前が_excludeにある子以外を隠す(_destroyなら消す)
+    private GameObject loadEffectDataParticleOffObject(GameObject _prefab, float _x, float _y, float _time, bool _destroy, List<string> _exclude)
+    {
+        GameObject obj = createEffect(_prefab, _x, _y);
+        if (obj == null)
+        {
+            return null;
+        }
+        if (_destroy)
+        {
+            Destroy(obj, _time);
+        }
+        else
+        {
+            StartCoroutine(hideEffect(obj, _time, _exclude));
+        }
+        return obj;
+    }
+
+    private GameObject createEffect(GameObject _prefab, float _x, float _y)
+    {
+        if (_prefab == null)
+        {
+            return null;
+        }
+        GameObject obj = (GameObject)Instantiate(_prefab);
+        if (puzzleDeleteEffectRoot != null)
+        {
+            obj.transform.parent = puzzleDeleteEffectRoot.transform;
+        }
+        obj.transform.position = new Vector3(_x, _y, obj.transform.position.z);
+        obj.SetActive(true);
+        return obj;
+    }
+
+    private IEnumerator hideEffect(GameObject _obj, float _time, List<string> _exclude)
+    {
+        yield return new WaitForSeconds(_time);
+        if (_obj == null)
+        {
+            yield break;
+        }
+        if (_exclude == null)
+        {
+            _obj.SetActive(false);
+            yield break;
+        }
+        for (int i = 0; i < _obj.transform.childCount; i++)
+        {
+            Transform child = _obj.transform.GetChild(i);
+            if (!_exclude.Contains(child.name))
+            {
+                child.gameObject.SetActive(false);
+            }
+        }
+    }
+
+    // 用意したエフェクトを出す
+    public void setEffectDataParticle(GameObject _effectData, float _x, float _y, float _time)
+    {
+        loadEffectDataParticle(_effectData, _x, _y, _time);
+    }
+
+    // パーティクルの放出を切り替える(子を含む)
+    private void changeEnableEmission(GameObject _obj, bool _enable)
+    {
+        if (_obj == null)
+        {
+            return;
+        }
+        foreach (ParticleSystem ps in _obj.GetComponentsInChildren<ParticleSystem>(true))
+        {
+            ps.enableEmission = _enable;
+        }
     }
 }
