@@ -175,7 +175,7 @@ public partial class battleMain : MonoBehaviour {
             if (p == -1) continue;
             // Only pieces that carry a condition are changed. A chosen piece without one is still
             // removed from the list and still counts as a hit for the sound.
-            if (pzl[p].conditionType != gb2Puzzle._PZL_CONDITION._PZL_CONDITION_NONE)
+            if (pzl[p].conditionType != gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_NORMAL)
             {
                 if (_stateRefresh)
                 {

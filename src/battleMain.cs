@@ -1157,4 +1157,401 @@ public partial class battleMain : MonoBehaviour
             ps.enableEmission = _enable;
         }
     }
+    /**************************************************************
+	 * ダメージ
+	 **************************************************************/
+
+    // 属性の相性(有利2倍、不利0.5倍)。火は水に、水は木に、木は火に弱く、光と闇は互いに弱い
+    private float getAttributeRate(monsterMasterData.MONSTER_ATTRIBUTE _attack, monsterMasterData.MONSTER_ATTRIBUTE _target)
+    {
+        if (getWeakAttribute(_target) == _attack)
+        {
+            return 2.0f;
+        }
+        if (getWeakAttribute(_attack) == _target &&
+            _attack != monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_YELLOW &&
+            _attack != monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_PURPLE)
+        {
+            return 0.5f;
+        }
+        return 1.0f;
+    }
+
+    private monsterMasterData.MONSTER_ATTRIBUTE getWeakAttribute(monsterMasterData.MONSTER_ATTRIBUTE _attribute)
+    {
+        switch (_attribute)
+        {
+            case monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_RED: return monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_BLUE;
+            case monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_BLUE: return monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_GREEN;
+            case monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_GREEN: return monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_RED;
+            case monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_YELLOW: return monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_PURPLE;
+            case monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_PURPLE: return monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_YELLOW;
+        }
+        return monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_NONE;
+    }
+
+    // スキルダメージ(属性の相性と上乗せ%を掛ける。_target 1 は味方への攻撃)
+    private int getUnitSkillDamage(int _unit, int _enemy, int _damage, int _addPercent = 0, int _target = 0)
+    {
+        monsterMasterData.MONSTER_ATTRIBUTE target;
+        if (_target == 1 || checkEnemyPlayerBattle())
+        {
+            target = BattleEnemyPlayer.unitData[_enemy].attribute;
+        }
+        else
+        {
+            target = enemyList[_enemy].attribute;
+        }
+        int damage = (int)(_damage * getAttributeRate(BattlePlayer.unitData[_unit].attribute, target));
+        if (_addPercent > 0)
+        {
+            damage += getSkillParam(damage, _addPercent);
+        }
+        return damage;
+    }
+
+    // ダメージを受けない相手か(部族無効アビリティ・死亡済み)
+    private bool checkDamageInvalid(int _unit, int _enemy, int _target = 0)
+    {
+        if (_target == 1 || checkEnemyPlayerBattle())
+        {
+            gb2PlayerUnit unit = BattleEnemyPlayer.unitData[_enemy];
+            if (unit.checkDead())
+            {
+                return true;
+            }
+            for (int i = 0; i < unit.skillData.abilityList.Count; i++)
+            {
+                if (unit.skillData.checkAbilitySingle(i, masterDataManager.AUTO_SKILL_EFFECT.AUTO_SKILL_EFFECT_TARGET_TRIBE_NO_DAMAGE) &&
+                    unit.skillData.abilityList[i].autoSkillData.Tribe == (int)BattlePlayer.unitData[_unit].getMonsterTribe())
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+        return !checkEnemyLive(_enemy);
+    }
+
+    // 敵(または味方)にダメージを与え、与えたダメージを返す
+    private int setEnemyDamage(int _unit, int _enemy, int _damage, int _powerUp, bool _normalAttack = true, int _target = 0)
+    {
+        int damage = _damage * _powerUp;
+        GameBattle2Constant._ATK_EVALUATION evaluation = _normalAttack ? GameBattle2Constant._ATK_EVALUATION._ATK_EVALUATION_NORMAL : GameBattle2Constant._ATK_EVALUATION._ATK_EVALUATION_NONE;
+        if (_target == 1 || checkEnemyPlayerBattle())
+        {
+            gb2PlayerUnit unit = BattleEnemyPlayer.unitData[_enemy];
+            if (unit.checkDead())
+            {
+                return 0;
+            }
+            damage = (int)(damage * unit.skillData.getDamageUp(true));
+            int defense = unit.skillData.getActionSkillTurnDefenseUp();
+            if (defense > 0)
+            {
+                damage -= getSkillParam(damage, defense);
+            }
+            damage -= unit.skillData.getActionSkillFixingGuard();
+            if (damage < 0)
+            {
+                damage = 0;
+            }
+            unit.skillData.subTractionActionSkillFixingBarrier(damage);
+            if (unit.hpDamage(damage, false) == gb2PlayerUnit._UNIT_DAMAGE_STATE._UNIT_DAMAGE_STATE_DEAD)
+            {
+                updateUnitDead();
+            }
+            setEffectDataParticle(damageEffectData, unit.getWorldPos().x + notSeedRandom(-0.075f, 0.075f), unit.getWorldPos().y + notSeedRandom(-0.075f, 0.075f), 1f);
+            setSingleDamageLabel(unit.getLocalPos().x, unit.getLocalPos().y - 110f, damage, evaluation, _DMG_VIEW_TYPE._NORMAL);
+        }
+        else
+        {
+            gb2Enemy enemy = enemyList[_enemy];
+            damage = (int)(damage * enemy.getDamageUp(true));
+            if (enemy.coreBarrierNum > 0)
+            {
+                damage -= getSkillParam(damage, enemy.coreBarrierPoint);
+            }
+            damage -= enemy.getTurnDefense();
+            if (damage <= 0)
+            {
+                damage = 1;
+            }
+            setDamageInfo(damage);
+            enemy.totalDamage += damage;
+            setEnemyCollaboScore(damage, enemy.getLocalPos().x, enemy.getLocalPos().y);
+            enemy.skillNumSubstraction();
+            setEffectDataParticle(damageEffectData, enemy.getWorldPos().x + notSeedRandom(-0.075f, 0.075f), enemy.getWorldPos().y + notSeedRandom(-0.075f, 0.075f), 1f);
+            enemy.setHpGaugeDamage(damage, false, false, 0);
+            changeBossLastBgm(_enemy);
+            setSingleDamageLabel(enemy.getLocalPos().x, enemy.getLocalPos().y - 110f, damage, evaluation, _DMG_VIEW_TYPE._NORMAL);
+        }
+        addScoreEnemyDamage(damage);
+        return damage;
+    }
+
+    // 攻撃が当たった音
+    private void setAttackHitSe(int _unit)
+    {
+        GameSoundManager.Instance.playSE(GameSoundManager._SOUND_SE._SOUND_SE_PUZZLE_ATTACK, false, false, 3);
+    }
+
+    // 吸収アビリティ(与えたダメージの割合を回復する)。回復したらtrue
+    private bool abilityAttackDrain(ref battlePlayerData _battlePlayer, int _unit, int _damage)
+    {
+        int percent = _battlePlayer.unitData[_unit].skillData.getWeaponSkillGrantHpDrainPoint();
+        if (percent <= 0 || _damage <= 0)
+        {
+            return false;
+        }
+        int recover = getSkillParam(_damage, percent);
+        bool recovered = false;
+        for (int i = 0; i < _battlePlayer.unitData.Length; i++)
+        {
+            gb2PlayerUnit unit = _battlePlayer.unitData[i];
+            if (unit.checkDead() || unit.checkHpMax())
+            {
+                continue;
+            }
+            unit.unitHp += recover;
+            if (unit.unitHp > unit.unitMaxHp)
+            {
+                unit.unitHp = unit.unitMaxHp;
+            }
+            unit.updateHpGaugeScale();
+            recovered = true;
+        }
+        return recovered;
+    }
+
+    // 死亡したユニットを数える
+    public void updateUnitDead()
+    {
+        for (int i = 0; i < BattlePlayer.unitData.Length; i++)
+        {
+            if (BattlePlayer.unitData[i].justDead)
+            {
+                deadCount++;
+            }
+        }
+    }
+
+    // 1つのダメージ表示
+    public void setSingleDamageLabel(float _x, float _y, int _damage, GameBattle2Constant._ATK_EVALUATION _evaluation, _DMG_VIEW_TYPE _viewType)
+    {
+        if (maxDamage < _damage)
+        {
+            maxDamage = _damage;
+        }
+        battleTotalDamage += _damage;
+    }
+
+    // スコアイベント: ダメージ
+    private void addScoreEventDataDamagePoint(int _damage)
+    {
+        if (scoreEventDataList.Count <= 0)
+        {
+            return;
+        }
+        scoreEventDataList[scoreEventDataList.Count - 1].damagePoint += _damage;
+    }
+
+    // スコアイベント: オーバーキル
+    private void setScoreEventDataOverKillPoint(int _overDamage, int _enemyHp)
+    {
+        if (scoreEventDataList.Count <= 0)
+        {
+            return;
+        }
+        SCORE_EVENT_DATA data = scoreEventDataList[scoreEventDataList.Count - 1];
+        data.overKillPoint += _overDamage;
+        data.overKillEnemyHp += _enemyHp;
+    }
+
+    // 固定ダメージ
+    private void setUnitFixedDamageUnit(ref battlePlayerData _battlePlayer, int _unit, int _damage)
+    {
+        gb2PlayerUnit unit = _battlePlayer.unitData[_unit];
+        if (unit.checkDead())
+        {
+            return;
+        }
+        addScoreUnitTotalDamage(_damage);
+        if (unit.hpDamage(_damage, false) == gb2PlayerUnit._UNIT_DAMAGE_STATE._UNIT_DAMAGE_STATE_DEAD)
+        {
+            updateUnitDead();
+        }
+        setSingleDamageLabel(unit.getLocalPos().x, unit.getLocalPos().y - 110f, _damage, GameBattle2Constant._ATK_EVALUATION._ATK_EVALUATION_NONE, _DMG_VIEW_TYPE._NORMAL);
+    }
+
+    // スキルの発動を取り消す(詠唱を止める)
+    private void unitSkillCancel(ref battlePlayerData _battlePlayer, int _unit)
+    {
+        _battlePlayer.unitData[_unit].skillData.clearSkillCharge();
+        _battlePlayer.unitData[_unit].actionSkillTriggeringPossible = false;
+        _battlePlayer.unitData[_unit].skillData.actionSkillSelect = -1;
+    }
+
+    // 属性・部族がスキルの対象か(0は全て)
+    private bool checkSkillTarget(int _attribute, int _tribe, int _targetAttribute, int _targetTribe)
+    {
+        if (_targetAttribute != 0 && _targetAttribute != _attribute)
+        {
+            return false;
+        }
+        if (_targetTribe != 0 && _targetTribe != _tribe)
+        {
+            return false;
+        }
+        return true;
+    }
+
+    // 味方ユニットがスキルの対象か
+    private bool checkSkillTargetUnit(int _unit, int _targetType, int _attribute, int _tribe)
+    {
+        gb2PlayerUnit unit = BattlePlayer.unitData[_unit];
+        return checkSkillTarget((int)unit.attribute, (int)unit.getMonsterTribe(), _attribute, _tribe);
+    }
+
+    // 指定属性のコマを消した数(パーティで一番多いもの)
+    private int getDeletePieceTargetAttributeNum(ref battlePlayerData _battlePlayer, int _attribute)
+    {
+        int num = 0;
+        for (int i = 0; i < _battlePlayer.unitData.Length; i++)
+        {
+            if ((int)_battlePlayer.unitData[i].attribute == _attribute && num < _battlePlayer.unitData[i].totalAttackPiece)
+            {
+                num = _battlePlayer.unitData[i].totalAttackPiece;
+            }
+        }
+        return num;
+    }
+
+    // 状態異常ガードの抽選(ガード効果の確率)
+    private bool lotAbilityStateGuard(ref battlePlayerData _battlePlayer, int _unit, ABILITY_STATE_GUARD _type)
+    {
+        int rate = _battlePlayer.unitData[_unit].skillData.getActionSkillTargetAttributeGuardTurn((int)_type);
+        return rate > 0 && random(0, 100) < rate;
+    }
+
+    // ワールドオブプロスペリティの効果量(残りターンがある間)
+    private int getSkillWorldOfProsperityTurn()
+    {
+        if (skillWorldOfProsperityTurn.num <= 0)
+        {
+            return 0;
+        }
+        return skillWorldOfProsperityTurn.point;
+    }
+
+    // ユニットのタッチ判定を切り替える
+    private void changeActiveUnitTouchObject(bool _active, bool _player, bool _enemy)
+    {
+        if (_player && BattlePlayer != null)
+        {
+            for (int i = 0; i < BattlePlayer.unitData.Length; i++)
+            {
+                UIUtil.SetActive(BattlePlayer.unitData[i].unitTouchObject, _active);
+            }
+        }
+        if (_enemy && BattleEnemyPlayer != null)
+        {
+            for (int i = 0; i < BattleEnemyPlayer.unitData.Length; i++)
+            {
+                UIUtil.SetActive(BattleEnemyPlayer.unitData[i].unitTouchObject, _active);
+            }
+        }
+    }
+
+    /**************************************************************
+	 * コマ変化
+	 **************************************************************/
+
+    // コマの種類ごとの盤面のコマ(色変えの対象)
+    private List<int>[] pieceAttributeList = new List<int>[(int)gb2Puzzle._PZL_TYPE._PZL_TYPE_DROP_MAX];
+
+    private void setPieceAttributeList()
+    {
+        for (int i = 0; i < pieceAttributeList.Length; i++)
+        {
+            pieceAttributeList[i] = new List<int>();
+        }
+        for (int x = 0; x < pzlMas.Length; x++)
+        {
+            for (int y = 0; y < pzlMas[x].Length; y++)
+            {
+                int p = pzlMas[x][y].pzl;
+                if (p == -1 || checkNotTargetPieceCondition(p))
+                {
+                    continue;
+                }
+                int type = (int)pzl[p].type;
+                if (type >= 0 && type < pieceAttributeList.Length)
+                {
+                    pieceAttributeList[type].Add(p);
+                }
+            }
+        }
+    }
+
+    // 指定属性のコマを1つ別の属性に変える。変えたらtrue
+    private bool replacePiece(int _attribute, int _resultAttribute)
+    {
+        int type = (int)getMonsterAttributeEggType((monsterMasterData.MONSTER_ATTRIBUTE)_attribute);
+        if (type < 0 || type >= pieceAttributeList.Length || pieceAttributeList[type] == null || pieceAttributeList[type].Count <= 0)
+        {
+            return false;
+        }
+        int index = random(0, pieceAttributeList[type].Count);
+        int p = pieceAttributeList[type][index];
+        pieceAttributeList[type].RemoveAt(index);
+        skillChangePuzzle(p, getMonsterAttributeEggType((monsterMasterData.MONSTER_ATTRIBUTE)_resultAttribute), true);
+        return true;
+    }
+
+    // スキルの対象になるコマ(_targetType 0は全て、それ以外はその属性)
+    private void setSkillPieceTargetList(int _targetType)
+    {
+        skillPieceTargetList.Clear();
+        gb2Puzzle._PZL_TYPE type = getMonsterAttributeEggType((monsterMasterData.MONSTER_ATTRIBUTE)_targetType);
+        for (int x = 0; x < pzlMas.Length; x++)
+        {
+            for (int y = 0; y < pzlMas[x].Length; y++)
+            {
+                int p = pzlMas[x][y].pzl;
+                if (p == -1 || checkBrokenSpace(p) || checkGimmickPiece(p) || checkEnemyCore(pzl[p].type, true))
+                {
+                    continue;
+                }
+                if (_targetType == 0 || pzl[p].type == type)
+                {
+                    skillPieceTargetList.Add(p);
+                }
+            }
+        }
+    }
+
+    // コマの種類を変える(_animeなら色変え演出)
+    private void skillChangePuzzle(int _piece, gb2Puzzle._PZL_TYPE _type, bool _anime)
+    {
+        if (_type == gb2Puzzle._PZL_TYPE._PZL_TYPE_NONE)
+        {
+            return;
+        }
+        if (_anime)
+        {
+            pzl[_piece].setColorChangeAnime(_type);
+        }
+        else
+        {
+            pzl[_piece].setColorChange(_type);
+        }
+    }
+
+    // コマに付いたエフェクトを消す
+    private void deletePieceObject(int _piece)
+    {
+        pzl[_piece].setCoreLevelIconClear();
+        pzl[_piece].refreshDarkness();
+    }
 }
