@@ -375,7 +375,7 @@ public partial class battleMain : MonoBehaviour
 
     // コラボイベント
     private int m_maxComboNum;
-    private int[] m_collaboScoreNum = new int[0];
+    private int[] m_collaboScoreNum = new int[1];      // [0]:敵に与えたダメージのスコア
 
     // イベントバトル
     public List<int> eventSkillPatternSkillIdList = new List<int>();
@@ -1494,8 +1494,8 @@ public partial class battleMain : MonoBehaviour
         }
     }
 
-    // 指定属性のコマを1つ別の属性に変える。変えたらtrue
-    private bool replacePiece(int _attribute, int _resultAttribute)
+    // 指定属性のコマを1つ別の属性に変える(_effectなら色変えエフェクトを出す)。変えたらtrue
+    private bool replacePiece(int _attribute, int _resultAttribute, bool _effect = false)
     {
         int type = (int)getMonsterAttributeEggType((monsterMasterData.MONSTER_ATTRIBUTE)_attribute);
         if (type < 0 || type >= pieceAttributeList.Length || pieceAttributeList[type] == null || pieceAttributeList[type].Count <= 0)
@@ -1506,6 +1506,10 @@ public partial class battleMain : MonoBehaviour
         int p = pieceAttributeList[type][index];
         pieceAttributeList[type].RemoveAt(index);
         skillChangePuzzle(p, getMonsterAttributeEggType((monsterMasterData.MONSTER_ATTRIBUTE)_resultAttribute), true);
+        if (_effect)
+        {
+            setEffectDataParticle(pieceChangeColorEffectData, pzl[p].getWorldPos().x, pzl[p].getWorldPos().y, 2);
+        }
         return true;
     }
 
@@ -1532,7 +1536,7 @@ public partial class battleMain : MonoBehaviour
     }
 
     // コマの種類を変える(_animeなら色変え演出)
-    private void skillChangePuzzle(int _piece, gb2Puzzle._PZL_TYPE _type, bool _anime)
+    private void skillChangePuzzle(int _piece, gb2Puzzle._PZL_TYPE _type, bool _anime = false)
     {
         if (_type == gb2Puzzle._PZL_TYPE._PZL_TYPE_NONE)
         {
@@ -1553,5 +1557,269 @@ public partial class battleMain : MonoBehaviour
     {
         pzl[_piece].setCoreLevelIconClear();
         pzl[_piece].refreshDarkness();
+    }
+    /**************************************************************
+	 * ステージ・BGM
+	 **************************************************************/
+
+    // コラボのスコアステージか
+    private bool checkCollaboScoreStage()
+    {
+        BattleInfo info = masterDataManager.Instance.battleData.battleInfo;
+        return info != null && info.CollaboScoreStageInfo != null && info.CollaboScoreStageInfo.CollaboScoreStageFlag;
+    }
+
+    // エピソードの特別なボス戦か(リンクパーティが発動した最終階層)
+    private bool checkExtraBossBattle(int _stage)
+    {
+        BattleInfo info = masterDataManager.Instance.battleData.battleInfo;
+        return _stage == info.FloorMax - 1 &&
+               info.ExtraEpisodeMonsterCategoryId > 0 &&
+               m_playExtraEpisodeMonsterCategoryId == info.ExtraEpisodeMonsterCategoryId;
+    }
+
+    // ボス最終BGMを流す
+    private void playBossLastBgm()
+    {
+        BattleInfo info = masterDataManager.Instance.battleData.battleInfo;
+        GameSoundManager.Instance.queueBGM(
+            GameSoundManager._SOUND_BGM._SOUND_BGM_BOSS,
+            info.BossLastBgmId,
+            info.BossLastBgmLoop,
+            info.BossLastBgmStart,
+            false
+        );
+    }
+
+    // ボスのHPが境界(%)を下回ったらボス最終BGMに変える
+    private void changeBossLastBgm(int _enemy)
+    {
+        BattleInfo info = masterDataManager.Instance.battleData.battleInfo;
+        if (setBossLastBgmFlag || !bossFloor || info.BossLastBgmId <= 0 || checkEnemyPlayerBattle())
+        {
+            return;
+        }
+        gb2Enemy enemy = enemyList[_enemy];
+        if (!enemy.bossFlag || enemy.maxHp <= 0)
+        {
+            return;
+        }
+        int percent = (int)((enemy.hp - enemy.totalDamage) * 100f / enemy.maxHp);
+        if (percent <= info.BossLastBgmBorder)
+        {
+            setBossLastBgmFlag = true;
+            playBossLastBgm();
+        }
+    }
+
+    // 盤面の形(列x行、6列)の値
+    private int getFloorBoardForm(int[] _form, int _x, int _y)
+    {
+        int index = _y * _PUZZLE_MAS_LINE + _x;
+        if (_form == null || index < 0 || index >= _form.Length)
+        {
+            return 0;
+        }
+        return _form[index];
+    }
+
+    // 階層の盤面で穴のマスか(盤面の形はコマの種類の番号で持つ)
+    private bool checkFloorBrokenBoard(int _stage, int _x, int _y)
+    {
+        int[] form = masterDataManager.Instance.battleData.battleFloorLists[_stage].Puzzle_board_form_Array;
+        return getFloorBoardForm(form, _x, _y) == (int)gb2Puzzle._PZL_TYPE._PZL_TYPE_SP_BROKEN;
+    }
+
+    // 階層のギミックの種類
+    private int getFloorBoardGimmickType(int _stage)
+    {
+        BattleFloorGimmick gimmick = masterDataManager.Instance.battleData.battleFloorLists[_stage].BattleFloorGimmickInfo;
+        return gimmick == null ? 0 : gimmick.Type;
+    }
+
+    // 階層の盤面で火山ギミックのマスか
+    private bool checkFloorBoardGimmickVolcano(int _stage, int _x, int _y)
+    {
+        BattleFloorGimmick gimmick = masterDataManager.Instance.battleData.battleFloorLists[_stage].BattleFloorGimmickInfo;
+        if (gimmick == null)
+        {
+            return false;
+        }
+        return getFloorBoardForm(gimmick.BoardFormArray, _x, _y) == (int)gb2Puzzle._PZL_TYPE._PZL_TYPE_VOLCANO;
+    }
+
+    // コマの表示を切り替える
+    private void changeDispPieceBoard(bool _disp)
+    {
+        for (int i = 0; i < _PUZZLE_MAX; i++)
+        {
+            if (pzl[i].puzzleObj != null)
+            {
+                pzl[i].puzzleObj.SetActive(_disp);
+            }
+        }
+    }
+
+    /**************************************************************
+	 * 回復・遅延
+	 **************************************************************/
+
+    // HPを回復する(最大HPまで)
+    private void recoverUnitHp(gb2PlayerUnit _unit, int _recover)
+    {
+        if (_unit.checkDead() || _recover <= 0)
+        {
+            return;
+        }
+        _unit.unitHp += _recover;
+        if (_unit.unitHp > _unit.unitMaxHp)
+        {
+            _unit.unitHp = _unit.unitMaxHp;
+        }
+        _unit.updateHpGaugeScale();
+    }
+
+    // スキルによる回復(1体)
+    private void unitActionSkillRecover(ref battlePlayerData _battlePlayer, int _unit, int _recover, bool _voice)
+    {
+        recoverUnitHp(_battlePlayer.unitData[_unit], _recover);
+        loadEffectDataParticle(reviveEffectPrefab, _battlePlayer.unitData[_unit].getWorldPos().x, _battlePlayer.unitData[_unit].getWorldPos().y, 2.0f);
+        recoverSkillCount++;
+        if (_voice)
+        {
+            GameSoundManager.Instance.playSE(GameSoundManager._SOUND_SE._SOUND_SE_LIFE_RECOVER, false, false, 3);
+        }
+    }
+
+    // 割合(最大HPの%)による回復(パーティ全体)
+    private void unitActionSkillRatioRecover(ref battlePlayerData _battlePlayer, int _unit, int _percent, bool _effectLarge)
+    {
+        for (int i = 0; i < _battlePlayer.unitData.Length; i++)
+        {
+            gb2PlayerUnit unit = _battlePlayer.unitData[i];
+            if (unit.checkDead())
+            {
+                continue;
+            }
+            recoverUnitHp(unit, getSkillParam(unit.unitMaxHp, _percent));
+            loadEffectDataParticle(reviveEffectPrefab, unit.getWorldPos().x, unit.getWorldPos().y, _effectLarge ? 3.0f : 2.0f);
+        }
+        GameSoundManager.Instance.playSE(GameSoundManager._SOUND_SE._SOUND_SE_LIFE_RECOVER, false, false, 3);
+    }
+
+    // 回復量の倍率(ブーストアビリティ)
+    private float getAbilityRecoverBoost(ref battlePlayerData _battlePlayer, int _unit)
+    {
+        gb2PlayerUnit unit = _battlePlayer.unitData[_unit];
+        return abilityBoostUp(ref _battlePlayer, (int)unit.attribute, (int)unit.getMonsterTribe(), 100) / 100f;
+    }
+
+    // 敵の攻撃を遅らせる(_countなら遅延回数を数える)
+    private void unitActionSKillEnemyDelay(int _enemy, int _turn, bool _count, bool _effect)
+    {
+        if (_enemy < 0 || _enemy >= enemyList.Count || !checkEnemyLive(_enemy))
+        {
+            return;
+        }
+        gb2Enemy enemy = enemyList[_enemy];
+        if (enemy.checkDelayGuard())
+        {
+            return;
+        }
+        enemy.attackTurn += _turn;
+        if (_count)
+        {
+            enemy.attackTurnDelayCount++;
+        }
+        if (_effect)
+        {
+            loadEffectDataParticle(damageUpEffectPrefab, enemy.getWorldPos().x, enemy.getWorldPos().y, 2.0f);
+        }
+    }
+
+    // 遅延の成功率(遅延した回数だけ下がる)
+    private int getActionSkillEnemyDelayRate(int _rate, int _delayCount)
+    {
+        return _rate / (_delayCount + 1);
+    }
+
+    // 死亡しているユニットを1体選ぶ(いなければ-1)
+    private int getDeadUnitIndex()
+    {
+        List<int> dead = new List<int>();
+        for (int i = 0; i < BattlePlayer.unitData.Length; i++)
+        {
+            if (BattlePlayer.unitData[i].checkDead())
+            {
+                dead.Add(i);
+            }
+        }
+        if (dead.Count <= 0)
+        {
+            return -1;
+        }
+        return dead[random(0, dead.Count)];
+    }
+
+    // アクションスキルを使えるか
+    private bool checkAvailableSkill(ref battlePlayerData _battlePlayer, int _unit, int _skill)
+    {
+        gb2PlayerUnitSkillData skill = _battlePlayer.unitData[_unit].skillData;
+        if (_skill < 0 || _skill >= skill.actionSkillList.Count)
+        {
+            return false;
+        }
+        if (skill.checkSkillSealed())
+        {
+            return false;
+        }
+        if (!skill.actionSkillList[_skill].actionSkillLimitless && skill.actionSkillList[_skill].actionSkillRestNum <= 0)
+        {
+            return false;
+        }
+        return skill.checkAvailableForSkillSpecialType(_skill);
+    }
+
+    // アクションスキルで追加されるコマ数を今のターンの値にする
+    private void updateSkillAddPieceNum(ref battlePlayerData _battlePlayer, int _unit)
+    {
+        gb2PlayerUnit unit = _battlePlayer.unitData[_unit];
+        unit.skillData.actionSkillAddPieceNum = unit.totalAttackPiece + unit.skillData.actionSkillAddPieceNumAbilityUp;
+    }
+
+    // 長押しで開いたユニット情報を閉じる
+    private GameObject unitSkillInfoObject;
+    private void closeUintSkillInfo()
+    {
+        UIUtil.SetActive(unitSkillInfoObject, false);
+        tutorialController.unitTapInfoCloseFlag = true;
+        tutorialController.unitInfoTime = 0f;
+    }
+
+    /**************************************************************
+	 * コラボスコア
+	 **************************************************************/
+
+    private UILabel collaboScoreLabel;
+
+    // 敵に与えたダメージをコラボスコアに加える
+    private void setEnemyCollaboScore(int _damage, float _x, float _y)
+    {
+        if (!checkCollaboScoreStage())
+        {
+            return;
+        }
+        m_collaboScoreNum[0] += _damage;
+        updateCollaboStageScore(false);
+    }
+
+    // コラボスコアの表示を更新する
+    private void updateCollaboStageScore(bool _load)
+    {
+        if (!checkCollaboScoreStage() || collaboScoreLabel == null)
+        {
+            return;
+        }
+        collaboScoreLabel.text = string.Format("{0:n0}", m_collaboScoreNum[0]);
     }
 }
