@@ -162,6 +162,8 @@ public partial class battleMain : MonoBehaviour
     // アビリティ ワールドオブプロテクト情報
     public struct WORLD_OF_PROTECT
     {
+        public int damage;  // このダメージ以上で発動
+        public int point;   // 軽減率(%)
     }
 
     // スキル ワールドオブプロスペリティ情報
@@ -1821,5 +1823,266 @@ public partial class battleMain : MonoBehaviour
             return;
         }
         collaboScoreLabel.text = string.Format("{0:n0}", m_collaboScoreNum[0]);
+    }
+    /**************************************************************
+	 * アビリティ
+	 **************************************************************/
+
+    // パーティのダンス効果の合計(_useなら使い切る)
+    public int getActionSkillDancePointPartyAll(ref battlePlayerData _battlePlayer, gb2PlayerUnitSkillData._DANCE_TYPE _type, bool _use)
+    {
+        int point = 0;
+        for (int i = 0; i < _battlePlayer.unitData.Length; i++)
+        {
+            gb2PlayerUnitSkillData skill = _battlePlayer.unitData[i].skillData;
+            if (_battlePlayer.unitData[i].checkDead() || !skill.checkSkillDance() || skill.actionSkillDanceData.danceType != (int)_type)
+            {
+                continue;
+            }
+            point += skill.actionSkillDanceData.dancePoint;
+            if (_use)
+            {
+                skill.clearSkillDance();
+            }
+        }
+        return point;
+    }
+
+    // ワールドオブプロテクトの軽減率(一番大きいもの)
+    public int getAbilityWorldOfProtect(ref battlePlayerData _battlePlayer, int _unit, int _damage)
+    {
+        int point = 0;
+        for (int i = 0; i < _battlePlayer.abilityWorldOfProtectList.Count; i++)
+        {
+            WORLD_OF_PROTECT protect = _battlePlayer.abilityWorldOfProtectList[i];
+            if (_damage >= protect.damage && point < protect.point)
+            {
+                point = protect.point;
+            }
+        }
+        return point;
+    }
+
+    // がんばり(致死ダメージをHP1で耐える)。耐えたらtrue
+    public bool getAbilityPatience(ref battlePlayerData _battlePlayer, int _unit, int _damage)
+    {
+        gb2PlayerUnit unit = _battlePlayer.unitData[_unit];
+        if (_damage < unit.unitHp)
+        {
+            return false;
+        }
+        if (unit.skillData.checkActionSkillPatience())
+        {
+            unit.skillData.substractionActionSkillPatience();
+            return true;
+        }
+        return false;
+    }
+
+    // HPが一定(%)以上なら致死ダメージを受けない
+    public bool checkAbilityHpRangeDamageDisable(ref battlePlayerData _battlePlayer, int _unit, int _damage)
+    {
+        gb2PlayerUnit unit = _battlePlayer.unitData[_unit];
+        int border = unit.skillData.abilityDamageProtection;
+        if (border <= 0 || unit.unitMaxHp <= 0 || _damage < unit.unitHp)
+        {
+            return false;
+        }
+        return unit.unitHp * 100 / unit.unitMaxHp >= border;
+    }
+
+    // 受け流し(ターン中の受け流し量以下のダメージは受けない)
+    public bool checkAbilityTargetUnderDamageDisable(ref battlePlayerData _battlePlayer, int _unit, int _damage)
+    {
+        gb2PlayerUnitSkillData skill = _battlePlayer.unitData[_unit].skillData;
+        if (_damage <= 0)
+        {
+            return false;
+        }
+        if (skill.checkSingleAttackParryNum())
+        {
+            skill.subtractionSingleAttackParryNum();
+            return true;
+        }
+        int parry = skill.getSkillTurnParry();
+        return parry > 0 && _damage <= parry;
+    }
+
+    // コマガードの抽選(ターン終了ごと)
+    private void lotAbilityPieceGuard()
+    {
+        lotAbilityPieceGuard(turnBattlePlayer);
+        if (checkEnemyPlayerBattle())
+        {
+            lotAbilityPieceGuard(turnBattleEnemyPlayer);
+        }
+    }
+
+    private void lotAbilityPieceGuard(battlePlayerData _battlePlayer)
+    {
+        if (_battlePlayer == null)
+        {
+            return;
+        }
+        for (int i = 0; i < _battlePlayer.abilityPieceGuardJudge.Length; i++)
+        {
+            int rate = _battlePlayer.abilityPieceGuardEnhance[i];
+            _battlePlayer.abilityPieceGuardJudge[i] = rate > 0 && random(0, 100) < rate;
+        }
+    }
+
+    // 先制攻撃アビリティ(バトル開始時ダメージ)を相手に設定する
+    private void checkAbilityBattleStart(ref battlePlayerData _battlePlayer)
+    {
+        for (int i = 0; i < _battlePlayer.unitData.Length; i++)
+        {
+            gb2PlayerUnitSkillData skill = _battlePlayer.unitData[i].skillData;
+            for (int j = 0; j < skill.abilityList.Count; j++)
+            {
+                if (!skill.checkAbilitySingle(j, masterDataManager.AUTO_SKILL_EFFECT.AUTO_SKILL_EFFECT_SURPRISE_ATTACK))
+                {
+                    continue;
+                }
+                int attribute = skill.abilityList[j].autoSkillData.Attribute;
+                int point = skill.getAbilityEffectValue(j);
+                if (!checkEnemyPlayerBattle())
+                {
+                    setEnemyAbilityBattleStartDamagePercent(attribute, point);
+                }
+                else if (_battlePlayer == turnBattlePlayer)
+                {
+                    setPlayerAbilityBattleStartDamagePercent(ref turnBattleEnemyPlayer, attribute, point);
+                }
+                else
+                {
+                    setPlayerAbilityBattleStartDamagePercent(ref turnBattlePlayer, attribute, point);
+                }
+            }
+        }
+    }
+
+    // バトル開始時ダメージを与える。与えたらtrue(演出を待つ)
+    private bool checkAbilityBattleStartDamage()
+    {
+        bool damage = false;
+        if (checkEnemyPlayerBattle())
+        {
+            damage |= setBattleStartDamage(turnBattlePlayer);
+            damage |= setBattleStartDamage(turnBattleEnemyPlayer);
+        }
+        else
+        {
+            for (int i = 0; i < enemyList.Count; i++)
+            {
+                gb2Enemy enemy = enemyList[i];
+                if (enemy.abilityBattleStartDamagePercent <= 0)
+                {
+                    continue;
+                }
+                int point = getSkillParam(enemy.maxHp, enemy.abilityBattleStartDamagePercent);
+                enemy.abilityBattleStartDamagePercent = 0;
+                enemy.totalDamage += point;
+                enemy.setHpGaugeDamage(point, false, false, 0);
+                loadEffectDataParticle(damageUpEffectPrefab, enemy.getWorldPos().x, enemy.getWorldPos().y, 1.0f);
+                damage = true;
+            }
+        }
+        return damage;
+    }
+
+    private bool setBattleStartDamage(battlePlayerData _battlePlayer)
+    {
+        bool damage = false;
+        for (int i = 0; i < _battlePlayer.unitData.Length; i++)
+        {
+            gb2PlayerUnit unit = _battlePlayer.unitData[i];
+            int percent = unit.skillData.abilityBattleStartDamagePercent;
+            if (percent <= 0 || unit.checkDead())
+            {
+                continue;
+            }
+            unit.skillData.abilityBattleStartDamagePercent = 0;
+            unit.hpDamage(getSkillParam(unit.unitMaxHp, percent), true);
+            loadEffectDataParticle(damageUpEffectPrefab, unit.getWorldPos().x, unit.getWorldPos().y, 1.0f);
+            damage = true;
+        }
+        return damage;
+    }
+
+    /**************************************************************
+	 * コア
+	 **************************************************************/
+
+    // 盤面にある敵のコアの数を敵に反映する(沈黙コアは味方のスキルを封じる)
+    private void updateEnemyCoreNum(int _enemy)
+    {
+        gb2Enemy enemy = enemyList[_enemy];
+        enemy.coreAttackNum = 0;
+        enemy.coreBarrierNum = 0;
+        enemy.coreHealNum = 0;
+        for (int x = 0; x < pzlMas.Length; x++)
+        {
+            for (int y = 0; y < pzlMas[x].Length; y++)
+            {
+                int p = pzlMas[x][y].pzl;
+                if (p == -1 || pzl[p].coreEnemyId != _enemy)
+                {
+                    continue;
+                }
+                switch (pzl[p].type)
+                {
+                    case gb2Puzzle._PZL_TYPE._PZL_TYPE_ENEMY_CORE_ATTACK:
+                        enemy.coreAttackNum++;
+                        break;
+                    case gb2Puzzle._PZL_TYPE._PZL_TYPE_ENEMY_CORE_BARRIER:
+                        enemy.coreBarrierNum++;
+                        enemy.coreBarrierPoint = pzl[p].corePoint;
+                        break;
+                    case gb2Puzzle._PZL_TYPE._PZL_TYPE_ENEMY_CORE_HEAL:
+                        enemy.coreHealNum++;
+                        break;
+                    case gb2Puzzle._PZL_TYPE._PZL_TYPE_ENEMY_CORE_SILENCE:
+                        setCoreSilence(pzl[p].coreAttribute);
+                        break;
+                }
+            }
+        }
+    }
+
+    // 沈黙コアの属性の味方のスキルを封じる(0は全員)
+    private void setCoreSilence(int _attribute)
+    {
+        for (int i = 0; i < BattlePlayer.unitData.Length; i++)
+        {
+            if (_attribute == 0 || (int)BattlePlayer.unitData[i].attribute == _attribute)
+            {
+                BattlePlayer.unitData[i].skillData.actionSkillSilenceState = true;
+            }
+        }
+    }
+
+    // 盤面にあるプレイヤーのコアの数を数える(種類ごと: 攻撃・バリア・回復・封印)
+    private void updatePlayerCore(ref battlePlayerData _battlePlayer)
+    {
+        for (int i = 0; i < _battlePlayer.boardCoreNum.Length; i++)
+        {
+            _battlePlayer.boardCoreNum[i] = 0;
+        }
+        for (int x = 0; x < pzlMas.Length; x++)
+        {
+            for (int y = 0; y < pzlMas[x].Length; y++)
+            {
+                int p = pzlMas[x][y].pzl;
+                if (p == -1 || !checkEnemyCore(pzl[p].type, true) || checkEnemyCore(pzl[p].type) || pzl[p].corePlayerFlag != _battlePlayer.playerFlag)
+                {
+                    continue;
+                }
+                int index = (int)pzl[p].type - (int)gb2Puzzle._PZL_TYPE._PZL_TYPE_PLAYER_CORE_ATTACK;
+                if (index >= 0 && index < _battlePlayer.boardCoreNum.Length)
+                {
+                    _battlePlayer.boardCoreNum[index]++;
+                }
+            }
+        }
     }
 }
