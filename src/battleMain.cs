@@ -2085,4 +2085,365 @@ public partial class battleMain : MonoBehaviour
             }
         }
     }
+    /**************************************************************
+	 * 盤面(消去・落下)
+	 **************************************************************/
+
+    // 消せる(落ちてくる色の)コマか
+    private bool checkMatchPiece(int _x, int _y)
+    {
+        int p = pzlMas[_x][_y].pzl;
+        if (p == -1)
+        {
+            return false;
+        }
+        gb2Puzzle._PZL_TYPE type = pzl[p].type;
+        return type > gb2Puzzle._PZL_TYPE._PZL_TYPE_NONE && type < gb2Puzzle._PZL_TYPE._PZL_TYPE_DROP_MAX &&
+               pzl[p].state == gb2Puzzle._PZL_STATE._PZL_STATE_LIVE;
+    }
+
+    // このマスから消去判定を始めないならtrue(消せないコマ・縦横とも消去済み)
+    private bool pzlDeleteDirection(int _x, int _y)
+    {
+        if (!checkMatchPiece(_x, _y))
+        {
+            return true;
+        }
+        return checkPzlDeleteHor[_x][_y] && checkPzlDeleteVar[_x][_y];
+    }
+
+    // 横に同じ色が並ぶ数を数えて印を付ける
+    private void deletePzlCheckHor(int _x, int _y, bool _start)
+    {
+        if (_start)
+        {
+            pzlDelCountHor = 0;
+        }
+        if (!checkMatchPiece(_x, _y))
+        {
+            return;
+        }
+        gb2Puzzle._PZL_TYPE type = pzl[pzlMas[_x][_y].pzl].type;
+        for (int x = _x; x < _PUZZLE_MAS_LINE; x++)
+        {
+            if (!checkMatchPiece(x, _y) || pzl[pzlMas[x][_y].pzl].type != type)
+            {
+                break;
+            }
+            checkPzlHor[x][_y] = true;
+            pzlDelCountHor++;
+        }
+    }
+
+    // 縦に同じ色が並ぶ数を数えて印を付ける
+    private void deletePzlCheckVar(int _x, int _y, bool _start)
+    {
+        if (_start)
+        {
+            pzlDelCountVar = 0;
+        }
+        if (!checkMatchPiece(_x, _y))
+        {
+            return;
+        }
+        gb2Puzzle._PZL_TYPE type = pzl[pzlMas[_x][_y].pzl].type;
+        for (int y = _y; y < _PUZZLE_MAS_COLUMN; y++)
+        {
+            if (!checkMatchPiece(_x, y) || pzl[pzlMas[_x][y].pzl].type != type)
+            {
+                break;
+            }
+            checkPzlVar[_x][y] = true;
+            pzlDelCountVar++;
+        }
+    }
+
+    // 消去の印が付いたコマにつながる同じ色の消去の印を1つのかたまりにする
+    private void checkConnectPzlDelete()
+    {
+        bool changed = true;
+        while (changed)
+        {
+            changed = false;
+            for (int x = 0; x < _PUZZLE_MAS_LINE; x++)
+            {
+                for (int y = 0; y < _PUZZLE_MAS_COLUMN; y++)
+                {
+                    if (!(checkPzlDeleteHor[x][y] || checkPzlDeleteVar[x][y]) || (checkPzlDeleteHor[x][y] && checkPzlDeleteVar[x][y]))
+                    {
+                        continue;
+                    }
+                    if (connectDeleteMark(x - 1, y, x, y) || connectDeleteMark(x + 1, y, x, y) ||
+                        connectDeleteMark(x, y - 1, x, y) || connectDeleteMark(x, y + 1, x, y))
+                    {
+                        checkPzlDeleteHor[x][y] = true;
+                        checkPzlDeleteVar[x][y] = true;
+                        changed = true;
+                    }
+                }
+            }
+        }
+    }
+
+    private bool connectDeleteMark(int _x, int _y, int _baseX, int _baseY)
+    {
+        if (_x < 0 || _x >= _PUZZLE_MAS_LINE || _y < 0 || _y >= _PUZZLE_MAS_COLUMN)
+        {
+            return false;
+        }
+        if (!(checkPzlDeleteHor[_x][_y] || checkPzlDeleteVar[_x][_y]))
+        {
+            return false;
+        }
+        return pzl[pzlMas[_x][_y].pzl].type == pzl[pzlMas[_baseX][_baseY].pzl].type;
+    }
+
+    // 消去の印が付いたコマを消し、その色のユニットの攻撃コマ数に加える
+    private void deleteCheckPuzzleDelete()
+    {
+        for (int x = 0; x < _PUZZLE_MAS_LINE; x++)
+        {
+            for (int y = 0; y < _PUZZLE_MAS_COLUMN; y++)
+            {
+                if (!(checkPzlDeleteHor[x][y] || checkPzlDeleteVar[x][y]))
+                {
+                    continue;
+                }
+                int p = pzlMas[x][y].pzl;
+                if (p == -1)
+                {
+                    continue;
+                }
+                gb2Puzzle._PZL_TYPE type = pzl[p].type;
+                bool charge = false;
+                if (type >= 0 && (int)type < BattlePlayer.pieceDeleteNum.Length)
+                {
+                    BattlePlayer.pieceDeleteNum[(int)type]++;
+                }
+                for (int i = 0; i < BattlePlayer.unitData.Length; i++)
+                {
+                    gb2PlayerUnit unit = BattlePlayer.unitData[i];
+                    if (unit.checkDead() || getMonsterAttributeEggType(unit.attribute) != type)
+                    {
+                        continue;
+                    }
+                    unit.attackPzl++;
+                    unit.totalAttackPiece++;
+                    charge = true;
+                }
+                pzl[p].setDeleteAnimeWait(pieceGatherX, pieceGatherY, charge);
+            }
+        }
+    }
+
+    // コンボを数える(_dropなら落下後の連鎖)
+    private void addMatchCout(int _add, bool _drop)
+    {
+        BattlePlayer.pzlMatch += _add;
+        totalCombo += _add;
+        if (maxCombo < BattlePlayer.pzlMatch)
+        {
+            maxCombo = BattlePlayer.pzlMatch;
+        }
+        if (m_maxComboNum < BattlePlayer.pzlMatch)
+        {
+            m_maxComboNum = BattlePlayer.pzlMatch;
+        }
+        COMBO_INFO info = new COMBO_INFO();
+        info.index = comboInfoList.Count < comboObjectData.Length ? comboInfoList.Count : -1;
+        comboInfoList.Add(info);
+        if (!_drop && m_floorMissionComboNumMax < BattlePlayer.pzlMatch)
+        {
+            m_floorMissionComboNumMax = BattlePlayer.pzlMatch;
+        }
+    }
+
+    // コンボ情報を消す
+    private void clearComboInfoList()
+    {
+        comboInfoList.Clear();
+    }
+
+    // 空いたマスがあるか(補充が必要か)
+    private bool checkBlankPanel()
+    {
+        for (int x = 0; x < _PUZZLE_MAS_LINE; x++)
+        {
+            for (int y = 0; y < _PUZZLE_MAS_COLUMN; y++)
+            {
+                int p = pzlMas[x][y].pzl;
+                if (p != -1 && pzl[p].state == gb2Puzzle._PZL_STATE._PZL_STATE_NONE)
+                {
+                    return true;
+                }
+            }
+        }
+        return false;
+    }
+
+    // コマを落とす: 消えたマスの上のコマを下に詰め、空いた上のマスに新しいコマを落とす
+    private bool puzzleDropMain()
+    {
+        bool isEnd = false;
+        switch (mSeqPuzzleDrop)
+        {
+            case _SUB_SEQ_PUZZLE_DROP._SUB_SEQ_PUZZLE_DROP_INIT:
+                mSeqPuzzleDrop = _SUB_SEQ_PUZZLE_DROP._SUB_SEQ_PUZZLE_DROP_FALL_INIT;
+                break;
+            case _SUB_SEQ_PUZZLE_DROP._SUB_SEQ_PUZZLE_DROP_FALL_INIT:
+                for (int x = 0; x < _PUZZLE_MAS_LINE; x++)
+                {
+                    dropColumn(x);
+                }
+                mSeqPuzzleDrop = _SUB_SEQ_PUZZLE_DROP._SUB_SEQ_PUZZLE_DROP_FALL;
+                break;
+            case _SUB_SEQ_PUZZLE_DROP._SUB_SEQ_PUZZLE_DROP_FALL:
+                if (allCheckPzlState(gb2Puzzle._PZL_STATE._PZL_STATE_LIVE))
+                {
+                    setTouchPosition();
+                    mSeqPuzzleDrop = _SUB_SEQ_PUZZLE_DROP._SUB_SEQ_PUZZLE_DROP_END;
+                }
+                break;
+            case _SUB_SEQ_PUZZLE_DROP._SUB_SEQ_PUZZLE_DROP_END:
+                isEnd = true;
+                break;
+        }
+        return isEnd;
+    }
+
+    private void dropColumn(int _x)
+    {
+        // 下(行の番号の大きい方)から詰める
+        List<int> live = new List<int>();
+        List<int> empty = new List<int>();
+        for (int y = _PUZZLE_MAS_COLUMN - 1; y >= 0; y--)
+        {
+            int p = pzlMas[_x][y].pzl;
+            if (p == -1)
+            {
+                continue;
+            }
+            if (pzl[p].state == gb2Puzzle._PZL_STATE._PZL_STATE_NONE)
+            {
+                empty.Add(p);
+            }
+            else
+            {
+                live.Add(p);
+            }
+        }
+        int index = 0;
+        for (int y = _PUZZLE_MAS_COLUMN - 1; y >= 0; y--)
+        {
+            if (pzlMas[_x][y].pzl == -1 || checkBrokenSpace(pzlMas[_x][y].pzl))
+            {
+                continue;
+            }
+            PUZZLE_MAS mas = pzlMas[_x][y];
+            if (index < live.Count)
+            {
+                int p = live[index];
+                if (pzlMas[_x][y].pzl != p)
+                {
+                    pzl[p].setDropMove(mas.x, mas.y, mas.scale, 5, gb2Puzzle._PZL_STATE._PZL_STATE_DROP_FALL, true);
+                }
+                mas.pzl = p;
+            }
+            else
+            {
+                int p = empty[index - live.Count];
+                pzl[p].setPuzzleDrop((gb2Puzzle._PZL_TYPE)random(0, (int)gb2Puzzle._PZL_TYPE._PZL_TYPE_DROP_MAX), mas.x, mas.y, mas.scale, 0);
+                mas.pzl = p;
+            }
+            index++;
+        }
+    }
+
+    // コマの選択移動の印を消す
+    private void clearBoardPieceSelectMoveFlag()
+    {
+        for (int i = 0; i < _PUZZLE_MAX; i++)
+        {
+            pzl[i].m_selectMoveFlag = false;
+        }
+    }
+
+    // 2つのマスのコマを入れ替える(盤面の情報のみ)
+    private void changePositionPiece(int _x1, int _y1, int _x2, int _y2)
+    {
+        int p = pzlMas[_x1][_y1].pzl;
+        pzlMas[_x1][_y1].pzl = pzlMas[_x2][_y2].pzl;
+        pzlMas[_x2][_y2].pzl = p;
+    }
+
+    // 2つのマスのコマを入れ替えて動かす
+    private void changeMovePiece(int _x1, int _y1, int _x2, int _y2)
+    {
+        changePositionPiece(_x1, _y1, _x2, _y2);
+        PUZZLE_MAS mas1 = pzlMas[_x1][_y1];
+        PUZZLE_MAS mas2 = pzlMas[_x2][_y2];
+        if (mas1.pzl != -1)
+        {
+            pzl[mas1.pzl].setChangeMove(mas1.x, mas1.y, mas1.scale);
+        }
+        if (mas2.pzl != -1)
+        {
+            pzl[mas2.pzl].setChangeMove(mas2.x, mas2.y, mas2.scale);
+        }
+    }
+
+    // 動かせないコマの状態か(_checkFreezeOnlyなら氷結だけを見る)
+    private bool checkUmMovablePieceCondition(int _piece, bool _checkFreezeOnly)
+    {
+        gb2Puzzle._PIECE_CONDITION condition = pzl[_piece].conditionType;
+        if (condition == gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_FREEZE)
+        {
+            return true;
+        }
+        if (_checkFreezeOnly)
+        {
+            return false;
+        }
+        return condition == gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_WHIRLWIND ||
+               condition == gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_PARALYSIS;
+    }
+
+    // 動かせないマスか
+    private bool checkUnmovable(SELECT_MAS_INDEX _mas)
+    {
+        int p = pzlMas[_mas.indexX][_mas.indexY].pzl;
+        if (p == -1)
+        {
+            return true;
+        }
+        if (checkBrokenSpace(p) || checkGimmickPiece(p) || checkEnemyCore(pzl[p].type, true))
+        {
+            return true;
+        }
+        return checkUmMovablePieceCondition(p, false);
+    }
+
+    // コマのアニメを止める(中断からの再開時)
+    private void pieceStartStop()
+    {
+        for (int i = 0; i < _PUZZLE_MAX; i++)
+        {
+            if (pzl[i].state != gb2Puzzle._PZL_STATE._PZL_STATE_NONE)
+            {
+                pzl[i].pauseAnimation();
+            }
+        }
+    }
+
+    // コマの状態異常エフェクトの表示を切り替える
+    private void dispOutPieceConditionEffectAll(bool _disp)
+    {
+        for (int i = 0; i < _PUZZLE_MAX; i++)
+        {
+            if (pzl[i].conditionEffectObj != null)
+            {
+                pzl[i].conditionEffectObj.SetActive(_disp && pzl[i].conditionType != gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_NORMAL);
+            }
+        }
+    }
 }
