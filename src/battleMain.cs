@@ -1693,13 +1693,13 @@ public partial class battleMain : MonoBehaviour
         }
     }
 
-    // 割合(最大HPの%)による回復(パーティ全体)
-    private void unitActionSkillRatioRecover(ref battlePlayerData _battlePlayer, int _unit, int _percent, bool _effectLarge)
+    // 割合(最大HPの%)による回復(_target 0はそのユニット、それ以外はパーティ全体)
+    private void unitActionSkillRatioRecover(ref battlePlayerData _battlePlayer, int _unit, int _percent, bool _effectLarge, int _target = 0)
     {
         for (int i = 0; i < _battlePlayer.unitData.Length; i++)
         {
             gb2PlayerUnit unit = _battlePlayer.unitData[i];
-            if (unit.checkDead())
+            if ((_target == 0 && i != _unit) || unit.checkDead())
             {
                 continue;
             }
@@ -2445,5 +2445,239 @@ public partial class battleMain : MonoBehaviour
                 pzl[i].conditionEffectObj.SetActive(_disp && pzl[i].conditionType != gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_NORMAL);
             }
         }
+    }
+    /**************************************************************
+	 * 報酬・ミッション・ギルドレイド
+	 **************************************************************/
+
+    private List<int> dropMonsterList = new List<int>();    // ドロップしたモンスター
+
+    // マナを得る
+    private void getMana(int _mana)
+    {
+        dropMana += _mana;
+    }
+
+    // モンスターを得る
+    private void getMonster(int _monsterId)
+    {
+        dropMonsterList.Add(_monsterId);
+    }
+
+    // モンスター経験値を得る
+    private void getMonsterExp(int _exp)
+    {
+        dropMonsterExp += _exp;
+    }
+
+    // ギルドレイドか
+    private bool checkGuildRaid()
+    {
+        BattleGuildRaidInfo info = masterDataManager.Instance.battleData.battleInfo.GuildRaidInfo;
+        return info != null && !string.IsNullOrEmpty(info.BossUniqueId);
+    }
+
+    // ギルドレイドのボスに与えたダメージ(合計)
+    private void setGuildRaidPlayerDamage(int _damage)
+    {
+        m_guildRaidDamage = _damage;
+    }
+
+    // フロアミッション: 最大ダメージ
+    private void checkFloorMissionMaxDamage(int _damage)
+    {
+        if (m_floorMissionMaxDamage < _damage)
+        {
+            m_floorMissionMaxDamage = _damage;
+        }
+    }
+
+    /**************************************************************
+	 * 表示
+	 **************************************************************/
+
+    private const float ENEMY_POSITION_INTERVAL = 180.0f;   // 敵の横の間隔
+    private const float ENEMY_POSITION_Y = 160.0f;          // 敵の高さ
+    private const float ENEMY_POSITION_BOSS_Y = 200.0f;     // ボスの高さ
+
+    // 敵の表示位置(配置位置を敵の数で中央揃えにする)
+    private Vector2 getEnemyPosition(int _positionId, int _enemyNum, bool _boss)
+    {
+        float x = (_positionId - (_enemyNum - 1) / 2.0f) * ENEMY_POSITION_INTERVAL;
+        return new Vector2(x, _boss ? ENEMY_POSITION_BOSS_Y : ENEMY_POSITION_Y);
+    }
+
+    // 床ギミックのマスの背景スプライト名
+    private string getFloorGimmickSpriteName(int _gimmickType)
+    {
+        return "pazzle_floor_" + _gimmickType;
+    }
+
+    // 攻撃力アップの表示
+    private void setAttackUpLabel(int _unit, bool _disp)
+    {
+        gb2PlayerUnit unit = BattlePlayer.unitData[_unit];
+        GameObject label = unit.attackLabel.UnitAttackLabel;
+        if (label == null)
+        {
+            return;
+        }
+        int percent = unit.attackUpPercent + unit.comboAttackUpPercent;
+        label.SetActive(_disp && percent > 0);
+        UILabel text = label.GetComponent<UILabel>();
+        if (text != null)
+        {
+            text.text = "+" + percent + "%";
+        }
+    }
+
+    private UISprite autoButtonSprite;
+
+    // オートボタンの表示を今の状態にする
+    private void setAutoButton()
+    {
+        if (autoButtonSprite != null)
+        {
+            autoButtonSprite.spriteName = GameManager.instance.AutoButtonFlag ? "btn_auto_on" : "btn_auto_off";
+        }
+    }
+
+    private GameObject skipButtonObject;
+
+    // マルチのスキップボタン(まだスキップしていなければ出す)
+    private void SetSkipButton()
+    {
+        UIUtil.SetActive(skipButtonObject, MultiplayerSystem.Game != null && !MultiplayerSystem.Game.IsAlreadySkipSelf);
+    }
+
+    private GameObject maxComboObject;
+
+    // 最大コンボ表示を隠す
+    private void hideMaxCombo()
+    {
+        UIUtil.SetActive(maxComboObject, false);
+    }
+
+    private UISprite weatherIconSprite;
+
+    // 天候を変える
+    private void changeWeather(int _weather)
+    {
+        m_stageWeather = (masterDataManager.WEATHER)_weather;
+        m_stageWeatherLv = 1;
+        updateWeatherParam();
+        setWeatherIcon();
+    }
+
+    // 天候の値を整える(天候が無ければレベルも無し)
+    private void updateWeatherParam()
+    {
+        if (m_stageWeather == masterDataManager.WEATHER.NONE)
+        {
+            m_stageWeatherLv = 0;
+        }
+    }
+
+    // 天候アイコン
+    private void setWeatherIcon()
+    {
+        if (weatherIconSprite == null)
+        {
+            return;
+        }
+        weatherIconSprite.gameObject.SetActive(m_stageWeather != masterDataManager.WEATHER.NONE);
+        weatherIconSprite.spriteName = "icon_weather_" + (int)m_stageWeather + "_" + m_stageWeatherLv;
+    }
+
+    /**************************************************************
+	 * 武器
+	 **************************************************************/
+
+    private List<GameObject> weaponSlashEffectList = new List<GameObject>();
+
+    private void clearWeaponSlashEffectList()
+    {
+        for (int i = 0; i < weaponSlashEffectList.Count; i++)
+        {
+            if (weaponSlashEffectList[i] != null)
+            {
+                Destroy(weaponSlashEffectList[i]);
+            }
+        }
+        weaponSlashEffectList.Clear();
+    }
+
+    // 武器のコマ状態ガードの属性(効果中でなければ無し)
+    private int getWeaponFieldEffectPieceStatusGuardAttribute()
+    {
+        if (m_weaponFieldEffectPieceStatusGuard.turn <= 0)
+        {
+            return (int)monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_NONE;
+        }
+        return m_weaponFieldEffectPieceStatusGuard.attribute;
+    }
+
+    /**************************************************************
+	 * マルチ・対人戦
+	 **************************************************************/
+
+    private Dictionary<int, int> pvpPlayerCombo = new Dictionary<int, int>();   // ユーザーごとのこのターンのコンボ数
+
+    private void setPvpPlayerCombo(int _userId, int _combo)
+    {
+        pvpPlayerCombo[_userId] = _combo;
+    }
+
+    // 操作履歴を他の参加者に送る
+    private void multiActiveUserSetHistory()
+    {
+        if (MultiplayerSystem.Game != null)
+        {
+            MultiplayerSystem.Game.SetHistory(battleMultiData.multiSelectHistoryList);
+        }
+    }
+
+    private void pvpActiveUserSetHistory()
+    {
+        if (PvPSystem.PvPGame != null)
+        {
+            PvPSystem.PvPGame.SetHistory(battleMultiData.multiSelectHistoryList);
+        }
+    }
+
+    /**************************************************************
+	 * スキル演出
+	 **************************************************************/
+
+    // スキル発動エフェクト(大きさ違い)
+    private IEnumerator setUnitSkillEffect(float _delay, int _unit)
+    {
+        return showUnitSkillEffect(_delay, _unit, 1.0f);
+    }
+
+    private IEnumerator setUnitSkillEffectLarge(float _delay, int _unit)
+    {
+        return showUnitSkillEffect(_delay, _unit, 1.5f);
+    }
+
+    private IEnumerator setUnitSkillEffectLarge2(float _delay, int _unit)
+    {
+        return showUnitSkillEffect(_delay, _unit, 2.0f);
+    }
+
+    private IEnumerator showUnitSkillEffect(float _delay, int _unit, float _scale)
+    {
+        if (_delay > 0f)
+        {
+            yield return new WaitForSeconds(_delay);
+        }
+        GameObject effect = BattlePlayer.unitData[_unit].unitSkillEffect;
+        if (effect == null)
+        {
+            yield break;
+        }
+        effect.transform.localScale = new Vector3(_scale, _scale, 1.0f);
+        effect.SetActive(true);
+        changeEnableEmission(effect, true);
     }
 }
