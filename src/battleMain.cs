@@ -2680,4 +2680,247 @@ public partial class battleMain : MonoBehaviour
         effect.SetActive(true);
         changeEnableEmission(effect, true);
     }
+    /**************************************************************
+	 * エフェクトの読み込み
+	 **************************************************************/
+
+    private const string EFFECT_PATH = "Quest/effect/";     // バトルエフェクトの場所
+
+    private GameObject pieceFloorBoardGimmickEffectPrefab;
+    private GameObject pieceFloorBoardGimmickMirrorPrefab;
+    private GameObject pieceFloorBoardGimmickVolcanoPrefab;
+    private GameObject pieceFloorBoardGimmickMushroomPrefab;
+    private GameObject floorBoardGimmickUnitCursePrefab;
+
+    // まだ読み込んでいなければエフェクトを読み込む
+    private GameObject loadEffectPrefab(GameObject _prefab, string _name)
+    {
+        if (_prefab != null)
+        {
+            return _prefab;
+        }
+        return Resources.Load(EFFECT_PATH + _name) as GameObject;
+    }
+
+    private void loadHealBoardObject()
+    {
+        pieceHealBoardPrefab = loadEffectPrefab(pieceHealBoardPrefab, "PieceHealBoard");
+        pieceHealBoardEnemyPrefab = loadEffectPrefab(pieceHealBoardEnemyPrefab, "PieceHealBoardEnemy");
+        pieceHealBoardEffectPrefab = loadEffectPrefab(pieceHealBoardEffectPrefab, "PieceHealBoardEffect");
+    }
+
+    private void loadPieceDoubleBoardObject()
+    {
+        pieceDoubleBoardPrefab = loadEffectPrefab(pieceDoubleBoardPrefab, "PieceDoubleBoard");
+        pieceDoubleBoardEffectPrefab = loadEffectPrefab(pieceDoubleBoardEffectPrefab, "PieceDoubleBoardEffect");
+    }
+
+    private void loadRefreshBoardObject()
+    {
+        pieceRefreshBoardPrefab = loadEffectPrefab(pieceRefreshBoardPrefab, "PieceRefreshBoard");
+    }
+
+    private void loadWeaponFreezeObject()
+    {
+        pieceFreezeEffectPrefab = loadEffectPrefab(pieceFreezeEffectPrefab, "PieceFreeze");
+        pieceFreezingEffectPrefab = loadEffectPrefab(pieceFreezingEffectPrefab, "PieceFreezing");
+        pieceFreezeEndEffectPrefab = loadEffectPrefab(pieceFreezeEndEffectPrefab, "PieceFreezeEnd");
+    }
+
+    private void loadWeaponWhirlWindObject()
+    {
+        pieceWhirlWindEffectPrefab = loadEffectPrefab(pieceWhirlWindEffectPrefab, "PieceWhirlWind");
+        pieceWhirlWindEnemyEffectPrefab = loadEffectPrefab(pieceWhirlWindEnemyEffectPrefab, "PieceWhirlWindEnemy");
+    }
+
+    private void loadFloorBoardGimmickEffect(int _type)
+    {
+        if (_type <= 0)
+        {
+            return;
+        }
+        pieceFloorBoardGimmickEffectPrefab = loadEffectPrefab(pieceFloorBoardGimmickEffectPrefab, "FloorBoardGimmick" + _type);
+    }
+
+    private void loadFloorBoardGimmickMirrorEffect()
+    {
+        pieceFloorBoardGimmickMirrorPrefab = loadEffectPrefab(pieceFloorBoardGimmickMirrorPrefab, "FloorBoardGimmickMirror");
+    }
+
+    private void loadFloorBoardGimmickVolcanoEffect()
+    {
+        pieceFloorBoardGimmickVolcanoPrefab = loadEffectPrefab(pieceFloorBoardGimmickVolcanoPrefab, "FloorBoardGimmickVolcano");
+    }
+
+    private void loadFloorBoardGimmickMushroomEffect()
+    {
+        pieceFloorBoardGimmickMushroomPrefab = loadEffectPrefab(pieceFloorBoardGimmickMushroomPrefab, "FloorBoardGimmickMushroom");
+    }
+
+    private void loadFloorBoardGimmickUnitCurseEffect()
+    {
+        floorBoardGimmickUnitCursePrefab = loadEffectPrefab(floorBoardGimmickUnitCursePrefab, "FloorBoardGimmickUnitCurse");
+        m_floorBoardGimmickUnitCurseOnEffectObject = loadEffectPrefab(m_floorBoardGimmickUnitCurseOnEffectObject, "FloorBoardGimmickUnitCurseOn");
+    }
+
+    /**************************************************************
+	 * コマの状態
+	 **************************************************************/
+
+    // コマに状態エフェクトを付ける(前のものは消す)
+    private void setPieceConditionEffect(int _piece, GameObject _prefab)
+    {
+        if (pzl[_piece].conditionEffectObj != null)
+        {
+            Destroy(pzl[_piece].conditionEffectObj);
+            pzl[_piece].conditionEffectObj = null;
+        }
+        if (_prefab == null)
+        {
+            return;
+        }
+        GameObject obj = (GameObject)Instantiate(_prefab);
+        if (puzzleDeleteEffectRoot != null)
+        {
+            obj.transform.parent = puzzleDeleteEffectRoot.transform;
+        }
+        obj.transform.position = new Vector3(pzl[_piece].getWorldPos().x, pzl[_piece].getWorldPos().y, obj.transform.position.z);
+        obj.SetActive(true);
+        pzl[_piece].conditionEffectObj = obj;
+    }
+
+    // 状態異常(毒・麻痺・洗脳)
+    private void setPieceCondition(int _piece, gb2Puzzle._PIECE_CONDITION _condition, int _point, int _turn)
+    {
+        pzl[_piece].conditionType = _condition;
+        pzl[_piece].conditionPoint = _point;
+        pzl[_piece].conditionTurn = _turn;
+        pzl[_piece].changeDefaultSprite();
+    }
+
+    // 氷結(_effectなら凍るエフェクト)
+    private void setPieceFreezeCondition(int _piece, int _attribute, int _userId, bool _effect)
+    {
+        pzl[_piece].conditionType = gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_FREEZE;
+        pzl[_piece].m_freezeAttribute = _attribute;
+        pzl[_piece].m_freezeUserId = _userId;
+        setPieceConditionEffect(_piece, pieceFreezingEffectPrefab);
+        if (_effect)
+        {
+            loadEffectDataParticle(pieceFreezeEffectPrefab, pzl[_piece].getWorldPos().x, pzl[_piece].getWorldPos().y, 1.0f);
+        }
+        pzl[_piece].changeDefaultSprite();
+    }
+
+    // 竜巻(置いた側と相手側でエフェクトが違う)
+    private void setPieceWhirlWindCondition(int _piece, int _point, int _attribute, int _userId, bool _player)
+    {
+        pzl[_piece].conditionType = gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_WHIRLWIND;
+        pzl[_piece].conditionPoint = _point;
+        pzl[_piece].m_freezeAttribute = _attribute;
+        pzl[_piece].m_freezeUserId = _userId;
+        bool own = _userId == BattlePlayer.playerUserId;
+        setPieceConditionEffect(_piece, own == _player ? pieceWhirlWindEffectPrefab : pieceWhirlWindEnemyEffectPrefab);
+        pzl[_piece].changeDefaultSprite();
+    }
+
+    // 呪縛(床ギミック)
+    private void setPieceCurseCondition(int _piece, int _value, int _subValue)
+    {
+        pzl[_piece].conditionType = gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_CURSE;
+        pzl[_piece].m_floorBoardGimmickInfo.val = _value;
+        pzl[_piece].m_floorBoardGimmickInfo.subVal = _subValue;
+        setPieceConditionEffect(_piece, floorBoardGimmickUnitCursePrefab);
+        pzl[_piece].changeDefaultSprite();
+    }
+
+    // 火山の噴火までの予告エフェクト
+    private void setPieceFloorBoardGimmickVolcanoSignEffect(int _piece, int _turn)
+    {
+        pzl[_piece].m_floorBoardGimmickInfo.turn = _turn;
+        if (_turn <= 1)
+        {
+            setPieceConditionEffect(_piece, pieceFloorBoardGimmickVolcanoPrefab);
+        }
+    }
+
+    // ギミックのコマ(毒など)を盤面に作る
+    private void setGimmickPieceCondition(BattleGimmickList.GIMMICK_TYPE _type, int _turn, int _number, int _point, GIMMICK_TARGE_PIECE _target, GIMMICK_OPTION_ERASED _erased)
+    {
+        gb2Puzzle._PIECE_CONDITION condition;
+        switch (_type)
+        {
+            case BattleGimmickList.GIMMICK_TYPE.POISON: condition = gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_POISON; break;
+            case BattleGimmickList.GIMMICK_TYPE.PARALYSIS: condition = gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_PARALYSIS; break;
+            case BattleGimmickList.GIMMICK_TYPE.CONFUSION: condition = gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_BRAINWASHING; break;
+            default: return;
+        }
+        setSkillPieceTargetList(0);
+        for (int i = 0; i < _number && skillPieceTargetList.Count > 0; i++)
+        {
+            int index = random(0, skillPieceTargetList.Count);
+            int p = skillPieceTargetList[index];
+            skillPieceTargetList.RemoveAt(index);
+            if (pzl[p].conditionType != gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_NORMAL)
+            {
+                continue;
+            }
+            setPieceCondition(p, condition, _point, _turn);
+        }
+    }
+
+    /**************************************************************
+	 * ボード
+	 **************************************************************/
+
+    // マスにボードを置く(種類: 1回復 2二倍 3リフレッシュ)
+    private void setBoard(int _x, int _y, int _type, int _turn, int _point, int _userId, GameObject _prefab)
+    {
+        PUZZLE_MAS mas = pzlMas[_x][_y];
+        mas.boardType = _type;
+        mas.boardUserId = _userId;
+        PUZZLE_MAS.BOARD_PARAM param;
+        param.turn = _turn;
+        param.point = _point;
+        mas.boardParam.Add(param);
+        if (_prefab != null && mas.pzl != -1)
+        {
+            loadEffectDataParticle(_prefab, pzl[mas.pzl].getWorldPos().x, pzl[mas.pzl].getWorldPos().y, _turn, false);
+        }
+    }
+
+    private void setHealBoard(int _x, int _y, int _turn, int _point, int _userId, bool _player)
+    {
+        setBoard(_x, _y, 1, _turn, _point, _userId, _player ? pieceHealBoardPrefab : pieceHealBoardEnemyPrefab);
+    }
+
+    private void setPieceDoubleBoard(int _x, int _y, int _turn, int _userId)
+    {
+        setBoard(_x, _y, 2, _turn, 0, _userId, pieceDoubleBoardPrefab);
+    }
+
+    private void setRefreshBoard(int _x, int _y, int _turn, int _userId)
+    {
+        setBoard(_x, _y, 3, _turn, 0, _userId, pieceRefreshBoardPrefab);
+    }
+
+    // 鏡の床ギミックのマスか(床のギミックで種類を持つ)
+    private bool checkFloorBoardGimmickMirrorFloor(int _x, int _y)
+    {
+        return pzlMas[_x][_y].gimmickType > 0 && pzlMas[_x][_y].gimmickValue > 0;
+    }
+
+    // 割れた鏡の床を表示する(値が0になったもの)
+    private void setBreakFloorBoardGimmickMirrorFloor(int _x, int _y)
+    {
+        PUZZLE_MAS mas = pzlMas[_x][_y];
+        if (mas.gimmickType <= 0 || mas.bgObjSprite == null)
+        {
+            return;
+        }
+        if (mas.gimmickValue <= 0)
+        {
+            mas.bgObjSprite.spriteName = getFloorGimmickSpriteName(mas.gimmickType) + "_break";
+        }
+    }
 }
