@@ -98,6 +98,8 @@ public partial class battleMain : MonoBehaviour
     private enum _SEQ_BREAK_MODE_PUZZLE_START
     {
         INIT,
+        EFFECT,
+        END,
     }
 
     private enum _SEQ_BREAK_MODE_PUZZLE_SKILL
@@ -123,11 +125,15 @@ public partial class battleMain : MonoBehaviour
     private enum _SEQ_LIMIT_TURN_START
     {
         INIT,
+        EFFECT,
+        END,
     }
 
     private enum _SEQ_MAX_COMBO_START
     {
         INIT,
+        EFFECT,
+        END,
     }
 
     private enum SEQ_WEAPON
@@ -2922,5 +2928,400 @@ public partial class battleMain : MonoBehaviour
         {
             mas.bgObjSprite.spriteName = getFloorGimmickSpriteName(mas.gimmickType) + "_break";
         }
+    }
+    /**************************************************************
+	 * ターン開始・終了の演出
+	 **************************************************************/
+
+    private const float SEQ_EFFECT_WAIT = 1.0f;     // 演出を見せる時間
+    private float m_seqEffectWait;
+
+    // 演出の待ち時間を数える。終わったらtrue
+    private bool waitSeqEffect()
+    {
+        m_seqEffectWait -= Time.deltaTime;
+        return m_seqEffectWait <= 0.0f;
+    }
+
+    // ターン開始時のアビリティ
+    private bool playerTurnStartAbilityMain(ref battlePlayerData _battlePlayer)
+    {
+        switch (m_seqPlayerTurnStartAbility)
+        {
+            case _SEQ_PLAYER_TURN_START_ABILITY.INIT:
+                if (setAbilityTurnStart(ref _battlePlayer))
+                {
+                    m_seqEffectWait = SEQ_EFFECT_WAIT;
+                    m_seqPlayerTurnStartAbility = _SEQ_PLAYER_TURN_START_ABILITY.EFFECT;
+                }
+                else
+                {
+                    m_seqPlayerTurnStartAbility = _SEQ_PLAYER_TURN_START_ABILITY.END;
+                }
+                break;
+            case _SEQ_PLAYER_TURN_START_ABILITY.EFFECT:
+                if (waitSeqEffect())
+                {
+                    m_seqPlayerTurnStartAbility = _SEQ_PLAYER_TURN_START_ABILITY.END;
+                }
+                break;
+            case _SEQ_PLAYER_TURN_START_ABILITY.END:
+                m_floorMoveFirstTurn = false;
+                return true;
+        }
+        return false;
+    }
+
+    // 回復ボードの回復(ターン経過でボードが消える)
+    private bool playerHealBoardRecoverMain(ref battlePlayerData _battlePlayer)
+    {
+        switch (m_seqPlayerHealBoardRecover)
+        {
+            case _SEQ_PLAYER_HEAL_BOARD_RECOVER.INIT:
+                int recover = 0;
+                for (int x = 0; x < _PUZZLE_MAS_LINE; x++)
+                {
+                    for (int y = 0; y < _PUZZLE_MAS_COLUMN; y++)
+                    {
+                        PUZZLE_MAS mas = pzlMas[x][y];
+                        if (mas.boardType != 1)
+                        {
+                            continue;
+                        }
+                        for (int i = mas.boardParam.Count - 1; i >= 0; i--)
+                        {
+                            PUZZLE_MAS.BOARD_PARAM param = mas.boardParam[i];
+                            recover += param.point;
+                            param.turn--;
+                            mas.boardParam[i] = param;
+                            if (param.turn <= 0)
+                            {
+                                mas.boardParam.RemoveAt(i);
+                            }
+                        }
+                        if (mas.boardParam.Count <= 0)
+                        {
+                            mas.boardType = 0;
+                        }
+                    }
+                }
+                if (recover > 0)
+                {
+                    for (int i = 0; i < _battlePlayer.unitData.Length; i++)
+                    {
+                        recoverUnitHp(_battlePlayer.unitData[i], recover);
+                    }
+                    m_seqEffectWait = SEQ_EFFECT_WAIT;
+                    m_seqPlayerHealBoardRecover = _SEQ_PLAYER_HEAL_BOARD_RECOVER.WAIT;
+                }
+                else
+                {
+                    m_seqPlayerHealBoardRecover = _SEQ_PLAYER_HEAL_BOARD_RECOVER.END;
+                }
+                break;
+            case _SEQ_PLAYER_HEAL_BOARD_RECOVER.WAIT:
+                if (waitSeqEffect())
+                {
+                    m_seqPlayerHealBoardRecover = _SEQ_PLAYER_HEAL_BOARD_RECOVER.END;
+                }
+                break;
+            case _SEQ_PLAYER_HEAL_BOARD_RECOVER.END:
+                return true;
+        }
+        return false;
+    }
+
+    // 沈黙(スキルを封じられた味方の演出)
+    private bool unitSilenceMain()
+    {
+        switch (mSeqUnitSilence)
+        {
+            case _SEQ_UNIT_SILENCE._SEQ_UNIT_SILENCE_INIT:
+                mSeqUnitSilence = _SEQ_UNIT_SILENCE._SEQ_UNIT_SILENCE_END;
+                for (int i = 0; i < BattlePlayer.unitData.Length; i++)
+                {
+                    if (!BattlePlayer.unitData[i].checkDead() && BattlePlayer.unitData[i].skillData.actionSkillSilenceState)
+                    {
+                        mSeqUnitSilence = _SEQ_UNIT_SILENCE._SEQ_UNIT_SILENCE_EFFECT_INIT;
+                        break;
+                    }
+                }
+                break;
+            case _SEQ_UNIT_SILENCE._SEQ_UNIT_SILENCE_EFFECT_INIT:
+                for (int i = 0; i < BattlePlayer.unitData.Length; i++)
+                {
+                    gb2PlayerUnit unit = BattlePlayer.unitData[i];
+                    if (!unit.checkDead() && unit.skillData.actionSkillSilenceState)
+                    {
+                        unitSkillCancel(ref turnBattlePlayer, i);
+                        loadEffectDataParticle(pieceBlindnessEffectPrefab, unit.getWorldPos().x, unit.getWorldPos().y, SEQ_EFFECT_WAIT);
+                    }
+                }
+                m_seqEffectWait = SEQ_EFFECT_WAIT;
+                mSeqUnitSilence = _SEQ_UNIT_SILENCE._SEQ_UNIT_SILENCE_EFFECT;
+                break;
+            case _SEQ_UNIT_SILENCE._SEQ_UNIT_SILENCE_EFFECT:
+                if (waitSeqEffect())
+                {
+                    mSeqUnitSilence = _SEQ_UNIT_SILENCE._SEQ_UNIT_SILENCE_END;
+                }
+                break;
+            case _SEQ_UNIT_SILENCE._SEQ_UNIT_SILENCE_END:
+                return true;
+        }
+        return false;
+    }
+
+    // 最大コンボの表示(コラボのスコアステージ)
+    private bool maxComboStartMain()
+    {
+        switch (m_seqMaxComboStart)
+        {
+            case _SEQ_MAX_COMBO_START.INIT:
+                if (BattlePlayer.pzlMatch >= m_maxComboNum && BattlePlayer.pzlMatch > 0)
+                {
+                    UIUtil.SetActive(maxComboObject, true);
+                    m_seqEffectWait = SEQ_EFFECT_WAIT;
+                    m_seqMaxComboStart = _SEQ_MAX_COMBO_START.EFFECT;
+                }
+                else
+                {
+                    m_seqMaxComboStart = _SEQ_MAX_COMBO_START.END;
+                }
+                break;
+            case _SEQ_MAX_COMBO_START.EFFECT:
+                if (waitSeqEffect())
+                {
+                    m_seqMaxComboStart = _SEQ_MAX_COMBO_START.END;
+                }
+                break;
+            case _SEQ_MAX_COMBO_START.END:
+                return true;
+        }
+        return false;
+    }
+
+    private GameObject limitTurnAlertObject;
+
+    // ターン制限ギミック: ターンを数え、残りが少なければ警告を出す
+    private bool limitTurnStartMain()
+    {
+        switch (m_seqLimitTurnStart)
+        {
+            case _SEQ_LIMIT_TURN_START.INIT:
+                m_gimmickTurnLimitCount++;
+                BattleInfo info = masterDataManager.Instance.battleData.battleInfo;
+                int rest = info.StageLimitTurn - m_gimmickTurnLimitCount;
+                if (rest >= 0 && rest <= info.StageLimitAlertTurn)
+                {
+                    UIUtil.SetActive(limitTurnAlertObject, true);
+                    m_seqEffectWait = SEQ_EFFECT_WAIT;
+                    m_seqLimitTurnStart = _SEQ_LIMIT_TURN_START.EFFECT;
+                }
+                else
+                {
+                    m_seqLimitTurnStart = _SEQ_LIMIT_TURN_START.END;
+                }
+                break;
+            case _SEQ_LIMIT_TURN_START.EFFECT:
+                if (waitSeqEffect())
+                {
+                    UIUtil.SetActive(limitTurnAlertObject, false);
+                    m_seqLimitTurnStart = _SEQ_LIMIT_TURN_START.END;
+                }
+                break;
+            case _SEQ_LIMIT_TURN_START.END:
+                return true;
+        }
+        return false;
+    }
+
+    private GameObject breakChanceBgEffectObject;
+
+    // ブレイクチャンスの背景
+    private void setBreakChanceBgEffect()
+    {
+        UIUtil.SetActive(breakChanceBgEffectObject, m_breakChanceMode);
+    }
+
+    // ブレイクチャンス中は呼び出す属性のコマが出やすくなる
+    private void setCreateEggColorLot()
+    {
+        int color = BattlePlayer.getPieceColorForTargetAttribute(m_breakChancePieceCallAttribute);
+        if (color != -1)
+        {
+            BattlePlayer.setAbilityPartyTribeCallLot(m_breakChancePieceCallAttribute, BREAK_CHANCE_CALL_LOT);
+        }
+    }
+
+    private const int BREAK_CHANCE_CALL_LOT = 10;   // ブレイクチャンスで加えるコマ呼び数
+
+    // ブレイクチャンス開始
+    private bool breakModePuzzleStartMain()
+    {
+        switch (m_seqBreakModePuzzleStart)
+        {
+            case _SEQ_BREAK_MODE_PUZZLE_START.INIT:
+                if (m_breakChanceMode)
+                {
+                    setCreateEggColorLot();
+                    setBreakChanceBgEffect();
+                    m_seqEffectWait = SEQ_EFFECT_WAIT;
+                    m_seqBreakModePuzzleStart = _SEQ_BREAK_MODE_PUZZLE_START.EFFECT;
+                }
+                else
+                {
+                    m_seqBreakModePuzzleStart = _SEQ_BREAK_MODE_PUZZLE_START.END;
+                }
+                break;
+            case _SEQ_BREAK_MODE_PUZZLE_START.EFFECT:
+                if (waitSeqEffect())
+                {
+                    m_seqBreakModePuzzleStart = _SEQ_BREAK_MODE_PUZZLE_START.END;
+                }
+                break;
+            case _SEQ_BREAK_MODE_PUZZLE_START.END:
+                return true;
+        }
+        return false;
+    }
+
+    // 詠唱が終わったスキルがあるか
+    private bool checkSkillReady(ref battlePlayerData _battlePlayer)
+    {
+        for (int i = 0; i < _battlePlayer.unitData.Length; i++)
+        {
+            if (!_battlePlayer.unitData[i].checkDead() && _battlePlayer.unitData[i].skillData.checkSkillChargeTrigger())
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    /**************************************************************
+	 * コンボの演出
+	 **************************************************************/
+
+    // コマを離した時、コンボ表示を出す
+    private void setComboSelectEndAnimation()
+    {
+        for (int i = 0; i < comboInfoList.Count; i++)
+        {
+            int index = comboInfoList[i].index;
+            if (index >= 0 && comboObjectData[index].effectObj != null)
+            {
+                comboObjectData[index].effectObj.SetActive(true);
+            }
+        }
+    }
+
+    // コンボ表示を消す
+    private void setComboDeleteAnime(int _combo)
+    {
+        int index = comboInfoList[_combo].index;
+        if (index >= 0 && comboObjectData[index].effectObj != null)
+        {
+            comboObjectData[index].effectObj.SetActive(false);
+        }
+    }
+
+    // コンボの位置からユニットへ向かうチャージエフェクト
+    private IEnumerator setComboChargeEffect(float _delay, GameObject _effectData, float _x, float _y, int _unit, gb2Puzzle._PZL_TYPE _type)
+    {
+        if (_delay > 0f)
+        {
+            yield return new WaitForSeconds(_delay);
+        }
+        GameObject obj = createEffect(_effectData, _x, _y);
+        if (obj == null)
+        {
+            yield break;
+        }
+        Vector3 target = BattlePlayer.unitData[_unit].getWorldPosThumTex();
+        iTween.MoveTo(obj, iTween.Hash("x", target.x, "y", target.y, "time", TIME_EFFECT_PARTICLE_REACH, "easetype", iTween.EaseType.linear));
+        Destroy(obj, TIME_EFFECT_PARTICLE_REACH + TIME_EFFECT_PARTICLE_DELAY);
+    }
+
+    // コンボ加算アビリティの演出
+    private void abilityComboPlusAnimation(int _add)
+    {
+        if (_add <= 0)
+        {
+            return;
+        }
+        loadEffectDataParticle(damageUpEffectPrefab, pieceGatherWorldX, pieceGatherWorldY, 1.0f);
+    }
+
+    /**************************************************************
+	 * 敵のAI
+	 **************************************************************/
+
+    // 敵のAIの判定に使う情報(味方パーティ・盤面・出ている敵)
+    private void setEnemyAiPatterInfo(int _enemy)
+    {
+        gb2Enemy.ENEMY_AI_PATTERN_INFO info = new gb2Enemy.ENEMY_AI_PATTERN_INFO();
+        info.partyAttributeNum = new Dictionary<int, int>();
+        info.partyTribeNum = new Dictionary<int, int>();
+        info.partyGenderNum = new Dictionary<int, int>();
+        info.pieceTypeNum = new Dictionary<int, int>();
+        info.pieceConditionTypeNum = new Dictionary<int, int>();
+        info.pieceOpenBookGimmickAttributeNum = new Dictionary<int, int>();
+        info.enemyMonsterIdNum = new Dictionary<int, int>();
+        info.enemyMonsterCategoryIdNum = new Dictionary<int, int>();
+        info.enemyMonsterEventArousalNum = new Dictionary<int, int>();
+        info.worldEnemyIdNum = new Dictionary<int, int>();
+
+        for (int i = 0; i < BattlePlayer.unitData.Length; i++)
+        {
+            gb2PlayerUnit unit = BattlePlayer.unitData[i];
+            if (unit.checkDead())
+            {
+                continue;
+            }
+            info.partyNum++;
+            addAiNum(info.partyAttributeNum, (int)unit.attribute);
+            addAiNum(info.partyTribeNum, (int)unit.getMonsterTribe());
+            addAiNum(info.partyGenderNum, (int)unit.gender);
+            addAiNum(info.enemyMonsterIdNum, unit.monsterID);
+            addAiNum(info.enemyMonsterCategoryIdNum, unit.monsterCategoryID);
+            if (unit.skillData.arousalAbilityEventSuccess)
+            {
+                addAiNum(info.enemyMonsterEventArousalNum, unit.monsterID);
+            }
+        }
+        for (int i = 0; i < enemyList.Count; i++)
+        {
+            if (checkEnemyLive(i))
+            {
+                info.enemyNum++;
+                addAiNum(info.worldEnemyIdNum, enemyList[i].id);
+            }
+        }
+        for (int x = 0; x < _PUZZLE_MAS_LINE; x++)
+        {
+            for (int y = 0; y < _PUZZLE_MAS_COLUMN; y++)
+            {
+                int p = pzlMas[x][y].pzl;
+                if (p == -1)
+                {
+                    continue;
+                }
+                addAiNum(info.pieceTypeNum, (int)pzl[p].type);
+                addAiNum(info.pieceConditionTypeNum, (int)pzl[p].conditionType);
+                if (pzl[p].type == gb2Puzzle._PZL_TYPE._PZL_TYPE_BOOK && !pzl[p].checkGimmickBookClose())
+                {
+                    addAiNum(info.pieceOpenBookGimmickAttributeNum, pzl[p].m_floorBoardGimmickInfo.resultAttribute);
+                }
+            }
+        }
+        enemyList[_enemy].aiPatternInfo = info;
+    }
+
+    private static void addAiNum(Dictionary<int, int> _dic, int _key)
+    {
+        int num;
+        _dic.TryGetValue(_key, out num);
+        _dic[_key] = num + 1;
     }
 }
