@@ -3324,4 +3324,42 @@ public partial class battleMain : MonoBehaviour
         _dic.TryGetValue(_key, out num);
         _dic[_key] = num + 1;
     }
+    /**************************************************************
+	 * メニュー
+	 **************************************************************/
+
+    // 戻るボタン: オプション(リタイア確認)を開く。リタイアを選んだら結果をリタイアにする
+    public void onBackMenuButton()
+    {
+        BattleInfo info = masterDataManager.Instance.battleData.battleInfo;
+        int mode = 1;
+        if (GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_MULTI)
+        {
+            mode = 2;
+        }
+        else if (GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_PVP)
+        {
+            mode = 3;
+        }
+        else if (GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_GUILD_WAR)
+        {
+            mode = 4;
+        }
+        Dictionary<string, object> data = new Dictionary<string, object>
+        {
+            { "mode", mode },
+            { "stageid", info.DungeonId },
+            { "areaName", string.Empty },
+            { "guildWarName", string.Empty },
+            { "stageName", info.StageName ?? string.Empty },
+            { "wave", stageNo },
+        };
+        UIManager.ShowModal("ModalGameOption", data, (result) =>
+        {
+            if (result != null && result.ContainsKey("ButtonIndex") && (int)result["ButtonIndex"] == 0)
+            {
+                resultState = _RESULT_STATE._RESULT_STATE_RETIRE;
+            }
+        });
+    }
 }

@@ -34,6 +34,7 @@ public partial class gb2PlayerUnitSkillData
 	public bool cooperationFlag;			//	連携
 	public bool parryFlag;					//	受け流し発動
 	public int actionSkillMetamorphoseMonsterId;	//	形態変化先モンスターID
+	public List<int> actionSkillMetamorphoseSkillIdList = new List<int>();	//	形態変化後のスキルID
 	public int actionSkillAddPieceNumAbilityUp;	//	アビリティによる追加コマ数
 
 	// アクションスキル効果
