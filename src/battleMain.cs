@@ -3362,4 +3362,265 @@ public partial class battleMain : MonoBehaviour
             }
         });
     }
+    /**************************************************************
+	 * 盤面の入れ替え
+	 **************************************************************/
+
+    // 入れ替えてよい(普通の色の)コマか
+    private bool checkRefreshTargetPiece(int _piece)
+    {
+        return !checkBrokenSpace(_piece) && !checkGimmickPiece(_piece) && !checkEnemyCore(pzl[_piece].type, true) &&
+               !checkNotTargetPieceCondition(_piece);
+    }
+
+    // 盤面のコマの色を全て引き直す(_effectなら演出付き)
+    private void pvpBoardRefresh(bool _effect)
+    {
+        for (int x = 0; x < _PUZZLE_MAS_LINE; x++)
+        {
+            for (int y = 0; y < _PUZZLE_MAS_COLUMN; y++)
+            {
+                int p = pzlMas[x][y].pzl;
+                if (p == -1 || !checkRefreshTargetPiece(p))
+                {
+                    continue;
+                }
+                gb2Puzzle._PZL_TYPE type = (gb2Puzzle._PZL_TYPE)random(0, (int)gb2Puzzle._PZL_TYPE._PZL_TYPE_DROP_MAX);
+                if (_effect)
+                {
+                    pzl[p].setRefresh(type);
+                }
+                else
+                {
+                    pzl[p].setRefreshNoEffect(type);
+                }
+            }
+        }
+        refreshPieceCount++;
+        allRefreshPieceCount++;
+    }
+
+    // リフレッシュ後、指定属性のコマを指定数だけ置く
+    private void pvpRefreshSettingPiece(int _userId, monsterMasterData.MONSTER_ATTRIBUTE _attribute, int _num, bool _effect)
+    {
+        gb2Puzzle._PZL_TYPE type = getMonsterAttributeEggType(_attribute);
+        if (type == gb2Puzzle._PZL_TYPE._PZL_TYPE_NONE)
+        {
+            return;
+        }
+        List<int> target = new List<int>();
+        for (int x = 0; x < _PUZZLE_MAS_LINE; x++)
+        {
+            for (int y = 0; y < _PUZZLE_MAS_COLUMN; y++)
+            {
+                int p = pzlMas[x][y].pzl;
+                if (p != -1 && checkRefreshTargetPiece(p) && pzl[p].type != type)
+                {
+                    target.Add(p);
+                }
+            }
+        }
+        for (int i = 0; i < _num && target.Count > 0; i++)
+        {
+            int index = random(0, target.Count);
+            skillChangePuzzle(target[index], type, _effect);
+            target.RemoveAt(index);
+        }
+    }
+
+    // 盤面のコマの色を引き直す(動かせる手が無い時)
+    private void setBoardRelocation()
+    {
+        pvpBoardRefresh(true);
+    }
+
+    // やり直しの階層で岩のコアがあるか(岩をコマに戻す)
+    private bool checkStageAgainRockReplace()
+    {
+        return continueCount > 0 && getPieceTypeNum(gb2Puzzle._PZL_TYPE._PZL_TYPE_ENEMY_CORE_ROCK) > 0;
+    }
+
+    // 岩のコアを色のコマに戻す
+    private void setStageAgainBoardRockReplace()
+    {
+        for (int x = 0; x < _PUZZLE_MAS_LINE; x++)
+        {
+            for (int y = 0; y < _PUZZLE_MAS_COLUMN; y++)
+            {
+                int p = pzlMas[x][y].pzl;
+                if (p != -1 && pzl[p].type == gb2Puzzle._PZL_TYPE._PZL_TYPE_ENEMY_CORE_ROCK)
+                {
+                    pzl[p].setRefresh((gb2Puzzle._PZL_TYPE)random(0, (int)gb2Puzzle._PZL_TYPE._PZL_TYPE_DROP_MAX));
+                }
+            }
+        }
+    }
+
+    /**************************************************************
+	 * スキルによるコマの操作
+	 **************************************************************/
+
+    // 攻撃演出を変える
+    private void actionSkillAttackEffectChange(ref battlePlayerData _battlePlayer, int _unit, int _animationId)
+    {
+        _battlePlayer.unitData[_unit].skillData.attackAnimationId = _animationId;
+    }
+
+    // 指定属性(0は全て)のコマを指定数消す。消したらtrue
+    private bool actionSkillPieceErase(int _attribute, int _targetType, int _option, int _num, bool _effect)
+    {
+        setSkillPieceTargetList(_attribute);
+        bool erased = false;
+        for (int i = 0; i < _num && skillPieceTargetList.Count > 0; i++)
+        {
+            int index = random(0, skillPieceTargetList.Count);
+            int p = skillPieceTargetList[index];
+            skillPieceTargetList.RemoveAt(index);
+            deletePieceObject(p);
+            pzl[p].setDelete();
+            if (_effect)
+            {
+                loadEffectDataParticle(pieceRefreshEffectParticlePrefab, pzl[p].getWorldPos().x, pzl[p].getWorldPos().y, 1.0f);
+            }
+            erased = true;
+        }
+        return erased;
+    }
+
+    // 状態異常のコマ(_condition、0以下は全ての状態異常)を指定数治す。治したらtrue
+    private bool actionSkillPieceRefresh(int _unit, int _condition, int _num)
+    {
+        List<int> target = new List<int>();
+        for (int x = 0; x < _PUZZLE_MAS_LINE; x++)
+        {
+            for (int y = 0; y < _PUZZLE_MAS_COLUMN; y++)
+            {
+                int p = pzlMas[x][y].pzl;
+                if (p == -1 || pzl[p].conditionType == gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_NORMAL)
+                {
+                    continue;
+                }
+                if (_condition <= 0 || (int)pzl[p].conditionType == _condition)
+                {
+                    target.Add(p);
+                }
+            }
+        }
+        bool refreshed = false;
+        for (int i = 0; i < _num && target.Count > 0; i++)
+        {
+            int index = random(0, target.Count);
+            int p = target[index];
+            target.RemoveAt(index);
+            deletePieceObject(p);
+            pzl[p].statusRefresh();
+            loadEffectDataParticle(pieceRefreshEffectParticlePrefab, pzl[p].getWorldPos().x, pzl[p].getWorldPos().y, 1, false);
+            addScoreActionSkillPieceRefreshCount(_unit);
+            refreshed = true;
+        }
+        return refreshed;
+    }
+
+    // プレイヤーが固定したコマを、固定した属性の色に変えて固定を解く
+    private bool playerPieceFreezeTransMain(ref battlePlayerData _battlePlayer)
+    {
+        switch (m_seqPlayerPieceFreezeTrans)
+        {
+            case _SEQ_PLAYER_PIECE_FREEZE_TRANS.INIT:
+                bool trans = false;
+                for (int i = 0; i < _PUZZLE_MAX; i++)
+                {
+                    if (pzl[i].conditionType != gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_FREEZE || pzl[i].m_freezeUserId != _battlePlayer.playerUserId)
+                    {
+                        continue;
+                    }
+                    gb2Puzzle._PZL_TYPE type = getMonsterAttributeEggType((monsterMasterData.MONSTER_ATTRIBUTE)pzl[i].m_freezeAttribute);
+                    setPieceConditionEffect(i, null);
+                    pzl[i].statusRefresh();
+                    skillChangePuzzle(i, type, true);
+                    loadEffectDataParticle(pieceFreezeEndEffectPrefab, pzl[i].getWorldPos().x, pzl[i].getWorldPos().y, 1.0f);
+                    trans = true;
+                }
+                m_seqPlayerPieceFreezeTrans = trans ? _SEQ_PLAYER_PIECE_FREEZE_TRANS.TRANS : _SEQ_PLAYER_PIECE_FREEZE_TRANS.END;
+                break;
+            case _SEQ_PLAYER_PIECE_FREEZE_TRANS.TRANS:
+                if (allCheckPzlState(gb2Puzzle._PZL_STATE._PZL_STATE_LIVE))
+                {
+                    m_seqPlayerPieceFreezeTrans = _SEQ_PLAYER_PIECE_FREEZE_TRANS.END;
+                }
+                break;
+            case _SEQ_PLAYER_PIECE_FREEZE_TRANS.END:
+                return true;
+        }
+        return false;
+    }
+
+    // 闇のコマ: 前のターンの闇を晴らし、演出の後に闇を付け直す(闇のコマが無ければ何もしない)
+    private bool playerPieceDarknessMain(ref battlePlayerData _battlePlayer)
+    {
+        switch (m_seqPlayerPieceDarkness)
+        {
+            case _SEQ_PLAYER_PIECE_DARKNESS.INIT:
+                m_darknessPieceList.Clear();
+                for (int i = 0; i < _PUZZLE_MAX; i++)
+                {
+                    if (pzl[i].stateDarkness)
+                    {
+                        m_darknessPieceList.Add(i);
+                    }
+                }
+                m_seqPlayerPieceDarkness = m_darknessPieceList.Count > 0 ? _SEQ_PLAYER_PIECE_DARKNESS.EFFECT_LOAD_INIT : _SEQ_PLAYER_PIECE_DARKNESS.END;
+                break;
+            case _SEQ_PLAYER_PIECE_DARKNESS.EFFECT_LOAD_INIT:
+                pieceBlindnessEffectPrefab = loadEffectPrefab(pieceBlindnessEffectPrefab, "PieceBlindness");
+                m_seqPlayerPieceDarkness = _SEQ_PLAYER_PIECE_DARKNESS.EFFECT_LOAD;
+                break;
+            case _SEQ_PLAYER_PIECE_DARKNESS.EFFECT_LOAD:
+                if (m_pieceDarknessEffectObject == null && pieceBlindnessEffectPrefab != null)
+                {
+                    m_pieceDarknessEffectObject = createEffect(pieceBlindnessEffectPrefab, centerPanel != null ? centerPanel.transform.position.x : 0f, centerPanel != null ? centerPanel.transform.position.y : 0f);
+                }
+                m_seqEffectWait = SEQ_EFFECT_WAIT;
+                m_seqPlayerPieceDarkness = _SEQ_PLAYER_PIECE_DARKNESS.EFFECT;
+                break;
+            case _SEQ_PLAYER_PIECE_DARKNESS.EFFECT:
+                if (waitSeqEffect())
+                {
+                    m_seqPlayerPieceDarkness = _SEQ_PLAYER_PIECE_DARKNESS.CHANGE_DARKNESS;
+                }
+                break;
+            case _SEQ_PLAYER_PIECE_DARKNESS.CHANGE_DARKNESS:
+                for (int i = 0; i < m_darknessPieceList.Count; i++)
+                {
+                    pzl[m_darknessPieceList[i]].refreshDarkness();
+                    pzl[m_darknessPieceList[i]].setDarkness();
+                }
+                UIUtil.SetActive(m_pieceDarknessEffectObject, false);
+                m_weaponDarknessPieceUsed = true;
+                m_seqPlayerPieceDarkness = _SEQ_PLAYER_PIECE_DARKNESS.END;
+                break;
+            case _SEQ_PLAYER_PIECE_DARKNESS.END:
+                return true;
+        }
+        return false;
+    }
+
+    private List<int> m_darknessPieceList = new List<int>();
+
+    // 変身する敵がいれば、この敵の行動の代わりに変身させる
+    private bool setEnemyTransformAction()
+    {
+        for (int i = 0; i < enemyList.Count; i++)
+        {
+            gb2Enemy enemy = enemyList[i];
+            if (!checkEnemyLive(i) || !enemy.turnTransformFlag || enemy.turnTransformActionFlag)
+            {
+                continue;
+            }
+            enemy.turnTransformActionFlag = true;
+            changeEnemyIndex = i;
+            return true;
+        }
+        return false;
+    }
 }
