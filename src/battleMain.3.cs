@@ -1,10 +1,7 @@
 using UnityEngine;
 
 using static MultiplayerSystem;
-using BridgeSystem;
 
-using LinqTools;
-using BattleModules;
 
 public partial class battleMain : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using RankData;
 public partial class battleMain : MonoBehaviour
 {
     private string getStageAttributeObjectName(int _stageId)
