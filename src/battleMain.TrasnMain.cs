@@ -551,7 +551,7 @@ public partial class battleMain : MonoBehaviour
 		int targetPieceIndex = pzlMas[tutorialController.selectPieceList[0].targetPieceX][tutorialController.selectPieceList[0].targetPieceY].pzl;
 		// The finger cursor slides from the selected piece to the target piece, offset 90 units
 		// below both.
-		tutorialController.setTutorialCursorAnime( pzl[selectPieceIndex].getLocalPos().x, pzl[selectPieceIndex].getLocalPos().y - 90, pzl[targetPieceIndex].getLocalPos().x, pzl[targetPieceIndex].getLocalPos().y - 90, 0f, fpsController.m_puzzleTutorialPieceMoveFrame, fpsController.m_puzzleTutorialPieceMoveStartFrame, fpsController.m_puzzleTutorialPieceMoveEndFrame );
+		tutorialController.setTutorialCursorAnime( pzl[selectPieceIndex].getLocalPos().x, pzl[selectPieceIndex].getLocalPos().y - 90, pzl[targetPieceIndex].getLocalPos().x, pzl[targetPieceIndex].getLocalPos().y - 90, 0f, fpsController.m_puzzleTutorialPieceMoveFrame, fpsController.m_puzzleTutorialPieceMoveStartFrame, fpsController.m_puzzleTutorialPieceMoveEndFrame, false, string.Empty );
 
 		// Each piece cursor moves from 80 to 60 units above its piece and is rotated 180 degrees,
 		// so it points down at the piece.
