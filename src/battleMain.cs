@@ -88,6 +88,8 @@ public partial class battleMain : MonoBehaviour
     private enum _SEQ_ACTION_SKILL_CHANGE_COLOR
     {
         _SEQ_ACTION_SKILL_CHANGE_COLOR_INIT,
+        _SEQ_ACTION_SKILL_CHANGE_COLOR_EFFECT,
+        _SEQ_ACTION_SKILL_CHANGE_COLOR_END,
     }
 
     private enum _SEQ_ACTION_SKILL_CHECK
@@ -115,11 +117,15 @@ public partial class battleMain : MonoBehaviour
     private enum _SEQ_FLOOR_BOARD_GIMMICK
     {
         INIT,
+        EFFECT,
+        END,
     }
 
     private enum _SEQ_FLOOR_BOARD_GIMMICK_WIND_STORM
     {
         INIT,
+        EFFECT,
+        END,
     }
 
     private enum _SEQ_LIMIT_TURN_START
@@ -3622,5 +3628,228 @@ public partial class battleMain : MonoBehaviour
             return true;
         }
         return false;
+    }
+    /**************************************************************
+	 * ターン中の盤面ギミック・色変え
+	 **************************************************************/
+
+    // 色変えのアクションスキル(他のスキルより先に盤面を変える)
+    private bool actionSkillChangeColorMain()
+    {
+        switch (mSeqActionSkillChangeColor)
+        {
+            case _SEQ_ACTION_SKILL_CHANGE_COLOR._SEQ_ACTION_SKILL_CHANGE_COLOR_INIT:
+                bool change = false;
+                for (int i = 0; i < BattlePlayer.unitData.Length; i++)
+                {
+                    gb2PlayerUnit unit = BattlePlayer.unitData[i];
+                    int select = unit.skillData.actionSkillSelect;
+                    if (unit.checkDead() || !unit.actionSkillTriggeringPossible || !unit.skillData.checkSkillTypeChangeColor(select, true))
+                    {
+                        continue;
+                    }
+                    actionSkillMasterData skill = unit.skillData.actionSkillList[select].actionSkillData;
+                    actionSkillPieceRefreshChangeColor(skill.Target_attribute, skill.Result_attribute, skill.Point, false);
+                    change = true;
+                }
+                if (change)
+                {
+                    m_seqEffectWait = SEQ_EFFECT_WAIT;
+                    mSeqActionSkillChangeColor = _SEQ_ACTION_SKILL_CHANGE_COLOR._SEQ_ACTION_SKILL_CHANGE_COLOR_EFFECT;
+                }
+                else
+                {
+                    mSeqActionSkillChangeColor = _SEQ_ACTION_SKILL_CHANGE_COLOR._SEQ_ACTION_SKILL_CHANGE_COLOR_END;
+                }
+                break;
+            case _SEQ_ACTION_SKILL_CHANGE_COLOR._SEQ_ACTION_SKILL_CHANGE_COLOR_EFFECT:
+                if (waitSeqEffect() && allCheckPzlState(gb2Puzzle._PZL_STATE._PZL_STATE_LIVE))
+                {
+                    mSeqActionSkillChangeColor = _SEQ_ACTION_SKILL_CHANGE_COLOR._SEQ_ACTION_SKILL_CHANGE_COLOR_END;
+                }
+                break;
+            case _SEQ_ACTION_SKILL_CHANGE_COLOR._SEQ_ACTION_SKILL_CHANGE_COLOR_END:
+                return true;
+        }
+        return false;
+    }
+
+    // 階層の盤面ギミック: ギミックのターンごとに、対象属性(0は全て)のコマを確率で結果の属性に変える
+    private bool floorBoardGimmickMain(int _stage)
+    {
+        switch (m_seqFloorBoardGimmick)
+        {
+            case _SEQ_FLOOR_BOARD_GIMMICK.INIT:
+                m_floorBoardGimmickTurn++;
+                BattleFloorGimmick gimmick = masterDataManager.Instance.battleData.battleFloorLists[_stage].BattleFloorGimmickInfo;
+                bool change = false;
+                if (gimmick != null && gimmick.Turn > 0 && m_floorBoardGimmickTurn % gimmick.Turn == 0)
+                {
+                    gb2Puzzle._PZL_TYPE target = getMonsterAttributeEggType((monsterMasterData.MONSTER_ATTRIBUTE)gimmick.TargetAttribute);
+                    gb2Puzzle._PZL_TYPE result = getMonsterAttributeEggType((monsterMasterData.MONSTER_ATTRIBUTE)gimmick.ResultAttribute);
+                    for (int x = 0; x < _PUZZLE_MAS_LINE && result != gb2Puzzle._PZL_TYPE._PZL_TYPE_NONE; x++)
+                    {
+                        for (int y = 0; y < _PUZZLE_MAS_COLUMN; y++)
+                        {
+                            int p = pzlMas[x][y].pzl;
+                            if (p == -1 || !checkRefreshTargetPiece(p) || pzl[p].type == result)
+                            {
+                                continue;
+                            }
+                            if (gimmick.TargetAttribute != 0 && pzl[p].type != target)
+                            {
+                                continue;
+                            }
+                            if (random(0, 100) < gimmick.Rate)
+                            {
+                                skillChangePuzzle(p, result, true);
+                                change = true;
+                            }
+                        }
+                    }
+                }
+                if (change)
+                {
+                    m_seqEffectWait = SEQ_EFFECT_WAIT;
+                    m_seqFloorBoardGimmick = _SEQ_FLOOR_BOARD_GIMMICK.EFFECT;
+                }
+                else
+                {
+                    m_seqFloorBoardGimmick = _SEQ_FLOOR_BOARD_GIMMICK.END;
+                }
+                break;
+            case _SEQ_FLOOR_BOARD_GIMMICK.EFFECT:
+                if (waitSeqEffect() && allCheckPzlState(gb2Puzzle._PZL_STATE._PZL_STATE_LIVE))
+                {
+                    m_seqFloorBoardGimmick = _SEQ_FLOOR_BOARD_GIMMICK.END;
+                }
+                break;
+            case _SEQ_FLOOR_BOARD_GIMMICK.END:
+                return true;
+        }
+        return false;
+    }
+
+    // 竜巻: 竜巻のコマの回数を減らし、0になったものを元に戻す
+    private bool floorBoardGimmickWindStormMain(int _stage)
+    {
+        switch (m_seqFloorBoardGimmickWindStorm)
+        {
+            case _SEQ_FLOOR_BOARD_GIMMICK_WIND_STORM.INIT:
+                bool end = false;
+                for (int i = 0; i < _PUZZLE_MAX; i++)
+                {
+                    if (pzl[i].conditionType != gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_WHIRLWIND)
+                    {
+                        continue;
+                    }
+                    pzl[i].conditionPoint--;
+                    if (pzl[i].conditionPoint <= 0)
+                    {
+                        setPieceConditionEffect(i, null);
+                        pzl[i].statusRefresh();
+                        end = true;
+                    }
+                }
+                if (end)
+                {
+                    m_seqEffectWait = SEQ_EFFECT_WAIT;
+                    m_seqFloorBoardGimmickWindStorm = _SEQ_FLOOR_BOARD_GIMMICK_WIND_STORM.EFFECT;
+                }
+                else
+                {
+                    m_seqFloorBoardGimmickWindStorm = _SEQ_FLOOR_BOARD_GIMMICK_WIND_STORM.END;
+                }
+                break;
+            case _SEQ_FLOOR_BOARD_GIMMICK_WIND_STORM.EFFECT:
+                if (waitSeqEffect())
+                {
+                    m_seqFloorBoardGimmickWindStorm = _SEQ_FLOOR_BOARD_GIMMICK_WIND_STORM.END;
+                }
+                break;
+            case _SEQ_FLOOR_BOARD_GIMMICK_WIND_STORM.END:
+                return true;
+        }
+        return false;
+    }
+
+    /**************************************************************
+	 * マルチ
+	 **************************************************************/
+
+    private UILabel brotherAbilityLabel;
+
+    // ブラザーアビリティの表示(オフラインになったら消す)
+    private void setBrotherAbilityInfo(bool _enable)
+    {
+        BattleInfo info = masterDataManager.Instance.battleData.battleInfo;
+        bool disp = _enable && info.BrotherAbility > 0;
+        if (brotherAbilityLabel != null)
+        {
+            brotherAbilityLabel.gameObject.SetActive(disp);
+            brotherAbilityLabel.text = disp ? info.BrotherAbilityName : string.Empty;
+        }
+    }
+
+    /**************************************************************
+	 * 敵の配置
+	 **************************************************************/
+
+    private const string ENEMY_PREFAB_PATH = "Quest/enemy/Enemy";   // 敵の表示オブジェクト
+    private GameObject enemyPrefab;
+
+    // 敵を配置して、敵のリストの番号を返す
+    private int setEnemy(int _id, int _positionId, float _x, float _y, float _scaleX, float _scaleY, BattleEnemyList _info, int _enemyMax)
+    {
+        if (enemyPrefab == null)
+        {
+            enemyPrefab = Resources.Load(ENEMY_PREFAB_PATH) as GameObject;
+        }
+        gb2Enemy enemy = new gb2Enemy();
+        enemy.setEnemyData(_info, _id, _positionId);
+        GameObject obj = enemyPrefab != null ? (GameObject)Instantiate(enemyPrefab) : new GameObject("Enemy" + _positionId);
+        if (centerPanel != null)
+        {
+            obj.transform.parent = centerPanel.transform;
+        }
+        obj.transform.localPosition = new Vector3(_x, _y, 0.0f);
+        obj.transform.localScale = new Vector3(_scaleX, _scaleY, 1.0f);
+        enemy.basePosition = new Vector3(_x, _y, 0.0f);
+        enemy.setEnemyObject(obj);
+        enemyList.Add(enemy);
+        return enemyList.Count - 1;
+    }
+
+    /**************************************************************
+	 * バトル開始時のアビリティ
+	 **************************************************************/
+
+    // スキル効果量アップのアビリティを反映する
+    private void setAbilityStart(ref battlePlayerData _battlePlayer)
+    {
+        for (int i = 0; i < _battlePlayer.unitData.Length; i++)
+        {
+            gb2PlayerUnitSkillData skill = _battlePlayer.unitData[i].skillData;
+            skill.clearAbilitySkillEffectValueUp();
+        }
+        for (int i = 0; i < _battlePlayer.unitData.Length; i++)
+        {
+            gb2PlayerUnitSkillData skill = _battlePlayer.unitData[i].skillData;
+            for (int j = 0; j < skill.abilityList.Count; j++)
+            {
+                if (skill.checkAbilitySingle(j, masterDataManager.AUTO_SKILL_EFFECT.AUTO_SKILL_EFFECT_SKILL_EFFECT_VALUE_UP))
+                {
+                    setAbilitySkillEffectValueUp(ref _battlePlayer, i, j);
+                }
+                else if (skill.checkAbilitySingle(j, masterDataManager.AUTO_SKILL_EFFECT.AUTO_SKILL_EFFECT_SKILL_EFFECT_VALUE_UP_ALL))
+                {
+                    setAbilitySkillEffectValueUpAll(ref _battlePlayer, i, j);
+                }
+                else if (skill.checkAbilitySingle(j, masterDataManager.AUTO_SKILL_EFFECT.AUTO_SKILL_EFFECT_SKILL_EFFECT_VALUE_UP_GROUP))
+                {
+                    setAbilitySkillEffectValueUpGroup(ref _battlePlayer, i, j);
+                }
+            }
+        }
     }
 }

@@ -1511,4 +1511,44 @@ public partial class gb2Enemy
 		}
 		paramUpIconUpdate();
 	}
+	/// <summary>
+	/// 敵の情報を設定する(マスターデータから)
+	/// </summary>
+	public void setEnemyData(BattleEnemyList _info, int _id, int _positionId)
+	{
+		battleEnemyList = _info;
+		id = _id;
+		positionId = _positionId;
+		aiData = _info.AiData;
+		hp = _info.Hp;
+		maxHp = _info.Hp;
+		bossStartHp = _info.Hp;
+		hpGauge = _info.Hp;
+		hpPresentValue = 1.0f;
+		attackTurn = _info.FirstAttackTern > 0 ? _info.FirstAttackTern : _info.AttackTern;
+		escapeTurn = _info.Escape_trun;
+		attribute = (monsterMasterData.MONSTER_ATTRIBUTE)_info.Attribute;
+		subAttribute = (monsterMasterData.MONSTER_ATTRIBUTE)_info.SubAttribute;
+		tribe = (monsterMasterData.MONSTER_TRIBE)_info.Tribe;
+		bossFlag = _info.Boss;
+		viewBossFlag = _info.Boss;
+		dropMonster = _info.DropMonsterId;
+		dropMana = _info.DropMana;
+		dropExp = _info.DropExp;
+		m_breakInfo.index = -1;
+		state = _ENEMY_STATE._ENEMY_STATE_NORMAL;
+	}
+
+	/// <summary>
+	/// 敵の表示オブジェクトを設定する(HPゲージ・影・トースト・ダメージ表示)
+	/// </summary>
+	public void setEnemyObject(GameObject _obj)
+	{
+		enemyPrefab = _obj;
+		enemyObj = _obj;
+		setHpGauge();
+		setEnemyShadow();
+		setEnemyUnitToast();
+		setTotalDamage();
+	}
 }

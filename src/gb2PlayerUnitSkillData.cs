@@ -1663,6 +1663,8 @@ public partial class gb2PlayerUnitSkillData
 		data.arousalAbility = _arousal;
 		data.abilityTrigger = true;
 		abilityList.Add(data);
+		setAbilityCoreBreaker(record.Type);
+		setAbilityPieceGuard(record.Type);
 	}
 
 	// 発動条件で使えるかを切り替える
