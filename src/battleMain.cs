@@ -107,6 +107,8 @@ public partial class battleMain : MonoBehaviour
     private enum _SEQ_BREAK_MODE_PUZZLE_SKILL
     {
         INIT,
+        EFFECT,
+        END,
     }
 
     private enum _SEQ_FIELD_SNOW
@@ -145,6 +147,8 @@ public partial class battleMain : MonoBehaviour
     private enum SEQ_WEAPON
     {
         INIT,
+        EFFECT,
+        END,
     }
 
     // スコアイベント情報
@@ -3851,5 +3855,298 @@ public partial class battleMain : MonoBehaviour
                 }
             }
         }
+    }
+    /**************************************************************
+	 * コマの操作
+	 **************************************************************/
+
+    private const float PIECE_MOVE_TIME_MAX = 5.0f;     // コマを動かせる時間
+    private SELECT_MAS_INDEX m_selectMas;               // 持っているコマのマス
+    private float m_pieceMoveTime;                      // コマを動かしている時間
+
+    // タッチしている位置(ワールド座標)
+    private Vector3 getTouchWorldPos()
+    {
+        Camera camera = Camera.main;
+        if (camera == null)
+        {
+            return Input.mousePosition;
+        }
+        return camera.ScreenToWorldPoint(Input.mousePosition);
+    }
+
+    // タッチしている位置のマス(無ければ-1)
+    private SELECT_MAS_INDEX getTouchMas()
+    {
+        Vector3 pos = getTouchWorldPos();
+        SELECT_MAS_INDEX index;
+        index.indexX = -1;
+        index.indexY = -1;
+        for (int x = 0; x < _PUZZLE_MAS_LINE; x++)
+        {
+            for (int y = 0; y < _PUZZLE_MAS_COLUMN; y++)
+            {
+                PUZZLE_MAS mas = pzlMas[x][y];
+                if (mas.pzl != -1 && pos.x >= mas.touchX && pos.x < mas.touchX + mas.touchWidth &&
+                    pos.y >= mas.touchY && pos.y < mas.touchY + mas.touchHeight)
+                {
+                    index.indexX = x;
+                    index.indexY = y;
+                    return index;
+                }
+            }
+        }
+        return index;
+    }
+
+    // 持っているコマを隣のマスに動かす(隣のコマは持っていたマスへ)
+    private void moveSelectPiece(SELECT_MAS_INDEX _to)
+    {
+        int select = pzlMas[m_selectMas.indexX][m_selectMas.indexY].pzl;
+        changePositionPiece(m_selectMas.indexX, m_selectMas.indexY, _to.indexX, _to.indexY);
+        PUZZLE_MAS from = pzlMas[m_selectMas.indexX][m_selectMas.indexY];
+        PUZZLE_MAS to = pzlMas[_to.indexX][_to.indexY];
+        pzl[from.pzl].setChangeMove(from.x, from.y, from.scale);
+        pzl[from.pzl].m_selectMoveFlag = true;
+        pzl[select].updatePuzzleAutoSaveData(to.x, to.y, to.scale);
+        m_selectMas = _to;
+        playSePieceSelect();
+    }
+
+    // コマを選んで動かす(オートなら自動で動かす)
+    private bool puzzleSelectMain()
+    {
+        switch (mSeqPuzzleSelect)
+        {
+            case _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_INIT:
+                setTouchPosition();
+                m_selectMas.indexX = -1;
+                m_selectMas.indexY = -1;
+                m_bSelectTimeStart = false;
+                mSeqPuzzleSelect = GameManager.instance.AutoButtonFlag ? _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_AUTO : _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_SELECT;
+                break;
+            case _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_SELECT:
+                if (Input.GetMouseButtonDown(0))
+                {
+                    SELECT_MAS_INDEX mas = getTouchMas();
+                    if (mas.indexX != -1 && !checkUnmovable(mas))
+                    {
+                        m_selectMas = mas;
+                        m_pieceMoveTime = 0.0f;
+                        m_bSelectTimeStart = true;
+                        pzl[pzlMas[mas.indexX][mas.indexY].pzl].dragPosition();
+                        playSePieceSelect();
+                        mSeqPuzzleSelect = _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_SELECT_TARGET;
+                    }
+                }
+                break;
+            case _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_SELECT_TARGET:
+                {
+                    m_pieceMoveTime += Time.deltaTime;
+                    int select = pzlMas[m_selectMas.indexX][m_selectMas.indexY].pzl;
+                    Vector3 pos = getTouchWorldPos();
+                    pzl[select].dragMove(pos.x, pos.y);
+                    SELECT_MAS_INDEX over = getTouchMas();
+                    if (over.indexX != -1 && (over.indexX != m_selectMas.indexX || over.indexY != m_selectMas.indexY) &&
+                        System.Math.Abs(over.indexX - m_selectMas.indexX) <= 1 && System.Math.Abs(over.indexY - m_selectMas.indexY) <= 1 &&
+                        !checkUnmovable(over))
+                    {
+                        moveSelectPiece(over);
+                    }
+                    if (!Input.GetMouseButton(0) || m_pieceMoveTime >= PIECE_MOVE_TIME_MAX)
+                    {
+                        pzl[pzlMas[m_selectMas.indexX][m_selectMas.indexY].pzl].dragRelease();
+                        m_bSelectTimeStart = false;
+                        mSeqPuzzleSelect = _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_END;
+                    }
+                }
+                break;
+            case _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_AUTO:
+                autoCount++;
+                autoSelectPiece();
+                mSeqPuzzleSelect = _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_END_WAIT;
+                break;
+            case _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_END_WAIT:
+                if (allCheckPzlState(gb2Puzzle._PZL_STATE._PZL_STATE_LIVE))
+                {
+                    mSeqPuzzleSelect = _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_END;
+                }
+                break;
+            case _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_END:
+                setTouchPosition();
+                turnCount++;
+                return true;
+        }
+        return false;
+    }
+
+    // オート: 入れ替えると並ぶ隣り合ったコマを探して入れ替える(無ければ何もしない)
+    private void autoSelectPiece()
+    {
+        for (int x = 0; x < _PUZZLE_MAS_LINE; x++)
+        {
+            for (int y = 0; y < _PUZZLE_MAS_COLUMN; y++)
+            {
+                if (tryAutoSwap(x, y, x + 1, y) || tryAutoSwap(x, y, x, y + 1))
+                {
+                    return;
+                }
+            }
+        }
+    }
+
+    private bool tryAutoSwap(int _x1, int _y1, int _x2, int _y2)
+    {
+        if (_x2 >= _PUZZLE_MAS_LINE || _y2 >= _PUZZLE_MAS_COLUMN)
+        {
+            return false;
+        }
+        SELECT_MAS_INDEX a; a.indexX = _x1; a.indexY = _y1;
+        SELECT_MAS_INDEX b; b.indexX = _x2; b.indexY = _y2;
+        if (checkUnmovable(a) || checkUnmovable(b))
+        {
+            return false;
+        }
+        changePositionPiece(_x1, _y1, _x2, _y2);
+        bool match = checkMatchAt(_x1, _y1) || checkMatchAt(_x2, _y2);
+        changePositionPiece(_x1, _y1, _x2, _y2);
+        if (match)
+        {
+            changeMovePiece(_x1, _y1, _x2, _y2);
+        }
+        return match;
+    }
+
+    // このマスのコマが縦か横に3つ以上並んでいるか
+    private bool checkMatchAt(int _x, int _y)
+    {
+        if (!checkMatchPiece(_x, _y))
+        {
+            return false;
+        }
+        gb2Puzzle._PZL_TYPE type = pzl[pzlMas[_x][_y].pzl].type;
+        int hor = 1;
+        for (int x = _x - 1; x >= 0 && checkMatchPiece(x, _y) && pzl[pzlMas[x][_y].pzl].type == type; x--) hor++;
+        for (int x = _x + 1; x < _PUZZLE_MAS_LINE && checkMatchPiece(x, _y) && pzl[pzlMas[x][_y].pzl].type == type; x++) hor++;
+        int ver = 1;
+        for (int y = _y - 1; y >= 0 && checkMatchPiece(_x, y) && pzl[pzlMas[_x][y].pzl].type == type; y--) ver++;
+        for (int y = _y + 1; y < _PUZZLE_MAS_COLUMN && checkMatchPiece(_x, y) && pzl[pzlMas[_x][y].pzl].type == type; y++) ver++;
+        return hor >= 3 || ver >= 3;
+    }
+
+    /**************************************************************
+	 * ブレイク・武器
+	 **************************************************************/
+
+    // ブレイクできる敵をブレイクさせ、弱点属性のブレイクチャンスにする
+    private bool breakModePuzzleSkillMain()
+    {
+        switch (m_seqBreakModePuzzleSkill)
+        {
+            case _SEQ_BREAK_MODE_PUZZLE_SKILL.INIT:
+                bool breakEnemy = false;
+                for (int i = 0; i < enemyList.Count; i++)
+                {
+                    if (!checkEnemyLive(i) || !enemyList[i].checkBreakState(gb2Enemy.BREAK_STATE.BREAK_POSSIBLE))
+                    {
+                        continue;
+                    }
+                    enemyList[i].setBreakStatus();
+                    m_breakChanceMode = true;
+                    m_breakChancePieceCallAttribute = enemyList[i].getBreakWeakAttribute();
+                    breakEnemy = true;
+                }
+                if (breakEnemy)
+                {
+                    setCreateEggColorLot();
+                    setBreakChanceBgEffect();
+                    m_seqEffectWait = SEQ_EFFECT_WAIT;
+                    m_seqBreakModePuzzleSkill = _SEQ_BREAK_MODE_PUZZLE_SKILL.EFFECT;
+                }
+                else
+                {
+                    m_seqBreakModePuzzleSkill = _SEQ_BREAK_MODE_PUZZLE_SKILL.END;
+                }
+                break;
+            case _SEQ_BREAK_MODE_PUZZLE_SKILL.EFFECT:
+                if (waitSeqEffect())
+                {
+                    m_seqBreakModePuzzleSkill = _SEQ_BREAK_MODE_PUZZLE_SKILL.END;
+                }
+                break;
+            case _SEQ_BREAK_MODE_PUZZLE_SKILL.END:
+                return true;
+        }
+        return false;
+    }
+
+    // 武器の斬撃: 斬撃が発動したユニットが、生きている敵にランダムに斬撃回数分の攻撃をする
+    private bool weaponMain(ref battlePlayerData _battlePlayer)
+    {
+        switch (m_seqWeapon)
+        {
+            case SEQ_WEAPON.INIT:
+                bool slash = false;
+                for (int i = 0; i < _battlePlayer.unitData.Length; i++)
+                {
+                    gb2PlayerUnit unit = _battlePlayer.unitData[i];
+                    if (unit.checkDead() || unit.equipWeaponData == null || !unit.equipWeaponData.checkSlashTrigger())
+                    {
+                        continue;
+                    }
+                    int num = unit.equipWeaponData.getSlashNum();
+                    for (int k = 0; k < num; k++)
+                    {
+                        int target = getRandomLiveEnemy();
+                        if (target == -1)
+                        {
+                            break;
+                        }
+                        int damage = getUnitSkillDamage(i, target, getSkillParam(unit.getAttackPower(), unit.equipWeaponData.getEquipSkillValue()));
+                        if (checkDamageInvalid(i, target))
+                        {
+                            damage = 0;
+                        }
+                        setEnemyDamage(i, target, damage, 1, false);
+                        setAttackHitSe(i);
+                    }
+                    unit.equipWeaponData.clearSlashTrigger();
+                    slash = true;
+                }
+                if (slash)
+                {
+                    m_seqEffectWait = SEQ_EFFECT_WAIT;
+                    m_seqWeapon = SEQ_WEAPON.EFFECT;
+                }
+                else
+                {
+                    m_seqWeapon = SEQ_WEAPON.END;
+                }
+                break;
+            case SEQ_WEAPON.EFFECT:
+                if (waitSeqEffect())
+                {
+                    m_seqWeapon = SEQ_WEAPON.END;
+                }
+                break;
+            case SEQ_WEAPON.END:
+                return true;
+        }
+        return false;
+    }
+
+    // 生きている敵を1体選ぶ(いなければ-1)
+    private int getRandomLiveEnemy()
+    {
+        int count = checkEnemyPlayerBattle() ? BattleEnemyPlayer.unitData.Length : enemyList.Count;
+        List<int> live = new List<int>();
+        for (int i = 0; i < count; i++)
+        {
+            if (checkEnemyLive(i))
+            {
+                live.Add(i);
+            }
+        }
+        return live.Count > 0 ? live[random(0, live.Count)] : -1;
     }
 }
