@@ -95,6 +95,9 @@ public partial class battleMain : MonoBehaviour
     private enum _SEQ_ACTION_SKILL_CHECK
     {
         _SEQ_ACTION_SKILL_CHECK_INIT,
+        _SEQ_ACTION_SKILL_CHECK_NEXT,
+        _SEQ_ACTION_SKILL_CHECK_EFFECT,
+        _SEQ_ACTION_SKILL_CHECK_END,
     }
 
     private enum _SEQ_BREAK_MODE_PUZZLE_START
@@ -4148,5 +4151,108 @@ public partial class battleMain : MonoBehaviour
             }
         }
         return live.Count > 0 ? live[random(0, live.Count)] : -1;
+    }
+    /**************************************************************
+	 * アクションスキルの発動
+	 **************************************************************/
+
+    private int m_actionSkillUnit = -1;     // 発動を調べているユニット
+
+    // 発動できるアクションスキルを順に使う(回復とダメージのスキルを解決する)
+    private bool actionSkillCheckMain()
+    {
+        switch (mSeqActionSkillCheck)
+        {
+            case _SEQ_ACTION_SKILL_CHECK._SEQ_ACTION_SKILL_CHECK_INIT:
+                m_actionSkillUnit = -1;
+                mSeqActionSkillCheck = _SEQ_ACTION_SKILL_CHECK._SEQ_ACTION_SKILL_CHECK_NEXT;
+                break;
+            case _SEQ_ACTION_SKILL_CHECK._SEQ_ACTION_SKILL_CHECK_NEXT:
+                mSeqActionSkillCheck = _SEQ_ACTION_SKILL_CHECK._SEQ_ACTION_SKILL_CHECK_END;
+                for (int i = m_actionSkillUnit + 1; i < BattlePlayer.unitData.Length; i++)
+                {
+                    gb2PlayerUnit unit = BattlePlayer.unitData[i];
+                    if (unit.checkDead() || !unit.actionSkillTriggeringPossible || !checkAvailableSkill(ref turnBattlePlayer, i, unit.skillData.actionSkillSelect))
+                    {
+                        continue;
+                    }
+                    m_actionSkillUnit = i;
+                    useActionSkill(i);
+                    m_seqEffectWait = SEQ_EFFECT_WAIT;
+                    mSeqActionSkillCheck = _SEQ_ACTION_SKILL_CHECK._SEQ_ACTION_SKILL_CHECK_EFFECT;
+                    break;
+                }
+                break;
+            case _SEQ_ACTION_SKILL_CHECK._SEQ_ACTION_SKILL_CHECK_EFFECT:
+                if (waitSeqEffect())
+                {
+                    mSeqActionSkillCheck = _SEQ_ACTION_SKILL_CHECK._SEQ_ACTION_SKILL_CHECK_NEXT;
+                }
+                break;
+            case _SEQ_ACTION_SKILL_CHECK._SEQ_ACTION_SKILL_CHECK_END:
+                return true;
+        }
+        return false;
+    }
+
+    // アクションスキルを使う: 回復のスキルは味方を回復し、色変え以外で効果量のあるスキルは敵にダメージを与える
+    private void useActionSkill(int _unit)
+    {
+        gb2PlayerUnit unit = BattlePlayer.unitData[_unit];
+        int select = unit.skillData.actionSkillSelect;
+        actionSkillMasterData data = unit.skillData.actionSkillList[select].actionSkillData;
+        unit.actionSkillTriggeringPossible = false;
+        unit.actionSkillUseNum++;
+        skillTurnCount++;
+        unit.skillData.addActionSkillActivatedCount(select);
+        unit.skillData.subtractSkillUseLimit(select);
+        setScoreUnitAttackInfo(_unit, data.SkillID);
+        int point = data.Point + unit.skillData.actionSkillList[select].actionSkillEffectValueUp;
+        if (unit.skillData.checkSkillTypeRecoverOnly(select))
+        {
+            int recover = getSkillParam(unit.getAttackPower(), point);
+            for (int i = 0; i < BattlePlayer.unitData.Length; i++)
+            {
+                if (!BattlePlayer.unitData[i].checkDead())
+                {
+                    unitActionSkillRecover(ref turnBattlePlayer, i, recover, i == _unit);
+                }
+            }
+        }
+        else if (!unit.skillData.checkSkillTypeChangeColor(select, true) && point > 0)
+        {
+            int damage = getSkillParam(unit.getAttackPower(), point);
+            int powerUp = unit.skillData.actionSkillAddPieceNum >= 6 ? 3 : (unit.skillData.actionSkillAddPieceNum >= 1 ? 2 : 1);
+            // 対象が5なら敵全体、それ以外は生きている敵1体
+            List<int> target = new List<int>();
+            if (data.Target_type == 5)
+            {
+                int count = checkEnemyPlayerBattle() ? BattleEnemyPlayer.unitData.Length : enemyList.Count;
+                for (int i = 0; i < count; i++)
+                {
+                    if (checkEnemyLive(i))
+                    {
+                        target.Add(i);
+                    }
+                }
+            }
+            else
+            {
+                int enemy = getRandomLiveEnemy();
+                if (enemy != -1)
+                {
+                    target.Add(enemy);
+                }
+            }
+            for (int i = 0; i < target.Count; i++)
+            {
+                int hit = checkDamageInvalid(_unit, target[i]) ? 0 : getUnitSkillDamage(_unit, target[i], damage);
+                setEnemyDamage(_unit, target[i], hit, powerUp, false);
+                setAttackHitSe(_unit);
+            }
+        }
+        updateScoreUnitAttack();
+        unit.skillData.clearActionSkillAttackUp();
+        unit.setActionEnd();
     }
 }
