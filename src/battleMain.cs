@@ -117,6 +117,8 @@ public partial class battleMain : MonoBehaviour
     private enum _SEQ_FIELD_SNOW
     {
         INIT,
+        EFFECT,
+        END,
     }
 
     private enum _SEQ_FLOOR_BOARD_GIMMICK
@@ -4254,5 +4256,39 @@ public partial class battleMain : MonoBehaviour
         updateScoreUnitAttack();
         unit.skillData.clearActionSkillAttackUp();
         unit.setActionEnd();
+    }
+    // 雪の天候: 操作の後、天候レベルの数だけランダムなコマを凍らせる
+    private bool fieldSnowtMain(ref battlePlayerData _battlePlayer)
+    {
+        switch (m_seqFieldSnow)
+        {
+            case _SEQ_FIELD_SNOW.INIT:
+                if (m_stageWeather != masterDataManager.WEATHER.SNOW || m_stageWeatherLv <= 0)
+                {
+                    m_seqFieldSnow = _SEQ_FIELD_SNOW.END;
+                    break;
+                }
+                loadWeaponFreezeObject();
+                setSkillPieceTargetList(0);
+                for (int i = 0; i < m_stageWeatherLv && skillPieceTargetList.Count > 0; i++)
+                {
+                    int index = random(0, skillPieceTargetList.Count);
+                    int p = skillPieceTargetList[index];
+                    skillPieceTargetList.RemoveAt(index);
+                    setPieceFreezeCondition(p, (int)monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_NONE, 0, true);
+                }
+                m_seqEffectWait = SEQ_EFFECT_WAIT;
+                m_seqFieldSnow = _SEQ_FIELD_SNOW.EFFECT;
+                break;
+            case _SEQ_FIELD_SNOW.EFFECT:
+                if (waitSeqEffect())
+                {
+                    m_seqFieldSnow = _SEQ_FIELD_SNOW.END;
+                }
+                break;
+            case _SEQ_FIELD_SNOW.END:
+                return true;
+        }
+        return false;
     }
 }
