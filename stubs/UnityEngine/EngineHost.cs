@@ -59,7 +59,7 @@ namespace UnityEngine
 			return count;
 		}
 
-		// Destroys every object and clears the engine state.
+		// Destroys every object and clears the engine state, as a new start would (PlayerPrefs are read again from their file).
 		public static void Reset()
 		{
 			foreach (GameObject go in s_Objects.ToArray())
@@ -71,6 +71,8 @@ namespace UnityEngine
 			Invokes.Clear();
 			s_QuitRequested = false;
 			Time.Reset();
+			Resources.UnloadUnusedAssets();
+			PlayerPrefs.Reload();
 		}
 
 		internal static IEnumerable<GameObject> SceneObjects()

@@ -11,7 +11,6 @@ namespace UnityEngine
 		internal readonly Transform m_Transform;
 		internal bool m_ActiveSelf = true;
 		internal bool m_IsAsset;
-		internal bool m_DontDestroyOnLoad;
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }

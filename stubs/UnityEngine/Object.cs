@@ -79,11 +79,8 @@ namespace UnityEngine
 			EngineHost.DestroyNow(obj);
 		}
 
-		public static void DontDestroyOnLoad(Object target)
-		{
-			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-			if (go != null) go.transform.root.gameObject.m_DontDestroyOnLoad = true;
-		}
+		// The stand-in runs one scene that is never unloaded, so every object already outlives a scene load.
+		public static void DontDestroyOnLoad(Object target) { }
 
 		public static Object FindObjectOfType(Type type)
 		{

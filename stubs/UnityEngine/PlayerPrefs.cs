@@ -65,6 +65,8 @@ namespace UnityEngine
 		public static void DeleteKey(string key) { Values.Remove(key); }
 		public static void DeleteAll() { Values.Clear(); }
 
+		internal static void Reload() { s_Values = null; }
+
 		public static void Save()
 		{
 			string path = FilePath;
