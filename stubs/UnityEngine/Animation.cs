@@ -19,7 +19,6 @@ namespace UnityEngine
 	public sealed class AnimationClip : Object
 	{
 		public float length { get; set; }
-		public float frameRate { get; set; } = 60f;
 		public WrapMode wrapMode { get; set; }
 		public bool legacy { get; set; } = true;
 	}
@@ -87,9 +86,7 @@ namespace UnityEngine
 		public int GetClipCount() { return m_States.Count; }
 
 		public bool Play() { return m_Clip != null && Play(m_Clip.name); }
-		public bool Play(PlayMode mode) { return Play(); }
-		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
-		public bool Play(string animation, PlayMode mode)
+		public bool Play(string animation)
 		{
 			AnimationState state = this[animation];
 			if (state == null) return false;
@@ -98,12 +95,9 @@ namespace UnityEngine
 			state.m_Playing = true;
 			return true;
 		}
-		public void CrossFade(string animation) { Play(animation); }
-		public void CrossFade(string animation, float fadeLength) { Play(animation); }
 		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.Running(wrapMode); }
 		public void Stop() { foreach (AnimationState s in m_States) { s.m_Playing = false; s.time = 0f; } }
 		public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.m_Playing = false; s.time = 0f; } }
-		public void Rewind() { foreach (AnimationState s in m_States) s.time = 0f; }
 		public void Sample() { }
 
 		public IEnumerator GetEnumerator() { return m_States.ToArray().GetEnumerator(); }
@@ -114,18 +108,11 @@ namespace UnityEngine
 		}
 	}
 
-	public enum PlayMode
-	{
-		StopSameLayer = 0,
-		StopAll = 4
-	}
-
 	public class Animator : Behaviour
 	{
 		readonly Dictionary<string, object> m_Parameters = new Dictionary<string, object>();
 
 		public float speed { get; set; } = 1f;
-		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
 		public void SetBool(string name, bool value) { m_Parameters[name] = value; }
 		public bool GetBool(string name) { object v; return m_Parameters.TryGetValue(name, out v) && v is bool b && b; }
@@ -140,10 +127,6 @@ namespace UnityEngine
 		public void Play(string stateName, int layer, float normalizedTime) { }
 	}
 
-	public class RuntimeAnimatorController : Object
-	{
-	}
-
 	public sealed class ParticleSystem : Component
 	{
 		bool m_Playing;
@@ -152,7 +135,6 @@ namespace UnityEngine
 
 		public float duration { get; set; } = 5f;
 		public bool loop { get; set; }
-		public bool playOnAwake { get; set; } = true;
 		public bool enableEmission { get; set; } = true;
 		public Color startColor { get; set; } = Color.white;
 		public float startLifetime { get; set; } = 5f;
@@ -174,8 +156,6 @@ namespace UnityEngine
 				return m_Playing && !m_Paused;
 			}
 		}
-		public bool isPaused { get { return m_Paused; } }
-		public bool isStopped { get { return !m_Playing; } }
 
 		public void Play() { Play(true); }
 		public void Play(bool withChildren)
@@ -209,16 +189,13 @@ namespace UnityEngine
 
 		internal override void OnActivated()
 		{
-			if (playOnAwake) Play(false);
+			Play(false);
 		}
 	}
 
 	public sealed class AudioClip : Object
 	{
 		public float length { get; set; }
-		public int samples { get; set; }
-		public int channels { get; set; } = 1;
-		public int frequency { get; set; } = 44100;
 	}
 
 	public sealed class AudioSource : Behaviour
@@ -231,7 +208,6 @@ namespace UnityEngine
 		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
 		public bool mute { get; set; }
-		public bool playOnAwake { get; set; } = true;
 		public float time
 		{
 			get { return m_Playing ? (Time.unscaledTime - m_StartTime) * pitch : 0f; }
@@ -250,12 +226,10 @@ namespace UnityEngine
 		public void Play(ulong delay) { Play(); }
 		public void Stop() { m_Playing = false; }
 		public void Pause() { m_Playing = false; }
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 
 		internal override void OnActivated()
 		{
-			if (playOnAwake && enabled && clip != null) Play();
+			if (enabled && clip != null) Play();
 		}
 	}
 }

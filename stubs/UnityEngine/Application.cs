@@ -36,18 +36,7 @@ namespace UnityEngine
 				return string.IsNullOrEmpty(v) ? "1.0.0" : v;
 			}
 		}
-		public static RuntimePlatform platform
-		{
-			get
-			{
-				if (OperatingSystem.IsWindows()) return RuntimePlatform.WindowsPlayer;
-				if (OperatingSystem.IsMacOS()) return RuntimePlatform.OSXPlayer;
-				return RuntimePlatform.LinuxPlayer;
-			}
-		}
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return false; } }
 		// The host can't make the check, and the stand-in never claims a genuine build.
 		public static bool genuineCheckAvailable { get { return false; } }
 		public static bool genuine { get { return false; } }
@@ -64,17 +53,6 @@ namespace UnityEngine
 		}
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
 		public static void CaptureScreenshot(string filename) { Debug.Log("Application.CaptureScreenshot: " + filename + " (nothing is drawn)"); }
-	}
-
-	public enum RuntimePlatform
-	{
-		OSXEditor = 0,
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
-		WindowsEditor = 7,
-		IPhonePlayer = 8,
-		Android = 11,
-		LinuxPlayer = 13
 	}
 
 	public enum NetworkReachability
@@ -105,8 +83,6 @@ namespace UnityEngine
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; private set; }
-		public static float timeSinceLevelLoad { get { return time - s_LevelLoadTime; } }
-		internal static float s_LevelLoadTime;
 
 		// The frames' time, plus the real time spent so far in the running frame (so that a loop that waits on it ends).
 		public static float realtimeSinceStartup
@@ -133,7 +109,7 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			time = deltaTime = unscaledTime = unscaledDeltaTime = 0f;
-			s_Realtime = s_LastRealtime = s_LevelLoadTime = 0f;
+			s_Realtime = s_LastRealtime = 0f;
 			frameCount = 0;
 			timeScale = 1f;
 			s_FrameClock.Restart();
@@ -149,10 +125,8 @@ namespace UnityEngine
 		public static void LogFormat(string format, params object[] args) { Console.WriteLine(format, args); }
 		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
 		public static void LogWarning(object message, Object context) { LogWarning(message); }
-		public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
 		public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
 		public static void LogError(object message, Object context) { LogError(message); }
-		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
 		public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
 		public static void LogException(Exception exception, Object context) { LogException(exception); }
 		public static void DrawLine(Vector3 start, Vector3 end) { }

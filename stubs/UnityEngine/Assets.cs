@@ -31,7 +31,6 @@ namespace UnityEngine
 		public bool isDone { get; internal set; } = true;
 		public float progress { get { return isDone ? 1f : 0f; } }
 		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 
 	public static class Resources
@@ -68,7 +67,6 @@ namespace UnityEngine
 			s_Loaded.Clear();
 			return new AsyncOperation();
 		}
-		public static void UnloadAsset(Object assetToUnload) { }
 	}
 
 	public sealed class AssetBundle : Object

@@ -25,14 +25,6 @@ namespace UnityEngine
 	{
 	}
 
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current { get { return null; } }
-		public bool MoveNext() { return keepWaiting; }
-		public void Reset() { }
-	}
-
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour m_Owner;
@@ -85,7 +77,7 @@ namespace UnityEngine
 			object y = c.m_Routine.Current;
 			c.m_Frame = Time.frameCount;
 			if (y is WaitForSeconds w) c.m_WaitUntil = Time.time + w.m_Seconds;
-			else if (y is IEnumerator nested && !(y is CustomYieldInstruction)) y = Start(c.m_Owner, nested, null);
+			else if (y is IEnumerator nested) y = Start(c.m_Owner, nested, null);
 			c.m_Wait = y;
 			if (y is Coroutine child && child.m_Done) Step(c);
 		}
@@ -119,7 +111,6 @@ namespace UnityEngine
 			if (y is WaitForFixedUpdate) return phase == Phase.FixedUpdate && Time.frameCount > c.m_Frame;
 			if (phase != Phase.Update) return false;
 			if (y is Coroutine child) return child.m_Done;
-			if (y is CustomYieldInstruction custom) return !custom.keepWaiting;
 			if (y is WaitForSeconds) return Time.time >= c.m_WaitUntil && Time.frameCount > c.m_Frame;
 			if (y is YieldInstruction yi && yi.KeepWaiting) return false;
 			return Time.frameCount > c.m_Frame;

@@ -8,7 +8,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 	}
 
@@ -24,7 +23,6 @@ namespace UnityEngine
 
 	public class Collider2D : Behaviour
 	{
-		public bool isTrigger { get; set; }
 		public Vector2 offset { get; set; }
 		internal virtual bool OverlapPoint(Vector2 point) { return false; }
 	}
@@ -56,7 +54,6 @@ namespace UnityEngine
 	{
 		public bool isKinematic { get; set; }
 		public Vector2 velocity { get; set; }
-		public float gravityScale { get; set; } = 1f;
 	}
 
 	public static class Physics2D
@@ -95,13 +92,6 @@ namespace UnityEngine
 		{
 			int i = Array.IndexOf(s_Names, layerName);
 			return string.IsNullOrEmpty(layerName) ? -1 : i;
-		}
-		public static string LayerToName(int layer) { return layer >= 0 && layer < s_Names.Length ? s_Names[layer] : ""; }
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string n in layerNames) { int l = NameToLayer(n); if (l >= 0) mask |= 1 << l; }
-			return mask;
 		}
 
 		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }

@@ -13,14 +13,12 @@ namespace UnityEngine
 		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 		public string sortingLayerName { get; set; } = "Default";
 		public int sortingOrder { get; set; }
-		public int sortingLayerID { get; set; }
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 		public Material sharedMaterial
 		{
 			get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
 			set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; }
 		}
-		public Material[] sharedMaterials { get { return (Material[])m_Materials.Clone(); } set { m_Materials = value ?? new Material[0]; } }
 		// As in Unity, reading material gives this renderer its own copy of the shared material.
 		public Material material
 		{
@@ -53,20 +51,16 @@ namespace UnityEngine
 	{
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
-		public bool flipX { get; set; }
-		public bool flipY { get; set; }
 	}
 
 	public class LineRenderer : Renderer
 	{
 		Vector3[] m_Positions = new Vector3[0];
-		public float startWidth { get; set; } = 1f;
-		public float endWidth { get; set; } = 1f;
-		public bool useWorldSpace { get; set; } = true;
+		float m_StartWidth = 1f, m_EndWidth = 1f;
 
 		public void SetVertexCount(int count) { Array.Resize(ref m_Positions, count); }
 		public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
+		public void SetWidth(float start, float end) { m_StartWidth = start; m_EndWidth = end; }
 	}
 
 	public class TextMesh : Component
@@ -75,7 +69,6 @@ namespace UnityEngine
 		public Font font { get; set; }
 		public int fontSize { get; set; }
 		public Color color { get; set; } = Color.white;
-		public float characterSize { get; set; } = 1f;
 	}
 
 	public class MeshFilter : Component
@@ -98,13 +91,6 @@ namespace UnityEngine
 		public Bounds bounds { get; set; }
 
 		public void Clear() { vertices = new Vector3[0]; uv = new Vector2[0]; uv2 = new Vector2[0]; colors = new Color[0]; triangles = new int[0]; }
-		public void RecalculateBounds()
-		{
-			if (vertices.Length == 0) { bounds = new Bounds(); return; }
-			Bounds b = new Bounds(vertices[0], Vector3.zero);
-			foreach (Vector3 v in vertices) b.Encapsulate(v);
-			bounds = b;
-		}
 	}
 
 	public class Shader : Object
@@ -138,12 +124,6 @@ namespace UnityEngine
 		public int renderQueue { get; set; } = -1;
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale
-		{
-			get { object v; return m_Properties.TryGetValue("_MainTex_Scale", out v) ? (Vector2)v : Vector2.one; }
-			set { m_Properties["_MainTex_Scale"] = value; }
-		}
 
 		public bool HasProperty(string propertyName) { return m_Properties.ContainsKey(propertyName); }
 		public void SetColor(string propertyName, Color color) { m_Properties[propertyName] = color; }
@@ -151,21 +131,14 @@ namespace UnityEngine
 		public void SetFloat(string propertyName, float value) { m_Properties[propertyName] = value; }
 		public float GetFloat(string propertyName) { object v; return m_Properties.TryGetValue(propertyName, out v) ? (float)v : 0f; }
 		public void SetInt(string propertyName, int value) { SetFloat(propertyName, value); }
-		public void SetVector(string propertyName, Vector4 vector) { m_Properties[propertyName] = vector; }
-		public Vector4 GetVector(string propertyName) { object v; return m_Properties.TryGetValue(propertyName, out v) ? (Vector4)v : Vector4.zero; }
 		public void SetTexture(string propertyName, Texture texture) { m_Properties[propertyName] = texture; }
 		public Texture GetTexture(string propertyName) { object v; return m_Properties.TryGetValue(propertyName, out v) ? v as Texture : null; }
-		public void SetTextureOffset(string propertyName, Vector2 offset) { m_Properties[propertyName + "_Offset"] = offset; }
-		public Vector2 GetTextureOffset(string propertyName) { object v; return m_Properties.TryGetValue(propertyName + "_Offset", out v) ? (Vector2)v : Vector2.zero; }
 	}
 
 	public class Texture : Object
 	{
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode { get; set; }
-		public int anisoLevel { get; set; } = 1;
 	}
 
 	public sealed class Texture2D : Texture
@@ -188,28 +161,6 @@ namespace UnityEngine
 			m_Pixels = new Color32[Math.Max(0, width * height)];
 			return true;
 		}
-		public Color GetPixel(int x, int y)
-		{
-			if (m_Pixels.Length == 0) return Color.clear;
-			x = Mathf.Clamp(x, 0, width - 1); y = Mathf.Clamp(y, 0, height - 1);
-			return m_Pixels[y * width + x];
-		}
-		public void SetPixel(int x, int y, Color color)
-		{
-			if (x >= 0 && y >= 0 && x < width && y < height) m_Pixels[y * width + x] = color;
-		}
-		public Color[] GetPixels()
-		{
-			Color[] result = new Color[m_Pixels.Length];
-			for (int i = 0; i < result.Length; i++) result[i] = m_Pixels[i];
-			return result;
-		}
-		public void SetPixels(Color[] colors)
-		{
-			for (int i = 0; i < colors.Length && i < m_Pixels.Length; i++) m_Pixels[i] = colors[i];
-		}
-		public Color32[] GetPixels32() { return (Color32[])m_Pixels.Clone(); }
-		public void SetPixels32(Color32[] colors) { Array.Copy(colors, m_Pixels, Math.Min(colors.Length, m_Pixels.Length)); }
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
 		// Reads the size of a PNG or JPEG; the pixels stay blank, as nothing is drawn.
@@ -317,12 +268,12 @@ namespace UnityEngine
 		{
 			get
 			{
-				foreach (Camera c in allCameras) if (c.CompareTag("MainCamera")) return c;
+				foreach (Camera c in AllCameras) if (c.gameObject.tag == "MainCamera") return c;
 				return null;
 			}
 		}
 		public static Camera current { get { return null; } }
-		public static Camera[] allCameras
+		static Camera[] AllCameras
 		{
 			get
 			{
@@ -330,7 +281,6 @@ namespace UnityEngine
 				return s_Cameras.FindAll(c => c.enabled && c.gameObject != null && c.gameObject.activeInHierarchy).ToArray();
 			}
 		}
-		public static int allCamerasCount { get { return allCameras.Length; } }
 
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
@@ -339,15 +289,13 @@ namespace UnityEngine
 		public float farClipPlane { get; set; } = 1000f;
 		public float depth { get; set; }
 		public int cullingMask { get; set; } = -1;
-		public int eventMask { get; set; } = -1;
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 		public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0f);
 		public RenderTexture targetTexture { get; set; }
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-		public Rect pixelRect
+		Rect pixelRect
 		{
 			get { return new Rect(rect.x * ScreenWidth, rect.y * ScreenHeight, rect.width * ScreenWidth, rect.height * ScreenHeight); }
-			set { rect = new Rect(value.x / ScreenWidth, value.y / ScreenHeight, value.width / ScreenWidth, value.height / ScreenHeight); }
 		}
 		public int pixelWidth { get { return (int)pixelRect.width; } }
 		public int pixelHeight { get { return (int)pixelRect.height; } }
@@ -357,7 +305,6 @@ namespace UnityEngine
 			get { return m_Aspect > 0f ? m_Aspect : pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f; }
 			set { m_Aspect = value; }
 		}
-		public void ResetAspect() { m_Aspect = -1f; }
 
 		float ScreenWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
 		float ScreenHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
@@ -384,18 +331,18 @@ namespace UnityEngine
 			Vector3 local = new Vector3((position.x * 2f - 1f) * half.x, (position.y * 2f - 1f) * half.y, position.z);
 			return transform.position + transform.rotation * local;
 		}
-		public Vector3 WorldToViewportPoint(Vector3 position)
+		Vector3 WorldToViewportPoint(Vector3 position)
 		{
 			Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
 			Vector2 half = HalfExtents(local.z);
 			return new Vector3(half.x != 0f ? (local.x / half.x + 1f) / 2f : 0.5f, half.y != 0f ? (local.y / half.y + 1f) / 2f : 0.5f, local.z);
 		}
-		public Vector3 ScreenToViewportPoint(Vector3 position)
+		Vector3 ScreenToViewportPoint(Vector3 position)
 		{
 			Rect r = pixelRect;
 			return new Vector3(r.width != 0f ? (position.x - r.x) / r.width : 0f, r.height != 0f ? (position.y - r.y) / r.height : 0f, position.z);
 		}
-		public Vector3 ViewportToScreenPoint(Vector3 position)
+		Vector3 ViewportToScreenPoint(Vector3 position)
 		{
 			Rect r = pixelRect;
 			return new Vector3(r.x + position.x * r.width, r.y + position.y * r.height, position.z);
@@ -403,7 +350,7 @@ namespace UnityEngine
 		public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
 		public Vector3 WorldToScreenPoint(Vector3 position) { return ViewportToScreenPoint(WorldToViewportPoint(position)); }
 		public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
-		public Ray ViewportPointToRay(Vector3 position)
+		Ray ViewportPointToRay(Vector3 position)
 		{
 			if (orthographic) return new Ray(ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane)), transform.forward);
 			Vector3 far = ViewportToWorldPoint(new Vector3(position.x, position.y, 1f));
@@ -418,19 +365,6 @@ namespace UnityEngine
 		SolidColor = 2,
 		Depth = 3,
 		Nothing = 4
-	}
-
-	public enum FilterMode
-	{
-		Point,
-		Bilinear,
-		Trilinear
-	}
-
-	public enum TextureWrapMode
-	{
-		Repeat,
-		Clamp
 	}
 
 	public enum TextureFormat

@@ -8,8 +8,6 @@ namespace UnityEngine
 	{
 		public static int width { get; private set; } = 640;
 		public static int height { get; private set; } = 1136;
-		public static float dpi { get { return 326f; } }
-		public static bool fullScreen { get; set; } = true;
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 
@@ -17,7 +15,6 @@ namespace UnityEngine
 		{
 			Screen.width = width;
 			Screen.height = height;
-			fullScreen = fullscreen;
 		}
 	}
 
@@ -43,13 +40,21 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 		public static int touchCount { get { return 0; } }
 		public static Touch[] touches { get { return new Touch[0]; } }
-		public static bool multiTouchEnabled { get; set; } = true;
+		public static bool anyKey { get { return false; } }
+		public static bool anyKeyDown { get { return false; } }
+		public static float GetAxis(string axisName) { return 0f; }
+		public static bool GetButton(string buttonName) { return false; }
+		public static bool GetButtonDown(string buttonName) { return false; }
+		public static bool GetButtonUp(string buttonName) { return false; }
 		public static bool GetMouseButton(int button) { return false; }
 		public static bool GetMouseButtonDown(int button) { return false; }
 		public static bool GetMouseButtonUp(int button) { return false; }
 		public static bool GetKey(KeyCode key) { return false; }
+		public static bool GetKey(string name) { return false; }
 		public static bool GetKeyDown(KeyCode key) { return false; }
+		public static bool GetKeyDown(string name) { return false; }
 		public static bool GetKeyUp(KeyCode key) { return false; }
+		public static bool GetKeyUp(string name) { return false; }
 		public static Touch GetTouch(int index) { throw new ArgumentOutOfRangeException("index", "Index out of bounds."); }
 	}
 
@@ -99,9 +104,6 @@ namespace UnityEngine
 	public static class SystemInfo
 	{
 		public static string deviceName { get { return Environment.MachineName; } }
-		public static string deviceModel { get { return "PC"; } }
-		public static string deviceUniqueIdentifier { get { return Environment.MachineName; } }
-		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
 		public static string graphicsDeviceName { get { return "None"; } }
 		public static int processorCount { get { return Environment.ProcessorCount; } }
 		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }

@@ -66,7 +66,6 @@ namespace UnityEngine
 			}
 			return sb.ToString();
 		}
-		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s.Replace('+', ' ')); }
 
 		async Task<byte[]> Fetch(string url, byte[] postData, Dictionary<string, string> headers)
 		{
