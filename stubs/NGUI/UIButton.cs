@@ -91,10 +91,11 @@ public class UIButton : UIButtonColor
 
 	void OnClick()
 	{
-		if (current != null || !isEnabled) return;
+		if (!isEnabled) return;
+		UIButton before = current;
 		current = this;
 		try { EventDelegate.Execute(onClick, ButtonValue); }
-		finally { current = null; }
+		finally { current = before; }
 	}
 }
 
@@ -110,10 +111,10 @@ public class UIEventTrigger : MonoBehaviour
 
 	void Raise(List<EventDelegate> list)
 	{
-		if (current != null) return;
+		UIEventTrigger before = current;
 		current = this;
 		try { EventDelegate.Execute(list, TriggerValue); }
-		finally { current = null; }
+		finally { current = before; }
 	}
 
 	void OnClick() { Raise(onClick); }

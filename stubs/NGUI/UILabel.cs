@@ -27,6 +27,13 @@ public class UILabel : UIWidget
 		ResizeHeight,
 	}
 
+	public enum Effect
+	{
+		None,
+		Shadow,
+		Outline,
+	}
+
 	string mText = "";
 	bool mChanged = true;
 	Coroutine mInterpolation;
@@ -40,6 +47,7 @@ public class UILabel : UIWidget
 	public int spacingY;
 	public int maxLineCount;
 	public Overflow overflowMethod = Overflow.ShrinkContent;
+	public Effect effectStyle = Effect.None;
 	public NGUIText.Alignment alignment = NGUIText.Alignment.Automatic;
 	public UIFont bitmapFont;
 	public Font trueTypeFont;

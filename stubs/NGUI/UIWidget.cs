@@ -202,7 +202,18 @@ public class UIWidget : UIRect
 
 public abstract class UIBasicSprite : UIWidget
 {
+	public enum Type
+	{
+		Simple,
+		Sliced,
+		Tiled,
+		Filled,
+		Advanced,
+	}
+
 	float mFillAmount = 1f;
+
+	public Type type = Type.Simple;
 
 	public float fillAmount
 	{
@@ -249,6 +260,7 @@ public class UITexture : UIBasicSprite
 
 	/// <summary>The mask texture that the game's shader blends with the main one.</summary>
 	public Texture subTexture;
+	public Shader shader;
 
 	public override Texture mainTexture
 	{
