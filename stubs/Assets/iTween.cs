@@ -146,6 +146,11 @@ public class iTween : MonoBehaviour
 	void Begin()
 	{
 		started = true;
+		// Two moves (scales, turns) of one object would fight: the one starting now replaces those already
+		// running. Value tweens run side by side.
+		if (kind != Kind.Value)
+			foreach (iTween other in GetComponents<iTween>())
+				if (other != this && other.kind == kind && other.started) other.Dispose();
 		if (kind != Kind.Value && from == null)
 		{
 			Vector3 start = Current();

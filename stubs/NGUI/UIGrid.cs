@@ -185,8 +185,12 @@ public class UIWrapContent : MonoBehaviour
 		if (!CacheScrollView()) return;
 		mChildren.Clear();
 		for (int i = 0; i < transform.childCount; i++) mChildren.Add(transform.GetChild(i));
-		if (mHorizontal) mChildren.Sort((a, b) => a.localPosition.x.CompareTo(b.localPosition.x));
-		else mChildren.Sort((a, b) => b.localPosition.y.CompareTo(a.localPosition.y));
+		// Along the scroll direction; children at the same place keep their sibling order.
+		mChildren.Sort((a, b) =>
+		{
+			int c = mHorizontal ? a.localPosition.x.CompareTo(b.localPosition.x) : b.localPosition.y.CompareTo(a.localPosition.y);
+			return c != 0 ? c : a.GetSiblingIndex().CompareTo(b.GetSiblingIndex());
+		});
 		for (int i = 0; i < mChildren.Count; i++)
 			mChildren[i].localPosition = mHorizontal ? new Vector3(i * itemSize, 0f, 0f) : new Vector3(0f, -i * itemSize, 0f);
 		ShowScrollBar(forceShowScrollBar || Mathf.Abs(maxIndex - minIndex) + 1 > mChildren.Count);

@@ -91,7 +91,6 @@ public class UIWidget : UIRect
 	protected int mWidth = 100;
 	protected int mHeight = 100;
 	protected int mDepth;
-	UIPanel mPanel;
 
 	public AspectRatioSource keepAspectRatio = AspectRatioSource.Free;
 	public float aspectRatio = 1f;
@@ -154,14 +153,7 @@ public class UIWidget : UIRect
 	}
 
 	/// <summary>The panel that would draw this widget: the nearest one among the parents.</summary>
-	public UIPanel panel
-	{
-		get
-		{
-			if (mPanel == null) mPanel = NGUITools.FindInParents<UIPanel>(gameObject);
-			return mPanel;
-		}
-	}
+	public UIPanel panel { get { return NGUITools.FindInParents<UIPanel>(gameObject); } }
 
 	/// <summary>Nothing is drawn, so no widget is ever in a draw call.</summary>
 	public UIDrawCall drawCall { get { return null; } }
