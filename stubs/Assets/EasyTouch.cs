@@ -38,7 +38,7 @@ public class EasyTouch : MonoBehaviour
 	public static event TouchHandler On_PinchEnd;
 
 	/// <summary>How far (in pixels) a finger must move before a touch becomes a swipe.</summary>
-	public float swipeTolerance = 10f;
+	const float swipeTolerance = 10f;
 
 	Vector2 mStart;
 	float mStartTime;

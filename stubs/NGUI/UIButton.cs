@@ -44,8 +44,6 @@ public class UIButtonColor : UIWidgetContainer
 
 public class UIButton : UIButtonColor
 {
-	public static UIButton current;
-
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 	/// <summary>The game's value for the button; a click hands it to a handler that takes one argument.</summary>
 	public int ButtonValue;
@@ -91,41 +89,25 @@ public class UIButton : UIButtonColor
 
 	void OnClick()
 	{
-		if (!isEnabled) return;
-		UIButton before = current;
-		current = this;
-		try { EventDelegate.Execute(onClick, ButtonValue); }
-		finally { current = before; }
+		if (isEnabled) EventDelegate.Execute(onClick, ButtonValue);
 	}
 }
 
 public class UIEventTrigger : MonoBehaviour
 {
-	public static UIEventTrigger current;
-
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 	public List<EventDelegate> onPress = new List<EventDelegate>();
 	public List<EventDelegate> onRelease = new List<EventDelegate>();
 	/// <summary>The game's value for the trigger; an event hands it to a handler that takes one argument.</summary>
 	public int TriggerValue;
 
-	void Raise(List<EventDelegate> list)
-	{
-		UIEventTrigger before = current;
-		current = this;
-		try { EventDelegate.Execute(list, TriggerValue); }
-		finally { current = before; }
-	}
+	void OnClick() { EventDelegate.Execute(onClick, TriggerValue); }
 
-	void OnClick() { Raise(onClick); }
-
-	void OnPress(bool pressed) { Raise(pressed ? onPress : onRelease); }
+	void OnPress(bool pressed) { EventDelegate.Execute(pressed ? onPress : onRelease, TriggerValue); }
 }
 
 public class UIProgressBar : UIWidgetContainer
 {
-	public static UIProgressBar current;
-
 	public UIWidget foregroundWidget;
 	public int numberOfSteps;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
@@ -144,10 +126,7 @@ public class UIProgressBar : UIWidgetContainer
 			if (v == mValue) return;
 			mValue = v;
 			ForceUpdate();
-			UIProgressBar before = current;
-			current = this;
 			EventDelegate.Execute(onChange);
-			current = before;
 		}
 	}
 
@@ -196,9 +175,6 @@ public class UISlider : UIProgressBar
 
 public class UIInput : MonoBehaviour
 {
-	public static UIInput current;
-
-	public UILabel label;
 	public string defaultText = "";
 	public int characterLimit;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
@@ -216,16 +192,14 @@ public class UIInput : MonoBehaviour
 			if (v == mValue) return;
 			mValue = v;
 			UpdateLabel();
-			UIInput before = current;
-			current = this;
 			EventDelegate.Execute(onChange);
-			current = before;
 		}
 	}
 
-	/// <summary>Shows the value on the label, or the default text when it is empty.</summary>
+	/// <summary>Shows the value on the label below, or the default text when it is empty.</summary>
 	public void UpdateLabel()
 	{
+		UILabel label = GetComponentInChildren<UILabel>();
 		if (label != null) label.text = string.IsNullOrEmpty(mValue) ? defaultText : mValue;
 	}
 
@@ -239,8 +213,8 @@ public class UIPopupList : UIWidgetContainer
 {
 	public static UIPopupList current;
 
-	public List<string> items = new List<string>();
-	public List<object> itemData = new List<object>();
+	readonly List<string> items = new List<string>();
+	readonly List<object> itemData = new List<object>();
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
 	string mSelected;

@@ -6,31 +6,18 @@ using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement
-	{
-		Horizontal,
-		Vertical,
-	}
-
-	public Arrangement arrangement = Arrangement.Horizontal;
 	public int maxPerLine;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
-	public bool hideInactive = true;
 	public bool repositionNow;
 	public System.Comparison<Transform> onCustomSort;
 
 	public static int SortByName(Transform a, Transform b) { return string.CompareOrdinal(a.name, b.name); }
 
-	/// <summary>The children that take part in the layout, in layout order.</summary>
+	/// <summary>The active children, which take part in the layout, in layout order.</summary>
 	public List<Transform> GetChildList()
 	{
-		List<Transform> list = new List<Transform>();
-		for (int i = 0; i < transform.childCount; i++)
-		{
-			Transform t = transform.GetChild(i);
-			if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
-		}
+		List<Transform> list = ActiveChildren(transform);
 		if (onCustomSort != null) list.Sort(onCustomSort);
 		return list;
 	}
@@ -42,17 +29,14 @@ public class UIGrid : MonoBehaviour
 		return true;
 	}
 
-	/// <summary>Places the children in cells, maxPerLine to a line (0: all on one line).</summary>
+	/// <summary>Places the children in cells left to right, maxPerLine to a line (0: all on one line).</summary>
 	public void Reposition()
 	{
 		repositionNow = false;
 		int x = 0, y = 0;
 		foreach (Transform t in GetChildList())
 		{
-			Vector3 pos = arrangement == Arrangement.Horizontal
-				? new Vector3(cellWidth * x, -cellHeight * y, t.localPosition.z)
-				: new Vector3(cellWidth * y, -cellHeight * x, t.localPosition.z);
-			t.localPosition = pos;
+			t.localPosition = new Vector3(cellWidth * x, -cellHeight * y, t.localPosition.z);
 			if (++x >= maxPerLine && maxPerLine > 0)
 			{
 				x = 0;
@@ -64,6 +48,17 @@ public class UIGrid : MonoBehaviour
 	void Update()
 	{
 		if (repositionNow) Reposition();
+	}
+
+	internal static List<Transform> ActiveChildren(Transform parent)
+	{
+		List<Transform> list = new List<Transform>();
+		for (int i = 0; i < parent.childCount; i++)
+		{
+			Transform t = parent.GetChild(i);
+			if (t.gameObject.activeSelf) list.Add(t);
+		}
+		return list;
 	}
 }
 
@@ -79,16 +74,11 @@ public class UITable : MonoBehaviour
 	public Vector2 padding = Vector2.zero;
 	public Sorting sorting = Sorting.None;
 	public UIWidget.Pivot pivot = UIWidget.Pivot.TopLeft;
-	public bool hideInactive = true;
 
+	/// <summary>The active children, which take part in the layout, in layout order.</summary>
 	public List<Transform> GetChildList()
 	{
-		List<Transform> list = new List<Transform>();
-		for (int i = 0; i < transform.childCount; i++)
-		{
-			Transform t = transform.GetChild(i);
-			if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
-		}
+		List<Transform> list = UIGrid.ActiveChildren(transform);
 		if (sorting == Sorting.Alphabetic) list.Sort(UIGrid.SortByName);
 		return list;
 	}

@@ -110,7 +110,7 @@ public class UIPanel : UIRect
 	}
 
 	/// <summary>How far the bounds must move to lie within the clip region (less its softness).</summary>
-	public Vector3 CalculateConstrainOffset(Bounds b)
+	Vector3 CalculateConstrainOffset(Bounds b)
 	{
 		Vector4 cr = finalClipRegion;
 		float hx = Mathf.Max(0f, cr.z * 0.5f - clipSoftness.x);

@@ -112,8 +112,8 @@ public class SpringPanel : MonoBehaviour
 {
 	public delegate void OnFinished();
 
-	public Vector3 target = Vector3.zero;
-	public float strength = 10f;
+	Vector3 target;
+	float strength;
 	public OnFinished onFinished;
 
 	UIScrollView mDrag;
@@ -154,7 +154,7 @@ public class UICenterOnChild : MonoBehaviour
 {
 	public delegate void OnCenterCallback(GameObject centeredObject);
 
-	public float springStrength = 8f;
+	const float springStrength = 8f;
 	public OnCenterCallback onCenter;
 
 	/// <summary>Springs the scroll view above so that the target sits at the centre of its panel.</summary>

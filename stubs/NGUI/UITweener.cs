@@ -6,8 +6,6 @@ using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-	public static UITweener current;
-
 	public float duration = 1f;
 	public float delay;
 	public int tweenGroup;
@@ -34,10 +32,7 @@ public abstract class UITweener : MonoBehaviour
 			mFactor = Mathf.Clamp01(mFactor);
 			Sample(mFactor, true);
 			enabled = false;
-			UITweener before = current;
-			current = this;
 			EventDelegate.Execute(onFinished);
-			current = before;
 			return;
 		}
 		Sample(mFactor, false);

@@ -115,9 +115,6 @@ public class UIWidget : UIRect
 		set { mPivot = value; }
 	}
 
-	/// <summary>Where the pivot sits within the widget: (0,0) bottom-left to (1,1) top-right.</summary>
-	public Vector2 pivotOffset { get { return NGUIMath.GetPivotOffset(mPivot); } }
-
 	public int width
 	{
 		get { return mWidth; }
@@ -171,11 +168,11 @@ public class UIWidget : UIRect
 	}
 
 	/// <summary>The four corners in local space, from the pivot and size: BL, TL, TR, BR.</summary>
-	public Vector3[] localCorners
+	internal Vector3[] localCorners
 	{
 		get
 		{
-			Vector2 po = pivotOffset;
+			Vector2 po = NGUIMath.GetPivotOffset(mPivot);
 			float x0 = -po.x * mWidth, y0 = -po.y * mHeight;
 			float x1 = x0 + mWidth, y1 = y0 + mHeight;
 			return new Vector3[] { new Vector3(x0, y0), new Vector3(x0, y1), new Vector3(x1, y1), new Vector3(x1, y0) };
