@@ -103,6 +103,7 @@ public class iTween : MonoBehaviour
 		if (args.Contains("time")) t.time = Convert.ToSingle(args["time"]);
 		if (args.Contains("delay")) t.delay = Convert.ToSingle(args["delay"]);
 		if (args["easetype"] is EaseType ease) t.easeType = ease;
+		else if (args["easetype"] is string easeName) t.easeType = (EaseType)Enum.Parse(typeof(EaseType), easeName);
 		if (args["looptype"] is LoopType loop) t.loopType = loop;
 		t.isLocal = args.Contains("islocal") && Convert.ToBoolean(args["islocal"]);
 		if (kind == Kind.Value)

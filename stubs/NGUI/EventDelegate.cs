@@ -28,13 +28,12 @@ public class EventDelegate
 	}
 
 	MonoBehaviour mTarget;
-	string mMethodName;
 	MethodInfo mMethod;
 	Parameter[] mParameters;
 	Callback mCallback;
 
 	public EventDelegate() { }
-	public EventDelegate(Callback call) { Set(call); }
+	public EventDelegate(Callback call) { mCallback = call; }
 	public EventDelegate(MonoBehaviour target, string methodName) { Set(target, methodName); }
 
 	public Parameter[] parameters
@@ -42,21 +41,16 @@ public class EventDelegate
 		get { return mParameters ?? (mParameters = new Parameter[0]); }
 	}
 
-	public void Set(Callback call)
-	{
-		Clear();
-		mCallback = call;
-		if (call != null && call.Target is MonoBehaviour mb) { mTarget = mb; mMethodName = call.Method.Name; }
-	}
-
 	public void Set(MonoBehaviour target, string methodName)
 	{
-		Clear();
+		mCallback = null;
+		mMethod = null;
+		mParameters = null;
 		mTarget = target;
-		mMethodName = methodName;
 		if (target == null || string.IsNullOrEmpty(methodName)) return;
 		for (Type t = target.GetType(); t != null && mMethod == null; t = t.BaseType)
-			mMethod = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (m.Name == methodName) { mMethod = m; break; }
 		if (mMethod == null)
 		{
 			Debug.LogError("EventDelegate: no method " + methodName + " on " + target.GetType());
@@ -65,15 +59,6 @@ public class EventDelegate
 		ParameterInfo[] info = mMethod.GetParameters();
 		mParameters = new Parameter[info.Length];
 		for (int i = 0; i < info.Length; i++) mParameters[i] = new Parameter();
-	}
-
-	public void Clear()
-	{
-		mTarget = null;
-		mMethodName = null;
-		mMethod = null;
-		mParameters = null;
-		mCallback = null;
 	}
 
 	/// <summary>Runs the callback. An unbound single parameter takes 'fallback' (a button's value).</summary>
