@@ -96,10 +96,11 @@ public static class RealTime
 	public static float time { get { return Time.realtimeSinceStartup; } }
 }
 
+/// <summary>The UI's design size: the game lays its screens out 640 wide, in portrait like the engine's screen.</summary>
 public class UIRoot : MonoBehaviour
 {
-	public int manualWidth = 1280;
-	public int manualHeight = 720;
+	public int manualWidth = 640;
+	public int manualHeight = 1136;
 }
 
 public class UICamera : MonoBehaviour

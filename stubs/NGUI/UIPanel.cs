@@ -11,7 +11,8 @@ public class UIPanel : UIRect
 
 	float mAlpha = 1f;
 	int mDepth;
-	Vector4 mClipRange = new Vector4(0f, 0f, 300f, 200f);
+	Vector4 mClipRange;
+	bool mClipped;
 	Vector2 mClipOffset = Vector2.zero;
 
 	public Vector2 clipSoftness = new Vector2(4f, 4f);
@@ -52,13 +53,15 @@ public class UIPanel : UIRect
 		set { mAlpha = Mathf.Clamp01(value); }
 	}
 
-	/// <summary>Centre (x, y) and size (z, w) of the clip region before the offset.</summary>
+	/// <summary>Centre (x, y) and size (z, w) of the clip region before the offset; a panel that clips nothing
+	/// shows the whole screen.</summary>
 	public Vector4 baseClipRegion
 	{
-		get { return mClipRange; }
+		get { return mClipped ? mClipRange : new Vector4(0f, 0f, Screen.width, Screen.height); }
 		set
 		{
 			mClipRange = value;
+			mClipped = true;
 			if (onClipMove != null) onClipMove(this);
 		}
 	}
@@ -76,13 +79,17 @@ public class UIPanel : UIRect
 
 	public Vector4 finalClipRegion
 	{
-		get { return new Vector4(mClipRange.x + mClipOffset.x, mClipRange.y + mClipOffset.y, mClipRange.z, mClipRange.w); }
+		get
+		{
+			Vector4 cr = baseClipRegion;
+			return new Vector4(cr.x + mClipOffset.x, cr.y + mClipOffset.y, cr.z, cr.w);
+		}
 	}
 
-	public float width { get { return mClipRange.z; } }
-	public float height { get { return mClipRange.w; } }
+	public float width { get { return baseClipRegion.z; } }
+	public float height { get { return baseClipRegion.w; } }
 
-	public Vector2 GetViewSize() { return new Vector2(mClipRange.z, mClipRange.w); }
+	public Vector2 GetViewSize() { return new Vector2(width, height); }
 
 	/// <summary>Sets the clip region from its centre and size.</summary>
 	public void SetRect(float x, float y, float width, float height)
