@@ -29,8 +29,8 @@ public class UIScrollView : MonoBehaviour
 	public bool ClippingForceUpdate;
 
 	UIPanel mPanel;
-	bool mHasAnchor;
-	Vector2 mAnchor;
+	bool mSynced;
+	Vector3 mSyncedPosition;
 
 	public UIPanel panel
 	{
@@ -44,21 +44,9 @@ public class UIScrollView : MonoBehaviour
 	/// <summary>No touches come on this host, so the content is never being dragged.</summary>
 	public bool isDragging { get { return false; } }
 
-	/// <summary>Position plus clip offset stays constant while the content scrolls; it is taken on first use.</summary>
-	Vector2 Anchor()
-	{
-		if (!mHasAnchor && panel != null)
-		{
-			Vector3 p = transform.localPosition;
-			mAnchor = new Vector2(p.x, p.y) + panel.clipOffset;
-			mHasAnchor = true;
-		}
-		return mAnchor;
-	}
-
 	public void MoveRelative(Vector3 relative)
 	{
-		Anchor();
+		Sync();
 		transform.localPosition += relative;
 		UpdatePosition();
 	}
@@ -68,13 +56,25 @@ public class UIScrollView : MonoBehaviour
 		MoveRelative(localPosition - transform.localPosition);
 	}
 
-	/// <summary>Brings the panel's clip offset in line with where the content now is.</summary>
+	/// <summary>Moves the panel's clip offset against the content's move since the last time, so the view
+	/// stays where it was while the content scrolls under it.</summary>
 	public void UpdatePosition()
 	{
 		if (panel == null) return;
+		Sync();
 		Vector3 p = transform.localPosition;
-		panel.clipOffset = Anchor() - new Vector2(p.x, p.y);
+		Vector3 moved = p - mSyncedPosition;
+		mSyncedPosition = p;
+		panel.clipOffset -= new Vector2(moved.x, moved.y);
 		if (OnObjectChanged != null) OnObjectChanged();
+	}
+
+	/// <summary>Takes the content's position as the one that the clip offset matches, on first use.</summary>
+	void Sync()
+	{
+		if (mSynced) return;
+		mSynced = true;
+		mSyncedPosition = transform.localPosition;
 	}
 
 	/// <summary>Scrolls back so that the content's top (vertical) or left (horizontal) edge is at the view's.</summary>
@@ -83,7 +83,6 @@ public class UIScrollView : MonoBehaviour
 		if (panel == null) return;
 		DisableSpring();
 		currentMomentum = Vector3.zero;
-		Anchor();
 		Bounds b = NGUIMath.CalculateRelativeWidgetBounds(transform, transform);
 		if (b.size == Vector3.zero) return;
 		// The content and the clip region are both in this object's space; moving the content by d moves
