@@ -45,7 +45,7 @@ public abstract class UIRect : MonoBehaviour
 		}
 	}
 
-	/// <summary>Anchors all four sides to the target with no offset (the widget then fills it).</summary>
+	/// <summary>Anchors all four sides to the target's edges with no offset (kept; nothing lays anchors out here).</summary>
 	public void SetAnchor(Transform t)
 	{
 		leftAnchor.Set(t, 0f, 0);
@@ -94,7 +94,7 @@ public class UIWidget : UIRect
 
 	public AspectRatioSource keepAspectRatio = AspectRatioSource.Free;
 	public float aspectRatio = 1f;
-	/// <summary>Set by the game when a widget should keep its own size instead of its parent's.</summary>
+	/// <summary>The game's flag for a widget sized to its parent (kept; nothing lays widgets out here).</summary>
 	public bool mFitToParent = true;
 
 	public Color color
