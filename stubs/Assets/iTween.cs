@@ -103,6 +103,7 @@ public class iTween : MonoBehaviour
 		if (args.Contains("time")) t.time = Convert.ToSingle(args["time"]);
 		if (args.Contains("delay")) t.delay = Convert.ToSingle(args["delay"]);
 		if (args["easetype"] is EaseType ease) t.easeType = ease;
+		else if (args["easetype"] is string easeName) t.easeType = (EaseType)Enum.Parse(typeof(EaseType), easeName);
 		if (args["looptype"] is LoopType loop) t.loopType = loop;
 		t.isLocal = args.Contains("islocal") && Convert.ToBoolean(args["islocal"]);
 		if (kind == Kind.Value)
@@ -146,6 +147,11 @@ public class iTween : MonoBehaviour
 	void Begin()
 	{
 		started = true;
+		// Two moves (scales, turns) of one object would fight: the one starting now replaces those already
+		// running. Value tweens run side by side.
+		if (kind != Kind.Value)
+			foreach (iTween other in GetComponents<iTween>())
+				if (other != this && other.kind == kind && other.started) other.Dispose();
 		if (kind != Kind.Value && from == null)
 		{
 			Vector3 start = Current();
