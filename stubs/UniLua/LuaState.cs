@@ -65,7 +65,6 @@ namespace UniLua
 		void Insert(int index);
 		LuaType Type(int index);
 		bool IsTable(int index);
-		bool IsNil(int index);
 		void PushNil();
 		void PushBoolean(bool b);
 		void PushInteger(long n);
@@ -89,13 +88,11 @@ namespace UniLua
 		void RawSetI(int index, int n);
 		int RawLen(int index);
 		bool Next(int index);
-		bool GetMetaTable(int index);
 		void SetMetaTable(int index);
 		void SetUpvalue(int funcIndex, int n);
 		ThreadStatus PCall(int numArgs, int numResults, int errFunc);
 		ILuaState NewThread();
 		ThreadStatus Resume(ILuaState from, int numArgs);
-		void XMove(ILuaState to, int n);
 		void Close();
 	}
 
@@ -199,7 +196,6 @@ namespace UniLua
 		public void Insert(int index) { L.Insert(index); }
 		public LuaType Type(int index) { return (LuaType)L.Type(index); }
 		public bool IsTable(int index) { return L.IsTable(index); }
-		public bool IsNil(int index) { return L.IsNil(index); }
 		public void PushNil() { L.PushNil(); }
 		public void PushBoolean(bool b) { L.PushBoolean(b); }
 		public void PushInteger(long n) { L.PushInteger(n); }
@@ -273,13 +269,11 @@ namespace UniLua
 		public void RawSetI(int index, int n) { L.RawSetInteger(index, n); }
 		public int RawLen(int index) { return L.RawLen(index); }
 		public bool Next(int index) { return L.Next(index); }
-		public bool GetMetaTable(int index) { return L.GetMetaTable(index); }
 		public void SetMetaTable(int index) { L.SetMetaTable(index); }
 		public void SetUpvalue(int funcIndex, int n) { L.SetUpValue(funcIndex, n); }
 		public ThreadStatus PCall(int numArgs, int numResults, int errFunc) { return (ThreadStatus)L.PCall(numArgs, numResults, errFunc); }
 		public ILuaState NewThread() { return new LuaState(L.NewThread()); }
 		public ThreadStatus Resume(ILuaState from, int numArgs) { return (ThreadStatus)L.Resume(from == null ? null : ((LuaState)from).L, numArgs); }
-		public void XMove(ILuaState to, int n) { L.XMove(((LuaState)to).L, n); }
 		public void Close() { L.Close(); }
 
 		public int L_Error(string fmt, params object[] args)

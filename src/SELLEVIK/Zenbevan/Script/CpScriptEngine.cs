@@ -12,60 +12,51 @@ namespace SELLEVIK.Zenbevan.Script
 	/// </summary>
 	public class CpScriptEngine : MonoBehaviour
 	{
-		private static List<ICpLuaModule> s_modules;
 		private static Dictionary<Type, string> s_moduleNames;
+		private static readonly List<ICpLuaModule> s_modules = FindModules();
 
 		private ILuaState m_lua;
 		private readonly Dictionary<ILuaState, int> m_threads = new Dictionary<ILuaState, int>();
 
-		/// <summary>Every class of the game that implements ICpLuaModule.</summary>
-		public static List<ICpLuaModule> Modules
+		/// <summary>One of each class of the game that implements ICpLuaModule.</summary>
+		private static List<ICpLuaModule> FindModules()
 		{
-			get
+			List<ICpLuaModule> modules = new List<ICpLuaModule>();
+			s_moduleNames = new Dictionary<Type, string>();
+			foreach (Type type in typeof(ICpLuaModule).Assembly.GetTypes())
 			{
-				if (s_modules == null)
+				if (type.IsClass && !type.IsAbstract && typeof(ICpLuaModule).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
 				{
-					s_modules = new List<ICpLuaModule>();
-					s_moduleNames = new Dictionary<Type, string>();
-					foreach (Type type in typeof(ICpLuaModule).Assembly.GetTypes())
-					{
-						if (type.IsClass && !type.IsAbstract && typeof(ICpLuaModule).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
-						{
-							ICpLuaModule module = (ICpLuaModule)Activator.CreateInstance(type);
-							s_modules.Add(module);
-							s_moduleNames[module.OriginalType] = module.Name;
-						}
-					}
+					ICpLuaModule module = (ICpLuaModule)Activator.CreateInstance(type);
+					modules.Add(module);
+					s_moduleNames[module.OriginalType] = module.Name;
 				}
-				return s_modules;
 			}
+			return modules;
 		}
 
 		/// <summary>The Name of the module that binds the type or a base of it; null if none does.</summary>
 		public static string ModuleName(Type type)
 		{
-			if (Modules != null)
+			for (; type != null; type = type.BaseType)
 			{
-				for (; type != null; type = type.BaseType)
+				string name;
+				if (s_moduleNames.TryGetValue(type, out name))
 				{
-					string name;
-					if (s_moduleNames.TryGetValue(type, out name))
-					{
-						return name;
-					}
+					return name;
 				}
 			}
 			return null;
 		}
 
-		public ILuaState Lua
+		private ILuaState Lua
 		{
 			get
 			{
 				if (m_lua == null)
 				{
 					m_lua = LuaAPI.NewState();
-					foreach (ICpLuaModule module in Modules)
+					foreach (ICpLuaModule module in s_modules)
 					{
 						m_lua.GetField(LuaDef.LUA_REGISTRYINDEX, "_LOADED");
 						m_lua.PushGlobalTable();
