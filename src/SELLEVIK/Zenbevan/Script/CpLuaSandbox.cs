@@ -19,7 +19,7 @@ namespace SELLEVIK.Zenbevan.Script
 		public string LastErrorMessage { get; private set; }
 		public ILuaState OwnerThread { get; set; }
 
-		public CpLuaSandbox(CpScriptEngine engine, ILuaState lua)
+		internal CpLuaSandbox(CpScriptEngine engine, ILuaState lua)
 		{
 			m_engine = engine;
 			m_lua = lua;
