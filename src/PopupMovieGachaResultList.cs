@@ -261,7 +261,7 @@ public class PopupMovieGachaResultList : UIWindow
 		Dictionary<string, object> paramsDialog = new Dictionary<string, object>();
 		paramsDialog.Add("Title", UIManager.LocalizeTitleKey( movieTextKey ) );
 		paramsDialog.Add("Message", UIManager.LocalizeKey( movieTextKey ) );
-		paramsDialog.Add("Layout", ModalMessageWindow.LAYOUT.TYPE_TWO_BUTTON);
+		paramsDialog.Add("Layout", ModalMessage.Layout.TWO_BUTTON);
 		paramsDialog.Add("YesBtnText", UIManager.LocalizeKey("YES") );
 		paramsDialog.Add("NoBtnText", UIManager.LocalizeKey("NO") );
 

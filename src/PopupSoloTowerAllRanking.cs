@@ -62,7 +62,7 @@ public class PopupSoloTowerAllRanking : UIWindow
   {
     base.Initialize(data, cb);
     this.SetScrollViewSystem();
-    UIManager.ShowOverlay("Spinner", (OverlayParameter) null, (Action<OverlayParameter>) null);
+    UIManager.ShowOverlay("Spinner", (Dictionary<string, object>) null, (Action<Dictionary<string, object>>) null);
     // The scroll view stays hidden until a valid response arrives in FetchSuccess.
     this.m_scrollView.gameObject.SetActive(false);
     ((Collider) this.m_ScrollCollider).enabled = false;
@@ -409,7 +409,7 @@ public class PopupSoloTowerAllRanking : UIWindow
   {
     if (!masterDataManager.Instance.UseScreenShot)
       return;
-    UIManager.ShowOverlay("ScreenShotOverlay", (OverlayParameter) null, (Action<OverlayParameter>) null);
+    UIManager.ShowOverlay("ScreenShotOverlay", (Dictionary<string, object>) null, (Action<Dictionary<string, object>>) null);
   }
 
   public override void OnFinal()

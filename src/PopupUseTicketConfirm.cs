@@ -257,7 +257,7 @@ public class PopupUseTicketConfirm : UIWindow
 	private void SetTutorialCursol()
 	{
 		// TutorialOverlayのマネージャ取得
-		OverlayUI tutorialOverlayUI = UIManager.ShowOverlay("TutorialOverlay");
+		GameObject tutorialOverlayUI = UIManager.ShowOverlay("TutorialOverlay");
 		TutorialOverlayManager tm = tutorialOverlayUI.GetComponent<TutorialOverlayManager>();
 		if (null != tm)
 		{

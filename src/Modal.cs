@@ -1,0 +1,12 @@
+
+/// <summary>
+/// モーダルのプレハブ名。
+/// </summary>
+public static class Modal
+{
+	public static class type
+	{
+		public const string PopupUserProfile = "PopupUserProfile";
+		public const string TW_PopupOldBrotherConfirm = "TW_PopupOldBrotherConfirm";
+	}
+}
