@@ -251,12 +251,13 @@ public partial class AssetManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 保存パス以下に画像(アセット)ファイルがあるか.
+	/// 保存パス以下に画像(アセット)ファイルがあるか(展開済みのバンドルはディレクトリ).
 	/// </summary>
 	public static bool IsImageExists( string relativePath )
 	{
 		if( string.IsNullOrEmpty( relativePath ) ) { return false; }
-		return File.Exists( FullPath( relativePath ) );
+		string path = FullPath( relativePath );
+		return File.Exists( path ) || Directory.Exists( path );
 	}
 
 	/// <summary>
@@ -391,9 +392,15 @@ public partial class AssetManager : MonoBehaviour
 		{
 			return bundle;
 		}
-		string fullPath = FullPath( path );
-		if( !File.Exists( fullPath ) ) { return null; }
-		bundle = AssetBundle.CreateFromFile( fullPath );
+		try
+		{
+			bundle = AssetBundle.CreateFromFile( FullPath( path ) );
+		}
+		catch( InvalidDataException )
+		{
+			Debug.LogWarning( "OpenAssetBundle: not a bundle " + path );
+			return null;
+		}
 		if( bundle != null && keepOpen )
 		{
 			Instance.m_openBundles[ path ] = bundle;
@@ -564,7 +571,7 @@ public partial class AssetManager : MonoBehaviour
 				try
 				{
 					byte[] bytes = File.ReadAllBytes( fullPath );
-					Texture2D tex = new Texture2D( 1, 1, format, mipmap, linear );
+					Texture2D tex = new Texture2D( 1, 1, format, mipmap );
 					tex.name = Path.GetFileName( path );
 					if( tex.LoadImage( bytes ) ) { return tex; }
 				}
