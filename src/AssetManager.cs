@@ -246,8 +246,8 @@ public partial class AssetManager : MonoBehaviour
 	/// </summary>
 	public static void Touch( string relativePath )
 	{
-		string path = FullPath( relativePath );
-		if( File.Exists( path ) ) { File.SetLastWriteTimeUtc( path, DateTime.UtcNow ); }
+		string path = FindStoredFile( FullPath( relativePath ) );
+		if( path != null ) { File.SetLastWriteTimeUtc( path, DateTime.UtcNow ); }
 	}
 
 	/// <summary>
@@ -296,9 +296,21 @@ public partial class AssetManager : MonoBehaviour
 	public static ErrorType HashCheckFile( string relativePath, string hash )
 	{
 		if( string.IsNullOrEmpty( hash ) ) { return ErrorType.NONE; }
-		string path = FullPath( relativePath );
-		if( !File.Exists( path ) ) { return ErrorType.FILE_SIZE; }
+		string path = FindStoredFile( FullPath( relativePath ) );
+		if( path == null ) { return ErrorType.FILE_SIZE; }
 		return HashCheck( File.ReadAllBytes( path ), hash );
+	}
+
+	/// <summary>
+	/// 保存したファイル. 拡張子を付けて保存したもの(AssetExtension)は拡張子なしのパスでも見つける.
+	/// </summary>
+	private static string FindStoredFile( string path )
+	{
+		if( File.Exists( path ) ) { return path; }
+		string dir = Path.GetDirectoryName( path );
+		if( string.IsNullOrEmpty( dir ) || !Directory.Exists( dir ) ) { return null; }
+		string[] files = Directory.GetFiles( dir, Path.GetFileName( path ) + ".*" );
+		return files.Length > 0 ? files[ 0 ] : null;
 	}
 
 	private static string Md5( byte[] bytes )
