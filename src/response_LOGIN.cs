@@ -47,20 +47,16 @@ public class response_LOGIN : responseBase
 	private int[] m_flags = new int[FLAG_NUM];
 
 	/// <summary>
-	/// fromCache: the reply was saved earlier, so the one-time values (login bonus, stamp sheets)
-	/// it holds are not taken again.
+	/// The second value is what the login caller passes (false); no reading depends on it.
 	/// </summary>
-	public response_LOGIN(JSONObject json, bool fromCache)
+	public response_LOGIN(JSONObject json, bool isDebug)
 	{
 		ServerUnixTime = json.GetInt("serverUnixTime", 0);
-		if (!fromCache)
+		loginBonus = json.GetInt("loginBonus", 0);
+		JSONObject stamp = json.GetJSONObject("stampBonus");
+		if (stamp != null && !stamp.IsNull && !stamp.IsEmpty)
 		{
-			loginBonus = json.GetInt("loginBonus", 0);
-			JSONObject stamp = json.GetJSONObject("stampBonus");
-			if (stamp != null && !stamp.IsNull && !stamp.IsEmpty)
-			{
-				stampBonus = new StampBonus(stamp);
-			}
+			stampBonus = new StampBonus(stamp);
 		}
 		resume = json.GetInt("resume", 0) != 0;
 		isShowBrotherHint = json.GetInt("isShowBrotherHint", 0) != 0;
