@@ -1036,7 +1036,7 @@ public class APIRequest
 		}
 
 		// ゲーム内では一部のリクエスト以外バージョンチェックしないように
-		if( GameManager.instance.GameMode != EnumGameMode.NONE )
+		if( GameManager.instance.GameMode != GameManager.GAME_MODE.GAME_MODE_NONE )
 		{
 			//繋がったものだけNoVersionCheckを解除
 			isNoVersionCheck = true;

@@ -354,7 +354,7 @@ public class ModalGachaResultList : UIWindow
 			UIUtil.SetActive(BalloonObject, false);
 		}
 
-		if (masterDataManager.Instance.gachaData.GetGachaWidgetBalloonIcon(GachaIndex) == GM_Gacha.GACHA_WIDGET_BALLOON_ICON.NONE)
+		if (masterDataManager.Instance.gachaData.GetGachaWidgetBalloonIcon(GachaIndex) == GachaData.GachaWidgetBalloonIcon.None)
 		{
 			foreach (GameObject item in m_balloonNormalSetList)
 			{
