@@ -1,0 +1,10 @@
+/// <summary>
+/// Item ids that the client names.
+/// </summary>
+public class AssetTable
+{
+	public enum ITEM
+	{
+		ITEM_TROPHY,
+	}
+}

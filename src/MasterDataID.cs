@@ -1,0 +1,7 @@
+/// <summary>
+/// Item ids that the client names.
+/// </summary>
+public enum MasterDataID
+{
+	COIN,
+}

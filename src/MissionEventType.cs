@@ -1,0 +1,7 @@
+/// <summary>
+/// Event kinds of the mission requests.
+/// </summary>
+public enum MissionEventType
+{
+	ARENA,
+}

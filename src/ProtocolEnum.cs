@@ -1,0 +1,19 @@
+/// <summary>
+/// Values that the protocol with the server fixes.
+/// </summary>
+public class ProtocolEnum
+{
+	// ステージ種別
+	public enum STAGE_TYPE
+	{
+		ORDEAL,
+	}
+
+	// 難易度（WorldEventDifficultyInfo.DIFFICULTY と同じ値）
+	public enum DUNGEON_DIFFICULTY
+	{
+		EASY = (int)WorldEventDifficultyInfo.DIFFICULTY.EASY,
+		NORMAL = (int)WorldEventDifficultyInfo.DIFFICULTY.NORMAL,
+		HARD = (int)WorldEventDifficultyInfo.DIFFICULTY.HARD,
+	}
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Seasonal event kinds.
+/// </summary>
+public class SeasonalEventType
+{
+	public enum EVENTTYPE
+	{
+		ALL,
+	}
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// The tutorial's steps.
+/// </summary>
+public class TutorialStepNew
+{
+	public enum STEPS
+	{
+		LOADING_TUTORIAL_1,
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Kinds of world dungeon (a stage's Type).
+/// </summary>
+public enum WorldDungeonType
+{
+	ARENA,
+}
