@@ -13,7 +13,6 @@ public class ProtocolEnum
 	public enum DUNGEON_DIFFICULTY
 	{
 		EASY = (int)WorldEventDifficultyInfo.DIFFICULTY.EASY,
-		NORMAL = (int)WorldEventDifficultyInfo.DIFFICULTY.NORMAL,
 		HARD = (int)WorldEventDifficultyInfo.DIFFICULTY.HARD,
 	}
 }
