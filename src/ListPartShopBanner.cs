@@ -697,7 +697,7 @@ public class ListPartShopBanner : ListPartShopCommon
                     int _tPost = _mav.RequiredPath;
                     int _tProg = _mav.RequiredProgress;
 
-                    WorldMapPath _pathTemp = curr.GetPathByNumber(_tPost);
+                    MapPath _pathTemp = curr.GetPathByNumber(_tPost);
                     if (_pathTemp != null)
                     {
                         WindowIndicator currentIndicator = UIManager.GetWindow("WindowIndicator") as WindowIndicator;
