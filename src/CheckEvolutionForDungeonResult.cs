@@ -13,7 +13,7 @@ public class CheckEvolutionForDungeonResult {
 	public CheckEvolutionForDungeonResult() {
 		// Starts with an empty array rather than null, so callers can read Length straight away.
 		monster_ids = new int[0];
-		monster_list = new CEFM_MonsterList();
+		monster_list = new CheckEvolutionMonsterList();
 	}
 	#endregion
 
@@ -24,10 +24,10 @@ public class CheckEvolutionForDungeonResult {
 	// ----------------------------------------------
 	#region プロパティ
 	public int[]	MonsterIds { get { return monster_ids; } set { monster_ids = value; } }
-	public CEFM_MonsterList	MonsterList { get { return monster_list; } set { monster_list = value; } }
+	public CheckEvolutionMonsterList	MonsterList { get { return monster_list; } set { monster_list = value; } }
 
 	private int[]	monster_ids;
-	private CEFM_MonsterList	monster_list;
+	private CheckEvolutionMonsterList	monster_list;
 
 	#endregion
 
