@@ -90,4 +90,32 @@ public class DungeonStartData
 	public BattlePlayerInfo[] GuildWarEnemyPlayerInfo;
 	public DungeonDeckMonster[][] GuildWarEnemyDeckMonsters;
 	public BattleArtifactData[][] GuildWarEnemyDeckArtifacts;
+
+	/// <summary>
+	/// The monsters met on the floors reached (the first floorReached floors), each id once, in
+	/// the order met.
+	/// </summary>
+	public int[] GetDiscoveryMonsterIds(int floorReached)
+	{
+		List<int> ids = new List<int>();
+		if (Floors == null)
+		{
+			return ids.ToArray();
+		}
+		for (int i = 0; i < Floors.Length && i < floorReached; i++)
+		{
+			if (Floors[i] == null || Floors[i].Monsters == null)
+			{
+				continue;
+			}
+			foreach (DungeonFloorMonster monster in Floors[i].Monsters)
+			{
+				if (monster != null && monster.MonsterId > 0 && !ids.Contains(monster.MonsterId))
+				{
+					ids.Add(monster.MonsterId);
+				}
+			}
+		}
+		return ids.ToArray();
+	}
 }

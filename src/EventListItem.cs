@@ -11,6 +11,9 @@ public class EventListItem
 	public int typeCnt;
 	// 2: 開催中
 	public int status;
+	// 開催期間（"yyyy-MM-dd HH:mm:ss"）
+	public string startDateTime = string.Empty;
+	public string endDateTime = string.Empty;
 	public Dictionary<string, string> setting = new Dictionary<string, string>();
 
 	public EventListItem(JSONObject json)
@@ -19,6 +22,8 @@ public class EventListItem
 		type = json.GetInt("type", 0);
 		typeCnt = json.GetInt("typeCnt", 0);
 		status = json.GetInt("status", 0);
+		startDateTime = json.GetString("startDateTime", string.Empty);
+		endDateTime = json.GetString("endDateTime", string.Empty);
 		JSONObject settingJson = json.GetJSONObject("setting");
 		if (settingJson != null && !settingJson.IsNull && settingJson.keys != null)
 		{

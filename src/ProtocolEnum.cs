@@ -9,6 +9,12 @@ public class ProtocolEnum
 		ORDEAL,
 	}
 
+	// 枠の属性
+	public enum MONSTER_ATTRIBUTE
+	{
+		Free,
+	}
+
 	// 難易度（WorldEventDifficultyInfo.DIFFICULTY と同じ値）
 	public enum DUNGEON_DIFFICULTY
 	{

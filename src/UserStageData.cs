@@ -14,6 +14,8 @@ public class UserStageData
 	public Dictionary<int, int> material = new Dictionary<int, int>();
 	// 階層 -> 素材ID -> 数
 	public Dictionary<int, Dictionary<int, int>> materialList = new Dictionary<int, Dictionary<int, int>>();
+	// モンスターID -> 数（階層なし）
+	public Dictionary<int, int> monster = new Dictionary<int, int>();
 	public List<UserItemData> needItemInfo = new List<UserItemData>();
 
 	public UserStageData(WorldStageMasterData master)

@@ -55,6 +55,7 @@ public class response_WORLD_GET_DUNGEON_INFO : responseBase
 			UserStageData data = new UserStageData(master);
 			data.material = item.material;
 			data.materialList = item.materialList;
+			data.monster = item.monster;
 			data.needItemInfo = item.needItemInfo;
 			AddDrops(data, item.material, AssetData.CATEGORY.MATERIAL, 0);
 			AddDrops(data, item.monster, AssetData.CATEGORY.MONSTER, 0);
