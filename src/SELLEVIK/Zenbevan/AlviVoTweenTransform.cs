@@ -133,3 +133,20 @@ public class AlviVoTweenPunchScale : AlviVoTweenPunch
     protected override Vector3 GetVector(Transform transform) { return transform.localScale; }
     protected override void SetVector(Transform transform, Vector3 vector) { transform.localScale = vector; }
 }
+
+/// <summary>
+/// X座標移動Tweenクラス (to the x coordinate End; y and z stay)
+/// </summary>
+public class AlviVoTweenMoveXTo : AlviVoTweenTransform
+{
+    public float End { get; set; }
+
+    /// <summary>
+    /// ローカル座標指定するかどうか
+    /// </summary>
+    public bool IsLocal { get; set; }
+
+    protected override Vector3 GetVector(Transform transform) { return IsLocal ? transform.localPosition : transform.position; }
+    protected override void SetVector(Transform transform, Vector3 vector) { if (IsLocal) transform.localPosition = vector; else transform.position = vector; }
+    protected override Vector3 GetOffset(Vector3 start, float value) { return new Vector3((End - start.x) * value, 0f, 0f); }
+}
