@@ -281,6 +281,11 @@ namespace UnityEngine
 				Debug.LogException(e.InnerException ?? e);
 				return null;
 			}
+			catch (ArgumentException e)
+			{
+				Debug.LogException(e);
+				return null;
+			}
 			if (result is IEnumerator routine && target is MonoBehaviour mb && !withArg)
 			{
 				Coroutines.Start(mb, routine, method);

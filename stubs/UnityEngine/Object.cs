@@ -28,9 +28,8 @@ namespace UnityEngine
 		public override int GetHashCode() { return m_InstanceID; }
 		public override bool Equals(object other)
 		{
-			if (other == null) return !IsAlive(this);
-			Object o = other as Object;
-			return o != null && ReferenceEquals(this, o);
+			if (other != null && !(other is Object)) return false;
+			return this == (Object)other;
 		}
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
