@@ -36,6 +36,15 @@ namespace UnityEngine
 				return string.IsNullOrEmpty(v) ? "1.0.0" : v;
 			}
 		}
+		public static RuntimePlatform platform
+		{
+			get
+			{
+				if (OperatingSystem.IsWindows()) return RuntimePlatform.WindowsPlayer;
+				if (OperatingSystem.IsMacOS()) return RuntimePlatform.OSXPlayer;
+				return RuntimePlatform.LinuxPlayer;
+			}
+		}
 		public static bool isPlaying { get { return true; } }
 		// The host can't make the check, and the stand-in never claims a genuine build.
 		public static bool genuineCheckAvailable { get { return false; } }
@@ -53,6 +62,13 @@ namespace UnityEngine
 		}
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
 		public static void CaptureScreenshot(string filename) { Debug.Log("Application.CaptureScreenshot: " + filename + " (nothing is drawn)"); }
+	}
+
+	public enum RuntimePlatform
+	{
+		OSXPlayer = 1,
+		WindowsPlayer = 2,
+		LinuxPlayer = 13
 	}
 
 	public enum NetworkReachability

@@ -88,7 +88,6 @@ namespace UnityEngine
 		public bool Contains(string name) { return m_Files.Find(name) != null; }
 		public Object Load(string name) { return Load(name, typeof(Object)); }
 		public Object Load(string name, Type type) { return m_Files.Load(name, type) ?? Placeholder.Make(name, type); }
-		public T LoadAsset<T>(string name) where T : Object { return (T)Load(name, typeof(T)); }
 		public Object[] LoadAll() { return LoadAll(typeof(Object)); }
 		public Object[] LoadAll(Type type) { return m_Files.LoadAll("", type); }
 		public void Unload(bool unloadAllLoadedObjects) { m_Files = new AssetFiles(new string[0]); }
@@ -202,7 +201,7 @@ namespace UnityEngine
 			{
 				GameObject go = new GameObject(name, true);
 				Type script = EngineHost.FindType(name);
-				if (script != null && typeof(MonoBehaviour).IsAssignableFrom(script)) Fill(go.AddComponent(script), 0);
+				if (script != null) Fill(go.AddComponent(script), 0);
 				if (typeof(Component).IsAssignableFrom(type))
 				{
 					Component c = go.GetComponent(type);

@@ -76,7 +76,9 @@ namespace UnityEngine
 			if (original is Material m) copy = new Material(m);
 			else
 			{
-				copy = (Object)Activator.CreateInstance(original.GetType(), true);
+				Type t = original.GetType();
+				copy = (Object)(t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+					? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t));
 				CopyFields(original, copy, new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance));
 			}
 			copy.name = original.name + "(Clone)";

@@ -24,7 +24,6 @@ namespace UnityEngine
 		public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
 		public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
 		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-		public void GetComponents<T>(List<T> results) { m_GameObject.GetComponents(results); }
 		public Component GetComponentInChildren(Type type) { return transform.FindInChildren(type, false); }
 		public Component GetComponentInChildren(Type type, bool includeInactive) { return transform.FindInChildren(type, includeInactive); }
 		public T GetComponentInChildren<T>() { return (T)(object)transform.FindInChildren(typeof(T), false); }
@@ -62,14 +61,6 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
-		public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-		public T[] GetComponentsInParent<T>(bool includeInactive)
-		{
-			List<T> list = new List<T>();
-			for (Transform t = transform; t != null; t = t.m_Parent)
-				if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents<T>());
-			return list.ToArray();
-		}
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
@@ -134,6 +125,5 @@ namespace UnityEngine
 		public bool IsInvoking() { return Invokes.Has(this, null); }
 		public bool IsInvoking(string methodName) { return Invokes.Has(this, methodName); }
 
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

@@ -340,7 +340,7 @@ namespace UnityEngine
 				try { types = a.GetTypes(); }
 				catch (ReflectionTypeLoadException e) { types = Array.FindAll(e.Types, t => t != null); }
 				foreach (Type t in types)
-					if (t.Name == name && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition) { found = t; break; }
+					if (t.Name == name && typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition) { found = t; break; }
 				if (found != null) break;
 			}
 			s_Types[name] = found;

@@ -67,11 +67,6 @@ namespace UnityEngine
 			return c;
 		}
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-		public Component AddComponent(string className)
-		{
-			Type t = EngineHost.FindType(className);
-			return t != null ? AddComponent(t) : null;
-		}
 
 		public Component GetComponent(Type type)
 		{
@@ -89,7 +84,6 @@ namespace UnityEngine
 
 		public Component[] GetComponents(Type type) { return m_Components.Where(c => !c.m_Destroyed && type.IsInstanceOfType(c)).ToArray(); }
 		public T[] GetComponents<T>() { return m_Components.Where(c => !c.m_Destroyed && c is T).Cast<T>().ToArray(); }
-		public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
 		public Component GetComponentInChildren(Type type) { return m_Transform.FindInChildren(type, false); }
 		public Component GetComponentInChildren(Type type, bool includeInactive) { return m_Transform.FindInChildren(type, includeInactive); }
@@ -102,8 +96,6 @@ namespace UnityEngine
 		public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { m_Transform.GetComponentsInChildren(includeInactive, result); }
 		public Component GetComponentInParent(Type type) { return m_Transform.GetComponentInParent(type); }
 		public T GetComponentInParent<T>() { return m_Transform.GetComponentInParent<T>(); }
-		public T[] GetComponentsInParent<T>() { return m_Transform.GetComponentsInParent<T>(); }
-		public T[] GetComponentsInParent<T>(bool includeInactive) { return m_Transform.GetComponentsInParent<T>(includeInactive); }
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }

@@ -75,8 +75,11 @@ namespace UnityEngine
 			}
 			return output;
 		}
-		public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
-		public static float PingPong(float t, float length) { t = Repeat(t, length * 2f); return length - Math.Abs(t - length); }
+		public static float PingPong(float t, float length)
+		{
+			t = Clamp(t - Floor(t / (length * 2f)) * length * 2f, 0f, length * 2f);
+			return length - Math.Abs(t - length);
+		}
 		public static bool Approximately(float a, float b)
 		{
 			return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8f);

@@ -8,7 +8,7 @@ namespace UnityEngine
 	public class Object
 	{
 		static int s_NextId;
-		readonly int m_InstanceID = System.Threading.Interlocked.Increment(ref s_NextId);
+		int m_InstanceID;
 		string m_Name = "";
 		internal bool m_Destroyed;
 
@@ -23,9 +23,14 @@ namespace UnityEngine
 
 		public HideFlags hideFlags { get; set; }
 
-		public int GetInstanceID() { return m_InstanceID; }
+		// Given on first use, so that an object made without its constructor (a copied asset) gets one too.
+		public int GetInstanceID()
+		{
+			if (m_InstanceID == 0) m_InstanceID = System.Threading.Interlocked.Increment(ref s_NextId);
+			return m_InstanceID;
+		}
 
-		public override int GetHashCode() { return m_InstanceID; }
+		public override int GetHashCode() { return GetInstanceID(); }
 		public override bool Equals(object other)
 		{
 			if (other != null && !(other is Object)) return false;

@@ -128,7 +128,13 @@ namespace UnityEngine
 				ey = (float)Math.Atan2(2f * (q.x * q.z + q.w * q.y), 1f - 2f * (q.x * q.x + q.y * q.y)) * Mathf.Rad2Deg;
 				ez = (float)Math.Atan2(2f * (q.x * q.y + q.w * q.z), 1f - 2f * (q.x * q.x + q.z * q.z)) * Mathf.Rad2Deg;
 			}
-			return new Vector3(Mathf.Repeat(ex, 360f), Mathf.Repeat(ey, 360f), Mathf.Repeat(ez, 360f));
+			return new Vector3(Wrap(ex), Wrap(ey), Wrap(ez));
+		}
+
+		static float Wrap(float angle)
+		{
+			angle %= 360f;
+			return angle < 0f ? angle + 360f : angle;
 		}
 
 		public static Quaternion operator *(Quaternion a, Quaternion b)

@@ -239,16 +239,6 @@ namespace UnityEngine
 
 	public sealed class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-		public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f)); } }
-		public float pixelsPerUnit { get; private set; } = 100f;
-
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
-		{
-			return new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
-		}
 	}
 
 	public sealed class Font : Object
@@ -260,27 +250,7 @@ namespace UnityEngine
 
 	public sealed class Camera : Behaviour
 	{
-		static readonly List<Camera> s_Cameras = new List<Camera>();
-
-		public Camera() { s_Cameras.Add(this); }
-
-		public static Camera main
-		{
-			get
-			{
-				foreach (Camera c in AllCameras) if (c.gameObject.tag == "MainCamera") return c;
-				return null;
-			}
-		}
 		public static Camera current { get { return null; } }
-		static Camera[] AllCameras
-		{
-			get
-			{
-				s_Cameras.RemoveAll(c => c.m_Destroyed);
-				return s_Cameras.FindAll(c => c.enabled && c.gameObject != null && c.gameObject.activeInHierarchy).ToArray();
-			}
-		}
 
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;

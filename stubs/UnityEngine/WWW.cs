@@ -15,7 +15,6 @@ namespace UnityEngine
 
 		readonly Task<byte[]> m_Task;
 		string m_Error;
-		Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>();
 
 		public WWW(string url) : this(url, null, null) { }
 		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
@@ -32,7 +31,6 @@ namespace UnityEngine
 		public string error { get { return isDone ? (m_Task.IsFaulted ? m_Task.Exception.GetBaseException().Message : m_Error) : null; } }
 		public byte[] bytes { get { return isDone && !m_Task.IsFaulted ? m_Task.Result ?? new byte[0] : new byte[0]; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
-		public Dictionary<string, string> responseHeaders { get { return isDone ? m_ResponseHeaders : new Dictionary<string, string>(); } }
 		public Texture2D texture
 		{
 			get
@@ -89,11 +87,6 @@ namespace UnityEngine
 						}
 				using (HttpResponseMessage response = await s_Client.SendAsync(request).ConfigureAwait(false))
 				{
-					Dictionary<string, string> received = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-					received["STATUS"] = "HTTP/" + response.Version + " " + (int)response.StatusCode + " " + response.ReasonPhrase;
-					foreach (var h in response.Headers) received[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-					foreach (var h in response.Content.Headers) received[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-					m_ResponseHeaders = received;
 					byte[] body = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
 					if (!response.IsSuccessStatusCode) m_Error = (int)response.StatusCode + " " + response.ReasonPhrase;
 					return body;
