@@ -65,6 +65,7 @@ namespace UnityEngine
 	{
 		readonly List<AnimationState> m_States = new List<AnimationState>();
 		AnimationClip m_Clip;
+		internal bool m_Blank;
 
 		public AnimationClip clip
 		{
@@ -75,7 +76,19 @@ namespace UnityEngine
 		public WrapMode wrapMode { get; set; }
 		public bool isPlaying { get { return m_States.Exists(s => s.Running(wrapMode)); } }
 
-		public AnimationState this[string name] { get { return m_States.Find(s => s.name == name); } }
+		public AnimationState this[string name]
+		{
+			get
+			{
+				AnimationState state = m_States.Find(s => s.name == name);
+				if (state == null && m_Blank && name != null)
+				{
+					state = new AnimationState(name, new AnimationClip { name = name });
+					m_States.Add(state);
+				}
+				return state;
+			}
+		}
 
 		public void AddClip(AnimationClip clip, string newName)
 		{

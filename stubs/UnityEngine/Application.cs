@@ -54,12 +54,8 @@ namespace UnityEngine
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.Japanese; } }
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
-		// Stops the frame loop; as on a device, the preferences are written on the way out.
-		public static void Quit()
-		{
-			EngineHost.s_QuitRequested = true;
-			PlayerPrefs.Save();
-		}
+		// Stops the frame loop at the end of the running frame.
+		public static void Quit() { EngineHost.RequestQuit(); }
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
 		public static void CaptureScreenshot(string filename) { Debug.Log("Application.CaptureScreenshot: " + filename + " (nothing is drawn)"); }
 	}
@@ -134,7 +130,7 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
+		public static bool isDebugBuild { get { return false; } }
 
 		public static void Log(object message) { Console.WriteLine(message); }
 		public static void Log(object message, Object context) { Console.WriteLine(message); }

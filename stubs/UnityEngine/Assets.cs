@@ -199,18 +199,28 @@ namespace UnityEngine
 			name = name.Substring(name.LastIndexOf('/') + 1);
 			if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
-				GameObject go = new GameObject(name, true);
+				GameObject go = new GameObject(name, true) { m_Blank = true };
 				Type script = EngineHost.FindType(name);
 				if (script != null) Fill(go.AddComponent(script), 0);
 				if (typeof(Component).IsAssignableFrom(type))
 				{
 					Component c = go.GetComponent(type);
 					if (c == null && !type.IsAbstract) Fill(c = go.AddComponent(type), 0);
+					MakeBlank(c);
 					return c;
 				}
 				return go;
 			}
 			return Blank(type, name);
+		}
+
+		// An engine component of a placeholder: an animation that has every clip asked of it (of no length), an
+		// effect that ends at once, a renderer with a blank material.
+		internal static void MakeBlank(Component c)
+		{
+			if (c is Animation anim) anim.m_Blank = true;
+			else if (c is ParticleSystem ps) { ps.duration = 0f; ps.startLifetime = 0f; }
+			else if (c is Renderer r && r.sharedMaterial == null) r.sharedMaterial = (Material)Blank(typeof(Material), c.name);
 		}
 
 		// A blank asset of a type that isn't a GameObject or component.
@@ -244,7 +254,7 @@ namespace UnityEngine
 				else if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
 				{
 					if (depth >= MaxDepth || t.IsAbstract) continue;
-					GameObject child = new GameObject(f.Name, true);
+					GameObject child = new GameObject(f.Name, true) { m_Blank = true };
 					child.m_Transform.m_Parent = c.transform;
 					c.transform.m_Children.Add(child.m_Transform);
 					if (t == typeof(GameObject)) value = child;
@@ -253,6 +263,7 @@ namespace UnityEngine
 					{
 						Component added = child.AddComponent(t);
 						Fill(added, depth + 1);
+						MakeBlank(added);
 						value = added;
 					}
 				}

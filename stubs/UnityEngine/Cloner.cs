@@ -44,6 +44,7 @@ namespace UnityEngine
 			map[source] = copy;
 			map[source.m_Transform] = copy.m_Transform;
 			copy.m_ActiveSelf = source.m_ActiveSelf;
+			copy.m_Blank = source.m_Blank;
 			copy.layer = source.layer;
 			copy.tag = source.tag;
 			copy.isStatic = source.isStatic;

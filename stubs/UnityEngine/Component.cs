@@ -62,13 +62,12 @@ namespace UnityEngine
 		}
 		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
 
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Collider2D collider2D { get { return GetComponent<Collider2D>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+		public Renderer renderer { get { return m_GameObject.renderer; } }
+		public Collider collider { get { return m_GameObject.collider; } }
+		public Collider2D collider2D { get { return m_GameObject.collider2D; } }
+		public Animation animation { get { return m_GameObject.animation; } }
+		public ParticleSystem particleSystem { get { return m_GameObject.particleSystem; } }
+		public Camera camera { get { return m_GameObject.camera; } }
 
 		public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }

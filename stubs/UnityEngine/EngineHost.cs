@@ -14,8 +14,9 @@ namespace UnityEngine
 		static readonly List<KeyValuePair<Object, float>> s_PendingDestroy = new List<KeyValuePair<Object, float>>();
 		static readonly Dictionary<string, MethodInfo[]> s_Methods = new Dictionary<string, MethodInfo[]>();
 		static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
-		internal static bool s_QuitRequested;
-		internal static bool s_InFrame;
+		static bool s_QuitRequested;
+		static bool s_QuitSent;
+		static bool s_InFrame;
 
 		// Runs one frame of the given length.
 		public static void RunFrame(float deltaSeconds)
@@ -45,6 +46,22 @@ namespace UnityEngine
 			{
 				s_InFrame = false;
 			}
+			if (s_QuitRequested && !s_QuitSent) SendQuit();
+		}
+
+		internal static void RequestQuit()
+		{
+			s_QuitRequested = true;
+			if (!s_InFrame && !s_QuitSent) SendQuit();
+		}
+
+		// As a player does on the way out: OnApplicationQuit to every script, then the preferences are written.
+		static void SendQuit()
+		{
+			s_QuitSent = true;
+			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+				if (!mb.m_Destroyed && mb.m_GameObject.activeInHierarchy) Message(mb, "OnApplicationQuit");
+			PlayerPrefs.Save();
 		}
 
 		// Runs frames until Application.Quit is called or maxFrames ran; returns the count of frames run.
@@ -69,7 +86,7 @@ namespace UnityEngine
 			s_PendingDestroy.Clear();
 			Coroutines.Clear();
 			Invokes.Clear();
-			s_QuitRequested = false;
+			s_QuitRequested = s_QuitSent = false;
 			Time.Reset();
 			Resources.UnloadUnusedAssets();
 			PlayerPrefs.Reload();

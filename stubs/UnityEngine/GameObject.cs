@@ -11,6 +11,7 @@ namespace UnityEngine
 		internal readonly Transform m_Transform;
 		internal bool m_ActiveSelf = true;
 		internal bool m_IsAsset;
+		internal bool m_Blank;
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
@@ -97,14 +98,24 @@ namespace UnityEngine
 		public Component GetComponentInParent(Type type) { return m_Transform.GetComponentInParent(type); }
 		public T GetComponentInParent<T>() { return m_Transform.GetComponentInParent<T>(); }
 
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Collider2D collider2D { get { return GetComponent<Collider2D>(); } }
-		public Rigidbody2D rigidbody2D { get { return GetComponent<Rigidbody2D>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+		// The engine's shortcuts to a component of the object. On a blank placeholder (an asset that the project
+		// doesn't hold, and its copies) they give a blank component, as the missing prefab would have held one.
+		public Renderer renderer { get { return Shortcut<Renderer, MeshRenderer>(); } }
+		public Collider collider { get { return Shortcut<Collider, BoxCollider>(); } }
+		public Collider2D collider2D { get { return Shortcut<Collider2D, BoxCollider2D>(); } }
+		public Rigidbody2D rigidbody2D { get { return Shortcut<Rigidbody2D, Rigidbody2D>(); } }
+		public Animation animation { get { return Shortcut<Animation, Animation>(); } }
+		public ParticleSystem particleSystem { get { return Shortcut<ParticleSystem, ParticleSystem>(); } }
+		public Camera camera { get { return Shortcut<Camera, Camera>(); } }
+
+		T Shortcut<T, TBlank>() where T : Component where TBlank : T
+		{
+			T c = (T)GetComponent(typeof(T));
+			if (c != null || !m_Blank) return c;
+			c = AddComponent<TBlank>();
+			Placeholder.MakeBlank(c);
+			return c;
+		}
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
