@@ -101,9 +101,19 @@ public class UIEventTrigger : MonoBehaviour
 	/// <summary>The game's value for the trigger; an event hands it to a handler that takes one argument.</summary>
 	public int TriggerValue;
 
-	void OnClick() { EventDelegate.Execute(onClick, TriggerValue); }
+	/// <summary>Events come only while the object's collider (if it has one) is on.</summary>
+	bool takesInput
+	{
+		get
+		{
+			Collider col = GetComponent<Collider>();
+			return col == null || col.enabled;
+		}
+	}
 
-	void OnPress(bool pressed) { EventDelegate.Execute(pressed ? onPress : onRelease, TriggerValue); }
+	void OnClick() { if (takesInput) EventDelegate.Execute(onClick, TriggerValue); }
+
+	void OnPress(bool pressed) { if (takesInput) EventDelegate.Execute(pressed ? onPress : onRelease, TriggerValue); }
 }
 
 public class UIProgressBar : UIWidgetContainer
