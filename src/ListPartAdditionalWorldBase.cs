@@ -35,10 +35,12 @@ public abstract class ListPartAdditionalWorldBase<
 	/// <summary>ボスのバナー画像名の頭 (後ろに BossTextureIndex を 2 桁で付ける)</summary>
 	protected abstract string BossTextureName { get; }
 	protected abstract int BossTextureIndex { get; }
-	protected abstract bool IsOpen { get; }
-	protected abstract bool IsLock { get; }
-	protected abstract bool IsCleared { get; }
-	protected abstract bool IsChallenge { get; }
+	/// <summary>既定はステージ情報の開放・クリアの状態</summary>
+	protected virtual bool IsOpen { get { return StageInfo.IsOpen; } }
+	protected virtual bool IsLock { get { return !StageInfo.IsOpen; } }
+	protected virtual bool IsCleared { get { return StageInfo.IsCleared; } }
+	/// <summary>既定は、放置セーブがあるレイヤーの最後に挑戦したステージ</summary>
+	protected virtual bool IsChallenge { get { return LayerInfo.HasSave && StageInfo.StageNumber == NowStageInfo.StageNumber; } }
 	/// <summary>共通の表示のあとに呼ばれる、各追加ワールドだけの表示</summary>
 	protected abstract void AddInit();
 	#endregion
