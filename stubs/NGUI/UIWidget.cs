@@ -45,7 +45,7 @@ public abstract class UIRect : MonoBehaviour
 		}
 	}
 
-	/// <summary>Anchors all four sides to the target with no offset (the widget then fills it).</summary>
+	/// <summary>Anchors all four sides to the target's edges with no offset (kept; nothing lays anchors out here).</summary>
 	public void SetAnchor(Transform t)
 	{
 		leftAnchor.Set(t, 0f, 0);
@@ -91,11 +91,10 @@ public class UIWidget : UIRect
 	protected int mWidth = 100;
 	protected int mHeight = 100;
 	protected int mDepth;
-	UIPanel mPanel;
 
 	public AspectRatioSource keepAspectRatio = AspectRatioSource.Free;
 	public float aspectRatio = 1f;
-	/// <summary>Set by the game when a widget should keep its own size instead of its parent's.</summary>
+	/// <summary>The game's flag for a widget sized to its parent (kept; nothing lays widgets out here).</summary>
 	public bool mFitToParent = true;
 
 	public Color color
@@ -115,9 +114,6 @@ public class UIWidget : UIRect
 		get { return mPivot; }
 		set { mPivot = value; }
 	}
-
-	/// <summary>Where the pivot sits within the widget: (0,0) bottom-left to (1,1) top-right.</summary>
-	public Vector2 pivotOffset { get { return NGUIMath.GetPivotOffset(mPivot); } }
 
 	public int width
 	{
@@ -154,14 +150,7 @@ public class UIWidget : UIRect
 	}
 
 	/// <summary>The panel that would draw this widget: the nearest one among the parents.</summary>
-	public UIPanel panel
-	{
-		get
-		{
-			if (mPanel == null) mPanel = NGUITools.FindInParents<UIPanel>(gameObject);
-			return mPanel;
-		}
-	}
+	public UIPanel panel { get { return NGUITools.FindInParents<UIPanel>(gameObject); } }
 
 	/// <summary>Nothing is drawn, so no widget is ever in a draw call.</summary>
 	public UIDrawCall drawCall { get { return null; } }
@@ -179,11 +168,11 @@ public class UIWidget : UIRect
 	}
 
 	/// <summary>The four corners in local space, from the pivot and size: BL, TL, TR, BR.</summary>
-	public Vector3[] localCorners
+	internal Vector3[] localCorners
 	{
 		get
 		{
-			Vector2 po = pivotOffset;
+			Vector2 po = NGUIMath.GetPivotOffset(mPivot);
 			float x0 = -po.x * mWidth, y0 = -po.y * mHeight;
 			float x1 = x0 + mWidth, y1 = y0 + mHeight;
 			return new Vector3[] { new Vector3(x0, y0), new Vector3(x0, y1), new Vector3(x1, y1), new Vector3(x1, y0) };
@@ -202,7 +191,18 @@ public class UIWidget : UIRect
 
 public abstract class UIBasicSprite : UIWidget
 {
+	public enum Type
+	{
+		Simple,
+		Sliced,
+		Tiled,
+		Filled,
+		Advanced,
+	}
+
 	float mFillAmount = 1f;
+
+	public Type type = Type.Simple;
 
 	public float fillAmount
 	{
@@ -249,6 +249,7 @@ public class UITexture : UIBasicSprite
 
 	/// <summary>The mask texture that the game's shader blends with the main one.</summary>
 	public Texture subTexture;
+	public Shader shader;
 
 	public override Texture mainTexture
 	{
