@@ -9,7 +9,7 @@ public class response_GET_ASSET_BUNDLE_INFO_ITEM : responseBase
 {
 	private const string SAVE_TYPE_DEFAULT = "Asset";
 	private const string MONSTER_PATH = "Images/QuestMonster/monster_{0:D4}.unity3d";
-	private const string WEAPON_PATH = "Images/Weapon/weapon_{0:D4}.unity3d";
+	private const string WEAPON_PATH = "Images/Weapons/weapon_{0:D4}.unity3d";
 	private const string RESOLUTION_PATH = "MidRes/";
 
 	private string assetbundlePath = string.Empty;
