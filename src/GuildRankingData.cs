@@ -13,7 +13,6 @@ public class GuildRankingData : RankingData
 		this.rank = rank;
 		this.userId = guildId;
 		this.nickName = guildName ?? string.Empty;
-		this.comment = comment ?? string.Empty;
 		this.self = self;
 		this.LeaderMonster = leader;
 		m_time = time ?? string.Empty;

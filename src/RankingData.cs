@@ -19,16 +19,13 @@ public class RankingData
 	public int titleId;
 	public int score;
 	public int arenaClassId;
-	public int[] setClassIDs;
 	public string nickName = string.Empty;
-	public string comment = string.Empty;
 	public bool self;
 	// スコア表示用のローカライズキー（"{0}" を含む）
 	public string dispValue = string.Empty;
 	// 補助値（攻撃回数、リーグポイントなど）
 	public int exval;
 	public bool HasKiller;
-	public int stampId;
 	public LeaderMonsterData LeaderMonster;
 	public int[] deckMonsterIds = new int[0];
 	public List<RankingUserMonsterDetail> monsterDetail;
@@ -48,17 +45,14 @@ public class RankingData
 		this.titleId = titleId;
 		this.score = count;
 		this.arenaClassId = classId;
-		this.setClassIDs = setClassIDs;
 		// The deck's monster ids come with the deck's details.
 		if (setClassIDs != null && teamMonsters != null)
 		{
 			this.deckMonsterIds = setClassIDs;
 		}
 		this.nickName = name ?? string.Empty;
-		this.comment = comment ?? string.Empty;
 		this.monsterDetail = teamMonsters;
 		this.LeaderMonster = cardMissionId;
-		this.stampId = stampId;
 		this.ArtifactIds = petalIds ?? new int[0];
 		this.ArtifactLvs = arousals ?? new int[0];
 		this.ArtifactSlotNum = this.ArtifactIds.Length;
@@ -78,12 +72,10 @@ public class RankingData
 		score = json.GetInt("score", 0);
 		arenaClassId = json.GetInt("arenaClassId", 0);
 		nickName = json.GetString("nickName", string.Empty);
-		comment = json.GetString("comment", string.Empty);
 		self = json.GetInt("self", 0) != 0;
 		dispValue = json.GetString("dispValue", string.Empty);
 		exval = json.GetInt("exval", 0);
 		HasKiller = json.GetInt("killerFlg", 0) != 0;
-		stampId = json.GetInt("stampId", 0);
 		JSONObject leader = json.GetJSONObject("leaderMonster");
 		if (leader != null && !leader.IsNull)
 		{
