@@ -67,7 +67,7 @@ public class EncounterInfo
 	}
 
 	public int EventId { get; private set; }
-	public TreasureEventInfo EventInfo { get; private set; }
+	private TreasureEventInfo m_eventInfo;
 	public int MainMonsterCategory { get; private set; }
 	public string VideoUrl { get; private set; }
 	public bool IsBossChallenge { get; private set; }
@@ -122,6 +122,6 @@ public class EncounterInfo
 
 	public void SetEventInfo(TreasureEventInfo eventInfo)
 	{
-		EventInfo = eventInfo;
+		m_eventInfo = eventInfo;
 	}
 }
