@@ -20,6 +20,9 @@ public partial class gb2Enemy
 	public _ENEMY_STATE state;				//	状態
 	public monsterMasterData.MONSTER_ATTRIBUTE attribute;		//	属性
 	public monsterMasterData.MONSTER_ATTRIBUTE subAttribute;	//	副属性
+	public monsterMasterData.MONSTER_TRIBE tribe;				//	部族
+	public bool bossFlag;					//	ボス
+	public Vector3 basePosition;			//	配置座標
 	public BattleEnemyList battleEnemyList;	//	敵情報
 	public int hp;							//	HP
 	public int maxHp;						//	最大HP
@@ -61,6 +64,8 @@ public partial class gb2Enemy
 	public int coreAttackNum;				//	攻撃コア数
 	public int coreBarrierNum;				//	バリアコア数
 	public int coreHealNum;					//	回復コア数
+	public int coreBarrierPoint;			//	バリアコアのダメージ軽減率
+	public int abilityBattleStartDamagePercent;	//	バトル開始時ダメージ(%)
 	public int pieceBrainwashingNum;		//	洗脳コマ数
 
 	// AI
@@ -77,6 +82,7 @@ public partial class gb2Enemy
 	public bool aiContinue;					//	連続行動
 	public bool aiFinalAction;				//	最終行動
 	public int aiBeforeTurnDamage;			//	前のターンのダメージ
+	public DungeonFloorMonsterAIPattern attackLotAiData;	//	今回の行動
 	public int oldMaxRange;					//	前回の判定情報
 	public int oldMinRange;
 	public int oldOptionType;
@@ -1230,5 +1236,279 @@ public partial class gb2Enemy
         	return true;
         }
         return false;
+	}
+	/// <summary>
+	/// 状態アイコンを今の状態に合わせる
+	/// </summary>
+	public void paramUpIconUpdate()
+	{
+		setIconActive(atkUpIconObject, checkParamTurn(attackUp) || attackUpNum.turn > 0);
+		setIconActive(defUpIconObject, checkParamTurn(defenseUp) || checkParamTurn(defenseFixingUp));
+		setIconActive(atkDownIconObject, checkParamTurn(attackDown) || attackDownNum.turn > 0 || attackDownTurn.turn > 0 || attackWeakeningTurn > 0);
+		setIconActive(defDownIconObject, checkParamTurn(defenseDown));
+		setIconActive(damageIconObject, checkParamTurn(damageUp));
+		setIconActive(countDefUpIconObject, checkParamTurn(countDefenseUp));
+		setIconActive(countAttributeDefUpIconObject, checkParamTurn(countAttributeDefenseUp));
+		setIconActive(countTribeDefUpIconObject, checkParamTurn(countTribeDefenseUp));
+		setIconActive(comboGuardIconObject, checkParamTurn(guardCombo));
+		setIconActive(comboBarrierIconObject, checkParamTurn(comboBarrier));
+		setIconActive(poisonDamageIconObject, poisonState.Count > 0 || poisonPermanentState > 0);
+		setIconActive(trapDamageIconObject, trapState.Count > 0);
+		setIconActive(healProtectIconObject, healProtectStateTurn > 0);
+		setIconActive(burnDamageIconObject, burnDamageStateTurn > 0);
+		setIconActive(delayGuardIconObject, delayGuardTurn > 0);
+		setIconActive(attackGuardIconObject, attackGuardTurn > 0);
+		setIconActive(counterAttackIconObject, m_counterAttackTurn > 0);
+		setIconActive(resistDeathIconObject, m_resistDeath);
+		setIconActive(resistRatioDamageIconObject, m_resistRatioDamage);
+		setIconActive(actionSkillSinMarkIconObject, actionSKillSinEngraved);
+		setIconActive(actionSkillAndyMarkIconObject, actionSKillAndySinEngraved);
+		setIconActive(m_extraDebuffIconObject, m_extraDebuffFlag);
+		setIconActive(angerIconObject, aiDangerMode);
+	}
+
+	private static bool checkParamTurn(List<ENEMY_PARAMUP> _list)
+	{
+		for (int i = 0; i < _list.Count; i++)
+		{
+			if (_list[i].turn > 0)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	private static void setIconActive(GameObject _obj, bool _active)
+	{
+		if (_obj != null && _obj.activeSelf != _active)
+		{
+			_obj.SetActive(_active);
+		}
+	}
+
+	/// <summary>
+	/// 盤面にある指定種類のコマの数(AI判定用)
+	/// </summary>
+	public int getAiPatternPieceTypeNum(int _type)
+	{
+		return getAiPatternNum(aiPatternInfo.pieceTypeNum, _type);
+	}
+
+	/// <summary>
+	/// 対象のワールド内モンスターが出ているか
+	/// </summary>
+	public bool checkAiPatternWorldEnemyId(int _id)
+	{
+		return getAiPatternNum(aiPatternInfo.worldEnemyIdNum, _id) > 0;
+	}
+
+	/// <summary>
+	/// 相手パーティに指定のモンスターがいるか
+	/// </summary>
+	public bool checkAiPatternUnitMonsterId(int _id)
+	{
+		return getAiPatternNum(aiPatternInfo.enemyMonsterIdNum, _id) > 0;
+	}
+
+	/// <summary>
+	/// 相手パーティに指定のカテゴリのモンスターがいるか
+	/// </summary>
+	public bool checkAiPatternUnitMonsterCategoryId(int _id)
+	{
+		return getAiPatternNum(aiPatternInfo.enemyMonsterCategoryIdNum, _id) > 0;
+	}
+
+	/// <summary>
+	/// 指定モンスターのワールドイベントが起きているか
+	/// </summary>
+	public bool checkAiPatternUnitMonsterEventArousal(int _id)
+	{
+		return getAiPatternNum(aiPatternInfo.enemyMonsterEventArousalNum, _id) > 0;
+	}
+
+	private static int getAiPatternNum(Dictionary<int, int> _dic, int _key)
+	{
+		if (_dic == null || !_dic.ContainsKey(_key))
+		{
+			return 0;
+		}
+		return _dic[_key];
+	}
+
+	/// <summary>
+	/// 連続行動中なら、続きの行動を持つパターンだけを候補にする
+	/// </summary>
+	private bool setContinueAiPatternLotList()
+	{
+		if (!this.aiContinue)
+		{
+			return false;
+		}
+		this.aiContinue = false;
+		for (int index = 0; index < this.aiData.Patterns.Length; index++)
+		{
+			DungeonFloorMonsterAIPattern pattern = this.aiData.Patterns[index];
+			if (pattern.ActionUsed == 1)
+			{
+				continue;
+			}
+			if (pattern.ContinueActAiSkillId1 != 0 || pattern.ContinueActAiSkillId2 != 0)
+			{
+				this.lotAiDataList.Add(pattern);
+			}
+		}
+		return this.lotAiDataList.Count > 0;
+	}
+
+	/// <summary>
+	/// 被ダメージへの反撃(カウンター優先順位)のパターンがあればそれだけを候補にする
+	/// </summary>
+	private bool setPriorityAiPatternLotList()
+	{
+		if (this.aiBeforeTurnDamage <= 0 || this.aiCounterPriority <= 0)
+		{
+			return false;
+		}
+		for (int index = 0; index < this.aiData.Patterns.Length; index++)
+		{
+			DungeonFloorMonsterAIPattern pattern = this.aiData.Patterns[index];
+			if (pattern.ActionUsed == 1 || pattern.Priority != this.aiCounterPriority)
+			{
+				continue;
+			}
+			this.lotAiDataList.Add(pattern);
+			// 次のカウンターは次の順位から、最後まで行けば最初の順位に戻る
+			if (this.aiPriorityEndIndexDic.ContainsKey(index) && index == this.aiPriorityEndIndexDic[index])
+			{
+				this.aiCounterPriority = this.aiFirstCounterPriority;
+			}
+			else
+			{
+				this.aiCounterPriority = pattern.Priority + 1;
+			}
+			return true;
+		}
+		return false;
+	}
+	/// <summary>
+	/// 部族(ターン中の部族変化を含む)
+	/// </summary>
+	public monsterMasterData.MONSTER_TRIBE getMonsterTribe()
+	{
+		monsterMasterData.MONSTER_TRIBE change = getChangeTribeTurn();
+		if (change != monsterMasterData.MONSTER_TRIBE.TRIBE_NONE)
+		{
+			return change;
+		}
+		return tribe;
+	}
+
+	/// <summary>
+	/// 行動の抽選範囲(候補の確率の合計)
+	/// </summary>
+	public int getAttackLotRange()
+	{
+		int range = 0;
+		for (int i = 0; i < lotAiDataList.Count; i++)
+		{
+			range += lotAiDataList[i].Rate;
+		}
+		return range;
+	}
+
+	/// <summary>
+	/// 抽選値から今回の行動を決める
+	/// </summary>
+	public void getAttackLot(int _lot)
+	{
+		attackLotAiData = null;
+		int total = 0;
+		for (int i = 0; i < lotAiDataList.Count; i++)
+		{
+			total += lotAiDataList[i].Rate;
+			if (_lot < total)
+			{
+				attackLotAiData = lotAiDataList[i];
+				return;
+			}
+		}
+		if (lotAiDataList.Count > 0)
+		{
+			attackLotAiData = lotAiDataList[lotAiDataList.Count - 1];
+		}
+	}
+
+	/// <summary>
+	/// 中断データから使用済みのAIを戻す
+	/// </summary>
+	public void loadActionUsedData(int _index)
+	{
+		if (aiData == null || _index < 0 || _index >= aiData.Patterns.Length)
+		{
+			return;
+		}
+		aiData.Patterns[_index].ActionUsed = 1;
+		if (!aiActionUsedList.Contains(_index))
+		{
+			aiActionUsedList.Add(_index);
+		}
+	}
+
+	/// <summary>
+	/// ターン中の固定防御(ダメージから引く値)
+	/// </summary>
+	public int getTurnDefense()
+	{
+		int point = 0;
+		for (int i = 0; i < defenseFixingUp.Count; i++)
+		{
+			if (defenseFixingUp[i].turn > 0)
+			{
+				point += defenseFixingUp[i].point;
+			}
+		}
+		return point;
+	}
+
+	/// <summary>
+	/// スキルを受けた回数で減る防御アップを1回分減らす
+	/// </summary>
+	public void skillNumSubstraction()
+	{
+		subtractionCount(countDefenseUp, countDefUpIconLabel);
+		subtractionCount(countAttributeDefenseUp, countAttributeDefUpIconLabel);
+		subtractionCount(countTribeDefenseUp, countTribeDefUpIconLabel);
+		paramUpIconUpdate();
+	}
+
+	private static void subtractionCount(List<ENEMY_PARAMUP> _list, UILabel _label)
+	{
+		for (int i = _list.Count - 1; i >= 0; i--)
+		{
+			ENEMY_PARAMUP item = _list[i];
+			item.turn--;
+			_list[i] = item;
+			if (_label != null)
+			{
+				_label.text = item.turn.ToString();
+			}
+			if (item.turn <= 0)
+			{
+				_list.RemoveAt(i);
+			}
+		}
+	}
+
+	/// <summary>
+	/// エクストラデバフ(攻撃・防御ダウン)の表示を状態に合わせる
+	/// </summary>
+	public void updateExtraDebuff()
+	{
+		if (m_extraDebuffAtkDownValue <= 0 && m_extraDebuffDefDownValue <= 0)
+		{
+			m_extraDebuffFlag = false;
+		}
+		paramUpIconUpdate();
 	}
 }
