@@ -474,7 +474,7 @@ public class ListPartGachaDetailRecommend : ListPartGachaDetailBase
 			
 			int rarity = m_nowGachaTopMonster.GetRarity();
 			// Scroll animations are held back until any screen transition has finished.
-			while (UIManager.Internal.TransitionManager.GetTransitionState() != TransitionManager.TransState.TRANS_STATE_NULL)
+			while (UIManager.Internal.TransitionManager.GetTransitionState() != UITransitionManager.TransitionState.NONE)
 			{
 				yield return new WaitForEndOfFrame();
 			}

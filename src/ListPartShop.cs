@@ -608,7 +608,7 @@ public class ListPartShop : ListPartShopCommon
 			param.m_reserveItemId = 0;
 			// The reserve call is sent with id 0 and a cancel status before the store purchase
 			// starts; the store purchase runs only from its success handler.
-			param.m_reserveStatus = (int)MCManager.PAYMENT_STATUS.CANCEL;
+			param.m_reserveStatus = (int)APIAccessParameter.RESERVE_STATUS.CANCEL;
 			
 			APIAgent.Instance.Access(APIAccessId.ID.SHOP_RESERVE_ITEM, this, "SetAccessPurchase", "CrystalCancel", param, false);
 		}
