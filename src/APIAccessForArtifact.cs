@@ -48,7 +48,7 @@ public class APIAccessForArtifact  {
 		}
 		else
 		{
-			Debug.LogError("jsonRequest is null");
+			UnityEngine.Debug.LogError("jsonRequest is null");
 		}
 
 		var artifactDatas = UserArtifactData.CreateListByJson(response);
@@ -70,7 +70,7 @@ public class APIAccessForArtifact  {
 			// array.
 			if(!editDecks.ContainsKey(i))
 			{
-				Debug.LogError("editDecks null index "+i);
+				UnityEngine.Debug.LogError("editDecks null index "+i);
 				continue;
 			}
 			
@@ -117,7 +117,7 @@ public class APIAccessForArtifact  {
 		// リクエストパラメータの取得.
 		if(param == null || param.m_parameterDictionary == null)
 		{
-			Debug.LogError("AF setRequestOnline_PLAY param null");
+			UnityEngine.Debug.LogError("AF setRequestOnline_PLAY param null");
 		}
 
 		int themeId = UIUtil.GetData<int>(param.m_parameterDictionary,PKEY_GACHAPLAY_THEME_ID,0);
@@ -136,7 +136,7 @@ public class APIAccessForArtifact  {
 		if(replay)
 		{
 			// リプレイはない.
-			Debug.LogError("AF Not Support Replay");
+			UnityEngine.Debug.LogError("AF Not Support Replay");
 		}
 		else
 		{
@@ -168,7 +168,7 @@ public class APIAccessForArtifact  {
 		// With replay the response stays null and null is passed to the manager.
 		if(replay)
 		{
-			Debug.LogError("AF Not Support Replay");
+			UnityEngine.Debug.LogError("AF Not Support Replay");
 		}
 		else
 		{
@@ -192,7 +192,7 @@ public class APIAccessForArtifact  {
 	{
 		if(param == null || param.m_parameterDictionary == null)
 		{
-			Debug.LogError("AF setRequestOnline_GET_ARTIFACT_LIST param null");
+			UnityEngine.Debug.LogError("AF setRequestOnline_GET_ARTIFACT_LIST param null");
 		}
 
 		// 0 is used when no theme is given, which equals PVAL_GACHAGETABLE_ALL.

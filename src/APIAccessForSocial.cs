@@ -1,5 +1,4 @@
 using UnityEngine;
-using XUI;
 
 /// <summary>
 /// フェイスブック、Twitter、Line、AppCampaignCode などの各種 Social 通信

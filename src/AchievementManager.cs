@@ -1,5 +1,4 @@
 using UnityEngine;
-using KayacLib;
 using System.Diagnostics;
 
 using Neptune;

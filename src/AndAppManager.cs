@@ -2,9 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using npCommon;
-using WebAPICommon;
-using CommonLogic;
 
 public class AndAppManager : MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using System.Diagnostics;
 using System.Collections.Generic;
 using System;
-using UGUI.Artifact;
 
 
 //---------------------------------------------------------------------------------------------------

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 
-using SmartLocalization;
-using Artifact;
 
 public class UserArtifactData
 {

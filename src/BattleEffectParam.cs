@@ -1,4 +1,3 @@
-using AppDefine;
 using UnityEngine;
 
 public class BattleEffectParam : MonoBehaviour

@@ -136,7 +136,7 @@ public class DownloadManager : MonoBehaviour
 				// run.
 				if( 2 < startActions.Count )
 				{
-					Debug.LogError( "irregular startActions.Count=" + startActions.Count + " dlMax=" + downloadMax + " [0].name=" + downloadList[ 0 ].AssetBundleName );
+					UnityEngine.Debug.LogError( "irregular startActions.Count=" + startActions.Count + " dlMax=" + downloadMax + " [0].name=" + downloadList[ 0 ].AssetBundleName );
 				}
 				foreach( Action<Dictionary<string, object>> ac in startActions )
 				{
@@ -407,7 +407,7 @@ public class DownloadManager : MonoBehaviour
 				yield return null;
 			}
 		}
-		Debug.Log("all download (download manager)  total bytes: " + totalBytes);
+		UnityEngine.Debug.Log("all download (download manager)  total bytes: " + totalBytes);
 		downloadCount = downloadMax;
 		if (onFinish != null) onFinish();
 		yield return null;
@@ -416,7 +416,7 @@ public class DownloadManager : MonoBehaviour
 	// 다운로드 1건을 시작합니다.
 	private IEnumerator DownloadFile(AssetBundleVersionInfo abvi)
 	{
-		Debug.LogWarning("DownloadFile : " + abvi.FileName);
+		UnityEngine.Debug.LogWarning("DownloadFile : " + abvi.FileName);
 
 		abvi.CurrentState = AssetBundleVersionInfo.DownloadState.DOWNLOADING;
 		abvi.HashFailed = false;
@@ -437,7 +437,7 @@ public class DownloadManager : MonoBehaviour
 		float progress = 0f;
 
 		bool timeOver = false;
-		Debug.Log(this.downloadCount + "/" + this.downloadMax + ":url:" + url);
+		UnityEngine.Debug.Log(this.downloadCount + "/" + this.downloadMax + ":url:" + url);
 		
 
 		abvi.www = new WWW(url);
@@ -461,7 +461,7 @@ public class DownloadManager : MonoBehaviour
 			if (elapsedTime >= 30f)
 			{
 				timeOver = true;
-				Debug.LogWarning("time out");
+				UnityEngine.Debug.LogWarning("time out");
 				break;
 			}
 
@@ -472,7 +472,7 @@ public class DownloadManager : MonoBehaviour
 		// can exit through break.
 		if (timeOver || !abvi.www.isDone || abvi.www.error != null || APIAgent.Instance.IsDummyAccessError)
 		{
-			Debug.LogWarning("asset bundle download error:" + abvi.www.error);
+			UnityEngine.Debug.LogWarning("asset bundle download error:" + abvi.www.error);
 
 			abvi.CurrentState = AssetBundleVersionInfo.DownloadState.DOWNLOADING_FAIL;
 			if (abvi.www != null)
@@ -504,7 +504,7 @@ public class DownloadManager : MonoBehaviour
 		AssetManager.ErrorType hasherror = AssetManager.HashCheck(abvi.www.bytes, abvi.UseHash);
 		if (hasherror != AssetManager.ErrorType.NONE)
 		{
-			Debug.LogWarning("[HASH CHECK] Download hash check failed for " + abvi.FileName + "   Retry count: " + abvi.DownloadRetries);
+			UnityEngine.Debug.LogWarning("[HASH CHECK] Download hash check failed for " + abvi.FileName + "   Retry count: " + abvi.DownloadRetries);
 			abvi.HashFailed = true;
 
 			if (abvi.DownloadRetries <= MaxRetryTime)
@@ -544,7 +544,7 @@ public class DownloadManager : MonoBehaviour
 	{
 		if ((abvi.www != null) && (abvi.www.bytes != null))
 		{
-			Debug.LogWarning("SaveToDisk : " + abvi.FileName + "   type: " + abvi.SaveType + "  filesize: " + abvi.www.bytes.Length);
+			UnityEngine.Debug.LogWarning("SaveToDisk : " + abvi.FileName + "   type: " + abvi.SaveType + "  filesize: " + abvi.www.bytes.Length);
 		}
 
 		if (abvi.CurrentState == AssetBundleVersionInfo.DownloadState.CANCELED)
@@ -567,7 +567,7 @@ public class DownloadManager : MonoBehaviour
 		abvi.ExtractProgress = 0f;
 		if (abvi.SaveType == "Asset")
 		{
-			Debug.LogWarning("(DM) Download Asset: " + abvi.FileName);
+			UnityEngine.Debug.LogWarning("(DM) Download Asset: " + abvi.FileName);
 			AssetManager.ErrorType err = AssetManager.SaveAsset(abvi.www.bytes, Path.GetFileNameWithoutExtension(abvi.FileName), false);
 			if (err != AssetManager.ErrorType.NONE)
 			{
@@ -583,7 +583,7 @@ public class DownloadManager : MonoBehaviour
 		}
 		else if (abvi.SaveType == "EncryptedAsset")
 		{
-			Debug.LogWarning("(DM) encrypted Asset: " + abvi.FileName);
+			UnityEngine.Debug.LogWarning("(DM) encrypted Asset: " + abvi.FileName);
 
 			string filename = Path.GetFileNameWithoutExtension(abvi.FileName);
 			AssetManager.ErrorType err = AssetManager.SaveAsset(abvi.www.bytes, filename, true);
@@ -607,7 +607,7 @@ public class DownloadManager : MonoBehaviour
 		}
 		else if (abvi.SaveType == "AssetExtension")
 		{
-			Debug.LogWarning("(DM) exten Asset: " + abvi.FileName);
+			UnityEngine.Debug.LogWarning("(DM) exten Asset: " + abvi.FileName);
 			AssetManager.ErrorType err = AssetManager.SaveAsset(abvi.www.bytes, Path.GetFileName(abvi.FileName), false);
 			if (err != AssetManager.ErrorType.NONE)
 			{
@@ -623,7 +623,7 @@ public class DownloadManager : MonoBehaviour
 		}
 		else if(abvi.SaveType == "ZipAsset" || abvi.SaveType == "ZipAsset_Restart")
 		{
-			Debug.LogWarning("(DM) ZIP Asset: " + abvi.FileName);
+			UnityEngine.Debug.LogWarning("(DM) ZIP Asset: " + abvi.FileName);
 			if (abvi.FileName == UIUtil.ConvertFilePath("StarterPack/StarterPack.zip"))
 			{
 				//special case for images in the root assets folder
@@ -665,7 +665,7 @@ public class DownloadManager : MonoBehaviour
 				AssetManager.ErrorType err = AssetManager.Save(obj);
 				if (err != AssetManager.ErrorType.NONE)
 				{
-					Debug.LogWarning("SaveError");
+					UnityEngine.Debug.LogWarning("SaveError");
 					abvi.www.assetBundle.Unload(true);
 					obj = null;
 					abvi.ErrorType = err;
@@ -690,7 +690,7 @@ public class DownloadManager : MonoBehaviour
 
 	private void FinishFile(AssetBundleVersionInfo abvi,bool checkPostHash)
 	{
-		Debug.LogWarning("FinishFile : " + abvi.FileName);
+		UnityEngine.Debug.LogWarning("FinishFile : " + abvi.FileName);
 		string filePath = UIUtil.ConvertToLinuxPath(Path.GetDirectoryName(abvi.FileName) + "/" + Path.GetFileNameWithoutExtension(abvi.FileName));
 
 		if (checkPostHash)
@@ -698,7 +698,7 @@ public class DownloadManager : MonoBehaviour
 			AssetManager.ErrorType HashPostExtract = AssetManager.HashCheckFile(filePath, abvi.UseHash);
 			if (HashPostExtract != AssetManager.ErrorType.NONE)
 			{
-				Debug.LogWarning("[HASH POST-CHECK] File hash check failed for " + abvi.FileName + "   Retry count: " + abvi.DownloadRetries);
+				UnityEngine.Debug.LogWarning("[HASH POST-CHECK] File hash check failed for " + abvi.FileName + "   Retry count: " + abvi.DownloadRetries);
 				abvi.HashFailed = true;
 
 				// This shares its retry limit with the in-memory check, using the same counter.
@@ -979,6 +979,6 @@ public class DownloadManager : MonoBehaviour
 	[Conditional("DEBUG_ASSET_DOWNLOAD")]
 	private void _DebugLog(object message)
 	{
-		Debug.Log(message);
+		UnityEngine.Debug.Log(message);
 	}
 }

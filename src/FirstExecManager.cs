@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Elements;
-using ServerDataDefine;
-using RestClient;
 using Neptune.UrlScheme;
 
 public class FirstExecManager : Singleton<FirstExecManager>, INpAppForegroundPush

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using Core;
 using UnityEngine;
-using Effect;
 
 public class GachaLimiteBreakData : IMissionRewardMonster
 {

@@ -1,4 +1,3 @@
-using Effect;
 
 /// <summary>
 /// GachaResultDataの結果格納クラス

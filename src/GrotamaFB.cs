@@ -2,11 +2,8 @@ using UnityEngine;
 using System;
 using Facebook;
 using System.Collections.Generic;
-using Miscellaneous;
 
-using NpGameServer;
 
-using Neptune.PrivacyMode;
 
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DataMaster;
 
 /// <summary>
 /// Per-stage guild-war state: static data from the constructor and AddStageStaticInfo, live owner

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using votoSpace;
 
 /// <summary>
 /// World map paths and last-used position.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using SimpleJSON;
 
 /// <summary>
 /// Ranking row that renders one of three data sources, chosen in the order RankData,

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using MonsterTable;
+using static MonsterTable;
 
 public class ListPartRebirthTop : UICommonWidget 
 {

@@ -1,4 +1,3 @@
-using DeviceSpecific;
 using System;
 using System.Collections;
 using System.Collections.Generic;

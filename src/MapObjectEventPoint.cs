@@ -1,4 +1,3 @@
-using WarFramework;
 using UnityEngine;
 
 /// <summary>

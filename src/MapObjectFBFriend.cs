@@ -1,5 +1,4 @@
 using System;
-using WarFramework;
 using UnityEngine;
 
 /// <summary>

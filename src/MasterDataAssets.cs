@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Extensions;
 using System.Linq;
 using UnityEngine;
 using SELLEVIK.Zenbevan.Script;

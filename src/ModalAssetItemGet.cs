@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using IFaceToClient;
 
 /// <summary>
 /// 素材 or Crystal or Mana 獲得ダイアログ.

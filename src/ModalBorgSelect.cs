@@ -1,4 +1,3 @@
-using Player;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

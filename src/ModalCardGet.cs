@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using IFaceToClient;
 
 /// <summary>
 ///  スタミナカード・オールマナカード・コンティニューカード獲得ダイアログ.

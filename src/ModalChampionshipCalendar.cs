@@ -2,9 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-using CommonLogic;
-using Master;
-using UI.Common;
 
 public class ModalChampionshipCalendar : UIWindow {
 

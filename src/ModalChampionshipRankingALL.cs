@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using FarmTower;
 
 /// <summary>
 /// Ranking window for the championship with a monthly tab and an all-time tab, each with its own

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using FarmTower;
-using huds;
 
 /// <summary>
 /// Popup listing parties that cleared a stage, split into single, multi and other rows.

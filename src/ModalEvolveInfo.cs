@@ -1081,7 +1081,7 @@ public class ModalEvolveInfo : UIWindow {
 					ChangeMateriaQuest();
 				}
 			} else {
-				if (m_data.ContainsKey("QuestPartyEdit") && MonsterManager.PartyEditFrom == MonsterManager.PARTY_EDIT_FROM.HOME){
+				if (m_data.ContainsKey("QuestPartyEdit") && MonsterManager.PartyEditFrom == MonsterManager.FROM_PARTY_EDIT.FROM_MONSTER_CAMP){
 					//マップ画面から飛んできているかどうか
 					if(UIManager.CurrentScreen().GetType() != typeof(ScreenWorldMap)){
 						MonsterManager.SetPartySaveSuccessCallback(ChangeMateriaQuest);

@@ -4,7 +4,6 @@ using System.Collections;
 
 using UnityEngine;
 
-using Monster;
 
 /// <summary>
 /// 蜃気楼開放演出画面

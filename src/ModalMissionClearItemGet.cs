@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using IFaceToClient;
 
 /// <summary>
 /// 任務結果リザルト獲得アイテム表示 扱い

@@ -2,9 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DateTimeExtension;
-using DragonUnite;
-using MonsterList;
 using UnityEngine.UI;
 
 public class ModalMissionResultAll : UIWindow

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using MonsterChunkTable;
+using static MonsterChunkTable;
 
 public class ModalMonsterFragment : UIWindow
 {

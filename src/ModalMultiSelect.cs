@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Lobby = MultiplayerSystem.Lobby;
+using static MultiplayerSystem;
 using System;
 
 /// <summary>

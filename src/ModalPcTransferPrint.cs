@@ -1,4 +1,3 @@
-using AndApp;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

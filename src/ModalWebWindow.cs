@@ -2,10 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using npCommon;
-using npCloud;
 using JsonFx.Json;
-using App;
 
 public class ModalWebWindow : UIWindow
 {

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Linq;
 using System.Collections.Generic;
 using SELLEVIK.Zenbevan.Script;
-using SELLEVIK.Zenbevan.Master;
 
 ///---------------------------------------------------
 /// Tableクラス + TableDataクラス

@@ -233,11 +233,6 @@ public partial class MonsterManager : Singleton<MonsterManager>
             monsterIconOnPress = tmpCB;
         }
     }
-    public enum FROM_PARTY_EDIT
-    {
-        Nomal,
-        guild
-    }
     static public void SetPartySaveCallback(System.Action func)
     {
         partySaveCallback = func;

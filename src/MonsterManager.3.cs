@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using CommonLogic;
 
 public partial class MonsterManager : Singleton<MonsterManager>
 {

@@ -3,10 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using AbilityTable;
-using MonsterTable;
-using XUPorterJSON;
-using Master;
+using static AbilityTable;
+using static MonsterTable;
 
 public partial class MonsterManager : Singleton<MonsterManager>
 {

@@ -79,15 +79,6 @@ public partial class MonsterManager : Singleton<MonsterManager> {
 		DARK,		///< モンスター属性: 闇
 	}
 
-    public struct MonsterTexture
-    {
-        public int id;
-        public int skin;
-        public Texture tex;
-        public Texture mask;
-        public Texture effectMask;
-    }
-
     //絞り込みのフリーワード絞り込み
     private static bool IsGrepFreeWord(UIMonsterData _uiMonster) {
         monsterMasterData monsterData = masterDataManager.Instance.getMonsterMasterData(_uiMonster.data.MonsterId);

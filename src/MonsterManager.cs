@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using BattleStateMachineInternal;
 using JsonFx.Json;
 
 #region Monster
@@ -152,7 +151,7 @@ public partial class MonsterManager : Singleton<MonsterManager>	{
 			{
 				foreach(KeyValuePair<int, monsterMasterData> pair in masterDataManager.Instance.monsterMasterDataList)
 				{
-					int nHp = this.GetMonsterMaxHp(pair.Value.MonsterId, false);
+					int nHp = GetMonsterMaxHp(pair.Value.MonsterId, false);
 					if(m_allMonsterMaxHp < nHp)
 					{
 						m_allMonsterMaxHp	= nHp;
@@ -178,7 +177,7 @@ public partial class MonsterManager : Singleton<MonsterManager>	{
 			{
 				foreach(KeyValuePair<int, monsterMasterData> pair in masterDataManager.Instance.monsterMasterDataList)
 				{
-					int nAtk = this.GetMonsterMaxAtk(pair.Value.MonsterId, false);
+					int nAtk = GetMonsterMaxAtk(pair.Value.MonsterId, false);
 					if(m_allMonsterMaxAtk < nAtk)
 					{
 						m_allMonsterMaxAtk	= nAtk;
@@ -253,13 +252,6 @@ public partial class MonsterManager : Singleton<MonsterManager>	{
 	/// <summary>
 	/// デッキ拡張リクエスト成否
 	/// </summary>
-	public enum DECK_EXTEND_RESPONSE
-	{
-		STATUS_STANDBY	= 0,
-		STATUS_SUCCESS,
-		STATUS_FAILURE,
-		STATUS_CRYSTALSHORT,
-	}
 	private static DECK_EXTEND_RESPONSE	deckExtendResponse = DECK_EXTEND_RESPONSE.STATUS_STANDBY;
 	public static DECK_EXTEND_RESPONSE	DeckExtendResponse { get{ return deckExtendResponse; } set{ deckExtendResponse = value; } }
 

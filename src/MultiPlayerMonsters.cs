@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using MultiPlay;
-using MultiPlayBridge;
-using Monster;
 
 /// <summary>
 /// Lobby party slot showing one player's monster. A tap on your own monster clears the slot; a

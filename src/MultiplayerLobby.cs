@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using MultiplayMST;
-using SocketAPI;
 using JsonFx.Json;
 
 public class LobbyUser

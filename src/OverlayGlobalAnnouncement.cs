@@ -39,7 +39,7 @@ public class OverlayGlobalAnnouncement : UIWindow
 	[ConditionalAttribute("DEBUG_OVERLAY_GLOBAL_ANNOUNCE")]
 	private static void _DebugLog(object message)
 	{
-		Debug.Log("<color=lime>" + message + "</color>");
+		UnityEngine.Debug.Log("<color=lime>" + message + "</color>");
 	}
 
 	public enum VIEWTYPE
@@ -536,7 +536,7 @@ public class OverlayGlobalAnnouncement : UIWindow
 		// 表示してよい場所かどうか
 		if (m_announcement.GetExtraParameter() <= 0 )
 		{
-			Debug.LogWarning(">> no extra parameter");
+			UnityEngine.Debug.LogWarning(">> no extra parameter");
 			return false;
 		}
 
@@ -568,7 +568,7 @@ public class OverlayGlobalAnnouncement : UIWindow
 				return true;
 			}
 
-			Debug.LogWarning(">> no map object found");
+			UnityEngine.Debug.LogWarning(">> no map object found");
 			return false;
 		}
 

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using FarEast.NetTool;
 using UnityEngine;
 
 /// <summary>

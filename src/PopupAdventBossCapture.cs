@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using FarmTower;
-using huds;
 
 /// <summary>
 /// Popup that hosts the advent boss capture widget and closes when that widget hides.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using huds;
 
 /// <summary>
 /// Arena info popup. The championship capture widget is loaded once and reused.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using huds;
 
 /// <summary>
 /// Championship info popup. The capture widget is loaded once and reused.

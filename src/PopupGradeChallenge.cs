@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using Network;
 
 /// <summary>
 /// グレードチャレンジ表示ウィジェット

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
-using PvPInfomation.StaterData;
+using static PvPInfomation.StaterData;
 
 /// <summary>
 /// Ready pop-up for an online versus match: creates or joins a lobby, shows both decks, runs

@@ -1,4 +1,3 @@
-using ValraLix;
 using System;
 using System.Collections;
 using System.Collections.Generic;

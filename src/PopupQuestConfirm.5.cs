@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Text;
 
 using UnityEngine;
-using npn;
 
 public partial class PopupQuestConfirm : UIWindow
 {

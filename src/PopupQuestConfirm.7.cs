@@ -516,16 +516,6 @@ public partial class PopupQuestConfirm : UIWindow
 		CAMPAIGN = 1
 	}
 
-	[Serializable]
-	private struct StageMessage
-	{
-		public string Msg;
-
-		public bool OverrideColor;
-
-		public Color TextColor;
-	}
-
 	private enum TUTORIAL_HELPER
 	{
 		SPAWN_POINT = 0,

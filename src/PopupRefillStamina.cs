@@ -1,7 +1,5 @@
 using System;
 using System.Collections;
-using Asset;
-using DataAsset;
 using UnityEngine;
 using System.Collections.Generic;
 /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using NGUiExtension;
 using UnityEngine;
 
 public class PopupRentalParty : UIWindow {

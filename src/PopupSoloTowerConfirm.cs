@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SoloTower;
 
 /// <summary>
 /// Confirmation pop-up for one solo tower floor. It shows the life cost, the stage name and the

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using SoloTower;
 
 /// <summary>
 /// Result pop-up. It lists the bonus scores, counts the total up from zero, and shows the gain over

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Gacha;
 
 public class PopupUserProfile : UIWindow {
 	// ユーザープロフィール情報の取得結果のキャッシュ

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Text;
-using FarEast.NetTool;
 
 public class PurchaseManager : Singleton<PurchaseManager>
 {

@@ -1,4 +1,3 @@
-using JALDARO.Common;
 
 public class PvPAPIData
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using JALDARO.Common;
 
 /// <summary>
 /// Keeps both players' turns in step: sends my state ("m"), piece moves, index ("I"/"D"), turn end

@@ -5,14 +5,8 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using UnityEngine;
-using IFacebook;
 using JsonFx.Json;
 using UnityEngine.UI;
-using NpCommon;
-using NpOtherLogic;
-using NpCloudSave;
-using Heaven;
-using Meteor.DungeonData;
 
 /// <summary>
 /// アリーナ対戦システム

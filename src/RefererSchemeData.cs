@@ -1,4 +1,3 @@
-using LuaInterface;
 
 public class RefererSchemeData
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using elf_define;
 using UnityEngine;
 
 public class ScreenArena : UIScreen

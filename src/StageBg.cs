@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using AppDefine;
 
 /// <summary>
 /// Five fixed depth points joined in a ring A→B→C→D→E→A; four grounds sit on A–D, so one point is

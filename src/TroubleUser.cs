@@ -1,5 +1,5 @@
 using UnityEngine;
-using MultiplayerSystem;
+using static MultiplayerSystem;
 
 /// <summary>
 /// ペナルティ提案通報に表示するユーザの基底クラス

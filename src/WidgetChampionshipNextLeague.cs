@@ -5,18 +5,6 @@ using Enum = System.Enum;
 using Random = System.Random;
 using Math = System.Math;
 
-using PartyStatusType = Party.PartyStatusType;
-using GachaDesignType = TownFacilityResponse.LotteryTicketEventInfo.LotteryTicketEventType;
-using GachaType = TownFacilityResponse.LotteryType;
-using GachaEntryInfo = TownFacilityResponse.LotteryEntryInfo;
-using WeaponListType = DataMineWeapon.WeaponListType;
-using WeaponType = DataMineWeapon.WeaponType;
-using WeaponElementType = DataMineWeapon.ElementType;
-using UnitEvolvedFlag = DataMineUnit.UnitEvolvedFlag;
-using UnitElement = DataMineUnit.ElementType;
-using UnitSkillOption = DataMineUnit.SkillOption;
-using SkillInfo = GameWebAPI.ResponseUserStatus.SKILL_INFO;
-using ItemToWeaponInfo = GameWebAPI.RespDataMA_GetItemToWeaponM.ItemToWeapon;
 using HelpPopupType = ChampionshipMatchConfirm.HelpPopupType;
 
 /// <summary>

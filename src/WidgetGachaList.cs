@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using enums;
 
 /// <summary>
 /// ガチャ結果リストパーツ

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System;
-using FrameTable;
-using FrameConditionTable;
+using static FrameTable;
+using static FrameConditionTable;
 using UnityEngine;
 
 /*

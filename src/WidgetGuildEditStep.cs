@@ -264,7 +264,7 @@ public class WidgetGuildEditStep : UICommonWidget
 			case SLIDE_TYPE.GUILD_MAKE:
 				return GuildMakeParam;
 			default:
-				Debug.LogError("GetSlideHelpParam unknown " + slideType);
+				UnityEngine.Debug.LogError("GetSlideHelpParam unknown " + slideType);
 				break;
 		}
 		return null;
@@ -338,7 +338,7 @@ public class WidgetGuildEditStep : UICommonWidget
 	//============================================================== 	
 	[Conditional("DEBUG_GUILD_EDIT_STEP")]
 	protected void _DebugLog(object message) {		
-		Debug.Log( "<color=#ad22e6ff>["+ this.GetType().FullName+ "]" + message +"</color>");
+		UnityEngine.Debug.Log( "<color=#ad22e6ff>["+ this.GetType().FullName+ "]" + message +"</color>");
 	}
 		
 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using GameParameter;
 
 /// <summary>
 /// Lists event skill patterns in ascending point order and tracks which pattern button is selected.

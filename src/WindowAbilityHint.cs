@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using MonsterTable;
+using static MonsterTable;
 
 public class WindowAbilityHint : UIWindow
 {

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using ModelMap;
-using ModelMast;
-using UserInfo;
 using System.Linq;
 using System;
 

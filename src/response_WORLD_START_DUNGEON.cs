@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using MasterDataTable;
-using Aina;
 
 /// <summary>
 /// Parses the start-dungeon reply once in the constructor and keeps every asset bundle it meets in
