@@ -3213,5 +3213,22 @@ public class APIAccessForSystem
         /// in ALL.
         /// </summary>
         ALL                 = 0xFFFFFF, // 16777215
+        MENU_ALL_WITH_EXP_BAR= (1)     << 11, // 2048
+        PRESENT_INFO        = (1)     << 12, // 4096
+        ITEM_UPDATE         = (1)     << 13, // 8192
+        USER_DATA_UPDATE    = (1)     << 14, // 16384
+        USER_INFO           = INFO,
+        USER_ITEM           = ITEM,
+        ADV_INFO            = (1)     << 15, // 32768
+        QUEST_INFO          = (1)     << 16, // 65536
+        FRIEND_SUMMARY      = (1)     << 17, // 131072
+        MATERIALS           = MATERIAL | MATERIAL_STONES | SOUL_SEEDS | SOUL_BERRYS,
+        ARTIFACT_BORDER_CLASS= (1)     << 18, // 262144
+        HOME                = (1)     << 19, // 524288
+        FRIEND              = (1)     << 20, // 1048576
+        GACHA               = (1)     << 21, // 2097152
+        USERINFO            = INFO,
+        PARTY               = (1)     << 22, // 4194304
+        BUNDLE              = (1)     << 23, // 8388608
     };
 }

@@ -288,6 +288,7 @@ public class APIAccessId
         /// <summary>
         /// Last member; new identifiers appended here leave all existing values unchanged.
         /// </summary>
-        GUID_RESTORE
+        GUID_RESTORE,
+        NONE = NON,
     }
 };

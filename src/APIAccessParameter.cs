@@ -152,6 +152,7 @@ public class APIAccessParameter
 		LIMIT_TURN = 4,
 		DISCONECTED_BY_ENEMY = 11,
 		DISCONECTED_BY_SELF = 12,
+		NONE,
 	}
 	public PVP_REASON_TYPE m_nPvpReasonType { get; set; }
 	//PVP:最大の倒したターン数

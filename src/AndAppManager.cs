@@ -87,6 +87,7 @@ public class AndAppManager : MonoBehaviour
 			REF_OK,
 			REF_OTHER,
 			REF_RESET,
+			INIT = NONE,
 		}
 
 		public AndAppData()

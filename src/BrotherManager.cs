@@ -19,6 +19,10 @@ public class BrotherManager : Singleton<BrotherManager> {
 		TROPHIES			= 2,
 		EVENT_COMPLETION	= 3,
 		LOGIN				= 4,
+		LVRANK = PLAYER_RANK,
+		ARENA = ARENA_RANK,
+		MIGHT = TROPHIES,
+		EVENTPOINT = EVENT_COMPLETION,
 	}
 	
 	public enum HeaderBannerId

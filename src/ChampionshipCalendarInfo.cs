@@ -18,6 +18,7 @@ public class ChampionshipCalendarInfo {
 		/// 演出済み
 		/// </summary>
 		SHOW_FINISH = 1,
+		NONE,
 	}
 	/// <summary>
 	/// コンストラクタ

@@ -8,7 +8,9 @@ public class CommonTimerObj : MonoBehaviour
 	public enum TIMER_TYPE
 	{
 		STOP,
-		COUNTDOWN
+		COUNTDOWN,
+		Normal,
+		Final_AddComma,
 	}
 
 	[SerializeField]

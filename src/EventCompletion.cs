@@ -21,7 +21,8 @@ public class EventCompletion {
 	{
 		NONE,
 		TROPHY_REWARD,
-		SERIES_REWARD
+		SERIES_REWARD,
+		NO_REWARD = NONE,
 	}
 
 	private EventCompletionProfile 			m_profileData;

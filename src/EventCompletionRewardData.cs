@@ -16,7 +16,8 @@ public class EventCompletionRewardData {
 	{
 		INCOMPLETE,
 		COMPLETE,
-		RECEIVED
+		RECEIVED,
+		CONTINUE,
 	}
 	
 	//----------------------------------------------------------------------

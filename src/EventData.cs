@@ -32,5 +32,7 @@ public class EventData
 		GUILD_WAR	= 26,
 		NORMAL_STAGE = 100,
 		TROPHY_RANKING = 999,
+		TOWER = TOWER_MAP,
+		NORMAL_QUEST = NORMAL_STAGE,
 	}
 }

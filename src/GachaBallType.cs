@@ -9,5 +9,10 @@ public enum GachaBallType : int {
 	/// <summary>
 	/// Count sentinel; add new types before it.
 	/// </summary>
+	Rainbow7 = SuperRainbow,
+	Rainbow6 = RareRainbow,
+	Rainbow3 = Rainbow,
+	None,
+	Random,
 	BALL_TYPE_COUNT,	// 終端の識別用
 };

@@ -31,6 +31,7 @@ public class GuildEventInfo_Raid
 		/// 注意！「gClrCnt_totalで使われているので、勝手に順番を動かしてはいけません」.
 		/// </summary>
 		TOTAL,
+		Invalid,
 	}
 
 	/// <summary>

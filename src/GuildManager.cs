@@ -91,12 +91,18 @@ public class GuildManager : Singleton<GuildManager>
 	public enum DIRTY : int {
 		DETAIL_INFO = 0x0000001
 	,	MEMBER_LIST = 0x0000002
+	,	GUILD_INFO = 0x0000004
+	,	MYGUILD = 0x0000008
+	,	GUILD_EXT_INFO = 0x0000010
 	}
 
 
 	public enum PUSH_TYPE : int {
 		NORMAL = 0
 	,	EVENT,
+		MULTI,
+		STAGE,
+		MULTI_BUY,
 	}
 
 

@@ -16,6 +16,7 @@ public class GuildMemberData
         LEADER, //! リーダー
         SUBLEADER, //! サブリーダー
         MAX,
+        GERERAL = MEMBER,
     }
 
     public enum DISCALL_REASON_TYPE

@@ -84,6 +84,7 @@ public class GuildWarManager : MonoBehaviour,IWorldMapDataManager {
 		WaitResult,
 		Interval,
 		Finish,
+		Before,
 	}
 	public static int MaxRankingTerm;
 	public static void SetMaxRankingTerm(int termId){

@@ -13,6 +13,7 @@ public class GuildWarStageInfo
         Neutral, //!< 占拠者不在
         Ally, //!< 占拠者が同じギルド
         Enemy, //!< 占拠者が敵ギルド
+        Free = Neutral,
     }
 
     public enum ChallengeStatus

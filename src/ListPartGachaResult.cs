@@ -69,6 +69,7 @@ public class ListPartGachaResult : UICommonWidget {
 		FallBall,
 		BallStatic,
 		Revealed,
+		None,
 	}
 
 	public enum BlinkStatus : int {
@@ -84,7 +85,8 @@ public class ListPartGachaResult : UICommonWidget {
 		SoulItemAppear,
 		SoulItemFirst,
 		SoulItemUpBlink,
-		SoulItemGetBlink
+		SoulItemGetBlink,
+		Hide,
 	}
 
 	//======================================================

@@ -10,7 +10,7 @@ public class MapObject
 	/// Type is parsed by name from the load data, so renaming a member breaks loading of rows that
 	/// use the old name; ToString writes it back as the integer, not the name.
 	/// </summary>
-	public enum MapObjectType{LEVEL_MARKER,ACTION,EVENT,VIEW_POINT,REQUIRED_ACTION, UNKNOWN};
+	public enum MapObjectType{LEVEL_MARKER,ACTION,EVENT,VIEW_POINT,REQUIRED_ACTION, UNKNOWN, DUNGEON, LEVEL = LEVEL_MARKER, TILE_SYSTEM_EVENT, NORMAL};
 	protected MapObjectType  m_Type = MapObjectType.UNKNOWN;     // If no type passed in, this is an unknow type
 
 	//the game object attached.

@@ -198,7 +198,8 @@ public class ModalStageClear : UIWindow
 		UNKNOWN,
 		DEFAULT,
 		INVITE,
-		JOIN
+		JOIN,
+		NONE = UNKNOWN,
 	}
 
 	public void OnClick_CardPurchase()

@@ -9,6 +9,7 @@ public class ModalWeaponGetAnimation : UIWindow {
 		GACHA,
 		EXCHANGE,
 		BATTLE,		// バトル終了時
+		TRADE,
 	}
 	private const float WAIT_CANTAP_SEC = 0.3f;
 

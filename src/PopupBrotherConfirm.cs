@@ -12,7 +12,9 @@ public class PopupBrotherConfirm : UIWindow
 	{
 		Cancel,
 		Search,
-		Approval
+		Approval,
+		delete,
+		apply,
 	}
 
 	[Header("ControlActive")]

@@ -27,6 +27,7 @@ public class PopupShop : UIWindow
 		CRYSTALSHOP_BANNER,		// Type 6
 		CRYSTALSHOP_L_BANNER,	// Type 7
 		PACK_EXCHANGE,
+		SIMPLE,
 	}
 	public enum SHOP_LIST_TYPE
 	{

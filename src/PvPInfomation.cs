@@ -23,6 +23,8 @@ public partial class PvPInfomation
 		QUALIFYING = 0,
 		SEMIFINALS = 1,
 		FINAL      = 2,
+		NONE,
+		TYPE_0,
 	}
 
     public enum MainState
@@ -1144,6 +1146,7 @@ public partial class PvPInfomation
 			PRIVATE = 1,    // 非公開
 			PUBLIC = 0,     // 公開
 			GROUP = 2,      // グループ
+			SOLO,
 		}
 		/// <summary>
 		/// ロビー鍵

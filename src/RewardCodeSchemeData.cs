@@ -15,6 +15,7 @@ public class RewardCodeSchemeData
         FRIEND_INVITED,     // 友達から招待された人
         CAMPAIGN,           // キャンペーン
         BROTHER_APPLY,      // ギルドから招待された人
+        NONE = UNKNOWN,
     };
     private REWARD_CODE_TYPE m_rewardCodeType;
 

@@ -14,6 +14,7 @@ public class ScoreItem
 	{
 		RAPID = 0,
 		SLOW = 1,
+		NORMAL,
 	}
 
 	public enum WindowType

@@ -10,4 +10,5 @@ public enum SendCategory {
 	FROM_RECEIVER			= 2,	// 受信者へ送信
 	SEND_ONCE				= 3,	// 1度のみ送信
 	CONTINUOUS				= 4,	// 送信し続ける
+	CONTROL_COMMAND,
 }

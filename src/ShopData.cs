@@ -13,7 +13,8 @@ public class ShopData
 		ELEMENTAL_CARD = 0,
 		ARENA_FREE_PASS = 1,
         PREMIUM_CARD = 2,
-        SILVER_CARD = 3
+        SILVER_CARD = 3,
+        DISPLAY_NEAREST_ELEMENTAL_CARD,
 	}
     public enum EXCHANGE_ITEM
     {

@@ -5,7 +5,8 @@ public class UIMonsterParty
     public enum ePartyType
     {
         Normal,
-        GuildWar
+        GuildWar,
+        DEFAULT = Normal,
     }
 
     public ePartyType PartyType { get; private set; }

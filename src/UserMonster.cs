@@ -592,6 +592,7 @@ public class UserMonster {
         CAN_BATTLE          = 2,    // 対戦できれば成功
         CAN_EVOLVE          = 3,    // 進化できれば成功
         COMPLETE            = 4,    // 最終形体の場合
+        NORMAL = NONE,
     }
 
     /// <summary>

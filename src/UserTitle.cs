@@ -63,6 +63,7 @@ public class UserTitle
         TEMP8,
         TEMP9,
         TEMP10,
+        STANDARD,
     }
 
     /// <summary>

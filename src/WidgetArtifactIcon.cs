@@ -25,6 +25,13 @@ public class WidgetArtifactIcon : UICommonWidget {
 		EFTEXT	= 1 << 6,		// エフェクト内容を表示する
 		OPENTEXT= 1 << 7,		// スロット開放情報を表示する
 		BUSY	= 1 << 8,		// 強化中
+		NEW_ICON = NEW,
+		DATA = 1 << 9,
+		GROUP = 1 << 10,
+		LV = LEVEL,
+		OVERLAY = 1 << 11,
+		CHECK_GRAY = CHECK | GRAY,
+		ADVICE = 1 << 12,
 	}
 
 	/// <summary>

@@ -408,7 +408,7 @@ public class WidgetMissionDetailOther : UIWindow
 		evoPieceObj.SetActive(true);
 		UIUtil.LocalizeObject(evoPieceObj);
 
-		MasterDataTable.MonsterEvolutionPieceTable.MonsterEvolutionPieceData stoneData = MasterDataAssets.GetMonsterStone(m_value);
+		MonsterEvolutionPieceTable.MonsterEvolutionPieceData stoneData = MasterDataAssets.GetMonsterStone(m_value);
 
 		if(stoneData != null)
 		{
@@ -431,7 +431,7 @@ public class WidgetMissionDetailOther : UIWindow
 		berrySoulLabel.gameObject.SetActive(false);
 		UIUtil.LocalizeObject(seedObj);
 
-		MasterDataTable.MonsterSoulPieceTable.MonsterSoulPieceData seedData = MasterDataAssets.GetMonsterSeed(m_value);
+		MonsterSoulPieceTable.MonsterSoulPieceData seedData = MasterDataAssets.GetMonsterSeed(m_value);
 
 		if(seedData != null)
 		{
@@ -457,7 +457,7 @@ public class WidgetMissionDetailOther : UIWindow
 		}
 		UIUtil.LocalizeObject(seedObj);
 
-		MasterDataTable.MonsterSoulBerryTable.MonsterSoulBerryData berryData = MasterDataAssets.GetMonsterBerry(m_value);
+		MonsterSoulBerryTable.MonsterSoulBerryData berryData = MasterDataAssets.GetMonsterBerry(m_value);
 
 		if(berryData != null)
 		{
@@ -480,14 +480,14 @@ public class WidgetMissionDetailOther : UIWindow
 				// Taking L as getSoulLimit(0): a Soul of L-1 or more shows "MAX"; anything lower
 				// shows "+Soul", capped at L-2. For example, with L=100, Soul 99 shows MAX and
 				// Soul 50 shows "+50".
-				if (berryData.Soul >= MasterDataTable.masterDataManager.Instance.getSoulLimit(0) - 1)
+				if (berryData.Soul >= masterDataManager.Instance.getSoulLimit(0) - 1)
 				{
 					format = UIManager.LocalizeKey("SOULBERRY_MAX_ADD_TEXT", "MAX");
 					berrySoulLabel.text = format;
 				}else
 				{
 					format = UIManager.LocalizeKey("SOULBERRY_ADD_TEXT", "+{0:n0}");
-					berrySoulLabel.text = string.Format(format, Mathf.Min(berryData.Soul, MasterDataTable.masterDataManager.Instance.getSoulLimit(0) - 2));
+					berrySoulLabel.text = string.Format(format, Mathf.Min(berryData.Soul, masterDataManager.Instance.getSoulLimit(0) - 2));
 				}
 				berrySoulLabel.gameObject.SetActive(true);
 			}

@@ -145,6 +145,10 @@ public class WidgetMonsterPiece : UICommonWidget
 	public enum PIECETYPE
 	{
 		R6,
-		R8
+		R8,
+		PLATE = R6,
+		CHUNK,
+		Six = PLATE,
+		Twelve = CHUNK,
 	}
 }

@@ -190,6 +190,9 @@ public class WorldMap : MonoBehaviour
         TOWER = 1,
         ASTRAL = 2,
         GUILD_WAR=3,
+        QUEST,
+        QUEST_EX,
+        TOWER_MULTIPLE,
     }
 
     public enum MapState
@@ -199,6 +202,7 @@ public class WorldMap : MonoBehaviour
         EVENT           = 2,
         FREE            = 3,
         OBJECT_CONTROL  = 4,
+        EMERGENCY,
     }
 
     protected Dictionary<int,MapPath> m_Paths = null;                  // The collection of paths

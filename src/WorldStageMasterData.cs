@@ -28,6 +28,9 @@ public class WorldStageMasterData
 	{
 		RANKING_OFF = 0,
 		RANKING_ON	= 1,
+		NOT = RANKING_OFF,
+		VALID = RANKING_ON,
+		DISABLE,
 	}
 
 	public enum MULTIPLAY_PERSON_TYPE

@@ -29,6 +29,7 @@ public class monsterMasterData
         ATTRIBUTE_TUTORIAL  = 6,	// 属性：チュートリアル
         ATTRIBUTE_FAIRY     = 7,    // 属性：ティアラ
         ATTRIBUTE_BERRY_MAX	= 99,	// シードの最大（スキルPt用）
+        NONE = ATTRIBUTE_NONE,
     }
 
     public enum MONSTER_TRIBE
@@ -50,6 +51,7 @@ public class monsterMasterData
         TRIBE_LIMIT						  = 14,		// 限界突破タイプ		(進化素材、強化素材、売却素材には登録できない)
         TRIBE_DECK_LOWER				= TRIBE_NONE,	    // デッキの限界値
         TRIBE_DECK_UPPER				= TRIBE_NATURE,// デッキの限界値
+        NONE = TRIBE_NONE,
     }
 
     /**
