@@ -2,9 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using npCommon;
-using WebAPICommon;
-using CommonLogic;
 
 public class AndAppManager : MonoBehaviour
 {
@@ -90,6 +87,7 @@ public class AndAppManager : MonoBehaviour
 			REF_OK,
 			REF_OTHER,
 			REF_RESET,
+			INIT = NONE,
 		}
 
 		public AndAppData()

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using ModelMap;
-using ModelMast;
-using UserInfo;
 using System.Linq;
 using System;
 
@@ -193,6 +190,9 @@ public class WorldMap : MonoBehaviour
         TOWER = 1,
         ASTRAL = 2,
         GUILD_WAR=3,
+        QUEST,
+        QUEST_EX,
+        TOWER_MULTIPLE,
     }
 
     public enum MapState
@@ -202,6 +202,7 @@ public class WorldMap : MonoBehaviour
         EVENT           = 2,
         FREE            = 3,
         OBJECT_CONTROL  = 4,
+        EMERGENCY,
     }
 
     protected Dictionary<int,MapPath> m_Paths = null;                  // The collection of paths
