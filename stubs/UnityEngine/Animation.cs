@@ -214,6 +214,7 @@ namespace UnityEngine
 	public sealed class AudioSource : Behaviour
 	{
 		float m_StartTime;
+		float m_PausedAt = -1f;
 		bool m_Playing;
 
 		public AudioClip clip { get; set; }
@@ -221,10 +222,11 @@ namespace UnityEngine
 		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
 		public bool mute { get; set; }
+		public bool playOnAwake { get; set; } = true;
 		public float time
 		{
-			get { return m_Playing ? (Time.unscaledTime - m_StartTime) * pitch : 0f; }
-			set { m_StartTime = Time.unscaledTime - value; }
+			get { return m_PausedAt >= 0f ? m_PausedAt : m_Playing ? (Time.unscaledTime - m_StartTime) * pitch : 0f; }
+			set { m_StartTime = Time.unscaledTime - value; if (m_PausedAt >= 0f) m_PausedAt = value; }
 		}
 		public bool isPlaying
 		{
@@ -235,14 +237,24 @@ namespace UnityEngine
 			}
 		}
 
-		public void Play() { m_Playing = true; m_StartTime = Time.unscaledTime; }
-		public void Play(ulong delay) { Play(); }
-		public void Stop() { m_Playing = false; }
-		public void Pause() { m_Playing = false; }
+		// Plays from the start, or on from where Pause stopped it.
+		public void Play()
+		{
+			m_StartTime = Time.unscaledTime - (m_PausedAt >= 0f ? m_PausedAt / pitch : 0f);
+			m_PausedAt = -1f;
+			m_Playing = true;
+		}
+		public void Stop() { m_Playing = false; m_PausedAt = -1f; }
+		public void Pause()
+		{
+			if (!isPlaying) return;
+			m_PausedAt = time;
+			m_Playing = false;
+		}
 
 		internal override void OnActivated()
 		{
-			if (enabled && clip != null) Play();
+			if (playOnAwake && enabled && clip != null) Play();
 		}
 	}
 }

@@ -62,6 +62,10 @@ namespace UnityEngine
 		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
 		public static Object[] LoadAll(string path, Type systemTypeInstance) { return Folder.LoadAll(path, systemTypeInstance); }
 		public static Object LoadAssetAtPath(string assetPath, Type type) { return null; }
+		public static void UnloadAsset(Object assetToUnload)
+		{
+			foreach (KeyValuePair<string, Object> p in s_Loaded.Where(p => p.Value == assetToUnload).ToArray()) s_Loaded.Remove(p.Key);
+		}
 		public static AsyncOperation UnloadUnusedAssets()
 		{
 			s_Loaded.Clear();
