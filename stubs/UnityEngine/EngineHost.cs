@@ -12,7 +12,7 @@ namespace UnityEngine
 		static readonly List<GameObject> s_Objects = new List<GameObject>();
 		static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
 		static readonly List<KeyValuePair<Object, float>> s_PendingDestroy = new List<KeyValuePair<Object, float>>();
-		static readonly Dictionary<string, MethodInfo[]> s_Methods = new Dictionary<string, MethodInfo[]>();
+		static readonly Dictionary<(Type, string), MethodInfo[]> s_Methods = new Dictionary<(Type, string), MethodInfo[]>();
 		static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
 		static bool s_QuitRequested;
 		static bool s_QuitSent;
@@ -328,9 +328,8 @@ namespace UnityEngine
 		// The method of the name (with no parameter, or with one when withArg; falling back to the other form).
 		static MethodInfo FindMethod(Type type, string name, bool withArg)
 		{
-			string key = type.AssemblyQualifiedName + ":" + name;
 			MethodInfo[] pair;
-			if (!s_Methods.TryGetValue(key, out pair))
+			if (!s_Methods.TryGetValue((type, name), out pair))
 			{
 				pair = new MethodInfo[2];
 				for (Type t = type; t != null && t != typeof(Object); t = t.BaseType)
@@ -342,7 +341,7 @@ namespace UnityEngine
 						if (n < 2 && pair[n] == null) pair[n] = m;
 					}
 				}
-				s_Methods[key] = pair;
+				s_Methods[(type, name)] = pair;
 			}
 			return withArg ? pair[1] ?? pair[0] : pair[0] ?? pair[1];
 		}
