@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Rect, Bounds, Ray, Plane, RaycastHit.
+// Stand-in for the Unity engine: Rect, Bounds, Ray and RaycastHit.
 using System;
 using System.Globalization;
 
