@@ -1,4 +1,5 @@
 using UnityEngine;
+using UI;
 using System.Collections;
 using System.Collections.Generic;
 using System;
@@ -83,6 +84,7 @@ public class GuildWarManager : MonoBehaviour,IWorldMapDataManager {
 		WaitResult,
 		Interval,
 		Finish,
+		Before,
 	}
 	public static int MaxRankingTerm;
 	public static void SetMaxRankingTerm(int termId){

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DataMaster;
 
 /// <summary>
 /// Per-stage guild-war state: static data from the constructor and AddStageStaticInfo, live owner
@@ -14,6 +13,7 @@ public class GuildWarStageInfo
         Neutral, //!< 占拠者不在
         Ally, //!< 占拠者が同じギルド
         Enemy, //!< 占拠者が敵ギルド
+        Free = Neutral,
     }
 
     public enum ChallengeStatus

@@ -1,4 +1,3 @@
-using DeviceSpecific;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -697,7 +696,7 @@ public class ListPartShopBanner : ListPartShopCommon
                     int _tPost = _mav.RequiredPath;
                     int _tProg = _mav.RequiredProgress;
 
-                    WorldMapPath _pathTemp = curr.GetPathByNumber(_tPost);
+                    MapPath _pathTemp = curr.GetPathByNumber(_tPost);
                     if (_pathTemp != null)
                     {
                         WindowIndicator currentIndicator = UIManager.GetWindow("WindowIndicator") as WindowIndicator;

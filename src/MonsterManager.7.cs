@@ -61,6 +61,22 @@ public partial class MonsterManager : Singleton<MonsterManager> {
 		SORT_BEHAVIOUR_AROUSAL,
 		SORT_BEHAVIOUR_KAKUSEI_RECOMMEND,
 		SORT_BEHAVIOUR_SEASONAL,
+		SORT_BEHAVIOUR_DEFAULT,
+		SORT_BEHAVIOUR_EXCELLENT,
+		SORT_BEHAVIOUR_NUMBER,
+		SORT_BEHAVIOUR_BATTLEPOINT,
+		SORT_BEHAVIOUR_RANK,
+		SORT_BEHAVIOUR_ID,
+		LEVEL = SORT_BEHAVIOUR_LEVEL,
+		RARITY = SORT_BEHAVIOUR_RARITY,
+		HP = SORT_BEHAVIOUR_HP,
+		ATTACK = SORT_BEHAVIOUR_ATTACK,
+		ATTRIBUTE = SORT_BEHAVIOUR_ATTRIBUTE,
+		ACQUISITION = SORT_BEHAVIOUR_ACQUISITION,
+		COST = SORT_BEHAVIOUR_SPECIES,
+		SOUL = SORT_BEHAVIOUR_SOUL,
+		AWAKEN_RATE = SORT_BEHAVIOUR_AROUSAL,
+		SEASONAL = SORT_BEHAVIOUR_SEASONAL,
 	}
 
 	public enum MATERIAL_TYPE
@@ -77,16 +93,8 @@ public partial class MonsterManager : Singleton<MonsterManager> {
 		GRASS,		///< モンスター属性: 木
 		LIGHT,		///< モンスター属性: 光
 		DARK,		///< モンスター属性: 闇
+		INVALID,
 	}
-
-    public struct MonsterTexture
-    {
-        public int id;
-        public int skin;
-        public Texture tex;
-        public Texture mask;
-        public Texture effectMask;
-    }
 
     //絞り込みのフリーワード絞り込み
     private static bool IsGrepFreeWord(UIMonsterData _uiMonster) {
