@@ -12,9 +12,9 @@ public static class GameDefine
 		NORMAL,
 	}
 
-	/// <summary>SE の優先度</summary>
-	public enum _SE_PRIORITY_TYPE
+	/// <summary>SE の優先度 (GameSoundManager.playSE の int の優先度に渡す)</summary>
+	public static class _SE_PRIORITY_TYPE
 	{
-		_SE_PRIORITY_LOW,
+		public const int _SE_PRIORITY_LOW = 0;
 	}
 }

@@ -100,6 +100,7 @@ public class PopupEventList : UIWindow
 		switch (m_currentTab)
 		{
 		case TAB_INFO.NOW:
+			AddPresents(parts);
 			AddWorldEvents(parts, m_questData.worldEventInfo, "WorldEventInfo", TAB_INFO.NOW);
 			AddTreasureEvents(parts, m_questData.treasureEventInfo, "TreasureEventInfo");
 			if (m_questData.tradeEventInfo != null)
@@ -175,14 +176,46 @@ public class PopupEventList : UIWindow
 		}
 	}
 
+	/// <summary>受け取れるプレゼントの行</summary>
+	private void AddPresents(List<ListPartEventBase> parts)
+	{
+		PresentInfoList presents = masterDataManager.Instance.presentInfoList;
+		if (presents == null || presents.GetAllPresentItems() == null)
+		{
+			return;
+		}
+		foreach (PresentInfoItem item in presents.GetAllPresentItems())
+		{
+			if (item == null || !item.IsValid())
+			{
+				continue;
+			}
+			ListPartPresentInfo part = AddPart(parts, "ListPartPresentInfo", NewParam("PresentInfoItem", item)) as ListPartPresentInfo;
+			if (part != null)
+			{
+				part.SetParent(this);
+			}
+		}
+	}
+
+	/// <summary>プレゼントを受け取ったあと、開催中のタブを作り直す</summary>
+	public void RebuildPresentList()
+	{
+		IsLock = false;
+		if (m_currentTab == TAB_INFO.NOW)
+		{
+			BuildList();
+		}
+	}
+
 	/// <summary>行を作り、行にこのポップアップを持たせる</summary>
-	private void AddPart(List<ListPartEventBase> parts, string prefabName, Dictionary<string, object> param)
+	private ListPartEventBase AddPart(List<ListPartEventBase> parts, string prefabName, Dictionary<string, object> param)
 	{
 		Transform root = m_table != null ? m_table.transform : transform;
 		UIBase ui = UIManager.LoadCommonWidget(prefabName, param, root, true);
 		if (ui == null)
 		{
-			return;
+			return null;
 		}
 		m_rows.Add(ui.gameObject);
 		ListPartEventBase part = ui as ListPartEventBase;
@@ -202,6 +235,7 @@ public class PopupEventList : UIWindow
 		{
 			parts.Add(part);
 		}
+		return part;
 	}
 
 	/// <summary>一覧の今のスクロール位置 (長押しとドラッグを見分けるのに使う)</summary>

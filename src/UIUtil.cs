@@ -860,7 +860,16 @@ public static class UIUtil
 		{
 			return;
 		}
-		EventDelegate.Add(button.onClick, delegate { ui.OnCallbackToLua(method); }, flg);
+		EventDelegate added = null;
+		added = EventDelegate.Add(button.onClick, delegate
+		{
+			// flg なら一度呼んだら外す
+			if (flg)
+			{
+				button.onClick.Remove(added);
+			}
+			ui.OnCallbackToLua(method);
+		});
 	}
 
 	/// <summary>sw が true ならボタンを押せなくする (UIButton があればその無効表示も使う)</summary>

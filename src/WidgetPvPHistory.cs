@@ -9,7 +9,6 @@ using UnityEngine;
 public class WidgetPvPHistory : DRVColumn
 {
 	[SerializeField] private UILabel m_nameLabel;
-	[SerializeField] private UILabel m_levelLabel;
 	[SerializeField] private UITexture m_monsterTexture;
 	[SerializeField] private UISprite m_nameFrame;
 	[SerializeField] private UILabel m_titleLabel;
@@ -41,7 +40,6 @@ public class WidgetPvPHistory : DRVColumn
 			return;
 		}
 		UIUtil.SetText(m_nameLabel, m_history.m_targetName);
-		UIUtil.SetText(m_levelLabel, m_history.m_level.ToString());
 		if (m_monsterTexture != null)
 		{
 			MonsterManager.SetMonsterIconTexture(m_history.m_targetMonster, m_monsterTexture);
