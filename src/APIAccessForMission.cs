@@ -4,6 +4,22 @@ using System.Collections.Generic;
 
 public class APIAccessForMission
 {
+    /// <summary>
+    /// The "optionBf" parameter of the mission requests.
+    /// </summary>
+    public enum BF_OPTION_TYPE
+    {
+        ARENA,
+    }
+
+    /// <summary>
+    /// The "resType" parameter of the mission requests (quest type 1 is the normal tab).
+    /// </summary>
+    public enum TabType
+    {
+        NORMAL = 1,
+    }
+
     public static void
 	setRequestOnline_MISSION_LIST(APIRequest request, APIAccessParameter param)
     {

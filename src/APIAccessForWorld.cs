@@ -4,6 +4,15 @@ using UnityEngine;
 
 public class APIAccessForWorld
 {
+	/// <summary>
+	/// The "eventType" parameter of the world requests.
+	/// </summary>
+	public enum EventTypeEnum
+	{
+		PVP,
+		ASTRAL,
+	}
+
 	public static void setRequestOnline_DUNGEON_START(APIRequest request, APIAccessParameter param)
 	{
 		// The caller's deck number is 1-based and the server expects 0-based, so deck 3 is sent as

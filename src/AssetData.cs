@@ -4,6 +4,34 @@ using JsonFx.Json;
 //アセットカテゴリ
 public class AssetData : LocalBaseData
 {
+	/// <summary>
+	/// Asset values of the score trophies.
+	/// </summary>
+	public const int RAMBLE_SCORE_MAX = 0;
+	public const int SOLO_TOWER_BEST_SCORE = 1;
+
+	/// <summary>
+	/// Sub types of TW_CARD_CONSUME (type=101, 102).
+	/// </summary>
+	public enum TW_CARD_CONSUME_TYPE
+	{
+		PREMIUM_CARD = 101,
+		SILVER_CARD = 102,
+	}
+
+	/// <summary>
+	/// Sub types of the awakening items (type=101 to 106).
+	/// </summary>
+	public enum TW_AWAKE_ITEM_TYPE
+	{
+		MANA_AWAKE_CONTINU = 101,
+		CRYSTAL_AWAKE_CONTINU = 102,
+		SOUL_AWAKE_CONTINU = 103,
+		MANA_AWAKE_SINGLE = 104,
+		CRYSTAL_AWAKE_SINGLE = 105,
+		SOUL_AWAKE_SINGLE = 106,
+	}
+
 	public enum CATEGORY : int
 	{
 		NONE = 0,					//なし

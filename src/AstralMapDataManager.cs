@@ -329,7 +329,7 @@ public sealed class AstralMapDataManager : MonoBehaviour, IWorldMapDataManager
                     MapObject mapObject = wmap.GetMapObjectFromStageId(dungeonID);
                     // Bit 16 of the special value marks quest squares where the last position must
                     // not be recorded, such as battle or battle-reward squares.
-                    if (mapObject != null && mapObject.GetType() == MapObject.MAP_OBJECT_TYPE.MAP_OBJECT_QUEST && (mapObject.GetSpecialValue() & 16) > 0)
+                    if (mapObject != null && mapObject.GetType() == MapObject.MapObjectType.MAP_OBJECT_QUEST && (mapObject.GetSpecialValue() & 16) > 0)
                     {
                         return;
                     }

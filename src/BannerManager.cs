@@ -8,6 +8,14 @@ using System.Collections.Generic;
 /// prunes the cached files of typed banners.
 /// </summary>
 public class BannerManager : Singleton<BannerManager> {
+	/// <summary>
+	/// Banner types of StartDownloadBannerEx.
+	/// </summary>
+	public enum BannerTypeEx
+	{
+		ArtifactGachaListItem,
+	}
+
 
 //------------------------------------------------
 // ENUM

@@ -6,6 +6,15 @@ using UnityEngine;
  */
 public class ClientDataMgr {
 	/// <summary>
+	/// Values of DATA_ID.START_UP_STATE.
+	/// </summary>
+	public enum START_UP_STATES
+	{
+		TITLE,
+		GAME,
+	}
+
+	/// <summary>
 	/// Stored under cd_DataVersion on save; LoadAll0 discards the stored list when the stored value
 	/// differs, so changing this drops every saved item on the next load.
 	/// </summary>

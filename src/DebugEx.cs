@@ -20,7 +20,7 @@ public static class DebugEx
         Debug.LogError("Assert!(cause this is false.): " + message);               // エラーログ
     }
 
-#if (UNITY_STANDALONE_WIN || UNITY_STANDALONE_OSX || UNITY_IOS || UNITY_ANDROID || UNITY_WIIU || UNITY_PSP2 || UNITY_PS4 || UNITY_XBOX360 || UNITY_XBOXONE || UNITY_3DS || UNITY_WP8 || UNITY_IPHONE || UNITY_METRO  || UNITY_BLACKBERRY) && !UNITY_TIZEN
+#if (UNITY_STANDALONE_WIN || UNITY_STANDALONE_OSX || UNITY_IOS || UNITY_ANDROID || UNITY_WIIU || UNITY_PSP2 || UNITY_PS4 || UNITY_XBOX360 || UNITY_XBOXONE || UNITY_3DS || UNITY_WP8 || UNITY_IPHONE || UNITY_METRO  || UNITY_BLACKBERRY || NET) && !UNITY_TIZEN
 
     [Conditional("_GHOST_DEBUG")]
     public static void LogRed(string message)

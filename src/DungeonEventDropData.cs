@@ -5,6 +5,11 @@ using System.Text;
 /// </summary>
 public class DungeonEventDropData
 {
+	public enum PRIZE_CATEGORY
+	{
+		RESULT_MONSTER,
+	}
+
 	public DungeonEventDropData()
 	{
 		this.prizeCategory		= 0;

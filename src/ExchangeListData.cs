@@ -6,6 +6,11 @@ using System.Collections.Generic;
 /// </summary>
 public class ExchangeListData
 {
+	public enum ExchangeStatus
+	{
+		CHANGED,
+	}
+
 	/// <summary>
 	/// 730 days times 86400 seconds gives 63072000, the threshold used in IsInfinityEnd.
 	/// </summary>

@@ -9,6 +9,16 @@ using SELLEVIK.Zenbevan.Script;
 /// Tableクラス + TableDataクラス
 ///---------------------------------------------------
 public class ItemTable : ScriptableObject {
+	public enum eType
+	{
+		BOXITEM,
+	}
+
+	public enum ItemID
+	{
+		BUSY_FORCE_PASS_CRYSTAL,
+	}
+
 	[SerializeField]
 	protected ItemData[] data_list = new ItemData[]{};
 

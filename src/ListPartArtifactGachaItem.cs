@@ -138,7 +138,7 @@ public class ListPartArtifactGachaItem : UICommonWidget
 
         // The banner loads asynchronously. The callback checks m_banner because the widget may be
         // gone when the download finishes.
-        Singleton<BannerManager>.Instance.StartDownloadBannerEx(BannerManager.BannerTypeEx.ArtifactGachaListItem, m_afGachaData.ThemeId
+        Singleton<BannerManager>.Instance.StartDownloadBannerEx((int)BannerManager.BannerTypeEx.ArtifactGachaListItem, m_afGachaData.ThemeId
             , m_afGachaData.Version, (string filepath) =>
              {
                  Texture texture = AssetManager.LoadTexture(filepath, 1, 1, TextureFormat.RGBA4444);

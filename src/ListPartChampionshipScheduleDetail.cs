@@ -199,7 +199,7 @@ public class ListPartChampionshipScheduleDetail : UICommonWidget
     }
 
     // m_parentModal must be set by the parent modal under its class name, or this throws.
-    if (m_parentModal.TodayRound == ChampionshipScheduleInfo.RoundType.QUALIFY)
+    if (m_parentModal.TodayRound == PvPInfomation.RoundType.QUALIFYING)
     {
       NumberLabel.text = UIUtil.Format (UIManager.LocalizeKey ("CHAMPIONSHIP_GAME_NUMBER"), Index);
     }

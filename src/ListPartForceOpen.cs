@@ -132,8 +132,8 @@ public class ListPartForceOpen : ListPartEventBase
 				SoulGroup.SetActive(value: false);
 				SoulBurst.SetActive(value: false);
 			}
-			UserItemData.SetItemTexture(UserItemData.ITEM_CATEGORY_ID.TROPHY, TrophyIcon);
-			UserItemData.SetItemTexture(UserItemData.ITEM_CATEGORY_ID.TROPHY, TrophyIconCenter);
+			UserItemData.SetItemTexture((int)UserItemData.ITEM_ID.DIVINE_TROPHY, TrophyIcon);
+			UserItemData.SetItemTexture((int)UserItemData.ITEM_ID.DIVINE_TROPHY, TrophyIconCenter);
 			EventCompletionMonsterItem monsterItemData = masterDataManager.Instance.userCompletionData.GetMonsterData().GetMonsterItemData(m_eventInfo.MonsterId1);
 			if (monsterItemData != null)
 			{

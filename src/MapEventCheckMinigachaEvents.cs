@@ -592,7 +592,7 @@ public class MapEventCheckMinigachaEvents : MapEvent
 
             for(int i=0; i<objList.Count;i++)
             {
-                if(objList[i].GetType() == MapObject.Type.LEVEL_MARKER )
+                if(objList[i].GetType() == MapObject.MapObjectType.LEVEL_MARKER )
                 {
                     // Progress is used as an index into the whole object list, not a count of
                     // level markers.

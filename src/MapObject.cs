@@ -7,10 +7,19 @@ using System;
 public class MapObject
 {
 	/// <summary>
+	/// Bits of the special value, beside MapObjectLevel's IS_* bits.
+	/// </summary>
+	public enum ExecType
+	{
+		INPUT_AREA = 1024,
+		BOSS = MapObjectLevel.IS_BOSS_IMAGE,
+	}
+
+	/// <summary>
 	/// Type is parsed by name from the load data, so renaming a member breaks loading of rows that
 	/// use the old name; ToString writes it back as the integer, not the name.
 	/// </summary>
-	public enum MapObjectType{LEVEL_MARKER,ACTION,EVENT,VIEW_POINT,REQUIRED_ACTION, UNKNOWN, DUNGEON, LEVEL = LEVEL_MARKER, TILE_SYSTEM_EVENT, NORMAL};
+	public enum MapObjectType{LEVEL_MARKER,ACTION,EVENT,VIEW_POINT,REQUIRED_ACTION, UNKNOWN, DUNGEON, LEVEL = LEVEL_MARKER, TILE_SYSTEM_EVENT, NORMAL, MAP_OBJECT_QUEST = LEVEL_MARKER, GLOTAMA_SOLOTOWER, BASIC, STAGE = LEVEL_MARKER, TutorialPoint};
 	protected MapObjectType  m_Type = MapObjectType.UNKNOWN;     // If no type passed in, this is an unknow type
 
 	//the game object attached.

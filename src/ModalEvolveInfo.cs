@@ -306,7 +306,7 @@ public class ModalEvolveInfo : UIWindow {
 									// For world-type stages, a stage that is not among the running
 									// events gets the schedule button (kNoQuest) instead of a
 									// quest jump. dropStageId is still recorded.
-									if(stage.Type == (int)WorldMap.WOLRD_STAGE_TYPE.WORLD){
+									if(stage.Type == (int)WorldMap.MapType.WORLD){
 										if(mapInfo != null){
 											bool open = false;
 											foreach(KeyValuePair<int, WorldEventInfo> currentMap in mapInfo){
@@ -375,7 +375,7 @@ public class ModalEvolveInfo : UIWindow {
 								string desc = UIManager.LocalizeKey("EVOLVE_INFO_MATERIAL", "このモンスターの進化石版は『{0}の{1}』で獲得できるよ");
 								SetDescText(string.Format(desc, areaData.Name, stage.Name));
 								dropStageId = stageId;
-								if (stage.Type == (int)WorldMap.WOLRD_STAGE_TYPE.WORLD) {
+								if (stage.Type == (int)WorldMap.MapType.WORLD) {
 									Dictionary<int, WorldEventInfo> mapInfo = masterDataManager.Instance.worldQuestData.GetWorldEventInfoByMapType(WorldMap.MapType.WORLD);
 									// Defaults to the schedule button. It becomes kQuest only if
 									// some difficulty of a running world event uses this stage.

@@ -110,7 +110,7 @@ public class ModalGameOption : UIWindow
                 PvPSystem.PvPInfo.CurrentPvPType == PvPInfomation.PvPType.CHAMPIONSHIP)
             {
                 ChampionshipScheduleInfo schedule = Singleton<ChampionshipDataManager>.Instance.GetData<ChampionshipScheduleInfo>(APIAccessForChampionship.ManagementKey.SCHEDULE);
-                if (schedule != null && schedule.TodaySchedule != null && schedule.TodaySchedule.RoundType == ChampionshipScheduleInfo.Schedule.Round.Daily)
+                if (schedule != null && schedule.TodaySchedule != null && schedule.TodaySchedule.RoundType == PvPInfomation.RoundType.QUALIFYING)
                 {
                     if (m_data.ContainsKey("addMessage"))
                     {

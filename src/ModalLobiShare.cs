@@ -96,7 +96,7 @@ public class ModalLobiShare : UIWindow
 			string s_stageName = string.Empty;
 			string s_capture = string.Empty;
 
-			if( GameManager.instance.lobiGameResult == GameManager.RESULT_TYPE.RESULT_WIN )
+			if( GameManager.instance.lobiGameResult == GameManager.GAME_BATTLE_RESULT.GAME_BATTLE_RESULT_WIN )
 			{
 				s_format = UIManager.LocalizeKey( "LOBI_PLAY_TITLE_CLEAR_NOCONTINUE", "{0}・{1}を{2}クリアしました！" );
 			}
@@ -227,7 +227,7 @@ public class ModalLobiShare : UIWindow
 			}
 			
 			string s_gameResult = string.Empty;
-			if( GameManager.instance.lobiGameResult == GameManager.RESULT_TYPE.RESULT_WIN )
+			if( GameManager.instance.lobiGameResult == GameManager.GAME_BATTLE_RESULT.GAME_BATTLE_RESULT_WIN )
 			{
 				// 結果名
 				if( GameManager.instance.lobiNoContinue == true )

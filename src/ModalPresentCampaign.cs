@@ -690,7 +690,7 @@ public class ModalPresentCampaign : ModalWebWindow
 				{
 					// Only treasure presents with flag bit 2 set are matched, and then by
 					// information id. The first match is claimed.
-					if (present != null && present.Type == PresentInfoItem.TYPE.TREASURE && (present.Flags & 2) > 0)
+					if (present != null && present.Type == PresentInfoItem.PresentInfoType.TREASURE && (present.Flags & 2) > 0)
 					{
 						if (present.InformationId == m_presentItem.InformationId)
 						{

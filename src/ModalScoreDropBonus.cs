@@ -324,7 +324,7 @@ public class ModalScoreDropBonus : UIWindow
 	public void CreateScoreItem(ScoreItem item, int index)
 	{
 		string prefabName = null;
-		if(item.window == ScoreItem.WindowSize.S)
+		if(item.window == ScoreItem.WindowType.S)
 		{
 			prefabName = "ListpartScoreS";
 		}

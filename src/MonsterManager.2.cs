@@ -635,6 +635,15 @@ public partial class MonsterManager : Singleton<MonsterManager>
         masterDataManager.Instance.userMonster.SetMonsterPartyClean();
     }
 
+    /// <summary>
+    /// ユーザーのモンスターとパーティーの情報を更新 (each list is rebuilt only if marked dirty)
+    /// </summary>
+    public static void UpdateUserData()
+    {
+        UpdateMonsterData();
+        UpdateMonsterParty();
+    }
+
     public static void AddMonsterParty()
     {
         UserMonster master = masterDataManager.Instance.userMonster;

@@ -10,6 +10,30 @@ using SELLEVIK.Zenbevan.Script;
 /// </summary>
 public class MonsterTable : ScriptableObject
 {
+    /// <summary>
+    /// Attribute values of MonsterData.Attribute (the same numbers as MonsterManager.MONSTER_ATTRIBUTE).
+    /// </summary>
+    public enum MonsterAttr
+    {
+        FIRE = 1,
+        WATER,
+        WOOD,
+        LIGHT,
+        DARK,
+    }
+
+    /// <summary>
+    /// Further bits of dropPosition, after monsterMasterData.DropPosition's.
+    /// </summary>
+    public enum DROP_POSITION
+    {
+        UNDERGROUND_MAP = 1 << 13,
+        QUEST = 1 << 14,
+        OTHER = 1 << 15,
+        CAPTURE = 1 << 16,
+        SUBQUEST = 1 << 17,
+    }
+
     [SerializeField]
     protected MonsterData[] data_list = new MonsterData[]{};
     public virtual string GetMasterTableName()

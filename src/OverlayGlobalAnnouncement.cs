@@ -556,7 +556,7 @@ public class OverlayGlobalAnnouncement : UIWindow
 			// 塔ならしょうがないので表示
 			if(uiScreen.GetType() == typeof(ScreenTowerMap))
 			{
-				if(m_announcement.GetExtraParameter() == (int)MapObject.TYPE.GLOTAMA_SOLOTOWER)
+				if(m_announcement.GetExtraParameter() == (int)MapObject.MapObjectType.GLOTAMA_SOLOTOWER)
 				{
 					return false;
 				}
@@ -572,32 +572,32 @@ public class OverlayGlobalAnnouncement : UIWindow
 			return false;
 		}
 
-		if(mapObj.GetType() == typeof(MapObject_Glotama_BattleArena) && uiScreen.GetType() == typeof(ScreenArena))
+		if(((object)mapObj).GetType() == typeof(MapObject_Glotama_BattleArena) && uiScreen.GetType() == typeof(ScreenArena))
 		{
 			return false;
 		}
 
-		if(mapObj.GetType() == typeof(MapObject_Glotama_SoloTower) && uiScreen.GetType() == typeof(ScreenSoloTower))
+		if(((object)mapObj).GetType() == typeof(MapObject_Glotama_SoloTower) && uiScreen.GetType() == typeof(ScreenSoloTower))
 		{
 			return false;
 		}
 
-		if(mapObj.GetType() == typeof(MapObject_Glotama_TowerEvent) && uiScreen.GetType() == typeof(ScreenTowerMap))
+		if(((object)mapObj).GetType() == typeof(MapObject_Glotama_TowerEvent) && uiScreen.GetType() == typeof(ScreenTowerMap))
 		{
 			return false;
 		}
 
-		if(mapObj.GetType() == typeof(MapObject_Glotama_DivinePalace) && uiScreen.GetType() == typeof(ScreenDivinePalace))
+		if(((object)mapObj).GetType() == typeof(MapObject_Glotama_DivinePalace) && uiScreen.GetType() == typeof(ScreenDivinePalace))
 		{
 			return false;
 		}
 
-		if(mapObj.GetType() == typeof(MapObject_Glotama_GuildRaid) && uiScreen.GetType() == typeof(ScreenGuildRaid))
+		if(((object)mapObj).GetType() == typeof(MapObject_Glotama_GuildRaid) && uiScreen.GetType() == typeof(ScreenGuildRaid))
 		{
 			return false;
 		}
 
-		if (mapObj.GetType() == typeof(MapObject_Glotama_Encounter) && uiScreen.GetType() == typeof(ScreenEncounter))
+		if (((object)mapObj).GetType() == typeof(MapObject_Glotama_Encounter) && uiScreen.GetType() == typeof(ScreenEncounter))
 		{
 			return false;
 		}

@@ -125,7 +125,7 @@ public class PopupEvolveInfoDetail : UIWindow
 			if( list != null && list.Count > 0 ){
 				for( int i=0; i<list.Count; ++i ){
 					// Drop entries marked KEY_NONE get no row.
-					if( list[i].WhereCanGet == MaterialDropInfoItem.WHERE_CAN_GET.KEY_NONE ){
+					if( list[i].WhereCanGet == MaterialDropInfo.EWhereCanGet.NONE ){
 						continue;
 					}
 

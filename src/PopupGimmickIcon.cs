@@ -53,7 +53,7 @@ public class PopupGimmickIcon : UIWindow
 	private void SetupParamList()
 	{
 
-		List<TipsTable.TipsData> tipsList = MasterDataAssets.GetTipsList( TipsTable.TIPS_TYPE.ENEMY_SKILL, 0, 0, false );
+		List<TipsTable.TipsData> tipsList = MasterDataAssets.GetTipsList( (int)TipsTable.TIPS_TYPE.ENEMY_SKILL, 0, 0, false );
 
 		for( int i = 0; i < tipsList.Count; i++ ) {
 			Dictionary<string, object> dicData = new Dictionary<string, object>();

@@ -143,7 +143,7 @@ public class PopupNewsList : UIWindow
 				continue;
 			}
 
-			if (array [i].BannerType != informationListItem.BANNER_TYPE.NORMAL) {
+			if (array [i].BannerType != InformationBannerType.None) {
 				continue;
 			}
 			if (array [i].PrizeDataArray != null && array [i].PrizeDataArray.Length > 0) {

@@ -549,7 +549,7 @@ public class PopupPvPConfirm : UIWindow
 		TutorialOverlayManager overlayTrophyManager = UIManager.ShowOverlay( "TutorialOverlay" ).GetComponent<TutorialOverlayManager>();
 		// Places the hand cursor at a fixed offset from the random match button.
 		var _pos = StartRandomBattleBtn.transform.localPosition + new Vector3( 85f, -65f, 0 );
-		overlayTrophyManager.ShowCursor( _pos, TutorialOverlayManager.POINT_X.LEFT );
+		overlayTrophyManager.ShowCursor( _pos, TutorialOverlayManager.Hand );
 	}
 
 	public void OnTapCaution()

@@ -133,7 +133,7 @@ public partial class PopupQuestConfirm : UIWindow {
 		}
 		this.TOM = UIManager.ShowOverlay ("TutorialOverlay", null, null).GetComponent<TutorialOverlayManager> ();
 		if (this.TOM != null) {
-			Vector3 cursorPos = this.TutorialHelper [((int)(TutorialManager.TutorialPhase.START))].transform.localPosition;
+			Vector3 cursorPos = this.TutorialHelper [((int)(TUTORIAL_HELPER.SPAWN_POINT))].transform.localPosition;
 			// Raises the cursor 20 units above the helper's local position so it does not cover
 			// the target.
 			cursorPos.y += 20f;
@@ -227,11 +227,11 @@ public partial class PopupQuestConfirm : UIWindow {
 			if (bossMonsterIcon != null) {
 				// Sets monster id 0 as a placeholder for now. The real icon is stored and applied
 				// by LoadAfterAnimation once the open animation and transition have finished.
-				MonsterManager.SetMonsterIconTexture (0, bossMonsterIcon.GetComponent<UITexture>(), (int)MonsterManager.ICON_SIZE.SIZE_100);
+				MonsterManager.SetMonsterIconTexture (0, bossMonsterIcon.GetComponent<UITexture>());
 				this.m_loadButtomMonsterTex = bossMonsterIcon;
 				this.m_loadButtomMonsterTexId = dispBossMonsterId;
 			}
-		} else if (TutorialManager.IsClearStage (TutorialManager.TutorialID.TUTORIAL_07_express) && (int)m_stageData.RankingStatus == (int)WorldStageMasterData.RANKING_STATUS.NOT) {
+		} else if (TutorialManager.IsClearStage ((int)TutorialManager.TUTORIAL_STAGE_ID.STAGE_7) && (int)m_stageData.RankingStatus == (int)WorldStageMasterData.RANKING_STATUS.NOT) {
 			// The list is rebuilt on every call. Add order defines the banner order in the swipe
 			// rotation.
 			m_rotationObjects.Clear ();
@@ -415,7 +415,7 @@ public partial class PopupQuestConfirm : UIWindow {
 			// Applies the deferred boss icon. An id of 0 keeps the placeholder set in
 			// SetBottonButtonView.
 			if (this.m_loadButtomMonsterTexId > 0) {
-				MonsterManager.SetMonsterIconTexture (this.m_loadButtomMonsterTexId, this.m_loadButtomMonsterTex.GetComponent<UITexture>(), (int)MonsterManager.ICON_SIZE.SIZE_100);
+				MonsterManager.SetMonsterIconTexture (this.m_loadButtomMonsterTexId, this.m_loadButtomMonsterTex.GetComponent<UITexture>());
 			}
 		}
 		this.SetUpPlayButtonEffect ();

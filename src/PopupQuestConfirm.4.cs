@@ -411,7 +411,7 @@ public partial class PopupQuestConfirm : UIWindow {
 
                     foreach (MapObject MO in MapObjectList)
                     {
-                        if (MO.GetType() == MapObject.TYPE.BASIC)
+                        if (MO.GetType() == MapObject.MapObjectType.BASIC)
                         {
                             CheckProgress = MO.GetUnlockProgress();
                             break;
@@ -675,7 +675,7 @@ public partial class PopupQuestConfirm : UIWindow {
 				List<MapObject> MapObjectList = WorldMapDataManager.Instance.MapPaths[CheckPath].GetObjectList();
                 foreach (MapObject MO in MapObjectList)
                 {
-                    if (MO.GetType() == MapObject.TYPE.BASIC)
+                    if (MO.GetType() == MapObject.MapObjectType.BASIC)
                     {
                         CheckProgress = MO.GetUnlockProgress();
                         break;

@@ -261,7 +261,7 @@ public partial class PopupQuestConfirm : UIWindow
 						{
 							break;
 						}
-						if (prevObject.GetType() == MapObject.Type.STAGE)
+						if (prevObject.GetType() == MapObject.MapObjectType.STAGE)
 						{
 							openStage = prevObject;
 							break;

@@ -415,12 +415,12 @@ public partial class PopupQuestConfirm : UIWindow {
         if( true == m_isTutorial ) {
             // Process 2 means the tutorial has reached the end of party selection, so a
             // right-pointing cursor is shown at the second helper's position.
-            int process = TutorialManager.Instance.Sequence >= TutorialManager.TUTORIAL_TYPE.PARTY_SELECT_END ? 2 : 1;
+            int process = TutorialManager.Instance.Sequence >= TutorialManager._SEQ_TUTORIAL.PARTY_SELECT_END ? 2 : 1;
             if(process == 2) {
                 Dictionary<string, object> data_tuto = new Dictionary<string, object>();
                 Vector3 tuto_pos = TutorialHelper[1].transform.localPosition;
                 data_tuto.Add("CursorPos", tuto_pos);
-                data_tuto.Add("CursorType", (int)TutorialOverlayManager.CURSOR_TYPE.RIGHT);
+                data_tuto.Add("CursorType", (int)TutorialOverlayManager.TapR);
                 TOM = UIManager.ShowOverlay("TutorialOverlay", data_tuto).GetComponent<TutorialOverlayManager>();
             }
             // During the tutorial the party switcher and close button are hidden so the player can

@@ -10,6 +10,15 @@ using UnityEngine;
 /// </summary>
 public class PresentInfoItem
 {
+    /// <summary>
+    /// Bits of Flags.
+    /// </summary>
+    public enum PRESENT_FLAGS
+    {
+        BANNER_COUNT_DOWN_SUBTEXT = 1 << 0,
+        BANNER_LARGE_SUBTEXT = 1 << 1,
+    }
+
     public enum PresentInfoType
     {
         ITEM_GET,
@@ -21,6 +30,7 @@ public class PresentInfoItem
         INVITE,
         SHOP,
         COMEBACK,
+        TREASURE,
     }
 
     /// <summary>

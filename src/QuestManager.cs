@@ -6,6 +6,12 @@ using JsonFx.Json;
 
 public sealed class QuestManager : MonoBehaviour
 {
+	public enum AreaType
+	{
+		NORMAL,
+		EVENT,
+	}
+
 	enum TUTO_CHECK_STAGE : int
 	{
 		STAGE_3 = 3,

@@ -24,6 +24,7 @@ public class ScoreItem
 		CORE = 2,
 		STATUS_EFFECT = 3,
 		OTHER = 4,
+		S,
 	}
 
 	public string title;

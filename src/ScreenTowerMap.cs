@@ -927,7 +927,7 @@ public class ScreenTowerMap : UIScreen
 					TowerMap map = TowerMapDataManager.Instance.TowerMap.GetComponent<TowerMap>();
 					MapObject mObj = map.GetMapObjectFromStageId(lastHostStage);
 
-					if(mObj != null  && mObj.GetType() == MapObject.ObjectType.LEVEL)
+					if(mObj != null  && mObj.GetType() == MapObject.MapObjectType.LEVEL)
 					{
 						mObj.ForceTouch();
 					}else{

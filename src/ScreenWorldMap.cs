@@ -1174,7 +1174,7 @@ public class ScreenWorldMap : UIScreen
 			{
 				// The anchor is the last LEVEL object on the main path whose unlock progress
 				// equals StageID.
-				if( objectList[i].GetType() == MapObject.ObjectType.LEVEL && objectList[i].GetUnlockProgress() == StageID )
+				if( objectList[i].GetType() == MapObject.MapObjectType.LEVEL && objectList[i].GetUnlockProgress() == StageID )
 				{
 					ModelObject = objectList[i];
 				}
@@ -1328,7 +1328,7 @@ public class ScreenWorldMap : UIScreen
 			for( int i = 0; i < objectList.Count; i++ )
 			{
 				// The pop attaches only when the object at the stage's progress index is a LEVEL.
-				if( objectList[i].GetType() == MapObject.ObjectType.LEVEL && i == progress )
+				if( objectList[i].GetType() == MapObject.MapObjectType.LEVEL && i == progress )
 				{
 					ModelObject = objectList[i];
 				}
@@ -4228,7 +4228,7 @@ public class ScreenWorldMap : UIScreen
 						// A hosted level on this map is opened by touching its object. Anything
 						// else is opened as a world event by stage id, and the transit is dropped
 						// if that fails.
-						if( _object != null && _object.GetType() == MapObject.ObjectType.LEVEL )
+						if( _object != null && _object.GetType() == MapObject.MapObjectType.LEVEL )
 						{
 							_object.ForceTouch();
 						}
@@ -4983,7 +4983,7 @@ public class ScreenWorldMap : UIScreen
 				// The slot is zeroed, so OpenInformation does not show the same item again.
 				ForceInfo[ i ] = 0;
 
-				if( _infoItem.CategoryType == (int)informationListItem.InfoCategory.PICKUP_GACHA )
+				if( _infoItem.CategoryType == (int)informationListItem.CATEGORY_TYPE.GACHA )
 				{
 					// After one pickup-gacha item the remaining priority items wait for a later
 					// entry.
@@ -5745,7 +5745,7 @@ public class ScreenWorldMap : UIScreen
 			for ( ;
 				 progress >= 0 &&
 				 tmpPath.GetObjectAt( progress ) != null &&
-				 tmpPath.GetObjectAt( progress ).GetType() != MapObject.ObjectType.LEVEL;
+				 tmpPath.GetObjectAt( progress ).GetType() != MapObject.MapObjectType.LEVEL;
 				 progress-- )
 			{
 			}

@@ -5,6 +5,11 @@ using System;
 /// </summary>
 public class ShopStarPieceUserData
 {
+    public enum DISPLAY_TYPE
+    {
+        SINGLE,
+    }
+
     /// <summary>
     /// A category of 4 marks a VIP product. Its ProductId must parse to a ShopExchangeUserData id,
     /// and it may have an empty price.

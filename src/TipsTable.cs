@@ -9,6 +9,19 @@ using SELLEVIK.Zenbevan.Script;
 /// </summary>
 public class TipsTable : ScriptableObject
 {
+    /// <summary>
+    /// Tips categories of MasterDataAssets.GetTipsList.
+    /// </summary>
+    public enum TIPS_TYPE
+    {
+        ENEMY_SKILL,
+    }
+
+    public enum TipsSheetName
+    {
+        All,
+    }
+
     [SerializeField]
     protected TipsData[] data_list = new TipsData[]{};
     public virtual string GetMasterTableName()

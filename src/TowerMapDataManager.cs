@@ -272,11 +272,11 @@ public sealed class TowerMapDataManager : MonoBehaviour, IWorldMapDataManager
                     MapObject mapObject = worldMap.GetMapObjectFromStageId(dungeonID);
                     if (mapObject != null)
                     {
-                        if (mapObject.GetType() == MapObject.TYPE.STAGE)
+                        if (mapObject.GetType() == MapObject.MapObjectType.STAGE)
                         {
                             // Clearing a boss stage leaves the saved position where it was. The
                             // return happens before any PlayerPrefs write.
-                            if ((mapObject.GetSpecialValue() & MapObject.SpecialValueBit.STAGE_EVENT_IS_BOSS) > 0)
+                            if ((mapObject.GetSpecialValue() & MapObjectLevel.IS_BOSS_IMAGE) > 0)
                             {
                                 return;
                             }

@@ -1366,7 +1366,7 @@ public class TransitionFade : UITransitionComponent
 				ListPartDivinePalaceTrophy.SetIcon( masterDataManager.Instance.userCompletionData.GetTrophyMasterData().GetTrophyIconId( trophyList[1].Id ), m_doubleTrophyIcon[1]);
 			}
 			foreach( UITexture trophyTexture in m_trophyTextures ) {
-				UserItemData.SetItemTexture((int)UserItemData.Category.GUIDE, trophyTexture);
+				UserItemData.SetItemTexture((int)UserItemData.ITEM_ID.DIVINE_TROPHY, trophyTexture);
 			}
 		}
 	}
@@ -1611,7 +1611,7 @@ public class TransitionFade : UITransitionComponent
 				ListPartDivinePalaceTrophy.SetIcon( masterDataManager.Instance.userCompletionData.GetTrophyMasterData().GetTrophyIconId( trophyList[1].Id ), m_doubleTrophyIcon[1]);
 			}
 			foreach( UITexture trophyTexture in m_trophyTextures ) {
-				UserItemData.SetItemTexture((int)UserItemData.Category.GUIDE, trophyTexture);
+				UserItemData.SetItemTexture((int)UserItemData.ITEM_ID.DIVINE_TROPHY, trophyTexture);
 			}
 		}
 	}

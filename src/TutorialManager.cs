@@ -21,6 +21,7 @@ public class TutorialManager : MonoBehaviour
 		STAGE_9,
 		STAGE_10,
 		BRIDGE_EVENT ,
+		AwayFromCommunityList,
 	}
 	
 	//isbattleと関係しているので順番は入れ替え禁止
@@ -83,6 +84,7 @@ public class TutorialManager : MonoBehaviour
 		_SEQ_TUTORIAL_END,						//42
 		
 		_SEQ_IDLE,
+		PARTY_SELECT_END,
 	}
 	
 	public delegate void OnSequenceChange(_SEQ_TUTORIAL CurrentSequence);
@@ -1604,7 +1606,7 @@ public class TutorialManager : MonoBehaviour
 		{
 			// The object at the progress index must be a tutorial point; otherwise there is no
 			// focus and the method returns false.
-			if(_lo[idx].GetType() == MapObject.ObjectType.TutorialPoint && idx == progress)
+			if(_lo[idx].GetType() == MapObject.MapObjectType.TutorialPoint && idx == progress)
 			{
 				_o = _lo[idx];
 				break;

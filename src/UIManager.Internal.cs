@@ -124,7 +124,7 @@ public partial class UIManager
         if (obj != null && obj.activeSelf)
         {
             TutorialOverlayManager tutorialOverlayManager = obj.GetComponent<TutorialOverlayManager>();
-            if (tutorialOverlayManager.GetOverlayState() != TutorialOverlayManager.OVERLAY_STATE.NONE)
+            if (tutorialOverlayManager.GetOverlayState() != TutorialOverlayManager.OverlayState.CLOSED)
             {
                 tutorialOverlayManager.OnTapBoard();
                 tutorialOverlayManager.ResetOverlayState();

@@ -207,7 +207,7 @@ public class WidgetMissionDetailChallenge : UICommonWidget {
 		else if (prizeData.PrizeCategory == RewardData.PrizeCategory.EVOLVE) {
 			// Only the Normal notice view gets the plain evolve icon. Every other view uses the
 			// selection icon, which also receives the whole prize and the owner.
-			if (prizeData.NoticeViewType == MissionPrize.NoticeView.Normal) {
+			if (prizeData.NoticeViewType == MissionNoticeViewType.None) {
 				m_evolveIconObject.SetActive(true);
 				Dictionary<string, object> evolveIconParam = new Dictionary<string, object>();
 				evolveIconParam.Add("MaterialId", prizeData.PrizeValue);

@@ -62,7 +62,7 @@ public class WindowAbilitySoulLevel : UIWindow
             m_soulNum = m_monsterData.Souls;
             m_canBurst = m_monsterData.CanSoulBurst;
             m_abilityGroupId = m_monsterData.SoulAbilityGroupId;
-            if(TutorialManager.Instance.TutorialProgress <= TutorialManager.TutorialStep.AwayFromCommunityList)
+            if(TutorialManager.Instance.TutorialProgress <= TutorialManager.ISLAND_PROGRESS.AwayFromCommunityList)
             {
                 m_soulButton.GetComponent<UIButton>().isEnabled = false;
             }

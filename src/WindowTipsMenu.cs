@@ -57,7 +57,7 @@ public class WindowTipsMenu : UIWindow
 			SetPanelDepthByParent (m_ViewSystem.ScrollView.panel, 1);
 		}
 
-		List<TipsTable.TipsData> tipsList = MasterDataAssets.GetTipsList (TipsTable.TipsSheetName.All);
+		List<TipsTable.TipsData> tipsList = MasterDataAssets.GetTipsList ((int)TipsTable.TipsSheetName.All);
 
 		List<Dictionary<string, object>> params_list = new List<Dictionary<string, object>> ();
 		// モンスタートップ画面にある推奨パーティボタン

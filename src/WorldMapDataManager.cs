@@ -11,6 +11,11 @@ using System.IO;
 /// </summary>
 public sealed class WorldMapDataManager : MonoBehaviour, IWorldMapDataManager // Singleton Data
 {
+    public enum WORLD
+    {
+        POLLON,
+    }
+
     #region Members
     private GameObject worldMap = null;
     private WorldMap m_worldMap = null;

@@ -4,6 +4,14 @@ using UnityEngine;
 
 public class WorldQuestData
 {
+    /// <summary>
+    /// World ids of the "worldId" parameter.
+    /// </summary>
+    public enum WORLD_ID
+    {
+        ASTRAL,
+    }
+
     public const int STAR_PIECE_NUM_FOR_AREA_CLEAR = 5;
     public const int MAIN_WORLD_ID = 1;
     public const int TOWER_WORLD_ID = 2;

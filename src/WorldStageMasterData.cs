@@ -6,6 +6,42 @@ using UnityEngine;
 /// </summary>
 public class WorldStageMasterData
 {
+	/// <summary>
+	/// Values of Type that the quest confirm popup tells apart.
+	/// </summary>
+	public enum ExecType
+	{
+		TYPE_AVALON,
+		TYPE_RACE,
+		TYPE_TOWER,
+		TYPE_GVG,
+	}
+
+	public enum CATEGORY
+	{
+		QUEST,
+	}
+
+	public enum TYPE
+	{
+		ENHANCE,
+		REVERSE,
+		RB,
+		WORLD,
+	}
+
+	public enum DifficultLevel
+	{
+		Easy,
+		Normal,
+		hard,
+	}
+
+	public enum BATTLE_TYPE
+	{
+		EVENT,
+	}
+
 	public enum STAGE_TYPE
 	{
 		NONE		= 0,

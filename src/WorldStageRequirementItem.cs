@@ -8,6 +8,11 @@ using System.Collections.Generic;
 /// </summary>
 public class WorldStageRequirementItem
 {
+    public enum ReqType
+    {
+        HAS_ITEM,
+    }
+
     /// <summary>
     /// クエスト必要アイテムタイプ
     /// </summary>

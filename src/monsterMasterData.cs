@@ -7,6 +7,32 @@ using System;
  */
 public class monsterMasterData
 {
+    /// <summary>
+    /// What a conditional ability raises.
+    /// </summary>
+    public enum ABILITY_CONDITION_TYPE
+    {
+        CONDITION_TYPE_HPANDATK,
+        CONDITION_TYPE_HP,
+        CONDITION_TYPE_ATTACK,
+    }
+
+    /// <summary>
+    /// Bits of dropPosition; the places that MonsterDropPosition names keep its bits.
+    /// </summary>
+    public enum DropPosition
+    {
+        ARENA = MonsterDropPosition.BattleArena,
+        CHAMPIONSHIP = MonsterDropPosition.Championship,
+        CHUNK = MonsterDropPosition.Flagment,
+        DIVINE_PALACE = MonsterDropPosition.DivinePalace,
+        EVOLUTION = 1 << 8,
+        GACHA_A = 1 << 9,
+        GACHA_B = 1 << 10,
+        LOGIN = 1 << 11,
+        SECRET = 1 << 12,
+    }
+
     #region Enum
     public enum MONSTER_GENDER
     {

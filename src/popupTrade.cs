@@ -5,6 +5,11 @@ using UnityEngine;
 
 public class PopupTrade : UIWindow
 {
+	public enum TradeType
+	{
+		ARENA,
+	}
+
 	public enum FromWhere
 	{
 		FROM_ARENA = 0,
