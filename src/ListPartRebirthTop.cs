@@ -520,26 +520,26 @@ public class ListPartRebirthTop : UICommonWidget
 					m_userMonster = masterDataManager.Instance.userMonster.getMonsterByCategory(m_requirement.NeedMonsterCategoryId);
 					
 					// 地底へいけるかをユーザーデータで確認
-					if (m_userMonster == null && (evolutionBaseMonsterMasterData.dropPosition & (int)MonsterTable.DROP_POSITION.UNDERGROUND_MAP) > 0) {
+					if (m_userMonster == null && (evolutionBaseMonsterMasterData.dropPosition & (1 << (int)MonsterTable.DROP_POSITION.UNDERGROUND_MAP)) > 0) {
 						// 地底へ特別直行ボタン表示
 						m_questButton.SetActive(true);
 						
 						// 地底へ行くための、アクションデータがないので、MonsterMasterdataにワールドポジションID
 						SetUndergroundWorldPosition();
-					} else if( m_userMonster == null && (evolutionBaseMonsterMasterData.dropPosition & (int)MonsterTable.DROP_POSITION.QUEST) <= 0 ) {
+					} else if( m_userMonster == null && (evolutionBaseMonsterMasterData.dropPosition & (1 << (int)MonsterTable.DROP_POSITION.QUEST)) <= 0 ) {
 						// 入手経路がクエスト以外
 						SetDropPosition( evolutionBaseMonsterMasterData.MonsterId );
 					} else if( (m_requirement.NeedType == (int)UserMonster.REBIRTH_REQ_TYPE.SOUL || m_requirement.NeedType == (int)UserMonster.REBIRTH_REQ_TYPE.LEVEL) && m_userMonster != null ) {
 						// モンスターがいればLevelUp
 						// LevelUpへのボタン表示
 						m_levelUpButton.SetActive(true);
-					} else if( (evolutionBaseMonsterMasterData.dropPosition & (int)MonsterTable.DROP_POSITION.UNDERGROUND_MAP) > 0 ) {
+					} else if( (evolutionBaseMonsterMasterData.dropPosition & (1 << (int)MonsterTable.DROP_POSITION.UNDERGROUND_MAP)) > 0 ) {
 						// 地底へ特別直行ボタン表示
 						m_soulsButton.SetActive(true);
 						
 						// 地底へ行くための、アクションデータがないので、MonsterMasterdataにワールドポジションID
 						SetUndergroundWorldPosition();
-					} else if( (evolutionBaseMonsterMasterData.dropPosition & (int)MonsterTable.DROP_POSITION.QUEST) > 0 ) {
+					} else if( (evolutionBaseMonsterMasterData.dropPosition & (1 << (int)MonsterTable.DROP_POSITION.QUEST)) > 0 ) {
 						// ステージデータを探す
 						// 進化段階ソート
 						m_reqMonsterList.Sort(delegate(MonsterData a, MonsterData b) { 

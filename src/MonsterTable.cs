@@ -23,15 +23,16 @@ public class MonsterTable : ScriptableObject
     }
 
     /// <summary>
-    /// Further bits of dropPosition, after monsterMasterData.DropPosition's.
+    /// Bit numbers of dropPosition (1 << value), after monsterMasterData.DropPosition's bits;
+    /// the relation text walks them from OTHER down to CAPTURE.
     /// </summary>
     public enum DROP_POSITION
     {
-        UNDERGROUND_MAP = 1 << 13,
-        QUEST = 1 << 14,
-        OTHER = 1 << 15,
-        CAPTURE = 1 << 16,
-        SUBQUEST = 1 << 17,
+        CAPTURE = 13,
+        QUEST,
+        SUBQUEST,
+        UNDERGROUND_MAP,
+        OTHER,
     }
 
     [SerializeField]
