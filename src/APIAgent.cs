@@ -593,7 +593,7 @@ public class APIAgent : MonoBehaviour
 
 #region 汎用アクセス呼び出し
 	/// <summary>アクセスの呼び出し</summary>
-	public bool Access(APIAccessId.ID id, Component client, string strSuccessCB, string strErrorCB, APIAccessParameter param, bool isRetry=false)
+	public bool Access(APIAccessId.ID id, Component client = null, string strSuccessCB = null, string strErrorCB = null, APIAccessParameter param = null, bool isRetry=false)
 	{
 		APIAccess access = GetFreeAccess();
 		if(access != null) {
@@ -626,7 +626,7 @@ public class APIAgent : MonoBehaviour
 	}
 
 	/// <summary>アクセスの呼び出し</summary>
-	public bool AccessChatServer(APIAccessId.ID id, Component client, string strSuccessCB, string strErrorCB, APIAccessParameter param, bool isRetry=false)
+	public bool AccessChatServer(APIAccessId.ID id, Component client, string strSuccessCB, string strErrorCB, APIAccessParameter param = null, bool isRetry=false)
 	{
 		// Chat calls use a separate pool of MAX_CHAT_REQUEST_BUFFER, so chat traffic cannot starve
 		// normal requests.

@@ -27,13 +27,21 @@ public class DropItem
 	/// Rarity here is derived from the drop rate; the state argument is not stored, so State stays
 	/// NONE.
 	/// </summary>
-	public DropItem( AssetData.CATEGORY DType, int ID, string Message, ITEM_STATE _state, float _rate = 0 )
+	public DropItem( AssetData.CATEGORY DType, int ID, string Message = "", ITEM_STATE _state = ITEM_STATE.NONE, float _rate = 0 )
 	{
 		AssetCategory = DType;
 		IconID = ID;
 		Info = Message;
 		this.Rate = _rate;
 		Rarity = ToDropRarity( _rate );
+	}
+
+	/// <summary>
+	/// A whole-number rate (the callers' literal 0) is a rate too, not a DROP_RARITY.
+	/// </summary>
+	public DropItem( AssetData.CATEGORY DType, int ID, string Message, ITEM_STATE _state, int _rate )
+		: this( DType, ID, Message, _state, (float)_rate )
+	{
 	}
 
 	/// <summary>

@@ -1101,7 +1101,7 @@ public class ModalMonsterGetAnimation : UIWindow
 			// If the image is missing, the texture is cleared and the asset bundle is requested.
 			// The success handler applies it using the stored id, and a failure leaves the texture
 			// empty.
-			APIAgent.Instance.Access(APIAccessId.ID.MONSTER_ASSETBUNDLE, this, "HavingMonsterTextureSuccess", "MonsterFail", aPIAccessParameter, showModal: false);
+			APIAgent.Instance.Access(APIAccessId.ID.MONSTER_ASSETBUNDLE, this, "HavingMonsterTextureSuccess", "MonsterFail", aPIAccessParameter);
 			return;
 		}
 		m_newMonsterId = monsterId;
@@ -1121,7 +1121,7 @@ public class ModalMonsterGetAnimation : UIWindow
 		list2.Add(monsterId);
 		APIAccessParameter aPIAccessParameter2 = new APIAccessParameter();
 		aPIAccessParameter2.m_naMonsterIdsForConsume = list2.ToArray();
-		APIAgent.Instance.Access(APIAccessId.ID.MONSTER_ASSETBUNDLE, this, "NewMonsterTextureSuccess", "MonsterFail", aPIAccessParameter2, showModal: false);
+		APIAgent.Instance.Access(APIAccessId.ID.MONSTER_ASSETBUNDLE, this, "NewMonsterTextureSuccess", "MonsterFail", aPIAccessParameter2);
 	}
 
 	private void HavingMonsterTextureSuccess()
