@@ -10,6 +10,31 @@ using SELLEVIK.Zenbevan.Script;
 /// </summary>
 public class MonsterTable : ScriptableObject
 {
+    /// <summary>
+    /// Attribute values of MonsterData.Attribute (the same numbers as MonsterManager.MONSTER_ATTRIBUTE).
+    /// </summary>
+    public enum MonsterAttr
+    {
+        FIRE = 1,
+        WATER,
+        WOOD,
+        LIGHT,
+        DARK,
+    }
+
+    /// <summary>
+    /// Bit numbers of dropPosition (1 << value), after monsterMasterData.DropPosition's bits;
+    /// the relation text walks them from OTHER down to CAPTURE.
+    /// </summary>
+    public enum DROP_POSITION
+    {
+        CAPTURE = 13,
+        QUEST,
+        SUBQUEST,
+        UNDERGROUND_MAP,
+        OTHER,
+    }
+
     [SerializeField]
     protected MonsterData[] data_list = new MonsterData[]{};
     public virtual string GetMasterTableName()
