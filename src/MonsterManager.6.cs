@@ -833,14 +833,14 @@ public partial class MonsterManager : Singleton<MonsterManager> {
 		List<WeaponActionSkillMasterCache>		perfSkillFormList		= new List<WeaponActionSkillMasterCache>();
 		switch( wpnMaster.EquipType )
 		{
-		case (int)DataTable.WeaponMaster.WEAPON_EQUIP_TYPE.MONSTER_ATTACK:
+		case (int)WeaponMasterCache.EQUIP_TYPE.ATTRIBUTE:
 			attrList.Add( wpnMaster.EquipValue );
 			break;
-		case (int)DataTable.WeaponMaster.WEAPON_EQUIP_TYPE.SKILL_ATTRIBUTE:
+		case (int)WeaponMasterCache.EQUIP_TYPE.FORM:
 			attrList.Add( wpnMaster.Attribute );
 			perfSkillFormList.Add( userWeaponData.SkillMaster );
 			break;
-		case (int)DataTable.WeaponMaster.WEAPON_EQUIP_TYPE.MONSTER_1TYPE:
+		case (int)WeaponMasterCache.EQUIP_TYPE.RACE:
 			tribeList.Add( wpnMaster.EquipValue );
 			break;
 		}
