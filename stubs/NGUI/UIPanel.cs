@@ -33,7 +33,8 @@ public class UIPanel : UIRect
 		get
 		{
 			int highest = int.MinValue;
-			foreach (UIPanel p in list) highest = Mathf.Max(highest, p.mDepth);
+			foreach (UIPanel p in list)
+				if (p != null) highest = Mathf.Max(highest, p.mDepth);
 			return highest == int.MinValue ? 0 : highest + 1;
 		}
 	}
