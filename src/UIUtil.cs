@@ -137,26 +137,26 @@ public static class UIUtil
 	#endregion
 
 	#region active / component
-	public static bool SetActive(GameObject obj, bool active = true)
+	public static bool SetActive(GameObject obj, bool val = true)
 	{
 		if (obj == null)
 		{
 			return false;
 		}
-		if (obj.activeSelf != active)
+		if (obj.activeSelf != val)
 		{
-			obj.SetActive(active);
+			obj.SetActive(val);
 		}
 		return true;
 	}
 
-	public static bool SetActive(Component component, bool active = true)
+	public static bool SetActive(Component component, bool val = true)
 	{
 		if (component == null)
 		{
 			return false;
 		}
-		return SetActive(component.gameObject, active);
+		return SetActive(component.gameObject, val);
 	}
 
 	public static T GetComponent<T>(GameObject obj) where T : Component
@@ -172,16 +172,16 @@ public static class UIUtil
 	/// data[key] を T として返す。辞書が無い、キーが無い、型が違うときは defValue。
 	/// 数値は int/long/double の違いを吸収し、列挙型は数値からも変換する。
 	/// </summary>
-	public static T GetData<T>(Dictionary<string, object> data, string key, T defValue = default(T))
+	public static T GetData<T>(Dictionary<string, object> data, string key, T defaultValue = default(T))
 	{
 		if (data == null || key == null)
 		{
-			return defValue;
+			return defaultValue;
 		}
 		object value;
 		if (!data.TryGetValue(key, out value) || value == null)
 		{
-			return defValue;
+			return defaultValue;
 		}
 		if (value is T)
 		{
@@ -206,7 +206,7 @@ public static class UIUtil
 		catch (Exception)
 		{
 		}
-		return defValue;
+		return defaultValue;
 	}
 	#endregion
 
@@ -511,7 +511,11 @@ public static class UIUtil
 
 	public static void UITexture_SetTexture(GameObject target, Texture tex)
 	{
-		UITexture texture = GetComponent<UITexture>(target);
+		UITexture_SetTexture(GetComponent<UITexture>(target), tex);
+	}
+
+	public static void UITexture_SetTexture(UITexture texture, Texture tex)
+	{
 		if (texture != null)
 		{
 			texture.mainTexture = tex;
@@ -893,14 +897,15 @@ public static class UIUtil
 
 	/// <summary>
 	/// ボタンを無効にし、needGray ならグレーにし、子のラベルを alpha の透明度にする。
-	/// shadowOff なら無効の間ラベルの影を消す。sw が false なら全部元に戻す。
+	/// shadowOff なら無効の間ラベルの影を消す。value が false なら全部元に戻す。
 	/// </summary>
-	public static void SetDisableButtonWithLabel(GameObject target, bool sw, bool needGray = true, float alpha = 0.5f, bool shadowOff = true)
+	public static void SetDisableButtonWithLabel(GameObject target, bool value = true, bool needGray = true, float alpha = 0.5f, bool shadowOff = true)
 	{
 		if (target == null)
 		{
 			return;
 		}
+		bool sw = value;
 		SetDisableButton(target, sw);
 		if (needGray || !sw)
 		{
@@ -929,15 +934,16 @@ public static class UIUtil
 	private static readonly Dictionary<UIWidget, Color> s_grayColors = new Dictionary<UIWidget, Color>();
 
 	/// <summary>
-	/// sw が true なら target 以下のウィジェットをグレーに、false なら元の色に戻す。
+	/// gray が true なら target 以下のウィジェットをグレーに、false なら元の色に戻す。
 	/// _interactable なら押せる状態も合わせて切り替える。_saturation が false のときは彩度を残して暗くする。
 	/// </summary>
-	public static void SetGray(GameObject target, bool sw, bool _interactable = true, bool _saturation = true)
+	public static void SetGray(GameObject target, bool gray, bool _interactable = true, bool _saturation = true)
 	{
 		if (target == null)
 		{
 			return;
 		}
+		bool sw = gray;
 		foreach (UIWidget widget in target.GetComponentsInChildren<UIWidget>(true))
 		{
 			if (sw)
@@ -947,17 +953,17 @@ public static class UIUtil
 					s_grayColors[widget] = widget.color;
 				}
 				Color original = s_grayColors[widget];
-				Color gray;
+				Color grayColor;
 				if (_saturation)
 				{
 					float l = (original.r * 0.299f + original.g * 0.587f + original.b * 0.114f) * 0.5f;
-					gray = new Color(l, l, l, original.a);
+					grayColor = new Color(l, l, l, original.a);
 				}
 				else
 				{
-					gray = new Color(original.r * 0.5f, original.g * 0.5f, original.b * 0.5f, original.a);
+					grayColor = new Color(original.r * 0.5f, original.g * 0.5f, original.b * 0.5f, original.a);
 				}
-				widget.color = gray;
+				widget.color = grayColor;
 			}
 			else if (s_grayColors.ContainsKey(widget))
 			{
@@ -1289,6 +1295,11 @@ public static class UIUtil
 	}
 
 	public static float Ease(Easing easing, float start, float end, float value)
+	{
+		return start + (end - start) * Ease_progress(easing, value);
+	}
+
+	public static Vector3 Ease(Easing easing, Vector3 start, Vector3 end, float value)
 	{
 		return start + (end - start) * Ease_progress(easing, value);
 	}
@@ -1935,7 +1946,7 @@ public static class UIUtil
 	/// 通信エラーを報告する (エラー報告サービスの代わりにログへ出す)。
 	/// 報告が無効な種類なら何もしない。
 	/// </summary>
-	public static void reportError(masterDataManager.REPORT_NET_ERROR errorCode, string title, string message, string token, string userToken, string genreName)
+	public static void reportError(masterDataManager.REPORT_NET_ERROR errorCode, string title, string message, string token, string userToken, string genreName = "")
 	{
 		if (!isReportErrorActive(errorCode))
 		{

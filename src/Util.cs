@@ -6,7 +6,7 @@ using UnityEngine;
 public static class Util
 {
 	/// <summary>0..255 の値から Color を作る</summary>
-	public static Color convertColor(float r, float g, float b, float a)
+	public static Color convertColor(float r, float g, float b, float a = 255f)
 	{
 		return new Color(r / 255f, g / 255f, b / 255f, a / 255f);
 	}
