@@ -1276,9 +1276,12 @@ public static class UIUtil
 		GUIUtility.systemCopyBuffer = txt ?? string.Empty;
 	}
 
+	/// <summary>購入の確認が出ているか (PopupBuyConfirm、PopupQuickBuy、PopupPurchaseConfirm)</summary>
 	public static bool IsPurchasePopupActive()
 	{
-		return UIManager.GetWindowLike("PopupPurchase") != null;
+		return UIManager.GetWindowLike("PopupBuyConfirm") != null
+			|| UIManager.GetWindowLike("PopupQuickBuy") != null
+			|| UIManager.GetWindowLike("PopupPurchase") != null;
 	}
 	#endregion
 
