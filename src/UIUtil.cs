@@ -398,13 +398,10 @@ public static class UIUtil
 		label.text = ReplaceLine(Format(UIManager.LocalizeKey(key), args));
 	}
 
+	/// <summary>名前のフォント (UIBridgeCode のキャッシュから)</summary>
 	public static Font GetFont(string fontName)
 	{
-		if (string.IsNullOrEmpty(fontName))
-		{
-			return null;
-		}
-		return Resources.Load<Font>("Fonts/" + fontName);
+		return UIBridgeCode.GetFont(fontName);
 	}
 
 	public static void SetLabelFont(UILabel target, string fontName)
