@@ -1410,7 +1410,7 @@ public static class UIUtil
 
 	public static DateTime ConvertUnixTimeToLocalDateTime(double unixTime)
 	{
-		return ConvertUnixTimeToUtcDateTime(unixTime).ToLocalTime();
+		return GlobalTime.GetLocalDateFromUnixTimestamp(unixTime);
 	}
 
 	public static int ConvertDateTimeToUnixTime(DateTime dateTime)
