@@ -36,6 +36,15 @@ namespace UnityEngine
 				return string.IsNullOrEmpty(v) ? "1.0.0" : v;
 			}
 		}
+		public static RuntimePlatform platform
+		{
+			get
+			{
+				if (OperatingSystem.IsWindows()) return RuntimePlatform.WindowsPlayer;
+				if (OperatingSystem.IsMacOS()) return RuntimePlatform.OSXPlayer;
+				return RuntimePlatform.LinuxPlayer;
+			}
+		}
 		public static bool isPlaying { get { return true; } }
 		// The host can't make the check, and the stand-in never claims a genuine build.
 		public static bool genuineCheckAvailable { get { return false; } }
@@ -45,14 +54,17 @@ namespace UnityEngine
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.Japanese; } }
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
-		// Stops the frame loop; as on a device, the preferences are written on the way out.
-		public static void Quit()
-		{
-			EngineHost.s_QuitRequested = true;
-			PlayerPrefs.Save();
-		}
+		// Stops the frame loop at the end of the running frame.
+		public static void Quit() { EngineHost.RequestQuit(); }
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
 		public static void CaptureScreenshot(string filename) { Debug.Log("Application.CaptureScreenshot: " + filename + " (nothing is drawn)"); }
+	}
+
+	public enum RuntimePlatform
+	{
+		OSXPlayer = 1,
+		WindowsPlayer = 2,
+		LinuxPlayer = 13
 	}
 
 	public enum NetworkReachability
@@ -118,7 +130,7 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
+		public static bool isDebugBuild { get { return false; } }
 
 		public static void Log(object message) { Console.WriteLine(message); }
 		public static void Log(object message, Object context) { Console.WriteLine(message); }
