@@ -131,7 +131,7 @@ public class ListPartWeapon : DRVColumn {
 		// other than NG_PERMANENT; every other case opens the info modal.
 		if( m_wishEquipMonster != null &&
 			m_userWeaponData.UserMonsterId == 0 &&
-			Singleton<WeaponManager>.Instance.IsEquipableSomeday( m_userWeaponData, m_wishEquipMonster ) != WeaponManager.WEQUIP_TYPE.NG_PERMANENT ) {
+			Singleton<WeaponManager>.Instance.IsEquipableSomeday( m_userWeaponData, m_wishEquipMonster ) != WeaponManager.EQUIPABLE_STAT.IMPOSSIBLE ) {
 			var data = new Dictionary<string, object>();
 			data.Add( "userMonsterData", m_wishEquipMonster );
 			data.Add( "EquipWeaponId", m_userWeaponData.WeaponId );

@@ -397,7 +397,7 @@ public class ModalMonsterList : UIWindow
 				UIManager.ShowModal ("ModalWeaponInformation", dic, null, false);
 			};
 
-			if(m_equipUsrMonsterData != null && uw.UserMonsterId == 0 && WeaponManager.Instance.IsEquipableSomeday(uw, m_equipUsrMonsterData) != WeaponManager.WPN_EQABLE.UNABLE)
+			if(m_equipUsrMonsterData != null && uw.UserMonsterId == 0 && WeaponManager.Instance.IsEquipableSomeday(uw, m_equipUsrMonsterData) != WeaponManager.EQUIPABLE_STAT.IMPOSSIBLE)
 			{
 				Dictionary<string, object> confirmParam = new Dictionary<string, object>()
 				{

@@ -497,17 +497,17 @@ public class WidgetWeaponIcon : UICommonWidget
 			txWeaponConditionDesignated.transform.parent.gameObject.SetActive(false);
 
 			switch (m_wpnMasterData.EquipType) {
-				case (int)WeaponManager.EQUIP_TYPE.MONSTER_TRIBE:
+				case (int)WeaponMasterCache.EQUIP_TYPE.RACE:
 					txWeaponConditionIcon.gameObject.SetActive(true);
 					MonsterManager.SetTribeTexture(m_wpnMasterData.EquipValue, txWeaponConditionIcon);
 					break;
 
-				case (int)WeaponManager.EQUIP_TYPE.ATTRIBUTE:
+				case (int)WeaponMasterCache.EQUIP_TYPE.ATTRIBUTE:
 					spWeaponConditionIcon.gameObject.SetActive(true);
 					UIUtil.SetSprite(spWeaponConditionIcon, "MonsterAttribute_" + m_wpnMasterData.EquipValue);
 					break;
 
-				case (int)WeaponManager.EQUIP_TYPE.DESIGNATED_MONSTER:
+				case (int)WeaponMasterCache.EQUIP_TYPE.DESIGNATED:
 					txWeaponConditionDesignated.transform.parent.gameObject.SetActive(true);
 					// A designated-monster condition shows the user's own monster of that
 					// category. If the user has none, it shows the master monster with the highest
