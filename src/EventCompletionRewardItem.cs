@@ -114,7 +114,7 @@ public class EventCompletionRewardItem : IRewardItem
 	//----------------------------------------------------------------------
 	#region Constructors
 	public EventCompletionRewardItem(){}
-	public EventCompletionRewardItem (int id, JSONObject itemJson, string parentDescription)
+	public EventCompletionRewardItem (int id, JSONObject itemJson, string parentDescription = null)
 	{
 		if (itemJson != null)
 		{

@@ -816,7 +816,7 @@ public class GestureManager : MonoBehaviour {
     /// <summary>
     /// Param is ignored. It only lets this method match a callback taking a parameter dictionary.
     /// </summary>
-    public void SwipeReset(Dictionary<string, System.Object> Param)
+    public void SwipeReset(Dictionary<string, System.Object> Param = null)
     {
         IsOtherUI = false;
     }

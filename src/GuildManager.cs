@@ -1089,7 +1089,7 @@ public class GuildManager : Singleton<GuildManager>
 	/// Returns whether a notice would be or was shown. With isDryRun nothing is shown and nothing
 	/// is changed. Whenever it returns false, the callback runs with null.
 	/// </summary>
-	public bool TryShowGuildNotice(bool isDryRun, System.Action<Dictionary<string, object>> _callback = null) {
+	public bool TryShowGuildNotice(bool isDryRun = false, System.Action<Dictionary<string, object>> _callback = null) {
 		if (!masterDataManager.Instance.isEnableGuild(masterDataManager.CTRL_GUILD.MAIN_UI)) {
 			if (!isDryRun && _callback != null) {
 				_callback(null);

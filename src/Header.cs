@@ -391,7 +391,7 @@ public sealed class Header : UIWindow
 	/// </summary>
 	/// <param name="halt">Whether or not to remove interactivity or not, the "halt" mode.</param>
 	/// <param name="profileColorChange"></param>
-	public void TutorialHalt(bool halt, bool profileColorChange = false)
+	public void TutorialHalt(bool halt = true, bool profileColorChange = false)
 	{
 		// The menu-button switch forces halt mode whatever the caller passed.
 		if (TW_CloseManager.Instance.IsDisableMenuButton )

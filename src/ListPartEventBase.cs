@@ -38,7 +38,7 @@ public class ListPartEventBase : UICommonWidget
 		}
 	}
 
-	public override void Initialize(Dictionary<string, object> data, Action<Dictionary<string, object>> cb)
+	public override void Initialize(Dictionary<string, object> data, Action<Dictionary<string, object>> cb = null)
 	{
 		base.Initialize(data, cb);
 		m_priorityPoint = 0f;

@@ -229,7 +229,7 @@ public class MonsterIcon : DRVColumn
         return 145;
     }
 
-    public override void Initialize(Dictionary<string, object> data, System.Action<Dictionary<string, object>> cb)
+    public override void Initialize(Dictionary<string, object> data, System.Action<Dictionary<string, object>> cb = null)
     {
         base.Initialize(data, cb);
 

@@ -642,7 +642,7 @@ public partial class MonsterManager : Singleton<MonsterManager>
 		}
 	}
 
-	public static void SetSeedImage(int seedRank, int seedAttribute, int seedTribe, UISprite rankSprite, UISprite attributeSprite, UITexture tribeTexture)
+	public static void SetSeedImage(int seedRank, int seedAttribute, int seedTribe, UISprite rankSprite, UISprite attributeSprite = null, UITexture tribeTexture = null)
 	{
 		if( rankSprite != null )
 		{

@@ -125,7 +125,7 @@ public class PopupGuildMemberCalled : UIWindow
 
 	private void	DoAPIGetCaller()
 	{
-		UIManager.ShowOverlay();
+		UIManager.ShowOverlay("Spinner");
 		this.isWaitAPI = true;
 		// The manager field carries the target user code to the API request, so it must be set
 		// before Access is called.
@@ -231,7 +231,7 @@ public class PopupGuildMemberCalled : UIWindow
 	{
 		// Serves both the API callback and the direct path from Initialize; CloseOverlay then runs
 		// even when no overlay was shown.
-		UIManager.CloseOverlay();
+		UIManager.CloseOverlay("Spinner");
 		this.isWaitAPI = false;
 
 		var bcData	=	GM.GetBrotherCallerData();
@@ -395,7 +395,7 @@ public class PopupGuildMemberCalled : UIWindow
 	/// </summary>
 	public void	CB_RequestHostFAIL()
 	{
-		UIManager.CloseOverlay();
+		UIManager.CloseOverlay("Spinner");
 		this.isWaitAPI = false;
 
 

@@ -174,7 +174,7 @@ public partial class PopupQuestConfirm : UIWindow {
 	/// Close callback of the lobby modal; it only releases the locks set while the lobby was being
 	/// created.
 	/// </summary>
-	void ReturnToPartySelect(Dictionary<string,object> d /* Unused */)
+	void ReturnToPartySelect(Dictionary<string,object> d = null /* Unused */)
 	{
 		setWaitResponse(false);
 		if( WQPC != null ) WQPC.ScrollLock(false);

@@ -483,7 +483,7 @@ public partial class PopupQuestConfirm : UIWindow {
 
         // ボタン押下系の処理はアニメーション後に動作開始
         if( null != WQPC ) {
-            WQPC.UpdateLoadButtons( false );
+            WQPC.UpdateLoadButtons( false, DungeonID );
 
             // 冒険メモ関連
             WQPC.ChatPostButtonEnable(true, QuestManager.Instance.GetStageNameWithAreaName(DungeonID));

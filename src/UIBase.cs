@@ -173,7 +173,7 @@ public class UIBase : MonoBehaviour
     private bool m_finalCalled = false;
 
     [CpLuaIgnoreBind]
-    public virtual void Initialize(Dictionary<string, object> data, Action<Dictionary<string, object>> cb)
+    public virtual void Initialize(Dictionary<string, object> data, Action<Dictionary<string, object>> cb = null)
     {
         m_data = data;
         m_callback = cb;
@@ -563,6 +563,30 @@ public class UIBase : MonoBehaviour
     public T GetData<T>(string key, T defValue = default(T))
     {
         return UIUtil.GetData(m_data, key, defValue);
+    }
+
+    [CpLuaIgnoreBind]
+    public T GetData<T>(Dictionary<string, object> data, string key, T defValue = default(T))
+    {
+        return UIUtil.GetData(data, key, defValue);
+    }
+
+    [CpLuaIgnoreBind]
+    public bool SetActive(GameObject obj, bool active)
+    {
+        return UIUtil.SetActive(obj, active);
+    }
+
+    [CpLuaIgnoreBind]
+    public bool SetActive(Component component, bool active)
+    {
+        return UIUtil.SetActive(component, active);
+    }
+
+    [CpLuaIgnoreBind]
+    public void SetSprite(GameObject obj, string spriteName)
+    {
+        UIUtil.SetSprite(obj, spriteName);
     }
 
     [CpLuaIgnoreBind]

@@ -92,7 +92,7 @@ public class UIBridgeCode
 	/// Builds the suffix as life=&lt;stamina&gt;-money=&lt;starPiece&gt;, e.g.
 	/// "life=12-money=300-stageId=5" for the confirm window with DungeonID 5.
 	/// </summary>
-	public static void RecordAnalyzeData(string key, string value, Dictionary<string, object> parameters = null){
+	public static void RecordAnalyzeData(string key, string value = null, Dictionary<string, object> parameters = null){
 	    string addStr = string.Empty;
 
 	    // Without the manager instance nothing is recorded at all.

@@ -102,7 +102,7 @@ public class UIGlobalAnnouncement
 	/// Start delay is clamped to zero; both remaining times count from the creation timestamp in
 	/// Unix seconds.
 	/// </summary>
-	public UIGlobalAnnouncement(int id, string message, float duration, int remainingToStart, int remainingToEnd, AnnouncementType atype, uint display, int extra, string buttonMessage, int iconId, int[] _monsterIcons) {
+	public UIGlobalAnnouncement(int id, string message, float duration, int remainingToStart, int remainingToEnd, AnnouncementType atype, uint display, int extra, string buttonMessage = null, int iconId = 0, int[] _monsterIcons = null) {
 		m_id = id;
 		m_message = UIUtil.ReplaceLine(message);
 		m_duration = m_orginalDuration = duration;

@@ -46,7 +46,7 @@ public class UIWrapContentMulti : MonoBehaviour
         }
     }
 
-    public ContentGroup RegisterGroup(string name, int item_height, int cacheCount, int totalCount, GameObject prefab, List<GameObject> preloadedObjects, ContentGroup.OnInitializeItem callback,
+    public ContentGroup RegisterGroup(string name, int item_height, int cacheCount, int totalCount, GameObject prefab, List<GameObject> preloadedObjects, ContentGroup.OnInitializeItem callback = null,
         bool isAlignTop = false, Transform attachToTransform = null)
     {
         // A zero or negative cache or total count registers nothing and returns null.

@@ -290,7 +290,7 @@ public class WidgetMonsterParty : UICommonWidget
 		HideAddDeckUI();
 	}
 
-	public void UpdateParty(Dictionary<string, object> data)
+	public void UpdateParty(Dictionary<string, object> data = null)
 	{
 		// An explicit IsUpdated of false from the caller skips the whole refresh. If the key is
 		// missing, a normal refresh runs.

@@ -159,7 +159,7 @@ public class WidgetSkillPattern : UICommonWidget
 	/// アクションスキルパターンの設定
 	/// </summary>
 	/// <param name="skillId">Skill identifier.</param>
-	public void SetSkillPattern(int skillId, bool isAnim)
+	public void SetSkillPattern(int skillId, bool isAnim = true)
 	{
 		actionSkillMasterData skillData = masterDataManager.Instance.getActionSkillMasterData(skillId);
 		UITexture tex = GO_skillPattern.transform.GetComponent<UITexture>();
@@ -216,7 +216,7 @@ public class WidgetSkillPattern : UICommonWidget
 		Rotate (DIRECTION.UP);
 	}
 
-	public void SetSkillPatternForWeapon(WeaponActionSkillMasterCache wasm,bool isAnim)
+	public void SetSkillPatternForWeapon(WeaponActionSkillMasterCache wasm,bool isAnim = true)
 	{
 		var tex = GO_skillPattern.transform.GetComponent<UITexture>();
 		MonsterManager.SetSkillPatternTexture(wasm, tex);

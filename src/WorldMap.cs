@@ -1678,7 +1678,7 @@ public class WorldMap : MonoBehaviour
     }
     
     //-------------------------------------------------------
-    public MapEventFocusCamera MoveCameraToObject(MapObject mobj, float targetCameraSize, Action callback, float timer = 1.0f, float delay = 0.0f, GameObject positioner = null)
+    public MapEventFocusCamera MoveCameraToObject(MapObject mobj, float targetCameraSize, Action callback = null, float timer = 1.0f, float delay = 0.0f, GameObject positioner = null)
     {
         MapEventFocusCamera mv = gameObject.AddComponent<MapEventFocusCamera>();
         mv.SetCameraSize(targetCameraSize, m_MapCamera, timer, delay);
