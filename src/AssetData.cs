@@ -4,6 +4,34 @@ using JsonFx.Json;
 //アセットカテゴリ
 public class AssetData : LocalBaseData
 {
+	/// <summary>
+	/// Asset values of the score trophies.
+	/// </summary>
+	public const int RAMBLE_SCORE_MAX = 0;
+	public const int SOLO_TOWER_BEST_SCORE = 1;
+
+	/// <summary>
+	/// Sub types of TW_CARD_CONSUME (type=101, 102).
+	/// </summary>
+	public enum TW_CARD_CONSUME_TYPE
+	{
+		PREMIUM_CARD = 101,
+		SILVER_CARD = 102,
+	}
+
+	/// <summary>
+	/// Sub types of the awakening items (type=101 to 106).
+	/// </summary>
+	public enum TW_AWAKE_ITEM_TYPE
+	{
+		MANA_AWAKE_CONTINU = 101,
+		CRYSTAL_AWAKE_CONTINU = 102,
+		SOUL_AWAKE_CONTINU = 103,
+		MANA_AWAKE_SINGLE = 104,
+		CRYSTAL_AWAKE_SINGLE = 105,
+		SOUL_AWAKE_SINGLE = 106,
+	}
+
 	public enum CATEGORY : int
 	{
 		NONE = 0,					//なし
@@ -39,6 +67,47 @@ public class AssetData : LocalBaseData
 		SKIN_MONSTER = 31,			// スキン入りの守護獣
 		SUMMON_POINT = 32,			// 召喚ポイント
 		TW_VIPCARD = 101,			// 台湾ＶＩＰ特典カード
+		DIVINE_DUNGEON,
+		CONSUMABLE,
+		HIDDENCONSUMABLE,
+		THIEFCONSUMABLE,
+		BLOCKBUSTERCONSUMABLE,
+		HIDDENCARD,
+		THIEFCARD,
+		BLOCKBUSTERCARD,
+		MANA,
+		TW_VIP,
+		TW_VIP_TYPE1,
+		TW_VIP_TYPE4,
+		TW_VIP_TYPE2,
+		TW_VIP_TYPE5,
+		TW_VIP_TYPE3,
+		TW_VIP_TYPE6,
+		MONSTER_STONE,
+		MONSTER_SEED,
+		CARD,
+		PROFILE_CARD,
+		GACHA_TICKET,
+		PFUND,
+		ARTIFACT_BOX,
+		ARTIFACT_BOX2,
+		GOLD,
+		ASCENT_POINT,
+		GACHA_SP_POINT,
+		MATERIAL_MOVE_TM,
+		LOGIN_BONUS_SP_CONSUME_STAMPPANEL,
+		LOGIN_BONUS_COIN_CONSUME_STAMPPANEL,
+		EXTRA_REWARD_WEAPON,
+		EXTRA_REWARD_ARTIFACT,
+		MONSTERCHUNK,
+		CRYSTAL,
+		MANA_WELL,
+		MATERIAL_STONE,
+		SOUL_PIECE,
+		HONOR,
+		TW_ARTIFACT,
+		TW_CARD_CONSUME,
+		TW_CONSUME_ITEM,
 	}
 	/// <summary>
 	/// Fallback name table used by GetAssetName and GetAssetDescription for categories their

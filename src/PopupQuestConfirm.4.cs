@@ -174,7 +174,7 @@ public partial class PopupQuestConfirm : UIWindow {
 	/// Close callback of the lobby modal; it only releases the locks set while the lobby was being
 	/// created.
 	/// </summary>
-	void ReturnToPartySelect(Dictionary<string,object> d /* Unused */)
+	void ReturnToPartySelect(Dictionary<string,object> d = null /* Unused */)
 	{
 		setWaitResponse(false);
 		if( WQPC != null ) WQPC.ScrollLock(false);
@@ -411,7 +411,7 @@ public partial class PopupQuestConfirm : UIWindow {
 
                     foreach (MapObject MO in MapObjectList)
                     {
-                        if (MO.GetType() == MapObject.TYPE.BASIC)
+                        if (MO.GetType() == MapObject.MapObjectType.BASIC)
                         {
                             CheckProgress = MO.GetUnlockProgress();
                             break;
@@ -675,7 +675,7 @@ public partial class PopupQuestConfirm : UIWindow {
 				List<MapObject> MapObjectList = WorldMapDataManager.Instance.MapPaths[CheckPath].GetObjectList();
                 foreach (MapObject MO in MapObjectList)
                 {
-                    if (MO.GetType() == MapObject.TYPE.BASIC)
+                    if (MO.GetType() == MapObject.MapObjectType.BASIC)
                     {
                         CheckProgress = MO.GetUnlockProgress();
                         break;

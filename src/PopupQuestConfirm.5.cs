@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Text;
 
 using UnityEngine;
-using npn;
 
 public partial class PopupQuestConfirm : UIWindow
 {
@@ -262,7 +261,7 @@ public partial class PopupQuestConfirm : UIWindow
 						{
 							break;
 						}
-						if (prevObject.GetType() == MapObject.Type.STAGE)
+						if (prevObject.GetType() == MapObject.MapObjectType.STAGE)
 						{
 							openStage = prevObject;
 							break;

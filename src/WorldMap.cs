@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using ModelMap;
-using ModelMast;
-using UserInfo;
 using System.Linq;
 using System;
 
@@ -193,6 +190,9 @@ public class WorldMap : MonoBehaviour
         TOWER = 1,
         ASTRAL = 2,
         GUILD_WAR=3,
+        QUEST,
+        QUEST_EX,
+        TOWER_MULTIPLE,
     }
 
     public enum MapState
@@ -202,6 +202,7 @@ public class WorldMap : MonoBehaviour
         EVENT           = 2,
         FREE            = 3,
         OBJECT_CONTROL  = 4,
+        EMERGENCY,
     }
 
     protected Dictionary<int,MapPath> m_Paths = null;                  // The collection of paths
@@ -1677,7 +1678,7 @@ public class WorldMap : MonoBehaviour
     }
     
     //-------------------------------------------------------
-    public MapEventFocusCamera MoveCameraToObject(MapObject mobj, float targetCameraSize, Action callback, float timer = 1.0f, float delay = 0.0f, GameObject positioner = null)
+    public MapEventFocusCamera MoveCameraToObject(MapObject mobj, float targetCameraSize, Action callback = null, float timer = 1.0f, float delay = 0.0f, GameObject positioner = null)
     {
         MapEventFocusCamera mv = gameObject.AddComponent<MapEventFocusCamera>();
         mv.SetCameraSize(targetCameraSize, m_MapCamera, timer, delay);

@@ -7,6 +7,32 @@ using System;
  */
 public class monsterMasterData
 {
+    /// <summary>
+    /// What a conditional ability raises.
+    /// </summary>
+    public enum ABILITY_CONDITION_TYPE
+    {
+        CONDITION_TYPE_HPANDATK,
+        CONDITION_TYPE_HP,
+        CONDITION_TYPE_ATTACK,
+    }
+
+    /// <summary>
+    /// Bits of dropPosition; the places that MonsterDropPosition names keep its bits.
+    /// </summary>
+    public enum DropPosition
+    {
+        ARENA = MonsterDropPosition.BattleArena,
+        CHAMPIONSHIP = MonsterDropPosition.Championship,
+        CHUNK = MonsterDropPosition.Flagment,
+        DIVINE_PALACE = MonsterDropPosition.DivinePalace,
+        EVOLUTION = 1 << 8,
+        GACHA_A = 1 << 9,
+        GACHA_B = 1 << 10,
+        LOGIN = 1 << 11,
+        SECRET = 1 << 12,
+    }
+
     #region Enum
     public enum MONSTER_GENDER
     {
@@ -29,6 +55,7 @@ public class monsterMasterData
         ATTRIBUTE_TUTORIAL  = 6,	// 属性：チュートリアル
         ATTRIBUTE_FAIRY     = 7,    // 属性：ティアラ
         ATTRIBUTE_BERRY_MAX	= 99,	// シードの最大（スキルPt用）
+        NONE = ATTRIBUTE_NONE,
     }
 
     public enum MONSTER_TRIBE
@@ -50,6 +77,7 @@ public class monsterMasterData
         TRIBE_LIMIT						  = 14,		// 限界突破タイプ		(進化素材、強化素材、売却素材には登録できない)
         TRIBE_DECK_LOWER				= TRIBE_NONE,	    // デッキの限界値
         TRIBE_DECK_UPPER				= TRIBE_NATURE,// デッキの限界値
+        NONE = TRIBE_NONE,
     }
 
     /**

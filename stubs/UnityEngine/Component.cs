@@ -15,7 +15,6 @@ namespace UnityEngine
 		internal virtual void OnActivated() { }
 		public Transform transform { get { return m_GameObject != null ? m_GameObject.m_Transform : null; } }
 		public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
-		public bool CompareTag(string tag) { return m_GameObject.tag == tag; }
 
 		internal override string GetName() { return m_GameObject != null ? m_GameObject.name : base.GetName(); }
 		internal override void SetName(string value) { if (m_GameObject != null) m_GameObject.name = value; else base.SetName(value); }
@@ -25,7 +24,6 @@ namespace UnityEngine
 		public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
 		public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
 		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-		public void GetComponents<T>(List<T> results) { m_GameObject.GetComponents(results); }
 		public Component GetComponentInChildren(Type type) { return transform.FindInChildren(type, false); }
 		public Component GetComponentInChildren(Type type, bool includeInactive) { return transform.FindInChildren(type, includeInactive); }
 		public T GetComponentInChildren<T>() { return (T)(object)transform.FindInChildren(typeof(T), false); }
@@ -63,30 +61,18 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
-		public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-		public T[] GetComponentsInParent<T>(bool includeInactive)
-		{
-			List<T> list = new List<T>();
-			for (Transform t = transform; t != null; t = t.m_Parent)
-				if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents<T>());
-			return list.ToArray();
-		}
 
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Collider2D collider2D { get { return GetComponent<Collider2D>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+		public Renderer renderer { get { return m_GameObject.renderer; } }
+		public Collider collider { get { return m_GameObject.collider; } }
+		public Collider2D collider2D { get { return m_GameObject.collider2D; } }
+		public Animation animation { get { return m_GameObject.animation; } }
+		public ParticleSystem particleSystem { get { return m_GameObject.particleSystem; } }
+		public Camera camera { get { return m_GameObject.camera; } }
 
 		public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
-		public void SendMessageUpwards(string methodName) { m_GameObject.SendMessageUpwards(methodName); }
-		public void SendMessageUpwards(string methodName, object value) { m_GameObject.SendMessageUpwards(methodName, value); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessageUpwards(methodName, value, options); }
 		public void BroadcastMessage(string methodName) { m_GameObject.BroadcastMessage(methodName); }
 		public void BroadcastMessage(string methodName, object parameter) { m_GameObject.BroadcastMessage(methodName, parameter); }
 		public void BroadcastMessage(string methodName, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, options); }
@@ -116,7 +102,6 @@ namespace UnityEngine
 		internal bool m_Started;
 		internal bool m_OnEnableCalled;
 
-		public bool useGUILayout { get; set; } = true;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -127,7 +112,6 @@ namespace UnityEngine
 			if (routine == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
 			return Coroutines.Start(this, routine, methodName);
 		}
-		[Obsolete] public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 		public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, c => c.m_Routine == routine); }
 		public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, c => c == routine); }
 		public void StopCoroutine(string methodName) { Coroutines.Stop(this, c => c.m_MethodName == methodName); }
@@ -140,6 +124,5 @@ namespace UnityEngine
 		public bool IsInvoking() { return Invokes.Has(this, null); }
 		public bool IsInvoking(string methodName) { return Invokes.Has(this, methodName); }
 
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

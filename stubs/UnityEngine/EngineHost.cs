@@ -12,10 +12,11 @@ namespace UnityEngine
 		static readonly List<GameObject> s_Objects = new List<GameObject>();
 		static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
 		static readonly List<KeyValuePair<Object, float>> s_PendingDestroy = new List<KeyValuePair<Object, float>>();
-		static readonly Dictionary<string, MethodInfo[]> s_Methods = new Dictionary<string, MethodInfo[]>();
+		static readonly Dictionary<(Type, string), MethodInfo[]> s_Methods = new Dictionary<(Type, string), MethodInfo[]>();
 		static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
-		internal static bool s_QuitRequested;
-		internal static bool s_InFrame;
+		static bool s_QuitRequested;
+		static bool s_QuitSent;
+		static bool s_InFrame;
 
 		// Runs one frame of the given length.
 		public static void RunFrame(float deltaSeconds)
@@ -45,6 +46,22 @@ namespace UnityEngine
 			{
 				s_InFrame = false;
 			}
+			if (s_QuitRequested && !s_QuitSent) SendQuit();
+		}
+
+		internal static void RequestQuit()
+		{
+			s_QuitRequested = true;
+			if (!s_InFrame && !s_QuitSent) SendQuit();
+		}
+
+		// As a player does on the way out: OnApplicationQuit to every script, then the preferences are written.
+		static void SendQuit()
+		{
+			s_QuitSent = true;
+			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+				if (!mb.m_Destroyed && mb.m_GameObject.activeInHierarchy) Message(mb, "OnApplicationQuit");
+			PlayerPrefs.Save();
 		}
 
 		// Runs frames until Application.Quit is called or maxFrames ran; returns the count of frames run.
@@ -59,7 +76,7 @@ namespace UnityEngine
 			return count;
 		}
 
-		// Destroys every object and clears the engine state.
+		// Destroys every object and clears the engine state, as a new start would (PlayerPrefs are read again from their file).
 		public static void Reset()
 		{
 			foreach (GameObject go in s_Objects.ToArray())
@@ -69,8 +86,10 @@ namespace UnityEngine
 			s_PendingDestroy.Clear();
 			Coroutines.Clear();
 			Invokes.Clear();
-			s_QuitRequested = false;
+			s_QuitRequested = s_QuitSent = false;
 			Time.Reset();
+			Resources.UnloadUnusedAssets();
+			PlayerPrefs.Reload();
 		}
 
 		internal static IEnumerable<GameObject> SceneObjects()
@@ -279,6 +298,11 @@ namespace UnityEngine
 				Debug.LogException(e.InnerException ?? e);
 				return null;
 			}
+			catch (ArgumentException e)
+			{
+				Debug.LogException(e);
+				return null;
+			}
 			if (result is IEnumerator routine && target is MonoBehaviour mb && !withArg)
 			{
 				Coroutines.Start(mb, routine, method);
@@ -304,9 +328,8 @@ namespace UnityEngine
 		// The method of the name (with no parameter, or with one when withArg; falling back to the other form).
 		static MethodInfo FindMethod(Type type, string name, bool withArg)
 		{
-			string key = type.AssemblyQualifiedName + ":" + name;
 			MethodInfo[] pair;
-			if (!s_Methods.TryGetValue(key, out pair))
+			if (!s_Methods.TryGetValue((type, name), out pair))
 			{
 				pair = new MethodInfo[2];
 				for (Type t = type; t != null && t != typeof(Object); t = t.BaseType)
@@ -318,7 +341,7 @@ namespace UnityEngine
 						if (n < 2 && pair[n] == null) pair[n] = m;
 					}
 				}
-				s_Methods[key] = pair;
+				s_Methods[(type, name)] = pair;
 			}
 			return withArg ? pair[1] ?? pair[0] : pair[0] ?? pair[1];
 		}
@@ -333,7 +356,7 @@ namespace UnityEngine
 				try { types = a.GetTypes(); }
 				catch (ReflectionTypeLoadException e) { types = Array.FindAll(e.Types, t => t != null); }
 				foreach (Type t in types)
-					if (t.Name == name && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition) { found = t; break; }
+					if (t.Name == name && typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition) { found = t; break; }
 				if (found != null) break;
 			}
 			s_Types[name] = found;

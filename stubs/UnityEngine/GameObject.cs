@@ -11,7 +11,7 @@ namespace UnityEngine
 		internal readonly Transform m_Transform;
 		internal bool m_ActiveSelf = true;
 		internal bool m_IsAsset;
-		internal bool m_DontDestroyOnLoad;
+		internal bool m_Blank;
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
@@ -47,7 +47,6 @@ namespace UnityEngine
 				return true;
 			}
 		}
-		[Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
 		public void SetActive(bool value)
 		{
@@ -56,12 +55,6 @@ namespace UnityEngine
 			m_ActiveSelf = value;
 			EngineHost.ActivationChanged(this, was);
 		}
-		[Obsolete] public void SetActiveRecursively(bool state)
-		{
-			foreach (Transform t in m_Transform.GetComponentsInChildren<Transform>(true)) t.gameObject.SetActive(state);
-		}
-
-		public bool CompareTag(string tag) { return this.tag == tag; }
 
 		public Component AddComponent(Type componentType)
 		{
@@ -75,11 +68,6 @@ namespace UnityEngine
 			return c;
 		}
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-		public Component AddComponent(string className)
-		{
-			Type t = EngineHost.FindType(className);
-			return t != null ? AddComponent(t) : null;
-		}
 
 		public Component GetComponent(Type type)
 		{
@@ -97,7 +85,6 @@ namespace UnityEngine
 
 		public Component[] GetComponents(Type type) { return m_Components.Where(c => !c.m_Destroyed && type.IsInstanceOfType(c)).ToArray(); }
 		public T[] GetComponents<T>() { return m_Components.Where(c => !c.m_Destroyed && c is T).Cast<T>().ToArray(); }
-		public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
 		public Component GetComponentInChildren(Type type) { return m_Transform.FindInChildren(type, false); }
 		public Component GetComponentInChildren(Type type, bool includeInactive) { return m_Transform.FindInChildren(type, includeInactive); }
@@ -110,17 +97,25 @@ namespace UnityEngine
 		public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { m_Transform.GetComponentsInChildren(includeInactive, result); }
 		public Component GetComponentInParent(Type type) { return m_Transform.GetComponentInParent(type); }
 		public T GetComponentInParent<T>() { return m_Transform.GetComponentInParent<T>(); }
-		public T[] GetComponentsInParent<T>() { return m_Transform.GetComponentsInParent<T>(); }
-		public T[] GetComponentsInParent<T>(bool includeInactive) { return m_Transform.GetComponentsInParent<T>(includeInactive); }
 
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Collider2D collider2D { get { return GetComponent<Collider2D>(); } }
-		public Rigidbody2D rigidbody2D { get { return GetComponent<Rigidbody2D>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+		// The engine's shortcuts to a component of the object. On a blank placeholder (an asset that the project
+		// doesn't hold, and its copies) they give a blank component, as the missing prefab would have held one.
+		public Renderer renderer { get { return Shortcut<Renderer, MeshRenderer>(); } }
+		public Collider collider { get { return Shortcut<Collider, BoxCollider>(); } }
+		public Collider2D collider2D { get { return Shortcut<Collider2D, BoxCollider2D>(); } }
+		public Rigidbody2D rigidbody2D { get { return Shortcut<Rigidbody2D, Rigidbody2D>(); } }
+		public Animation animation { get { return Shortcut<Animation, Animation>(); } }
+		public ParticleSystem particleSystem { get { return Shortcut<ParticleSystem, ParticleSystem>(); } }
+		public Camera camera { get { return Shortcut<Camera, Camera>(); } }
+
+		T Shortcut<T, TBlank>() where T : Component where TBlank : T
+		{
+			T c = (T)GetComponent(typeof(T));
+			if (c != null || !m_Blank) return c;
+			c = AddComponent<TBlank>();
+			Placeholder.MakeBlank(c);
+			return c;
+		}
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
@@ -128,16 +123,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			bool received = activeInHierarchy && EngineHost.SendMessageTo(this, methodName, value);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			bool received = false;
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-				if (t.gameObject.activeInHierarchy) received |= EngineHost.SendMessageTo(t.gameObject, methodName, value);
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
@@ -172,8 +157,7 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag)
+		public static GameObject FindWithTag(string tag)
 		{
 			GameObject[] all = FindGameObjectsWithTag(tag);
 			return all.Length > 0 ? all[0] : null;
