@@ -429,6 +429,7 @@ public partial class battleMain : MonoBehaviour
     private GameObject eggPanel;
     private GameObject centerPanel;
     private GameObject puzzleDeleteEffectRoot;
+    private GameObject unitSkillEffectParent;
     private GameObject pieceNotSelectObject;
     private GameObject manaWindowObject;
     private GameObject manaWindowObjectBasePosition;
@@ -3872,7 +3873,7 @@ public partial class battleMain : MonoBehaviour
     // タッチしている位置(ワールド座標)
     private Vector3 getTouchWorldPos()
     {
-        Camera camera = Camera.main;
+        Camera camera = UIManager.Camera;
         if (camera == null)
         {
             return Input.mousePosition;
