@@ -3163,11 +3163,7 @@ public partial class battleMain : MonoBehaviour
     // ブレイクチャンス中は呼び出す属性のコマが出やすくなる
     private void setCreateEggColorLot()
     {
-        int color = BattlePlayer.getPieceColorForTargetAttribute(m_breakChancePieceCallAttribute);
-        if (color != -1)
-        {
-            BattlePlayer.setAbilityPartyTribeCallLot(m_breakChancePieceCallAttribute, BREAK_CHANCE_CALL_LOT);
-        }
+        BattlePlayer.setAbilityPartyTribeCallLot(m_breakChancePieceCallAttribute, BREAK_CHANCE_CALL_LOT);
     }
 
     private const int BREAK_CHANCE_CALL_LOT = 10;   // ブレイクチャンスで加えるコマ呼び数
