@@ -455,13 +455,13 @@ public class GuildManager : Singleton<GuildManager>
 	/// timeout. The count is shown only when at least one member is online.
 	/// </summary>
 	IEnumerator SetOnlineCount(GameObject root, UILabel label, string baseText) {
-		if (!ChatManager.instance.IsTcpActive) {
+		if (!ChatManager.Instance.IsTcpActive) {
 			UIUtil.SetActive(root, false);
 			yield break;
 		}
 
 		float timer = 0;
-		while(!ChatManager.instance.TcpInitialized) {
+		while(!ChatManager.Instance.TcpInitialized) {
 			timer += Time.deltaTime;
 			if (timer >= LIST_TIME_OUT_S) {
 				Debug.LogWarning("get online list time out...");
