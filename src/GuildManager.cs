@@ -91,12 +91,18 @@ public class GuildManager : Singleton<GuildManager>
 	public enum DIRTY : int {
 		DETAIL_INFO = 0x0000001
 	,	MEMBER_LIST = 0x0000002
+	,	GUILD_INFO = 0x0000004
+	,	MYGUILD = 0x0000008
+	,	GUILD_EXT_INFO = 0x0000010
 	}
 
 
 	public enum PUSH_TYPE : int {
 		NORMAL = 0
 	,	EVENT,
+		MULTI,
+		STAGE,
+		MULTI_BUY,
 	}
 
 
@@ -1083,7 +1089,7 @@ public class GuildManager : Singleton<GuildManager>
 	/// Returns whether a notice would be or was shown. With isDryRun nothing is shown and nothing
 	/// is changed. Whenever it returns false, the callback runs with null.
 	/// </summary>
-	public bool TryShowGuildNotice(bool isDryRun, System.Action<Dictionary<string, object>> _callback = null) {
+	public bool TryShowGuildNotice(bool isDryRun = false, System.Action<Dictionary<string, object>> _callback = null) {
 		if (!masterDataManager.Instance.isEnableGuild(masterDataManager.CTRL_GUILD.MAIN_UI)) {
 			if (!isDryRun && _callback != null) {
 				_callback(null);

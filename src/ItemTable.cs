@@ -4,12 +4,21 @@ using System.Collections;
 using System.Linq;
 using System.Collections.Generic;
 using SELLEVIK.Zenbevan.Script;
-using SELLEVIK.Zenbevan.Master;
 
 ///---------------------------------------------------
 /// Tableクラス + TableDataクラス
 ///---------------------------------------------------
 public class ItemTable : ScriptableObject {
+	public enum eType
+	{
+		BOXITEM,
+	}
+
+	public enum ItemID
+	{
+		BUSY_FORCE_PASS_CRYSTAL,
+	}
+
 	[SerializeField]
 	protected ItemData[] data_list = new ItemData[]{};
 

@@ -233,11 +233,6 @@ public partial class MonsterManager : Singleton<MonsterManager>
             monsterIconOnPress = tmpCB;
         }
     }
-    public enum FROM_PARTY_EDIT
-    {
-        Nomal,
-        guild
-    }
     static public void SetPartySaveCallback(System.Action func)
     {
         partySaveCallback = func;
@@ -638,6 +633,15 @@ public partial class MonsterManager : Singleton<MonsterManager>
             Singleton<MonsterManager>.Instance.monsterPartyList[idxDeck] = party_d.ToUIMonsterParty(UIMonsterParty.ePartyType.Normal);
         }
         masterDataManager.Instance.userMonster.SetMonsterPartyClean();
+    }
+
+    /// <summary>
+    /// ユーザーのモンスターとパーティーの情報を更新 (each list is rebuilt only if marked dirty)
+    /// </summary>
+    public static void UpdateUserData()
+    {
+        UpdateMonsterData();
+        UpdateMonsterParty();
     }
 
     public static void AddMonsterParty()

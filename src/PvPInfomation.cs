@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// 【PvP用】対戦相手情報保持用
 /// </summary>
-public class PvPInfomation
+public partial class PvPInfomation
 {
 	/// <summary>
 	/// Upper limit on monsters per deck.
@@ -23,6 +23,8 @@ public class PvPInfomation
 		QUALIFYING = 0,
 		SEMIFINALS = 1,
 		FINAL      = 2,
+		NONE,
+		TYPE_0,
 	}
 
     public enum MainState
@@ -1144,6 +1146,7 @@ public class PvPInfomation
 			PRIVATE = 1,    // 非公開
 			PUBLIC = 0,     // 公開
 			GROUP = 2,      // グループ
+			SOLO,
 		}
 		/// <summary>
 		/// ロビー鍵

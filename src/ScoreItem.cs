@@ -14,6 +14,7 @@ public class ScoreItem
 	{
 		RAPID = 0,
 		SLOW = 1,
+		NORMAL,
 	}
 
 	public enum WindowType
@@ -23,6 +24,7 @@ public class ScoreItem
 		CORE = 2,
 		STATUS_EFFECT = 3,
 		OTHER = 4,
+		S,
 	}
 
 	public string title;

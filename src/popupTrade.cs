@@ -2,10 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using Logic.Network;
 
 public class PopupTrade : UIWindow
 {
+	public enum TradeType
+	{
+		ARENA,
+	}
+
 	public enum FromWhere
 	{
 		FROM_ARENA = 0,

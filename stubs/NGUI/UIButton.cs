@@ -44,8 +44,6 @@ public class UIButtonColor : UIWidgetContainer
 
 public class UIButton : UIButtonColor
 {
-	public static UIButton current;
-
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 	/// <summary>The game's value for the button; a click hands it to a handler that takes one argument.</summary>
 	public int ButtonValue;
@@ -91,40 +89,35 @@ public class UIButton : UIButtonColor
 
 	void OnClick()
 	{
-		if (current != null || !isEnabled) return;
-		current = this;
-		try { EventDelegate.Execute(onClick, ButtonValue); }
-		finally { current = null; }
+		if (isEnabled) EventDelegate.Execute(onClick, ButtonValue);
 	}
 }
 
 public class UIEventTrigger : MonoBehaviour
 {
-	public static UIEventTrigger current;
-
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 	public List<EventDelegate> onPress = new List<EventDelegate>();
 	public List<EventDelegate> onRelease = new List<EventDelegate>();
 	/// <summary>The game's value for the trigger; an event hands it to a handler that takes one argument.</summary>
 	public int TriggerValue;
 
-	void Raise(List<EventDelegate> list)
+	/// <summary>Events come only while the object's collider (if it has one) is on.</summary>
+	bool takesInput
 	{
-		if (current != null) return;
-		current = this;
-		try { EventDelegate.Execute(list, TriggerValue); }
-		finally { current = null; }
+		get
+		{
+			Collider col = GetComponent<Collider>();
+			return col == null || col.enabled;
+		}
 	}
 
-	void OnClick() { Raise(onClick); }
+	void OnClick() { if (takesInput) EventDelegate.Execute(onClick, TriggerValue); }
 
-	void OnPress(bool pressed) { Raise(pressed ? onPress : onRelease); }
+	void OnPress(bool pressed) { if (takesInput) EventDelegate.Execute(pressed ? onPress : onRelease, TriggerValue); }
 }
 
 public class UIProgressBar : UIWidgetContainer
 {
-	public static UIProgressBar current;
-
 	public UIWidget foregroundWidget;
 	public int numberOfSteps;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
@@ -143,10 +136,7 @@ public class UIProgressBar : UIWidgetContainer
 			if (v == mValue) return;
 			mValue = v;
 			ForceUpdate();
-			UIProgressBar before = current;
-			current = this;
 			EventDelegate.Execute(onChange);
-			current = before;
 		}
 	}
 
@@ -195,9 +185,6 @@ public class UISlider : UIProgressBar
 
 public class UIInput : MonoBehaviour
 {
-	public static UIInput current;
-
-	public UILabel label;
 	public string defaultText = "";
 	public int characterLimit;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
@@ -215,16 +202,14 @@ public class UIInput : MonoBehaviour
 			if (v == mValue) return;
 			mValue = v;
 			UpdateLabel();
-			UIInput before = current;
-			current = this;
 			EventDelegate.Execute(onChange);
-			current = before;
 		}
 	}
 
-	/// <summary>Shows the value on the label, or the default text when it is empty.</summary>
+	/// <summary>Shows the value on the label below, or the default text when it is empty.</summary>
 	public void UpdateLabel()
 	{
+		UILabel label = GetComponentInChildren<UILabel>();
 		if (label != null) label.text = string.IsNullOrEmpty(mValue) ? defaultText : mValue;
 	}
 
@@ -238,8 +223,8 @@ public class UIPopupList : UIWidgetContainer
 {
 	public static UIPopupList current;
 
-	public List<string> items = new List<string>();
-	public List<object> itemData = new List<object>();
+	readonly List<string> items = new List<string>();
+	readonly List<object> itemData = new List<object>();
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
 	string mSelected;

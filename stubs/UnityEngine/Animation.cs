@@ -19,7 +19,6 @@ namespace UnityEngine
 	public sealed class AnimationClip : Object
 	{
 		public float length { get; set; }
-		public float frameRate { get; set; } = 60f;
 		public WrapMode wrapMode { get; set; }
 		public bool legacy { get; set; } = true;
 	}
@@ -66,6 +65,7 @@ namespace UnityEngine
 	{
 		readonly List<AnimationState> m_States = new List<AnimationState>();
 		AnimationClip m_Clip;
+		internal bool m_Blank;
 
 		public AnimationClip clip
 		{
@@ -76,7 +76,19 @@ namespace UnityEngine
 		public WrapMode wrapMode { get; set; }
 		public bool isPlaying { get { return m_States.Exists(s => s.Running(wrapMode)); } }
 
-		public AnimationState this[string name] { get { return m_States.Find(s => s.name == name); } }
+		public AnimationState this[string name]
+		{
+			get
+			{
+				AnimationState state = m_States.Find(s => s.name == name);
+				if (state == null && m_Blank && name != null)
+				{
+					state = new AnimationState(name, new AnimationClip { name = name });
+					m_States.Add(state);
+				}
+				return state;
+			}
+		}
 
 		public void AddClip(AnimationClip clip, string newName)
 		{
@@ -87,9 +99,7 @@ namespace UnityEngine
 		public int GetClipCount() { return m_States.Count; }
 
 		public bool Play() { return m_Clip != null && Play(m_Clip.name); }
-		public bool Play(PlayMode mode) { return Play(); }
-		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
-		public bool Play(string animation, PlayMode mode)
+		public bool Play(string animation)
 		{
 			AnimationState state = this[animation];
 			if (state == null) return false;
@@ -98,12 +108,9 @@ namespace UnityEngine
 			state.m_Playing = true;
 			return true;
 		}
-		public void CrossFade(string animation) { Play(animation); }
-		public void CrossFade(string animation, float fadeLength) { Play(animation); }
 		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.Running(wrapMode); }
 		public void Stop() { foreach (AnimationState s in m_States) { s.m_Playing = false; s.time = 0f; } }
 		public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.m_Playing = false; s.time = 0f; } }
-		public void Rewind() { foreach (AnimationState s in m_States) s.time = 0f; }
 		public void Sample() { }
 
 		public IEnumerator GetEnumerator() { return m_States.ToArray().GetEnumerator(); }
@@ -114,18 +121,11 @@ namespace UnityEngine
 		}
 	}
 
-	public enum PlayMode
-	{
-		StopSameLayer = 0,
-		StopAll = 4
-	}
-
 	public class Animator : Behaviour
 	{
 		readonly Dictionary<string, object> m_Parameters = new Dictionary<string, object>();
 
 		public float speed { get; set; } = 1f;
-		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
 		public void SetBool(string name, bool value) { m_Parameters[name] = value; }
 		public bool GetBool(string name) { object v; return m_Parameters.TryGetValue(name, out v) && v is bool b && b; }
@@ -140,10 +140,6 @@ namespace UnityEngine
 		public void Play(string stateName, int layer, float normalizedTime) { }
 	}
 
-	public class RuntimeAnimatorController : Object
-	{
-	}
-
 	public sealed class ParticleSystem : Component
 	{
 		bool m_Playing;
@@ -152,7 +148,6 @@ namespace UnityEngine
 
 		public float duration { get; set; } = 5f;
 		public bool loop { get; set; }
-		public bool playOnAwake { get; set; } = true;
 		public bool enableEmission { get; set; } = true;
 		public Color startColor { get; set; } = Color.white;
 		public float startLifetime { get; set; } = 5f;
@@ -174,8 +169,6 @@ namespace UnityEngine
 				return m_Playing && !m_Paused;
 			}
 		}
-		public bool isPaused { get { return m_Paused; } }
-		public bool isStopped { get { return !m_Playing; } }
 
 		public void Play() { Play(true); }
 		public void Play(bool withChildren)
@@ -209,21 +202,19 @@ namespace UnityEngine
 
 		internal override void OnActivated()
 		{
-			if (playOnAwake) Play(false);
+			Play(false);
 		}
 	}
 
 	public sealed class AudioClip : Object
 	{
 		public float length { get; set; }
-		public int samples { get; set; }
-		public int channels { get; set; } = 1;
-		public int frequency { get; set; } = 44100;
 	}
 
 	public sealed class AudioSource : Behaviour
 	{
 		float m_StartTime;
+		float m_PausedAt = -1f;
 		bool m_Playing;
 
 		public AudioClip clip { get; set; }
@@ -234,8 +225,8 @@ namespace UnityEngine
 		public bool playOnAwake { get; set; } = true;
 		public float time
 		{
-			get { return m_Playing ? (Time.unscaledTime - m_StartTime) * pitch : 0f; }
-			set { m_StartTime = Time.unscaledTime - value; }
+			get { return m_PausedAt >= 0f ? m_PausedAt : m_Playing ? (Time.unscaledTime - m_StartTime) * pitch : 0f; }
+			set { m_StartTime = Time.unscaledTime - value; if (m_PausedAt >= 0f) m_PausedAt = value; }
 		}
 		public bool isPlaying
 		{
@@ -246,12 +237,20 @@ namespace UnityEngine
 			}
 		}
 
-		public void Play() { m_Playing = true; m_StartTime = Time.unscaledTime; }
-		public void Play(ulong delay) { Play(); }
-		public void Stop() { m_Playing = false; }
-		public void Pause() { m_Playing = false; }
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
+		// Plays from the start, or on from where Pause stopped it.
+		public void Play()
+		{
+			m_StartTime = Time.unscaledTime - (m_PausedAt >= 0f ? m_PausedAt / pitch : 0f);
+			m_PausedAt = -1f;
+			m_Playing = true;
+		}
+		public void Stop() { m_Playing = false; m_PausedAt = -1f; }
+		public void Pause()
+		{
+			if (!isPlaying) return;
+			m_PausedAt = time;
+			m_Playing = false;
+		}
 
 		internal override void OnActivated()
 		{

@@ -31,7 +31,6 @@ namespace UnityEngine
 		public bool isDone { get; internal set; } = true;
 		public float progress { get { return isDone ? 1f : 0f; } }
 		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 
 	public static class Resources
@@ -63,12 +62,15 @@ namespace UnityEngine
 		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
 		public static Object[] LoadAll(string path, Type systemTypeInstance) { return Folder.LoadAll(path, systemTypeInstance); }
 		public static Object LoadAssetAtPath(string assetPath, Type type) { return null; }
+		public static void UnloadAsset(Object assetToUnload)
+		{
+			foreach (KeyValuePair<string, Object> p in s_Loaded.Where(p => p.Value == assetToUnload).ToArray()) s_Loaded.Remove(p.Key);
+		}
 		public static AsyncOperation UnloadUnusedAssets()
 		{
 			s_Loaded.Clear();
 			return new AsyncOperation();
 		}
-		public static void UnloadAsset(Object assetToUnload) { }
 	}
 
 	public sealed class AssetBundle : Object
@@ -90,7 +92,6 @@ namespace UnityEngine
 		public bool Contains(string name) { return m_Files.Find(name) != null; }
 		public Object Load(string name) { return Load(name, typeof(Object)); }
 		public Object Load(string name, Type type) { return m_Files.Load(name, type) ?? Placeholder.Make(name, type); }
-		public T LoadAsset<T>(string name) where T : Object { return (T)Load(name, typeof(T)); }
 		public Object[] LoadAll() { return LoadAll(typeof(Object)); }
 		public Object[] LoadAll(Type type) { return m_Files.LoadAll("", type); }
 		public void Unload(bool unloadAllLoadedObjects) { m_Files = new AssetFiles(new string[0]); }
@@ -202,18 +203,28 @@ namespace UnityEngine
 			name = name.Substring(name.LastIndexOf('/') + 1);
 			if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
-				GameObject go = new GameObject(name, true);
+				GameObject go = new GameObject(name, true) { m_Blank = true };
 				Type script = EngineHost.FindType(name);
-				if (script != null && typeof(MonoBehaviour).IsAssignableFrom(script)) Fill(go.AddComponent(script), 0);
+				if (script != null) Fill(go.AddComponent(script), 0);
 				if (typeof(Component).IsAssignableFrom(type))
 				{
 					Component c = go.GetComponent(type);
 					if (c == null && !type.IsAbstract) Fill(c = go.AddComponent(type), 0);
+					MakeBlank(c);
 					return c;
 				}
 				return go;
 			}
 			return Blank(type, name);
+		}
+
+		// An engine component of a placeholder: an animation that has every clip asked of it (of no length), an
+		// effect that ends at once, a renderer with a blank material.
+		internal static void MakeBlank(Component c)
+		{
+			if (c is Animation anim) anim.m_Blank = true;
+			else if (c is ParticleSystem ps) { ps.duration = 0f; ps.startLifetime = 0f; }
+			else if (c is Renderer r && r.sharedMaterial == null) r.sharedMaterial = (Material)Blank(typeof(Material), c.name);
 		}
 
 		// A blank asset of a type that isn't a GameObject or component.
@@ -247,7 +258,7 @@ namespace UnityEngine
 				else if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
 				{
 					if (depth >= MaxDepth || t.IsAbstract) continue;
-					GameObject child = new GameObject(f.Name, true);
+					GameObject child = new GameObject(f.Name, true) { m_Blank = true };
 					child.m_Transform.m_Parent = c.transform;
 					c.transform.m_Children.Add(child.m_Transform);
 					if (t == typeof(GameObject)) value = child;
@@ -256,6 +267,7 @@ namespace UnityEngine
 					{
 						Component added = child.AddComponent(t);
 						Fill(added, depth + 1);
+						MakeBlank(added);
 						value = added;
 					}
 				}

@@ -44,6 +44,7 @@ namespace UnityEngine
 			map[source] = copy;
 			map[source.m_Transform] = copy.m_Transform;
 			copy.m_ActiveSelf = source.m_ActiveSelf;
+			copy.m_Blank = source.m_Blank;
 			copy.layer = source.layer;
 			copy.tag = source.tag;
 			copy.isStatic = source.isStatic;
@@ -76,7 +77,9 @@ namespace UnityEngine
 			if (original is Material m) copy = new Material(m);
 			else
 			{
-				copy = (Object)Activator.CreateInstance(original.GetType(), true);
+				Type t = original.GetType();
+				copy = (Object)(t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+					? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t));
 				CopyFields(original, copy, new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance));
 			}
 			copy.name = original.name + "(Clone)";

@@ -8,7 +8,7 @@ namespace UnityEngine
 	public class Object
 	{
 		static int s_NextId;
-		readonly int m_InstanceID = System.Threading.Interlocked.Increment(ref s_NextId);
+		int m_InstanceID;
 		string m_Name = "";
 		internal bool m_Destroyed;
 
@@ -23,14 +23,18 @@ namespace UnityEngine
 
 		public HideFlags hideFlags { get; set; }
 
-		public int GetInstanceID() { return m_InstanceID; }
+		// Given on first use, so that an object made without its constructor (a copied asset) gets one too.
+		public int GetInstanceID()
+		{
+			if (m_InstanceID == 0) m_InstanceID = System.Threading.Interlocked.Increment(ref s_NextId);
+			return m_InstanceID;
+		}
 
-		public override int GetHashCode() { return m_InstanceID; }
+		public override int GetHashCode() { return GetInstanceID(); }
 		public override bool Equals(object other)
 		{
-			if (other == null) return !IsAlive(this);
-			Object o = other as Object;
-			return o != null && ReferenceEquals(this, o);
+			if (other != null && !(other is Object)) return false;
+			return this == (Object)other;
 		}
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
@@ -79,11 +83,8 @@ namespace UnityEngine
 			EngineHost.DestroyNow(obj);
 		}
 
-		public static void DontDestroyOnLoad(Object target)
-		{
-			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-			if (go != null) go.transform.root.gameObject.m_DontDestroyOnLoad = true;
-		}
+		// The stand-in runs one scene that is never unloaded, so every object already outlives a scene load.
+		public static void DontDestroyOnLoad(Object target) { }
 
 		public static Object FindObjectOfType(Type type)
 		{
