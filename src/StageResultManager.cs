@@ -8,9 +8,9 @@ public class StageResultManager : Singleton<StageResultManager>
 	// モンスターを入手したときの結果
 	public enum MONSTER_RESULT_STATUS
 	{
-		SOUL,			// 所持済み：ソウルになる
 		FIRST_GET,		// 初入手
 		MANA,			// ソウル上限：マナになる
+		SOUL,			// 所持済み：ソウルになる
 	}
 
 	int preMana = 0;																			// 前回のマナ

@@ -16,8 +16,8 @@ public class WeaponManager : Singleton<WeaponManager>
 	// 武器一覧の並び順
 	public enum WPN_SORT
 	{
-		NEW,			// 新着を先に
 		EQUIPABLE,		// 装備できるものを先に
+		NEW,			// 新着を先に
 	}
 
 	Dictionary<int, WeaponMasterCache> m_weaponMaster = new Dictionary<int, WeaponMasterCache>();							// 武器ID → 武器マスタ
