@@ -15,6 +15,13 @@ public class APIAccessOnline
 	/// </summary>
 	public static void SetAccessRequest(APIRequest request, APIAccessId.ID id, APIAccessParameter param)
 	{
+		// 呼び出し側がリクエストを作ってある通信（マルチ・チャンピオンシップの助言・AU 課金など）はそのまま使います
+		if (param != null && param.m_oDictRequest != null)
+		{
+			request.SetDictRequest(param.m_oDictRequest);
+			return;
+		}
+
 		switch (id)
 		{
 		case APIAccessId.ID.SYSTEM_START:
@@ -695,6 +702,9 @@ public class APIAccessOnline
 		case APIAccessId.ID.GUID_RESTORE:
 			APIAccessForSystem.setRequestOnline_GUID_RESTORE(request, param);
 			break;
+		case APIAccessId.ID.GET_SYSTEM_CONF:
+			request.SetRequestId(APIRequest.REQUEST_ID.GET_SYSTEM_CONF, false);
+			break;
 		case APIAccessId.ID.WORLD_GET_EVENT_INFO:
 			// イベント情報は共通情報として返り、UpdateResult の共通処理で反映されます
 			request.SetRequestId(APIRequest.REQUEST_ID.COMMON_WORLD_GET_EVENT_INFO, false);
@@ -915,6 +925,9 @@ public class APIAccessOnline
 		case APIAccessId.ID.WORLD_GET_RESUME_INFO:
 			APIAccessForWorld.updateOnline_WORLD_RESUME_INFO(result);
 			break;
+		case APIAccessId.ID.WORLD_GET_GACHA_MERCHANT_INFO:
+			APIAccessForWorld.updateOnline_GET_WORLD_REQUEST_SECRET_GACHA_MERCHANT(result);
+			break;
 		case APIAccessId.ID.WORLD_GET_TOWER_MAP_INFO:
 			APIAccessForWorld.updateOnline_WORLD_GET_TOWER_MAP_INFO(result);
 			break;
@@ -1043,6 +1056,9 @@ public class APIAccessOnline
 			break;
 		case APIAccessId.ID.SHOP_PURCHASE_AU:
 			APIAccessForShop.updateOnline_GET_SHOP_PURCHASE_AU(result);
+			break;
+		case APIAccessId.ID.USER_GACHA_DATA:
+			APIAccessForShop.updateOnline_UPDATE_USER_GACHA_DATA(result);
 			break;
 		case APIAccessId.ID.SHOP_RECOMMEND_NOTICE:
 			APIAccessForShop.updateOnline_SHOP_RECOMMEND_NOTICE(result);
