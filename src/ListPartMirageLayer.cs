@@ -137,7 +137,7 @@ public class ListPartMirageLayer : UICommonWidget
 			dictionary.Add("MapObject", m_mapObject);
 			dictionary.Add("ParentCallback", action);
 			Dictionary<string, object> sceneArguments = dictionary;
-			WorldMapStaticInterface.StartLevel(m_layerInfo.WorldStageId, isGoTower: true, sceneArguments);
+			WorldMapStaticInterface.StartLevel(m_layerInfo.WorldStageId, isEvent: true, sceneArguments);
 		}
 	}
 

@@ -493,7 +493,7 @@ public static class LocalQuestMgr
 		{
 			//一番上の階層はデータのtypeの設定はしない
 			//元のデータがstructだった場合(元データはシリアライズ可能な物を入れてください)
-			if( data[ key ].GetType().IsStruct() )
+			if( IsStruct( data[ key ].GetType() ) )
 			{
 				ret.Add( key, structToDictionary( data[ key ], data[ key ].GetType() ) );
 			}
@@ -792,7 +792,7 @@ public static class LocalQuestMgr
 			foreach( object obj in tempEnumerable )
 			{
 				// A null element throws, because GetType is called on it.
-				if( obj.GetType().IsStruct() )
+				if( IsStruct( obj.GetType() ) )
 				{
 					outList.Add( structToDictionary( obj, obj.GetType() ) );
 				}

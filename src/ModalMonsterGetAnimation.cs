@@ -296,7 +296,7 @@ public class ModalMonsterGetAnimation : UIWindow
 	/// </summary>
 	private int GetMyMonsterIDFromBaseID(int _baseMonsterID)
 	{
-		UIMonsterData monsterDataByMonsterID = MonsterManager.GetMonsterDataByMonsterID(_baseMonsterID, ownerOnly: true);
+		UIMonsterData monsterDataByMonsterID = MonsterManager.GetMonsterDataByMonsterID(_baseMonsterID);
 		if (monsterDataByMonsterID == null)
 		{
 			return _baseMonsterID;
@@ -979,11 +979,11 @@ public class ModalMonsterGetAnimation : UIWindow
 	{
 		TutorialOverlayManager TOM = UIManager.ShowOverlay("TutorialOverlay").GetComponent<TutorialOverlayManager>();
 		string boardImageKey = "tutorial_Soul";
-		TOM.ShowCommonBoardSmall(boardImageKey, UIManager.LocalizeKey("TUTORIAL_SOUL_MESSAGE"), _bDispOnTop: false, isDispAttention: false);
+		TOM.ShowCommonBoardSmall(boardImageKey, UIManager.LocalizeKey("TUTORIAL_SOUL_MESSAGE"));
 		TOM.OnTap = delegate
 		{
 			TOM.HideBoard();
-			TOM.ShowCommonBoardSmall("tutorial_soul_result", UIManager.LocalizeKey("TUTORIAL_SOUL_RESULT"), _bDispOnTop: false, isDispAttention: false);
+			TOM.ShowCommonBoardSmall("tutorial_soul_result", UIManager.LocalizeKey("TUTORIAL_SOUL_RESULT"));
 			TOM.OnTap = delegate
 			{
 				TOM.HideBoard();
@@ -1090,7 +1090,7 @@ public class ModalMonsterGetAnimation : UIWindow
 			m_havMonsterId = monsterId;
 			if (AssetManager.IsImageExists(image))
 			{
-				MonsterManager.SetMonsterTexture(monsterId, m_havingMonsterTexture, null, isSoul: true);
+				MonsterManager.SetMonsterTexture(monsterId, m_havingMonsterTexture, null);
 				return;
 			}
 			m_havingMonsterTexture.mainTexture = null;
@@ -1107,10 +1107,10 @@ public class ModalMonsterGetAnimation : UIWindow
 		m_newMonsterId = monsterId;
 		if (AssetManager.IsImageExists(image))
 		{
-			MonsterManager.SetMonsterTexture(m_newMonsterId, m_newMonsterTexture, null, isSoul: true);
-			MonsterManager.SetMonsterTexture(m_newMonsterId, m_monsterSoulTexture1, null, isSoul: true);
-			MonsterManager.SetMonsterTexture(m_newMonsterId, m_monsterSoulTexture2, null, isSoul: true);
-			MonsterManager.SetMonsterTexture(m_newMonsterId, m_monsterSoulTexture3, null, isSoul: true);
+			MonsterManager.SetMonsterTexture(m_newMonsterId, m_newMonsterTexture, null);
+			MonsterManager.SetMonsterTexture(m_newMonsterId, m_monsterSoulTexture1, null);
+			MonsterManager.SetMonsterTexture(m_newMonsterId, m_monsterSoulTexture2, null);
+			MonsterManager.SetMonsterTexture(m_newMonsterId, m_monsterSoulTexture3, null);
 			return;
 		}
 		m_newMonsterTexture.mainTexture = null;
@@ -1128,7 +1128,7 @@ public class ModalMonsterGetAnimation : UIWindow
 	{
 		if (m_havMonsterId > 0)
 		{
-			MonsterManager.SetMonsterTexture(m_havMonsterId, m_havingMonsterTexture, null, isSoul: true);
+			MonsterManager.SetMonsterTexture(m_havMonsterId, m_havingMonsterTexture, null);
 		}
 	}
 
@@ -1136,10 +1136,10 @@ public class ModalMonsterGetAnimation : UIWindow
 	{
 		if (m_newMonsterId > 0)
 		{
-			MonsterManager.SetMonsterTexture(m_newMonsterId, m_newMonsterTexture, null, isSoul: true);
-			MonsterManager.SetMonsterTexture(m_newMonsterId, m_monsterSoulTexture1, null, isSoul: true);
-			MonsterManager.SetMonsterTexture(m_newMonsterId, m_monsterSoulTexture2, null, isSoul: true);
-			MonsterManager.SetMonsterTexture(m_newMonsterId, m_monsterSoulTexture3, null, isSoul: true);
+			MonsterManager.SetMonsterTexture(m_newMonsterId, m_newMonsterTexture, null);
+			MonsterManager.SetMonsterTexture(m_newMonsterId, m_monsterSoulTexture1, null);
+			MonsterManager.SetMonsterTexture(m_newMonsterId, m_monsterSoulTexture2, null);
+			MonsterManager.SetMonsterTexture(m_newMonsterId, m_monsterSoulTexture3, null);
 		}
 	}
 

@@ -1030,7 +1030,7 @@ public class ModalStageClearItemGet : UIWindow
 
 	private void LoadMonsterImage(monsterMasterData mmd, UITexture texture, int skinId = 0)
 	{
-		MonsterManager.SetMonsterTextureWithDL(mmd, texture, skinId:skinId,isShrinkTextrue:true);
+		MonsterManager.SetMonsterTextureWithDL(mmd, texture, skinId:skinId);
 	}
 
 	public void OnPress()

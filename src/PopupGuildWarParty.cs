@@ -91,7 +91,7 @@ public class PopupGuildWarParty : UIWindow
 	void UpdatePartys() {
 		if(m_wqPartyCaches == null) return;
 		foreach(WidgetQuestParty wqp in m_wqPartyCaches) {
-			wqp.UpdateParty(isNeedPostEdit:true);
+			wqp.UpdateParty(ignoreCb:false);
 		}
 		SetupSelectBtns();
 	}

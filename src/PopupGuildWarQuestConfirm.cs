@@ -405,8 +405,7 @@ public class PopupGuildWarQuestConfirm : UIWindow
 			WQPC.UpdateQuestParty((int featureUpEnabled) =>
 				{
 					SetupStartBtn();
-				},
-				isShowErrorMessage: false
+				}
 			);
 		}
 		else {

@@ -231,7 +231,7 @@ public class PopupSkinChange : UIWindow
 				MonsterIconLight icon = (MonsterIconLight)UIManager.LoadCommonWidget("WidgetMonsterIconLight", null, m_listGrid.transform);
 
 				int skinId = userMSD.skinId;
-				icon.SetMonster(m_umd.MonsterId, skinId: skinId);
+				icon.SetMonster(m_umd.MonsterId, _skinID: skinId);
 				icon.SetSkinView(true);
 
 				if(userMSD.DontHave)

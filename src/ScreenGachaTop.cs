@@ -1392,7 +1392,7 @@ public class ScreenGachaTop : UIScreen
 			masterDataManager.Instance.IsShowInvite = false;
 		}
 	}
-	public void SetDark( bool enabled ) {
+	public void SetDark( bool bDark ) {
 		
 	}
 	

@@ -278,14 +278,14 @@ public class SwipeRotation : MonoBehaviour, IAlviVoTweenListener
                     if (MaxIndicators > 0)          // 最大数制限つきで持つ場合（ガチャのキャラ居やつとかはこの判定になるよ）
                     {
                         m_pageIndicator.BuildIndicator((DataTotal > MaxIndicators) ? MaxIndicators : DataTotal, 
-                            ((m_panel != null) ? m_panel.depth + 2 : 2), use_action: false, mono:mono);
+                            ((m_panel != null) ? m_panel.depth + 2 : 2), useSoundEffect: false, mono:mono);
                         // Dot index wraps by the cap, e.g. data 7 with a cap of 5 lights dot 2.
                         m_pageIndicator.UpdateIndicator(DataIndex % MaxIndicators % DataTotal, true);
                     }
                     else
                     {
                         m_pageIndicator.BuildIndicator(DataTotal, 
-                            ((m_panel != null) ? m_panel.depth + 2 : 2), use_action: false, mono:mono);
+                            ((m_panel != null) ? m_panel.depth + 2 : 2), useSoundEffect: false, mono:mono);
                         m_pageIndicator.UpdateIndicator(DataIndex % DataTotal, true);
                     }
                 }

@@ -353,7 +353,7 @@ public sealed partial class UIManager : MonoBehaviour
     }
     [CpLuaIgnoreBind]
     public static UIBase ShowModal(string modalname,
-                                   Dictionary<string, object> passingParameters = null, System.Action<Dictionary<string, object>> callback = null, bool BlurPrevious = false)
+                                   Dictionary<string, object> passingParameters = null, System.Action<Dictionary<string, object>> callback = null, bool BlurPrevious = false, bool isCanClose = true)
     {
         // With "overlap" false, a shown window whose name contains modalname is closed first.
         if (!UIUtil.GetData<bool>(passingParameters, "overlap", true))
@@ -384,6 +384,13 @@ public sealed partial class UIManager : MonoBehaviour
             Debug.LogWarning("base.Initialize() not called on object : " + window.name);
         }
 
+        // isCanClose false keeps the modal open when the player taps outside it.
+        UIWindow modalWindow = window as UIWindow;
+        if (isCanClose == false && modalWindow != null)
+        {
+            modalWindow.CloseOnOutsideTouch = false;
+        }
+
         //BGMのフェード指示を送る処理を入れる
         if ((passingParameters == null) ||
              ((passingParameters != null) && (passingParameters.ContainsKey("IgnoreBgmFade") == false))
@@ -412,7 +419,7 @@ public sealed partial class UIManager : MonoBehaviour
     public static UIBase ShowModalNoBgmFade(string modalname,
                               Dictionary<string, object> passingParameters = null,
                               System.Action<Dictionary<string, object>> callback = null,
-                              bool BlurPrevious = false)
+                              bool BlurPrevious = false, bool isCanClose = true)
     {
         // This adds a key to a dictionary the caller passed in, so the caller's dictionary
         // changes.
@@ -426,7 +433,7 @@ public sealed partial class UIManager : MonoBehaviour
             passingParameters.Add("IgnoreBgmFade", true);
         }
 
-        return ShowModal(modalname,passingParameters,callback,BlurPrevious);
+        return ShowModal(modalname,passingParameters,callback,BlurPrevious,isCanClose);
     }
 
     public static GameObject ShowOverlayLua(string overlayName, DictionaryTable table)
