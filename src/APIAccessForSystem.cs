@@ -998,7 +998,7 @@ public class APIAccessForSystem
 
         // Divine dungeon prizes also refresh dungeon and event info, since receiving them changes
         // that state.
-        if (param.m_prizeCategory > 0 && param.m_prizeCategory == AssetData.CATEGORY.DIVINE_DUNGEON)
+        if (param.m_prizeCategory > 0 && param.m_prizeCategory == (int)AssetData.CATEGORY.DIVINE_DUNGEON)
         {
             APIAccessForWorld.setRequestOnline_COMMON_WORLD_GET_DUNGEON_INFO(request, -1, -1);
             request.SetRequestId(APIRequest.REQUEST_ID.COMMON_WORLD_GET_EVENT_INFO, false);

@@ -346,7 +346,7 @@ public class MapObject_Glotama_BattleArena : MapObjectEventLevel
 		}
 	
 		if(m_gameObject == null)
-			m_gameObject = WorldMapDataManager.Instance.LoadPrefab(WorldMapDataManager.GetPrefrabFromID(Type, m_id));
+			m_gameObject = WorldMapDataManager.Instance.LoadPrefab(WorldMapDataManager.GetPrefrabFromID(m_Type, m_id));
 
 		m_drawable = m_gameObject.GetComponent<MapDrawable>();
 
@@ -904,7 +904,7 @@ public class MapObject_Glotama_BossLevel : MapObjectLevel
 	public override GameObject CreateGameObject()
 	{
 		// Always loads the prefab for ID 2, whatever this object's own id is.
-		m_gameObject = WorldMapDataManager.Instance.LoadPrefab(WorldMapDataManager.GetPrefrabFromID(Type, 2));
+		m_gameObject = WorldMapDataManager.Instance.LoadPrefab(WorldMapDataManager.GetPrefrabFromID(m_Type, 2));
 		m_ImageObject = m_gameObject.transform.FindChild("MonsterImage").gameObject;
 		m_aura = m_gameObject.transform.FindChild("EventBossEffect").GetComponent<ParticleSystem>();
 		m_shine = m_gameObject.transform.FindChild("EventBossEffect/Quad:BossBg").gameObject;

@@ -497,7 +497,7 @@ public class MapObject_Glotama_DivinePalace : MapObjectEventLevel
 		// The popup callback calls ReleaseWaitLock.
 		m_waitSeconds = m_world.WaitForSeconds(0.1f, delegate
 		{
-			Dictionary<string, object> dialog = WidgetTipsSlide.GetSlideHelpParam(WidgetTipsSlide.SLIDE_TYPE.DIVINE_TUTO);
+			List<Dictionary<string, object>> dialog = WidgetTipsSlide.GetSlideHelpParam(WidgetTipsSlide.SLIDE_TYPE.DIVINE_TUTO);
 			Dictionary<string, object> dictionary = new Dictionary<string, object>();
 			dictionary.Add("ParamList", dialog);
 			UIManager.ShowModal("PopupSlideHelp", dictionary, delegate(Dictionary<string, object> dict)

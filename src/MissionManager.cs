@@ -177,7 +177,7 @@ public class MissionManager : Singleton<MissionManager> {
         get { return Instance._RewardSelectList; }
     }
 
-    MissionRegistStatus _RegistStatus = null;
+    MissionRegistStatus _RegistStatus;
 
     /// <summary>
     /// モンスター登録進捗状況レベル

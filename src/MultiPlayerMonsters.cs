@@ -1070,8 +1070,8 @@ public class MultiPlayerMonsters : MonoBehaviour
 		return false;
 	}
 
-	MultiBrotherMonster m_MultiBrotherMonster = null;
-	MultiBrotherMonster m_Old_MultiBrotherMonster = null;
+	MultiBrotherMonster m_MultiBrotherMonster;
+	MultiBrotherMonster m_Old_MultiBrotherMonster;
 
 	bool m_IsBrotherMonster = false;
 	bool m_isLock = false;

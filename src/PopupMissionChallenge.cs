@@ -208,7 +208,7 @@ public class PopupMissionChallenge : UIWindow, IAlviVoTweenListener
         var data = new Dictionary<string, object>();
         foreach (var prize in MissionData.PrizeList)
         {
-            if (prize.PrizeCategory == MissionDestinationType.Weapon)
+            if (prize.PrizeCategory == (int)MissionDestinationType.Weapon)
             {
                 data.Add("FrameId", prize.PrizeValue);
                 break;

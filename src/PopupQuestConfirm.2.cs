@@ -468,7 +468,7 @@ public partial class PopupQuestConfirm : UIWindow {
 	private void LoadRanking () {
 		this.WQPC.UpdateLoadButtons (RankingManager.Instance.CanLoadParty (this.DungeonID), this.DungeonID);
 		Dictionary<string, object> data = new Dictionary<string, object> ();
-		data.Add ("EventType", (EventData.EVENT_TYPE)((this.m_eventInfo == null) ? (int)WorldEventInfo.EventType.DEFAULT : this.m_eventInfo.EventType));
+		data.Add ("EventType", (EventData.EVENT_TYPE)((this.m_eventInfo == null) ? (int)EventData.EVENT_TYPE.NONE : this.m_eventInfo.EventType));
 		data.Add ("RankingDataCache", RankingManager.Instance.GetRankingCache (this.DungeonID));
 		data.Add ("StageMasterData", m_stageData);
 

@@ -261,7 +261,7 @@ public class PopupSoloTowerAllRanking : UIWindow
   private void RequestRanking()
   {
     APIAccessParameter accessParam = new APIAccessParameter();
-    APIAgent.Instance.Access(APIAccessId.ID.API_RANKING_RATE_LIST, (object) this, "FetchSuccess", "FetchFail", accessParam, false);
+    APIAgent.Instance.Access(APIAccessId.ID.API_RANKING_RATE_LIST, this, "FetchSuccess", "FetchFail", accessParam, false);
   }
 
   private void FetchSuccess()

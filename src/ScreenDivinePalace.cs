@@ -989,10 +989,10 @@ public class ScreenDivinePalace : UIScreen
 		masterDataManager.Instance.userCompletionData.SetTrophyRewardsReceived();
 
 		//Reorder to fix the 'next reward'
-		EventCompletionRewardData data = masterDataManager.Instance.userCompletionData.GetRewardData();
+		EventCompletionRewardData rewardData = masterDataManager.Instance.userCompletionData.GetRewardData();
 		// Claimed rewards change what GetNextIncompleteRewardItem returns, so the list is sorted
 		// again.
-		data.SortList();
+		rewardData.SortList();
 	}
 
 	private void ClaimFail()

@@ -590,6 +590,12 @@ public class UIBase : MonoBehaviour
     }
 
     [CpLuaIgnoreBind]
+    public void SetSprite(UISprite sprite, string spriteName)
+    {
+        UIUtil.SetSprite(sprite, spriteName);
+    }
+
+    [CpLuaIgnoreBind]
     public bool SetActive(string name, bool active)
     {
         var obj = transform.FindChild(name);

@@ -31,7 +31,7 @@ public class WidgetWithPlayer : UICommonWidget
 	[SerializeField]
 	private GameObject m_noGuildObj = null;
 
-	private DungeonResultData.UserData m_resultUserData = null;
+	private DungeonResultData.UserData m_resultUserData;
 	private MonsterIconLight m_monsterIconLight = null;
 	private bool m_isLock = false;
 
