@@ -153,7 +153,7 @@ public class APIAccessBase
 				
 				act(cb);
 			}, false);
-			modal.CloseOnOutsideTouch = false;
+			((UIWindow)modal).CloseOnOutsideTouch = false;
 			
 		}
 		else
@@ -174,7 +174,7 @@ public class APIAccessBase
 				UIManager.CloseOverlay("SpinnerBottomLeft");
 			}
 			var modal = UIManager.ShowModal (modalMessageName, dic, act, false);
-			modal.CloseOnOutsideTouch = false;
+			((UIWindow)modal).CloseOnOutsideTouch = false;
 		}
 
 		// Runs after every error dialog, so the gacha reload flag is set to true on E-GA05 and to

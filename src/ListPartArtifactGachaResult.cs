@@ -331,7 +331,7 @@ public class ListPartArtifactGachaResult : UICommonWidget
         // The master entry is looked up for the artifact after the draw. SetUpInfo and the rarity
         // checks read afMasterData.Rarity from it.
         afMasterData = Singleton<ArtifactManager>.Instance.GetArtifactMaster(this.Results.afterArtifactId);
-        m_parent = data.GetData<ModalArtifactGachaResultList>("parent");
+        m_parent = UIUtil.GetData<ModalArtifactGachaResultList>(data, "parent");
         SetUpAll();
     }
 

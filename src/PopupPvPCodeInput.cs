@@ -40,7 +40,7 @@ public class PopupPvPCodeInput : UIWindow
 			}
 			else
 			{
-				ShowInputError(this.UIManager.LocalizeTitleKey("ERROR_PVP_ROOM_JOIN_PASS_INVALID"), this.UIManager.LocalizeKey("ERROR_PVP_ROOM_JOIN_PASS_INVALID"));
+				ShowInputError(UIManager.LocalizeTitleKey("ERROR_PVP_ROOM_JOIN_PASS_INVALID"), UIManager.LocalizeKey("ERROR_PVP_ROOM_JOIN_PASS_INVALID"));
 			}
 		}
 	}
@@ -56,9 +56,9 @@ public class PopupPvPCodeInput : UIWindow
 		Dictionary<string, object> data = new Dictionary<string, object>();
 		data.Add("Title", title);
 		data.Add("Message", msg);
-		data.Add("ConfirmText", this.UIManager.LocalizeKey("BATTLEMENU_BUTTON1"));
+		data.Add("ConfirmText", UIManager.LocalizeKey("BATTLEMENU_BUTTON1"));
 
-		this.UIManager.ShowModal("ModalMessage", data, delegate (Dictionary<string, object> result) {
+		UIManager.ShowModal("ModalMessage", data, delegate (Dictionary<string, object> result) {
 			Hide();
 		});
 	}
@@ -106,7 +106,7 @@ public class PopupPvPCodeInput : UIWindow
 		data.Add( "JoinType", PvPInfomation.JOIN_TYPE.PRIVATE_JOIN );
 		// Passes on the rental deck handed in by the popup that opened this one.
 		data.Add( "RentalDeck", GetData<RentalDeckDetail>( "RentalDeck" ) );
-		this.UIManager.ShowModal( "PopupPvPBattleReady", data, null );
+		UIManager.ShowModal( "PopupPvPBattleReady", data, null );
 	}
 
 	private void GetRoomFail()

@@ -565,7 +565,7 @@ public class PopupPvPConfirm : UIWindow
 	#region private methods
 	public void OnTapBattleHistory()
 	{
-		this.UIManager.ShowModal("ModalArenaHistory");
+		UIManager.ShowModal("ModalArenaHistory");
 	}
 	#endregion
 }

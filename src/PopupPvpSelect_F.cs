@@ -40,7 +40,7 @@ public class PopupPvpSelect_F : UIWindow
 		Dictionary<string, object> data = new Dictionary<string, object>();
 		data.Add("JoinType", PvPInfomation.JOIN_TYPE.PRIVATE_CREATE_ROOM );
 		data.Add( "RentalDeck", GetData<RentalDeckDetail>( "RentalDeck" ) );
-		this.UIManager.ShowModal("PopupPvPBattleReady", data, delegate (Dictionary<string, object> dict) {
+		UIManager.ShowModal("PopupPvPBattleReady", data, delegate (Dictionary<string, object> dict) {
 			if (m_LoadPartyHolderAction != null)
 			{
 				m_LoadPartyHolderAction();
@@ -57,7 +57,7 @@ public class PopupPvpSelect_F : UIWindow
 		// The rental deck is forwarded so the code input can give it to the ready popup after the
 		// room is found.
 		data.Add( "RentalDeck", GetData<RentalDeckDetail>( "RentalDeck" ) );
-		this.UIManager.ShowModal("PopupPvPCodeInput", data, null);
+		UIManager.ShowModal("PopupPvPCodeInput", data, null);
 	}
 
 	public void OnCancel()

@@ -121,7 +121,7 @@ public partial class PopupQuestConfirm : UIWindow {
 	/// </summary>
 	private void SetUITutorialMode () {
 		this.m_currentPartyIndex = DataAgent.Instance.LastUsedParty;
-		this.PartyIndicator.UpdateIndicator (this.userData.ConvertTotalPartyIdxToByGrp (this.m_currentPartyIndex), true);
+		this.PartyIndicator.UpdateIndicator (userData.ConvertTotalPartyIdxToByGrp (this.m_currentPartyIndex), true);
 		this.SetGray (this.ButtonContainer [0], false);
 		this.SetGray (this.ButtonContainer [1], true);
 		if (this.WQPC != null) {

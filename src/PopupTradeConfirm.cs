@@ -733,7 +733,7 @@ public class PopupTradeConfirm : UIWindow
             if (data.AssetCategoryId == AssetData.CATEGORY.ARTIFACT_BOX)
             {
                 // Find returns null when no weapon matches. The modal then receives null.
-                ExtraRewardWeapon extraRewardWeapon = exchangeExtraRewardOverall.rewardWeapons.Find(x =>
+                ExtraRewardWeapon extraRewardWeapon = exchangeExtraRewardOverall.weaponList.Find(x =>
                 {
                     return x.weaponId == data.AssetValue;
                 });
@@ -751,7 +751,7 @@ public class PopupTradeConfirm : UIWindow
             }
             else if(data.AssetCategoryId == AssetData.CATEGORY.ARTIFACT_BOX2)
             {
-                ExtraRewardArtifact extraRewardArtifact = exchangeExtraRewardOverall.rewardArtifacts.Find(x=>
+                ExtraRewardArtifact extraRewardArtifact = exchangeExtraRewardOverall.artifactList.Find(x=>
                 {
                     return x.artifactId == data.AssetValue;
                 });
