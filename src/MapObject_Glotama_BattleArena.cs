@@ -776,6 +776,11 @@ public class MapObject_Glotama_BattleArena : MapObjectEventLevel
 
 public class MapObject_Glotama_BossLevel : MapObjectLevel
 {
+	/// <summary>
+	/// Set while one boss level plays its unlock effect; the others wait for it.
+	/// </summary>
+	protected static bool IsEffectPlaying;
+
 	public MapObject_Glotama_BossLevel()
 	{
 		m_Type = MapObject.MapObjectType.LEVEL_MARKER;

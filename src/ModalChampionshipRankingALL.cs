@@ -9,6 +9,15 @@ using System.Collections.Generic;
 public class ModalChampionshipRankingALL : UIWindow
 {
     /// <summary>
+    /// The ranking tabs (m_viewTab).
+    /// </summary>
+    public enum CHAMPIONSHIH_TYPE
+    {
+        MONTHLY,
+        ALL,
+    }
+
+    /// <summary>
     /// Page size. It is sent as the request limit and used for the next and previous page checks
     /// and offset steps.
     /// </summary>

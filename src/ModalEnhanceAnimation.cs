@@ -5,6 +5,14 @@ using System.Collections.Generic;
 
 public class ModalEnhanceAnimation : UIWindow
 {
+    /// <summary>
+    /// Tutorial steps sent with the enhance request.
+    /// </summary>
+    public enum TUTORIAL_STEP
+    {
+        SOUL_STEP,
+    }
+
     [SerializeField]
     private Animator anim = null;
 

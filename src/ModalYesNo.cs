@@ -5,6 +5,14 @@ using System.Collections.Generic;
 
 public class ModalYesNo : UIWindow
 {
+    /// <summary>
+    /// Indices that ButtonPressed receives.
+    /// </summary>
+    public enum B_INDEX
+    {
+        YES,
+    }
+
     [SerializeField]
     private GameObject FriendBanner;
 

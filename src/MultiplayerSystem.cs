@@ -5,6 +5,20 @@ using UnityEngine;
 using HTTP;
 
 public class MultiplayerSystem : MonoBehaviour{
+	/// <summary>
+	/// Arguments of Lobby.SetRoomDetail (which detail, which title), for the lobby screens that import this class.
+	/// </summary>
+	public enum ROOM_DETAIL_INDEX
+	{
+		TITLE,
+	}
+
+	public enum ROOM_TITLE_DEFINE
+	{
+		GUILD_CHAT_TITLE,
+		SPOT_TITLE,
+	}
+
 	public enum MultiplayerState
     {
         NOT_IN_USE = 0,

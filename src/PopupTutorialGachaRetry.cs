@@ -83,7 +83,7 @@ public class PopupTutorialGachaRetry : UIWindow
 			// redraw replaces it instead of adding to it.
 			MonsterManager.removeMonsterListLookup(m_lastMonsterId);
 			if (TutorialManager.Instance.IsTutorial) {
-				TutorialManager.Instance.UpdateTutorialStep(NETWORK.UPDATE_TAG.SEQ_TUTORIAL_RETRY_YES, true);
+				TutorialManager.Instance.UpdateTutorialStep((int)TutorialManager._SEQ_TUTORIAL._SEQ_GACHA_1, true);
 			}
 			TutorialManager.Instance.Sequence = TutorialManager._SEQ_TUTORIAL._SEQ_GACHA_1;
 			TutorialManager.Instance.IsTutorialMana = true;

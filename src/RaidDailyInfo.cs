@@ -6,6 +6,16 @@ using UnityEngine;
 /// ギルドレイド日付情報
 /// </summary>
 public class RaidDailyInfo {
+	/// <summary>
+	/// Ids of the raid reward items.
+	/// </summary>
+	public enum EVENT_COMPLETION_REWARD_ITEM_TYPE
+	{
+		RANKING,
+		DAMAGE,
+		CLEAR,
+	}
+
 	
 	/// <summary>
 	/// raidstatus

@@ -12,6 +12,57 @@ using System.IO;
 public class ScreenDownloadTitle : UIScreen
 {
 	/// <summary>
+	/// Tutorial status values, as their names number them.
+	/// </summary>
+	public enum _TUTORIAL_STATUS
+	{
+		_90_FLOW_COMP = 90,
+		_9_2_ACTIVITY_START = 92,
+		_100_TUTORIAL_INIT_STATUSE = 100,
+	}
+
+	/// <summary>
+	/// Values of GKEY.MONSTER_GREP_NEW; 0 (unset) still shows [New].
+	/// </summary>
+	public enum MONSTER_GREP_NEW_STATES
+	{
+		SHOWED_ONCE = 1,
+	}
+
+	/// <summary>
+	/// Values of GKEY.PTGRP_NEW_SHOWED; 0 (unset) still shows [New].
+	/// </summary>
+	public enum PTGRP_NEW_STATES
+	{
+		SHOWED = 1,
+	}
+
+	/// <summary>
+	/// Values of GKEY.SUBPOP_ADVBOSS_NEW_SHOWED; 0 (unset) is not shown yet.
+	/// </summary>
+	public enum SUBPOP_ADVBOSS_NEW_STATES
+	{
+		SHOWED = 1,
+	}
+
+	/// <summary>
+	/// Values of GKEY.FIRST_AUTOSIGN_A.
+	/// </summary>
+	public enum GOOGLE_CLOUD_STATES
+	{
+		NOT_SIGNED_IN,
+		WAIT_RESET_ACHV,
+	}
+
+	/// <summary>
+	/// Tracking event ids of the title screen.
+	/// </summary>
+	public enum FOX_TRACK_STAGEID
+	{
+		AGREED_TO_TERMS,
+	}
+
+	/// <summary>
 	/// Values set into m_titleState by each state method. Nothing branches on them; the flow itself
 	/// is carried by StateAction and DownloadStateAction.
 	/// </summary>

@@ -8,6 +8,17 @@ using System.Collections.Generic;
 /// </summary>
 public class WidgetUserProfileItem : WidgetAccordionObject
 {
+    /// <summary>
+    /// Values of Vip.TicketType (3 is silver, as VipData.GetSpriteTicketName reads it).
+    /// </summary>
+    static class eVipType
+    {
+        public const int ELEMENTAL = 0;
+        public const int CON_PLUS = 1;
+        public const int GOLD = 2;
+        public const int SILVER = 3;
+    }
+
     // UI関係//
     [Header("Item Objects")]
     [SerializeField] private UILabel m_itemTitle;

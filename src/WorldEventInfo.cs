@@ -7,6 +7,16 @@ using UnityEngine;
 public class WorldEventInfo
 {
 	/// <summary>
+	/// Enemy difficulty, with the numbers of WorldEventDifficultyInfo.DIFFICULTY.
+	/// </summary>
+	public enum eENEMY_DIFFICULTY
+	{
+		EASY = (int)WorldEventDifficultyInfo.DIFFICULTY.EASY,
+		NORMAL = (int)WorldEventDifficultyInfo.DIFFICULTY.NORMAL,
+		HARD = (int)WorldEventDifficultyInfo.DIFFICULTY.HARD,
+	}
+
+	/// <summary>
 	/// Periods at or above this many days are treated as open-ended by IsInfinityPeriod, so 730
 	/// days comes to 63,072,000 seconds.
 	/// </summary>

@@ -22,10 +22,10 @@ public class monsterMasterData
     /// </summary>
     public enum DropPosition
     {
-        ARENA = MonsterDropPosition.BattleArena,
-        CHAMPIONSHIP = MonsterDropPosition.Championship,
-        CHUNK = MonsterDropPosition.Flagment,
-        DIVINE_PALACE = MonsterDropPosition.DivinePalace,
+        ARENA = (int)MonsterDropPosition.BattleArena,
+        CHAMPIONSHIP = (int)MonsterDropPosition.Championship,
+        CHUNK = (int)MonsterDropPosition.Flagment,
+        DIVINE_PALACE = (int)MonsterDropPosition.DivinePalace,
         EVOLUTION = 1 << 8,
         GACHA_A = 1 << 9,
         GACHA_B = 1 << 10,
