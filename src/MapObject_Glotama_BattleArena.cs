@@ -451,7 +451,7 @@ public class MapObject_Glotama_BattleArena : MapObjectEventLevel
 		
 		//　ぶら下げ
 		GameObject atachPoint = w.GetNGUIAttachPoint(WorldMap.PanelType.TOP);
-		_balloon = Instantiate (Resources.Load( "UIWidgets/PickupMarkerArena")) as GameObject;
+		_balloon = UnityEngine.Object.Instantiate (Resources.Load( "UIWidgets/PickupMarkerArena")) as GameObject;
 		UIUtil.LocalizeObject( _balloon, false );
 		_balloon.transform.position = atachPoint.transform.position;
 		_balloon.name = "PickupMarkerArena";
@@ -676,7 +676,7 @@ public class MapObject_Glotama_BattleArena : MapObjectEventLevel
 		
 		//　ぶら下げ
 		GameObject atachPoint = w.GetNGUIAttachPoint(WorldMap.PanelType.TOP);
-		_Logo = Instantiate (Resources.Load( "UIWidgets/PickupMarkerArenaLogo")) as GameObject;
+		_Logo = UnityEngine.Object.Instantiate (Resources.Load( "UIWidgets/PickupMarkerArenaLogo")) as GameObject;
 		UIUtil.LocalizeObject( _Logo, false );
 		_Logo.transform.position = atachPoint.transform.position;
 		_Logo.name = "PickupMarkerArenaLogo";

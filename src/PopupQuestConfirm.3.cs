@@ -781,11 +781,11 @@ public partial class PopupQuestConfirm : UIWindow
 						m_swipeRotation.SetUpdateFunction(EventSwipeUpdate);
 						m_swipeRotation.Initialize();
 					} else {
-						BottomButtonContainer[(int)BUTTON_OBJECT.OLD_POPUP].SetActive(false);
+						BottomButtonContainer[(int)BOTTOM_BUTTON_TYPE.OLD_POPUP].SetActive(false);
 						foreach(GameObject m_object in BackgroundList) {
 							m_object.SetActive(false);
 						}
-						BackgroundList[(int)LAYOUT_TYPE.PET_ITEM].SetActive(true);
+						BackgroundList[(int)BACKGROUND_TYPE.PET_ITEM].SetActive(true);
 					}
 				}
 			}

@@ -427,7 +427,8 @@ public partial class PopupQuestConfirm : UIWindow
 	private enum BACKGROUND_TYPE
 	{
 		DEFAULT = 0,
-		SHORT = 1
+		SHORT = 1,
+		PET_ITEM = SHORT,
 	}
 
 	private enum BOTTOM_BUTTON_TYPE
@@ -436,7 +437,8 @@ public partial class PopupQuestConfirm : UIWindow
 		SHIREN = 1,
 		PVP = 2,
 		TUTORIAL = 3,
-		GARGOYLE = 4
+		GARGOYLE = 4,
+		OLD_POPUP = NORMAL,
 	}
 
 	private enum BUTTON_EFFECT_TYPE

@@ -286,6 +286,7 @@ public partial class PopupQuestConfirm : UIWindow
     private TutorialOverlayManager TOM = null;
 
     private bool m_isTutorial = false;
+    private bool m_isAdviceGumi = false;    // SetBottonButtonView found a boss (advice) stage
 
     [SerializeField]
     private GameObject CloseButton;    //クエスト確認画面を閉じるボタン

@@ -735,7 +735,7 @@ public class PopupTradeConfirm : UIWindow
                 // Find returns null when no weapon matches. The modal then receives null.
                 ExtraRewardWeapon extraRewardWeapon = exchangeExtraRewardOverall.weaponList.Find(x =>
                 {
-                    return x.weaponId == data.AssetValue;
+                    return x.afterWeaponId == data.AssetValue;
                 });
 
                 Dictionary<string, object> getData = new Dictionary<string, object>();
@@ -753,7 +753,7 @@ public class PopupTradeConfirm : UIWindow
             {
                 ExtraRewardArtifact extraRewardArtifact = exchangeExtraRewardOverall.artifactList.Find(x=>
                 {
-                    return x.artifactId == data.AssetValue;
+                    return x.afterArtifactId == data.AssetValue;
                 });
 
                 Dictionary<string, object> getData = new Dictionary<string, object>();
