@@ -137,6 +137,12 @@ public class GachaData
 		/// without a clash.
 		/// </summary>
 		TW_Darts = 101,
+		fmgacha,
+		limited,
+		present,
+		fixGacha,
+		pickup = PickupNomal,
+		PickUpFriendly,
 	}
 
 	/// <summary>

@@ -395,4 +395,19 @@ public partial class ListPartWorkshop : UICommonWidget
 			m_parentPopup.ChildCallTopReload();
 		}
 	}
+
+	/// <summary>
+	/// 入手アイテムの獲得演出: shows the item get modal for m_dropItem; m_isFinishGetInim is set
+	/// when it closes (at once if it could not be shown).
+	/// </summary>
+	private IEnumerator ItemGetAnimation(){
+		Dictionary< string, object > param = new Dictionary< string, object >();
+		param.Add("IsTreasure", false);
+		UIBase modal = UIManager.ShowModalNoBgmFade("ModalStageClearItemGet", param, (data) => {m_isFinishGetInim = true;} );
+		if(modal == null) {
+			m_isFinishGetInim = true;
+			yield break;
+		}
+		modal.GetComponent<ModalStageClearItemGet>().InitDropItem(m_dropItem);
+	}
 }

@@ -745,12 +745,12 @@ public class TransitionFade : UITransitionComponent
 			}
 		}
 
-		typeList.Add( (int)GachaList.GachaType.fmgacha );
-		typeList.Add( (int)GachaList.GachaType.limited );
-		typeList.Add( (int)GachaList.GachaType.present );
-		typeList.Add( (int)GachaList.GachaType.fixGacha );
-		typeList.Add( (int)GachaList.GachaType.pickup );
-		typeList.Add( (int)GachaList.GachaType.PickUpFriendly );
+		typeList.Add( (int)GachaData.GachaCategory.fmgacha );
+		typeList.Add( (int)GachaData.GachaCategory.limited );
+		typeList.Add( (int)GachaData.GachaCategory.present );
+		typeList.Add( (int)GachaData.GachaCategory.fixGacha );
+		typeList.Add( (int)GachaData.GachaCategory.pickup );
+		typeList.Add( (int)GachaData.GachaCategory.PickUpFriendly );
 
 		// This is used when no gacha list passes the type and not-owned filters below.
 		int index = masterDataManager.Instance.gachaData.GetDefaultIndex( GachaData.GachaCategory.Rare, true );
