@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -78,10 +79,10 @@ public partial class battleMain : MonoBehaviour
         NONE,
     }
 
-    // トラッキングイベント
-    private enum FOX_TRACKING_EVENT
+    // トラッキングイベント(TWFoxtrack.sendEvent の番号。チュートリアルの 30505..30509 に続く)
+    private static class FOX_TRACKING_EVENT
     {
-        TUTO_GUIDE_END,
+        public const int TUTO_GUIDE_END = 30510;
     }
 
     private enum _SEQ_ACTION_SKILL_CHANGE_COLOR
@@ -97,6 +98,8 @@ public partial class battleMain : MonoBehaviour
     private enum _SEQ_BREAK_MODE_PUZZLE_START
     {
         INIT,
+        EFFECT,
+        END,
     }
 
     private enum _SEQ_BREAK_MODE_PUZZLE_SKILL
@@ -122,11 +125,15 @@ public partial class battleMain : MonoBehaviour
     private enum _SEQ_LIMIT_TURN_START
     {
         INIT,
+        EFFECT,
+        END,
     }
 
     private enum _SEQ_MAX_COMBO_START
     {
         INIT,
+        EFFECT,
+        END,
     }
 
     private enum SEQ_WEAPON
@@ -161,6 +168,8 @@ public partial class battleMain : MonoBehaviour
     // アビリティ ワールドオブプロテクト情報
     public struct WORLD_OF_PROTECT
     {
+        public int damage;  // このダメージ以上で発動
+        public int point;   // 軽減率(%)
     }
 
     // スキル ワールドオブプロスペリティ情報
@@ -374,7 +383,7 @@ public partial class battleMain : MonoBehaviour
 
     // コラボイベント
     private int m_maxComboNum;
-    private int[] m_collaboScoreNum = new int[0];
+    private int[] m_collaboScoreNum = new int[1];      // [0]:敵に与えたダメージのスコア
 
     // イベントバトル
     public List<int> eventSkillPatternSkillIdList = new List<int>();
@@ -880,5 +889,2439 @@ public partial class battleMain : MonoBehaviour
         // This frees assets left from the previous scene. The unload runs asynchronously and is
         // not awaited here.
         Resources.UnloadUnusedAssets();
+    }
+    /**************************************************************
+	 * 共通
+	 **************************************************************/
+
+    // 演出用の乱数(シード値の流れを変えない)
+    private System.Random notSeedRandomGenerator = new System.Random();
+
+    // 乱数(シード値で再現される。中断からの再開でも同じ結果になる)
+    public int random(int _min, int _max)
+    {
+        return Random.Range(_min, _max);
+    }
+
+    // 演出用の乱数
+    public float notSeedRandom(float _min, float _max)
+    {
+        return _min + (float)notSeedRandomGenerator.NextDouble() * (_max - _min);
+    }
+
+    // 相手がプレイヤーのパーティか(対人戦・ギルド戦)
+    public bool checkEnemyPlayerBattle()
+    {
+        return GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_PVP ||
+               GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_GUILD_WAR;
+    }
+
+    // 割合(%)で値を求める
+    public int getSkillParam(int _base, int _percent)
+    {
+        return (int)((long)_base * _percent / 100);
+    }
+
+    // モンスター属性に対応するコマの種類
+    public gb2Puzzle._PZL_TYPE getMonsterAttributeEggType(monsterMasterData.MONSTER_ATTRIBUTE _attribute)
+    {
+        switch (_attribute)
+        {
+            case monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_RED: return gb2Puzzle._PZL_TYPE._PZL_TYPE_RED;
+            case monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_BLUE: return gb2Puzzle._PZL_TYPE._PZL_TYPE_BLUE;
+            case monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_GREEN: return gb2Puzzle._PZL_TYPE._PZL_TYPE_GREEN;
+            case monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_YELLOW: return gb2Puzzle._PZL_TYPE._PZL_TYPE_YELLOW;
+            case monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_PURPLE: return gb2Puzzle._PZL_TYPE._PZL_TYPE_PURPLE;
+        }
+        return gb2Puzzle._PZL_TYPE._PZL_TYPE_NONE;
+    }
+
+    // コマの種類が属性と同じか
+    public bool equalAttribute(gb2Puzzle._PZL_TYPE _type, monsterMasterData.MONSTER_ATTRIBUTE _attribute)
+    {
+        return _type != gb2Puzzle._PZL_TYPE._PZL_TYPE_NONE && getMonsterAttributeEggType(_attribute) == _type;
+    }
+
+    // 盤面にある指定の種類のコマの数
+    public int getPieceTypeNum(gb2Puzzle._PZL_TYPE _type)
+    {
+        int num = 0;
+        for (int x = 0; x < pzlMas.Length; x++)
+        {
+            for (int y = 0; y < pzlMas[x].Length; y++)
+            {
+                int p = pzlMas[x][y].pzl;
+                if (p != -1 && pzl[p].type == _type)
+                {
+                    num++;
+                }
+            }
+        }
+        return num;
+    }
+
+    // コマの置かれたマスを探す(無ければ-1)
+    private SELECT_MAS_INDEX searchPuzzleMas(int _piece)
+    {
+        SELECT_MAS_INDEX index;
+        index.indexX = -1;
+        index.indexY = -1;
+        for (int x = 0; x < pzlMas.Length; x++)
+        {
+            for (int y = 0; y < pzlMas[x].Length; y++)
+            {
+                if (pzlMas[x][y].pzl == _piece)
+                {
+                    index.indexX = x;
+                    index.indexY = y;
+                    return index;
+                }
+            }
+        }
+        return index;
+    }
+
+    // 盤面のコマが全て指定の状態か
+    private bool allCheckPzlState(gb2Puzzle._PZL_STATE _state)
+    {
+        return allCheckPzlStateNum(_state) == countBoardPiece();
+    }
+
+    // 盤面のコマのうち指定の状態のものの数
+    private int allCheckPzlStateNum(gb2Puzzle._PZL_STATE _state)
+    {
+        int num = 0;
+        for (int x = 0; x < pzlMas.Length; x++)
+        {
+            for (int y = 0; y < pzlMas[x].Length; y++)
+            {
+                int p = pzlMas[x][y].pzl;
+                if (p != -1 && pzl[p].state == _state)
+                {
+                    num++;
+                }
+            }
+        }
+        return num;
+    }
+
+    private int countBoardPiece()
+    {
+        int num = 0;
+        for (int x = 0; x < pzlMas.Length; x++)
+        {
+            for (int y = 0; y < pzlMas[x].Length; y++)
+            {
+                if (pzlMas[x][y].pzl != -1)
+                {
+                    num++;
+                }
+            }
+        }
+        return num;
+    }
+
+    // 壊れたマス(穴)のコマか
+    public bool checkBrokenSpace(int _piece)
+    {
+        return pzl[_piece].type == gb2Puzzle._PZL_TYPE._PZL_TYPE_SP_BROKEN;
+    }
+
+    // ギミックのコマ(火山・キノコ・本)か
+    public bool checkGimmickPiece(int _piece)
+    {
+        gb2Puzzle._PZL_TYPE type = pzl[_piece].type;
+        return type == gb2Puzzle._PZL_TYPE._PZL_TYPE_VOLCANO ||
+               type == gb2Puzzle._PZL_TYPE._PZL_TYPE_MUSHROOM ||
+               type == gb2Puzzle._PZL_TYPE._PZL_TYPE_BOOK;
+    }
+
+    // 敵のコアか(_playerCoreならプレイヤーのコアも含む)
+    public bool checkEnemyCore(gb2Puzzle._PZL_TYPE _type, bool _playerCore = false)
+    {
+        if (_type >= gb2Puzzle._PZL_TYPE._PZL_TYPE_ENEMY_CORE_ATTACK && _type <= gb2Puzzle._PZL_TYPE._PZL_TYPE_ENEMY_CORE_ROCK)
+        {
+            return _type != gb2Puzzle._PZL_TYPE._PZL_TYPE_SP_BROKEN;
+        }
+        if (_playerCore && _type >= gb2Puzzle._PZL_TYPE._PZL_TYPE_PLAYER_CORE_ATTACK && _type <= gb2Puzzle._PZL_TYPE._PZL_TYPE_PLAYER_CORE_COLOR_SEALED)
+        {
+            return true;
+        }
+        return false;
+    }
+
+    // スキルの対象にできない状態のコマか(氷結・竜巻・呪縛)
+    private bool checkNotTargetPieceCondition(int _piece)
+    {
+        gb2Puzzle._PIECE_CONDITION condition = pzl[_piece].conditionType;
+        return condition == gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_FREEZE ||
+               condition == gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_WHIRLWIND ||
+               condition == gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_CURSE;
+    }
+
+    // 敵が生きているか
+    private bool checkEnemyLive(int _index)
+    {
+        if (checkEnemyPlayerBattle())
+        {
+            return _index >= 0 && _index < BattleEnemyPlayer.unitData.Length && !BattleEnemyPlayer.unitData[_index].checkDead();
+        }
+        return _index >= 0 && _index < enemyList.Count &&
+               enemyList[_index].state != gb2Enemy._ENEMY_STATE._ENEMY_STATE_DEAD &&
+               enemyList[_index].state != gb2Enemy._ENEMY_STATE._ENEMY_STATE_ESCAPE;
+    }
+
+    // エフェクトを出す(_time秒後に消す。_destroyでなければ隠すだけ)
+    public GameObject loadEffectDataParticle(GameObject _prefab, float _x, float _y, float _time, bool _destroy = true)
+    {
+        GameObject obj = createEffect(_prefab, _x, _y);
+        if (obj == null)
+        {
+            return null;
+        }
+        if (_destroy)
+        {
+            Destroy(obj, _time);
+        }
+        else
+        {
+            StartCoroutine(hideEffect(obj, _time, null));
+        }
+        return obj;
+    }
+
+    // エフェクトを出し、_time秒後に名前が_excludeにある子以外を隠す(_destroyなら消す)
+    private GameObject loadEffectDataParticleOffObject(GameObject _prefab, float _x, float _y, float _time, bool _destroy, List<string> _exclude)
+    {
+        GameObject obj = createEffect(_prefab, _x, _y);
+        if (obj == null)
+        {
+            return null;
+        }
+        if (_destroy)
+        {
+            Destroy(obj, _time);
+        }
+        else
+        {
+            StartCoroutine(hideEffect(obj, _time, _exclude));
+        }
+        return obj;
+    }
+
+    private GameObject createEffect(GameObject _prefab, float _x, float _y)
+    {
+        if (_prefab == null)
+        {
+            return null;
+        }
+        GameObject obj = (GameObject)Instantiate(_prefab);
+        if (puzzleDeleteEffectRoot != null)
+        {
+            obj.transform.parent = puzzleDeleteEffectRoot.transform;
+        }
+        obj.transform.position = new Vector3(_x, _y, obj.transform.position.z);
+        obj.SetActive(true);
+        return obj;
+    }
+
+    private IEnumerator hideEffect(GameObject _obj, float _time, List<string> _exclude)
+    {
+        yield return new WaitForSeconds(_time);
+        if (_obj == null)
+        {
+            yield break;
+        }
+        if (_exclude == null)
+        {
+            _obj.SetActive(false);
+            yield break;
+        }
+        for (int i = 0; i < _obj.transform.childCount; i++)
+        {
+            Transform child = _obj.transform.GetChild(i);
+            if (!_exclude.Contains(child.name))
+            {
+                child.gameObject.SetActive(false);
+            }
+        }
+    }
+
+    // 用意したエフェクトを出す
+    public void setEffectDataParticle(GameObject _effectData, float _x, float _y, float _time)
+    {
+        loadEffectDataParticle(_effectData, _x, _y, _time);
+    }
+
+    // パーティクルの放出を切り替える(子を含む)
+    private void changeEnableEmission(GameObject _obj, bool _enable)
+    {
+        if (_obj == null)
+        {
+            return;
+        }
+        foreach (ParticleSystem ps in _obj.GetComponentsInChildren<ParticleSystem>(true))
+        {
+            ps.enableEmission = _enable;
+        }
+    }
+    /**************************************************************
+	 * ダメージ
+	 **************************************************************/
+
+    // 属性の相性(有利2倍、不利0.5倍)。火は水に、水は木に、木は火に弱く、光と闇は互いに弱い
+    private float getAttributeRate(monsterMasterData.MONSTER_ATTRIBUTE _attack, monsterMasterData.MONSTER_ATTRIBUTE _target)
+    {
+        if (getWeakAttribute(_target) == _attack)
+        {
+            return 2.0f;
+        }
+        if (getWeakAttribute(_attack) == _target &&
+            _attack != monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_YELLOW &&
+            _attack != monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_PURPLE)
+        {
+            return 0.5f;
+        }
+        return 1.0f;
+    }
+
+    private monsterMasterData.MONSTER_ATTRIBUTE getWeakAttribute(monsterMasterData.MONSTER_ATTRIBUTE _attribute)
+    {
+        switch (_attribute)
+        {
+            case monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_RED: return monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_BLUE;
+            case monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_BLUE: return monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_GREEN;
+            case monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_GREEN: return monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_RED;
+            case monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_YELLOW: return monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_PURPLE;
+            case monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_PURPLE: return monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_YELLOW;
+        }
+        return monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_NONE;
+    }
+
+    // スキルダメージ(属性の相性と上乗せ%を掛ける。_target 1 は味方への攻撃)
+    private int getUnitSkillDamage(int _unit, int _enemy, int _damage, int _addPercent = 0, int _target = 0)
+    {
+        monsterMasterData.MONSTER_ATTRIBUTE target;
+        if (_target == 1 || checkEnemyPlayerBattle())
+        {
+            target = BattleEnemyPlayer.unitData[_enemy].attribute;
+        }
+        else
+        {
+            target = enemyList[_enemy].attribute;
+        }
+        int damage = (int)(_damage * getAttributeRate(BattlePlayer.unitData[_unit].attribute, target));
+        if (_addPercent > 0)
+        {
+            damage += getSkillParam(damage, _addPercent);
+        }
+        return damage;
+    }
+
+    // ダメージを受けない相手か(部族無効アビリティ・死亡済み)
+    private bool checkDamageInvalid(int _unit, int _enemy, int _target = 0)
+    {
+        if (_target == 1 || checkEnemyPlayerBattle())
+        {
+            gb2PlayerUnit unit = BattleEnemyPlayer.unitData[_enemy];
+            if (unit.checkDead())
+            {
+                return true;
+            }
+            for (int i = 0; i < unit.skillData.abilityList.Count; i++)
+            {
+                if (unit.skillData.checkAbilitySingle(i, masterDataManager.AUTO_SKILL_EFFECT.AUTO_SKILL_EFFECT_TARGET_TRIBE_NO_DAMAGE) &&
+                    unit.skillData.abilityList[i].autoSkillData.Tribe == (int)BattlePlayer.unitData[_unit].getMonsterTribe())
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+        return !checkEnemyLive(_enemy);
+    }
+
+    // 敵(または味方)にダメージを与え、与えたダメージを返す
+    private int setEnemyDamage(int _unit, int _enemy, int _damage, int _powerUp, bool _normalAttack = true, int _target = 0)
+    {
+        int damage = _damage * _powerUp;
+        GameBattle2Constant._ATK_EVALUATION evaluation = _normalAttack ? GameBattle2Constant._ATK_EVALUATION._ATK_EVALUATION_NORMAL : GameBattle2Constant._ATK_EVALUATION._ATK_EVALUATION_NONE;
+        if (_target == 1 || checkEnemyPlayerBattle())
+        {
+            gb2PlayerUnit unit = BattleEnemyPlayer.unitData[_enemy];
+            if (unit.checkDead())
+            {
+                return 0;
+            }
+            damage = (int)(damage * unit.skillData.getDamageUp(true));
+            int defense = unit.skillData.getActionSkillTurnDefenseUp();
+            if (defense > 0)
+            {
+                damage -= getSkillParam(damage, defense);
+            }
+            damage -= unit.skillData.getActionSkillFixingGuard();
+            if (damage < 0)
+            {
+                damage = 0;
+            }
+            unit.skillData.subTractionActionSkillFixingBarrier(damage);
+            if (unit.hpDamage(damage, false) == gb2PlayerUnit._UNIT_DAMAGE_STATE._UNIT_DAMAGE_STATE_DEAD)
+            {
+                updateUnitDead();
+            }
+            setEffectDataParticle(damageEffectData, unit.getWorldPos().x + notSeedRandom(-0.075f, 0.075f), unit.getWorldPos().y + notSeedRandom(-0.075f, 0.075f), 1f);
+            setSingleDamageLabel(unit.getLocalPos().x, unit.getLocalPos().y - 110f, damage, evaluation, _DMG_VIEW_TYPE._NORMAL);
+        }
+        else
+        {
+            gb2Enemy enemy = enemyList[_enemy];
+            damage = (int)(damage * enemy.getDamageUp(true));
+            if (enemy.coreBarrierNum > 0)
+            {
+                damage -= getSkillParam(damage, enemy.coreBarrierPoint);
+            }
+            damage -= enemy.getTurnDefense();
+            if (damage <= 0)
+            {
+                damage = 1;
+            }
+            setDamageInfo(damage);
+            enemy.totalDamage += damage;
+            setEnemyCollaboScore(damage, enemy.getLocalPos().x, enemy.getLocalPos().y);
+            enemy.skillNumSubstraction();
+            setEffectDataParticle(damageEffectData, enemy.getWorldPos().x + notSeedRandom(-0.075f, 0.075f), enemy.getWorldPos().y + notSeedRandom(-0.075f, 0.075f), 1f);
+            enemy.setHpGaugeDamage(damage, false, false, 0);
+            changeBossLastBgm(_enemy);
+            setSingleDamageLabel(enemy.getLocalPos().x, enemy.getLocalPos().y - 110f, damage, evaluation, _DMG_VIEW_TYPE._NORMAL);
+        }
+        addScoreEnemyDamage(damage);
+        return damage;
+    }
+
+    // 攻撃が当たった音
+    private void setAttackHitSe(int _unit)
+    {
+        GameSoundManager.Instance.playSE(GameSoundManager._SOUND_SE._SOUND_SE_PUZZLE_ATTACK, false, false, 3);
+    }
+
+    // 吸収アビリティ(与えたダメージの割合を回復する)。回復したらtrue
+    private bool abilityAttackDrain(ref battlePlayerData _battlePlayer, int _unit, int _damage)
+    {
+        int percent = _battlePlayer.unitData[_unit].skillData.getWeaponSkillGrantHpDrainPoint();
+        if (percent <= 0 || _damage <= 0)
+        {
+            return false;
+        }
+        int recover = getSkillParam(_damage, percent);
+        bool recovered = false;
+        for (int i = 0; i < _battlePlayer.unitData.Length; i++)
+        {
+            gb2PlayerUnit unit = _battlePlayer.unitData[i];
+            if (unit.checkDead() || unit.checkHpMax())
+            {
+                continue;
+            }
+            unit.unitHp += recover;
+            if (unit.unitHp > unit.unitMaxHp)
+            {
+                unit.unitHp = unit.unitMaxHp;
+            }
+            unit.updateHpGaugeScale();
+            recovered = true;
+        }
+        return recovered;
+    }
+
+    // 死亡したユニットを数える
+    public void updateUnitDead()
+    {
+        for (int i = 0; i < BattlePlayer.unitData.Length; i++)
+        {
+            if (BattlePlayer.unitData[i].justDead)
+            {
+                deadCount++;
+            }
+        }
+    }
+
+    // 1つのダメージ表示
+    public void setSingleDamageLabel(float _x, float _y, int _damage, GameBattle2Constant._ATK_EVALUATION _evaluation, _DMG_VIEW_TYPE _viewType)
+    {
+        if (maxDamage < _damage)
+        {
+            maxDamage = _damage;
+        }
+        battleTotalDamage += _damage;
+    }
+
+    // スコアイベント: ダメージ
+    private void addScoreEventDataDamagePoint(int _damage)
+    {
+        if (scoreEventDataList.Count <= 0)
+        {
+            return;
+        }
+        scoreEventDataList[scoreEventDataList.Count - 1].damagePoint += _damage;
+    }
+
+    // スコアイベント: オーバーキル
+    private void setScoreEventDataOverKillPoint(int _overDamage, int _enemyHp)
+    {
+        if (scoreEventDataList.Count <= 0)
+        {
+            return;
+        }
+        SCORE_EVENT_DATA data = scoreEventDataList[scoreEventDataList.Count - 1];
+        data.overKillPoint += _overDamage;
+        data.overKillEnemyHp += _enemyHp;
+    }
+
+    // 固定ダメージ
+    private void setUnitFixedDamageUnit(ref battlePlayerData _battlePlayer, int _unit, int _damage)
+    {
+        gb2PlayerUnit unit = _battlePlayer.unitData[_unit];
+        if (unit.checkDead())
+        {
+            return;
+        }
+        addScoreUnitTotalDamage(_damage);
+        if (unit.hpDamage(_damage, false) == gb2PlayerUnit._UNIT_DAMAGE_STATE._UNIT_DAMAGE_STATE_DEAD)
+        {
+            updateUnitDead();
+        }
+        setSingleDamageLabel(unit.getLocalPos().x, unit.getLocalPos().y - 110f, _damage, GameBattle2Constant._ATK_EVALUATION._ATK_EVALUATION_NONE, _DMG_VIEW_TYPE._NORMAL);
+    }
+
+    // スキルの発動を取り消す(詠唱を止める)
+    private void unitSkillCancel(ref battlePlayerData _battlePlayer, int _unit)
+    {
+        _battlePlayer.unitData[_unit].skillData.clearSkillCharge();
+        _battlePlayer.unitData[_unit].actionSkillTriggeringPossible = false;
+        _battlePlayer.unitData[_unit].skillData.actionSkillSelect = -1;
+    }
+
+    // 属性・部族がスキルの対象か(0は全て)
+    private bool checkSkillTarget(int _attribute, int _tribe, int _targetAttribute, int _targetTribe)
+    {
+        if (_targetAttribute != 0 && _targetAttribute != _attribute)
+        {
+            return false;
+        }
+        if (_targetTribe != 0 && _targetTribe != _tribe)
+        {
+            return false;
+        }
+        return true;
+    }
+
+    // 味方ユニットがスキルの対象か
+    private bool checkSkillTargetUnit(int _unit, int _targetType, int _attribute, int _tribe)
+    {
+        gb2PlayerUnit unit = BattlePlayer.unitData[_unit];
+        return checkSkillTarget((int)unit.attribute, (int)unit.getMonsterTribe(), _attribute, _tribe);
+    }
+
+    // 指定属性のコマを消した数(パーティで一番多いもの)
+    private int getDeletePieceTargetAttributeNum(ref battlePlayerData _battlePlayer, int _attribute)
+    {
+        int num = 0;
+        for (int i = 0; i < _battlePlayer.unitData.Length; i++)
+        {
+            if ((int)_battlePlayer.unitData[i].attribute == _attribute && num < _battlePlayer.unitData[i].totalAttackPiece)
+            {
+                num = _battlePlayer.unitData[i].totalAttackPiece;
+            }
+        }
+        return num;
+    }
+
+    // 状態異常ガードの抽選(ガード効果の確率)
+    private bool lotAbilityStateGuard(ref battlePlayerData _battlePlayer, int _unit, ABILITY_STATE_GUARD _type)
+    {
+        int rate = _battlePlayer.unitData[_unit].skillData.getActionSkillTargetAttributeGuardTurn((int)_type);
+        return rate > 0 && random(0, 100) < rate;
+    }
+
+    // ワールドオブプロスペリティの効果量(残りターンがある間)
+    private int getSkillWorldOfProsperityTurn()
+    {
+        if (skillWorldOfProsperityTurn.num <= 0)
+        {
+            return 0;
+        }
+        return skillWorldOfProsperityTurn.point;
+    }
+
+    // ユニットのタッチ判定を切り替える
+    private void changeActiveUnitTouchObject(bool _active, bool _player, bool _enemy)
+    {
+        if (_player && BattlePlayer != null)
+        {
+            for (int i = 0; i < BattlePlayer.unitData.Length; i++)
+            {
+                UIUtil.SetActive(BattlePlayer.unitData[i].unitTouchObject, _active);
+            }
+        }
+        if (_enemy && BattleEnemyPlayer != null)
+        {
+            for (int i = 0; i < BattleEnemyPlayer.unitData.Length; i++)
+            {
+                UIUtil.SetActive(BattleEnemyPlayer.unitData[i].unitTouchObject, _active);
+            }
+        }
+    }
+
+    /**************************************************************
+	 * コマ変化
+	 **************************************************************/
+
+    // コマの種類ごとの盤面のコマ(色変えの対象)
+    private List<int>[] pieceAttributeList = new List<int>[(int)gb2Puzzle._PZL_TYPE._PZL_TYPE_DROP_MAX];
+
+    private void setPieceAttributeList()
+    {
+        for (int i = 0; i < pieceAttributeList.Length; i++)
+        {
+            pieceAttributeList[i] = new List<int>();
+        }
+        for (int x = 0; x < pzlMas.Length; x++)
+        {
+            for (int y = 0; y < pzlMas[x].Length; y++)
+            {
+                int p = pzlMas[x][y].pzl;
+                if (p == -1 || checkNotTargetPieceCondition(p))
+                {
+                    continue;
+                }
+                int type = (int)pzl[p].type;
+                if (type >= 0 && type < pieceAttributeList.Length)
+                {
+                    pieceAttributeList[type].Add(p);
+                }
+            }
+        }
+    }
+
+    // 指定属性のコマを1つ別の属性に変える(_effectなら色変えエフェクトを出す)。変えたらtrue
+    private bool replacePiece(int _attribute, int _resultAttribute, bool _effect = false)
+    {
+        int type = (int)getMonsterAttributeEggType((monsterMasterData.MONSTER_ATTRIBUTE)_attribute);
+        if (type < 0 || type >= pieceAttributeList.Length || pieceAttributeList[type] == null || pieceAttributeList[type].Count <= 0)
+        {
+            return false;
+        }
+        int index = random(0, pieceAttributeList[type].Count);
+        int p = pieceAttributeList[type][index];
+        pieceAttributeList[type].RemoveAt(index);
+        skillChangePuzzle(p, getMonsterAttributeEggType((monsterMasterData.MONSTER_ATTRIBUTE)_resultAttribute), true);
+        if (_effect)
+        {
+            setEffectDataParticle(pieceChangeColorEffectData, pzl[p].getWorldPos().x, pzl[p].getWorldPos().y, 2);
+        }
+        return true;
+    }
+
+    // スキルの対象になるコマ(_targetType 0は全て、それ以外はその属性)
+    private void setSkillPieceTargetList(int _targetType)
+    {
+        skillPieceTargetList.Clear();
+        gb2Puzzle._PZL_TYPE type = getMonsterAttributeEggType((monsterMasterData.MONSTER_ATTRIBUTE)_targetType);
+        for (int x = 0; x < pzlMas.Length; x++)
+        {
+            for (int y = 0; y < pzlMas[x].Length; y++)
+            {
+                int p = pzlMas[x][y].pzl;
+                if (p == -1 || checkBrokenSpace(p) || checkGimmickPiece(p) || checkEnemyCore(pzl[p].type, true))
+                {
+                    continue;
+                }
+                if (_targetType == 0 || pzl[p].type == type)
+                {
+                    skillPieceTargetList.Add(p);
+                }
+            }
+        }
+    }
+
+    // コマの種類を変える(_animeなら色変え演出)
+    private void skillChangePuzzle(int _piece, gb2Puzzle._PZL_TYPE _type, bool _anime = false)
+    {
+        if (_type == gb2Puzzle._PZL_TYPE._PZL_TYPE_NONE)
+        {
+            return;
+        }
+        if (_anime)
+        {
+            pzl[_piece].setColorChangeAnime(_type);
+        }
+        else
+        {
+            pzl[_piece].setColorChange(_type);
+        }
+    }
+
+    // コマに付いたエフェクトを消す
+    private void deletePieceObject(int _piece)
+    {
+        pzl[_piece].setCoreLevelIconClear();
+        pzl[_piece].refreshDarkness();
+    }
+    /**************************************************************
+	 * ステージ・BGM
+	 **************************************************************/
+
+    // コラボのスコアステージか
+    private bool checkCollaboScoreStage()
+    {
+        BattleInfo info = masterDataManager.Instance.battleData.battleInfo;
+        return info != null && info.CollaboScoreStageInfo != null && info.CollaboScoreStageInfo.CollaboScoreStageFlag;
+    }
+
+    // エピソードの特別なボス戦か(リンクパーティが発動した最終階層)
+    private bool checkExtraBossBattle(int _stage)
+    {
+        BattleInfo info = masterDataManager.Instance.battleData.battleInfo;
+        return _stage == info.FloorMax - 1 &&
+               info.ExtraEpisodeMonsterCategoryId > 0 &&
+               m_playExtraEpisodeMonsterCategoryId == info.ExtraEpisodeMonsterCategoryId;
+    }
+
+    // ボス最終BGMを流す
+    private void playBossLastBgm()
+    {
+        BattleInfo info = masterDataManager.Instance.battleData.battleInfo;
+        GameSoundManager.Instance.queueBGM(
+            GameSoundManager._SOUND_BGM._SOUND_BGM_BOSS,
+            info.BossLastBgmId,
+            info.BossLastBgmLoop,
+            info.BossLastBgmStart,
+            false
+        );
+    }
+
+    // ボスのHPが境界(%)を下回ったらボス最終BGMに変える
+    private void changeBossLastBgm(int _enemy)
+    {
+        BattleInfo info = masterDataManager.Instance.battleData.battleInfo;
+        if (setBossLastBgmFlag || !bossFloor || info.BossLastBgmId <= 0 || checkEnemyPlayerBattle())
+        {
+            return;
+        }
+        gb2Enemy enemy = enemyList[_enemy];
+        if (!enemy.bossFlag || enemy.maxHp <= 0)
+        {
+            return;
+        }
+        int percent = (int)((enemy.hp - enemy.totalDamage) * 100f / enemy.maxHp);
+        if (percent <= info.BossLastBgmBorder)
+        {
+            setBossLastBgmFlag = true;
+            playBossLastBgm();
+        }
+    }
+
+    // 盤面の形(列x行、6列)の値
+    private int getFloorBoardForm(int[] _form, int _x, int _y)
+    {
+        int index = _y * _PUZZLE_MAS_LINE + _x;
+        if (_form == null || index < 0 || index >= _form.Length)
+        {
+            return 0;
+        }
+        return _form[index];
+    }
+
+    // 階層の盤面で穴のマスか(盤面の形はコマの種類の番号で持つ)
+    private bool checkFloorBrokenBoard(int _stage, int _x, int _y)
+    {
+        int[] form = masterDataManager.Instance.battleData.battleFloorLists[_stage].Puzzle_board_form_Array;
+        return getFloorBoardForm(form, _x, _y) == (int)gb2Puzzle._PZL_TYPE._PZL_TYPE_SP_BROKEN;
+    }
+
+    // 階層のギミックの種類
+    private int getFloorBoardGimmickType(int _stage)
+    {
+        BattleFloorGimmick gimmick = masterDataManager.Instance.battleData.battleFloorLists[_stage].BattleFloorGimmickInfo;
+        return gimmick == null ? 0 : gimmick.Type;
+    }
+
+    // 階層の盤面で火山ギミックのマスか
+    private bool checkFloorBoardGimmickVolcano(int _stage, int _x, int _y)
+    {
+        BattleFloorGimmick gimmick = masterDataManager.Instance.battleData.battleFloorLists[_stage].BattleFloorGimmickInfo;
+        if (gimmick == null)
+        {
+            return false;
+        }
+        return getFloorBoardForm(gimmick.BoardFormArray, _x, _y) == (int)gb2Puzzle._PZL_TYPE._PZL_TYPE_VOLCANO;
+    }
+
+    // コマの表示を切り替える
+    private void changeDispPieceBoard(bool _disp)
+    {
+        for (int i = 0; i < _PUZZLE_MAX; i++)
+        {
+            if (pzl[i].puzzleObj != null)
+            {
+                pzl[i].puzzleObj.SetActive(_disp);
+            }
+        }
+    }
+
+    /**************************************************************
+	 * 回復・遅延
+	 **************************************************************/
+
+    // HPを回復する(最大HPまで)
+    private void recoverUnitHp(gb2PlayerUnit _unit, int _recover)
+    {
+        if (_unit.checkDead() || _recover <= 0)
+        {
+            return;
+        }
+        _unit.unitHp += _recover;
+        if (_unit.unitHp > _unit.unitMaxHp)
+        {
+            _unit.unitHp = _unit.unitMaxHp;
+        }
+        _unit.updateHpGaugeScale();
+    }
+
+    // スキルによる回復(1体)
+    private void unitActionSkillRecover(ref battlePlayerData _battlePlayer, int _unit, int _recover, bool _voice)
+    {
+        recoverUnitHp(_battlePlayer.unitData[_unit], _recover);
+        loadEffectDataParticle(reviveEffectPrefab, _battlePlayer.unitData[_unit].getWorldPos().x, _battlePlayer.unitData[_unit].getWorldPos().y, 2.0f);
+        recoverSkillCount++;
+        if (_voice)
+        {
+            GameSoundManager.Instance.playSE(GameSoundManager._SOUND_SE._SOUND_SE_LIFE_RECOVER, false, false, 3);
+        }
+    }
+
+    // 割合(最大HPの%)による回復(_target 0はそのユニット、それ以外はパーティ全体)
+    private void unitActionSkillRatioRecover(ref battlePlayerData _battlePlayer, int _unit, int _percent, bool _effectLarge, int _target = 0)
+    {
+        for (int i = 0; i < _battlePlayer.unitData.Length; i++)
+        {
+            gb2PlayerUnit unit = _battlePlayer.unitData[i];
+            if ((_target == 0 && i != _unit) || unit.checkDead())
+            {
+                continue;
+            }
+            recoverUnitHp(unit, getSkillParam(unit.unitMaxHp, _percent));
+            loadEffectDataParticle(reviveEffectPrefab, unit.getWorldPos().x, unit.getWorldPos().y, _effectLarge ? 3.0f : 2.0f);
+        }
+        GameSoundManager.Instance.playSE(GameSoundManager._SOUND_SE._SOUND_SE_LIFE_RECOVER, false, false, 3);
+    }
+
+    // 回復量の倍率(ブーストアビリティ)
+    private float getAbilityRecoverBoost(ref battlePlayerData _battlePlayer, int _unit)
+    {
+        gb2PlayerUnit unit = _battlePlayer.unitData[_unit];
+        return abilityBoostUp(ref _battlePlayer, (int)unit.attribute, (int)unit.getMonsterTribe(), 100) / 100f;
+    }
+
+    // 敵の攻撃を遅らせる(_countなら遅延回数を数える)
+    private void unitActionSKillEnemyDelay(int _enemy, int _turn, bool _count, bool _effect)
+    {
+        if (_enemy < 0 || _enemy >= enemyList.Count || !checkEnemyLive(_enemy))
+        {
+            return;
+        }
+        gb2Enemy enemy = enemyList[_enemy];
+        if (enemy.checkDelayGuard())
+        {
+            return;
+        }
+        enemy.attackTurn += _turn;
+        if (_count)
+        {
+            enemy.attackTurnDelayCount++;
+        }
+        if (_effect)
+        {
+            loadEffectDataParticle(damageUpEffectPrefab, enemy.getWorldPos().x, enemy.getWorldPos().y, 2.0f);
+        }
+    }
+
+    // 遅延の成功率(遅延した回数だけ下がる)
+    private int getActionSkillEnemyDelayRate(int _rate, int _delayCount)
+    {
+        return _rate / (_delayCount + 1);
+    }
+
+    // 死亡しているユニットを1体選ぶ(いなければ-1)
+    private int getDeadUnitIndex()
+    {
+        List<int> dead = new List<int>();
+        for (int i = 0; i < BattlePlayer.unitData.Length; i++)
+        {
+            if (BattlePlayer.unitData[i].checkDead())
+            {
+                dead.Add(i);
+            }
+        }
+        if (dead.Count <= 0)
+        {
+            return -1;
+        }
+        return dead[random(0, dead.Count)];
+    }
+
+    // アクションスキルを使えるか
+    private bool checkAvailableSkill(ref battlePlayerData _battlePlayer, int _unit, int _skill)
+    {
+        gb2PlayerUnitSkillData skill = _battlePlayer.unitData[_unit].skillData;
+        if (_skill < 0 || _skill >= skill.actionSkillList.Count)
+        {
+            return false;
+        }
+        if (skill.checkSkillSealed())
+        {
+            return false;
+        }
+        if (!skill.actionSkillList[_skill].actionSkillLimitless && skill.actionSkillList[_skill].actionSkillRestNum <= 0)
+        {
+            return false;
+        }
+        return skill.checkAvailableForSkillSpecialType(_skill);
+    }
+
+    // アクションスキルで追加されるコマ数を今のターンの値にする
+    private void updateSkillAddPieceNum(ref battlePlayerData _battlePlayer, int _unit)
+    {
+        gb2PlayerUnit unit = _battlePlayer.unitData[_unit];
+        unit.skillData.actionSkillAddPieceNum = unit.totalAttackPiece + unit.skillData.actionSkillAddPieceNumAbilityUp;
+    }
+
+    // 長押しで開いたユニット情報を閉じる
+    private GameObject unitSkillInfoObject;
+    private void closeUintSkillInfo()
+    {
+        UIUtil.SetActive(unitSkillInfoObject, false);
+        tutorialController.unitTapInfoCloseFlag = true;
+        tutorialController.unitInfoTime = 0f;
+    }
+
+    /**************************************************************
+	 * コラボスコア
+	 **************************************************************/
+
+    private UILabel collaboScoreLabel;
+
+    // 敵に与えたダメージをコラボスコアに加える
+    private void setEnemyCollaboScore(int _damage, float _x, float _y)
+    {
+        if (!checkCollaboScoreStage())
+        {
+            return;
+        }
+        m_collaboScoreNum[0] += _damage;
+        updateCollaboStageScore(false);
+    }
+
+    // コラボスコアの表示を更新する
+    private void updateCollaboStageScore(bool _load)
+    {
+        if (!checkCollaboScoreStage() || collaboScoreLabel == null)
+        {
+            return;
+        }
+        collaboScoreLabel.text = string.Format("{0:n0}", m_collaboScoreNum[0]);
+    }
+    /**************************************************************
+	 * アビリティ
+	 **************************************************************/
+
+    // パーティのダンス効果の合計(_useなら使い切る)
+    public int getActionSkillDancePointPartyAll(ref battlePlayerData _battlePlayer, gb2PlayerUnitSkillData._DANCE_TYPE _type, bool _use)
+    {
+        int point = 0;
+        for (int i = 0; i < _battlePlayer.unitData.Length; i++)
+        {
+            gb2PlayerUnitSkillData skill = _battlePlayer.unitData[i].skillData;
+            if (_battlePlayer.unitData[i].checkDead() || !skill.checkSkillDance() || skill.actionSkillDanceData.danceType != (int)_type)
+            {
+                continue;
+            }
+            point += skill.actionSkillDanceData.dancePoint;
+            if (_use)
+            {
+                skill.clearSkillDance();
+            }
+        }
+        return point;
+    }
+
+    // ワールドオブプロテクトの軽減率(一番大きいもの)
+    public int getAbilityWorldOfProtect(ref battlePlayerData _battlePlayer, int _unit, int _damage)
+    {
+        int point = 0;
+        for (int i = 0; i < _battlePlayer.abilityWorldOfProtectList.Count; i++)
+        {
+            WORLD_OF_PROTECT protect = _battlePlayer.abilityWorldOfProtectList[i];
+            if (_damage >= protect.damage && point < protect.point)
+            {
+                point = protect.point;
+            }
+        }
+        return point;
+    }
+
+    // がんばり(致死ダメージをHP1で耐える)。耐えたらtrue
+    public bool getAbilityPatience(ref battlePlayerData _battlePlayer, int _unit, int _damage)
+    {
+        gb2PlayerUnit unit = _battlePlayer.unitData[_unit];
+        if (_damage < unit.unitHp)
+        {
+            return false;
+        }
+        if (unit.skillData.checkActionSkillPatience())
+        {
+            unit.skillData.substractionActionSkillPatience();
+            return true;
+        }
+        return false;
+    }
+
+    // HPが一定(%)以上なら致死ダメージを受けない
+    public bool checkAbilityHpRangeDamageDisable(ref battlePlayerData _battlePlayer, int _unit, int _damage)
+    {
+        gb2PlayerUnit unit = _battlePlayer.unitData[_unit];
+        int border = unit.skillData.abilityDamageProtection;
+        if (border <= 0 || unit.unitMaxHp <= 0 || _damage < unit.unitHp)
+        {
+            return false;
+        }
+        return unit.unitHp * 100 / unit.unitMaxHp >= border;
+    }
+
+    // 受け流し(ターン中の受け流し量以下のダメージは受けない)
+    public bool checkAbilityTargetUnderDamageDisable(ref battlePlayerData _battlePlayer, int _unit, int _damage)
+    {
+        gb2PlayerUnitSkillData skill = _battlePlayer.unitData[_unit].skillData;
+        if (_damage <= 0)
+        {
+            return false;
+        }
+        if (skill.checkSingleAttackParryNum())
+        {
+            skill.subtractionSingleAttackParryNum();
+            return true;
+        }
+        int parry = skill.getSkillTurnParry();
+        return parry > 0 && _damage <= parry;
+    }
+
+    // コマガードの抽選(ターン終了ごと)
+    private void lotAbilityPieceGuard()
+    {
+        lotAbilityPieceGuard(turnBattlePlayer);
+        if (checkEnemyPlayerBattle())
+        {
+            lotAbilityPieceGuard(turnBattleEnemyPlayer);
+        }
+    }
+
+    private void lotAbilityPieceGuard(battlePlayerData _battlePlayer)
+    {
+        if (_battlePlayer == null)
+        {
+            return;
+        }
+        for (int i = 0; i < _battlePlayer.abilityPieceGuardJudge.Length; i++)
+        {
+            int rate = _battlePlayer.abilityPieceGuardEnhance[i];
+            _battlePlayer.abilityPieceGuardJudge[i] = rate > 0 && random(0, 100) < rate;
+        }
+    }
+
+    // 先制攻撃アビリティ(バトル開始時ダメージ)を相手に設定する
+    private void checkAbilityBattleStart(ref battlePlayerData _battlePlayer)
+    {
+        for (int i = 0; i < _battlePlayer.unitData.Length; i++)
+        {
+            gb2PlayerUnitSkillData skill = _battlePlayer.unitData[i].skillData;
+            for (int j = 0; j < skill.abilityList.Count; j++)
+            {
+                if (!skill.checkAbilitySingle(j, masterDataManager.AUTO_SKILL_EFFECT.AUTO_SKILL_EFFECT_SURPRISE_ATTACK))
+                {
+                    continue;
+                }
+                int attribute = skill.abilityList[j].autoSkillData.Attribute;
+                int point = skill.getAbilityEffectValue(j);
+                if (!checkEnemyPlayerBattle())
+                {
+                    setEnemyAbilityBattleStartDamagePercent(attribute, point);
+                }
+                else if (_battlePlayer == turnBattlePlayer)
+                {
+                    setPlayerAbilityBattleStartDamagePercent(ref turnBattleEnemyPlayer, attribute, point);
+                }
+                else
+                {
+                    setPlayerAbilityBattleStartDamagePercent(ref turnBattlePlayer, attribute, point);
+                }
+            }
+        }
+    }
+
+    // バトル開始時ダメージを与える。与えたらtrue(演出を待つ)
+    private bool checkAbilityBattleStartDamage()
+    {
+        bool damage = false;
+        if (checkEnemyPlayerBattle())
+        {
+            damage |= setBattleStartDamage(turnBattlePlayer);
+            damage |= setBattleStartDamage(turnBattleEnemyPlayer);
+        }
+        else
+        {
+            for (int i = 0; i < enemyList.Count; i++)
+            {
+                gb2Enemy enemy = enemyList[i];
+                if (enemy.abilityBattleStartDamagePercent <= 0)
+                {
+                    continue;
+                }
+                int point = getSkillParam(enemy.maxHp, enemy.abilityBattleStartDamagePercent);
+                enemy.abilityBattleStartDamagePercent = 0;
+                enemy.totalDamage += point;
+                enemy.setHpGaugeDamage(point, false, false, 0);
+                loadEffectDataParticle(damageUpEffectPrefab, enemy.getWorldPos().x, enemy.getWorldPos().y, 1.0f);
+                damage = true;
+            }
+        }
+        return damage;
+    }
+
+    private bool setBattleStartDamage(battlePlayerData _battlePlayer)
+    {
+        bool damage = false;
+        for (int i = 0; i < _battlePlayer.unitData.Length; i++)
+        {
+            gb2PlayerUnit unit = _battlePlayer.unitData[i];
+            int percent = unit.skillData.abilityBattleStartDamagePercent;
+            if (percent <= 0 || unit.checkDead())
+            {
+                continue;
+            }
+            unit.skillData.abilityBattleStartDamagePercent = 0;
+            unit.hpDamage(getSkillParam(unit.unitMaxHp, percent), true);
+            loadEffectDataParticle(damageUpEffectPrefab, unit.getWorldPos().x, unit.getWorldPos().y, 1.0f);
+            damage = true;
+        }
+        return damage;
+    }
+
+    /**************************************************************
+	 * コア
+	 **************************************************************/
+
+    // 盤面にある敵のコアの数を敵に反映する(沈黙コアは味方のスキルを封じる)
+    private void updateEnemyCoreNum(int _enemy)
+    {
+        gb2Enemy enemy = enemyList[_enemy];
+        enemy.coreAttackNum = 0;
+        enemy.coreBarrierNum = 0;
+        enemy.coreHealNum = 0;
+        for (int x = 0; x < pzlMas.Length; x++)
+        {
+            for (int y = 0; y < pzlMas[x].Length; y++)
+            {
+                int p = pzlMas[x][y].pzl;
+                if (p == -1 || pzl[p].coreEnemyId != _enemy)
+                {
+                    continue;
+                }
+                switch (pzl[p].type)
+                {
+                    case gb2Puzzle._PZL_TYPE._PZL_TYPE_ENEMY_CORE_ATTACK:
+                        enemy.coreAttackNum++;
+                        break;
+                    case gb2Puzzle._PZL_TYPE._PZL_TYPE_ENEMY_CORE_BARRIER:
+                        enemy.coreBarrierNum++;
+                        enemy.coreBarrierPoint = pzl[p].corePoint;
+                        break;
+                    case gb2Puzzle._PZL_TYPE._PZL_TYPE_ENEMY_CORE_HEAL:
+                        enemy.coreHealNum++;
+                        break;
+                    case gb2Puzzle._PZL_TYPE._PZL_TYPE_ENEMY_CORE_SILENCE:
+                        setCoreSilence(pzl[p].coreAttribute);
+                        break;
+                }
+            }
+        }
+    }
+
+    // 沈黙コアの属性の味方のスキルを封じる(0は全員)
+    private void setCoreSilence(int _attribute)
+    {
+        for (int i = 0; i < BattlePlayer.unitData.Length; i++)
+        {
+            if (_attribute == 0 || (int)BattlePlayer.unitData[i].attribute == _attribute)
+            {
+                BattlePlayer.unitData[i].skillData.actionSkillSilenceState = true;
+            }
+        }
+    }
+
+    // 盤面にあるプレイヤーのコアの数を数える(種類ごと: 攻撃・バリア・回復・封印)
+    private void updatePlayerCore(ref battlePlayerData _battlePlayer)
+    {
+        for (int i = 0; i < _battlePlayer.boardCoreNum.Length; i++)
+        {
+            _battlePlayer.boardCoreNum[i] = 0;
+        }
+        for (int x = 0; x < pzlMas.Length; x++)
+        {
+            for (int y = 0; y < pzlMas[x].Length; y++)
+            {
+                int p = pzlMas[x][y].pzl;
+                if (p == -1 || !checkEnemyCore(pzl[p].type, true) || checkEnemyCore(pzl[p].type) || pzl[p].corePlayerFlag != _battlePlayer.playerFlag)
+                {
+                    continue;
+                }
+                int index = (int)pzl[p].type - (int)gb2Puzzle._PZL_TYPE._PZL_TYPE_PLAYER_CORE_ATTACK;
+                if (index >= 0 && index < _battlePlayer.boardCoreNum.Length)
+                {
+                    _battlePlayer.boardCoreNum[index]++;
+                }
+            }
+        }
+    }
+    /**************************************************************
+	 * 盤面(消去・落下)
+	 **************************************************************/
+
+    // 消せる(落ちてくる色の)コマか
+    private bool checkMatchPiece(int _x, int _y)
+    {
+        int p = pzlMas[_x][_y].pzl;
+        if (p == -1)
+        {
+            return false;
+        }
+        gb2Puzzle._PZL_TYPE type = pzl[p].type;
+        return type > gb2Puzzle._PZL_TYPE._PZL_TYPE_NONE && type < gb2Puzzle._PZL_TYPE._PZL_TYPE_DROP_MAX &&
+               pzl[p].state == gb2Puzzle._PZL_STATE._PZL_STATE_LIVE;
+    }
+
+    // このマスから消去判定を始めないならtrue(消せないコマ・縦横とも消去済み)
+    private bool pzlDeleteDirection(int _x, int _y)
+    {
+        if (!checkMatchPiece(_x, _y))
+        {
+            return true;
+        }
+        return checkPzlDeleteHor[_x][_y] && checkPzlDeleteVar[_x][_y];
+    }
+
+    // 横に同じ色が並ぶ数を数えて印を付ける
+    private void deletePzlCheckHor(int _x, int _y, bool _start)
+    {
+        if (_start)
+        {
+            pzlDelCountHor = 0;
+        }
+        if (!checkMatchPiece(_x, _y))
+        {
+            return;
+        }
+        gb2Puzzle._PZL_TYPE type = pzl[pzlMas[_x][_y].pzl].type;
+        for (int x = _x; x < _PUZZLE_MAS_LINE; x++)
+        {
+            if (!checkMatchPiece(x, _y) || pzl[pzlMas[x][_y].pzl].type != type)
+            {
+                break;
+            }
+            checkPzlHor[x][_y] = true;
+            pzlDelCountHor++;
+        }
+    }
+
+    // 縦に同じ色が並ぶ数を数えて印を付ける
+    private void deletePzlCheckVar(int _x, int _y, bool _start)
+    {
+        if (_start)
+        {
+            pzlDelCountVar = 0;
+        }
+        if (!checkMatchPiece(_x, _y))
+        {
+            return;
+        }
+        gb2Puzzle._PZL_TYPE type = pzl[pzlMas[_x][_y].pzl].type;
+        for (int y = _y; y < _PUZZLE_MAS_COLUMN; y++)
+        {
+            if (!checkMatchPiece(_x, y) || pzl[pzlMas[_x][y].pzl].type != type)
+            {
+                break;
+            }
+            checkPzlVar[_x][y] = true;
+            pzlDelCountVar++;
+        }
+    }
+
+    // 消去の印が付いたコマにつながる同じ色の消去の印を1つのかたまりにする
+    private void checkConnectPzlDelete()
+    {
+        bool changed = true;
+        while (changed)
+        {
+            changed = false;
+            for (int x = 0; x < _PUZZLE_MAS_LINE; x++)
+            {
+                for (int y = 0; y < _PUZZLE_MAS_COLUMN; y++)
+                {
+                    if (!(checkPzlDeleteHor[x][y] || checkPzlDeleteVar[x][y]) || (checkPzlDeleteHor[x][y] && checkPzlDeleteVar[x][y]))
+                    {
+                        continue;
+                    }
+                    if (connectDeleteMark(x - 1, y, x, y) || connectDeleteMark(x + 1, y, x, y) ||
+                        connectDeleteMark(x, y - 1, x, y) || connectDeleteMark(x, y + 1, x, y))
+                    {
+                        checkPzlDeleteHor[x][y] = true;
+                        checkPzlDeleteVar[x][y] = true;
+                        changed = true;
+                    }
+                }
+            }
+        }
+    }
+
+    private bool connectDeleteMark(int _x, int _y, int _baseX, int _baseY)
+    {
+        if (_x < 0 || _x >= _PUZZLE_MAS_LINE || _y < 0 || _y >= _PUZZLE_MAS_COLUMN)
+        {
+            return false;
+        }
+        if (!(checkPzlDeleteHor[_x][_y] || checkPzlDeleteVar[_x][_y]))
+        {
+            return false;
+        }
+        return pzl[pzlMas[_x][_y].pzl].type == pzl[pzlMas[_baseX][_baseY].pzl].type;
+    }
+
+    // 消去の印が付いたコマを消し、その色のユニットの攻撃コマ数に加える
+    private void deleteCheckPuzzleDelete()
+    {
+        for (int x = 0; x < _PUZZLE_MAS_LINE; x++)
+        {
+            for (int y = 0; y < _PUZZLE_MAS_COLUMN; y++)
+            {
+                if (!(checkPzlDeleteHor[x][y] || checkPzlDeleteVar[x][y]))
+                {
+                    continue;
+                }
+                int p = pzlMas[x][y].pzl;
+                if (p == -1)
+                {
+                    continue;
+                }
+                gb2Puzzle._PZL_TYPE type = pzl[p].type;
+                bool charge = false;
+                if (type >= 0 && (int)type < BattlePlayer.pieceDeleteNum.Length)
+                {
+                    BattlePlayer.pieceDeleteNum[(int)type]++;
+                }
+                for (int i = 0; i < BattlePlayer.unitData.Length; i++)
+                {
+                    gb2PlayerUnit unit = BattlePlayer.unitData[i];
+                    if (unit.checkDead() || getMonsterAttributeEggType(unit.attribute) != type)
+                    {
+                        continue;
+                    }
+                    unit.attackPzl++;
+                    unit.totalAttackPiece++;
+                    charge = true;
+                }
+                pzl[p].setDeleteAnimeWait(pieceGatherX, pieceGatherY, charge);
+            }
+        }
+    }
+
+    // コンボを数える(_dropなら落下後の連鎖)
+    private void addMatchCout(int _add, bool _drop)
+    {
+        BattlePlayer.pzlMatch += _add;
+        totalCombo += _add;
+        if (maxCombo < BattlePlayer.pzlMatch)
+        {
+            maxCombo = BattlePlayer.pzlMatch;
+        }
+        if (m_maxComboNum < BattlePlayer.pzlMatch)
+        {
+            m_maxComboNum = BattlePlayer.pzlMatch;
+        }
+        COMBO_INFO info = new COMBO_INFO();
+        info.index = comboInfoList.Count < comboObjectData.Length ? comboInfoList.Count : -1;
+        comboInfoList.Add(info);
+        if (!_drop && m_floorMissionComboNumMax < BattlePlayer.pzlMatch)
+        {
+            m_floorMissionComboNumMax = BattlePlayer.pzlMatch;
+        }
+    }
+
+    // コンボ情報を消す
+    private void clearComboInfoList()
+    {
+        comboInfoList.Clear();
+    }
+
+    // 空いたマスがあるか(補充が必要か)
+    private bool checkBlankPanel()
+    {
+        for (int x = 0; x < _PUZZLE_MAS_LINE; x++)
+        {
+            for (int y = 0; y < _PUZZLE_MAS_COLUMN; y++)
+            {
+                int p = pzlMas[x][y].pzl;
+                if (p != -1 && pzl[p].state == gb2Puzzle._PZL_STATE._PZL_STATE_NONE)
+                {
+                    return true;
+                }
+            }
+        }
+        return false;
+    }
+
+    // コマを落とす: 消えたマスの上のコマを下に詰め、空いた上のマスに新しいコマを落とす
+    private bool puzzleDropMain()
+    {
+        bool isEnd = false;
+        switch (mSeqPuzzleDrop)
+        {
+            case _SUB_SEQ_PUZZLE_DROP._SUB_SEQ_PUZZLE_DROP_INIT:
+                mSeqPuzzleDrop = _SUB_SEQ_PUZZLE_DROP._SUB_SEQ_PUZZLE_DROP_FALL_INIT;
+                break;
+            case _SUB_SEQ_PUZZLE_DROP._SUB_SEQ_PUZZLE_DROP_FALL_INIT:
+                for (int x = 0; x < _PUZZLE_MAS_LINE; x++)
+                {
+                    dropColumn(x);
+                }
+                mSeqPuzzleDrop = _SUB_SEQ_PUZZLE_DROP._SUB_SEQ_PUZZLE_DROP_FALL;
+                break;
+            case _SUB_SEQ_PUZZLE_DROP._SUB_SEQ_PUZZLE_DROP_FALL:
+                if (allCheckPzlState(gb2Puzzle._PZL_STATE._PZL_STATE_LIVE))
+                {
+                    setTouchPosition();
+                    mSeqPuzzleDrop = _SUB_SEQ_PUZZLE_DROP._SUB_SEQ_PUZZLE_DROP_END;
+                }
+                break;
+            case _SUB_SEQ_PUZZLE_DROP._SUB_SEQ_PUZZLE_DROP_END:
+                isEnd = true;
+                break;
+        }
+        return isEnd;
+    }
+
+    private void dropColumn(int _x)
+    {
+        // 下(行の番号の大きい方)から詰める
+        List<int> live = new List<int>();
+        List<int> empty = new List<int>();
+        for (int y = _PUZZLE_MAS_COLUMN - 1; y >= 0; y--)
+        {
+            int p = pzlMas[_x][y].pzl;
+            if (p == -1)
+            {
+                continue;
+            }
+            if (pzl[p].state == gb2Puzzle._PZL_STATE._PZL_STATE_NONE)
+            {
+                empty.Add(p);
+            }
+            else
+            {
+                live.Add(p);
+            }
+        }
+        int index = 0;
+        for (int y = _PUZZLE_MAS_COLUMN - 1; y >= 0; y--)
+        {
+            if (pzlMas[_x][y].pzl == -1 || checkBrokenSpace(pzlMas[_x][y].pzl))
+            {
+                continue;
+            }
+            PUZZLE_MAS mas = pzlMas[_x][y];
+            if (index < live.Count)
+            {
+                int p = live[index];
+                if (pzlMas[_x][y].pzl != p)
+                {
+                    pzl[p].setDropMove(mas.x, mas.y, mas.scale, 5, gb2Puzzle._PZL_STATE._PZL_STATE_DROP_FALL, true);
+                }
+                mas.pzl = p;
+            }
+            else
+            {
+                int p = empty[index - live.Count];
+                pzl[p].setPuzzleDrop((gb2Puzzle._PZL_TYPE)random(0, (int)gb2Puzzle._PZL_TYPE._PZL_TYPE_DROP_MAX), mas.x, mas.y, mas.scale, 0);
+                mas.pzl = p;
+            }
+            index++;
+        }
+    }
+
+    // コマの選択移動の印を消す
+    private void clearBoardPieceSelectMoveFlag()
+    {
+        for (int i = 0; i < _PUZZLE_MAX; i++)
+        {
+            pzl[i].m_selectMoveFlag = false;
+        }
+    }
+
+    // 2つのマスのコマを入れ替える(盤面の情報のみ)
+    private void changePositionPiece(int _x1, int _y1, int _x2, int _y2)
+    {
+        int p = pzlMas[_x1][_y1].pzl;
+        pzlMas[_x1][_y1].pzl = pzlMas[_x2][_y2].pzl;
+        pzlMas[_x2][_y2].pzl = p;
+    }
+
+    // 2つのマスのコマを入れ替えて動かす
+    private void changeMovePiece(int _x1, int _y1, int _x2, int _y2)
+    {
+        changePositionPiece(_x1, _y1, _x2, _y2);
+        PUZZLE_MAS mas1 = pzlMas[_x1][_y1];
+        PUZZLE_MAS mas2 = pzlMas[_x2][_y2];
+        if (mas1.pzl != -1)
+        {
+            pzl[mas1.pzl].setChangeMove(mas1.x, mas1.y, mas1.scale);
+        }
+        if (mas2.pzl != -1)
+        {
+            pzl[mas2.pzl].setChangeMove(mas2.x, mas2.y, mas2.scale);
+        }
+    }
+
+    // 動かせないコマの状態か(_checkFreezeOnlyなら氷結だけを見る)
+    private bool checkUmMovablePieceCondition(int _piece, bool _checkFreezeOnly)
+    {
+        gb2Puzzle._PIECE_CONDITION condition = pzl[_piece].conditionType;
+        if (condition == gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_FREEZE)
+        {
+            return true;
+        }
+        if (_checkFreezeOnly)
+        {
+            return false;
+        }
+        return condition == gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_WHIRLWIND ||
+               condition == gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_PARALYSIS;
+    }
+
+    // 動かせないマスか
+    private bool checkUnmovable(SELECT_MAS_INDEX _mas)
+    {
+        int p = pzlMas[_mas.indexX][_mas.indexY].pzl;
+        if (p == -1)
+        {
+            return true;
+        }
+        if (checkBrokenSpace(p) || checkGimmickPiece(p) || checkEnemyCore(pzl[p].type, true))
+        {
+            return true;
+        }
+        return checkUmMovablePieceCondition(p, false);
+    }
+
+    // コマのアニメを止める(中断からの再開時)
+    private void pieceStartStop()
+    {
+        for (int i = 0; i < _PUZZLE_MAX; i++)
+        {
+            if (pzl[i].state != gb2Puzzle._PZL_STATE._PZL_STATE_NONE)
+            {
+                pzl[i].pauseAnimation();
+            }
+        }
+    }
+
+    // コマの状態異常エフェクトの表示を切り替える
+    private void dispOutPieceConditionEffectAll(bool _disp)
+    {
+        for (int i = 0; i < _PUZZLE_MAX; i++)
+        {
+            if (pzl[i].conditionEffectObj != null)
+            {
+                pzl[i].conditionEffectObj.SetActive(_disp && pzl[i].conditionType != gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_NORMAL);
+            }
+        }
+    }
+    /**************************************************************
+	 * 報酬・ミッション・ギルドレイド
+	 **************************************************************/
+
+    private List<int> dropMonsterList = new List<int>();    // ドロップしたモンスター
+
+    // マナを得る
+    private void getMana(int _mana)
+    {
+        dropMana += _mana;
+    }
+
+    // モンスターを得る
+    private void getMonster(int _monsterId)
+    {
+        dropMonsterList.Add(_monsterId);
+    }
+
+    // モンスター経験値を得る
+    private void getMonsterExp(int _exp)
+    {
+        dropMonsterExp += _exp;
+    }
+
+    // ギルドレイドか
+    private bool checkGuildRaid()
+    {
+        BattleGuildRaidInfo info = masterDataManager.Instance.battleData.battleInfo.GuildRaidInfo;
+        return info != null && !string.IsNullOrEmpty(info.BossUniqueId);
+    }
+
+    // ギルドレイドのボスに与えたダメージ(合計)
+    private void setGuildRaidPlayerDamage(int _damage)
+    {
+        m_guildRaidDamage = _damage;
+    }
+
+    // フロアミッション: 最大ダメージ
+    private void checkFloorMissionMaxDamage(int _damage)
+    {
+        if (m_floorMissionMaxDamage < _damage)
+        {
+            m_floorMissionMaxDamage = _damage;
+        }
+    }
+
+    /**************************************************************
+	 * 表示
+	 **************************************************************/
+
+    private const float ENEMY_POSITION_INTERVAL = 180.0f;   // 敵の横の間隔
+    private const float ENEMY_POSITION_Y = 160.0f;          // 敵の高さ
+    private const float ENEMY_POSITION_BOSS_Y = 200.0f;     // ボスの高さ
+
+    // 敵の表示位置(配置位置を敵の数で中央揃えにする)
+    private Vector2 getEnemyPosition(int _positionId, int _enemyNum, bool _boss)
+    {
+        float x = (_positionId - (_enemyNum - 1) / 2.0f) * ENEMY_POSITION_INTERVAL;
+        return new Vector2(x, _boss ? ENEMY_POSITION_BOSS_Y : ENEMY_POSITION_Y);
+    }
+
+    // 床ギミックのマスの背景スプライト名
+    private string getFloorGimmickSpriteName(int _gimmickType)
+    {
+        return "pazzle_floor_" + _gimmickType;
+    }
+
+    // 攻撃力アップの表示
+    private void setAttackUpLabel(int _unit, bool _disp)
+    {
+        gb2PlayerUnit unit = BattlePlayer.unitData[_unit];
+        GameObject label = unit.attackLabel.UnitAttackLabel;
+        if (label == null)
+        {
+            return;
+        }
+        int percent = unit.attackUpPercent + unit.comboAttackUpPercent;
+        label.SetActive(_disp && percent > 0);
+        UILabel text = label.GetComponent<UILabel>();
+        if (text != null)
+        {
+            text.text = "+" + percent + "%";
+        }
+    }
+
+    private UISprite autoButtonSprite;
+
+    // オートボタンの表示を今の状態にする
+    private void setAutoButton()
+    {
+        if (autoButtonSprite != null)
+        {
+            autoButtonSprite.spriteName = GameManager.instance.AutoButtonFlag ? "btn_auto_on" : "btn_auto_off";
+        }
+    }
+
+    private GameObject skipButtonObject;
+
+    // マルチのスキップボタン(まだスキップしていなければ出す)
+    private void SetSkipButton()
+    {
+        UIUtil.SetActive(skipButtonObject, MultiplayerSystem.Game != null && !MultiplayerSystem.Game.IsAlreadySkipSelf);
+    }
+
+    private GameObject maxComboObject;
+
+    // 最大コンボ表示を隠す
+    private void hideMaxCombo()
+    {
+        UIUtil.SetActive(maxComboObject, false);
+    }
+
+    private UISprite weatherIconSprite;
+
+    // 天候を変える
+    private void changeWeather(int _weather)
+    {
+        m_stageWeather = (masterDataManager.WEATHER)_weather;
+        m_stageWeatherLv = 1;
+        updateWeatherParam();
+        setWeatherIcon();
+    }
+
+    // 天候の値を整える(天候が無ければレベルも無し)
+    private void updateWeatherParam()
+    {
+        if (m_stageWeather == masterDataManager.WEATHER.NONE)
+        {
+            m_stageWeatherLv = 0;
+        }
+    }
+
+    // 天候アイコン
+    private void setWeatherIcon()
+    {
+        if (weatherIconSprite == null)
+        {
+            return;
+        }
+        weatherIconSprite.gameObject.SetActive(m_stageWeather != masterDataManager.WEATHER.NONE);
+        weatherIconSprite.spriteName = "icon_weather_" + (int)m_stageWeather + "_" + m_stageWeatherLv;
+    }
+
+    /**************************************************************
+	 * 武器
+	 **************************************************************/
+
+    private List<GameObject> weaponSlashEffectList = new List<GameObject>();
+
+    private void clearWeaponSlashEffectList()
+    {
+        for (int i = 0; i < weaponSlashEffectList.Count; i++)
+        {
+            if (weaponSlashEffectList[i] != null)
+            {
+                Destroy(weaponSlashEffectList[i]);
+            }
+        }
+        weaponSlashEffectList.Clear();
+    }
+
+    // 武器のコマ状態ガードの属性(効果中でなければ無し)
+    private int getWeaponFieldEffectPieceStatusGuardAttribute()
+    {
+        if (m_weaponFieldEffectPieceStatusGuard.turn <= 0)
+        {
+            return (int)monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_NONE;
+        }
+        return m_weaponFieldEffectPieceStatusGuard.attribute;
+    }
+
+    /**************************************************************
+	 * マルチ・対人戦
+	 **************************************************************/
+
+    private Dictionary<int, int> pvpPlayerCombo = new Dictionary<int, int>();   // ユーザーごとのこのターンのコンボ数
+
+    private void setPvpPlayerCombo(int _userId, int _combo)
+    {
+        pvpPlayerCombo[_userId] = _combo;
+    }
+
+    // 操作履歴を他の参加者に送る
+    private void multiActiveUserSetHistory()
+    {
+        if (MultiplayerSystem.Game != null)
+        {
+            MultiplayerSystem.Game.SetHistory(battleMultiData.multiSelectHistoryList);
+        }
+    }
+
+    private void pvpActiveUserSetHistory()
+    {
+        if (PvPSystem.PvPGame != null)
+        {
+            PvPSystem.PvPGame.SetHistory(battleMultiData.multiSelectHistoryList);
+        }
+    }
+
+    /**************************************************************
+	 * スキル演出
+	 **************************************************************/
+
+    // スキル発動エフェクト(大きさ違い)
+    private IEnumerator setUnitSkillEffect(float _delay, int _unit)
+    {
+        return showUnitSkillEffect(_delay, _unit, 1.0f);
+    }
+
+    private IEnumerator setUnitSkillEffectLarge(float _delay, int _unit)
+    {
+        return showUnitSkillEffect(_delay, _unit, 1.5f);
+    }
+
+    private IEnumerator setUnitSkillEffectLarge2(float _delay, int _unit)
+    {
+        return showUnitSkillEffect(_delay, _unit, 2.0f);
+    }
+
+    private IEnumerator showUnitSkillEffect(float _delay, int _unit, float _scale)
+    {
+        if (_delay > 0f)
+        {
+            yield return new WaitForSeconds(_delay);
+        }
+        GameObject effect = BattlePlayer.unitData[_unit].unitSkillEffect;
+        if (effect == null)
+        {
+            yield break;
+        }
+        effect.transform.localScale = new Vector3(_scale, _scale, 1.0f);
+        effect.SetActive(true);
+        changeEnableEmission(effect, true);
+    }
+    /**************************************************************
+	 * エフェクトの読み込み
+	 **************************************************************/
+
+    private const string EFFECT_PATH = "Quest/effect/";     // バトルエフェクトの場所
+
+    private GameObject pieceFloorBoardGimmickEffectPrefab;
+    private GameObject pieceFloorBoardGimmickMirrorPrefab;
+    private GameObject pieceFloorBoardGimmickVolcanoPrefab;
+    private GameObject pieceFloorBoardGimmickMushroomPrefab;
+    private GameObject floorBoardGimmickUnitCursePrefab;
+
+    // まだ読み込んでいなければエフェクトを読み込む
+    private GameObject loadEffectPrefab(GameObject _prefab, string _name)
+    {
+        if (_prefab != null)
+        {
+            return _prefab;
+        }
+        return Resources.Load(EFFECT_PATH + _name) as GameObject;
+    }
+
+    private void loadHealBoardObject()
+    {
+        pieceHealBoardPrefab = loadEffectPrefab(pieceHealBoardPrefab, "PieceHealBoard");
+        pieceHealBoardEnemyPrefab = loadEffectPrefab(pieceHealBoardEnemyPrefab, "PieceHealBoardEnemy");
+        pieceHealBoardEffectPrefab = loadEffectPrefab(pieceHealBoardEffectPrefab, "PieceHealBoardEffect");
+    }
+
+    private void loadPieceDoubleBoardObject()
+    {
+        pieceDoubleBoardPrefab = loadEffectPrefab(pieceDoubleBoardPrefab, "PieceDoubleBoard");
+        pieceDoubleBoardEffectPrefab = loadEffectPrefab(pieceDoubleBoardEffectPrefab, "PieceDoubleBoardEffect");
+    }
+
+    private void loadRefreshBoardObject()
+    {
+        pieceRefreshBoardPrefab = loadEffectPrefab(pieceRefreshBoardPrefab, "PieceRefreshBoard");
+    }
+
+    private void loadWeaponFreezeObject()
+    {
+        pieceFreezeEffectPrefab = loadEffectPrefab(pieceFreezeEffectPrefab, "PieceFreeze");
+        pieceFreezingEffectPrefab = loadEffectPrefab(pieceFreezingEffectPrefab, "PieceFreezing");
+        pieceFreezeEndEffectPrefab = loadEffectPrefab(pieceFreezeEndEffectPrefab, "PieceFreezeEnd");
+    }
+
+    private void loadWeaponWhirlWindObject()
+    {
+        pieceWhirlWindEffectPrefab = loadEffectPrefab(pieceWhirlWindEffectPrefab, "PieceWhirlWind");
+        pieceWhirlWindEnemyEffectPrefab = loadEffectPrefab(pieceWhirlWindEnemyEffectPrefab, "PieceWhirlWindEnemy");
+    }
+
+    private void loadFloorBoardGimmickEffect(int _type)
+    {
+        if (_type <= 0)
+        {
+            return;
+        }
+        pieceFloorBoardGimmickEffectPrefab = loadEffectPrefab(pieceFloorBoardGimmickEffectPrefab, "FloorBoardGimmick" + _type);
+    }
+
+    private void loadFloorBoardGimmickMirrorEffect()
+    {
+        pieceFloorBoardGimmickMirrorPrefab = loadEffectPrefab(pieceFloorBoardGimmickMirrorPrefab, "FloorBoardGimmickMirror");
+    }
+
+    private void loadFloorBoardGimmickVolcanoEffect()
+    {
+        pieceFloorBoardGimmickVolcanoPrefab = loadEffectPrefab(pieceFloorBoardGimmickVolcanoPrefab, "FloorBoardGimmickVolcano");
+    }
+
+    private void loadFloorBoardGimmickMushroomEffect()
+    {
+        pieceFloorBoardGimmickMushroomPrefab = loadEffectPrefab(pieceFloorBoardGimmickMushroomPrefab, "FloorBoardGimmickMushroom");
+    }
+
+    private void loadFloorBoardGimmickUnitCurseEffect()
+    {
+        floorBoardGimmickUnitCursePrefab = loadEffectPrefab(floorBoardGimmickUnitCursePrefab, "FloorBoardGimmickUnitCurse");
+        m_floorBoardGimmickUnitCurseOnEffectObject = loadEffectPrefab(m_floorBoardGimmickUnitCurseOnEffectObject, "FloorBoardGimmickUnitCurseOn");
+    }
+
+    /**************************************************************
+	 * コマの状態
+	 **************************************************************/
+
+    // コマに状態エフェクトを付ける(前のものは消す)
+    private void setPieceConditionEffect(int _piece, GameObject _prefab)
+    {
+        if (pzl[_piece].conditionEffectObj != null)
+        {
+            Destroy(pzl[_piece].conditionEffectObj);
+            pzl[_piece].conditionEffectObj = null;
+        }
+        if (_prefab == null)
+        {
+            return;
+        }
+        GameObject obj = (GameObject)Instantiate(_prefab);
+        if (puzzleDeleteEffectRoot != null)
+        {
+            obj.transform.parent = puzzleDeleteEffectRoot.transform;
+        }
+        obj.transform.position = new Vector3(pzl[_piece].getWorldPos().x, pzl[_piece].getWorldPos().y, obj.transform.position.z);
+        obj.SetActive(true);
+        pzl[_piece].conditionEffectObj = obj;
+    }
+
+    // 状態異常(毒・麻痺・洗脳)
+    private void setPieceCondition(int _piece, gb2Puzzle._PIECE_CONDITION _condition, int _point, int _turn)
+    {
+        pzl[_piece].conditionType = _condition;
+        pzl[_piece].conditionPoint = _point;
+        pzl[_piece].conditionTurn = _turn;
+        pzl[_piece].changeDefaultSprite();
+    }
+
+    // 氷結(_effectなら凍るエフェクト)
+    private void setPieceFreezeCondition(int _piece, int _attribute, int _userId, bool _effect)
+    {
+        pzl[_piece].conditionType = gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_FREEZE;
+        pzl[_piece].m_freezeAttribute = _attribute;
+        pzl[_piece].m_freezeUserId = _userId;
+        setPieceConditionEffect(_piece, pieceFreezingEffectPrefab);
+        if (_effect)
+        {
+            loadEffectDataParticle(pieceFreezeEffectPrefab, pzl[_piece].getWorldPos().x, pzl[_piece].getWorldPos().y, 1.0f);
+        }
+        pzl[_piece].changeDefaultSprite();
+    }
+
+    // 竜巻(置いた側と相手側でエフェクトが違う)
+    private void setPieceWhirlWindCondition(int _piece, int _point, int _attribute, int _userId, bool _player)
+    {
+        pzl[_piece].conditionType = gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_WHIRLWIND;
+        pzl[_piece].conditionPoint = _point;
+        pzl[_piece].m_freezeAttribute = _attribute;
+        pzl[_piece].m_freezeUserId = _userId;
+        bool own = _userId == BattlePlayer.playerUserId;
+        setPieceConditionEffect(_piece, own == _player ? pieceWhirlWindEffectPrefab : pieceWhirlWindEnemyEffectPrefab);
+        pzl[_piece].changeDefaultSprite();
+    }
+
+    // 呪縛(床ギミック)
+    private void setPieceCurseCondition(int _piece, int _value, int _subValue)
+    {
+        pzl[_piece].conditionType = gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_CURSE;
+        pzl[_piece].m_floorBoardGimmickInfo.val = _value;
+        pzl[_piece].m_floorBoardGimmickInfo.subVal = _subValue;
+        setPieceConditionEffect(_piece, floorBoardGimmickUnitCursePrefab);
+        pzl[_piece].changeDefaultSprite();
+    }
+
+    // 火山の噴火までの予告エフェクト
+    private void setPieceFloorBoardGimmickVolcanoSignEffect(int _piece, int _turn)
+    {
+        pzl[_piece].m_floorBoardGimmickInfo.turn = _turn;
+        if (_turn <= 1)
+        {
+            setPieceConditionEffect(_piece, pieceFloorBoardGimmickVolcanoPrefab);
+        }
+    }
+
+    // ギミックのコマ(毒など)を盤面に作る
+    private void setGimmickPieceCondition(BattleGimmickList.GIMMICK_TYPE _type, int _turn, int _number, int _point, GIMMICK_TARGE_PIECE _target, GIMMICK_OPTION_ERASED _erased)
+    {
+        gb2Puzzle._PIECE_CONDITION condition;
+        switch (_type)
+        {
+            case BattleGimmickList.GIMMICK_TYPE.POISON: condition = gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_POISON; break;
+            case BattleGimmickList.GIMMICK_TYPE.PARALYSIS: condition = gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_PARALYSIS; break;
+            case BattleGimmickList.GIMMICK_TYPE.CONFUSION: condition = gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_BRAINWASHING; break;
+            default: return;
+        }
+        setSkillPieceTargetList(0);
+        for (int i = 0; i < _number && skillPieceTargetList.Count > 0; i++)
+        {
+            int index = random(0, skillPieceTargetList.Count);
+            int p = skillPieceTargetList[index];
+            skillPieceTargetList.RemoveAt(index);
+            if (pzl[p].conditionType != gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_NORMAL)
+            {
+                continue;
+            }
+            setPieceCondition(p, condition, _point, _turn);
+        }
+    }
+
+    /**************************************************************
+	 * ボード
+	 **************************************************************/
+
+    // マスにボードを置く(種類: 1回復 2二倍 3リフレッシュ)
+    private void setBoard(int _x, int _y, int _type, int _turn, int _point, int _userId, GameObject _prefab)
+    {
+        PUZZLE_MAS mas = pzlMas[_x][_y];
+        mas.boardType = _type;
+        mas.boardUserId = _userId;
+        PUZZLE_MAS.BOARD_PARAM param;
+        param.turn = _turn;
+        param.point = _point;
+        mas.boardParam.Add(param);
+        if (_prefab != null && mas.pzl != -1)
+        {
+            loadEffectDataParticle(_prefab, pzl[mas.pzl].getWorldPos().x, pzl[mas.pzl].getWorldPos().y, _turn, false);
+        }
+    }
+
+    private void setHealBoard(int _x, int _y, int _turn, int _point, int _userId, bool _player)
+    {
+        setBoard(_x, _y, 1, _turn, _point, _userId, _player ? pieceHealBoardPrefab : pieceHealBoardEnemyPrefab);
+    }
+
+    private void setPieceDoubleBoard(int _x, int _y, int _turn, int _userId)
+    {
+        setBoard(_x, _y, 2, _turn, 0, _userId, pieceDoubleBoardPrefab);
+    }
+
+    private void setRefreshBoard(int _x, int _y, int _turn, int _userId)
+    {
+        setBoard(_x, _y, 3, _turn, 0, _userId, pieceRefreshBoardPrefab);
+    }
+
+    // 鏡の床ギミックのマスか(床のギミックで種類を持つ)
+    private bool checkFloorBoardGimmickMirrorFloor(int _x, int _y)
+    {
+        return pzlMas[_x][_y].gimmickType > 0 && pzlMas[_x][_y].gimmickValue > 0;
+    }
+
+    // 割れた鏡の床を表示する(値が0になったもの)
+    private void setBreakFloorBoardGimmickMirrorFloor(int _x, int _y)
+    {
+        PUZZLE_MAS mas = pzlMas[_x][_y];
+        if (mas.gimmickType <= 0 || mas.bgObjSprite == null)
+        {
+            return;
+        }
+        if (mas.gimmickValue <= 0)
+        {
+            mas.bgObjSprite.spriteName = getFloorGimmickSpriteName(mas.gimmickType) + "_break";
+        }
+    }
+    /**************************************************************
+	 * ターン開始・終了の演出
+	 **************************************************************/
+
+    private const float SEQ_EFFECT_WAIT = 1.0f;     // 演出を見せる時間
+    private float m_seqEffectWait;
+
+    // 演出の待ち時間を数える。終わったらtrue
+    private bool waitSeqEffect()
+    {
+        m_seqEffectWait -= Time.deltaTime;
+        return m_seqEffectWait <= 0.0f;
+    }
+
+    // ターン開始時のアビリティ
+    private bool playerTurnStartAbilityMain(ref battlePlayerData _battlePlayer)
+    {
+        switch (m_seqPlayerTurnStartAbility)
+        {
+            case _SEQ_PLAYER_TURN_START_ABILITY.INIT:
+                if (setAbilityTurnStart(ref _battlePlayer))
+                {
+                    m_seqEffectWait = SEQ_EFFECT_WAIT;
+                    m_seqPlayerTurnStartAbility = _SEQ_PLAYER_TURN_START_ABILITY.EFFECT;
+                }
+                else
+                {
+                    m_seqPlayerTurnStartAbility = _SEQ_PLAYER_TURN_START_ABILITY.END;
+                }
+                break;
+            case _SEQ_PLAYER_TURN_START_ABILITY.EFFECT:
+                if (waitSeqEffect())
+                {
+                    m_seqPlayerTurnStartAbility = _SEQ_PLAYER_TURN_START_ABILITY.END;
+                }
+                break;
+            case _SEQ_PLAYER_TURN_START_ABILITY.END:
+                m_floorMoveFirstTurn = false;
+                return true;
+        }
+        return false;
+    }
+
+    // 回復ボードの回復(ターン経過でボードが消える)
+    private bool playerHealBoardRecoverMain(ref battlePlayerData _battlePlayer)
+    {
+        switch (m_seqPlayerHealBoardRecover)
+        {
+            case _SEQ_PLAYER_HEAL_BOARD_RECOVER.INIT:
+                int recover = 0;
+                for (int x = 0; x < _PUZZLE_MAS_LINE; x++)
+                {
+                    for (int y = 0; y < _PUZZLE_MAS_COLUMN; y++)
+                    {
+                        PUZZLE_MAS mas = pzlMas[x][y];
+                        if (mas.boardType != 1)
+                        {
+                            continue;
+                        }
+                        for (int i = mas.boardParam.Count - 1; i >= 0; i--)
+                        {
+                            PUZZLE_MAS.BOARD_PARAM param = mas.boardParam[i];
+                            recover += param.point;
+                            param.turn--;
+                            mas.boardParam[i] = param;
+                            if (param.turn <= 0)
+                            {
+                                mas.boardParam.RemoveAt(i);
+                            }
+                        }
+                        if (mas.boardParam.Count <= 0)
+                        {
+                            mas.boardType = 0;
+                        }
+                    }
+                }
+                if (recover > 0)
+                {
+                    for (int i = 0; i < _battlePlayer.unitData.Length; i++)
+                    {
+                        recoverUnitHp(_battlePlayer.unitData[i], recover);
+                    }
+                    m_seqEffectWait = SEQ_EFFECT_WAIT;
+                    m_seqPlayerHealBoardRecover = _SEQ_PLAYER_HEAL_BOARD_RECOVER.WAIT;
+                }
+                else
+                {
+                    m_seqPlayerHealBoardRecover = _SEQ_PLAYER_HEAL_BOARD_RECOVER.END;
+                }
+                break;
+            case _SEQ_PLAYER_HEAL_BOARD_RECOVER.WAIT:
+                if (waitSeqEffect())
+                {
+                    m_seqPlayerHealBoardRecover = _SEQ_PLAYER_HEAL_BOARD_RECOVER.END;
+                }
+                break;
+            case _SEQ_PLAYER_HEAL_BOARD_RECOVER.END:
+                return true;
+        }
+        return false;
+    }
+
+    // 沈黙(スキルを封じられた味方の演出)
+    private bool unitSilenceMain()
+    {
+        switch (mSeqUnitSilence)
+        {
+            case _SEQ_UNIT_SILENCE._SEQ_UNIT_SILENCE_INIT:
+                mSeqUnitSilence = _SEQ_UNIT_SILENCE._SEQ_UNIT_SILENCE_END;
+                for (int i = 0; i < BattlePlayer.unitData.Length; i++)
+                {
+                    if (!BattlePlayer.unitData[i].checkDead() && BattlePlayer.unitData[i].skillData.actionSkillSilenceState)
+                    {
+                        mSeqUnitSilence = _SEQ_UNIT_SILENCE._SEQ_UNIT_SILENCE_EFFECT_INIT;
+                        break;
+                    }
+                }
+                break;
+            case _SEQ_UNIT_SILENCE._SEQ_UNIT_SILENCE_EFFECT_INIT:
+                for (int i = 0; i < BattlePlayer.unitData.Length; i++)
+                {
+                    gb2PlayerUnit unit = BattlePlayer.unitData[i];
+                    if (!unit.checkDead() && unit.skillData.actionSkillSilenceState)
+                    {
+                        unitSkillCancel(ref turnBattlePlayer, i);
+                        loadEffectDataParticle(pieceBlindnessEffectPrefab, unit.getWorldPos().x, unit.getWorldPos().y, SEQ_EFFECT_WAIT);
+                    }
+                }
+                m_seqEffectWait = SEQ_EFFECT_WAIT;
+                mSeqUnitSilence = _SEQ_UNIT_SILENCE._SEQ_UNIT_SILENCE_EFFECT;
+                break;
+            case _SEQ_UNIT_SILENCE._SEQ_UNIT_SILENCE_EFFECT:
+                if (waitSeqEffect())
+                {
+                    mSeqUnitSilence = _SEQ_UNIT_SILENCE._SEQ_UNIT_SILENCE_END;
+                }
+                break;
+            case _SEQ_UNIT_SILENCE._SEQ_UNIT_SILENCE_END:
+                return true;
+        }
+        return false;
+    }
+
+    // 最大コンボの表示(コラボのスコアステージ)
+    private bool maxComboStartMain()
+    {
+        switch (m_seqMaxComboStart)
+        {
+            case _SEQ_MAX_COMBO_START.INIT:
+                if (BattlePlayer.pzlMatch >= m_maxComboNum && BattlePlayer.pzlMatch > 0)
+                {
+                    UIUtil.SetActive(maxComboObject, true);
+                    m_seqEffectWait = SEQ_EFFECT_WAIT;
+                    m_seqMaxComboStart = _SEQ_MAX_COMBO_START.EFFECT;
+                }
+                else
+                {
+                    m_seqMaxComboStart = _SEQ_MAX_COMBO_START.END;
+                }
+                break;
+            case _SEQ_MAX_COMBO_START.EFFECT:
+                if (waitSeqEffect())
+                {
+                    m_seqMaxComboStart = _SEQ_MAX_COMBO_START.END;
+                }
+                break;
+            case _SEQ_MAX_COMBO_START.END:
+                return true;
+        }
+        return false;
+    }
+
+    private GameObject limitTurnAlertObject;
+
+    // ターン制限ギミック: ターンを数え、残りが少なければ警告を出す
+    private bool limitTurnStartMain()
+    {
+        switch (m_seqLimitTurnStart)
+        {
+            case _SEQ_LIMIT_TURN_START.INIT:
+                m_gimmickTurnLimitCount++;
+                BattleInfo info = masterDataManager.Instance.battleData.battleInfo;
+                int rest = info.StageLimitTurn - m_gimmickTurnLimitCount;
+                if (rest >= 0 && rest <= info.StageLimitAlertTurn)
+                {
+                    UIUtil.SetActive(limitTurnAlertObject, true);
+                    m_seqEffectWait = SEQ_EFFECT_WAIT;
+                    m_seqLimitTurnStart = _SEQ_LIMIT_TURN_START.EFFECT;
+                }
+                else
+                {
+                    m_seqLimitTurnStart = _SEQ_LIMIT_TURN_START.END;
+                }
+                break;
+            case _SEQ_LIMIT_TURN_START.EFFECT:
+                if (waitSeqEffect())
+                {
+                    UIUtil.SetActive(limitTurnAlertObject, false);
+                    m_seqLimitTurnStart = _SEQ_LIMIT_TURN_START.END;
+                }
+                break;
+            case _SEQ_LIMIT_TURN_START.END:
+                return true;
+        }
+        return false;
+    }
+
+    private GameObject breakChanceBgEffectObject;
+
+    // ブレイクチャンスの背景
+    private void setBreakChanceBgEffect()
+    {
+        UIUtil.SetActive(breakChanceBgEffectObject, m_breakChanceMode);
+    }
+
+    // ブレイクチャンス中は呼び出す属性のコマが出やすくなる
+    private void setCreateEggColorLot()
+    {
+        int color = BattlePlayer.getPieceColorForTargetAttribute(m_breakChancePieceCallAttribute);
+        if (color != -1)
+        {
+            BattlePlayer.setAbilityPartyTribeCallLot(m_breakChancePieceCallAttribute, BREAK_CHANCE_CALL_LOT);
+        }
+    }
+
+    private const int BREAK_CHANCE_CALL_LOT = 10;   // ブレイクチャンスで加えるコマ呼び数
+
+    // ブレイクチャンス開始
+    private bool breakModePuzzleStartMain()
+    {
+        switch (m_seqBreakModePuzzleStart)
+        {
+            case _SEQ_BREAK_MODE_PUZZLE_START.INIT:
+                if (m_breakChanceMode)
+                {
+                    setCreateEggColorLot();
+                    setBreakChanceBgEffect();
+                    m_seqEffectWait = SEQ_EFFECT_WAIT;
+                    m_seqBreakModePuzzleStart = _SEQ_BREAK_MODE_PUZZLE_START.EFFECT;
+                }
+                else
+                {
+                    m_seqBreakModePuzzleStart = _SEQ_BREAK_MODE_PUZZLE_START.END;
+                }
+                break;
+            case _SEQ_BREAK_MODE_PUZZLE_START.EFFECT:
+                if (waitSeqEffect())
+                {
+                    m_seqBreakModePuzzleStart = _SEQ_BREAK_MODE_PUZZLE_START.END;
+                }
+                break;
+            case _SEQ_BREAK_MODE_PUZZLE_START.END:
+                return true;
+        }
+        return false;
+    }
+
+    // 詠唱が終わったスキルがあるか
+    private bool checkSkillReady(ref battlePlayerData _battlePlayer)
+    {
+        for (int i = 0; i < _battlePlayer.unitData.Length; i++)
+        {
+            if (!_battlePlayer.unitData[i].checkDead() && _battlePlayer.unitData[i].skillData.checkSkillChargeTrigger())
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    /**************************************************************
+	 * コンボの演出
+	 **************************************************************/
+
+    // コマを離した時、コンボ表示を出す
+    private void setComboSelectEndAnimation()
+    {
+        for (int i = 0; i < comboInfoList.Count; i++)
+        {
+            int index = comboInfoList[i].index;
+            if (index >= 0 && comboObjectData[index].effectObj != null)
+            {
+                comboObjectData[index].effectObj.SetActive(true);
+            }
+        }
+    }
+
+    // コンボ表示を消す
+    private void setComboDeleteAnime(int _combo)
+    {
+        int index = comboInfoList[_combo].index;
+        if (index >= 0 && comboObjectData[index].effectObj != null)
+        {
+            comboObjectData[index].effectObj.SetActive(false);
+        }
+    }
+
+    // コンボの位置からユニットへ向かうチャージエフェクト
+    private IEnumerator setComboChargeEffect(float _delay, GameObject _effectData, float _x, float _y, int _unit, gb2Puzzle._PZL_TYPE _type)
+    {
+        if (_delay > 0f)
+        {
+            yield return new WaitForSeconds(_delay);
+        }
+        GameObject obj = createEffect(_effectData, _x, _y);
+        if (obj == null)
+        {
+            yield break;
+        }
+        Vector3 target = BattlePlayer.unitData[_unit].getWorldPosThumTex();
+        iTween.MoveTo(obj, iTween.Hash("x", target.x, "y", target.y, "time", TIME_EFFECT_PARTICLE_REACH, "easetype", iTween.EaseType.linear));
+        Destroy(obj, TIME_EFFECT_PARTICLE_REACH + TIME_EFFECT_PARTICLE_DELAY);
+    }
+
+    // コンボ加算アビリティの演出
+    private void abilityComboPlusAnimation(int _add)
+    {
+        if (_add <= 0)
+        {
+            return;
+        }
+        loadEffectDataParticle(damageUpEffectPrefab, pieceGatherWorldX, pieceGatherWorldY, 1.0f);
+    }
+
+    /**************************************************************
+	 * 敵のAI
+	 **************************************************************/
+
+    // 敵のAIの判定に使う情報(味方パーティ・盤面・出ている敵)
+    private void setEnemyAiPatterInfo(int _enemy)
+    {
+        gb2Enemy.ENEMY_AI_PATTERN_INFO info = new gb2Enemy.ENEMY_AI_PATTERN_INFO();
+        info.partyAttributeNum = new Dictionary<int, int>();
+        info.partyTribeNum = new Dictionary<int, int>();
+        info.partyGenderNum = new Dictionary<int, int>();
+        info.pieceTypeNum = new Dictionary<int, int>();
+        info.pieceConditionTypeNum = new Dictionary<int, int>();
+        info.pieceOpenBookGimmickAttributeNum = new Dictionary<int, int>();
+        info.enemyMonsterIdNum = new Dictionary<int, int>();
+        info.enemyMonsterCategoryIdNum = new Dictionary<int, int>();
+        info.enemyMonsterEventArousalNum = new Dictionary<int, int>();
+        info.worldEnemyIdNum = new Dictionary<int, int>();
+
+        for (int i = 0; i < BattlePlayer.unitData.Length; i++)
+        {
+            gb2PlayerUnit unit = BattlePlayer.unitData[i];
+            if (unit.checkDead())
+            {
+                continue;
+            }
+            info.partyNum++;
+            addAiNum(info.partyAttributeNum, (int)unit.attribute);
+            addAiNum(info.partyTribeNum, (int)unit.getMonsterTribe());
+            addAiNum(info.partyGenderNum, (int)unit.gender);
+            addAiNum(info.enemyMonsterIdNum, unit.monsterID);
+            addAiNum(info.enemyMonsterCategoryIdNum, unit.monsterCategoryID);
+            if (unit.skillData.arousalAbilityEventSuccess)
+            {
+                addAiNum(info.enemyMonsterEventArousalNum, unit.monsterID);
+            }
+        }
+        for (int i = 0; i < enemyList.Count; i++)
+        {
+            if (checkEnemyLive(i))
+            {
+                info.enemyNum++;
+                addAiNum(info.worldEnemyIdNum, enemyList[i].id);
+            }
+        }
+        for (int x = 0; x < _PUZZLE_MAS_LINE; x++)
+        {
+            for (int y = 0; y < _PUZZLE_MAS_COLUMN; y++)
+            {
+                int p = pzlMas[x][y].pzl;
+                if (p == -1)
+                {
+                    continue;
+                }
+                addAiNum(info.pieceTypeNum, (int)pzl[p].type);
+                addAiNum(info.pieceConditionTypeNum, (int)pzl[p].conditionType);
+                if (pzl[p].type == gb2Puzzle._PZL_TYPE._PZL_TYPE_BOOK && !pzl[p].checkGimmickBookClose())
+                {
+                    addAiNum(info.pieceOpenBookGimmickAttributeNum, pzl[p].m_floorBoardGimmickInfo.resultAttribute);
+                }
+            }
+        }
+        enemyList[_enemy].aiPatternInfo = info;
+    }
+
+    private static void addAiNum(Dictionary<int, int> _dic, int _key)
+    {
+        int num;
+        _dic.TryGetValue(_key, out num);
+        _dic[_key] = num + 1;
     }
 }
