@@ -634,7 +634,7 @@ public partial class PopupQuestConfirm : UIWindow
 		}
 
 		//メッセージウィンドウが出ている場面によっては、なんだか一瞬フェードで消えるようなので
-		if (UIManager.Internal.TransitionManager.GetTransitionState() == TransitionState.NONE) {
+		if (UIManager.Internal.TransitionManager.GetTransitionState() == UITransitionManager.TransitionState.NONE) {
 			UIManager.CloseOverlay("SpinnerBottomLeft");
 		}
 		UIManager.CloseOverlay("TutorialOverlay");
