@@ -8,15 +8,6 @@ namespace UI
     /// </summary>
     public class GuildWarLogRecord
     {
-        /// <summary>
-        /// Kinds of guild war log entries.
-        /// </summary>
-        public enum ACT_TYPE
-        {
-            OCCUPATION,
-            BATTLE,
-        }
-
         public GuildWarLogRecord(string message, string time, bool isSlide, bool isDisplay)
         {
             this.Message = message;
