@@ -49,7 +49,7 @@ public class MapObjectGizmo : MonoBehaviour
 		
 		// Resource markers stay hidden while tutorial progress is at or before Battle_End,
 		// whatever the caller asks.
-		if (TutorialManager.Instance.TutorialProgress <= TutorialProgress.Battle_End) {
+		if (TutorialManager.Instance.TutorialProgress <= TutorialManager.ISLAND_PROGRESS.Battle_End) {
 			onOff = false;
 		}
 		

@@ -22,6 +22,7 @@ public class TutorialManager : MonoBehaviour
 		STAGE_10,
 		BRIDGE_EVENT ,
 		AwayFromCommunityList,
+		Battle_End = STAGE_10,	// the last tutorial battle
 	}
 	
 	//isbattleと関係しているので順番は入れ替え禁止
