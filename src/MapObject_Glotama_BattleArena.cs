@@ -346,7 +346,7 @@ public class MapObject_Glotama_BattleArena : MapObjectEventLevel
 		}
 	
 		if(m_gameObject == null)
-			m_gameObject = WorldMapDataManager.Instance.LoadPrefab(WorldMapDataManager.GetPrefrabFromID(Type, m_id));
+			m_gameObject = WorldMapDataManager.Instance.LoadPrefab(WorldMapDataManager.GetPrefrabFromID(m_Type, m_id));
 
 		m_drawable = m_gameObject.GetComponent<MapDrawable>();
 
@@ -451,7 +451,7 @@ public class MapObject_Glotama_BattleArena : MapObjectEventLevel
 		
 		//　ぶら下げ
 		GameObject atachPoint = w.GetNGUIAttachPoint(WorldMap.PanelType.TOP);
-		_balloon = Instantiate (Resources.Load( "UIWidgets/PickupMarkerArena")) as GameObject;
+		_balloon = UnityEngine.Object.Instantiate (Resources.Load( "UIWidgets/PickupMarkerArena")) as GameObject;
 		UIUtil.LocalizeObject( _balloon, false );
 		_balloon.transform.position = atachPoint.transform.position;
 		_balloon.name = "PickupMarkerArena";
@@ -676,7 +676,7 @@ public class MapObject_Glotama_BattleArena : MapObjectEventLevel
 		
 		//　ぶら下げ
 		GameObject atachPoint = w.GetNGUIAttachPoint(WorldMap.PanelType.TOP);
-		_Logo = Instantiate (Resources.Load( "UIWidgets/PickupMarkerArenaLogo")) as GameObject;
+		_Logo = UnityEngine.Object.Instantiate (Resources.Load( "UIWidgets/PickupMarkerArenaLogo")) as GameObject;
 		UIUtil.LocalizeObject( _Logo, false );
 		_Logo.transform.position = atachPoint.transform.position;
 		_Logo.name = "PickupMarkerArenaLogo";
@@ -776,6 +776,11 @@ public class MapObject_Glotama_BattleArena : MapObjectEventLevel
 
 public class MapObject_Glotama_BossLevel : MapObjectLevel
 {
+	/// <summary>
+	/// Set while one boss level plays its unlock effect; the others wait for it.
+	/// </summary>
+	protected static bool IsEffectPlaying;
+
 	public MapObject_Glotama_BossLevel()
 	{
 		m_Type = MapObject.MapObjectType.LEVEL_MARKER;
@@ -904,7 +909,7 @@ public class MapObject_Glotama_BossLevel : MapObjectLevel
 	public override GameObject CreateGameObject()
 	{
 		// Always loads the prefab for ID 2, whatever this object's own id is.
-		m_gameObject = WorldMapDataManager.Instance.LoadPrefab(WorldMapDataManager.GetPrefrabFromID(Type, 2));
+		m_gameObject = WorldMapDataManager.Instance.LoadPrefab(WorldMapDataManager.GetPrefrabFromID(m_Type, 2));
 		m_ImageObject = m_gameObject.transform.FindChild("MonsterImage").gameObject;
 		m_aura = m_gameObject.transform.FindChild("EventBossEffect").GetComponent<ParticleSystem>();
 		m_shine = m_gameObject.transform.FindChild("EventBossEffect/Quad:BossBg").gameObject;
