@@ -537,16 +537,23 @@ public partial class AssetManager : MonoBehaviour
 		public string name;
 		public Type type;
 		public Action<UnityEngine.Object> callback;
+		public bool writeCache;
+		public Action<float> onProgress;
+		public Action<string> onError;
+		public bool useScriptObject;
+		public bool keepScriptObject;
+		public AssetBundle bundle;
 	}
 
 	private Queue<QueuedLoad> m_loadQueue = new Queue<QueuedLoad>();
 
 	/// <summary>
-	/// 読み込みを順番待ちに積む. 1フレームに1件ずつ読んで callback に渡す.
+	/// 読み込みを順番待ちに積む. 1フレームに1件ずつ読んで callback に渡す. 読み終えると onProgress に 1 を,
+	/// 読めなかった時は onError にパスを渡す. フラグとバンドルは LoadGameObject と同じ.
 	/// </summary>
-	public static void LoadGameObjectAsync( string path, string name, Type type, Action<UnityEngine.Object> callback )
+	public static void LoadGameObjectAsync( string path, string name, Type type, Action<UnityEngine.Object> callback, bool writeCache = true, Action<float> onProgress = null, Action<string> onError = null, bool useScriptObject = false, bool keepScriptObject = false, AssetBundle bundle = null )
 	{
-		Instance.m_loadQueue.Enqueue( new QueuedLoad { path = path, name = name, type = type, callback = callback } );
+		Instance.m_loadQueue.Enqueue( new QueuedLoad { path = path, name = name, type = type, callback = callback, writeCache = writeCache, onProgress = onProgress, onError = onError, useScriptObject = useScriptObject, keepScriptObject = keepScriptObject, bundle = bundle } );
 	}
 
 	/// <summary>
@@ -561,7 +568,9 @@ public partial class AssetManager : MonoBehaviour
 	{
 		if( m_loadQueue.Count == 0 ) { return; }
 		QueuedLoad load = m_loadQueue.Dequeue();
-		UnityEngine.Object obj = LoadGameObject( load.path, load.name, load.type, true );
+		UnityEngine.Object obj = LoadGameObject( load.path, load.name, load.type, load.writeCache, load.useScriptObject, load.keepScriptObject, false, load.bundle );
+		if( obj == null && load.onError != null ) { load.onError( load.path ); }
+		if( obj != null && load.onProgress != null ) { load.onProgress( 1f ); }
 		if( load.callback != null ) { load.callback( obj ); }
 	}
 

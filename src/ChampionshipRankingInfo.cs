@@ -46,6 +46,14 @@ public class ChampionshipRankingInfo
 		cutOffLinePlayerData = CreatePercentData(json, "cutOffLinePlayerData");
 	}
 
+	/// <summary>
+	/// The player's own rank from the player row beside the ranking; 0 when the reply had none.
+	/// </summary>
+	public int GetMyRankByPercentData()
+	{
+		return userPlayerData != null ? userPlayerData.rank : 0;
+	}
+
 	private static ChampionshipRankingPercentData CreatePercentData(JSONObject json, string key)
 	{
 		JSONObject data = json.GetJSONObject(key);

@@ -222,6 +222,7 @@ public partial class masterDataManager : Singleton<masterDataManager>
 	public enum WEATHER
 	{
 		NONE,
+		SNOW,
 	}
 
 	/// <summary>
@@ -339,6 +340,7 @@ public partial class masterDataManager : Singleton<masterDataManager>
 		PIECE_GUARD_WATER,
 		PIECE_GUARD_EARTH,
 		PIECE_GUARD_FIRE,
+		AUTO_SKILL_EFFECT_KILLER,
 	}
 
 	/// <summary>
