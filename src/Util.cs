@@ -11,7 +11,7 @@ public static class Util
 		return new Color(r / 255f, g / 255f, b / 255f, a / 255f);
 	}
 
-	public static void SetX(Transform trans, float x)
+	public static void SetX(this Transform trans, float x)
 	{
 		if (trans == null)
 		{
@@ -33,7 +33,7 @@ public static class Util
 		trans.position = pos;
 	}
 
-	public static void SetLocalX(Transform trans, float x)
+	public static void SetLocalX(this Transform trans, float x)
 	{
 		if (trans == null)
 		{
@@ -42,6 +42,11 @@ public static class Util
 		Vector3 pos = trans.localPosition;
 		pos.x = x;
 		trans.localPosition = pos;
+	}
+
+	public static void Util_SetLocalX(this Transform trans, float x)
+	{
+		SetLocalX(trans, x);
 	}
 
 	public static void SetLocalY(Transform trans, float y)
