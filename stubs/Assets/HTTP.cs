@@ -55,6 +55,9 @@ namespace HTTP
 
 		public Response response;
 
+		/// <summary>Set from the server's settings: a failed look-up of the host is reported as an error, not only warned.</summary>
+		public static bool IsReportHostEntryException;
+
 		public Request(string method, string uri)
 		{
 			this.method = method;
@@ -78,7 +81,10 @@ namespace HTTP
 				}
 				catch (Exception e)
 				{
-					Debug.LogWarning("HTTP " + method + " " + uri + " failed: " + e.Message);
+					if (IsReportHostEntryException && e.InnerException is System.Net.Sockets.SocketException se && se.SocketErrorCode == System.Net.Sockets.SocketError.HostNotFound)
+						Debug.LogError("HTTP " + method + " " + uri + " host entry failed: " + se.Message);
+					else
+						Debug.LogWarning("HTTP " + method + " " + uri + " failed: " + e.Message);
 				}
 				response = r;
 				done = true;
@@ -117,7 +123,7 @@ namespace HTTP
 		}
 
 		/// <summary>Sets the alive limit and keep-alive interval and the timeouts (all milliseconds) for the next connect.</summary>
-		public void beforeConnectSetting(int retryLimit, int keepAlive, bool useNewWebRequest, int connectTimeout, int sendTimeout, int receiveTimeout)
+		public void beforeConnectSetting(int retryLimit, int keepAlive, int useNewWebRequest, int connectTimeout, int sendTimeout, int receiveTimeout)
 		{
 			mRetryLimit = retryLimit;
 			mKeepAlive = keepAlive;
