@@ -76,7 +76,6 @@ public class AssetData : LocalBaseData
 		THIEFCARD,
 		BLOCKBUSTERCARD,
 		MANA,
-		TW_VIP = TW_VIPCARD,
 		TW_VIP_TYPE1,
 		TW_VIP_TYPE4,
 		TW_VIP_TYPE2,
@@ -99,7 +98,6 @@ public class AssetData : LocalBaseData
 		LOGIN_BONUS_COIN_CONSUME_STAMPPANEL,
 		EXTRA_REWARD_WEAPON,
 		EXTRA_REWARD_ARTIFACT,
-		MONSTERCHUNK = MONSTER_CHUNK,
 		CRYSTAL,
 		MANA_WELL,
 		MATERIAL_STONE,
@@ -108,6 +106,8 @@ public class AssetData : LocalBaseData
 		TW_ARTIFACT,
 		TW_CARD_CONSUME,
 		TW_CONSUME_ITEM,
+		TW_VIP = TW_VIPCARD,
+		MONSTERCHUNK = MONSTER_CHUNK,
 	}
 	/// <summary>
 	/// Fallback name table used by GetAssetName and GetAssetDescription for categories their

@@ -141,8 +141,8 @@ public class GachaData
 		limited,
 		present,
 		fixGacha,
-		pickup = PickupNomal,
 		PickUpFriendly,
+		pickup = PickupNomal,
 	}
 
 	/// <summary>

@@ -146,8 +146,8 @@ public class WidgetMonsterPiece : UICommonWidget
 	{
 		R6,
 		R8,
-		PLATE = R6,
 		CHUNK,
+		PLATE = R6,
 		Six = PLATE,
 		Twelve = CHUNK,
 	}
