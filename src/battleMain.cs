@@ -88,11 +88,16 @@ public partial class battleMain : MonoBehaviour
     private enum _SEQ_ACTION_SKILL_CHANGE_COLOR
     {
         _SEQ_ACTION_SKILL_CHANGE_COLOR_INIT,
+        _SEQ_ACTION_SKILL_CHANGE_COLOR_EFFECT,
+        _SEQ_ACTION_SKILL_CHANGE_COLOR_END,
     }
 
     private enum _SEQ_ACTION_SKILL_CHECK
     {
         _SEQ_ACTION_SKILL_CHECK_INIT,
+        _SEQ_ACTION_SKILL_CHECK_NEXT,
+        _SEQ_ACTION_SKILL_CHECK_EFFECT,
+        _SEQ_ACTION_SKILL_CHECK_END,
     }
 
     private enum _SEQ_BREAK_MODE_PUZZLE_START
@@ -105,21 +110,29 @@ public partial class battleMain : MonoBehaviour
     private enum _SEQ_BREAK_MODE_PUZZLE_SKILL
     {
         INIT,
+        EFFECT,
+        END,
     }
 
     private enum _SEQ_FIELD_SNOW
     {
         INIT,
+        EFFECT,
+        END,
     }
 
     private enum _SEQ_FLOOR_BOARD_GIMMICK
     {
         INIT,
+        EFFECT,
+        END,
     }
 
     private enum _SEQ_FLOOR_BOARD_GIMMICK_WIND_STORM
     {
         INIT,
+        EFFECT,
+        END,
     }
 
     private enum _SEQ_LIMIT_TURN_START
@@ -139,6 +152,8 @@ public partial class battleMain : MonoBehaviour
     private enum SEQ_WEAPON
     {
         INIT,
+        EFFECT,
+        END,
     }
 
     // スコアイベント情報
@@ -414,6 +429,7 @@ public partial class battleMain : MonoBehaviour
     private GameObject eggPanel;
     private GameObject centerPanel;
     private GameObject puzzleDeleteEffectRoot;
+    private GameObject unitSkillEffectParent;
     private GameObject pieceNotSelectObject;
     private GameObject manaWindowObject;
     private GameObject manaWindowObjectBasePosition;
@@ -3147,11 +3163,7 @@ public partial class battleMain : MonoBehaviour
     // ブレイクチャンス中は呼び出す属性のコマが出やすくなる
     private void setCreateEggColorLot()
     {
-        int color = BattlePlayer.getPieceColorForTargetAttribute(m_breakChancePieceCallAttribute);
-        if (color != -1)
-        {
-            BattlePlayer.setAbilityPartyTribeCallLot(m_breakChancePieceCallAttribute, BREAK_CHANCE_CALL_LOT);
-        }
+        BattlePlayer.setAbilityPartyTribeCallLot(m_breakChancePieceCallAttribute, BREAK_CHANCE_CALL_LOT);
     }
 
     private const int BREAK_CHANCE_CALL_LOT = 10;   // ブレイクチャンスで加えるコマ呼び数
@@ -3323,5 +3335,957 @@ public partial class battleMain : MonoBehaviour
         int num;
         _dic.TryGetValue(_key, out num);
         _dic[_key] = num + 1;
+    }
+    /**************************************************************
+	 * メニュー
+	 **************************************************************/
+
+    // 戻るボタン: オプション(リタイア確認)を開く。リタイアを選んだら結果をリタイアにする
+    public void onBackMenuButton()
+    {
+        BattleInfo info = masterDataManager.Instance.battleData.battleInfo;
+        int mode = 1;
+        if (GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_MULTI)
+        {
+            mode = 2;
+        }
+        else if (GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_PVP)
+        {
+            mode = 3;
+        }
+        else if (GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_GUILD_WAR)
+        {
+            mode = 4;
+        }
+        Dictionary<string, object> data = new Dictionary<string, object>
+        {
+            { "mode", mode },
+            { "stageid", info.DungeonId },
+            { "areaName", string.Empty },
+            { "guildWarName", string.Empty },
+            { "stageName", info.StageName ?? string.Empty },
+            { "wave", stageNo },
+        };
+        UIManager.ShowModal("ModalGameOption", data, (result) =>
+        {
+            if (result != null && result.ContainsKey("ButtonIndex") && (int)result["ButtonIndex"] == 0)
+            {
+                resultState = _RESULT_STATE._RESULT_STATE_RETIRE;
+            }
+        });
+    }
+    /**************************************************************
+	 * 盤面の入れ替え
+	 **************************************************************/
+
+    // 入れ替えてよい(普通の色の)コマか
+    private bool checkRefreshTargetPiece(int _piece)
+    {
+        return !checkBrokenSpace(_piece) && !checkGimmickPiece(_piece) && !checkEnemyCore(pzl[_piece].type, true) &&
+               !checkNotTargetPieceCondition(_piece);
+    }
+
+    // 盤面のコマの色を全て引き直す(_effectなら演出付き)
+    private void pvpBoardRefresh(bool _effect)
+    {
+        for (int x = 0; x < _PUZZLE_MAS_LINE; x++)
+        {
+            for (int y = 0; y < _PUZZLE_MAS_COLUMN; y++)
+            {
+                int p = pzlMas[x][y].pzl;
+                if (p == -1 || !checkRefreshTargetPiece(p))
+                {
+                    continue;
+                }
+                gb2Puzzle._PZL_TYPE type = (gb2Puzzle._PZL_TYPE)random(0, (int)gb2Puzzle._PZL_TYPE._PZL_TYPE_DROP_MAX);
+                if (_effect)
+                {
+                    pzl[p].setRefresh(type);
+                }
+                else
+                {
+                    pzl[p].setRefreshNoEffect(type);
+                }
+            }
+        }
+        refreshPieceCount++;
+        allRefreshPieceCount++;
+    }
+
+    // リフレッシュ後、指定属性のコマを指定数だけ置く
+    private void pvpRefreshSettingPiece(int _userId, monsterMasterData.MONSTER_ATTRIBUTE _attribute, int _num, bool _effect)
+    {
+        gb2Puzzle._PZL_TYPE type = getMonsterAttributeEggType(_attribute);
+        if (type == gb2Puzzle._PZL_TYPE._PZL_TYPE_NONE)
+        {
+            return;
+        }
+        List<int> target = new List<int>();
+        for (int x = 0; x < _PUZZLE_MAS_LINE; x++)
+        {
+            for (int y = 0; y < _PUZZLE_MAS_COLUMN; y++)
+            {
+                int p = pzlMas[x][y].pzl;
+                if (p != -1 && checkRefreshTargetPiece(p) && pzl[p].type != type)
+                {
+                    target.Add(p);
+                }
+            }
+        }
+        for (int i = 0; i < _num && target.Count > 0; i++)
+        {
+            int index = random(0, target.Count);
+            skillChangePuzzle(target[index], type, _effect);
+            target.RemoveAt(index);
+        }
+    }
+
+    // 盤面のコマの色を引き直す(動かせる手が無い時)
+    private void setBoardRelocation()
+    {
+        pvpBoardRefresh(true);
+    }
+
+    // やり直しの階層で岩のコアがあるか(岩をコマに戻す)
+    private bool checkStageAgainRockReplace()
+    {
+        return continueCount > 0 && getPieceTypeNum(gb2Puzzle._PZL_TYPE._PZL_TYPE_ENEMY_CORE_ROCK) > 0;
+    }
+
+    // 岩のコアを色のコマに戻す
+    private void setStageAgainBoardRockReplace()
+    {
+        for (int x = 0; x < _PUZZLE_MAS_LINE; x++)
+        {
+            for (int y = 0; y < _PUZZLE_MAS_COLUMN; y++)
+            {
+                int p = pzlMas[x][y].pzl;
+                if (p != -1 && pzl[p].type == gb2Puzzle._PZL_TYPE._PZL_TYPE_ENEMY_CORE_ROCK)
+                {
+                    pzl[p].setRefresh((gb2Puzzle._PZL_TYPE)random(0, (int)gb2Puzzle._PZL_TYPE._PZL_TYPE_DROP_MAX));
+                }
+            }
+        }
+    }
+
+    /**************************************************************
+	 * スキルによるコマの操作
+	 **************************************************************/
+
+    // 攻撃演出を変える
+    private void actionSkillAttackEffectChange(ref battlePlayerData _battlePlayer, int _unit, int _animationId)
+    {
+        _battlePlayer.unitData[_unit].skillData.attackAnimationId = _animationId;
+    }
+
+    // 指定属性(0は全て)のコマを指定数消す。消したらtrue
+    private bool actionSkillPieceErase(int _attribute, int _targetType, int _option, int _num, bool _effect)
+    {
+        setSkillPieceTargetList(_attribute);
+        bool erased = false;
+        for (int i = 0; i < _num && skillPieceTargetList.Count > 0; i++)
+        {
+            int index = random(0, skillPieceTargetList.Count);
+            int p = skillPieceTargetList[index];
+            skillPieceTargetList.RemoveAt(index);
+            deletePieceObject(p);
+            pzl[p].setDelete();
+            if (_effect)
+            {
+                loadEffectDataParticle(pieceRefreshEffectParticlePrefab, pzl[p].getWorldPos().x, pzl[p].getWorldPos().y, 1.0f);
+            }
+            erased = true;
+        }
+        return erased;
+    }
+
+    // 状態異常のコマ(_condition、0以下は全ての状態異常)を指定数治す。治したらtrue
+    private bool actionSkillPieceRefresh(int _unit, int _condition, int _num)
+    {
+        List<int> target = new List<int>();
+        for (int x = 0; x < _PUZZLE_MAS_LINE; x++)
+        {
+            for (int y = 0; y < _PUZZLE_MAS_COLUMN; y++)
+            {
+                int p = pzlMas[x][y].pzl;
+                if (p == -1 || pzl[p].conditionType == gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_NORMAL)
+                {
+                    continue;
+                }
+                if (_condition <= 0 || (int)pzl[p].conditionType == _condition)
+                {
+                    target.Add(p);
+                }
+            }
+        }
+        bool refreshed = false;
+        for (int i = 0; i < _num && target.Count > 0; i++)
+        {
+            int index = random(0, target.Count);
+            int p = target[index];
+            target.RemoveAt(index);
+            deletePieceObject(p);
+            pzl[p].statusRefresh();
+            loadEffectDataParticle(pieceRefreshEffectParticlePrefab, pzl[p].getWorldPos().x, pzl[p].getWorldPos().y, 1, false);
+            addScoreActionSkillPieceRefreshCount(_unit);
+            refreshed = true;
+        }
+        return refreshed;
+    }
+
+    // プレイヤーが固定したコマを、固定した属性の色に変えて固定を解く
+    private bool playerPieceFreezeTransMain(ref battlePlayerData _battlePlayer)
+    {
+        switch (m_seqPlayerPieceFreezeTrans)
+        {
+            case _SEQ_PLAYER_PIECE_FREEZE_TRANS.INIT:
+                bool trans = false;
+                for (int i = 0; i < _PUZZLE_MAX; i++)
+                {
+                    if (pzl[i].conditionType != gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_FREEZE || pzl[i].m_freezeUserId != _battlePlayer.playerUserId)
+                    {
+                        continue;
+                    }
+                    gb2Puzzle._PZL_TYPE type = getMonsterAttributeEggType((monsterMasterData.MONSTER_ATTRIBUTE)pzl[i].m_freezeAttribute);
+                    setPieceConditionEffect(i, null);
+                    pzl[i].statusRefresh();
+                    skillChangePuzzle(i, type, true);
+                    loadEffectDataParticle(pieceFreezeEndEffectPrefab, pzl[i].getWorldPos().x, pzl[i].getWorldPos().y, 1.0f);
+                    trans = true;
+                }
+                m_seqPlayerPieceFreezeTrans = trans ? _SEQ_PLAYER_PIECE_FREEZE_TRANS.TRANS : _SEQ_PLAYER_PIECE_FREEZE_TRANS.END;
+                break;
+            case _SEQ_PLAYER_PIECE_FREEZE_TRANS.TRANS:
+                if (allCheckPzlState(gb2Puzzle._PZL_STATE._PZL_STATE_LIVE))
+                {
+                    m_seqPlayerPieceFreezeTrans = _SEQ_PLAYER_PIECE_FREEZE_TRANS.END;
+                }
+                break;
+            case _SEQ_PLAYER_PIECE_FREEZE_TRANS.END:
+                return true;
+        }
+        return false;
+    }
+
+    // 闇のコマ: 前のターンの闇を晴らし、演出の後に闇を付け直す(闇のコマが無ければ何もしない)
+    private bool playerPieceDarknessMain(ref battlePlayerData _battlePlayer)
+    {
+        switch (m_seqPlayerPieceDarkness)
+        {
+            case _SEQ_PLAYER_PIECE_DARKNESS.INIT:
+                m_darknessPieceList.Clear();
+                for (int i = 0; i < _PUZZLE_MAX; i++)
+                {
+                    if (pzl[i].stateDarkness)
+                    {
+                        m_darknessPieceList.Add(i);
+                    }
+                }
+                m_seqPlayerPieceDarkness = m_darknessPieceList.Count > 0 ? _SEQ_PLAYER_PIECE_DARKNESS.EFFECT_LOAD_INIT : _SEQ_PLAYER_PIECE_DARKNESS.END;
+                break;
+            case _SEQ_PLAYER_PIECE_DARKNESS.EFFECT_LOAD_INIT:
+                pieceBlindnessEffectPrefab = loadEffectPrefab(pieceBlindnessEffectPrefab, "PieceBlindness");
+                m_seqPlayerPieceDarkness = _SEQ_PLAYER_PIECE_DARKNESS.EFFECT_LOAD;
+                break;
+            case _SEQ_PLAYER_PIECE_DARKNESS.EFFECT_LOAD:
+                if (m_pieceDarknessEffectObject == null && pieceBlindnessEffectPrefab != null)
+                {
+                    m_pieceDarknessEffectObject = createEffect(pieceBlindnessEffectPrefab, centerPanel != null ? centerPanel.transform.position.x : 0f, centerPanel != null ? centerPanel.transform.position.y : 0f);
+                }
+                m_seqEffectWait = SEQ_EFFECT_WAIT;
+                m_seqPlayerPieceDarkness = _SEQ_PLAYER_PIECE_DARKNESS.EFFECT;
+                break;
+            case _SEQ_PLAYER_PIECE_DARKNESS.EFFECT:
+                if (waitSeqEffect())
+                {
+                    m_seqPlayerPieceDarkness = _SEQ_PLAYER_PIECE_DARKNESS.CHANGE_DARKNESS;
+                }
+                break;
+            case _SEQ_PLAYER_PIECE_DARKNESS.CHANGE_DARKNESS:
+                for (int i = 0; i < m_darknessPieceList.Count; i++)
+                {
+                    pzl[m_darknessPieceList[i]].refreshDarkness();
+                    pzl[m_darknessPieceList[i]].setDarkness();
+                }
+                UIUtil.SetActive(m_pieceDarknessEffectObject, false);
+                m_weaponDarknessPieceUsed = true;
+                m_seqPlayerPieceDarkness = _SEQ_PLAYER_PIECE_DARKNESS.END;
+                break;
+            case _SEQ_PLAYER_PIECE_DARKNESS.END:
+                return true;
+        }
+        return false;
+    }
+
+    private List<int> m_darknessPieceList = new List<int>();
+
+    // 変身する敵がいれば、この敵の行動の代わりに変身させる
+    private bool setEnemyTransformAction()
+    {
+        for (int i = 0; i < enemyList.Count; i++)
+        {
+            gb2Enemy enemy = enemyList[i];
+            if (!checkEnemyLive(i) || !enemy.turnTransformFlag || enemy.turnTransformActionFlag)
+            {
+                continue;
+            }
+            enemy.turnTransformActionFlag = true;
+            changeEnemyIndex = i;
+            return true;
+        }
+        return false;
+    }
+    /**************************************************************
+	 * ターン中の盤面ギミック・色変え
+	 **************************************************************/
+
+    // 色変えのアクションスキル(他のスキルより先に盤面を変える)
+    private bool actionSkillChangeColorMain()
+    {
+        switch (mSeqActionSkillChangeColor)
+        {
+            case _SEQ_ACTION_SKILL_CHANGE_COLOR._SEQ_ACTION_SKILL_CHANGE_COLOR_INIT:
+                bool change = false;
+                for (int i = 0; i < BattlePlayer.unitData.Length; i++)
+                {
+                    gb2PlayerUnit unit = BattlePlayer.unitData[i];
+                    int select = unit.skillData.actionSkillSelect;
+                    if (unit.checkDead() || !unit.actionSkillTriggeringPossible || !unit.skillData.checkSkillTypeChangeColor(select, true))
+                    {
+                        continue;
+                    }
+                    actionSkillMasterData skill = unit.skillData.actionSkillList[select].actionSkillData;
+                    actionSkillPieceRefreshChangeColor(skill.Target_attribute, skill.Result_attribute, skill.Point, false);
+                    change = true;
+                }
+                if (change)
+                {
+                    m_seqEffectWait = SEQ_EFFECT_WAIT;
+                    mSeqActionSkillChangeColor = _SEQ_ACTION_SKILL_CHANGE_COLOR._SEQ_ACTION_SKILL_CHANGE_COLOR_EFFECT;
+                }
+                else
+                {
+                    mSeqActionSkillChangeColor = _SEQ_ACTION_SKILL_CHANGE_COLOR._SEQ_ACTION_SKILL_CHANGE_COLOR_END;
+                }
+                break;
+            case _SEQ_ACTION_SKILL_CHANGE_COLOR._SEQ_ACTION_SKILL_CHANGE_COLOR_EFFECT:
+                if (waitSeqEffect() && allCheckPzlState(gb2Puzzle._PZL_STATE._PZL_STATE_LIVE))
+                {
+                    mSeqActionSkillChangeColor = _SEQ_ACTION_SKILL_CHANGE_COLOR._SEQ_ACTION_SKILL_CHANGE_COLOR_END;
+                }
+                break;
+            case _SEQ_ACTION_SKILL_CHANGE_COLOR._SEQ_ACTION_SKILL_CHANGE_COLOR_END:
+                return true;
+        }
+        return false;
+    }
+
+    // 階層の盤面ギミック: ギミックのターンごとに、対象属性(0は全て)のコマを確率で結果の属性に変える
+    private bool floorBoardGimmickMain(int _stage)
+    {
+        switch (m_seqFloorBoardGimmick)
+        {
+            case _SEQ_FLOOR_BOARD_GIMMICK.INIT:
+                m_floorBoardGimmickTurn++;
+                BattleFloorGimmick gimmick = masterDataManager.Instance.battleData.battleFloorLists[_stage].BattleFloorGimmickInfo;
+                bool change = false;
+                if (gimmick != null && gimmick.Turn > 0 && m_floorBoardGimmickTurn % gimmick.Turn == 0)
+                {
+                    gb2Puzzle._PZL_TYPE target = getMonsterAttributeEggType((monsterMasterData.MONSTER_ATTRIBUTE)gimmick.TargetAttribute);
+                    gb2Puzzle._PZL_TYPE result = getMonsterAttributeEggType((monsterMasterData.MONSTER_ATTRIBUTE)gimmick.ResultAttribute);
+                    for (int x = 0; x < _PUZZLE_MAS_LINE && result != gb2Puzzle._PZL_TYPE._PZL_TYPE_NONE; x++)
+                    {
+                        for (int y = 0; y < _PUZZLE_MAS_COLUMN; y++)
+                        {
+                            int p = pzlMas[x][y].pzl;
+                            if (p == -1 || !checkRefreshTargetPiece(p) || pzl[p].type == result)
+                            {
+                                continue;
+                            }
+                            if (gimmick.TargetAttribute != 0 && pzl[p].type != target)
+                            {
+                                continue;
+                            }
+                            if (random(0, 100) < gimmick.Rate)
+                            {
+                                skillChangePuzzle(p, result, true);
+                                change = true;
+                            }
+                        }
+                    }
+                }
+                if (change)
+                {
+                    m_seqEffectWait = SEQ_EFFECT_WAIT;
+                    m_seqFloorBoardGimmick = _SEQ_FLOOR_BOARD_GIMMICK.EFFECT;
+                }
+                else
+                {
+                    m_seqFloorBoardGimmick = _SEQ_FLOOR_BOARD_GIMMICK.END;
+                }
+                break;
+            case _SEQ_FLOOR_BOARD_GIMMICK.EFFECT:
+                if (waitSeqEffect() && allCheckPzlState(gb2Puzzle._PZL_STATE._PZL_STATE_LIVE))
+                {
+                    m_seqFloorBoardGimmick = _SEQ_FLOOR_BOARD_GIMMICK.END;
+                }
+                break;
+            case _SEQ_FLOOR_BOARD_GIMMICK.END:
+                return true;
+        }
+        return false;
+    }
+
+    // 竜巻: 竜巻のコマの回数を減らし、0になったものを元に戻す
+    private bool floorBoardGimmickWindStormMain(int _stage)
+    {
+        switch (m_seqFloorBoardGimmickWindStorm)
+        {
+            case _SEQ_FLOOR_BOARD_GIMMICK_WIND_STORM.INIT:
+                bool end = false;
+                for (int i = 0; i < _PUZZLE_MAX; i++)
+                {
+                    if (pzl[i].conditionType != gb2Puzzle._PIECE_CONDITION._PIECE_CONDITION_WHIRLWIND)
+                    {
+                        continue;
+                    }
+                    pzl[i].conditionPoint--;
+                    if (pzl[i].conditionPoint <= 0)
+                    {
+                        setPieceConditionEffect(i, null);
+                        pzl[i].statusRefresh();
+                        end = true;
+                    }
+                }
+                if (end)
+                {
+                    m_seqEffectWait = SEQ_EFFECT_WAIT;
+                    m_seqFloorBoardGimmickWindStorm = _SEQ_FLOOR_BOARD_GIMMICK_WIND_STORM.EFFECT;
+                }
+                else
+                {
+                    m_seqFloorBoardGimmickWindStorm = _SEQ_FLOOR_BOARD_GIMMICK_WIND_STORM.END;
+                }
+                break;
+            case _SEQ_FLOOR_BOARD_GIMMICK_WIND_STORM.EFFECT:
+                if (waitSeqEffect())
+                {
+                    m_seqFloorBoardGimmickWindStorm = _SEQ_FLOOR_BOARD_GIMMICK_WIND_STORM.END;
+                }
+                break;
+            case _SEQ_FLOOR_BOARD_GIMMICK_WIND_STORM.END:
+                return true;
+        }
+        return false;
+    }
+
+    /**************************************************************
+	 * マルチ
+	 **************************************************************/
+
+    private UILabel brotherAbilityLabel;
+
+    // ブラザーアビリティの表示(オフラインになったら消す)
+    private void setBrotherAbilityInfo(bool _enable)
+    {
+        BattleInfo info = masterDataManager.Instance.battleData.battleInfo;
+        bool disp = _enable && info.BrotherAbility > 0;
+        if (brotherAbilityLabel != null)
+        {
+            brotherAbilityLabel.gameObject.SetActive(disp);
+            brotherAbilityLabel.text = disp ? info.BrotherAbilityName : string.Empty;
+        }
+    }
+
+    /**************************************************************
+	 * 敵の配置
+	 **************************************************************/
+
+    private const string ENEMY_PREFAB_PATH = "Quest/enemy/Enemy";   // 敵の表示オブジェクト
+    private GameObject enemyPrefab;
+
+    // 敵を配置して、敵のリストの番号を返す
+    private int setEnemy(int _id, int _positionId, float _x, float _y, float _scaleX, float _scaleY, BattleEnemyList _info, int _enemyMax)
+    {
+        if (enemyPrefab == null)
+        {
+            enemyPrefab = Resources.Load(ENEMY_PREFAB_PATH) as GameObject;
+        }
+        gb2Enemy enemy = new gb2Enemy();
+        enemy.setEnemyData(_info, _id, _positionId);
+        GameObject obj = enemyPrefab != null ? (GameObject)Instantiate(enemyPrefab) : new GameObject("Enemy" + _positionId);
+        if (centerPanel != null)
+        {
+            obj.transform.parent = centerPanel.transform;
+        }
+        obj.transform.localPosition = new Vector3(_x, _y, 0.0f);
+        obj.transform.localScale = new Vector3(_scaleX, _scaleY, 1.0f);
+        enemy.basePosition = new Vector3(_x, _y, 0.0f);
+        enemy.setEnemyObject(obj);
+        enemyList.Add(enemy);
+        return enemyList.Count - 1;
+    }
+
+    /**************************************************************
+	 * バトル開始時のアビリティ
+	 **************************************************************/
+
+    // スキル効果量アップのアビリティを反映する
+    private void setAbilityStart(ref battlePlayerData _battlePlayer)
+    {
+        for (int i = 0; i < _battlePlayer.unitData.Length; i++)
+        {
+            gb2PlayerUnitSkillData skill = _battlePlayer.unitData[i].skillData;
+            skill.clearAbilitySkillEffectValueUp();
+        }
+        for (int i = 0; i < _battlePlayer.unitData.Length; i++)
+        {
+            gb2PlayerUnitSkillData skill = _battlePlayer.unitData[i].skillData;
+            for (int j = 0; j < skill.abilityList.Count; j++)
+            {
+                if (skill.checkAbilitySingle(j, masterDataManager.AUTO_SKILL_EFFECT.AUTO_SKILL_EFFECT_SKILL_EFFECT_VALUE_UP))
+                {
+                    setAbilitySkillEffectValueUp(ref _battlePlayer, i, j);
+                }
+                else if (skill.checkAbilitySingle(j, masterDataManager.AUTO_SKILL_EFFECT.AUTO_SKILL_EFFECT_SKILL_EFFECT_VALUE_UP_ALL))
+                {
+                    setAbilitySkillEffectValueUpAll(ref _battlePlayer, i, j);
+                }
+                else if (skill.checkAbilitySingle(j, masterDataManager.AUTO_SKILL_EFFECT.AUTO_SKILL_EFFECT_SKILL_EFFECT_VALUE_UP_GROUP))
+                {
+                    setAbilitySkillEffectValueUpGroup(ref _battlePlayer, i, j);
+                }
+            }
+        }
+    }
+    /**************************************************************
+	 * コマの操作
+	 **************************************************************/
+
+    private const float PIECE_MOVE_TIME_MAX = 5.0f;     // コマを動かせる時間
+    private SELECT_MAS_INDEX m_selectMas;               // 持っているコマのマス
+    private float m_pieceMoveTime;                      // コマを動かしている時間
+
+    // タッチしている位置(ワールド座標)
+    private Vector3 getTouchWorldPos()
+    {
+        Camera camera = UIManager.Camera;
+        if (camera == null)
+        {
+            return Input.mousePosition;
+        }
+        return camera.ScreenToWorldPoint(Input.mousePosition);
+    }
+
+    // タッチしている位置のマス(無ければ-1)
+    private SELECT_MAS_INDEX getTouchMas()
+    {
+        Vector3 pos = getTouchWorldPos();
+        SELECT_MAS_INDEX index;
+        index.indexX = -1;
+        index.indexY = -1;
+        for (int x = 0; x < _PUZZLE_MAS_LINE; x++)
+        {
+            for (int y = 0; y < _PUZZLE_MAS_COLUMN; y++)
+            {
+                PUZZLE_MAS mas = pzlMas[x][y];
+                if (mas.pzl != -1 && pos.x >= mas.touchX && pos.x < mas.touchX + mas.touchWidth &&
+                    pos.y >= mas.touchY && pos.y < mas.touchY + mas.touchHeight)
+                {
+                    index.indexX = x;
+                    index.indexY = y;
+                    return index;
+                }
+            }
+        }
+        return index;
+    }
+
+    // 持っているコマを隣のマスに動かす(隣のコマは持っていたマスへ)
+    private void moveSelectPiece(SELECT_MAS_INDEX _to)
+    {
+        int select = pzlMas[m_selectMas.indexX][m_selectMas.indexY].pzl;
+        changePositionPiece(m_selectMas.indexX, m_selectMas.indexY, _to.indexX, _to.indexY);
+        PUZZLE_MAS from = pzlMas[m_selectMas.indexX][m_selectMas.indexY];
+        PUZZLE_MAS to = pzlMas[_to.indexX][_to.indexY];
+        pzl[from.pzl].setChangeMove(from.x, from.y, from.scale);
+        pzl[from.pzl].m_selectMoveFlag = true;
+        pzl[select].updatePuzzleAutoSaveData(to.x, to.y, to.scale);
+        m_selectMas = _to;
+        playSePieceSelect();
+    }
+
+    // コマを選んで動かす(オートなら自動で動かす)
+    private bool puzzleSelectMain()
+    {
+        switch (mSeqPuzzleSelect)
+        {
+            case _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_INIT:
+                setTouchPosition();
+                m_selectMas.indexX = -1;
+                m_selectMas.indexY = -1;
+                m_bSelectTimeStart = false;
+                mSeqPuzzleSelect = GameManager.instance.AutoButtonFlag ? _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_AUTO : _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_SELECT;
+                break;
+            case _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_SELECT:
+                if (Input.GetMouseButtonDown(0))
+                {
+                    SELECT_MAS_INDEX mas = getTouchMas();
+                    if (mas.indexX != -1 && !checkUnmovable(mas))
+                    {
+                        m_selectMas = mas;
+                        m_pieceMoveTime = 0.0f;
+                        m_bSelectTimeStart = true;
+                        pzl[pzlMas[mas.indexX][mas.indexY].pzl].dragPosition();
+                        playSePieceSelect();
+                        mSeqPuzzleSelect = _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_SELECT_TARGET;
+                    }
+                }
+                break;
+            case _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_SELECT_TARGET:
+                {
+                    m_pieceMoveTime += Time.deltaTime;
+                    int select = pzlMas[m_selectMas.indexX][m_selectMas.indexY].pzl;
+                    Vector3 pos = getTouchWorldPos();
+                    pzl[select].dragMove(pos.x, pos.y);
+                    SELECT_MAS_INDEX over = getTouchMas();
+                    if (over.indexX != -1 && (over.indexX != m_selectMas.indexX || over.indexY != m_selectMas.indexY) &&
+                        System.Math.Abs(over.indexX - m_selectMas.indexX) <= 1 && System.Math.Abs(over.indexY - m_selectMas.indexY) <= 1 &&
+                        !checkUnmovable(over))
+                    {
+                        moveSelectPiece(over);
+                    }
+                    if (!Input.GetMouseButton(0) || m_pieceMoveTime >= PIECE_MOVE_TIME_MAX)
+                    {
+                        pzl[pzlMas[m_selectMas.indexX][m_selectMas.indexY].pzl].dragRelease();
+                        m_bSelectTimeStart = false;
+                        mSeqPuzzleSelect = _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_END;
+                    }
+                }
+                break;
+            case _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_AUTO:
+                autoCount++;
+                autoSelectPiece();
+                mSeqPuzzleSelect = _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_END_WAIT;
+                break;
+            case _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_END_WAIT:
+                if (allCheckPzlState(gb2Puzzle._PZL_STATE._PZL_STATE_LIVE))
+                {
+                    mSeqPuzzleSelect = _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_END;
+                }
+                break;
+            case _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_END:
+                setTouchPosition();
+                turnCount++;
+                return true;
+        }
+        return false;
+    }
+
+    // オート: 入れ替えると並ぶ隣り合ったコマを探して入れ替える(無ければ何もしない)
+    private void autoSelectPiece()
+    {
+        for (int x = 0; x < _PUZZLE_MAS_LINE; x++)
+        {
+            for (int y = 0; y < _PUZZLE_MAS_COLUMN; y++)
+            {
+                if (tryAutoSwap(x, y, x + 1, y) || tryAutoSwap(x, y, x, y + 1))
+                {
+                    return;
+                }
+            }
+        }
+    }
+
+    private bool tryAutoSwap(int _x1, int _y1, int _x2, int _y2)
+    {
+        if (_x2 >= _PUZZLE_MAS_LINE || _y2 >= _PUZZLE_MAS_COLUMN)
+        {
+            return false;
+        }
+        SELECT_MAS_INDEX a; a.indexX = _x1; a.indexY = _y1;
+        SELECT_MAS_INDEX b; b.indexX = _x2; b.indexY = _y2;
+        if (checkUnmovable(a) || checkUnmovable(b))
+        {
+            return false;
+        }
+        changePositionPiece(_x1, _y1, _x2, _y2);
+        bool match = checkMatchAt(_x1, _y1) || checkMatchAt(_x2, _y2);
+        changePositionPiece(_x1, _y1, _x2, _y2);
+        if (match)
+        {
+            changeMovePiece(_x1, _y1, _x2, _y2);
+        }
+        return match;
+    }
+
+    // このマスのコマが縦か横に3つ以上並んでいるか
+    private bool checkMatchAt(int _x, int _y)
+    {
+        if (!checkMatchPiece(_x, _y))
+        {
+            return false;
+        }
+        gb2Puzzle._PZL_TYPE type = pzl[pzlMas[_x][_y].pzl].type;
+        int hor = 1;
+        for (int x = _x - 1; x >= 0 && checkMatchPiece(x, _y) && pzl[pzlMas[x][_y].pzl].type == type; x--) hor++;
+        for (int x = _x + 1; x < _PUZZLE_MAS_LINE && checkMatchPiece(x, _y) && pzl[pzlMas[x][_y].pzl].type == type; x++) hor++;
+        int ver = 1;
+        for (int y = _y - 1; y >= 0 && checkMatchPiece(_x, y) && pzl[pzlMas[_x][y].pzl].type == type; y--) ver++;
+        for (int y = _y + 1; y < _PUZZLE_MAS_COLUMN && checkMatchPiece(_x, y) && pzl[pzlMas[_x][y].pzl].type == type; y++) ver++;
+        return hor >= 3 || ver >= 3;
+    }
+
+    /**************************************************************
+	 * ブレイク・武器
+	 **************************************************************/
+
+    // ブレイクできる敵をブレイクさせ、弱点属性のブレイクチャンスにする
+    private bool breakModePuzzleSkillMain()
+    {
+        switch (m_seqBreakModePuzzleSkill)
+        {
+            case _SEQ_BREAK_MODE_PUZZLE_SKILL.INIT:
+                bool breakEnemy = false;
+                for (int i = 0; i < enemyList.Count; i++)
+                {
+                    if (!checkEnemyLive(i) || !enemyList[i].checkBreakState(gb2Enemy.BREAK_STATE.BREAK_POSSIBLE))
+                    {
+                        continue;
+                    }
+                    enemyList[i].setBreakStatus();
+                    m_breakChanceMode = true;
+                    m_breakChancePieceCallAttribute = enemyList[i].getBreakWeakAttribute();
+                    breakEnemy = true;
+                }
+                if (breakEnemy)
+                {
+                    setCreateEggColorLot();
+                    setBreakChanceBgEffect();
+                    m_seqEffectWait = SEQ_EFFECT_WAIT;
+                    m_seqBreakModePuzzleSkill = _SEQ_BREAK_MODE_PUZZLE_SKILL.EFFECT;
+                }
+                else
+                {
+                    m_seqBreakModePuzzleSkill = _SEQ_BREAK_MODE_PUZZLE_SKILL.END;
+                }
+                break;
+            case _SEQ_BREAK_MODE_PUZZLE_SKILL.EFFECT:
+                if (waitSeqEffect())
+                {
+                    m_seqBreakModePuzzleSkill = _SEQ_BREAK_MODE_PUZZLE_SKILL.END;
+                }
+                break;
+            case _SEQ_BREAK_MODE_PUZZLE_SKILL.END:
+                return true;
+        }
+        return false;
+    }
+
+    // 武器の斬撃: 斬撃が発動したユニットが、生きている敵にランダムに斬撃回数分の攻撃をする
+    private bool weaponMain(ref battlePlayerData _battlePlayer)
+    {
+        switch (m_seqWeapon)
+        {
+            case SEQ_WEAPON.INIT:
+                bool slash = false;
+                for (int i = 0; i < _battlePlayer.unitData.Length; i++)
+                {
+                    gb2PlayerUnit unit = _battlePlayer.unitData[i];
+                    if (unit.checkDead() || unit.equipWeaponData == null || !unit.equipWeaponData.checkSlashTrigger())
+                    {
+                        continue;
+                    }
+                    int num = unit.equipWeaponData.getSlashNum();
+                    for (int k = 0; k < num; k++)
+                    {
+                        int target = getRandomLiveEnemy();
+                        if (target == -1)
+                        {
+                            break;
+                        }
+                        int damage = getUnitSkillDamage(i, target, getSkillParam(unit.getAttackPower(), unit.equipWeaponData.getEquipSkillValue()));
+                        if (checkDamageInvalid(i, target))
+                        {
+                            damage = 0;
+                        }
+                        setEnemyDamage(i, target, damage, 1, false);
+                        setAttackHitSe(i);
+                    }
+                    unit.equipWeaponData.clearSlashTrigger();
+                    slash = true;
+                }
+                if (slash)
+                {
+                    m_seqEffectWait = SEQ_EFFECT_WAIT;
+                    m_seqWeapon = SEQ_WEAPON.EFFECT;
+                }
+                else
+                {
+                    m_seqWeapon = SEQ_WEAPON.END;
+                }
+                break;
+            case SEQ_WEAPON.EFFECT:
+                if (waitSeqEffect())
+                {
+                    m_seqWeapon = SEQ_WEAPON.END;
+                }
+                break;
+            case SEQ_WEAPON.END:
+                return true;
+        }
+        return false;
+    }
+
+    // 生きている敵を1体選ぶ(いなければ-1)
+    private int getRandomLiveEnemy()
+    {
+        int count = checkEnemyPlayerBattle() ? BattleEnemyPlayer.unitData.Length : enemyList.Count;
+        List<int> live = new List<int>();
+        for (int i = 0; i < count; i++)
+        {
+            if (checkEnemyLive(i))
+            {
+                live.Add(i);
+            }
+        }
+        return live.Count > 0 ? live[random(0, live.Count)] : -1;
+    }
+    /**************************************************************
+	 * アクションスキルの発動
+	 **************************************************************/
+
+    private int m_actionSkillUnit = -1;     // 発動を調べているユニット
+
+    // 発動できるアクションスキルを順に使う(回復とダメージのスキルを解決する)
+    private bool actionSkillCheckMain()
+    {
+        switch (mSeqActionSkillCheck)
+        {
+            case _SEQ_ACTION_SKILL_CHECK._SEQ_ACTION_SKILL_CHECK_INIT:
+                m_actionSkillUnit = -1;
+                mSeqActionSkillCheck = _SEQ_ACTION_SKILL_CHECK._SEQ_ACTION_SKILL_CHECK_NEXT;
+                break;
+            case _SEQ_ACTION_SKILL_CHECK._SEQ_ACTION_SKILL_CHECK_NEXT:
+                mSeqActionSkillCheck = _SEQ_ACTION_SKILL_CHECK._SEQ_ACTION_SKILL_CHECK_END;
+                for (int i = m_actionSkillUnit + 1; i < BattlePlayer.unitData.Length; i++)
+                {
+                    gb2PlayerUnit unit = BattlePlayer.unitData[i];
+                    if (unit.checkDead() || !unit.actionSkillTriggeringPossible || !checkAvailableSkill(ref turnBattlePlayer, i, unit.skillData.actionSkillSelect))
+                    {
+                        continue;
+                    }
+                    m_actionSkillUnit = i;
+                    useActionSkill(i);
+                    m_seqEffectWait = SEQ_EFFECT_WAIT;
+                    mSeqActionSkillCheck = _SEQ_ACTION_SKILL_CHECK._SEQ_ACTION_SKILL_CHECK_EFFECT;
+                    break;
+                }
+                break;
+            case _SEQ_ACTION_SKILL_CHECK._SEQ_ACTION_SKILL_CHECK_EFFECT:
+                if (waitSeqEffect())
+                {
+                    mSeqActionSkillCheck = _SEQ_ACTION_SKILL_CHECK._SEQ_ACTION_SKILL_CHECK_NEXT;
+                }
+                break;
+            case _SEQ_ACTION_SKILL_CHECK._SEQ_ACTION_SKILL_CHECK_END:
+                return true;
+        }
+        return false;
+    }
+
+    // アクションスキルを使う: 回復のスキルは味方を回復し、色変え以外で効果量のあるスキルは敵にダメージを与える
+    private void useActionSkill(int _unit)
+    {
+        gb2PlayerUnit unit = BattlePlayer.unitData[_unit];
+        int select = unit.skillData.actionSkillSelect;
+        actionSkillMasterData data = unit.skillData.actionSkillList[select].actionSkillData;
+        unit.actionSkillTriggeringPossible = false;
+        unit.actionSkillUseNum++;
+        skillTurnCount++;
+        unit.skillData.addActionSkillActivatedCount(select);
+        unit.skillData.subtractSkillUseLimit(select);
+        setScoreUnitAttackInfo(_unit, data.SkillID);
+        int point = data.Point + unit.skillData.actionSkillList[select].actionSkillEffectValueUp;
+        if (unit.skillData.checkSkillTypeRecoverOnly(select))
+        {
+            int recover = getSkillParam(unit.getAttackPower(), point);
+            for (int i = 0; i < BattlePlayer.unitData.Length; i++)
+            {
+                if (!BattlePlayer.unitData[i].checkDead())
+                {
+                    unitActionSkillRecover(ref turnBattlePlayer, i, recover, i == _unit);
+                }
+            }
+        }
+        else if (!unit.skillData.checkSkillTypeChangeColor(select, true) && point > 0)
+        {
+            int damage = getSkillParam(unit.getAttackPower(), point);
+            int powerUp = unit.skillData.actionSkillAddPieceNum >= 6 ? 3 : (unit.skillData.actionSkillAddPieceNum >= 1 ? 2 : 1);
+            // 対象が5なら敵全体、それ以外は生きている敵1体
+            List<int> target = new List<int>();
+            if (data.Target_type == 5)
+            {
+                int count = checkEnemyPlayerBattle() ? BattleEnemyPlayer.unitData.Length : enemyList.Count;
+                for (int i = 0; i < count; i++)
+                {
+                    if (checkEnemyLive(i))
+                    {
+                        target.Add(i);
+                    }
+                }
+            }
+            else
+            {
+                int enemy = getRandomLiveEnemy();
+                if (enemy != -1)
+                {
+                    target.Add(enemy);
+                }
+            }
+            for (int i = 0; i < target.Count; i++)
+            {
+                int hit = checkDamageInvalid(_unit, target[i]) ? 0 : getUnitSkillDamage(_unit, target[i], damage);
+                setEnemyDamage(_unit, target[i], hit, powerUp, false);
+                setAttackHitSe(_unit);
+            }
+        }
+        updateScoreUnitAttack();
+        unit.skillData.clearActionSkillAttackUp();
+        unit.setActionEnd();
+    }
+    // 雪の天候: 操作の後、天候レベルの数だけランダムなコマを凍らせる
+    private bool fieldSnowtMain(ref battlePlayerData _battlePlayer)
+    {
+        switch (m_seqFieldSnow)
+        {
+            case _SEQ_FIELD_SNOW.INIT:
+                if (m_stageWeather != masterDataManager.WEATHER.SNOW || m_stageWeatherLv <= 0)
+                {
+                    m_seqFieldSnow = _SEQ_FIELD_SNOW.END;
+                    break;
+                }
+                loadWeaponFreezeObject();
+                setSkillPieceTargetList(0);
+                for (int i = 0; i < m_stageWeatherLv && skillPieceTargetList.Count > 0; i++)
+                {
+                    int index = random(0, skillPieceTargetList.Count);
+                    int p = skillPieceTargetList[index];
+                    skillPieceTargetList.RemoveAt(index);
+                    setPieceFreezeCondition(p, (int)monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_NONE, 0, true);
+                }
+                m_seqEffectWait = SEQ_EFFECT_WAIT;
+                m_seqFieldSnow = _SEQ_FIELD_SNOW.EFFECT;
+                break;
+            case _SEQ_FIELD_SNOW.EFFECT:
+                if (waitSeqEffect())
+                {
+                    m_seqFieldSnow = _SEQ_FIELD_SNOW.END;
+                }
+                break;
+            case _SEQ_FIELD_SNOW.END:
+                return true;
+        }
+        return false;
     }
 }
