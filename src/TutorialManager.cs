@@ -21,8 +21,8 @@ public class TutorialManager : MonoBehaviour
 		STAGE_9,
 		STAGE_10,
 		BRIDGE_EVENT ,
-		AwayFromCommunityList,
 		Battle_End = STAGE_10,	// the last tutorial battle
+		AwayFromCommunityList = STAGE_10,	// read as "still in the tutorial's stages"; progress ends at BRIDGE_EVENT
 	}
 	
 	//isbattleと関係しているので順番は入れ替え禁止
