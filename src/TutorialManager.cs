@@ -85,7 +85,7 @@ public class TutorialManager : MonoBehaviour
 		_SEQ_TUTORIAL_END,						//42
 		
 		_SEQ_IDLE,
-		PARTY_SELECT_END,
+		PARTY_SELECT_END = _SEQ_SHOW_TAP_ARROW_ON_SINGLE_QUEST,	// party chosen: the arrow moves on to the single play button
 	}
 	
 	public delegate void OnSequenceChange(_SEQ_TUTORIAL CurrentSequence);
