@@ -21,8 +21,8 @@ public class TutorialManager : MonoBehaviour
 		STAGE_9,
 		STAGE_10,
 		BRIDGE_EVENT ,
-		AwayFromCommunityList,
 		Battle_End = STAGE_10,	// the last tutorial battle
+		AwayFromCommunityList = STAGE_10,	// read as "still in the tutorial's stages"; progress ends at BRIDGE_EVENT
 	}
 	
 	//isbattleと関係しているので順番は入れ替え禁止
@@ -85,7 +85,7 @@ public class TutorialManager : MonoBehaviour
 		_SEQ_TUTORIAL_END,						//42
 		
 		_SEQ_IDLE,
-		PARTY_SELECT_END,
+		PARTY_SELECT_END = _SEQ_SHOW_TAP_ARROW_ON_SINGLE_QUEST,	// party chosen: the arrow moves on to the single play button
 	}
 	
 	public delegate void OnSequenceChange(_SEQ_TUTORIAL CurrentSequence);
