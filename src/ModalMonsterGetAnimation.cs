@@ -1154,7 +1154,7 @@ public class ModalMonsterGetAnimation : UIWindow
 
 	private void SE_MonsterGet()
 	{
-		GameSoundManager.Instance.playSE(GameSoundManager._SOUND_SE._SOUND_SE_GACHA_MONSTER_GET, isBGMmute: false, isLoop: false, 3);
+		GameSoundManager.Instance.playSE(GameSoundManager._SOUND_SE._SOUND_SE_GACHA_MONSTER_GET, false, false, 3);
 	}
 
 	private void SE_SoulChange()

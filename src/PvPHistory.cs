@@ -9,7 +9,7 @@ public class PvPHistory
 {
 	public int m_userId { get; private set; }				// 相手のユーザーID
 	public string m_targetName { get; private set; }		// 相手の名前
-	public int m_targetMonster { get; private set; }		// 相手のリーダーモンスターID
+	public LeaderMonsterData m_targetMonster { get; private set; }	// 相手のリーダーモンスター
 	public int m_titleId { get; private set; }				// 相手の称号
 	public int m_frameId { get; private set; }				// 相手のフレーム
 	public int m_targetArenaClassId { get; private set; }	// 相手のクラス
@@ -28,6 +28,7 @@ public class PvPHistory
 		ArtifactList = new List<Dictionary<string, object>>();
 		WeaponList = new List<Dictionary<string, object>>();
 		m_targetName = string.Empty;
+		m_targetMonster = new LeaderMonsterData(0, 0);
 		// A null or JSON-null object leaves every field at its default.
 		if (_json == null || _json.IsNull)
 		{
@@ -36,7 +37,8 @@ public class PvPHistory
 
 		m_userId = _json.GetInt("userId", 0);
 		m_targetName = _json.GetString("targetName", string.Empty);
-		m_targetMonster = _json.GetInt("targetMonster", 0);
+		JSONObject target = _json.GetJSONObject("targetMonster");
+		m_targetMonster = target != null && target.IsObject ? new LeaderMonsterData(target) : new LeaderMonsterData(_json.GetInt("targetMonster", 0), 0);
 		m_titleId = _json.GetInt("titleId", 0);
 		m_frameId = _json.GetInt("frameId", 0);
 		m_targetArenaClassId = _json.GetInt("targetArenaClassId", 0);

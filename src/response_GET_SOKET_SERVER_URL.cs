@@ -34,7 +34,7 @@ public class response_GET_SOKET_SERVER_URL : responseBase
 		public float GuestStatusMarginSec;
 		public float BackGroundLimit;
 		public float AddLineLobbyBgLimitSec;
-		public float GPSTimeOutSec;
+		public int GPSTimeOutSec;
 		public float RetrySec;
 		public float RetryKeepAliveSec;
 		public int RetryLimit;
@@ -52,7 +52,7 @@ public class response_GET_SOKET_SERVER_URL : responseBase
 			GuestStatusMarginSec = GetFloat(json, "guestStatusMarginSec", 0f);
 			BackGroundLimit = GetFloat(json, "backGroundLimit", 30f);
 			AddLineLobbyBgLimitSec = GetFloat(json, "addLineLobbyBgLimitSec", 0f);
-			GPSTimeOutSec = GetFloat(json, "gpsTimeOutSec", 10f);
+			GPSTimeOutSec = GetInt(json, "gpsTimeOutSec", 10);
 			RetrySec = GetFloat(json, "retrySec", 3f);
 			RetryKeepAliveSec = GetFloat(json, "retryKeepAliveSec", 1f);
 			RetryLimit = GetInt(json, "retryLimit", 5);

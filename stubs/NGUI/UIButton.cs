@@ -189,6 +189,9 @@ public class UIInput : MonoBehaviour
 	public int characterLimit;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
+	/// <summary>The on-screen keyboard of the input; none opens on this host.</summary>
+	public TouchScreenKeyboard Keyboard { get { return null; } }
+
 	string mValue = "";
 
 	/// <summary>The text typed in (cut to the character limit); a change runs onChange and updates the label.</summary>

@@ -78,6 +78,17 @@ public class UIScrollView : MonoBehaviour
 	}
 
 	/// <summary>Scrolls back so that the content's top (vertical) or left (horizontal) edge is at the view's.</summary>
+	/// <summary>Scrolls back to the start, then by the given share (0 start, 1 end) of the scrollable range.</summary>
+	public void ResetPosition(float dragAmount)
+	{
+		ResetPosition();
+		if (panel == null) return;
+		Bounds b = NGUIMath.CalculateRelativeWidgetBounds(transform, transform);
+		Vector4 cr = panel.finalClipRegion;
+		if (movement == Movement.Vertical) MoveRelative(new Vector3(0f, Mathf.Max(0f, b.size.y - cr.w) * dragAmount, 0f));
+		else MoveRelative(new Vector3(-Mathf.Max(0f, b.size.x - cr.z) * dragAmount, 0f, 0f));
+	}
+
 	public void ResetPosition()
 	{
 		if (panel == null) return;

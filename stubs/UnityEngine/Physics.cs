@@ -24,7 +24,7 @@ namespace UnityEngine
 	public class Collider2D : Behaviour
 	{
 		public Vector2 offset { get; set; }
-		internal virtual bool OverlapPoint(Vector2 point) { return false; }
+		public virtual bool OverlapPoint(Vector2 point) { return false; }
 	}
 
 	public class BoxCollider2D : Collider2D
@@ -32,7 +32,7 @@ namespace UnityEngine
 		public Vector2 size { get; set; } = Vector2.one;
 		public Vector2 center { get { return offset; } set { offset = value; } }
 
-		internal override bool OverlapPoint(Vector2 point)
+		public override bool OverlapPoint(Vector2 point)
 		{
 			Vector3 local = transform.InverseTransformPoint(point);
 			return Math.Abs(local.x - offset.x) <= size.x / 2f && Math.Abs(local.y - offset.y) <= size.y / 2f;
@@ -43,7 +43,7 @@ namespace UnityEngine
 	{
 		public float radius { get; set; } = 0.5f;
 
-		internal override bool OverlapPoint(Vector2 point)
+		public override bool OverlapPoint(Vector2 point)
 		{
 			Vector3 local = transform.InverseTransformPoint(point);
 			return (new Vector2(local.x, local.y) - offset).magnitude <= radius;

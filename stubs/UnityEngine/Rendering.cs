@@ -366,4 +366,10 @@ namespace UnityEngine
 		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) { }
 		public static void BlitMultiTap(Texture source, RenderTexture dest, Material mat, params Vector2[] offsets) { }
 	}
+
+	// Batching only saves draw calls, and nothing is drawn here.
+	public static class StaticBatchingUtility
+	{
+		public static void Combine(GameObject[] gos, GameObject staticBatchRoot) { }
+	}
 }

@@ -155,4 +155,16 @@ namespace UnityEngine
 		public static string TextField(Rect position, string text, int maxLength) { return text; }
 		public static bool Toggle(Rect position, bool value, string text) { return value; }
 	}
+
+	// The clipboard of this host is kept in memory.
+	public static class GUIUtility
+	{
+		public static string systemCopyBuffer { get; set; } = string.Empty;
+	}
+
+	// No on-screen keyboard opens on this host.
+	public class TouchScreenKeyboard
+	{
+		public bool active { get; set; }
+	}
 }
