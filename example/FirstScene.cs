@@ -1,0 +1,59 @@
+// The engine's part of the game's first scene: the GameObject tree that UIManager's Awake looks up,
+// with UIManager on it and ScreenSplash as its first screen, beside the objects that the game finds in
+// the scene rather than making: one of each Singleton<T> manager, the API agent with its callback
+// checker, the download manager and the gesture manager. Nothing else is set here.
+using System;
+using System.Linq;
+using UnityEngine;
+
+public static class FirstScene
+{
+	public const string StartingScreen = "ScreenSplash";
+
+	// Builds the scene as the engine loads it: the fields are set before the objects wake, then the
+	// root is activated, which runs UIManager's Awake.
+	public static UIManager Load()
+	{
+		GameObject root = new GameObject("UIManager");
+		root.SetActive(false);
+
+		GameObject camera = Child(root, "Camera");
+		camera.AddComponent<Camera>();
+		Child(camera, "BattleUI").AddComponent<Camera>();
+
+		GameObject canvas = Child(root, "Root");
+		foreach (string holder in new[] { "Screens", "Windows", "Modals", "Transitions", "Overlays", "BackgroundWindows" })
+		{
+			Child(canvas, holder).AddComponent<UIPanel>();
+		}
+
+		GameObject agent = new GameObject("APIAgent");
+		agent.AddComponent<APIAgent>();
+		agent.AddComponent<APIAccessCallbackChecker>();
+		GameObject managers = new GameObject("Managers");
+		foreach (Type type in typeof(UIManager).Assembly.GetTypes().Where(IsSceneSingleton).OrderBy(t => t.Name))
+		{
+			managers.AddComponent(type);
+		}
+		new GameObject("DownloadManager").AddComponent<DownloadManager>();
+		new GameObject("GestureManager").AddComponent<GestureManager>();
+
+		UIManager manager = root.AddComponent<UIManager>();
+		manager.m_StartingScreen = StartingScreen;
+		manager.OverlayList = new GameObject[0];
+		root.SetActive(true);
+		return manager;
+	}
+
+	static bool IsSceneSingleton(Type type)
+	{
+		return !type.IsAbstract && type.BaseType != null && type.BaseType.IsGenericType && type.BaseType.GetGenericTypeDefinition() == typeof(Singleton<>);
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject child = new GameObject(name);
+		child.transform.SetParent(parent.transform, false);
+		return child;
+	}
+}
