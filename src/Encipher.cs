@@ -34,6 +34,13 @@ public class Encipher
 		var mStream = new MemoryStream( encryptedBytes );
 		var cStream = new CryptoStream( mStream, decryptor, CryptoStreamMode.Read );
 		int length = cStream.Read( bytes, 0, bytes.Length );
+		// .NET の CryptoStream は一度に全部を返さないことがあるので、終わりまで読む
+		int read = length;
+		while( read > 0 )
+		{
+			read = cStream.Read( bytes, length, bytes.Length - length );
+			length += read;
+		}
 		cStream.Close();
 		mStream.Close();
 

@@ -1,0 +1,70 @@
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using Xunit;
+
+public class CryptoTests
+{
+    const string Text = "セーブデータ {\"gold\":1200}";
+
+    [Fact]
+    public void AesTextComesBackEqualUnderTheSameKey()
+    {
+        byte[] sealedText = new CpAesCrypto("install-key", NpAddrController.AES_IV, 1000, 128).EncryptText(Text);
+
+        Assert.NotEqual(Encoding.UTF8.GetBytes(Text), sealedText);
+        Assert.Equal(Text, new CpAesCrypto("install-key", NpAddrController.AES_IV, 1000, 128).DecryptText(sealedText));
+    }
+
+    [Fact]
+    public void AesTextDoesNotComeBackUnderAnotherKey()
+    {
+        byte[] sealedText = new CpAesCrypto("install-key", NpAddrController.AES_IV, 1000, 128).EncryptText(Text);
+        CpAesCrypto other = new CpAesCrypto("other-key", NpAddrController.AES_IV, 1000, 128);
+
+        try
+        {
+            Assert.NotEqual(Text, other.DecryptText(sealedText));
+        }
+        catch (CryptographicException)
+        {
+        }
+    }
+
+    [Fact]
+    public void TheDeviceBoundKeyOpensWhatTheSameDeviceSealed()
+    {
+        byte[] sealedText = new CpAesCrypto().EncryptText(Text);
+
+        Assert.Equal(Text, new CpAesCrypto().DecryptText(sealedText));
+    }
+
+    [Theory]
+    [InlineData(false, "ddaf35a193617abacc417349ae20413112e6fa4e89a97ea20a9eeee64b55d39a2192992a274fc1a836ba3c23a3feebbd454d4423643ce80e2a9ac94fa54ca49f")]
+    [InlineData(true, "DDAF35A193617ABACC417349AE20413112E6FA4E89A97EA20A9EEEE64B55D39A2192992A274FC1A836BA3C23A3FEEBBD454D4423643CE80E2A9AC94FA54CA49F")]
+    public void Sha512GivesTheStandardHexDigest(bool big, string expected)
+    {
+        Assert.Equal(expected, new CpSha512Hash().ComputeHash("abc", big));
+    }
+
+    // Encipher opens base64 text sealed with its own key and IV; a long text must come back whole.
+    [Theory]
+    [InlineData(1)]
+    [InlineData(3000)]
+    public void EncipherOpensTextSealedUnderItsKey(int repeat)
+    {
+        string plain = new StringBuilder().Insert(0, "product_id=gem.pack.01;", repeat).ToString();
+        using Aes aes = Aes.Create();
+        aes.Key = Encoding.UTF8.GetBytes(Constant("AesKey"));
+        aes.IV = Encoding.UTF8.GetBytes(Constant("AesIV"));
+        byte[] bytes = Encoding.UTF8.GetBytes(plain);
+        string sealedText = System.Convert.ToBase64String(aes.CreateEncryptor().TransformFinalBlock(bytes, 0, bytes.Length));
+
+        Assert.Equal(plain, Encipher.Decrypt(sealedText));
+    }
+
+    static string Constant(string name)
+    {
+        return (string)typeof(Encipher).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).GetRawConstantValue();
+    }
+}
