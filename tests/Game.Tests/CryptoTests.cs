@@ -1,6 +1,8 @@
+using System.IO;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
+using SELLEVIK.Zenbevan.Core;
 using Xunit;
 
 public class CryptoTests
@@ -66,5 +68,93 @@ public class CryptoTests
     static string Constant(string name)
     {
         return (string)typeof(Encipher).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).GetRawConstantValue();
+    }
+
+    public class SavedRecord
+    {
+        public bool Cleared;
+        public int Delta;
+        public int Gold;
+        public string Name;
+        public float Rate;
+        public List<int> Stages;
+    }
+
+    public class SavedRecordV1
+    {
+        public int Gold;
+        public string Name;
+        public int Retired;
+    }
+
+    public class SavedRecordV2
+    {
+        public int Gold;
+        public string Name;
+    }
+
+    [Theory]
+    [InlineData(CpCustomDataPackMode.Raw)]
+    [InlineData(CpCustomDataPackMode.Array)]
+    [InlineData(CpCustomDataPackMode.Map)]
+    public void ARecordPackedInEachModeUnpacksEqual(CpCustomDataPackMode mode)
+    {
+        SavedRecord record = new SavedRecord { Cleared = true, Delta = -7, Gold = 70000, Name = "勇者", Rate = 1.5f, Stages = new List<int> { 3, -200, 40000 } };
+
+        SavedRecord back = CpInazumaMsgPack.Unpack<SavedRecord>(Pack(record, mode));
+
+        Assert.Equal((true, -7, 70000, "勇者", 1.5f), (back.Cleared, back.Delta, back.Gold, back.Name, back.Rate));
+        Assert.Equal(record.Stages, back.Stages);
+    }
+
+    // A key that the reading class doesn't have (a field dropped in a later version) is skipped.
+    [Fact]
+    public void AMapRecordWithAFieldTheReaderLacksStillUnpacks()
+    {
+        byte[] bytes = Pack(new SavedRecordV1 { Gold = 5, Name = "a", Retired = 9 }, CpCustomDataPackMode.Map);
+
+        SavedRecordV2 back = CpInazumaMsgPack.Unpack<SavedRecordV2>(bytes);
+
+        Assert.Equal((5, "a"), (back.Gold, back.Name));
+    }
+
+    [Fact]
+    public void ALengthPastTheEndOfTheDataIsRefused()
+    {
+        byte[] bytes = { 0xdb, 0x00, 0x0f, 0x42, 0x40, (byte)'a', (byte)'b' };
+
+        Assert.Throws<IOException>(() => CpInazumaMsgPack.Unpack<string>(bytes));
+    }
+
+    static byte[] Pack(object record, CpCustomDataPackMode mode)
+    {
+        CpCustomDataPackMode before = CpInazumaMsgPack.PackMode;
+        try
+        {
+            CpInazumaMsgPack.PackMode = mode;
+            MemoryStream stream = new MemoryStream();
+            CpInazumaMsgPack.Pack(record, stream);
+            return stream.ToArray();
+        }
+        finally
+        {
+            CpInazumaMsgPack.PackMode = before;
+        }
+    }
+
+    [Fact]
+    public void ASocketMessagePackedByMsgPackUnpacksAsJson()
+    {
+        Dictionary<string, object> message = new Dictionary<string, object>
+        {
+            { "cmd", "attack" },
+            { "content", new Dictionary<string, object> { { "damage", 1234 }, { "targets", new List<object> { 1, 2 } } } },
+        };
+
+        JSONObject json = MsgPack.UnpackAsJson(MsgPack.Pack(message));
+
+        Assert.Equal("attack", json["cmd"].str);
+        Assert.Equal(1234, (int)json["content"]["damage"].n);
+        Assert.Equal(2, json["content"]["targets"].Count);
     }
 }

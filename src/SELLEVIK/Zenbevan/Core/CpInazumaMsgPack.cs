@@ -1194,9 +1194,8 @@ namespace SELLEVIK.Zenbevan.Core
 				{
 					format = GetPackFormat(stream, out param);
 					string key = UnpackString(stream, format, param);
-					// Missing keys are skipped by reading one value as object; a null result from
-					// Find is assumed to surface as a null FieldInfo here.
-					FieldInfo field = info.FieldList.Find(x => x.Name == key).FieldInfo;
+					// Missing keys are skipped by reading one value as object.
+					FieldInfo field = info.FieldList.Find(x => x.Name == key)?.FieldInfo;
 
 					if (field == null)
 					{
