@@ -1,0 +1,121 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The player's data kept on the device: client settings in PlayerPrefs, the quest resume files and the
+// preference files (both encrypted under the install's key).
+public class SaveDataTests
+{
+    [Fact]
+    public void ClientSettingsComeBackFromPlayerPrefs()
+    {
+        ClientDataMgr.ClearAll();
+        ClientDataMgr.SetClientData(ClientDataMgr.DATA_ID.OPTION_BGM, 40);
+        ClientDataMgr.SetClientFlag(ClientDataMgr.DATA_ID.PUSH_LIFE, false);
+        Assert.True(ClientDataMgr.SaveAll());
+
+        ClientDataMgr.ResetAll();
+        Assert.Equal(100, ClientDataMgr.GetClientData(ClientDataMgr.DATA_ID.OPTION_BGM));
+        Assert.True(ClientDataMgr.LoadAll());
+
+        Assert.Equal(40, ClientDataMgr.GetClientData(ClientDataMgr.DATA_ID.OPTION_BGM));
+        Assert.False(ClientDataMgr.CheckClientFlag(ClientDataMgr.DATA_ID.PUSH_LIFE));
+        Assert.True(ClientDataMgr.CheckClientFlag(ClientDataMgr.DATA_ID.PUSH_EVENT));
+    }
+
+    // Settings of another data version, or a record count that doesn't match the records, are not loaded:
+    // the defaults stand.
+    [Theory]
+    [InlineData("cd_DataVersion", ClientDataMgr.DATA_VERSION - 1)]
+    [InlineData("cd_DataNum", 1000)]
+    public void StoredSettingsThatDoNotFitAreDropped(string key, int value)
+    {
+        ClientDataMgr.ClearAll();
+        ClientDataMgr.SetClientData(ClientDataMgr.DATA_ID.OPTION_SE, 5);
+        ClientDataMgr.SaveAll();
+        PlayerPrefs.SetInt(key, value);
+
+        ClientDataMgr.ResetAll();
+
+        Assert.False(ClientDataMgr.LoadAll());
+        Assert.Equal(100, ClientDataMgr.GetClientData(ClientDataMgr.DATA_ID.OPTION_SE));
+        ClientDataMgr.ClearAll();
+    }
+
+    [Theory]
+    [InlineData(3600, true)]
+    [InlineData(-3600, false)]
+    public void ATransferCodeIsKeptOnlyUntilItsLimit(int secondsLeft, bool kept)
+    {
+        string limit = System.DateTime.Now.AddSeconds(secondsLeft).ToString("yyyy/MM/dd HH:mm:ss");
+        Assert.True(ClientDataMgr.SaveTransferInfo("AB12CD34", limit));
+
+        Assert.Equal(kept, ClientDataMgr.LoadTransferInfo(out string code, out _));
+
+        Assert.Equal(kept ? "AB12CD34" : "", code);
+        Assert.Equal(kept, PlayerPrefs.HasKey("cd_TransferCode"));
+        ClientDataMgr.ClearAll();
+    }
+
+    [Fact]
+    public void QuestAutoSaveComesBackEncrypted()
+    {
+        Dictionary<string, object> data = new Dictionary<string, object>
+        {
+            { "turn", 12 },
+            { "party", "leader" },
+            { "mode", GameManager.GAME_MODE.GAME_MODE_MULTI },
+            { "hp", new[] { 300, 0, 125 } },
+        };
+        Assert.True(LocalQuestMgr.Save_GAME_DATA(data));
+        Assert.DoesNotContain("leader", File.ReadAllText(AssetManager.SavPath() + "/battleData/games"));
+
+        Dictionary<string, object> back = LocalQuestMgr.Load_GAME_DATA();
+
+        Assert.Equal(12, back["turn"]);
+        Assert.Equal("leader", back["party"]);
+        Assert.Equal((int)GameManager.GAME_MODE.GAME_MODE_MULTI, back["mode"]);
+        Assert.Equal(new object[] { 300, 0, 125 }, (object[])back["hp"]);
+        LocalQuestMgr.DeleteSaveFile();
+    }
+
+    // The resume data's struct comes back as the struct (Load_WORLD_START_DUNGEON casts it).
+    [Fact]
+    public void QuestResumeStructComesBackAsItsType()
+    {
+        LocalQuestMgr.Add_SaveData("BasicData", new BasicData { DungeonID = 3012, GameMode = 1, tutorialSequence = 7 });
+        LocalQuestMgr.Save_OtherData();
+
+        BasicData back = (BasicData)LocalQuestMgr.Load_OtherData("BasicData");
+
+        Assert.Equal((3012, 1, 7), (back.DungeonID, back.GameMode, back.tutorialSequence));
+        Assert.Equal(NpDeviceInfoController.GetAppVersion(), LocalQuestMgr.Load_OtherData("app_version"));
+        LocalQuestMgr.DeleteSaveFile();
+    }
+
+    [Fact]
+    public void PreferencesComeBackFromTheirFile()
+    {
+        TeldevoPrefs.SetInt(TeldevoPrefs.GKEY.FIRST_CLEAR_STAGE_ID, 1204);
+        TeldevoPrefs.SetData("CM_COMBACK_INFO_3", "seen");
+        TeldevoPrefs.Save();
+
+        Assert.Equal(1204, TeldevoPrefs.GetInt(TeldevoPrefs.GKEY.FIRST_CLEAR_STAGE_ID));
+        Assert.Equal("seen", TeldevoPrefs.GetString("CM_COMBACK_INFO_3"));
+    }
+
+    [Fact]
+    public void AnEncryptedPreferenceThatNoLongerOpensIsDeletedAndReadsEmpty()
+    {
+        TeldevoPrefs.SaveJson(TeldevoPrefs.JsonId.WEAPON_NEW_LIST, new JSONObject("{\"ids\":[5,9]}"));
+        Assert.Equal(9, (int)TeldevoPrefs.GetJson(TeldevoPrefs.JsonId.WEAPON_NEW_LIST)["ids"][1].n);
+        string file = AssetManager.SavPath() + "/" + TeldevoPrefs.RootDirName + "/friday" + (int)TeldevoPrefs.JsonId.WEAPON_NEW_LIST;
+        File.WriteAllBytes(file, new byte[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16 });
+
+        JSONObject back = TeldevoPrefs.GetJson(TeldevoPrefs.JsonId.WEAPON_NEW_LIST);
+
+        Assert.Null(back["ids"]);
+        Assert.False(File.Exists(file));
+    }
+}
