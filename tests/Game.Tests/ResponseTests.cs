@@ -1,0 +1,77 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// The server's reply read into the game's data: APIRequestResult.SetData splits the reply by request id,
+// and the request's APIAccessFor* handler parses its part.
+public class ResponseTests
+{
+    static APIRequestResult Read(string reply)
+    {
+        EngineHost.Reset();
+        new GameObject("APIAgent").AddComponent<APIAgent>();
+        new GameObject("masterDataManager").AddComponent<masterDataManager>();
+        APIRequestResult result = new APIRequestResult();
+        result.SetData(reply);
+        return result;
+    }
+
+    [Fact]
+    public void AMaterialSearchReplyFillsTheDropInfo()
+    {
+        APIRequestResult result = Read("{\"venus_status\":1," +
+            "\"resData\":{\"010701\":{\"materialPositionList\":[{\"type\":1,\"value\":3004,\"name\":\"交換所\",\"needNum\":5},{\"type\":0,\"value\":12}]}}," +
+            "\"reqData\":{\"010701\":{\"materialId\":88}}}");
+        Assert.True(result.IsSuccess());
+
+        APIAccessForMonster.updateOnline_SEARCH_MATERIAL(result);
+
+        List<MaterialDropInfoItem> items = masterDataManager.Instance.materialDropInfo.GetDropInfoItemList(88);
+        Assert.Equal(2, items.Count);
+        Assert.Equal((MaterialDropInfo.EWhereCanGet.IN_TRADE, 3004, "交換所", 5), (items[0].WhereCanGet, items[0].PlaceValue, items[0].Name, items[0].NeedNum));
+        Assert.Equal(12, items[1].PlaceValue);
+        Assert.Null(masterDataManager.Instance.materialDropInfo.GetDropInfoItemList(89));
+        EngineHost.Reset();
+    }
+
+    // A reply without a status, or a success without data, is not taken as a success.
+    [Theory]
+    [InlineData("{\"venus_status\":1,\"resData\":{}}", APIRequestResult.STATUS.SUCCESS)]
+    [InlineData("{\"venus_status\":1}", APIRequestResult.STATUS.UNDEF)]
+    [InlineData("{\"resData\":{}}", APIRequestResult.STATUS.UNDEF)]
+    [InlineData("{\"venus_status\":2,\"subject\":\"E1001\",\"message\":\"ERROR_TEXT\"}", APIRequestResult.STATUS.ERROR)]
+    public void TheReplyStatusDecidesSuccess(string reply, APIRequestResult.STATUS status)
+    {
+        APIRequestResult result = Read(reply);
+
+        Assert.Equal(status, result.GetState());
+        Assert.Equal(status != APIRequestResult.STATUS.SUCCESS, result.IsAnyError());
+        if (status == APIRequestResult.STATUS.ERROR)
+        {
+            Assert.Equal("E1001", result.GetErrorCode());
+        }
+        EngineHost.Reset();
+    }
+
+    [Fact]
+    public void AMaintenanceReplyCarriesItsPage()
+    {
+        APIRequestResult result = Read("{\"venus_status\":3,\"maintenance\":{\"type\":2,\"detailUrl\":\"http://127.0.0.1/maintenance\"}}");
+
+        Assert.True(result.IsMaintenance());
+        Assert.Contains("maintenance", result.GetMaintenanceUrl());
+        EngineHost.Reset();
+    }
+
+    [Fact]
+    public void TheVersionManagerAsksForNewMasterData()
+    {
+        APIRequestResult result = Read("{\"venus_status\":1,\"resData\":{},\"updateVersionManager\":{\"1\":\"\",\"2\":15,\"3\":0}}");
+
+        Assert.True(result.IsMasterDataVersionUpdated());
+        Assert.Equal(15, result.GetMasterDataVersion());
+        Assert.False(result.IsAssetBundleVersionUpdated());
+        Assert.False(result.IsApplicationVersionUpdated());
+        EngineHost.Reset();
+    }
+}
