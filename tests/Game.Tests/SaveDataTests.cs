@@ -118,4 +118,28 @@ public class SaveDataTests
         Assert.Null(back["ids"]);
         Assert.False(File.Exists(file));
     }
+
+    // The downloaded asset bundle list and its version are kept in files and read back at the next start.
+    [Fact]
+    public void TheDownloadedBundleListComesBackFromItsFiles()
+    {
+        VersionDataMgr.ResetAll();
+        VersionDataMgr.UpdateAssetBundleVersion(12);
+        VersionDataMgr.UpdateAssetBundleInfoVersion(new AssetBundleVersionInfo("ui_common", 3, "common", "ui/") { UseHash = "9f2c" });
+        VersionDataMgr.UpdateAssetBundleInfoVersion(new AssetBundleVersionInfo("monster_101", 5, "monster", "monster/"));
+        VersionDataMgr.UpdateAssetBundleInfoVersion(new AssetBundleVersionInfo("ui_common", 4, "common", "ui/") { UseHash = "a001" });
+
+        VersionDataMgr.ResetAll();
+        Assert.True(VersionDataMgr.LoadAssetBundle());
+
+        Assert.Equal(12, VersionDataMgr.AssetBundleVersion);
+        Assert.Equal(2, VersionDataMgr.DictAssetBundleInfo.Count);
+        AssetBundleVersionInfo ui = VersionDataMgr.DictAssetBundleInfo["ui_common"];
+        Assert.Equal((4, "common", "ui/", "a001"), (ui.VersionNo, ui.SaveType, ui.SaveDirectory, ui.UseHash));
+        Assert.False(VersionDataMgr.CheckAssetBundleVersionInfoUpdated(new AssetBundleVersionInfo("ui_common", 4, "common", "ui/") { UseHash = "a001" }));
+        Assert.True(VersionDataMgr.CheckAssetBundleVersionInfoUpdated(new AssetBundleVersionInfo("ui_common", 4, "common", "ui/") { UseHash = "b777" }));
+        Assert.True(VersionDataMgr.CheckAssetBundleVersionInfoUpdated(new AssetBundleVersionInfo("monster_101", 6, "monster", "monster/")));
+        Assert.True(VersionDataMgr.CheckAssetBundleVersionInfoUpdated(new AssetBundleVersionInfo("monster_102", 1, "monster", "monster/")));
+        VersionDataMgr.ResetAll();
+    }
 }
