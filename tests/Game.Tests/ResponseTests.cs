@@ -74,4 +74,23 @@ public class ResponseTests
         Assert.False(result.IsApplicationVersionUpdated());
         EngineHost.Reset();
     }
+
+    // The monster bundles that a reply lists join the bundles to fetch; a later reply's version replaces the older.
+    [Fact]
+    public void MonsterBundlesOfAReplyJoinTheBundlesToFetch()
+    {
+        Read("{\"venus_status\":1,\"resData\":{}}");
+        APIAccessForMonster.updateOnline_ASSETBUNDLE(new JSONObject("{\"monsterAssetbundle\":[" +
+            "{\"assetbundle\":{\"assetbundlePath\":\"m7\",\"accessPath\":\"http://127.0.0.1/m7\",\"version\":3}}," +
+            "{\"assetbundle\":{\"assetbundlePath\":\"m8\",\"accessPath\":\"http://127.0.0.1/m8\",\"version\":1}}]}"));
+
+        APIAccessForMonster.updateOnline_ASSETBUNDLE(new JSONObject("{\"monsterAssetbundle\":[" +
+            "{\"assetbundle\":{\"assetbundlePath\":\"m7\",\"accessPath\":\"http://127.0.0.1/m7v4\",\"version\":4}}]}"));
+
+        Dictionary<string, AssetBundleVersionInfo> bundles = masterDataManager.Instance.userTemporary.m_oDictAssetBundleInfo;
+        Assert.Equal(2, bundles.Count);
+        Assert.Equal((4, "http://127.0.0.1/m7v4"), (bundles["m7"].VersionNo, bundles["m7"].AccessPath));
+        Assert.Equal(1, bundles["m8"].VersionNo);
+        EngineHost.Reset();
+    }
 }
