@@ -24,6 +24,27 @@ public class SaveDataTests
         Assert.True(ClientDataMgr.CheckClientFlag(ClientDataMgr.DATA_ID.PUSH_EVENT));
     }
 
+    // The splash screen loads the saved settings and applies the performance setting at start.
+    [Fact]
+    public void TheSavedPerformanceSettingIsAppliedAtStart()
+    {
+        ClientDataMgr.ClearAll();
+        ClientDataMgr.SetClientData(ClientDataMgr.DATA_ID.OPTION_PERFORMANCE, (int)UIUtil.eFrameRateType.SUPER_LOW);
+        ClientDataMgr.SaveAll();
+        PlayerPrefs.Save();
+        ClientDataMgr.ResetAll();
+        EngineHost.Reset();
+
+        FirstScene.Load();
+        EngineHost.Run(60, 1f / 30f);
+
+        Assert.Equal(UIUtil.eFrameRateType.SUPER_LOW, UIUtil.maximumFrameRate);
+        EngineHost.Reset();
+        ClientDataMgr.ClearAll();
+        PlayerPrefs.Save();
+        UIUtil.maximumFrameRate = UIUtil.eFrameRateType.HIGH;
+    }
+
     // Settings of another data version, or a record count that doesn't match the records, are not loaded:
     // the defaults stand.
     [Theory]
