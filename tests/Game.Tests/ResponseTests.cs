@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -91,6 +92,25 @@ public class ResponseTests
         Assert.Equal(2, bundles.Count);
         Assert.Equal((4, "http://127.0.0.1/m7v4"), (bundles["m7"].VersionNo, bundles["m7"].AccessPath));
         Assert.Equal(1, bundles["m8"].VersionNo);
+        EngineHost.Reset();
+    }
+
+    // Trophies are keyed by id: a key that isn't a number or an id of 0 is left out, the rest still load.
+    [Fact]
+    public void ACompletionReplyFillsTheTrophyMaster()
+    {
+        APIRequestResult result = Read("{\"venus_status\":1,\"resData\":{\"170002\":{\"trophyData\":{" +
+            "\"12\":{\"title\":\"全クリア\",\"subTitle\":\"\",\"iconId\":4,\"multiplayType\":2}," +
+            "\"x\":{\"title\":\"bad\"},\"0\":{\"title\":\"zero\"}," +
+            "\"13\":{\"title\":\"ノーダメージ\",\"subTitle\":\"ボス戦\"}}}}}");
+
+        APIAccessForSystem.updateOnline_GET_USER_COMPLETION_MONSTER(result);
+
+        EventCompletionTrophyMasterData trophies = masterDataManager.Instance.userCompletionData.GetTrophyMasterData();
+        Assert.Equal(new[] { 12, 13 }, trophies.TrophyData.Keys.OrderBy(k => k).ToArray());
+        Assert.Equal(("全クリア", 4, EventCompletionTrophyMasterItem.TrophyType.MULTI_HOST), (trophies.GetTrophySubDescription(12), trophies.GetTrophyIconId(12), trophies.GetTrophyType(12)));
+        Assert.Equal("ボス戦", trophies.GetTrophySubDescription(13));
+        Assert.Equal(EventCompletionTrophyMasterItem.TrophyType.NONE, trophies.GetTrophyType(99));
         EngineHost.Reset();
     }
 }
