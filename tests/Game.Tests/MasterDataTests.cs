@@ -1,4 +1,8 @@
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text;
+using SELLEVIK.Zenbevan.Script;
 using UnityEngine;
 using Xunit;
 
@@ -70,6 +74,50 @@ public class MasterDataTests
         Assert.Null(master.getMonsterMasterData(900).NextEvolveMonster);
         Assert.Equal(103, master.getMonsterMasterData(101).LastEvolutionMonsterId);
         Assert.Equal("三行\n目", master.getMonsterMasterData(103).Explanation);
+        EngineHost.Reset();
+    }
+
+    private class ScriptLoader : ICpLuaFileLoader
+    {
+        public Stream OpenFile(string file_name) { return new MemoryStream(Encoding.UTF8.GetBytes(FrameScript)); }
+        public bool Readable(string file_name) { return file_name == "MasterDataTestsFrame"; }
+    }
+
+    private const string FrameScript =
+        "function Describe(frameId)\n" +
+        "  local frame = MasterDataAssets.GetFrameById(frameId)\n" +
+        "  local conditions = MasterDataAssets.GetAllFrameConditionByFrame(frameId)\n" +
+        "  local ok = MasterDataAssets.GetMessageRecord('COMMON_OK')\n" +
+        "  return frame:Get_FrameName(), #conditions, conditions[2]:Get_ConditionValue(), ok:Get_MessageText()\n" +
+        "end\n";
+
+    // A Lua script reads the master tables through the MasterDataAssets module.
+    [Fact]
+    public void AScriptReadsTheMasterTablesThroughItsModule()
+    {
+        EngineHost.Reset();
+        _ = LuaScriptManager.Instance;
+        CpLuaFileUtility.AddLoader(new ScriptLoader());
+        DataAssetManager manager = DataAssetManager.Instance;
+        manager.LoadTableSync("FrameTable");
+        manager.LoadTableSync("FrameConditionTable");
+        ((FrameTable)manager.GetTable("FrameTable")).AddData(new FrameTable.FrameData { frame_id_ = 4, frame_name_ = "銅" });
+        ((FrameTable)manager.GetTable("FrameTable")).AddData(new FrameTable.FrameData { frame_id_ = 5, frame_name_ = "銀" });
+        FrameConditionTable conditions = (FrameConditionTable)manager.GetTable("FrameConditionTable");
+        conditions.AddData(new FrameConditionTable.FrameConditionData { frame_condition_id_ = 1, frame_id_ = 5, condition_value_ = 10 });
+        conditions.AddData(new FrameConditionTable.FrameConditionData { frame_condition_id_ = 2, frame_id_ = 4, condition_value_ = 20 });
+        conditions.AddData(new FrameConditionTable.FrameConditionData { frame_condition_id_ = 3, frame_id_ = 5, condition_value_ = 30 });
+        manager.LoadTableSync("MessageTable");
+        ((MessageTable)manager.GetTable("MessageTable")).AddData(new MessageTable.MessageData { search_key_ = "COMMON_OK", message_text_ = "はい" });
+        manager.LoadTableSync("MessageTable");
+
+        CpLuaSandbox sandbox = new GameObject("MasterDataTests").AddComponent<CpScriptEngine>().GetNewSandbox();
+        Assert.True(sandbox.DoFile("MasterDataTestsFrame"), sandbox.LastErrorMessage);
+        List<object> results = new List<object>();
+        Assert.True(sandbox.CallLuaFunction("Describe", results, 5), sandbox.LastErrorMessage);
+
+        Assert.Equal(new object[] { "銀", 2.0, 30.0, "はい" }, results);
+        sandbox.DeleteSandbox();
         EngineHost.Reset();
     }
 }
