@@ -1,0 +1,152 @@
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The first scene of example/, run into ScreenDownloadTitle, with the prefabs that the game's assets would give.
+static class GameScene
+{
+    public static UIManager Start()
+    {
+        EngineHost.Reset();
+        UIManager manager = FirstScene.Load();
+        EngineHost.Run(60, 1f / 30f);
+        return manager;
+    }
+
+    public static void Frames(int count)
+    {
+        EngineHost.Run(count, 1f / 30f);
+    }
+
+    // The ModalContainer prefab that wraps every modal carries UIModalContainer with its panel and background;
+    // a screen change unloads the assets, so this is set again before a modal opens. Once it is set, the frames
+    // that follow show the start's login error dialogs as well, so a test runs no frames after it.
+    public static void ModalContainerPrefab()
+    {
+        GameObject prefab = Resources.Load<GameObject>("UIPrefabs/ModalContainer");
+        if (prefab.GetComponent<UIModalContainer>() != null) return;
+        prefab.AddComponent<UIPanel>();
+        UIModalContainer container = prefab.AddComponent<UIModalContainer>();
+        Set(container, "m_background", prefab.AddComponent<UISprite>());
+        Set(container, "m_bgAlpha", prefab.AddComponent<TweenAlpha>());
+    }
+
+    static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+    }
+}
+
+public class UiTests
+{
+    [Fact]
+    public void APassthroughScreenGetsItsParametersAndChangesToTheScreenTheyName()
+    {
+        UIManager manager = GameScene.Start();
+        UIManager.ChangeScreen("ScreenPassthrough", new Dictionary<string, object> { { "ChangeToScreen", "ScreenMonsterEvolution" } });
+        GameScene.Frames(30);
+
+        Assert.Equal("ScreenMonsterEvolution", manager.m_ActiveScreen.name);
+        Assert.Equal("ScreenPassthrough", UIManager.PreviousScreen());
+        Assert.Equal(UIBase.UIState.READY, manager.m_ActiveScreen.CurrentState);
+        EngineHost.Reset();
+    }
+
+    [Fact]
+    public void AChangeThroughATransitionSwapsTheScreenAtItsApexAndIgnoresAnotherChangeMeanwhile()
+    {
+        UIManager manager = GameScene.Start();
+        GameObject fade = new GameObject("Fade");
+        fade.AddComponent<UITransitionComponent>();
+        manager.TransitionManager.Setup(new[] { fade });
+        Dictionary<string, object> passed = new Dictionary<string, object> { { "From", "test" } };
+
+        UIManager.ChangeScreen("ScreenMonsterEvolution", passed, "Fade");
+        Assert.True(UIManager.IsInTransition());
+        UIManager.ChangeScreen("ScreenRankingMenu");
+        GameScene.Frames(30);
+
+        Assert.False(UIManager.IsInTransition());
+        Assert.Equal("ScreenMonsterEvolution", manager.m_ActiveScreen.name);
+        Assert.Same(passed, manager.m_ActiveScreen.GetData());
+        EngineHost.Reset();
+    }
+
+    [Fact]
+    public void BackOnAScreenReturnsToThePreviousOneAndAChangeToTheActiveScreenIsIgnored()
+    {
+        UIManager manager = GameScene.Start();
+        UIManager.ChangeScreen("ScreenMonsterEvolution", null, "");
+        GameScene.Frames(10);
+        UIManager.ChangeScreen("ScreenRankingMenu", null, "");
+        GameScene.Frames(10);
+        UIScreen ranking = manager.m_ActiveScreen;
+        UIManager.ChangeScreen("ScreenRankingMenu", null, "");
+        GameScene.Frames(10);
+        Assert.Same(ranking, manager.m_ActiveScreen);
+
+        manager.AndroidBackButton();
+        GameScene.Frames(10);
+
+        Assert.Equal("ScreenMonsterEvolution", manager.m_ActiveScreen.name);
+        Assert.Equal("ScreenRankingMenu", UIManager.PreviousScreen());
+        EngineHost.Reset();
+    }
+
+    [Fact]
+    public void AModalShowsItsDataAndHandsItsAnswerToTheCallbackWhenItCloses()
+    {
+        GameScene.Start();
+        GameScene.ModalContainerPrefab();
+        Dictionary<string, object> answer = null;
+
+        UIBase modal = UIManager.ShowModal("ModalFullEnhanceConfirm", new Dictionary<string, object> { { "Level", "12" }, { "Mana", "3400" } }, d => answer = d);
+        Assert.Same(modal, UIManager.GetTopModal());
+        Assert.Equal(new[] { "12", "3400" }, System.Array.ConvertAll(modal.GetComponentsInChildren<UILabel>(true), l => l.text));
+
+        ((ModalFullEnhanceConfirm)modal).OnClick_Accept();
+
+        Assert.Equal(true, answer["Accept"]);
+        Assert.Equal(0, UIManager.GetModalCount());
+        EngineHost.Reset();
+    }
+
+    [Fact]
+    public void ClosingAModalUnderTheTopKeepsTheOthersInOrderAndBackClosesTheTopOne()
+    {
+        GameScene.Start();
+        GameScene.ModalContainerPrefab();
+        List<string> closed = new List<string>();
+        UIBase first = UIManager.ShowModal("ModalPassConfirm", null, d => closed.Add("first"));
+        UIBase second = UIManager.ShowModal("PopupCredit", null, d => closed.Add("second"));
+        UIBase third = UIManager.ShowModal("ModalRedlConfirm", null, d => closed.Add("third"));
+
+        second.Hide();
+        Assert.Equal(2, UIManager.GetModalCount());
+        Assert.Same(third, UIManager.GetTopModal());
+
+        UIManager.Internal.AndroidBackButton();
+        Assert.Same(first, UIManager.GetTopModal());
+        UIManager.Internal.AndroidBackButton();
+
+        Assert.Equal(new[] { "second", "third", "first" }, closed);
+        Assert.Equal(0, UIManager.GetModalCount());
+        Assert.Equal("ScreenDownloadTitle", UIManager.Internal.m_ActiveScreen.name);
+        EngineHost.Reset();
+    }
+
+    [Fact]
+    public void AListPartShowsTheDataItIsGivenAndItsUpdates()
+    {
+        UIManager manager = GameScene.Start();
+        UIBase part = UIManager.LoadCommonWidget("ListPartHistory", new Dictionary<string, object> { { "title", "召喚履歴" }, { "index", 0 } }, manager.Screens);
+        UILabel title = part.GetComponentInChildren<UILabel>();
+        Assert.Equal("召喚履歴", title.text);
+
+        part.UpdateData(new Dictionary<string, object> { { "title", "プレゼント履歴" }, { "index", 2 } });
+
+        Assert.Equal("プレゼント履歴", title.text);
+        EngineHost.Reset();
+    }
+}
