@@ -19,9 +19,15 @@ static class GameScene
         EngineHost.Run(count, 1f / 30f);
     }
 
+    // With no game server the login keeps opening its error dialog once modals can open: a test whose modals
+    // live through frames takes the API agent out of the scene first.
+    public static void StopLogin()
+    {
+        UnityEngine.Object.DestroyImmediate(GameObject.Find("APIAgent"));
+    }
+
     // The ModalContainer prefab that wraps every modal carries UIModalContainer with its panel and background;
-    // a screen change unloads the assets, so this is set again before a modal opens. Once it is set, the frames
-    // that follow show the start's login error dialogs as well, so a test runs no frames after it.
+    // a screen change unloads the assets, so this is set again before a modal opens.
     public static void ModalContainerPrefab()
     {
         GameObject prefab = Resources.Load<GameObject>("UIPrefabs/ModalContainer");
@@ -137,6 +143,24 @@ public class UiTests
     }
 
     [Fact]
+    public void ACommonWindowOpensOnceAndClosesWithItsCallbackWhenTheScreenChanges()
+    {
+        UIManager manager = GameScene.Start();
+        Dictionary<string, object> closedWith = null;
+        UIBase window = UIManager.ShowCommonWindow("PopupCredit", null, d => closedWith = d);
+        Assert.Same(window, UIManager.GetWindow("PopupCredit"));
+        Assert.Null(UIManager.ShowCommonWindow("PopupCredit"));
+
+        UIManager.ChangeScreen("ScreenMonsterEvolution", null, "");
+        GameScene.Frames(10);
+
+        Assert.NotNull(closedWith);
+        Assert.Null(UIManager.GetWindow("PopupCredit"));
+        Assert.NotNull(UIManager.ShowCommonWindow("PopupCredit"));
+        EngineHost.Reset();
+    }
+
+    [Fact]
     public void AListPartShowsTheDataItIsGivenAndItsUpdates()
     {
         UIManager manager = GameScene.Start();
@@ -147,6 +171,43 @@ public class UiTests
         part.UpdateData(new Dictionary<string, object> { { "title", "プレゼント履歴" }, { "index", 2 } });
 
         Assert.Equal("プレゼント履歴", title.text);
+        EngineHost.Reset();
+    }
+
+    static TimeEventText EventTime(int secondsLeft)
+    {
+        Dictionary<string, MessageTable.MessageData> messages = DataAssetManager.Instance.GetMessageLookup();
+        messages["EVENT_TIME_UNIT_TEXT"] = new MessageTable.MessageData { search_key_ = "EVENT_TIME_UNIT_TEXT", message_text_ = "残り{0}分\\n開催中" };
+        messages["EVENT_TIME_A_LITTLE"] = new MessageTable.MessageData { search_key_ = "EVENT_TIME_A_LITTLE", message_text_ = "まもなく終了" };
+        TimeEventText text = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("TimeEventText"))).GetComponent<TimeEventText>();
+        text.endTimeSecond = UIUtil.UtcNowTime + secondsLeft;
+        return text;
+    }
+
+    [Theory]
+    [InlineData(630, "残り10分\n開催中")]
+    [InlineData(30, "まもなく終了")]
+    public void AnEventsTimeLeftShowsInWholeMinutesAndUnderAMinuteAsAShortText(int secondsLeft, string shown)
+    {
+        EngineHost.Reset();
+        TimeEventText text = EventTime(secondsLeft);
+        EngineHost.RunFrame(0.1f);
+
+        Assert.Equal(shown, text.GetComponentInChildren<UILabel>().text);
+        EngineHost.Reset();
+    }
+
+    [Fact]
+    public void AnEventTimeThatHasPassedHidesItselfAndRunsItsEndActionOnce()
+    {
+        EngineHost.Reset();
+        TimeEventText text = EventTime(-1);
+        int ended = 0;
+        text.endAction = () => ended++;
+        EngineHost.Run(60, 1f / 30f);
+
+        Assert.False(text.gameObject.activeSelf);
+        Assert.Equal(1, ended);
         EngineHost.Reset();
     }
 }
