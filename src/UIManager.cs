@@ -445,12 +445,12 @@ public sealed partial class UIManager : MonoBehaviour
                                          Dictionary<string, object> passingParameters = null,
                                          System.Action<Dictionary<string, object>> callback = null)
     {
-        // The counter starts at 0 on the first show and goes up by 1 on each later show. After N
-        // shows, N-1 soft closes keep the overlay and only the Nth hides it.
+        // The counter counts the shows not yet closed, from 1 on the first show as after a hard
+        // close. After N shows, N-1 soft closes keep the overlay and only the Nth hides it.
         if (OverlayReqCnt.ContainsKey(overlayName))
             OverlayReqCnt[overlayName]++;
         else
-            OverlayReqCnt.Add(overlayName, 0);
+            OverlayReqCnt.Add(overlayName, 1);
 
         GameObject overlay = UIManager.Internal.GetOverlay(overlayName, true);
         if (overlay != null)

@@ -161,6 +161,20 @@ public class UiTests
     }
 
     [Fact]
+    public void AnOverlayShownTwiceStaysUntilItsSecondSoftClose()
+    {
+        GameScene.Start();
+        UIManager.ShowOverlay("ScreenShotOverlay");
+        UIManager.ShowOverlay("ScreenShotOverlay");
+
+        UIManager.CloseOverlaySoft("ScreenShotOverlay");
+        Assert.True(UIManager.IsActiveOverlay("ScreenShotOverlay"));
+        UIManager.CloseOverlaySoft("ScreenShotOverlay");
+        Assert.False(UIManager.IsActiveOverlay("ScreenShotOverlay"));
+        EngineHost.Reset();
+    }
+
+    [Fact]
     public void AListPartShowsTheDataItIsGivenAndItsUpdates()
     {
         UIManager manager = GameScene.Start();
