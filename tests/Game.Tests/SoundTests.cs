@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -71,7 +70,7 @@ public class SoundTests
         GameScene.StopLogin();
         GameScene.ModalContainerPrefab();
         UIBase first = UIManager.ShowModal("PopupCredit");
-        UIBase second = UIManager.ShowModal("ModalPassConfirm", new Dictionary<string, object> { { "IgnoreBgmFade", true } });
+        UIBase second = UIManager.ShowModalNoBgmFade("ModalPassConfirm");
         EngineHost.RunFrame(2f);
         Assert.Equal(UIManager.BGM_FADE_ON_POPUP, GameSoundManager.Instance.getNowVolume());
 

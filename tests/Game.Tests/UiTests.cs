@@ -38,6 +38,14 @@ static class GameScene
         Set(container, "m_bgAlpha", prefab.AddComponent<TweenAlpha>());
     }
 
+    // A transition named as given, with no animation: its first half ends on the next frame.
+    public static void Transition(UIManager manager, string name)
+    {
+        GameObject transition = new GameObject(name);
+        transition.AddComponent<UITransitionComponent>();
+        manager.TransitionManager.Setup(new[] { transition });
+    }
+
     static void Set(object target, string field, object value)
     {
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
@@ -63,9 +71,7 @@ public class UiTests
     public void AChangeThroughATransitionSwapsTheScreenAtItsApexAndIgnoresAnotherChangeMeanwhile()
     {
         UIManager manager = GameScene.Start();
-        GameObject fade = new GameObject("Fade");
-        fade.AddComponent<UITransitionComponent>();
-        manager.TransitionManager.Setup(new[] { fade });
+        GameScene.Transition(manager, "Fade");
         Dictionary<string, object> passed = new Dictionary<string, object> { { "From", "test" } };
 
         UIManager.ChangeScreen("ScreenMonsterEvolution", passed, "Fade");
@@ -76,6 +82,22 @@ public class UiTests
         Assert.False(UIManager.IsInTransition());
         Assert.Equal("ScreenMonsterEvolution", manager.m_ActiveScreen.name);
         Assert.Same(passed, manager.m_ActiveScreen.GetData());
+        EngineHost.Reset();
+    }
+
+    [Fact]
+    public void ATransitionGivenAMinimumWaitEndsNoSoonerThanThat()
+    {
+        UIManager manager = GameScene.Start();
+        GameScene.Transition(manager, "Fade");
+
+        UIManager.ChangeScreen("ScreenMonsterEvolution", new Dictionary<string, object> { { "minWaitTime", 2f } }, "Fade");
+        GameScene.Frames(45);
+        Assert.Equal("ScreenMonsterEvolution", manager.m_ActiveScreen.name);
+        Assert.True(UIManager.IsInTransition());
+        GameScene.Frames(20);
+
+        Assert.False(UIManager.IsInTransition());
         EngineHost.Reset();
     }
 
@@ -139,6 +161,22 @@ public class UiTests
         Assert.Equal(new[] { "second", "third", "first" }, closed);
         Assert.Equal(0, UIManager.GetModalCount());
         Assert.Equal("ScreenDownloadTitle", UIManager.Internal.m_ActiveScreen.name);
+        EngineHost.Reset();
+    }
+
+    [Fact]
+    public void AModalShownWithoutOverlapClosesTheOneOfTheSameNameFirst()
+    {
+        GameScene.Start();
+        GameScene.ModalContainerPrefab();
+        bool firstClosed = false;
+        UIManager.ShowModal("PopupCredit", null, d => firstClosed = true);
+
+        UIBase second = UIManager.ShowModal("PopupCredit", new Dictionary<string, object> { { "overlap", false } });
+
+        Assert.True(firstClosed);
+        Assert.Equal(1, UIManager.GetModalCount());
+        Assert.Same(second, UIManager.GetTopModal());
         EngineHost.Reset();
     }
 
