@@ -78,4 +78,51 @@ public class LuaErrorTests
         sandbox.DeleteSandbox();
         EngineHost.Reset();
     }
+
+    // The scripts that the download leaves in the save folder's ScriptData bundle (after the splash's first-start
+    // wipe), each under the CRC of its name.
+    private static void ScriptBundle(string dataDir, params string[] nameAndCode)
+    {
+        string folder = Path.Combine(dataDir, "persistent", "System", "ScriptData");
+        Directory.CreateDirectory(folder);
+        for (int i = 0; i < nameAndCode.Length; i += 2)
+        {
+            File.WriteAllText(Path.Combine(folder, SELLEVIK.Zenbevan.Core.CpCrc32.Compute(nameAndCode[i]) + ".txt"), nameAndCode[i + 1]);
+        }
+    }
+
+    [Fact]
+    public void AWindowRunsItsScriptOnOpeningAndOpensDespiteAnErrorInIt()
+    {
+        string dataDir = Path.Combine(Path.GetTempPath(), "LuaErrorTests-" + System.Guid.NewGuid().ToString("N"));
+        string oldDataDir = System.Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+        System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+        try
+        {
+            GameScene.Start();
+            ScriptBundle(dataDir,
+                "PopupCredit", "function Initialize(go, sandbox) opened = go:Get_Name() end\nfunction Opened() return opened end\n",
+                "ModalPassConfirm", "function Initialize(go, sandbox) error('broken') end\nfunction PostInitialize() posted = true end\nfunction Posted() return posted end\n");
+            LuaScriptManager.Instance.LoadLuaScripts();
+            GameScene.ModalContainerPrefab();
+
+            UIBase credit = UIManager.ShowModal("PopupCredit");
+            UIBase broken = UIManager.ShowModal("ModalPassConfirm");
+
+            List<object> results = new List<object>();
+            Assert.True(credit.GetSandBox().CallLuaFunction("Opened", results), credit.GetSandBox().LastErrorMessage);
+            Assert.Equal(new object[] { credit.name }, results);
+            Assert.Same(broken, UIManager.GetTopModal());
+            Assert.Equal(UIBase.UIState.READY, broken.CurrentState);
+            results.Clear();
+            Assert.True(broken.GetSandBox().CallLuaFunction("Posted", results), broken.GetSandBox().LastErrorMessage);
+            Assert.Equal(new object[] { true }, results);
+        }
+        finally
+        {
+            EngineHost.Reset();
+            System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", oldDataDir);
+            Directory.Delete(dataDir, true);
+        }
+    }
 }
