@@ -65,11 +65,18 @@ public class LuaErrorTests
         EngineHost.Reset();
     }
 
-    // UIBase's LuaUpdate resumes Update once a frame and stops at its first error.
-    [Fact]
-    public void AnErrorInAResumedUpdateFailsThatResumeAndTheNextOneStartsItAgain()
+    // UIBase's LuaUpdate resumes Update once a frame (on a thread of its own when the window asks for one) and
+    // stops at its first error; StartLuaUpdate starts it again.
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void AnErrorInAResumedUpdateFailsThatResumeAndTheNextOneStartsItAgain(bool ownThread)
     {
         CpLuaSandbox sandbox = NewSandbox();
+        if (ownThread)
+        {
+            sandbox.OwnerThread = UnityEngine.Object.FindObjectOfType<CpScriptEngine>().GetNewThread();
+        }
 
         Assert.True(sandbox.CallLuaResume("Update"), sandbox.LastErrorMessage);
         Assert.False(sandbox.CallLuaResume("Update"));

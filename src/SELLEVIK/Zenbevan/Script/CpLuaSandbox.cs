@@ -78,6 +78,11 @@ namespace SELLEVIK.Zenbevan.Script
 			{
 				Fail(m_coroutine, 0);
 				m_engine.FreeThread(m_coroutine);
+				// a thread stopped by an error can't run again: the owner gets a new one
+				if (m_coroutine == OwnerThread)
+				{
+					OwnerThread = m_engine.GetNewThread();
+				}
 				m_coroutine = null;
 				return false;
 			}
