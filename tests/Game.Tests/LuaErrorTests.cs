@@ -86,20 +86,10 @@ public class LuaErrorTests
         EngineHost.Reset();
     }
 
-    // The scripts that the download leaves in the save folder's ScriptData bundle (after the splash's first-start
-    // wipe), each under the CRC of its name.
-    private static void ScriptBundle(string dataDir, params string[] nameAndCode)
-    {
-        string folder = Path.Combine(dataDir, "persistent", "System", "ScriptData");
-        Directory.CreateDirectory(folder);
-        for (int i = 0; i < nameAndCode.Length; i += 2)
-        {
-            File.WriteAllText(Path.Combine(folder, SELLEVIK.Zenbevan.Core.CpCrc32.Compute(nameAndCode[i]) + ".txt"), nameAndCode[i + 1]);
-        }
-    }
-
-    [Fact]
-    public void AWindowRunsItsScriptOnOpeningAndOpensDespiteAnErrorInIt()
+    // Starts the game with its data under a new folder, then leaves there the scripts that the download gives:
+    // the ScriptData bundle in the save folder (after the splash's first-start wipe), each script under the CRC of
+    // its name; the given test runs with modals able to open, and the folder goes at the end.
+    private static void WithScripts(System.Action test, params string[] nameAndCode)
     {
         string dataDir = Path.Combine(Path.GetTempPath(), "LuaErrorTests-" + System.Guid.NewGuid().ToString("N"));
         string oldDataDir = System.Environment.GetEnvironmentVariable("GAME_DATA_DIR");
@@ -107,23 +97,15 @@ public class LuaErrorTests
         try
         {
             GameScene.Start();
-            ScriptBundle(dataDir,
-                "PopupCredit", "function Initialize(go, sandbox) opened = go:Get_Name() end\nfunction Opened() return opened end\n",
-                "ModalPassConfirm", "function Initialize(go, sandbox) error('broken') end\nfunction PostInitialize() posted = true end\nfunction Posted() return posted end\n");
+            string folder = Path.Combine(dataDir, "persistent", "System", "ScriptData");
+            Directory.CreateDirectory(folder);
+            for (int i = 0; i < nameAndCode.Length; i += 2)
+            {
+                File.WriteAllText(Path.Combine(folder, SELLEVIK.Zenbevan.Core.CpCrc32.Compute(nameAndCode[i]) + ".txt"), nameAndCode[i + 1]);
+            }
             LuaScriptManager.Instance.LoadLuaScripts();
             GameScene.ModalContainerPrefab();
-
-            UIBase credit = UIManager.ShowModal("PopupCredit");
-            UIBase broken = UIManager.ShowModal("ModalPassConfirm");
-
-            List<object> results = new List<object>();
-            Assert.True(credit.GetSandBox().CallLuaFunction("Opened", results), credit.GetSandBox().LastErrorMessage);
-            Assert.Equal(new object[] { credit.name }, results);
-            Assert.Same(broken, UIManager.GetTopModal());
-            Assert.Equal(UIBase.UIState.READY, broken.CurrentState);
-            results.Clear();
-            Assert.True(broken.GetSandBox().CallLuaFunction("Posted", results), broken.GetSandBox().LastErrorMessage);
-            Assert.Equal(new object[] { true }, results);
+            test();
         }
         finally
         {
@@ -131,5 +113,45 @@ public class LuaErrorTests
             System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", oldDataDir);
             Directory.Delete(dataDir, true);
         }
+    }
+
+    [Fact]
+    public void AWindowsScriptRunsOnOpeningAndGetsTheAnswerOfTheModalItOpens()
+    {
+        WithScripts(() =>
+        {
+            UIBase credit = UIManager.ShowModal("PopupCredit");
+            ((ModalFullEnhanceConfirm)UIManager.GetTopModal()).OnClick_Accept();
+
+            List<object> results = new List<object>();
+            Assert.True(credit.GetSandBox().CallLuaFunction("Opened", results), credit.GetSandBox().LastErrorMessage);
+            Assert.Equal(new object[] { credit.name, true }, results);
+        },
+        "PopupCredit",
+        "function Initialize(go, sandbox)\n" +
+        "  opened = go:Get_Name()\n" +
+        "  UIManager.ShowModalLua('ModalFullEnhanceConfirm', nil, sandbox, 'Answered')\n" +
+        "end\n" +
+        "function Answered(answer) accepted = answer.Accept end\n" +
+        "function Opened() return opened, accepted end\n");
+    }
+
+    [Fact]
+    public void AWindowOpensDespiteAnErrorInItsScriptsInitialize()
+    {
+        WithScripts(() =>
+        {
+            UIBase broken = UIManager.ShowModal("ModalPassConfirm");
+
+            Assert.Same(broken, UIManager.GetTopModal());
+            Assert.Equal(UIBase.UIState.READY, broken.CurrentState);
+            List<object> results = new List<object>();
+            Assert.True(broken.GetSandBox().CallLuaFunction("Posted", results), broken.GetSandBox().LastErrorMessage);
+            Assert.Equal(new object[] { true }, results);
+        },
+        "ModalPassConfirm",
+        "function Initialize(go, sandbox) error('broken') end\n" +
+        "function PostInitialize() posted = true end\n" +
+        "function Posted() return posted end\n");
     }
 }
