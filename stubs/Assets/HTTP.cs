@@ -1,6 +1,6 @@
 // Stand-in for the HTTP add-on (namespace HTTP): Request (one HTTP call on a worker, polled by isDone), WebSocket
 // (a client socket whose messages are handed to the game on the engine's frame loop) and JsonSerializer.Decode.
-// They talk to the address that they are given; the game's settings point it at this machine.
+// Every address is moved onto the settings' server (GAME_SERVER_HOST, on this machine by default), keeping its path.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -76,7 +76,7 @@ namespace HTTP
 				try
 				{
 					using (CancellationTokenSource timeout = new CancellationTokenSource(Math.Max(1, connectTimeout + readTimeout + writeTimeout)))
-					using (HttpResponseMessage msg = await Client().SendAsync(new HttpRequestMessage(new HttpMethod(method), uri), timeout.Token))
+					using (HttpResponseMessage msg = await Client().SendAsync(new HttpRequestMessage(new HttpMethod(method), NpSettings.Url(uri)), timeout.Token))
 						r.bytes = await msg.Content.ReadAsByteArrayAsync(timeout.Token);
 				}
 				catch (Exception e)
@@ -150,7 +150,7 @@ namespace HTTP
 					using (CancellationTokenSource timeout = CancellationTokenSource.CreateLinkedTokenSource(mCancel.Token))
 					{
 						timeout.CancelAfter(mConnectTimeout);
-						await mSocket.ConnectAsync(new Uri(url), timeout.Token);
+						await mSocket.ConnectAsync(new Uri("ws" + NpSettings.Url(url).Substring(4)), timeout.Token);
 					}
 					mLastReceived = DateTime.UtcNow;
 				}

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: WWW fetches http(s) and file URLs for real; a coroutine that yields it waits until
-// it is done. WWWForm builds a form post.
+// Stand-in for the Unity engine: WWW fetches http(s) and file URLs for real, every server address moved onto the
+// settings' server (GAME_SERVER_HOST); a coroutine that yields it waits until it is done. WWWForm builds a form post.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -75,6 +75,8 @@ namespace UnityEngine
 				m_Error = "Couldn't open file " + path;
 				return new byte[0];
 			}
+			// Every server address is the settings' (GAME_SERVER_HOST, on this machine by default), as for Neptune.
+			uri = new Uri(NpSettings.Url(url));
 			using (HttpRequestMessage request = new HttpRequestMessage(postData != null ? HttpMethod.Post : HttpMethod.Get, uri))
 			{
 				if (postData != null) request.Content = new ByteArrayContent(postData);
