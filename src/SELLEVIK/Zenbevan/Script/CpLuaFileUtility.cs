@@ -23,10 +23,11 @@ namespace SELLEVIK.Zenbevan.Script
 			s_loaders.Add(loader);
 		}
 
-		/// <summary>The bytes of the script from the first loader that can read it; null if none can.</summary>
+		/// <summary>The bytes of the script from the first loader that can read it; null if none can. A loader may
+		/// add another while it is asked (LuaScriptManager.Instance adds its own on first use).</summary>
 		public static byte[] ReadFile(string file_name)
 		{
-			foreach (ICpLuaFileLoader loader in s_loaders)
+			foreach (ICpLuaFileLoader loader in s_loaders.ToArray())
 			{
 				if (!loader.Readable(file_name))
 				{
