@@ -23,11 +23,10 @@ namespace SELLEVIK.Zenbevan.Script
 			s_loaders.Add(loader);
 		}
 
-		/// <summary>The bytes of the script from the first loader that can read it; null if none can.</summary>
+		/// <summary>The bytes of the script from the first loader that can read it; null if none can. A loader may
+		/// add another while it is asked (LuaScriptManager.Instance adds its own on first use).</summary>
 		public static byte[] ReadFile(string file_name)
 		{
-			// A loader's Readable may add a loader (LuaScriptManager made again after its object was
-			// destroyed), so the loaders are walked from a copy.
 			foreach (ICpLuaFileLoader loader in s_loaders.ToArray())
 			{
 				if (!loader.Readable(file_name))
