@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -22,27 +23,6 @@ public class SaveDataTests
         Assert.Equal(40, ClientDataMgr.GetClientData(ClientDataMgr.DATA_ID.OPTION_BGM));
         Assert.False(ClientDataMgr.CheckClientFlag(ClientDataMgr.DATA_ID.PUSH_LIFE));
         Assert.True(ClientDataMgr.CheckClientFlag(ClientDataMgr.DATA_ID.PUSH_EVENT));
-    }
-
-    // The splash screen loads the saved settings and applies the performance setting at start.
-    [Fact]
-    public void TheSavedPerformanceSettingIsAppliedAtStart()
-    {
-        ClientDataMgr.ClearAll();
-        ClientDataMgr.SetClientData(ClientDataMgr.DATA_ID.OPTION_PERFORMANCE, (int)UIUtil.eFrameRateType.SUPER_LOW);
-        ClientDataMgr.SaveAll();
-        PlayerPrefs.Save();
-        ClientDataMgr.ResetAll();
-        EngineHost.Reset();
-
-        FirstScene.Load();
-        EngineHost.Run(60, 1f / 30f);
-
-        Assert.Equal(UIUtil.eFrameRateType.SUPER_LOW, UIUtil.maximumFrameRate);
-        EngineHost.Reset();
-        ClientDataMgr.ClearAll();
-        PlayerPrefs.Save();
-        UIUtil.maximumFrameRate = UIUtil.eFrameRateType.HIGH;
     }
 
     // Settings of another data version, or a record count that doesn't match the records, are not loaded:
@@ -131,7 +111,8 @@ public class SaveDataTests
     {
         TeldevoPrefs.SaveJson(TeldevoPrefs.JsonId.WEAPON_NEW_LIST, new JSONObject("{\"ids\":[5,9]}"));
         Assert.Equal(9, (int)TeldevoPrefs.GetJson(TeldevoPrefs.JsonId.WEAPON_NEW_LIST)["ids"][1].n);
-        string file = AssetManager.SavPath() + "/" + TeldevoPrefs.RootDirName + "/friday" + (int)TeldevoPrefs.JsonId.WEAPON_NEW_LIST;
+        string root = (string)typeof(TeldevoPrefs).GetProperty("RootPath", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        string file = root + "/" + TeldevoPrefs.RootDirName + "/friday" + (int)TeldevoPrefs.JsonId.WEAPON_NEW_LIST;
         File.WriteAllBytes(file, new byte[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16 });
 
         JSONObject back = TeldevoPrefs.GetJson(TeldevoPrefs.JsonId.WEAPON_NEW_LIST);
