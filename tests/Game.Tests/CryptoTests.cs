@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
@@ -105,6 +107,30 @@ public class CryptoTests
 
         Assert.Equal((true, -7, 70000, "勇者", 1.5f), (back.Cleared, back.Delta, back.Gold, back.Name, back.Rate));
         Assert.Equal(record.Stages, back.Stages);
+    }
+
+    public static IEnumerable<object[]> PackedValues => new[]
+    {
+        new object[] { new string('あ', 100) },
+        new object[] { new string('x', 70000) },
+        new object[] { Enumerable.Range(0, 300).Select(i => (byte)i).ToArray() },
+        new object[] { ulong.MaxValue },
+        new object[] { long.MinValue },
+        new object[] { (short)-1000 },
+        new object[] { (sbyte)-100 },
+        new object[] { (byte)200 },
+        new object[] { 'Z' },
+        new object[] { -2.5e300 },
+    };
+
+    // Each width of string, binary and number comes back equal.
+    [Theory]
+    [MemberData(nameof(PackedValues))]
+    public void EachValueWidthUnpacksEqual(object value)
+    {
+        MethodInfo unpack = typeof(CpInazumaMsgPack).GetMethod("Unpack", new[] { typeof(byte[]) }).MakeGenericMethod(value.GetType());
+
+        Assert.Equal(value, unpack.Invoke(null, new object[] { Pack(value, CpCustomDataPackMode.Raw) }));
     }
 
     // A key that the reading class doesn't have (a field dropped in a later version) is skipped.
