@@ -77,6 +77,32 @@ public class MasterDataTests
         EngineHost.Reset();
     }
 
+    // A monster's soul ability is the one of the highest growth tier that its souls have reached.
+    [Theory]
+    [InlineData(7, 0, 501)]
+    [InlineData(7, 15, 502)]
+    [InlineData(7, 30, 503)]
+    [InlineData(7, 999, 503)]
+    [InlineData(9, 2, 0)]
+    public void TheSoulAbilityIsTheHighestTierReached(int group, int souls, int abilityId)
+    {
+        EngineHost.Reset();
+        DataAssetManager manager = DataAssetManager.Instance;
+        manager.LoadTableSync("AbilityTable");
+        manager.LoadTableSync("AbilityGrowthTable");
+        AbilityGrowthTable growth = (AbilityGrowthTable)manager.GetTable("AbilityGrowthTable");
+        foreach (int[] row in new[] { new[] { 7, 10, 502 }, new[] { 7, 0, 501 }, new[] { 9, 5, 900 }, new[] { 7, 30, 503 } })
+        {
+            growth.AddData(new AbilityGrowthTable.AbilityGrowthData { ability_group_id_ = row[0], growth_point_ = row[1], ability_id_ = row[2] });
+            ((AbilityTable)manager.GetTable("AbilityTable")).AddData(new AbilityTable.AbilityData { ability_id_ = row[2] });
+        }
+
+        AbilityTable.AbilityData ability = MasterDataAssets.GetSoulAbilityRecord(group, souls);
+
+        Assert.Equal(abilityId, ability?.AbilityId ?? 0);
+        EngineHost.Reset();
+    }
+
     private class ScriptLoader : ICpLuaFileLoader
     {
         public Stream OpenFile(string file_name) { return new MemoryStream(Encoding.UTF8.GetBytes(FrameScript)); }
