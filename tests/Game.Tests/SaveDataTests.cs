@@ -66,6 +66,7 @@ public class SaveDataTests
         {
             { "turn", 12 },
             { "party", "leader" },
+            { "auto", true },
             { "mode", GameManager.GAME_MODE.GAME_MODE_MULTI },
             { "hp", new[] { 300, 0, 125 } },
         };
@@ -76,6 +77,7 @@ public class SaveDataTests
 
         Assert.Equal(12, back["turn"]);
         Assert.Equal("leader", back["party"]);
+        Assert.Equal(true, back["auto"]);
         Assert.Equal((int)GameManager.GAME_MODE.GAME_MODE_MULTI, back["mode"]);
         Assert.Equal(new object[] { 300, 0, 125 }, (object[])back["hp"]);
         LocalQuestMgr.DeleteSaveFile();
