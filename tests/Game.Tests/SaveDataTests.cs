@@ -83,16 +83,25 @@ public class SaveDataTests
         LocalQuestMgr.DeleteSaveFile();
     }
 
-    // The resume data's struct comes back as the struct (Load_WORLD_START_DUNGEON casts it).
+    // The resume data (the quest's BasicData, a multiplayer game's names, members and lobby) comes back
+    // as the types that Load_WORLD_START_DUNGEON and MultiplayerGameSystem.LoadMultiData read.
     [Fact]
-    public void QuestResumeStructComesBackAsItsType()
+    public void QuestResumeDataComesBackAsItsTypes()
     {
         LocalQuestMgr.Add_SaveData("BasicData", new BasicData { DungeonID = 3012, GameMode = 1, tutorialSequence = 7 });
+        LocalQuestMgr.Add_SaveData("playerNames", new Dictionary<int, string> { { 501, "ホスト" }, { 502, "guest" } });
+        LocalQuestMgr.Add_SaveData("userList", new List<int> { 501, 502 });
+        LocalQuestMgr.Add_SaveData("MultiData", new battleAutoSaveController.MULTI_SAVE_DATA { LobbyID = 77, isHost = true, SocketURL = "ws://127.0.0.1:9000/lobby", HostName = "ホスト" });
         LocalQuestMgr.Save_OtherData();
 
-        BasicData back = (BasicData)LocalQuestMgr.Load_OtherData("BasicData");
+        BasicData basic = (BasicData)LocalQuestMgr.Load_OtherData("BasicData");
+        var multi = (battleAutoSaveController.MULTI_SAVE_DATA)LocalQuestMgr.Load_OtherData("MultiData");
+        var names = (Dictionary<object, object>)LocalQuestMgr.Load_OtherData("playerNames");
 
-        Assert.Equal((3012, 1, 7), (back.DungeonID, back.GameMode, back.tutorialSequence));
+        Assert.Equal((3012, 1, 7), (basic.DungeonID, basic.GameMode, basic.tutorialSequence));
+        Assert.Equal((77, true, "ws://127.0.0.1:9000/lobby", "ホスト", false), (multi.LobbyID, multi.isHost, multi.SocketURL, multi.HostName, multi.IsBeginner));
+        Assert.Equal("ホスト", ObjectConverter.ObjToStr(names["501"]));
+        Assert.Equal(new[] { 501, 502 }, ObjectConverter.object2Array<int>(LocalQuestMgr.Load_OtherData("userList")));
         Assert.Equal(NpDeviceInfoController.GetAppVersion(), LocalQuestMgr.Load_OtherData("app_version"));
         LocalQuestMgr.DeleteSaveFile();
     }
