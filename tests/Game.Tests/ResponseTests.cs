@@ -54,6 +54,19 @@ public class ResponseTests
         EngineHost.Reset();
     }
 
+    // A success may carry warnings: every message of every request is shown, one after another.
+    [Fact]
+    public void TheWarningsOfASuccessAreJoined()
+    {
+        APIRequestResult result = Read("{\"venus_status\":1,\"resData\":{}," +
+            "\"warningData\":{\"000701\":[\"在庫が少なくなっています\"],\"000702\":[\"a\",\"b\"]}}");
+
+        Assert.True(result.IsSuccess());
+        Assert.True(result.IsWarning());
+        Assert.Equal("在庫が少なくなっています｜a｜b｜", result.GetWarningMessage());
+        EngineHost.Reset();
+    }
+
     [Fact]
     public void AMaintenanceReplyCarriesItsPage()
     {
