@@ -1,5 +1,6 @@
 // Starts the game: loads the first scene and runs the engine stand-in's frame loop until the game
-// quits or the given number of frames (default 300, at 30 frames a second) has run.
+// quits or the given number of frames (default 300, at 30 frames a second) has run. Besides what the
+// game itself writes, it names each screen that becomes active.
 using UnityEngine;
 
 public static class Program
@@ -8,9 +9,17 @@ public static class Program
 	{
 		int frames = args.Length > 0 ? int.Parse(args[0]) : 300;
 		UIManager manager = FirstScene.Load();
-		int ran = EngineHost.Run(frames, 1f / 30f);
-		UIScreen screen = manager.m_ActiveScreen;
-		System.Console.WriteLine("After " + ran + " frames the active screen is " + (screen != null ? screen.name : "none"));
+		UIScreen shown = null;
+		int ran = 0;
+		while (ran < frames && EngineHost.Run(1, 1f / 30f) == 1)
+		{
+			ran++;
+			if (manager.m_ActiveScreen != shown)
+			{
+				shown = manager.m_ActiveScreen;
+				System.Console.WriteLine("frame " + ran + ": active screen " + (shown != null ? shown.name : "none"));
+			}
+		}
 		return 0;
 	}
 }
