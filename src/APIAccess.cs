@@ -539,7 +539,8 @@ public class APIAccess : APIAccessBase
 			}
 
 			// もしAPIのアクセスがある状態なら空データにする
-			if (!m_bIsReady)
+			// (a retry set in ActionForEnd has already started its own request, which stays)
+			if (!m_bIsReady && !m_oRequest.IsConnect())
 			{
 				m_oRequest.Reset();
 			}

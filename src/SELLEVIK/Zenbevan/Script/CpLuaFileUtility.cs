@@ -26,7 +26,7 @@ namespace SELLEVIK.Zenbevan.Script
 		/// <summary>The bytes of the script from the first loader that can read it; null if none can.</summary>
 		public static byte[] ReadFile(string file_name)
 		{
-			foreach (ICpLuaFileLoader loader in s_loaders)
+			foreach (ICpLuaFileLoader loader in s_loaders.ToArray())
 			{
 				if (!loader.Readable(file_name))
 				{

@@ -1,0 +1,121 @@
+using System.Collections.Concurrent;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using UnityEngine;
+
+/// <summary>
+/// The game's server for one test: an HTTP listener on a free loopback port that GAME_SERVER_HOST points
+/// at while it runs. Each request (path and body) is kept and answered by the test's handler; Dispose
+/// stops the listener and puts the setting back.
+/// </summary>
+public sealed class LocalServer : IDisposable
+{
+    public sealed class Call
+    {
+        public string Path;
+        public string Body;
+        public Dictionary<string, string> Headers = new Dictionary<string, string>();
+    }
+
+    readonly HttpListener listener = new HttpListener();
+    readonly Func<Call, (int status, string text, int delayMs)> handler;
+    readonly string oldHost = Environment.GetEnvironmentVariable("GAME_SERVER_HOST");
+    public readonly ConcurrentQueue<Call> Calls = new ConcurrentQueue<Call>();
+    public readonly int Port = FreePort();
+
+    public LocalServer(Func<Call, (int status, string text, int delayMs)> handler)
+    {
+        this.handler = handler;
+        listener.Prefixes.Add("http://127.0.0.1:" + Port + "/");
+        listener.Start();
+        Environment.SetEnvironmentVariable("GAME_SERVER_HOST", "127.0.0.1:" + Port);
+        Task.Run(Serve);
+    }
+
+    public static int FreePort()
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
+    async Task Serve()
+    {
+        while (listener.IsListening)
+        {
+            HttpListenerContext context;
+            try { context = await listener.GetContextAsync(); }
+            catch (Exception) { return; }
+            _ = Task.Run(async () =>
+            {
+                Call call = new Call { Path = context.Request.Url.AbsolutePath };
+                using (StreamReader reader = new StreamReader(context.Request.InputStream, Encoding.UTF8)) call.Body = WebUtility.UrlDecode(reader.ReadToEnd());
+                foreach (string key in context.Request.Headers.AllKeys) call.Headers[key] = context.Request.Headers[key];
+                Calls.Enqueue(call);
+                var (status, text, delayMs) = handler(call);
+                try
+                {
+                    if (delayMs > 0) await Task.Delay(delayMs);
+                    byte[] bytes = Encoding.UTF8.GetBytes(text);
+                    context.Response.StatusCode = status;
+                    context.Response.ContentLength64 = bytes.Length;
+                    await context.Response.OutputStream.WriteAsync(bytes);
+                    context.Response.Close();
+                }
+                catch (Exception) { /* the client gave up (a timeout test) or the listener stopped */ }
+            });
+        }
+    }
+
+    /// <summary>Runs frames of the engine until the condition holds or about five seconds have passed.</summary>
+    public static bool RunUntil(Func<bool> condition, int maxMs = 5000)
+    {
+        System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+        while (!condition())
+        {
+            if (watch.ElapsedMilliseconds > maxMs) return false;
+            EngineHost.RunFrame(1f / 30f);
+            Thread.Sleep(2);
+        }
+        return true;
+    }
+
+    public void Dispose()
+    {
+        listener.Stop();
+        listener.Close();
+        Environment.SetEnvironmentVariable("GAME_SERVER_HOST", oldHost);
+    }
+}
+
+/// <summary>The program's first scene, freshly loaded for a test that talks to the game's server.</summary>
+public static class TestScene
+{
+    public static UIManager Load()
+    {
+        EngineHost.Reset();
+        NpOAuthController.clearInitialized();
+        return FirstScene.Load();
+    }
+}
+
+/// <summary>
+/// The game's ModalContainer prefab, which wraps every modal dialog, carries a UIPanel and a UIModalContainer;
+/// the blank placeholder of that name carries this script instead, which adds them, filled as the engine
+/// stand-in fills a placeholder's script, as the prefab is made.
+/// </summary>
+public class ModalContainer : MonoBehaviour
+{
+    void Awake()
+    {
+        if (GetComponent<UIModalContainer>() != null) return;
+        gameObject.AddComponent<UIPanel>();
+        UIModalContainer container = gameObject.AddComponent<UIModalContainer>();
+        typeof(Resources).Assembly.GetType("UnityEngine.Placeholder")
+            .GetMethod("Fill", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+            .Invoke(null, new object[] { container, 0 });
+    }
+}
