@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine: WWW fetches http(s) and file URLs for real; a coroutine that yields it waits until
-// it is done. WWWForm builds a form post.
+// Stand-in for the Unity engine: WWW fetches http(s) URLs for real from the settings' server (GAME_SERVER_HOST, see
+// NpSettings: the path and query are kept) and file URLs from disk; a coroutine that yields it waits until it is done.
+// WWWForm builds a form post.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -75,6 +76,7 @@ namespace UnityEngine
 				m_Error = "Couldn't open file " + path;
 				return new byte[0];
 			}
+			uri = new Uri(NpSettings.Url(url));
 			using (HttpRequestMessage request = new HttpRequestMessage(postData != null ? HttpMethod.Post : HttpMethod.Get, uri))
 			{
 				if (postData != null) request.Content = new ByteArrayContent(postData);

@@ -2,6 +2,7 @@ using System.Collections.Concurrent;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.Json.Nodes;
 using UnityEngine;
 
 /// <summary>
@@ -117,5 +118,73 @@ public class ModalContainer : MonoBehaviour
         typeof(Resources).Assembly.GetType("UnityEngine.Placeholder")
             .GetMethod("Fill", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
             .Invoke(null, new object[] { container, 0 });
+    }
+}
+
+/// <summary>
+/// The chat server for one test: a TCP listener on a free loopback port that takes lines of JSON (the
+/// Neptune stand-in's chat protocol), keeps them, and sends back the lines the test's handler gives.
+/// DropClients closes the open connections; Dispose stops the listener.
+/// </summary>
+public sealed class LineServer : IDisposable
+{
+    readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+    readonly Func<JsonObject, IEnumerable<string>> handler;
+    readonly ConcurrentBag<TcpClient> clients = new ConcurrentBag<TcpClient>();
+    public readonly ConcurrentQueue<JsonObject> Received = new ConcurrentQueue<JsonObject>();
+    public int Connections;
+
+    public LineServer(Func<JsonObject, IEnumerable<string>> handler)
+    {
+        this.handler = handler;
+        listener.Start();
+        Task.Run(Accept);
+    }
+
+    public int Port { get { return ((IPEndPoint)listener.LocalEndpoint).Port; } }
+
+    async Task Accept()
+    {
+        while (true)
+        {
+            TcpClient client;
+            try { client = await listener.AcceptTcpClientAsync(); }
+            catch (Exception) { return; }
+            Interlocked.Increment(ref Connections);
+            clients.Add(client);
+            _ = Task.Run(async () =>
+            {
+                try
+                {
+                    NetworkStream stream = client.GetStream();
+                    StreamReader reader = new StreamReader(stream, Encoding.UTF8);
+                    StreamWriter writer = new StreamWriter(stream, new UTF8Encoding(false)) { AutoFlush = true, NewLine = "\n" };
+                    string line;
+                    while ((line = await reader.ReadLineAsync()) != null)
+                    {
+                        JsonObject message = JsonNode.Parse(line).AsObject();
+                        Received.Enqueue(message);
+                        foreach (string reply in handler(message)) await writer.WriteLineAsync(reply);
+                    }
+                }
+                catch (Exception) { /* dropped by the test or at its end */ }
+            });
+        }
+    }
+
+    public IEnumerable<JsonObject> Commands(string cmd)
+    {
+        return Received.Where(m => (string)m["cmd"] == cmd);
+    }
+
+    public void DropClients()
+    {
+        foreach (TcpClient client in clients) client.Dispose();
+    }
+
+    public void Dispose()
+    {
+        listener.Stop();
+        DropClients();
     }
 }

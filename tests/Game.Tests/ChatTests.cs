@@ -1,0 +1,189 @@
+using System.Text.Json.Nodes;
+using UnityEngine;
+using Xunit;
+
+// The chats, from the program's first scene: the world chat (HttpChatSystem) over the game's API to the chat
+// controller, and the guild, event and multiplayer chat (ChatSystem) over the Neptune stand-in's TCP chat.
+public class ChatTests
+{
+    const string RoomList = "{\"venus_status\":1,\"resData\":{\"210003\":{\"userInfo\":{\"ch\":2},\"channelList\":[{\"ch\":1,\"name\":\"A\"},{\"ch\":2,\"name\":\"B\"}]}}}";
+
+    static string LogReply(string chatList, int status)
+    {
+        return "{\"venus_status\":1,\"resData\":{\"210002\":{\"status\":" + status + ",\"chatList\":[" + chatList + "]}}}";
+    }
+
+    static string Line(int id, string msg)
+    {
+        return "{\"id\":\"" + id + "\",\"uId\":9,\"m\":\"" + msg + "\",\"nn\":\"Ann\",\"mt\":1}";
+    }
+
+    /// <summary>The first scene against a server that signs in user 42 and answers the chat controller as
+    /// the test says; returns once signed in.</summary>
+    static LocalServer Start(Func<LocalServer.Call, (int, string, int)> chat)
+    {
+        LocalServer server = new LocalServer(call =>
+            call.Path == "/app/LaunchController" ? (200, "{\"userId\":42}", 0)
+            : call.Path == "/app/ChatController" || call.Path == "/socket/ShardingOn" ? chat(call)
+            : (200, "{\"venus_status\":1,\"resData\":{\"000010\":{}}}", 0));
+        TestScene.Load();
+        Assert.True(LocalServer.RunUntil(() => APIAgent.Instance.userId == 42));
+        return server;
+    }
+
+    static string[] Messages(IEnumerable<ChatLogData> log)
+    {
+        return log.Select(l => l.Msg).ToArray();
+    }
+
+    [Fact]
+    public void TheWorldChatTakesTheRoomListThenTheNewLogOfTheActiveRoom()
+    {
+        using LocalServer server = Start(call => call.Body.Contains("\"210003\"")
+            ? (200, RoomList, 0)
+            : (200, LogReply(Line(5, "hi") + "," + Line(6, "yo"), 10), 0));
+        HttpChatSystem world = Singleton<ChatManager>.Instance.GetComponent<HttpChatSystem>();
+
+        world.GetRoomList();
+        Assert.True(LocalServer.RunUntil(() => world.ChatLog.Count == 2));
+        Assert.Equal(new[] { "hi", "yo" }, Messages(world.ChatLog));
+        Assert.Equal("Ann", world.ChatLog.Peek().Name);
+        Assert.Equal(6, world.LastMsgId);
+        Assert.Equal(2, world.ActiveRoomId);
+        Assert.Equal("B", world.WorldRoomList[2]);
+        LocalServer.Call log = server.Calls.Single(c => c.Body.Contains("\"210002\""));
+        Assert.Contains("\"210002\":{\"getType\":1,\"ch\":2,", log.Body);
+        Assert.Contains("chatMode=1", log.Body);
+        EngineHost.Reset();
+    }
+
+    // Polling asks for the lines after the last one held and keeps only the new ones; a reply that says
+    // the chat is in maintenance stops the polling.
+    [Fact]
+    public void WorldChatPollingTakesOnlyNewLinesAndStopsForMaintenance()
+    {
+        using LocalServer server = Start(call => call.Body.Contains("\"210003\"")
+            ? (200, RoomList, 0)
+            : call.Body.Contains("\"getType\":1")
+            ? (200, LogReply(Line(5, "hi") + "," + Line(6, "yo"), 10), 0)
+            : (200, LogReply(Line(6, "yo") + "," + Line(7, "new"), 21), 0));
+        HttpChatSystem world = Singleton<ChatManager>.Instance.GetComponent<HttpChatSystem>();
+        world.GetRoomList();
+        Assert.True(LocalServer.RunUntil(() => world.ChatLog.Count == 2));
+
+        world.SetPollingSec(0);
+        world.PollingFlg = true;
+        Assert.True(LocalServer.RunUntil(() => world.ChatLog.Count == 3));
+        Assert.Equal(new[] { "hi", "yo", "new" }, Messages(world.ChatLog));
+        Assert.Contains("\"210002\":{\"getType\":3,\"ch\":2,\"id\":6,", server.Calls.Last().Body);
+        Assert.False(Singleton<ChatManager>.Instance.IsHttpPolling);
+        int asked = server.Calls.Count;
+        LocalServer.RunUntil(() => false, 1500);
+        Assert.Equal(asked, server.Calls.Count);
+        EngineHost.Reset();
+    }
+
+    /// <summary>A chat server that puts the client in the room it asks for, gives two lines of history
+    /// (newest first) and sends every message back to the room.</summary>
+    static LineServer Rooms()
+    {
+        return new LineServer(m =>
+        {
+            string room = (string)m["roomId"];
+            switch ((string)m["cmd"])
+            {
+            case "joinRoom":
+            case "reconnectRoom":
+                return new[] { "{\"cmd\":\"joinRoom\",\"roomId\":\"" + room + "\",\"roomType\":2,\"isNewMember\":0}" };
+            case "getRoomMsgLog":
+                return new[] { "{\"cmd\":\"message\",\"messages\":[" +
+                    "{\"roomId\":\"" + room + "\",\"userId\":9,\"msg\":\"newer\",\"option\":{\"nm\":\"Ann\"},\"time\":2000,\"isMsgLog\":true}," +
+                    "{\"roomId\":\"" + room + "\",\"userId\":9,\"msg\":\"older\",\"option\":{\"nm\":\"Ann\"},\"time\":1000,\"isMsgLog\":true}]}" };
+            case "sendMessage":
+                JsonObject echo = new JsonObject { ["roomId"] = room, ["userId"] = 42, ["msg"] = (string)m["msg"], ["option"] = m["option"].DeepClone(), ["time"] = 3000 };
+                return new[] { "{\"cmd\":\"message\",\"messages\":[" + echo.ToJsonString() + "]}" };
+            default:
+                return new string[0];
+            }
+        });
+    }
+
+    /// <summary>Connects the scene's ChatSystem as user 42 (the port lookup answered with the line server's
+    /// port) and joins guild room g1 with its history.</summary>
+    static ChatSystem JoinGuild(LineServer chat, List<string> joined)
+    {
+        ChatSystem tcp = Singleton<ChatManager>.Instance.GetComponent<ChatSystem>();
+        bool connected = false;
+        tcp.Connect(42, () => connected = true);
+        Assert.True(LocalServer.RunUntil(() => connected));
+        tcp.SetRoomId(ChatSystem.ROOM_TYPE.GUILD, "g1");
+        tcp.RoomJoin(ChatSystem.ROOM_TYPE.GUILD, true, joined.Add);
+        Assert.True(LocalServer.RunUntil(() => tcp.GetChatLogList(ChatSystem.ROOM_TYPE.GUILD)?.Count == 2));
+        return tcp;
+    }
+
+    [Fact]
+    public void TheGuildChatJoinsItsRoomWithHistoryAndSendsAMessage()
+    {
+        using LineServer chat = Rooms();
+        using LocalServer server = Start(call => (200, "chat.example:" + chat.Port, 0));
+        List<string> joined = new List<string>();
+        ChatSystem tcp = JoinGuild(chat, joined);
+
+        Assert.Equal(new[] { "g1" }, joined);
+        Assert.Equal(ChatSystem.STATUS.ONLINE, tcp.Status);
+        Assert.Contains("/socket/ShardingOn", server.Calls.Select(c => c.Path));
+        Assert.Equal(42, (int)chat.Commands("connect").Single()["userId"]);
+        Queue<ChatLogData> log = tcp.GetChatLogList(ChatSystem.ROOM_TYPE.GUILD);
+        Assert.Equal(new[] { "older", "newer" }, Messages(log));
+        Assert.Equal("Ann", log.Peek().Name);
+
+        Assert.True(tcp.SendChat(ChatSystem.ROOM_TYPE.GUILD, new ChatLogData("hello") { Name = "Me" }));
+        Assert.True(LocalServer.RunUntil(() => log.Count == 3));
+        JsonObject sent = chat.Commands("sendMessage").Single();
+        Assert.Equal("g1", (string)sent["roomId"]);
+        Assert.Equal("Me", (string)sent["option"]["nm"]);
+        Assert.Equal(new[] { "older", "newer", "hello" }, Messages(log));
+        Assert.Equal("Me", log.Last().Name);
+        EngineHost.Reset();
+    }
+
+    // A connection that the server drops is made again, and the room is joined again.
+    [Fact]
+    public void ALostChatConnectionReconnectsAndRejoinsItsRoom()
+    {
+        using LineServer chat = Rooms();
+        using LocalServer server = Start(call => (200, "chat.example:" + chat.Port, 0));
+        ChatSystem tcp = JoinGuild(chat, new List<string>());
+        Singleton<ChatManager>.Instance.Settings.TCP_RECONNECT_SEC = 0;
+
+        chat.DropClients();
+        Assert.True(LocalServer.RunUntil(() => chat.Commands("reconnectRoom").Any()));
+        Assert.Equal("g1", (string)chat.Commands("reconnectRoom").Single()["roomId"]);
+        Assert.Equal(2, chat.Connections);
+        Assert.True(LocalServer.RunUntil(() => tcp.Status == ChatSystem.STATUS.ONLINE));
+        Assert.Equal(1, server.Calls.Count(c => c.Path == "/socket/ShardingOn"));
+        EngineHost.Reset();
+    }
+
+    // The port lookup: an empty answer is asked again up to five more times, then the TCP chats are turned
+    // off; a failed request leaves the chat off line at once.
+    [Theory]
+    [InlineData(200, "", 6, false)]
+    [InlineData(500, "oops", 1, true)]
+    public void AFailedPortLookupLeavesTheChatOffLine(int status, string reply, int lookups, bool chatsStayOn)
+    {
+        using LocalServer server = Start(call => (status, reply, 0));
+        ChatManager manager = Singleton<ChatManager>.Instance;
+        manager.Settings.GuildChatOn = true;
+        ChatSystem tcp = manager.GetComponent<ChatSystem>();
+        bool connected = false;
+
+        tcp.Connect(42, () => connected = true);
+        Assert.True(LocalServer.RunUntil(() => tcp.Status == ChatSystem.STATUS.OFF_LINE));
+        Assert.False(connected);
+        Assert.Equal(lookups, server.Calls.Count(c => c.Path == "/socket/ShardingOn"));
+        Assert.Equal(chatsStayOn, manager.Settings.GuildChatOn);
+        EngineHost.Reset();
+    }
+}
