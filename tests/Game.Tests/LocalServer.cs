@@ -188,3 +188,70 @@ public sealed class LineServer : IDisposable
         DropClients();
     }
 }
+
+/// <summary>
+/// The game's socket server for one test: a WebSocket listener on a free loopback port that keeps the text
+/// frames it gets (and the query of the address asked for) and answers each with the frames the test's
+/// handler gives; Say sends a frame to the connected client. Dispose stops it.
+/// </summary>
+public sealed class SocketPeer : IDisposable
+{
+    readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+    readonly Func<string, IEnumerable<string>> handler;
+    readonly SemaphoreSlim sending = new SemaphoreSlim(1);
+    System.Net.WebSockets.WebSocket socket;
+    TcpClient client;
+    public readonly ConcurrentQueue<string> Received = new ConcurrentQueue<string>();
+    public string Query;
+
+    public SocketPeer(Func<string, IEnumerable<string>> handler)
+    {
+        this.handler = handler;
+        listener.Start();
+        Task.Run(Serve);
+    }
+
+    public string Url { get { return "ws://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/socket?p={0}&n={1}&r={2}&c={3}"; } }
+
+    async Task Serve()
+    {
+        try
+        {
+            client = await listener.AcceptTcpClientAsync();
+            NetworkStream stream = client.GetStream();
+            // The opening handshake (RFC 6455): the request's head, then 101 with the key's answer.
+            string head = "";
+            byte[] one = new byte[1];
+            while (!head.EndsWith("\r\n\r\n") && await stream.ReadAsync(one) == 1) head += (char)one[0];
+            string target = head.Split(' ')[1];
+            Query = target.Substring(target.IndexOf('?'));
+            string key = head.Split("\r\n").First(l => l.StartsWith("Sec-WebSocket-Key:", StringComparison.OrdinalIgnoreCase)).Substring(18).Trim();
+            string accept = Convert.ToBase64String(System.Security.Cryptography.SHA1.HashData(Encoding.ASCII.GetBytes(key + "258EAFA5-E914-47DA-95CA-C5AB0DC85B11")));
+            await stream.WriteAsync(Encoding.ASCII.GetBytes("HTTP/1.1 101 Switching Protocols\r\nUpgrade: websocket\r\nConnection: Upgrade\r\nSec-WebSocket-Accept: " + accept + "\r\n\r\n"));
+            socket = System.Net.WebSockets.WebSocket.CreateFromStream(stream, true, null, TimeSpan.Zero);
+            byte[] buffer = new byte[64 * 1024];
+            while (socket.State == System.Net.WebSockets.WebSocketState.Open)
+            {
+                System.Net.WebSockets.WebSocketReceiveResult r = await socket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None);
+                if (r.MessageType == System.Net.WebSockets.WebSocketMessageType.Close) break;
+                string text = Encoding.UTF8.GetString(buffer, 0, r.Count);
+                Received.Enqueue(text);
+                foreach (string reply in handler(text)) await Say(reply);
+            }
+        }
+        catch (Exception) { /* the listener stopped at the test's end */ }
+    }
+
+    public async Task Say(string text)
+    {
+        await sending.WaitAsync();
+        try { await socket.SendAsync(Encoding.UTF8.GetBytes(text), System.Net.WebSockets.WebSocketMessageType.Text, true, CancellationToken.None); }
+        finally { sending.Release(); }
+    }
+
+    public void Dispose()
+    {
+        listener.Stop();
+        if (client != null) client.Dispose();
+    }
+}
