@@ -122,13 +122,14 @@ namespace HTTP
 			get { return isConnected && (mPauseAliveCheck || (DateTime.UtcNow - mLastReceived).TotalMilliseconds < mRetryLimit); }
 		}
 
-		/// <summary>Sets the alive limit and keep-alive interval and the timeouts (all milliseconds) for the next connect.</summary>
+		/// <summary>Sets the alive limit and keep-alive interval (milliseconds) and the timeouts (seconds, the master data's
+		/// values that NpWWWPlus.SetTimeouts also takes) for the next connect.</summary>
 		public void beforeConnectSetting(int retryLimit, int keepAlive, int useNewWebRequest, int connectTimeout, int sendTimeout, int receiveTimeout)
 		{
 			mRetryLimit = retryLimit;
 			mKeepAlive = keepAlive;
-			mConnectTimeout = connectTimeout > 0 ? connectTimeout : mConnectTimeout;
-			mSendTimeout = sendTimeout > 0 ? sendTimeout : mSendTimeout;
+			mConnectTimeout = connectTimeout > 0 ? connectTimeout * 1000 : mConnectTimeout;
+			mSendTimeout = sendTimeout > 0 ? sendTimeout * 1000 : mSendTimeout;
 		}
 
 		public void setPauseAliveCheck(bool pause)

@@ -192,7 +192,8 @@ public sealed class LineServer : IDisposable
 /// <summary>
 /// The game's socket server for one test: a WebSocket listener on a free loopback port that keeps the text
 /// frames it gets (and the query of the address asked for) and answers each with the frames the test's
-/// handler gives; Say sends a frame to the connected client. Dispose stops it.
+/// handler gives, after answering the opening handshake as late as the test says; Say sends a frame to the
+/// connected client. Dispose stops it.
 /// </summary>
 public sealed class SocketPeer : IDisposable
 {
@@ -204,9 +205,12 @@ public sealed class SocketPeer : IDisposable
     public readonly ConcurrentQueue<string> Received = new ConcurrentQueue<string>();
     public string Query;
 
-    public SocketPeer(Func<string, IEnumerable<string>> handler)
+    readonly int handshakeDelayMs;
+
+    public SocketPeer(Func<string, IEnumerable<string>> handler, int handshakeDelayMs = 0)
     {
         this.handler = handler;
+        this.handshakeDelayMs = handshakeDelayMs;
         listener.Start();
         Task.Run(Serve);
     }
@@ -226,6 +230,7 @@ public sealed class SocketPeer : IDisposable
             string target = head.Split(' ')[1];
             Query = target.Substring(target.IndexOf('?'));
             string key = head.Split("\r\n").First(l => l.StartsWith("Sec-WebSocket-Key:", StringComparison.OrdinalIgnoreCase)).Substring(18).Trim();
+            await Task.Delay(handshakeDelayMs);
             string accept = Convert.ToBase64String(System.Security.Cryptography.SHA1.HashData(Encoding.ASCII.GetBytes(key + "258EAFA5-E914-47DA-95CA-C5AB0DC85B11")));
             await stream.WriteAsync(Encoding.ASCII.GetBytes("HTTP/1.1 101 Switching Protocols\r\nUpgrade: websocket\r\nConnection: Upgrade\r\nSec-WebSocket-Accept: " + accept + "\r\n\r\n"));
             socket = System.Net.WebSockets.WebSocket.CreateFromStream(stream, true, null, TimeSpan.Zero);

@@ -127,6 +127,18 @@ public class SocketTests
         EngineHost.Reset();
     }
 
+    // The connect timeout is the master data's (seconds): a server that answers the handshake in a fifth of
+    // a second is waited for.
+    [Fact]
+    public void ASlowHandshakeWithinTheConnectTimeoutConnects()
+    {
+        using SocketPeer peer = new SocketPeer(frame => new string[0], 200);
+        SocketSystem sockets = Connect(peer);
+
+        Assert.True(sockets.IsConnected);
+        EngineHost.Reset();
+    }
+
     [Fact]
     public void AConnectionToNoServerReportsItsFailure()
     {
