@@ -6,12 +6,11 @@ using Xunit;
 // multiplayer and PvP screens use them, against a local socket server.
 public class SocketTests
 {
-    /// <summary>Loads the first scene, signs in, takes the socket server's address and timings from the
-    /// game's API (the address is the local socket server's), then connects a SocketSystem there as
-    /// player 42 in text (JSON) mode.</summary>
-    static SocketSystem Connect(SocketPeer peer, int timeOutSec = 30)
+    /// <summary>Loads the first scene, signs in, and takes the socket server's address and timings from the
+    /// game's API (the address is the local socket server's; the timings as the test gives them).</summary>
+    static void TakeSocketSettings(SocketPeer peer, string timings)
     {
-        string reply = "{\"venus_status\":1,\"resData\":{\"000401\":{\"socketUrl\":\"" + peer.Url + "\",\"multiTime\":{\"timeOutSec\":" + timeOutSec + "}}}}";
+        string reply = "{\"venus_status\":1,\"resData\":{\"000401\":{\"socketUrl\":\"" + peer.Url + "\"," + timings + "}}}";
         using (LocalServer server = new LocalServer(call =>
             call.Path == "/app/LaunchController" ? (200, "{\"userId\":42}", 0)
             : call.Body.Contains("\"000401\"") ? (200, reply, 0)
@@ -22,6 +21,13 @@ public class SocketTests
             APIAgent.Instance.Access(APIAccessId.ID.SYSTEM_GET_SOKET_SERVER_URL);
             Assert.True(LocalServer.RunUntil(() => masterDataManager.Instance.userTemporary.m_sSocketUrl == peer.Url));
         }
+    }
+
+    /// <summary>Takes the socket settings, then connects a SocketSystem to the address as player 42 in text
+    /// (JSON) mode, as the multiplayer screens do.</summary>
+    static SocketSystem Connect(SocketPeer peer, int timeOutSec = 30)
+    {
+        TakeSocketSettings(peer, "\"multiTime\":{\"timeOutSec\":" + timeOutSec + "}");
         GameObject go = new GameObject("socket");
         SocketSystem sockets = go.AddComponent<SocketSystem>();
         sockets.playerID = 42;
@@ -136,6 +142,50 @@ public class SocketTests
         SocketSystem sockets = Connect(peer);
 
         Assert.True(sockets.IsConnected);
+        EngineHost.Reset();
+    }
+
+    // The arena connects to its socket server with the PvP timings and, once the match uses the timeout,
+    // checks that it is alive (a check to itself every keep-alive interval).
+    [Fact]
+    public void TheArenaConnectsToItsSocketServerAndChecksItIsAlive()
+    {
+        using SocketPeer peer = new SocketPeer(frame => new string[0]);
+        TakeSocketSettings(peer, "\"pvpTime\":{\"hostKeepAliveSec\":0.2}");
+        masterDataManager.Instance.userDataInfo = new userData { UserId = 42 };  // as the login leaves it
+        PvPSystem.PvPInfo.CurrentPvPType = PvPInfomation.PvPType.BATTLE_ARENA;
+        PvPSystem.Instance.socketConnectURL = masterDataManager.Instance.userTemporary.m_sSocketUrl;
+        string failure = null;
+
+        PvPSystem.Instance.StartSocketConnection((title, message) => failure = message);
+        Assert.True(LocalServer.RunUntil(() => PvPSystem.PvPInfo.MyStatus.IsConnect));
+        Assert.Equal("?p=42&n=0&r=true&c=jsonstr", peer.Query);
+        Assert.Empty(peer.Received);
+
+        PvPSystem.Instance.TimeOutContorller.UseTimeOut();  // as the match does once it has loaded
+        Assert.True(LocalServer.RunUntil(() => peer.Received.Count(f => (int?)Msg(f)["M"] == 1) >= 2));
+        JsonNode check = JsonNode.Parse(peer.Received.First());
+        Assert.Equal("42", (string)check["content"]["to"][0]);
+        Assert.Null(failure);
+        EngineHost.Reset();
+    }
+
+    // An arena connection that fails reports the disconnect to the caller and drops the match's information.
+    [Fact]
+    public void AnArenaConnectionThatFailsIsReportedAndDropsTheMatch()
+    {
+        using SocketPeer peer = new SocketPeer(frame => new string[0]);
+        TakeSocketSettings(peer, "\"pvpTime\":{}");
+        masterDataManager.Instance.userDataInfo = new userData { UserId = 42 };
+        PvPSystem.PvPInfo.CurrentPvPType = PvPInfomation.PvPType.BATTLE_ARENA;
+        PvPSystem.Instance.socketConnectURL = "ws://127.0.0.1:" + LocalServer.FreePort() + "/socket";
+        string failure = null;
+
+        PvPSystem.Instance.StartSocketConnection((title, message) => failure = message);
+        Assert.True(LocalServer.RunUntil(() => failure != null));
+        Assert.Equal(UIManager.LocalizeKey("ERROR_DISCONNECT_SOCKET_SERVER", null), failure);
+        Assert.Null(PvPSystem.realPvPInfoInstance);
+        Assert.False(PvPSystem.isSocketActive());
         EngineHost.Reset();
     }
 
