@@ -19,6 +19,7 @@ public class ApiTests
         void Err(APIAccessCallbackArgument arg) { Got.Add("error"); Read(arg); }
         void Read(APIAccessCallbackArgument arg)
         {
+            if (arg == null) return;  // an access refused before it starts calls back with no result
             ErrorCode = arg.m_oResult.GetErrorCode();
             Response = arg.m_oResult.GetActivityResponse(APIRequest.REQUEST_ID.REPORT_GENERAL_LOG);
         }
@@ -134,6 +135,22 @@ public class ApiTests
         EngineHost.Run(30, 1f / 30f);
         Assert.Equal(new[] { "ok" }, client.Got);
         Assert.Equal(2, Mine(server));
+        EngineHost.Reset();
+    }
+
+    // The agent runs at most seven accesses at once: one more is refused at once, through its error callback.
+    [Fact]
+    public void AnAccessBeyondTheSevenSlotsIsRefusedAtOnce()
+    {
+        using LocalServer server = Start(call => (200, LogReply, 1500));
+        Client client = AccessLog(server, false);
+        int free = 7 - APIAgent.Instance.GetActiveAccessNum();
+        for (int i = 0; i < free; i++) Assert.True(APIAgent.Instance.Access(APIAccessId.ID.SYSTEM_REPORT_GENERAL_LOG, client, "Ok", "Err"));
+
+        Assert.False(APIAgent.Instance.Access(APIAccessId.ID.SYSTEM_REPORT_GENERAL_LOG, client, "Ok", "Err"));
+        Assert.Equal(new[] { "error" }, client.Got);
+        Assert.True(LocalServer.RunUntil(() => client.Got.Count(g => g == "ok") == free + 1));
+        Assert.Equal(free + 1, Mine(server));
         EngineHost.Reset();
     }
 
