@@ -5,6 +5,22 @@ using System.Text;
 using System.Text.Json.Nodes;
 using UnityEngine;
 
+/// <summary>Points GAME_SERVER_HOST (every server address of the stand-ins) at a loopback port until disposed.</summary>
+public sealed class ServerHost : IDisposable
+{
+    readonly string oldHost = Environment.GetEnvironmentVariable("GAME_SERVER_HOST");
+
+    public ServerHost(int port)
+    {
+        Environment.SetEnvironmentVariable("GAME_SERVER_HOST", "127.0.0.1:" + port);
+    }
+
+    public void Dispose()
+    {
+        Environment.SetEnvironmentVariable("GAME_SERVER_HOST", oldHost);
+    }
+}
+
 /// <summary>
 /// The game's server for one test: an HTTP listener on a free loopback port that GAME_SERVER_HOST points
 /// at while it runs. Each request (path and body) is kept and answered by the test's handler; Dispose
@@ -21,7 +37,7 @@ public sealed class LocalServer : IDisposable
 
     readonly HttpListener listener = new HttpListener();
     readonly Func<Call, (int status, string text, int delayMs)> handler;
-    readonly string oldHost = Environment.GetEnvironmentVariable("GAME_SERVER_HOST");
+    readonly ServerHost host;
     public readonly ConcurrentQueue<Call> Calls = new ConcurrentQueue<Call>();
     public readonly int Port = FreePort();
 
@@ -30,7 +46,7 @@ public sealed class LocalServer : IDisposable
         this.handler = handler;
         listener.Prefixes.Add("http://127.0.0.1:" + Port + "/");
         listener.Start();
-        Environment.SetEnvironmentVariable("GAME_SERVER_HOST", "127.0.0.1:" + Port);
+        host = new ServerHost(Port);
         Task.Run(Serve);
     }
 
@@ -88,7 +104,7 @@ public sealed class LocalServer : IDisposable
     {
         listener.Stop();
         listener.Close();
-        Environment.SetEnvironmentVariable("GAME_SERVER_HOST", oldHost);
+        host.Dispose();
     }
 }
 
@@ -190,7 +206,8 @@ public sealed class LineServer : IDisposable
 }
 
 /// <summary>
-/// The game's socket server for one test: a WebSocket listener on a free loopback port that keeps the text
+/// The game's socket server for one test: a WebSocket listener on a free loopback port (GAME_SERVER_HOST points
+/// at it while it runs, as the WebSocket stand-in connects to the settings' server) that keeps the text
 /// frames it gets (and the query of the address asked for) and answers each with the frames the test's
 /// handler gives, after answering the opening handshake as late as the test says; Say sends a frame to the
 /// connected client. Dispose stops it.
@@ -206,12 +223,14 @@ public sealed class SocketPeer : IDisposable
     public string Query;
 
     readonly int handshakeDelayMs;
+    readonly ServerHost host;
 
     public SocketPeer(Func<string, IEnumerable<string>> handler, int handshakeDelayMs = 0)
     {
         this.handler = handler;
         this.handshakeDelayMs = handshakeDelayMs;
         listener.Start();
+        host = new ServerHost(((IPEndPoint)listener.LocalEndpoint).Port);
         Task.Run(Serve);
     }
 
@@ -219,19 +238,37 @@ public sealed class SocketPeer : IDisposable
 
     async Task Serve()
     {
+        while (true)
+        {
+            TcpClient next;
+            try { next = await listener.AcceptTcpClientAsync(); }
+            catch (Exception) { return; }
+            _ = Task.Run(() => Talk(next));
+        }
+    }
+
+    // One connection: a WebSocket opening handshake (RFC 6455) makes it the socket; any other request (the
+    // game's API calls, which go to the same server) is answered 404.
+    async Task Talk(TcpClient connection)
+    {
         try
         {
-            client = await listener.AcceptTcpClientAsync();
-            NetworkStream stream = client.GetStream();
-            // The opening handshake (RFC 6455): the request's head, then 101 with the key's answer.
+            NetworkStream stream = connection.GetStream();
             string head = "";
             byte[] one = new byte[1];
             while (!head.EndsWith("\r\n\r\n") && await stream.ReadAsync(one) == 1) head += (char)one[0];
+            string key = head.Split("\r\n").FirstOrDefault(l => l.StartsWith("Sec-WebSocket-Key:", StringComparison.OrdinalIgnoreCase));
+            if (key == null)
+            {
+                await stream.WriteAsync(Encoding.ASCII.GetBytes("HTTP/1.1 404 Not Found\r\nContent-Length: 0\r\nConnection: close\r\n\r\n"));
+                connection.Dispose();
+                return;
+            }
+            client = connection;
             string target = head.Split(' ')[1];
             Query = target.Substring(target.IndexOf('?'));
-            string key = head.Split("\r\n").First(l => l.StartsWith("Sec-WebSocket-Key:", StringComparison.OrdinalIgnoreCase)).Substring(18).Trim();
             await Task.Delay(handshakeDelayMs);
-            string accept = Convert.ToBase64String(System.Security.Cryptography.SHA1.HashData(Encoding.ASCII.GetBytes(key + "258EAFA5-E914-47DA-95CA-C5AB0DC85B11")));
+            string accept = Convert.ToBase64String(System.Security.Cryptography.SHA1.HashData(Encoding.ASCII.GetBytes(key.Substring(18).Trim() + "258EAFA5-E914-47DA-95CA-C5AB0DC85B11")));
             await stream.WriteAsync(Encoding.ASCII.GetBytes("HTTP/1.1 101 Switching Protocols\r\nUpgrade: websocket\r\nConnection: Upgrade\r\nSec-WebSocket-Accept: " + accept + "\r\n\r\n"));
             socket = System.Net.WebSockets.WebSocket.CreateFromStream(stream, true, null, TimeSpan.Zero);
             byte[] buffer = new byte[64 * 1024];
@@ -258,5 +295,6 @@ public sealed class SocketPeer : IDisposable
     {
         listener.Stop();
         if (client != null) client.Dispose();
+        host.Dispose();
     }
 }

@@ -178,11 +178,14 @@ public class SocketTests
         TakeSocketSettings(peer, "\"pvpTime\":{}");
         masterDataManager.Instance.userDataInfo = new userData { UserId = 42 };
         PvPSystem.PvPInfo.CurrentPvPType = PvPInfomation.PvPType.BATTLE_ARENA;
-        PvPSystem.Instance.socketConnectURL = "ws://127.0.0.1:" + LocalServer.FreePort() + "/socket";
+        PvPSystem.Instance.socketConnectURL = peer.Url;
         string failure = null;
 
-        PvPSystem.Instance.StartSocketConnection((title, message) => failure = message);
-        Assert.True(LocalServer.RunUntil(() => failure != null));
+        using (new ServerHost(LocalServer.FreePort()))  // a port where no server listens
+        {
+            PvPSystem.Instance.StartSocketConnection((title, message) => failure = message);
+            Assert.True(LocalServer.RunUntil(() => failure != null));
+        }
         Assert.Equal(UIManager.LocalizeKey("ERROR_DISCONNECT_SOCKET_SERVER", null), failure);
         Assert.Null(PvPSystem.realPvPInfoInstance);
         Assert.False(PvPSystem.isSocketActive());
@@ -196,9 +199,11 @@ public class SocketTests
         GameObject go = new GameObject("socket");
         SocketSystem sockets = go.AddComponent<SocketSystem>();
         bool failed = false;
-        sockets.SetSocketIOConnection(go, null, () => failed = true, "ws://127.0.0.1:" + LocalServer.FreePort() + "/socket?p={0}", false, SOCKET_INDEX_TYPE.NONE);
-
-        Assert.True(LocalServer.RunUntil(() => failed));
+        using (new ServerHost(LocalServer.FreePort()))  // a port where no server listens
+        {
+            sockets.SetSocketIOConnection(go, null, () => failed = true, "ws://127.0.0.1/socket?p={0}", false, SOCKET_INDEX_TYPE.NONE);
+            Assert.True(LocalServer.RunUntil(() => failed));
+        }
         Assert.False(sockets.IsConnected);
         EngineHost.Reset();
     }
