@@ -3,8 +3,15 @@ using Xunit;
 
 // The game's API calls, run from the program's own start: the title screen signs in (AccessOAuth and the
 // launch process), then fetches the fast config (APIAgent.Access, APIAccess, APIRequest over NpWWWPlus).
-public class ApiTests
+public class ApiTests : IDisposable
 {
+    // Each test leaves the engine empty and the install signed out, whatever its end.
+    public void Dispose()
+    {
+        EngineHost.Reset();
+        NpOAuthController.clearInitialized();
+    }
+
     const string FastConfReply = "{\"venus_status\":1,\"resData\":{\"000010\":{\"flexibleBf\":5}}}";
     const string LogReply = "{\"venus_status\":1,\"resData\":{\"000503\":{}}}";
 
@@ -66,7 +73,6 @@ public class ApiTests
         Assert.Equal("/app/ActivityController", fastConf.Path);
         Assert.Contains("activityList={\"000010\":{\"uniqueRequestId\":", fastConf.Body);
         Assert.Equal("42", fastConf.Headers["X-User-Id"]);
-        EngineHost.Reset();
     }
 
     // A log reported before the sign-in is held, and sent once the sign-in succeeds.
@@ -81,7 +87,6 @@ public class ApiTests
         LocalServer.Call log = server.Calls.Single(c => c.Body.Contains("\"log\":\"mine\""));
         Assert.Contains("\"000503\":{\"logType\":\"1001\",\"log\":\"mine\"", log.Body);
         Assert.Equal("42", log.Headers["X-User-Id"]);
-        EngineHost.Reset();
     }
 
     [Fact]
@@ -94,7 +99,6 @@ public class ApiTests
         Assert.Equal(new[] { "ok" }, client.Got);
         Assert.Equal(7, client.Response.GetInt("accepted", 0));
         Assert.False(APIAgent.Instance.IsActive());
-        EngineHost.Reset();
     }
 
     // A failed reply (the server's error code, text that isn't JSON, no resData, an HTTP error, no answer
@@ -118,7 +122,6 @@ public class ApiTests
         Assert.Equal(code, client.ErrorCode);
         Assert.False(APIAgent.Instance.IsActive());
         Assert.Equal(1, Mine(server));
-        EngineHost.Reset();
     }
 
     // An access made with retry on is sent again after a failure, and the caller hears only of the success.
@@ -135,7 +138,6 @@ public class ApiTests
         EngineHost.Run(30, 1f / 30f);
         Assert.Equal(new[] { "ok" }, client.Got);
         Assert.Equal(2, Mine(server));
-        EngineHost.Reset();
     }
 
     // The agent runs at most seven accesses at once: one more is refused at once, through its error callback.
@@ -151,15 +153,16 @@ public class ApiTests
         Assert.Equal(new[] { "error" }, client.Got);
         Assert.True(LocalServer.RunUntil(() => client.Got.Count(g => g == "ok") == free + 1));
         Assert.Equal(free + 1, Mine(server));
-        EngineHost.Reset();
     }
 
     // The launch refused for maintenance shows the maintenance notice and calls no API.
     [Fact]
     public void ASignInRefusedForMaintenanceShowsTheNoticeAndCallsNoApi()
     {
-        using LocalServer server = new LocalServer(call => (200, "{\"status\":3,\"type\":2,\"message\":\"until noon\"}", 0));
-        TestScene.Load();
+        using LocalServer server = new LocalServer(call => (200, "{\"status\":3,\"type\":2,\"message\":\"until noon\"}", 500));
+        UIManager manager = TestScene.Load();
+        Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen != null && manager.m_ActiveScreen.name == "ScreenDownloadTitle"));
+        GameScene.ModalContainerPrefab();
 
         Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() != null));
         Assert.StartsWith("ModalMaintenance", UIManager.GetTopModal().name);
@@ -168,6 +171,5 @@ public class ApiTests
         EngineHost.Run(30, 1f / 30f);
         Assert.Equal(new[] { "/app/LaunchController" }, server.Calls.Select(c => c.Path));
         Assert.Equal(0, APIAgent.Instance.userId);
-        EngineHost.Reset();
     }
 }

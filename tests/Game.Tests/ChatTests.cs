@@ -4,8 +4,15 @@ using Xunit;
 
 // The chats, from the program's first scene: the world chat (HttpChatSystem) over the game's API to the chat
 // controller, and the guild, event and multiplayer chat (ChatSystem) over the Neptune stand-in's TCP chat.
-public class ChatTests
+public class ChatTests : IDisposable
 {
+    // Each test leaves the engine empty and the install signed out, whatever its end.
+    public void Dispose()
+    {
+        EngineHost.Reset();
+        NpOAuthController.clearInitialized();
+    }
+
     const string RoomList = "{\"venus_status\":1,\"resData\":{\"210003\":{\"userInfo\":{\"ch\":2},\"channelList\":[{\"ch\":1,\"name\":\"A\"},{\"ch\":2,\"name\":\"B\"}]}}}";
 
     static string LogReply(string chatList, int status)
@@ -54,7 +61,6 @@ public class ChatTests
         LocalServer.Call log = server.Calls.Single(c => c.Body.Contains("\"210002\""));
         Assert.Contains("\"210002\":{\"getType\":1,\"ch\":2,", log.Body);
         Assert.Contains("chatMode=1", log.Body);
-        EngineHost.Reset();
     }
 
     // Polling asks for the lines after the last one held and keeps only the new ones; a reply that says
@@ -80,7 +86,6 @@ public class ChatTests
         int asked = server.Calls.Count;
         LocalServer.RunUntil(() => false, 1500);
         Assert.Equal(asked, server.Calls.Count);
-        EngineHost.Reset();
     }
 
     /// <summary>A chat server that puts the client in the room it asks for, gives two lines of history
@@ -145,7 +150,6 @@ public class ChatTests
         Assert.Equal("Me", (string)sent["option"]["nm"]);
         Assert.Equal(new[] { "older", "newer", "hello" }, Messages(log));
         Assert.Equal("Me", log.Last().Name);
-        EngineHost.Reset();
     }
 
     // A connection that the server drops is made again, and the room is joined again.
@@ -163,7 +167,6 @@ public class ChatTests
         Assert.Equal(2, chat.Connections);
         Assert.True(LocalServer.RunUntil(() => tcp.Status == ChatSystem.STATUS.ONLINE));
         Assert.Equal(1, server.Calls.Count(c => c.Path == "/socket/ShardingOn"));
-        EngineHost.Reset();
     }
 
     // The port lookup: an empty answer is asked again up to five more times, then the TCP chats are turned
@@ -184,6 +187,5 @@ public class ChatTests
         Assert.False(connected);
         Assert.Equal(lookups, server.Calls.Count(c => c.Path == "/socket/ShardingOn"));
         Assert.Equal(chatsStayOn, manager.Settings.GuildChatOn);
-        EngineHost.Reset();
     }
 }

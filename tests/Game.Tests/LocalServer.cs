@@ -120,24 +120,6 @@ public static class TestScene
 }
 
 /// <summary>
-/// The game's ModalContainer prefab, which wraps every modal dialog, carries a UIPanel and a UIModalContainer;
-/// the blank placeholder of that name carries this script instead, which adds them, filled as the engine
-/// stand-in fills a placeholder's script, as the prefab is made.
-/// </summary>
-public class ModalContainer : MonoBehaviour
-{
-    void Awake()
-    {
-        if (GetComponent<UIModalContainer>() != null) return;
-        gameObject.AddComponent<UIPanel>();
-        UIModalContainer container = gameObject.AddComponent<UIModalContainer>();
-        typeof(Resources).Assembly.GetType("UnityEngine.Placeholder")
-            .GetMethod("Fill", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
-            .Invoke(null, new object[] { container, 0 });
-    }
-}
-
-/// <summary>
 /// The chat server for one test: a TCP listener on a free loopback port that takes lines of JSON (the
 /// Neptune stand-in's chat protocol), keeps them, and sends back the lines the test's handler gives.
 /// DropClients closes the open connections; Dispose stops the listener.

@@ -4,8 +4,15 @@ using Xunit;
 
 // The game's sockets (SocketSystem over MultiplayerSocketConnection and the HTTP add-on's WebSocket), as the
 // multiplayer and PvP screens use them, against a local socket server.
-public class SocketTests
+public class SocketTests : IDisposable
 {
+    // Each test leaves the engine empty and the install signed out, whatever its end.
+    public void Dispose()
+    {
+        EngineHost.Reset();
+        NpOAuthController.clearInitialized();
+    }
+
     /// <summary>Loads the first scene, signs in, and takes the socket server's address and timings from the
     /// game's API (the address is the local socket server's; the timings as the test gives them).</summary>
     static void TakeSocketSettings(SocketPeer peer, string timings)
@@ -76,7 +83,6 @@ public class SocketTests
         Assert.Equal("9", (string)JsonNode.Parse(peer.Received.First())["content"]["to"][0]);
         Assert.Equal(9, (int)Stage(peer, "SYN-ACK").Single()["create"]);
         Assert.True(LocalServer.RunUntil(() => sockets.MessageList.Count == 0));
-        EngineHost.Reset();
     }
 
     // A message that nobody acknowledges fails after its timeout, naming the players that didn't answer.
@@ -93,7 +99,6 @@ public class SocketTests
         Assert.True(LocalServer.RunUntil(() => missing != null));
         Assert.Equal(new[] { 9, 10 }, missing);
         Assert.Empty(sockets.MessageList);
-        EngineHost.Reset();
     }
 
     // Another player's SYN is answered once with an ACK to that player (a repeat is dropped); its SYN-ACK
@@ -116,7 +121,6 @@ public class SocketTests
 
         peer.Say("{\"re\":\"SYN-ACK\",\"id\":5,\"create\":42,\"from\":9}").Wait(1000);
         Assert.True(LocalServer.RunUntil(() => sockets.MessageList.Count == 0));
-        EngineHost.Reset();
     }
 
     [Fact]
@@ -130,7 +134,6 @@ public class SocketTests
         peer.Say("VESS:PING").Wait(1000);
         Assert.True(LocalServer.RunUntil(() => peer.Received.Contains("VESS:PONG")));
         Assert.Empty(heard);
-        EngineHost.Reset();
     }
 
     // The connect timeout is the master data's (seconds): a server that answers the handshake in a fifth of
@@ -142,7 +145,6 @@ public class SocketTests
         SocketSystem sockets = Connect(peer);
 
         Assert.True(sockets.IsConnected);
-        EngineHost.Reset();
     }
 
     // The arena connects to its socket server with the PvP timings and, once the match uses the timeout,
@@ -167,7 +169,6 @@ public class SocketTests
         JsonNode check = JsonNode.Parse(peer.Received.First());
         Assert.Equal("42", (string)check["content"]["to"][0]);
         Assert.Null(failure);
-        EngineHost.Reset();
     }
 
     // An arena connection that fails reports the disconnect to the caller and drops the match's information.
@@ -189,7 +190,6 @@ public class SocketTests
         Assert.Equal(UIManager.LocalizeKey("ERROR_DISCONNECT_SOCKET_SERVER", null), failure);
         Assert.Null(PvPSystem.realPvPInfoInstance);
         Assert.False(PvPSystem.isSocketActive());
-        EngineHost.Reset();
     }
 
     [Fact]
@@ -205,6 +205,5 @@ public class SocketTests
             Assert.True(LocalServer.RunUntil(() => failed));
         }
         Assert.False(sockets.IsConnected);
-        EngineHost.Reset();
     }
 }
