@@ -81,11 +81,29 @@ public class ChatTests : IDisposable
         world.PollingFlg = true;
         Assert.True(LocalServer.RunUntil(() => world.ChatLog.Count == 3));
         Assert.Equal(new[] { "hi", "yo", "new" }, Messages(world.ChatLog));
-        Assert.Contains("\"210002\":{\"getType\":3,\"ch\":2,\"id\":6,", server.Calls.Last().Body);
+        Assert.Contains("\"210002\":{\"getType\":3,\"ch\":2,\"id\":6,", server.Calls.Last(c => c.Path == "/app/ChatController").Body);
         Assert.False(Singleton<ChatManager>.Instance.IsHttpPolling);
         int asked = server.Calls.Count;
         LocalServer.RunUntil(() => false, 1500);
         Assert.Equal(asked, server.Calls.Count);
+    }
+
+    // A post to the world chat carries the line and the last id held; the reply's refusal note comes first as
+    // a system line, then the new lines.
+    [Fact]
+    public void AWorldChatPostSendsTheLineAndTakesTheRepliedLog()
+    {
+        using LocalServer server = Start(call => (200, "{\"venus_status\":1,\"resData\":{\"210001\":{\"errMsg\":\"slow down\",\"chatList\":[" + Line(8, "hello") + "]}}}", 0));
+        HttpChatSystem world = Singleton<ChatManager>.Instance.GetComponent<HttpChatSystem>();
+        world.LastMsgId = 7;
+
+        world.SendMessage(3, new ChatLogData(" hello\n") { Name = "Me", LeaderMonster = 11 });
+        Assert.True(LocalServer.RunUntil(() => world.ChatLog.Count == 2));
+        Assert.Contains("\"210001\":{\"nickname\":\"Me\",\"leaderMonsterId\":11,\"skinId\":0,\"type\":1,\"message\":\"hello\",\"id\":7,\"ch\":3,", server.Calls.Single(c => c.Path == "/app/ChatController").Body);
+        Assert.Equal(new[] { "slow down", "hello" }, Messages(world.ChatLog));
+        Assert.Equal(ChatLogData.LogType.SYSTEM, world.ChatLog.Peek().Type);
+        Assert.Equal(8, world.LastMsgId);
+        Assert.Equal(3, world.ActiveRoomId);
     }
 
     /// <summary>A chat server that puts the client in the room it asks for, gives two lines of history
