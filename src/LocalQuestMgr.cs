@@ -1073,9 +1073,9 @@ public static class LocalQuestMgr
 					
 					if( elementType == typeof(int) )
 					{
-						// A first element of null marks the array as empty, so it becomes a
-						// zero-length array.
-						if( json[info.Name][ 0 ].ToString() == "null"  )
+						// No first element (an empty array, written as []), or a first element of
+						// null, marks the array as empty, so it becomes a zero-length array.
+						if( json[info.Name].Count == 0 || json[info.Name][ 0 ].ToString() == "null"  )
 						{
 							finfo.SetValue( obj, new int[0] );
 						}
@@ -1085,7 +1085,7 @@ public static class LocalQuestMgr
 					}
 					else if( elementType == typeof(float) )
 					{
-						if( json[info.Name][ 0 ].ToString() == "null"  )
+						if( json[info.Name].Count == 0 || json[info.Name][ 0 ].ToString() == "null"  )
 						{
 							finfo.SetValue( obj, new float[0] );
 						}
@@ -1101,7 +1101,7 @@ public static class LocalQuestMgr
 					}
 					else if( elementType == typeof(bool) )
 					{
-						if( json[info.Name][ 0 ].ToString() == "null"  )
+						if( json[info.Name].Count == 0 || json[info.Name][ 0 ].ToString() == "null"  )
 						{
 							finfo.SetValue( obj, new bool[0] );
 						}

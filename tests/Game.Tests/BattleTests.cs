@@ -1,0 +1,122 @@
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The puzzle battle's rules, computed by its pieces when called on a battle set up as they read it (battleMain
+// has no main sequence that would set it up itself).
+public class BattleTests
+{
+    static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+    }
+
+    static T Get<T>(object target, string field)
+    {
+        return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+    }
+
+    static object Call(object target, string method, params object[] args)
+    {
+        return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
+    }
+
+    // A battle in the first scene, with the player's party of the given units on the turn's side.
+    static void Scene()
+    {
+        GameScene.Start();
+        GameScene.StopLogin();
+        masterDataManager.Instance.battleData.battleInfo.FloorMax = 1;
+        masterDataManager.Instance.battleData.battleFloorLists = new[] { new BattleFloorList() };
+    }
+
+    static GameObject Part(GameObject parent, string name)
+    {
+        GameObject part = new GameObject(name);
+        part.transform.SetParent(parent.transform, false);
+        part.AddComponent<UISprite>();
+        return part;
+    }
+
+    // The piece prefab with the parts that initPuzzle takes from it.
+    static GameObject PiecePrefab()
+    {
+        GameObject piece = new GameObject("puzzle");
+        GameObject anime = Part(piece, "Puzzle");
+        anime.AddComponent<PieceAnimationManager>();
+        foreach (string name in new[] { "puzzlePiece", "puzzleCover", "changeColorBase", "changeColor", "sealedColor", "bookOpenColor", "bookCloseColor" })
+        {
+            Part(anime, name);
+        }
+        foreach (string name in new[] { "pieceShadow", "pieceSilence", "pieceAura" })
+        {
+            Part(piece, name);
+        }
+        Part(Part(piece, "pieceGauge"), "gaugeBar");
+        GameObject level = Part(piece, "pieceLevel");
+        for (int i = 1; i <= 5; i++)
+        {
+            Part(level, "iconLv" + i);
+        }
+        return piece;
+    }
+
+    static battleMain Battle(params gb2PlayerUnit[] units)
+    {
+        battleMain battle = new GameObject("battleMain").AddComponent<battleMain>();
+        Set(battle, "puzzlePrefab", PiecePrefab());
+        Set(battle, "eggPanel", new GameObject("eggPanel"));
+        Set(battle, "puzzleDeleteEffectRoot", new GameObject("effects"));
+        Set(battle, "pieceMagicSquarePrefab", new GameObject("magicSquare"));
+        Set(battle, "puzzleSkillMatchEffectPrefab", new GameObject("skillMatch"));
+        for (int i = 0; i < battle.Pzl.Length; i++)
+        {
+            Call(battle, "initPuzzle", i);
+        }
+        battlePlayerData player = new battlePlayerData();
+        player.unitData = units;
+        Set(battle, "battlePlayer", player);
+        Set(battle, "turnBattlePlayer", player);
+        for (int x = 0; x < battle.PzlMas.Length; x++)
+        {
+            for (int y = 0; y < battle.PzlMas[x].Length; y++)
+            {
+                battle.PzlMas[x][y].pzl = x * battle.PzlMas[x].Length + y;
+                battle.PzlMas[x][y].bgObjSprite = new GameObject("mas").AddComponent<UISprite>();
+            }
+        }
+        return battle;
+    }
+
+    [Fact]
+    public void AnAutoSaveAtTheEndOfATurnComesBackOnResume()
+    {
+        Scene();
+        battleMain battle = Battle(new gb2PlayerUnit { unitHp = 321 });
+        GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_NORMAL;
+        battleAutoSaveController saving = Get<battleAutoSaveController>(battle, "autoSaveController");
+        saving.autoSaveFlag = true;
+        battle.EnemyList.Add(new gb2Enemy { hp = 900, attackTurn = 2 });
+        Set(battle, "turnCount", 7);
+        battle.Pzl[battle.PzlMas[2][3].pzl].type = gb2Puzzle._PZL_TYPE._PZL_TYPE_PURPLE;
+
+        Call(battle, "setSaveData", battleAutoSaveController.AUTO_SAVE_POINT.SELECT_END);
+
+        battleAutoSaveController loading = new battleAutoSaveController { autoSaveFlag = true };
+        GameManager.instance.Resume = true;
+        loading.loadSaveData();
+
+        Assert.True(loading.interruptionLoad);
+        Assert.False(GameManager.instance.Resume);
+        Assert.Equal(battleAutoSaveController.AUTO_SAVE_POINT.SELECT_END, loading.savePoint);
+        Assert.Equal(7, loading.stageData.turnCount);
+        Assert.Empty(loading.stageData.enemyEscapeList);
+        Assert.Equal((int)gb2Puzzle._PZL_TYPE._PZL_TYPE_PURPLE, loading.puzzleData[2][3].type);
+        Assert.Equal(321, loading.unitData[0].unitHp);
+        Assert.Equal(900, loading.enemyData[0].hp);
+        Assert.Equal(2, loading.enemyData[0].attackTurn);
+        Assert.Equal(1, loading.loadCount);
+        EngineHost.Reset();
+    }
+}
