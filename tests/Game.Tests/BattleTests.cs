@@ -43,8 +43,9 @@ public class BattleTests
     static GameObject PiecePrefab()
     {
         GameObject piece = new GameObject("puzzle");
+        piece.SetActive(false);
         GameObject anime = Part(piece, "Puzzle");
-        anime.AddComponent<PieceAnimationManager>();
+        Set(anime.AddComponent<PieceAnimationManager>(), "pieceAnimations", new PieceAnimation());
         foreach (string name in new[] { "puzzlePiece", "puzzleCover", "changeColorBase", "changeColor", "sealedColor", "bookOpenColor", "bookCloseColor" })
         {
             Part(anime, name);
@@ -59,6 +60,7 @@ public class BattleTests
         {
             Part(level, "iconLv" + i);
         }
+        piece.SetActive(true);
         return piece;
     }
 
@@ -117,6 +119,64 @@ public class BattleTests
         Assert.Equal(900, loading.enemyData[0].hp);
         Assert.Equal(2, loading.enemyData[0].attackTurn);
         Assert.Equal(1, loading.loadCount);
+        EngineHost.Reset();
+    }
+
+    // The board with no two alike side by side and no red, but for the cells given ("x,y x,y ..."): red. Every
+    // piece is live.
+    static void Board(battleMain battle, string redCells)
+    {
+        List<(int, int)> cells = new List<(int, int)>();
+        foreach (string cell in redCells.Split(' ', System.StringSplitOptions.RemoveEmptyEntries))
+        {
+            string[] xy = cell.Split(',');
+            cells.Add((int.Parse(xy[0]), int.Parse(xy[1])));
+        }
+        for (int x = 0; x < battle.PzlMas.Length; x++)
+        {
+            for (int y = 0; y < battle.PzlMas[x].Length; y++)
+            {
+                gb2Puzzle piece = battle.Pzl[battle.PzlMas[x][y].pzl];
+                gb2Puzzle._PZL_TYPE type = cells.Contains((x, y)) ? gb2Puzzle._PZL_TYPE._PZL_TYPE_RED : (gb2Puzzle._PZL_TYPE)(1 + (x + 2 * y) % 4);
+                piece.setPuzzle(type, x * 100f, y * 100f, 1f);
+                piece.state = gb2Puzzle._PZL_STATE._PZL_STATE_LIVE;
+            }
+        }
+    }
+
+    static List<(int, int)> Marked(battleMain battle)
+    {
+        bool[][] hor = Get<bool[][]>(battle, "checkPzlDeleteHor");
+        bool[][] ver = Get<bool[][]>(battle, "checkPzlDeleteVar");
+        List<(int, int)> marked = new List<(int, int)>();
+        for (int x = 0; x < hor.Length; x++)
+        {
+            for (int y = 0; y < hor[x].Length; y++)
+            {
+                if (hor[x][y] || ver[x][y]) marked.Add((x, y));
+            }
+        }
+        return marked;
+    }
+
+    [Theory]
+    [InlineData("1,2 2,2 3,2", 1, 3)]
+    [InlineData("5,0 5,1 5,2 5,3", 1, 4)]
+    [InlineData("0,0 1,0 2,0 0,1 0,2", 1, 5)]
+    [InlineData("0,0 1,0 2,0 3,3 4,3 5,3", 2, 6)]
+    [InlineData("0,0 1,0 0,1 3,3 3,4", 0, 0)]
+    public void EachGroupOfThreeOrMoreAlikeInALineIsMarkedToGoAndCountsAsOneMatch(string redCells, int matches, int marked)
+    {
+        Scene();
+        battleMain battle = Battle(new gb2PlayerUnit());
+        Board(battle, redCells);
+
+        int found = 0;
+        while ((bool)Call(battle, "deletePuzzle")) found++;
+
+        Assert.Equal(matches, found);
+        Assert.Equal(matches, battle.BattlePlayer.pzlMatch);
+        Assert.Equal(marked, Marked(battle).Count);
         EngineHost.Reset();
     }
 }
