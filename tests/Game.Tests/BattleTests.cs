@@ -179,4 +179,34 @@ public class BattleTests
         Assert.Equal(marked, Marked(battle).Count);
         EngineHost.Reset();
     }
+
+    // An enemy as the battle holds it, with the turn counter that its health gauge shows.
+    static gb2Enemy Enemy(int attackTurn)
+    {
+        gb2Enemy enemy = new gb2Enemy { attackTurn = attackTurn };
+        enemy.enemyAttackTurnLabel = new GameObject("AttackTurnNum");
+        enemy.enemyAttackTurnLabel.AddComponent<UILabel>();
+        return enemy;
+    }
+
+    [Fact]
+    public void OnTheEnemiesTurnEachEnemyCountsDownOnceButASealedOrIdleOneDoesNot()
+    {
+        Scene();
+        battleMain battle = Battle(new gb2PlayerUnit());
+        gb2Enemy acting = Enemy(3);
+        gb2Enemy sealedOne = Enemy(2);
+        sealedOne.turnCancel = true;
+        gb2Enemy idle = Enemy(4);
+        idle.turnNotAttackFlag = true;
+        battle.EnemyList.AddRange(new[] { acting, sealedOne, idle });
+
+        Assert.False((bool)Call(battle, "setEnemyAttack"));
+        Assert.False((bool)Call(battle, "setEnemyAttack"));
+
+        Assert.Equal(new[] { 2, 2, 4 }, battle.EnemyList.ConvertAll(e => e.attackTurn));
+        Assert.Equal("2", acting.enemyAttackTurnLabel.GetComponent<UILabel>().text);
+        Assert.All(battle.EnemyList, e => Assert.True(e.actionTurnFlag));
+        EngineHost.Reset();
+    }
 }
