@@ -181,9 +181,17 @@ public class BattleTests
     }
 
     // An enemy as the battle holds it, with the turn counter that its health gauge shows.
-    static gb2Enemy Enemy(int attackTurn)
+    static gb2Enemy Enemy(int attackTurn, int attribute = 0, int hp = 0)
     {
-        gb2Enemy enemy = new gb2Enemy { attackTurn = attackTurn };
+        gb2Enemy enemy = new gb2Enemy();
+        enemy.setEnemyData(new BattleEnemyList { AttackTern = attackTurn, Attribute = attribute, Hp = hp, AiData = new DungeonFloorMonsterAI() }, 0, 0);
+        GameObject shown = new GameObject("Enemy");
+        GameObject picture = new GameObject("EnemyTexture");
+        picture.AddComponent<UITexture>();
+        Set(enemy, "enemyPrefab", shown);
+        Set(enemy, "enemyObj", shown);
+        Set(enemy, "enemyThumTex", picture);
+        enemy.animation = shown.AddComponent<Animation>();
         enemy.enemyAttackTurnLabel = new GameObject("AttackTurnNum");
         enemy.enemyAttackTurnLabel.AddComponent<UILabel>();
         return enemy;
@@ -207,6 +215,25 @@ public class BattleTests
         Assert.Equal(new[] { 2, 2, 4 }, battle.EnemyList.ConvertAll(e => e.attackTurn));
         Assert.Equal("2", acting.enemyAttackTurnLabel.GetComponent<UILabel>().text);
         Assert.All(battle.EnemyList, e => Assert.True(e.actionTurnFlag));
+        EngineHost.Reset();
+    }
+
+    [Theory]
+    [InlineData(monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_RED, monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_GREEN, 2000)]
+    [InlineData(monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_RED, monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_BLUE, 500)]
+    [InlineData(monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_RED, monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_YELLOW, 1000)]
+    [InlineData(monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_YELLOW, monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_PURPLE, 2000)]
+    [InlineData(monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_PURPLE, monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_YELLOW, 2000)]
+    public void AMagicSkillsDamageIsDoubledOnTheAttributeItBeatsAndHalvedOnTheOneThatBeatsIt(monsterMasterData.MONSTER_ATTRIBUTE attacker, monsterMasterData.MONSTER_ATTRIBUTE target, int damage)
+    {
+        Scene();
+        battleMain battle = Battle(new gb2PlayerUnit { attribute = attacker, unitAttack = 1000 });
+        gb2Enemy enemy = Enemy(3, (int)target, 50000);
+        battle.EnemyList.Add(enemy);
+
+        Call(battle, "actionSkillMagicPercentageGuarantee", 0, 0, 1, 100, 0);
+
+        Assert.Equal(damage, (int)enemy.totalDamage);
         EngineHost.Reset();
     }
 }
