@@ -22,7 +22,7 @@ public class BattleTests
         return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
     }
 
-    // A battle in the first scene, with the player's party of the given units on the turn's side.
+    // The first scene, its sign-in left out, with a one-floor stage in the master data.
     static void Scene()
     {
         GameScene.Start();
@@ -64,6 +64,8 @@ public class BattleTests
         return piece;
     }
 
+    // A battle with its board of pieces (initPuzzle) laid out cell by cell, and the player's party of the given
+    // units on the turn's side.
     static battleMain Battle(params gb2PlayerUnit[] units)
     {
         battleMain battle = new GameObject("battleMain").AddComponent<battleMain>();
@@ -232,6 +234,23 @@ public class BattleTests
         battle.EnemyList.Add(enemy);
 
         Call(battle, "actionSkillMagicPercentageGuarantee", 0, 0, 1, 100, 0);
+
+        Assert.Equal(damage, (int)enemy.totalDamage);
+        EngineHost.Reset();
+    }
+
+    [Theory]
+    [InlineData(false, 6000)]
+    [InlineData(true, 1000)]
+    public void AMagicSkillWithAGuaranteedShareAddsThatShareOfTheEnemysHpUnlessTheEnemyResistsIt(bool resists, int damage)
+    {
+        Scene();
+        battleMain battle = Battle(new gb2PlayerUnit { attribute = monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_RED, unitAttack = 1000 });
+        gb2Enemy enemy = Enemy(3, (int)monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_YELLOW, 50000);
+        enemy.m_resistRatioDamage = resists;
+        battle.EnemyList.Add(enemy);
+
+        Call(battle, "actionSkillMagicPercentageGuarantee", 0, 0, 1, 100, 10);
 
         Assert.Equal(damage, (int)enemy.totalDamage);
         EngineHost.Reset();
