@@ -1,0 +1,258 @@
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The puzzle battle's rules, computed by its pieces when called on a battle set up as they read it (battleMain
+// has no main sequence that would set it up itself).
+public class BattleTests
+{
+    static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+    }
+
+    static T Get<T>(object target, string field)
+    {
+        return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+    }
+
+    static object Call(object target, string method, params object[] args)
+    {
+        return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
+    }
+
+    // The first scene, its sign-in left out, with a one-floor stage in the master data.
+    static void Scene()
+    {
+        GameScene.Start();
+        GameScene.StopLogin();
+        masterDataManager.Instance.battleData.battleInfo.FloorMax = 1;
+        masterDataManager.Instance.battleData.battleFloorLists = new[] { new BattleFloorList() };
+    }
+
+    static GameObject Part(GameObject parent, string name)
+    {
+        GameObject part = new GameObject(name);
+        part.transform.SetParent(parent.transform, false);
+        part.AddComponent<UISprite>();
+        return part;
+    }
+
+    // The piece prefab with the parts that initPuzzle takes from it.
+    static GameObject PiecePrefab()
+    {
+        GameObject piece = new GameObject("puzzle");
+        piece.SetActive(false);
+        GameObject anime = Part(piece, "Puzzle");
+        Set(anime.AddComponent<PieceAnimationManager>(), "pieceAnimations", new PieceAnimation());
+        foreach (string name in new[] { "puzzlePiece", "puzzleCover", "changeColorBase", "changeColor", "sealedColor", "bookOpenColor", "bookCloseColor" })
+        {
+            Part(anime, name);
+        }
+        foreach (string name in new[] { "pieceShadow", "pieceSilence", "pieceAura" })
+        {
+            Part(piece, name);
+        }
+        Part(Part(piece, "pieceGauge"), "gaugeBar");
+        GameObject level = Part(piece, "pieceLevel");
+        for (int i = 1; i <= 5; i++)
+        {
+            Part(level, "iconLv" + i);
+        }
+        piece.SetActive(true);
+        return piece;
+    }
+
+    // A battle with its board of pieces (initPuzzle) laid out cell by cell, and the player's party of the given
+    // units on the turn's side.
+    static battleMain Battle(params gb2PlayerUnit[] units)
+    {
+        battleMain battle = new GameObject("battleMain").AddComponent<battleMain>();
+        Set(battle, "puzzlePrefab", PiecePrefab());
+        Set(battle, "eggPanel", new GameObject("eggPanel"));
+        Set(battle, "puzzleDeleteEffectRoot", new GameObject("effects"));
+        Set(battle, "pieceMagicSquarePrefab", new GameObject("magicSquare"));
+        Set(battle, "puzzleSkillMatchEffectPrefab", new GameObject("skillMatch"));
+        for (int i = 0; i < battle.Pzl.Length; i++)
+        {
+            Call(battle, "initPuzzle", i);
+        }
+        battlePlayerData player = new battlePlayerData();
+        player.unitData = units;
+        Set(battle, "battlePlayer", player);
+        Set(battle, "turnBattlePlayer", player);
+        for (int x = 0; x < battle.PzlMas.Length; x++)
+        {
+            for (int y = 0; y < battle.PzlMas[x].Length; y++)
+            {
+                battle.PzlMas[x][y].pzl = x * battle.PzlMas[x].Length + y;
+                battle.PzlMas[x][y].bgObjSprite = new GameObject("mas").AddComponent<UISprite>();
+            }
+        }
+        return battle;
+    }
+
+    [Fact]
+    public void AnAutoSaveAtTheEndOfATurnComesBackOnResume()
+    {
+        Scene();
+        battleMain battle = Battle(new gb2PlayerUnit { unitHp = 321 });
+        GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_NORMAL;
+        battleAutoSaveController saving = Get<battleAutoSaveController>(battle, "autoSaveController");
+        saving.autoSaveFlag = true;
+        battle.EnemyList.Add(new gb2Enemy { hp = 900, attackTurn = 2 });
+        Set(battle, "turnCount", 7);
+        battle.Pzl[battle.PzlMas[2][3].pzl].type = gb2Puzzle._PZL_TYPE._PZL_TYPE_PURPLE;
+
+        Call(battle, "setSaveData", battleAutoSaveController.AUTO_SAVE_POINT.SELECT_END);
+
+        battleAutoSaveController loading = new battleAutoSaveController { autoSaveFlag = true };
+        GameManager.instance.Resume = true;
+        loading.loadSaveData();
+
+        Assert.True(loading.interruptionLoad);
+        Assert.False(GameManager.instance.Resume);
+        Assert.Equal(battleAutoSaveController.AUTO_SAVE_POINT.SELECT_END, loading.savePoint);
+        Assert.Equal(7, loading.stageData.turnCount);
+        Assert.Empty(loading.stageData.enemyEscapeList);
+        Assert.Equal((int)gb2Puzzle._PZL_TYPE._PZL_TYPE_PURPLE, loading.puzzleData[2][3].type);
+        Assert.Equal(321, loading.unitData[0].unitHp);
+        Assert.Equal(900, loading.enemyData[0].hp);
+        Assert.Equal(2, loading.enemyData[0].attackTurn);
+        Assert.Equal(1, loading.loadCount);
+        EngineHost.Reset();
+    }
+
+    // The board with no two alike side by side and no red, but for the cells given ("x,y x,y ..."): red. Every
+    // piece is live.
+    static void Board(battleMain battle, string redCells)
+    {
+        List<(int, int)> cells = new List<(int, int)>();
+        foreach (string cell in redCells.Split(' ', System.StringSplitOptions.RemoveEmptyEntries))
+        {
+            string[] xy = cell.Split(',');
+            cells.Add((int.Parse(xy[0]), int.Parse(xy[1])));
+        }
+        for (int x = 0; x < battle.PzlMas.Length; x++)
+        {
+            for (int y = 0; y < battle.PzlMas[x].Length; y++)
+            {
+                gb2Puzzle piece = battle.Pzl[battle.PzlMas[x][y].pzl];
+                gb2Puzzle._PZL_TYPE type = cells.Contains((x, y)) ? gb2Puzzle._PZL_TYPE._PZL_TYPE_RED : (gb2Puzzle._PZL_TYPE)(1 + (x + 2 * y) % 4);
+                piece.setPuzzle(type, x * 100f, y * 100f, 1f);
+                piece.state = gb2Puzzle._PZL_STATE._PZL_STATE_LIVE;
+            }
+        }
+    }
+
+    static List<(int, int)> Marked(battleMain battle)
+    {
+        bool[][] hor = Get<bool[][]>(battle, "checkPzlDeleteHor");
+        bool[][] ver = Get<bool[][]>(battle, "checkPzlDeleteVar");
+        List<(int, int)> marked = new List<(int, int)>();
+        for (int x = 0; x < hor.Length; x++)
+        {
+            for (int y = 0; y < hor[x].Length; y++)
+            {
+                if (hor[x][y] || ver[x][y]) marked.Add((x, y));
+            }
+        }
+        return marked;
+    }
+
+    [Theory]
+    [InlineData("1,2 2,2 3,2", 1, 3)]
+    [InlineData("5,0 5,1 5,2 5,3", 1, 4)]
+    [InlineData("0,0 1,0 2,0 0,1 0,2", 1, 5)]
+    [InlineData("0,0 1,0 2,0 3,3 4,3 5,3", 2, 6)]
+    [InlineData("0,0 1,0 0,1 3,3 3,4", 0, 0)]
+    public void EachGroupOfThreeOrMoreAlikeInALineIsMarkedToGoAndCountsAsOneMatch(string redCells, int matches, int marked)
+    {
+        Scene();
+        battleMain battle = Battle(new gb2PlayerUnit());
+        Board(battle, redCells);
+
+        int found = 0;
+        while ((bool)Call(battle, "deletePuzzle")) found++;
+
+        Assert.Equal(matches, found);
+        Assert.Equal(matches, battle.BattlePlayer.pzlMatch);
+        Assert.Equal(marked, Marked(battle).Count);
+        EngineHost.Reset();
+    }
+
+    // An enemy as the battle holds it, with the turn counter that its health gauge shows.
+    static gb2Enemy Enemy(int attackTurn, int attribute = 0, int hp = 0)
+    {
+        gb2Enemy enemy = new gb2Enemy();
+        enemy.setEnemyData(new BattleEnemyList { AttackTern = attackTurn, Attribute = attribute, Hp = hp, AiData = new DungeonFloorMonsterAI() }, 0, 0);
+        GameObject shown = new GameObject("Enemy");
+        GameObject picture = new GameObject("EnemyTexture");
+        picture.AddComponent<UITexture>();
+        Set(enemy, "enemyPrefab", shown);
+        Set(enemy, "enemyObj", shown);
+        Set(enemy, "enemyThumTex", picture);
+        enemy.animation = shown.AddComponent<Animation>();
+        enemy.enemyAttackTurnLabel = new GameObject("AttackTurnNum");
+        enemy.enemyAttackTurnLabel.AddComponent<UILabel>();
+        return enemy;
+    }
+
+    [Fact]
+    public void OnTheEnemiesTurnEachEnemyCountsDownOnceButASealedOrIdleOneDoesNot()
+    {
+        Scene();
+        battleMain battle = Battle(new gb2PlayerUnit());
+        gb2Enemy acting = Enemy(3);
+        gb2Enemy sealedOne = Enemy(2);
+        sealedOne.turnCancel = true;
+        gb2Enemy idle = Enemy(4);
+        idle.turnNotAttackFlag = true;
+        battle.EnemyList.AddRange(new[] { acting, sealedOne, idle });
+
+        Assert.False((bool)Call(battle, "setEnemyAttack"));
+        Assert.False((bool)Call(battle, "setEnemyAttack"));
+
+        Assert.Equal(new[] { 2, 2, 4 }, battle.EnemyList.ConvertAll(e => e.attackTurn));
+        Assert.Equal("2", acting.enemyAttackTurnLabel.GetComponent<UILabel>().text);
+        Assert.All(battle.EnemyList, e => Assert.True(e.actionTurnFlag));
+        EngineHost.Reset();
+    }
+
+    [Theory]
+    [InlineData(monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_RED, monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_GREEN, 2000)]
+    [InlineData(monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_RED, monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_BLUE, 500)]
+    [InlineData(monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_RED, monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_YELLOW, 1000)]
+    [InlineData(monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_YELLOW, monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_PURPLE, 2000)]
+    [InlineData(monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_PURPLE, monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_YELLOW, 2000)]
+    public void AMagicSkillsDamageIsDoubledOnTheAttributeItBeatsAndHalvedOnTheOneThatBeatsIt(monsterMasterData.MONSTER_ATTRIBUTE attacker, monsterMasterData.MONSTER_ATTRIBUTE target, int damage)
+    {
+        Scene();
+        battleMain battle = Battle(new gb2PlayerUnit { attribute = attacker, unitAttack = 1000 });
+        gb2Enemy enemy = Enemy(3, (int)target, 50000);
+        battle.EnemyList.Add(enemy);
+
+        Call(battle, "actionSkillMagicPercentageGuarantee", 0, 0, 1, 100, 0);
+
+        Assert.Equal(damage, (int)enemy.totalDamage);
+        EngineHost.Reset();
+    }
+
+    [Theory]
+    [InlineData(false, 6000)]
+    [InlineData(true, 1000)]
+    public void AMagicSkillWithAGuaranteedShareAddsThatShareOfTheEnemysHpUnlessTheEnemyResistsIt(bool resists, int damage)
+    {
+        Scene();
+        battleMain battle = Battle(new gb2PlayerUnit { attribute = monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_RED, unitAttack = 1000 });
+        gb2Enemy enemy = Enemy(3, (int)monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_YELLOW, 50000);
+        enemy.m_resistRatioDamage = resists;
+        battle.EnemyList.Add(enemy);
+
+        Call(battle, "actionSkillMagicPercentageGuarantee", 0, 0, 1, 100, 10);
+
+        Assert.Equal(damage, (int)enemy.totalDamage);
+        EngineHost.Reset();
+    }
+}
