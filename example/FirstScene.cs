@@ -27,9 +27,12 @@ public static class FirstScene
 			Child(canvas, holder).AddComponent<UIPanel>();
 		}
 
+		// As in a loaded scene, both of the agent's components are there before either wakes.
 		GameObject agent = new GameObject("APIAgent");
+		agent.SetActive(false);
 		agent.AddComponent<APIAgent>();
 		agent.AddComponent<APIAccessCallbackChecker>();
+		agent.SetActive(true);
 		GameObject managers = new GameObject("Managers");
 		foreach (Type type in typeof(UIManager).Assembly.GetTypes().Where(IsSceneSingleton).OrderBy(t => t.Name))
 		{
