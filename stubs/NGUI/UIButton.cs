@@ -48,8 +48,8 @@ public class UIButton : UIButtonColor
 	/// <summary>The game's value for the button; a click hands it to a handler that takes one argument.</summary>
 	public int ButtonValue;
 
-	string mNormalSprite;
-	bool mEnabled = true;
+	[SerializeField] string mNormalSprite;
+	[SerializeField] bool mEnabled = true;
 
 	/// <summary>Whether the button takes clicks: its collider's state, or its own flag when it has none.</summary>
 	public bool isEnabled
@@ -122,7 +122,7 @@ public class UIProgressBar : UIWidgetContainer
 	public int numberOfSteps;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
-	float mValue = 1f;
+	[SerializeField] float mValue = 1f;
 	Coroutine mInterpolation;
 
 	/// <summary>The value, clamped to 0..1 and snapped to the steps when there are more than one.</summary>
@@ -192,7 +192,7 @@ public class UIInput : MonoBehaviour
 	/// <summary>The on-screen keyboard of the input; none opens on this host.</summary>
 	public TouchScreenKeyboard Keyboard { get { return null; } }
 
-	string mValue = "";
+	[SerializeField] string mValue = "";
 
 	/// <summary>The text typed in (cut to the character limit); a change runs onChange and updates the label.</summary>
 	public string value
@@ -230,7 +230,7 @@ public class UIPopupList : UIWidgetContainer
 	readonly List<object> itemData = new List<object>();
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
-	string mSelected;
+	[SerializeField] string mSelected;
 
 	public void AddItem(string text, object data)
 	{

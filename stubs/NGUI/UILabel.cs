@@ -34,7 +34,7 @@ public class UILabel : UIWidget
 		Outline,
 	}
 
-	string mText = "";
+	[SerializeField] string mText = "";
 	bool mChanged = true;
 	Coroutine mInterpolation;
 

@@ -9,11 +9,11 @@ public class UIPanel : UIRect
 
 	static readonly List<UIPanel> list = new List<UIPanel>();
 
-	float mAlpha = 1f;
-	int mDepth;
-	Vector4 mClipRange;
-	bool mClipped;
-	Vector2 mClipOffset = Vector2.zero;
+	[SerializeField] float mAlpha = 1f;
+	[SerializeField] int mDepth;
+	[SerializeField] Vector4 mClipRange;
+	[SerializeField] bool mClipped;
+	[SerializeField] Vector2 mClipOffset = Vector2.zero;
 
 	public Vector2 clipSoftness = new Vector2(4f, 4f);
 	public int startingRenderQueue = 3000;

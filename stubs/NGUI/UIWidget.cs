@@ -86,11 +86,11 @@ public class UIWidget : UIRect
 		BasedOnHeight,
 	}
 
-	protected Color mColor = Color.white;
-	protected Pivot mPivot = Pivot.Center;
-	protected int mWidth = 100;
-	protected int mHeight = 100;
-	protected int mDepth;
+	[SerializeField] protected Color mColor = Color.white;
+	[SerializeField] protected Pivot mPivot = Pivot.Center;
+	[SerializeField] protected int mWidth = 100;
+	[SerializeField] protected int mHeight = 100;
+	[SerializeField] protected int mDepth;
 
 	public AspectRatioSource keepAspectRatio = AspectRatioSource.Free;
 	public float aspectRatio = 1f;
@@ -200,7 +200,7 @@ public abstract class UIBasicSprite : UIWidget
 		Advanced,
 	}
 
-	float mFillAmount = 1f;
+	[SerializeField] float mFillAmount = 1f;
 
 	public Type type = Type.Simple;
 
@@ -213,8 +213,8 @@ public abstract class UIBasicSprite : UIWidget
 
 public class UISprite : UIBasicSprite
 {
-	UIAtlas mAtlas;
-	string mSpriteName;
+	[SerializeField] UIAtlas mAtlas;
+	[SerializeField] string mSpriteName;
 
 	public UIAtlas atlas
 	{
@@ -243,9 +243,9 @@ public class UISprite : UIBasicSprite
 
 public class UITexture : UIBasicSprite
 {
-	Texture mTexture;
-	Material mMaterial;
-	Rect mRect = new Rect(0f, 0f, 1f, 1f);
+	[SerializeField] Texture mTexture;
+	[SerializeField] Material mMaterial;
+	[SerializeField] Rect mRect = new Rect(0f, 0f, 1f, 1f);
 
 	/// <summary>The mask texture that the game's shader blends with the main one.</summary>
 	public Texture subTexture;
