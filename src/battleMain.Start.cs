@@ -4,6 +4,191 @@ using UnityEngine;
 // state machine over mSeq. Each state calls its handler and moves on once the handler is done.
 public partial class battleMain : MonoBehaviour
 {
+    private const float PIECE_INTERVAL = 106.0f;    // 盤面のマスの間隔
+
+    [SerializeField]
+    private GameObject pieceBgPrefab;                // マスの背景
+    [SerializeField]
+    private GameObject mapObject;                    // 背景マップ
+
+    // バトル開始: 開始データからバトルを組み立てる(中断からの再開なら保存データから戻す)
+    void Start()
+    {
+        BattleData battleData = masterDataManager.Instance.battleData;
+        switch (GameManager.instance.GameMode)
+        {
+            case GameManager.GAME_MODE.GAME_MODE_MULTI:
+                battleData.UpdateForMultiQuest();
+                break;
+            case GameManager.GAME_MODE.GAME_MODE_PVP:
+                battleData.UpdateForPvP();
+                break;
+            case GameManager.GAME_MODE.GAME_MODE_GUILD_WAR:
+                battleData.UpdateForGuildWar();
+                break;
+            default:
+                battleData.UpdateForQuest();
+                break;
+        }
+        BattleInfo info = battleData.battleInfo;
+        stageNo = 0;
+        floorContinueNum = new int[info.FloorMax];
+        m_gimmickTurnLimit = info.StageLimitTurn > 0;
+        expViewFlag = info.ExpView > 0;
+
+        // パーティ
+        battlePlayer = createBattlePlayer(battleData.battlePlayerMonsterLists, true);
+        turnBattlePlayer = battlePlayer;
+        if (checkEnemyPlayerBattle())
+        {
+            battleEnemyPlayer = createBattlePlayer(battleData.battleEnemyPlayerMonsterLists, false);
+            turnBattleEnemyPlayer = battleEnemyPlayer;
+        }
+
+        // 盤面
+        for (int i = 0; i < _PUZZLE_MAX; i++)
+        {
+            initPuzzle(i);
+        }
+        for (int x = 0; x < _PUZZLE_MAS_LINE; x++)
+        {
+            for (int y = 0; y < _PUZZLE_MAS_COLUMN; y++)
+            {
+                PUZZLE_MAS mas = pzlMas[x][y];
+                mas.pzl = x * _PUZZLE_MAS_COLUMN + y;
+                mas.x = (x - (_PUZZLE_MAS_LINE - 1) / 2.0f) * PIECE_INTERVAL;
+                mas.y = ((_PUZZLE_MAS_COLUMN - 1) / 2.0f - y) * PIECE_INTERVAL;
+                GameObject bg = (GameObject)Instantiate(pieceBgPrefab);
+                bg.transform.parent = eggPanel.transform;
+                bg.transform.localPosition = new Vector3(mas.x, mas.y, 0.0f);
+                mas.bgObjSprite = bg.GetComponent<UISprite>();
+            }
+        }
+        initWeapon();
+        initScoreData();
+
+        mapController = new battleMapController();
+        mapController.createMapObject(mapObject, gameObject);
+
+        // 中断からの再開
+        autoSaveController.autoSaveFlag = true;
+        autoSaveController.loadSaveData();
+        if (autoSaveController.interruptionLoad)
+        {
+            Random.seed = autoSaveController.saveSeed;
+            loadCount = autoSaveController.loadCount;
+            setLoadSaveData();
+        }
+        else
+        {
+            Random.seed = info.RandomSeed;
+            checkPlayerUnitAbilityTrigger(ref battlePlayer);
+            setAbilityStart(ref battlePlayer);
+            checkAbilityChangeHp(ref battlePlayer);
+            setFloorEnemy(stageNo);
+            for (int x = 0; x < _PUZZLE_MAS_LINE; x++)
+            {
+                for (int y = 0; y < _PUZZLE_MAS_COLUMN; y++)
+                {
+                    PUZZLE_MAS mas = pzlMas[x][y];
+                    pzl[mas.pzl].setPuzzleDrop((gb2Puzzle._PZL_TYPE)random(0, (int)gb2Puzzle._PZL_TYPE._PZL_TYPE_DROP_MAX), mas.x, mas.y, mas.scale, 0);
+                }
+            }
+        }
+        setTouchPosition();
+        mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_RESOURCES_LOAD;
+    }
+
+    // デッキのモンスターからプレイヤー(のユニット)を作る
+    private battlePlayerData createBattlePlayer(BattlePlayerMonsterList[] _monsters, bool _player)
+    {
+        battlePlayerData player = new battlePlayerData();
+        player.playerFlag = _player;
+        player.unitData = new gb2PlayerUnit[_monsters.Length];
+        for (int i = 0; i < _monsters.Length; i++)
+        {
+            BattlePlayerMonsterList monster = _monsters[i];
+            gb2PlayerUnit unit = new gb2PlayerUnit();
+            unit.userMonsterID = monster.UserMonsterId;
+            unit.monsterID = monster.MonsterId;
+            unit.monsterSkinID = monster.SkinId;
+            unit.textureMonsterId = monster.MonsterId;
+            unit.textureSkinId = monster.SkinId;
+            unit.monsterLv = monster.Level;
+            unit.soul = monster.Soul;
+            unit.attribute = (monsterMasterData.MONSTER_ATTRIBUTE)monster.Attribute;
+            unit.tribe = (monsterMasterData.MONSTER_TRIBE)monster.Tribe;
+            unit.gender = (monsterMasterData.MONSTER_GENDER)monster.Gender;
+            unit.unitBaseHp = monster.Hp;
+            unit.unitHp = monster.Hp;
+            unit.unitMaxHp = monster.Hp;
+            unit.unitAttack = monster.Attack;
+            unit.playerFlag = _player;
+            unit.touchId = i;
+            monsterMasterData master = masterDataManager.Instance.getMonsterMasterData(monster.MonsterId);
+            if (master != null)
+            {
+                unit.monsterCategoryID = master.MonsterCategoryId;
+            }
+            userMonsterData own = masterDataManager.Instance.userMonster.getMonsterData(monster.UserMonsterId);
+            if (_player && own != null)
+            {
+                unit.arousal = own.Unlock;
+                unit.learnExAbility = own.ExUnlock;
+            }
+            if (monster.AbilitySkillId != null)
+            {
+                foreach (int ability in monster.AbilitySkillId)
+                {
+                    unit.unitAbilitys.Add(ability);
+                    unit.skillData.setAbilitySkill(ability, false);
+                }
+            }
+            unit.skillData.arousalAbilityId = monster.ArousalSkillId;
+            if (monster.BattleSkillIdList != null)
+            {
+                foreach (int skill in monster.BattleSkillIdList)
+                {
+                    gb2PlayerUnitSkillData.ACTIONSKILL_DATA data = new gb2PlayerUnitSkillData.ACTIONSKILL_DATA();
+                    data.actionSkillId = skill;
+                    data.actionSkillData = masterDataManager.Instance.getActionSkillMasterData(skill);
+                    unit.skillData.actionSkillList.Add(data);
+                }
+            }
+            unit.equipWeaponData.setEquip(monster.WeaponData);
+            player.setUnitMonsterCategoryIdList(unit.monsterCategoryID);
+            player.unitData[i] = unit;
+        }
+        if (_monsters.Length > 0)
+        {
+            player.playerUserId = _monsters[0].OwnerUserId;
+        }
+        return player;
+    }
+
+    // 階層の敵を配置する(ボスの階層なら bossFloor)
+    private void setFloorEnemy(int _stage)
+    {
+        BattleEnemyList[] enemies = masterDataManager.Instance.battleData.battleEnemyLists;
+        floorEnemyList.Clear();
+        floorEnemyMax = 0;
+        bossFloor = false;
+        for (int i = 0; i < enemies.Length && floorEnemyList.Count < 4; i++)
+        {
+            if (enemies[i].Floor == _stage + 1 && enemies[i].MonsterType != 1)
+            {
+                floorEnemyList.Add(i);
+                floorEnemyMax++;
+                bossFloor |= enemies[i].Boss;
+            }
+        }
+        for (int i = 0; i < floorEnemyList.Count; i++)
+        {
+            Vector2 pos = getEnemyPosition(i, floorEnemyMax, bossFloor);
+            setEnemy(floorEnemyList[i], i, pos.x, pos.y, 1.0f, 1.0f, enemies[floorEnemyList[i]], floorEnemyMax);
+        }
+    }
+
     void Update()
     {
         puzzleManager();

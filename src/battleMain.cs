@@ -426,50 +426,50 @@ public partial class battleMain : MonoBehaviour
     private battleMapController mapController;
 
     // オブジェクト
-    private GameObject eggPanel;
-    private GameObject centerPanel;
-    private GameObject puzzleDeleteEffectRoot;
-    private GameObject unitSkillEffectParent;
-    private GameObject pieceNotSelectObject;
-    private GameObject manaWindowObject;
-    private GameObject manaWindowObjectBasePosition;
+    [SerializeField] private GameObject eggPanel;
+    [SerializeField] private GameObject centerPanel;
+    [SerializeField] private GameObject puzzleDeleteEffectRoot;
+    [SerializeField] private GameObject unitSkillEffectParent;
+    [SerializeField] private GameObject pieceNotSelectObject;
+    [SerializeField] private GameObject manaWindowObject;
+    [SerializeField] private GameObject manaWindowObjectBasePosition;
     private float manaWindowBasePositionY;
-    private GameObject manaIconObject;
-    private UILabel manaNumLabel;
-    private GameObject expWindowObject;
-    private GameObject expWindowObjectBasePosition;
+    [SerializeField] private GameObject manaIconObject;
+    [SerializeField] private UILabel manaNumLabel;
+    [SerializeField] private GameObject expWindowObject;
+    [SerializeField] private GameObject expWindowObjectBasePosition;
     private float expWindowBasePositionY;
-    private GameObject expIconObject;
-    private UILabel expNumLabel;
-    private Transform progressIconTransform;
+    [SerializeField] private GameObject expIconObject;
+    [SerializeField] private UILabel expNumLabel;
+    [SerializeField] private Transform progressIconTransform;
     private GameObject[] multiPlayerInfoName = new GameObject[0];
-    private GameObject tutorialBattleCautionObject;
-    private GameObject tutorialBattleNextObject;
-    private GameObject tutorialPieceBallonObject;
-    private GameObject tutorialPieceCoverObject;
+    [SerializeField] private GameObject tutorialBattleCautionObject;
+    [SerializeField] private GameObject tutorialBattleNextObject;
+    [SerializeField] private GameObject tutorialPieceBallonObject;
+    [SerializeField] private GameObject tutorialPieceCoverObject;
     private UISprite[] tutorialPieceCoverSprite = new UISprite[0];
-    private GameObject tutorialSkillDescriptionObject;
-    private GameObject tutorialSkillIconEffect;
+    [SerializeField] private GameObject tutorialSkillDescriptionObject;
+    [SerializeField] private GameObject tutorialSkillIconEffect;
     private GameObject bossEffectObject;
     private GameObject m_weaponSkillEffectObject;
     private GameObject m_pieceDarknessEffectObject;
     private GameObject m_floorBoardGimmickUnitCurseOnEffectObject;
 
     // プレハブ
-    private GameObject puzzlePrefab;
-    private GameObject pieceMagicSquarePrefab;
-    private GameObject puzzleSkillMatchEffectPrefab;
-    private GameObject manaEffectPrefab;
-    private GameObject getExpPrefab;
-    private GameObject getExpLargePrefab;
-    private GameObject bossEffectPrefab;
-    private GameObject reviveEffectPrefab;
-    private GameObject guardEffectParticlePrefab;
-    private GameObject damageUpEffectPrefab;
-    private GameObject deathDamageEffectPrefab;
-    private GameObject unitTargetEffectPrefab;
-    private GameObject skillKyojinNoChikaraPrefab;
-    private GameObject pieceRefreshEffectParticlePrefab;
+    [SerializeField] private GameObject puzzlePrefab;
+    [SerializeField] private GameObject pieceMagicSquarePrefab;
+    [SerializeField] private GameObject puzzleSkillMatchEffectPrefab;
+    [SerializeField] private GameObject manaEffectPrefab;
+    [SerializeField] private GameObject getExpPrefab;
+    [SerializeField] private GameObject getExpLargePrefab;
+    [SerializeField] private GameObject bossEffectPrefab;
+    [SerializeField] private GameObject reviveEffectPrefab;
+    [SerializeField] private GameObject guardEffectParticlePrefab;
+    [SerializeField] private GameObject damageUpEffectPrefab;
+    [SerializeField] private GameObject deathDamageEffectPrefab;
+    [SerializeField] private GameObject unitTargetEffectPrefab;
+    [SerializeField] private GameObject skillKyojinNoChikaraPrefab;
+    [SerializeField] private GameObject pieceRefreshEffectParticlePrefab;
     private GameObject pieceFireEffectPrefab;
     private GameObject pieceFreezeEffectPrefab;
     private GameObject pieceFreezingEffectPrefab;
@@ -484,9 +484,9 @@ public partial class battleMain : MonoBehaviour
     private GameObject pieceDoubleBoardPrefab;
     private GameObject pieceDoubleBoardEffectPrefab;
     private GameObject pieceRefreshBoardPrefab;
-    private GameObject damageEffectData;
-    private GameObject pieceChangeColorEffectData;
-    private GameObject comboChargeEffectData;
+    [SerializeField] private GameObject damageEffectData;
+    [SerializeField] private GameObject pieceChangeColorEffectData;
+    [SerializeField] private GameObject comboChargeEffectData;
 
     // コマを作る
     private static gb2Puzzle[] newPuzzle()
@@ -1812,7 +1812,7 @@ public partial class battleMain : MonoBehaviour
     }
 
     // 長押しで開いたユニット情報を閉じる
-    private GameObject unitSkillInfoObject;
+    [SerializeField] private GameObject unitSkillInfoObject;
     private void closeUintSkillInfo()
     {
         UIUtil.SetActive(unitSkillInfoObject, false);
@@ -1824,7 +1824,7 @@ public partial class battleMain : MonoBehaviour
 	 * コラボスコア
 	 **************************************************************/
 
-    private UILabel collaboScoreLabel;
+    [SerializeField] private UILabel collaboScoreLabel;
 
     // 敵に与えたダメージをコラボスコアに加える
     private void setEnemyCollaboScore(int _damage, float _x, float _y)
@@ -2553,7 +2553,7 @@ public partial class battleMain : MonoBehaviour
         }
     }
 
-    private UISprite autoButtonSprite;
+    [SerializeField] private UISprite autoButtonSprite;
 
     // オートボタンの表示を今の状態にする
     private void setAutoButton()
@@ -2564,7 +2564,7 @@ public partial class battleMain : MonoBehaviour
         }
     }
 
-    private GameObject skipButtonObject;
+    [SerializeField] private GameObject skipButtonObject;
 
     // マルチのスキップボタン(まだスキップしていなければ出す)
     private void SetSkipButton()
@@ -2572,7 +2572,7 @@ public partial class battleMain : MonoBehaviour
         UIUtil.SetActive(skipButtonObject, MultiplayerSystem.Game != null && !MultiplayerSystem.Game.IsAlreadySkipSelf);
     }
 
-    private GameObject maxComboObject;
+    [SerializeField] private GameObject maxComboObject;
 
     // 最大コンボ表示を隠す
     private void hideMaxCombo()
@@ -2580,7 +2580,7 @@ public partial class battleMain : MonoBehaviour
         UIUtil.SetActive(maxComboObject, false);
     }
 
-    private UISprite weatherIconSprite;
+    [SerializeField] private UISprite weatherIconSprite;
 
     // 天候を変える
     private void changeWeather(int _weather)
@@ -3117,7 +3117,7 @@ public partial class battleMain : MonoBehaviour
         return false;
     }
 
-    private GameObject limitTurnAlertObject;
+    [SerializeField] private GameObject limitTurnAlertObject;
 
     // ターン制限ギミック: ターンを数え、残りが少なければ警告を出す
     private bool limitTurnStartMain()
@@ -3152,7 +3152,7 @@ public partial class battleMain : MonoBehaviour
         return false;
     }
 
-    private GameObject breakChanceBgEffectObject;
+    [SerializeField] private GameObject breakChanceBgEffectObject;
 
     // ブレイクチャンスの背景
     private void setBreakChanceBgEffect()
@@ -3783,7 +3783,7 @@ public partial class battleMain : MonoBehaviour
 	 * マルチ
 	 **************************************************************/
 
-    private UILabel brotherAbilityLabel;
+    [SerializeField] private UILabel brotherAbilityLabel;
 
     // ブラザーアビリティの表示(オフラインになったら消す)
     private void setBrotherAbilityInfo(bool _enable)
