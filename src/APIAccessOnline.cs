@@ -654,6 +654,51 @@ public class APIAccessOnline
 		case APIAccessId.ID.GUILD_USER_RECRUIT:
 			APIAccessForGuild.setRequestOnline_GUILD_USER_RECRUIT(request, param);
 			break;
+		case APIAccessId.ID.GUILD_INFO:
+			APIAccessForGuild.setRequestOnline_GUILD_INFO(request, param);
+			break;
+		case APIAccessId.ID.GUILD_MEMBER_LIST:
+			APIAccessForGuild.setRequestOnline_GUILD_MEMBER_LIST(request, param);
+			break;
+		case APIAccessId.ID.GUILD_LIST:
+			APIAccessForGuild.setRequestOnline_GUILD_LIST(request, param);
+			break;
+		case APIAccessId.ID.GUILD_RECRUIT_LIST:
+			APIAccessForGuild.setRequestOnline_GUILD_RECRUIT_LIST(request, param);
+			break;
+		case APIAccessId.ID.GUILD_SEARCH_MEMBER_CANDIDATE:
+			APIAccessForGuild.setRequestOnline_GUILD_SEARCH_MEMBER_CANDIDATE(request, param);
+			break;
+		case APIAccessId.ID.GUILD_CREATE:
+			APIAccessForGuild.setRequestOnline_GUILD_CREATE(request, param);
+			break;
+		case APIAccessId.ID.GUILD_UPDATE_INFO:
+			APIAccessForGuild.setRequestOnline_GUILD_UPDATE_INFO(request, param);
+			break;
+		case APIAccessId.ID.GUILD_JOIN_REPLY:
+			APIAccessForGuild.setRequestOnline_GUILD_TARGET_USER(request, param, APIRequest.REQUEST_ID.GUILD_JOIN_REPLY);
+			break;
+		case APIAccessId.ID.GUILD_EXPEL:
+			APIAccessForGuild.setRequestOnline_GUILD_TARGET_USER(request, param, APIRequest.REQUEST_ID.GUILD_EXPEL);
+			break;
+		case APIAccessId.ID.GUILD_INVITE_CANCEL:
+			APIAccessForGuild.setRequestOnline_GUILD_TARGET_USER(request, param, APIRequest.REQUEST_ID.GUILD_INVITE_CANCEL);
+			break;
+		case APIAccessId.ID.GUILD_UPDATE_MEMBER_ROLE:
+			APIAccessForGuild.setRequestOnline_GUILD_TARGET_USER(request, param, APIRequest.REQUEST_ID.GUILD_UPDATE_MEMBER_ROLE);
+			break;
+		case APIAccessId.ID.GUILD_INVITE_REQUEST:
+			APIAccessForGuild.setRequestOnline_GUILD_TARGET_USER(request, param, APIRequest.REQUEST_ID.GUILD_INVITE_REQUEST);
+			break;
+		case APIAccessId.ID.GUILD_JOIN_REQUEST:
+			APIAccessForGuild.setRequestOnline_GUILD_JOIN(request, param, APIRequest.REQUEST_ID.GUILD_JOIN_REQUEST);
+			break;
+		case APIAccessId.ID.GUILD_JOIN_CANCEL:
+			APIAccessForGuild.setRequestOnline_GUILD_JOIN(request, param, APIRequest.REQUEST_ID.GUILD_JOIN_CANCEL);
+			break;
+		case APIAccessId.ID.GUILD_INVITE_REPLY:
+			APIAccessForGuild.setRequestOnline_GUILD_JOIN(request, param, APIRequest.REQUEST_ID.GUILD_INVITE_REPLY);
+			break;
 		case APIAccessId.ID.OLDBROTHER_LIST:
 			APIAccessForOldBrother.setRequestOnline_OLDBROTHER_LIST(request, param);
 			break;
@@ -1326,6 +1371,35 @@ public class APIAccessOnline
 			break;
 		case APIAccessId.ID.GUILD_USER_RECRUIT:
 			APIAccessForGuild.updateOnline_GUILD_USER_RECRUIT(result);
+			break;
+		case APIAccessId.ID.GUILD_INFO:
+			APIAccessForGuild.updateOnline_GUILD_INFO(result);
+			break;
+		case APIAccessId.ID.GUILD_MEMBER_LIST:
+			APIAccessForGuild.updateOnline_GUILD_MEMBER_LIST(result);
+			break;
+		case APIAccessId.ID.GUILD_LIST:
+			APIAccessForGuild.updateOnline_GUILD_LIST(result);
+			break;
+		case APIAccessId.ID.GUILD_RECRUIT_LIST:
+			APIAccessForGuild.updateOnline_GUILD_RECRUIT_LIST(result);
+			break;
+		case APIAccessId.ID.GUILD_SEARCH_MEMBER_CANDIDATE:
+			APIAccessForGuild.updateOnline_GUILD_SEARCH_MEMBER_CANDIDATE(result);
+			break;
+		case APIAccessId.ID.GUILD_CREATE:
+			APIAccessForGuild.updateOnline_GUILD_EDIT(result, APIRequest.REQUEST_ID.GUILD_CREATE);
+			break;
+		case APIAccessId.ID.GUILD_UPDATE_INFO:
+			APIAccessForGuild.updateOnline_GUILD_EDIT(result, APIRequest.REQUEST_ID.GUILD_UPDATE_INFO);
+			break;
+		case APIAccessId.ID.GUILD_INVITE_REQUEST:
+			APIAccessForGuild.updateOnline_GUILD_INVITE_REQUEST(result);
+			break;
+		case APIAccessId.ID.GUILD_JOIN_REQUEST:
+		case APIAccessId.ID.GUILD_JOIN_CANCEL:
+		case APIAccessId.ID.GUILD_INVITE_REPLY:
+			APIAccessForGuild.updateOnline_GUILD_JOIN(result);
 			break;
 		case APIAccessId.ID.OLDBROTHER_LIST:
 			APIAccessForOldBrother.updateOnline_OLDBROTHER_LIST(result);

@@ -1,0 +1,71 @@
+using System.Text.Json.Nodes;
+using UnityEngine;
+using Xunit;
+
+// The guild's server calls, run from the program's own start (the title signs in first).
+public class GuildTests : IDisposable
+{
+    public void Dispose()
+    {
+        EngineHost.Reset();
+        NpOAuthController.clearInitialized();
+    }
+
+    public class Client : MonoBehaviour
+    {
+        public readonly List<string> Got = new List<string>();
+        void Ok() { Got.Add("ok"); }
+        void Err(APIAccessCallbackArgument arg) { Got.Add("error"); }
+    }
+
+    const string Guild = "{\"gdId\":7,\"gdName\":\"Seven\",\"gdComm\":\"hi\",\"mCnt\":2,\"mMax\":30,\"joinReqCnt\":3}";
+    const string Members = "{\"memberList\":[{\"userId\":42,\"name\":\"me\",\"role\":1,\"lv\":20},{\"userId\":43,\"name\":\"you\",\"role\":0,\"lv\":9}]}";
+
+    // A server that signs in user 42 and answers the guild's info and members, echoing the request
+    // (reqData) as the game's server does for these ids.
+    static string Reply(LocalServer.Call call)
+    {
+        if (!call.Body.Contains("\"220001\"")) return "{\"venus_status\":1,\"resData\":{}}";
+        return "{\"venus_status\":1,\"resData\":{\"220001\":" + Guild + ",\"220002\":" + Members + "},\"reqData\":" + Activities(call.Body) + "}";
+    }
+
+    static string Activities(string body)
+    {
+        return body.Substring(body.IndexOf("activityList=") + "activityList=".Length).Split('&')[0];
+    }
+
+    // ModalGuildTop asks for its guild's info with the members (addMLReq), as itself; the reply fills
+    // the guild it shows, its join request badge, and the member list with the user's own role.
+    [Fact]
+    public void TheGuildTopsInfoIsSentWithItsParametersAndItsReplyFillsTheMembers()
+    {
+        using LocalServer server = new LocalServer(call =>
+            call.Path == "/app/LaunchController" ? (200, "{\"userId\":42}", 0) : (200, Reply(call), 0));
+        TestScene.Load();
+        Assert.True(LocalServer.RunUntil(() => APIAgent.Instance.userId == 42 && !APIAgent.Instance.IsActive()));
+        // The user's info (as the start's user info reply gives it) names the guild.
+        userData user = new userData(new JSONObject("{\"playerInfo\":{\"userId\":42,\"guild\":{\"id\":7,\"name\":\"Seven\",\"role\":1}}}"));
+        masterDataManager.Instance.userDataInfo = user;
+        GuildManager guild = Singleton<GuildManager>.Instance;
+        guild.SetMyGuildPartial(user.GuildId, user.GuildName, user.GuildRole, user.GuildLeaderMonster);
+
+        Client client = new GameObject("client").AddComponent<Client>();
+        APIAccessParameter param = new APIAccessParameter();
+        param.m_parameterDictionary = new Dictionary<string, object>
+            { { "gdId", guild.GetMyGuild().GuildId }, { "isSelf", true }, { "addMLReq", true }, { "addALReq", false } };
+        Assert.True(APIAgent.Instance.Access(APIAccessId.ID.GUILD_INFO, client, "Ok", "Err", param));
+        Assert.True(LocalServer.RunUntil(() => client.Got.Count > 0));
+
+        Assert.Equal(new[] { "ok" }, client.Got);
+        JsonObject sent = JsonNode.Parse(Activities(server.Calls.Single(c => c.Body.Contains("\"220001\"")).Body))!.AsObject();
+        Assert.Equal("7", sent["220001"]!["gdId"]!.ToString());
+        Assert.Equal("1", sent["220001"]!["isSelf"]!.ToString());
+        Assert.Equal("7", sent["220002"]!["gdId"]!.ToString());
+        Assert.Null(sent["220009"]);
+        Assert.Equal("Seven", guild.GetMyGuild().GuildName);
+        Assert.Equal(2, guild.GetMyGuild().MemberCnt);
+        Assert.Equal(3, guild.OtherJoinReqCntForMyGuild);
+        Assert.Equal(new[] { "me", "you" }, guild.GetMyGuildMembers(true).Select(m => m.Nickname).OrderBy(n => n));
+        Assert.Equal(GuildMemberData.ROLE.LEADER, guild.GetSelfRole());
+    }
+}
