@@ -201,9 +201,10 @@ public sealed class Footer : UIWindow
 		UIUtil.SetDisableButton(m_chatButton, disable);
 	}
 
+	// ギルドが使えてこの画面で出せるときだけ：加入していればギルドTOP、していなければギルド一覧
 	public void ChangeToGuildTop()
 	{
-		GuildManager.ShowGuildTop();
+		Singleton<GuildManager>.Instance.ShowCurrentGuildTop();
 	}
 
 	/// <summary>
