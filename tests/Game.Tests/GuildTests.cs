@@ -36,25 +36,36 @@ public class GuildTests : IDisposable
 
     // ModalGuildTop asks for its guild's info with the members (addMLReq), as itself; the reply fills
     // the guild it shows, its join request badge, and the member list with the user's own role.
-    [Fact]
-    public void TheGuildTopsInfoIsSentWithItsParametersAndItsReplyFillsTheMembers()
+    static LocalServer SignIn()
     {
-        using LocalServer server = new LocalServer(call =>
+        LocalServer server = new LocalServer(call =>
             call.Path == "/app/LaunchController" ? (200, "{\"userId\":42}", 0) : (200, Reply(call), 0));
         TestScene.Load();
         Assert.True(LocalServer.RunUntil(() => APIAgent.Instance.userId == 42 && !APIAgent.Instance.IsActive()));
         // The user's info (as the start's user info reply gives it) names the guild.
         userData user = new userData(new JSONObject("{\"playerInfo\":{\"userId\":42,\"guild\":{\"id\":7,\"name\":\"Seven\",\"role\":1}}}"));
         masterDataManager.Instance.userDataInfo = user;
-        GuildManager guild = Singleton<GuildManager>.Instance;
-        guild.SetMyGuildPartial(user.GuildId, user.GuildName, user.GuildRole, user.GuildLeaderMonster);
+        Singleton<GuildManager>.Instance.SetMyGuildPartial(user.GuildId, user.GuildName, user.GuildRole, user.GuildLeaderMonster);
+        return server;
+    }
 
+    static Client Ask(bool isSelf)
+    {
         Client client = new GameObject("client").AddComponent<Client>();
         APIAccessParameter param = new APIAccessParameter();
         param.m_parameterDictionary = new Dictionary<string, object>
-            { { "gdId", guild.GetMyGuild().GuildId }, { "isSelf", true }, { "addMLReq", true }, { "addALReq", false } };
+            { { "gdId", 7 }, { "isSelf", isSelf }, { "addMLReq", true }, { "addALReq", false } };
         Assert.True(APIAgent.Instance.Access(APIAccessId.ID.GUILD_INFO, client, "Ok", "Err", param));
         Assert.True(LocalServer.RunUntil(() => client.Got.Count > 0));
+        return client;
+    }
+
+    [Fact]
+    public void TheGuildTopsInfoIsSentWithItsParametersAndItsReplyFillsTheMembers()
+    {
+        using LocalServer server = SignIn();
+        GuildManager guild = Singleton<GuildManager>.Instance;
+        Client client = Ask(true);
 
         Assert.Equal(new[] { "ok" }, client.Got);
         JsonObject sent = JsonNode.Parse(Activities(server.Calls.Single(c => c.Body.Contains("\"220001\"")).Body))!.AsObject();
@@ -67,5 +78,21 @@ public class GuildTests : IDisposable
         Assert.Equal(3, guild.OtherJoinReqCntForMyGuild);
         Assert.Equal(new[] { "me", "you" }, guild.GetMyGuildMembers(true).Select(m => m.Nickname).OrderBy(n => n));
         Assert.Equal(GuildMemberData.ROLE.LEADER, guild.GetSelfRole());
+    }
+
+    // A guild's profile (PopupGuildProfile) asks for it not as itself: the reply fills the other guild
+    // and its members, and leaves the user's own guild as it was.
+    [Fact]
+    public void AnotherGuildsInfoFillsTheOtherGuildAndLeavesTheUsersOwn()
+    {
+        using LocalServer server = SignIn();
+        GuildManager guild = Singleton<GuildManager>.Instance;
+        guild.ClearMyGuildMemberList();
+        Assert.Equal(new[] { "ok" }, Ask(false).Got);
+
+        Assert.Equal("Seven", guild.GetOtherGuild().GuildName);
+        Assert.Equal(2, guild.GetOtherGuildMembers().Count);
+        Assert.Equal(GuildData.INIT_TYPE.PARTIAL, guild.GetMyGuild().InitType);
+        Assert.Empty(guild.GetMyGuildMembers(true));
     }
 }
