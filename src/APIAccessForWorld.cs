@@ -10,7 +10,7 @@ public class APIAccessForWorld
 	public enum EventTypeEnum
 	{
 		PVP,
-		ASTRAL,
+		ASTRAL = WorldQuestData.ASTRAL_WORLD_ID,
 	}
 
 	public static void setRequestOnline_DUNGEON_START(APIRequest request, APIAccessParameter param)

@@ -19,7 +19,7 @@ public class MapObject
 	/// Type is parsed by name from the load data, so renaming a member breaks loading of rows that
 	/// use the old name; ToString writes it back as the integer, not the name.
 	/// </summary>
-	public enum MapObjectType{LEVEL_MARKER,ACTION,EVENT,VIEW_POINT,REQUIRED_ACTION, UNKNOWN, DUNGEON, TILE_SYSTEM_EVENT, NORMAL, GLOTAMA_SOLOTOWER, BASIC, TutorialPoint, LEVEL = LEVEL_MARKER, MAP_OBJECT_QUEST = LEVEL_MARKER, STAGE = LEVEL_MARKER};
+	public enum MapObjectType{LEVEL_MARKER,ACTION,EVENT,VIEW_POINT,REQUIRED_ACTION, UNKNOWN, GLOTAMA_SOLOTOWER, LEVEL = LEVEL_MARKER, DUNGEON = LEVEL_MARKER, TILE_SYSTEM_EVENT = LEVEL_MARKER, NORMAL = LEVEL_MARKER, BASIC = LEVEL_MARKER, TutorialPoint = LEVEL_MARKER, MAP_OBJECT_QUEST = LEVEL_MARKER, STAGE = LEVEL_MARKER};
 	protected MapObjectType  m_Type = MapObjectType.UNKNOWN;     // If no type passed in, this is an unknow type
 
 	//the game object attached.

@@ -5,6 +5,6 @@ public class TutorialStepNew
 {
 	public enum STEPS
 	{
-		LOADING_TUTORIAL_1,
+		LOADING_TUTORIAL_1 = (int)TutorialData.SubStep.Unlockability,
 	}
 }

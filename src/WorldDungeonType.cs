@@ -3,5 +3,5 @@
 /// </summary>
 public enum WorldDungeonType
 {
-	ARENA,
+	ARENA = (int)WorldStageMasterData.STAGE_TYPE.PVP,
 }

@@ -190,9 +190,10 @@ public class WorldMap : MonoBehaviour
         TOWER = 1,
         ASTRAL = 2,
         GUILD_WAR=3,
-        QUEST,
-        QUEST_EX,
-        TOWER_MULTIPLE,
+        // ステージの Type として比べられるもの（WorldStageMasterData.STAGE_TYPE の値）
+        QUEST = (int)WorldStageMasterData.STAGE_TYPE.NORMAL,
+        QUEST_EX = (int)WorldStageMasterData.STAGE_TYPE.TOWER,
+        TOWER_MULTIPLE = (int)WorldStageMasterData.STAGE_TYPE.TOWER,
     }
 
     public enum MapState

@@ -13,7 +13,7 @@ public sealed class WorldMapDataManager : MonoBehaviour, IWorldMapDataManager //
 {
     public enum WORLD
     {
-        POLLON,
+        POLLON = 122,	// 初回降臨のステージ（PopupQuestConfirm の STAGE_ID_CHAOS_DRAGON）
     }
 
     #region Members

@@ -31,6 +31,11 @@ public class WorldMapManager
 		{
 			return WorldQuestData.ASTRAL_WORLD_ID;
 		}
+		// 塔のステージはマスターの種類でわかる（塔イベント情報は塔マップの返答が来るまで空）
+		if (stage != null && (stage.Type == (int)WorldStageMasterData.STAGE_TYPE.TOWER || stage.Type == (int)WorldStageMasterData.STAGE_TYPE.TOWER_SPECIAL_STAGE))
+		{
+			return TOWER_WORLD_ID;
+		}
 		return masterDataManager.Instance.worldQuestData.GetWorldIdByStageIdForEvent(stageId);
 	}
 

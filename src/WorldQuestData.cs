@@ -9,7 +9,7 @@ public class WorldQuestData
     /// </summary>
     public enum WORLD_ID
     {
-        ASTRAL,
+        ASTRAL = ASTRAL_WORLD_ID,
     }
 
     public const int STAR_PIECE_NUM_FOR_AREA_CLEAR = 5;

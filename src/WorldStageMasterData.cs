@@ -7,14 +7,15 @@ using UnityEngine;
 public class WorldStageMasterData
 {
 	/// <summary>
-	/// Values of Type that the quest confirm popup tells apart.
+	/// Values of Type that the quest confirm popup tells apart: the tower is STAGE_TYPE's, the others
+	/// are none of STAGE_TYPE's and follow its last value.
 	/// </summary>
 	public enum ExecType
 	{
-		TYPE_AVALON,
+		TYPE_AVALON = (int)STAGE_TYPE.GUILD_RAID + 1,
 		TYPE_RACE,
-		TYPE_TOWER,
 		TYPE_GVG,
+		TYPE_TOWER = (int)STAGE_TYPE.TOWER,
 	}
 
 	public enum CATEGORY
