@@ -433,7 +433,7 @@ public partial class masterDataManager : Singleton<masterDataManager>
 	/// <summary>マルチプレイのリスト取得結果の一時保持. 無い場合は null.</summary>
 	public APIRequestResult resultTemporary;
 
-	public ExchangeData exchangeData;
+	public ExchangeData exchangeData = new ExchangeData();
 	public ExchangeListData spExchangeData;
 	public Dictionary<ItemMenuData.ITEM_MENU_TYPE, ItemMenuData> itemMenuDataDic;
 	public PresentInfoList presentInfoList;
