@@ -233,14 +233,25 @@ public class WeaponManager : Singleton<WeaponManager>
 	{
 		switch (master.EquipType)
 		{
-		case (int)WeaponMasterCache.EQUIP_TYPE.FORM:
-			return monster.EvolutionStep >= master.EquipValue;
 		case (int)WeaponMasterCache.EQUIP_TYPE.RACE:
 			return monster.Tribe == master.EquipValue;
 		case (int)WeaponMasterCache.EQUIP_TYPE.ATTRIBUTE:
 			return monster.Attribute == master.EquipValue;
 		}
 		return true;
+	}
+
+	// monster のアクティブスキルに、武器の属性で武器のスキルと同じ形 (幅・高さ・パズル値) のものがあるか
+	static bool HasSkillForForm(UserWeaponData weapon, userMonsterData monster)
+	{
+		WeaponActionSkillMasterCache skill = weapon.SkillMaster;
+		IEnumerable<MonsterActionSkillTable.MonsterActionSkillData> list = GetSkillListForEquip(monster);
+		if (skill == null || list == null) return false;
+		foreach (MonsterActionSkillTable.MonsterActionSkillData s in list)
+		{
+			if (s.SkillAttribute == weapon.Master.Attribute && s.Width == skill.Width && s.Height == skill.Height && s.PuzzleParam == skill.PuzzleParam) return true;
+		}
+		return false;
 	}
 
 	// 武器を monster に装備できるか：今できる・進化すればできる・できない
@@ -250,6 +261,8 @@ public class WeaponManager : Singleton<WeaponManager>
 		WeaponMasterCache master = weapon.Master;
 		monsterMasterData now = monster.MonsterMaster;
 		if (master.MonsterCategoryId > 0 && master.MonsterCategoryId != now.MonsterCategoryId) return EQUIPABLE_STAT.IMPOSSIBLE;
+		// 形状の武器は、モンスター一覧の絞り込み (MonsterManager.SetEquipWeaponGrep) と同じく、武器の属性と形状に合うアクティブスキルを持つか
+		if (master.EquipType == (int)WeaponMasterCache.EQUIP_TYPE.FORM) return HasSkillForForm(weapon, monster) ? EQUIPABLE_STAT.NOW : EQUIPABLE_STAT.IMPOSSIBLE;
 		if (MatchEquipCondition(master, now)) return EQUIPABLE_STAT.NOW;
 
 		foreach (monsterMasterData evolved in masterDataManager.Instance.getMonsterMasterDataListByMonsterCategoryId(now.MonsterCategoryId))
