@@ -1083,6 +1083,7 @@ public partial class battleMain : MonoBehaviour
             return _index >= 0 && _index < BattleEnemyPlayer.unitData.Length && !BattleEnemyPlayer.unitData[_index].checkDead();
         }
         return _index >= 0 && _index < enemyList.Count &&
+               enemyList[_index].state != gb2Enemy._ENEMY_STATE._ENEMY_STATE_NONE &&
                enemyList[_index].state != gb2Enemy._ENEMY_STATE._ENEMY_STATE_DEAD &&
                enemyList[_index].state != gb2Enemy._ENEMY_STATE._ENEMY_STATE_ESCAPE;
     }
@@ -4206,8 +4207,19 @@ public partial class battleMain : MonoBehaviour
         unit.skillData.addActionSkillActivatedCount(select);
         unit.skillData.subtractSkillUseLimit(select);
         setScoreUnitAttackInfo(_unit, data.SkillID);
-        int point = data.Point + unit.skillData.actionSkillList[select].actionSkillEffectValueUp;
-        if (unit.skillData.checkSkillTypeRecoverOnly(select))
+        useActionSkillEffect(_unit, select, -1);
+        updateScoreUnitAttack();
+        unit.skillData.clearActionSkillAttackUp();
+        unit.setActionEnd();
+    }
+
+    // アクションスキルの効果: 回復のスキルは味方を回復し、色変え以外で効果量のあるスキルは敵にダメージを与える(_enemy -1は生きている敵からランダム)
+    private void useActionSkillEffect(int _unit, int _select, int _enemy)
+    {
+        gb2PlayerUnit unit = BattlePlayer.unitData[_unit];
+        actionSkillMasterData data = unit.skillData.actionSkillList[_select].actionSkillData;
+        int point = data.Point + unit.skillData.actionSkillList[_select].actionSkillEffectValueUp;
+        if (unit.skillData.checkSkillTypeRecoverOnly(_select))
         {
             int recover = getSkillParam(unit.getAttackPower(), point);
             for (int i = 0; i < BattlePlayer.unitData.Length; i++)
@@ -4218,7 +4230,7 @@ public partial class battleMain : MonoBehaviour
                 }
             }
         }
-        else if (!unit.skillData.checkSkillTypeChangeColor(select, true) && point > 0)
+        else if (!unit.skillData.checkSkillTypeChangeColor(_select, true) && point > 0)
         {
             int damage = getSkillParam(unit.getAttackPower(), point);
             int powerUp = unit.skillData.actionSkillAddPieceNum >= 6 ? 3 : (unit.skillData.actionSkillAddPieceNum >= 1 ? 2 : 1);
@@ -4237,7 +4249,7 @@ public partial class battleMain : MonoBehaviour
             }
             else
             {
-                int enemy = getRandomLiveEnemy();
+                int enemy = checkEnemyLive(_enemy) ? _enemy : getRandomLiveEnemy();
                 if (enemy != -1)
                 {
                     target.Add(enemy);
@@ -4250,9 +4262,6 @@ public partial class battleMain : MonoBehaviour
                 setAttackHitSe(_unit);
             }
         }
-        updateScoreUnitAttack();
-        unit.skillData.clearActionSkillAttackUp();
-        unit.setActionEnd();
     }
     // 雪の天候: 操作の後、天候レベルの数だけランダムなコマを凍らせる
     private bool fieldSnowtMain(ref battlePlayerData _battlePlayer)
