@@ -189,6 +189,8 @@ public partial class battleMain : MonoBehaviour
 
                 break;
             case _SUB_SEQ_PLAY_PUZZLE._SUB_SEQ_PLAY_PUZZLE_DROP_INIT:
+                // ここから先の消去は落下後の連鎖
+                m_bfDropFlg = true;
                 mSeqPuzzleDrop = _SUB_SEQ_PUZZLE_DROP._SUB_SEQ_PUZZLE_DROP_INIT;
                 mSeqPlay = _SUB_SEQ_PLAY_PUZZLE._SUB_SEQ_PLAY_PUZZLE_DROP;
                 break;

@@ -1665,6 +1665,14 @@ public partial class gb2PlayerUnitSkillData
 		abilityList.Add(data);
 		setAbilityCoreBreaker(record.Type);
 		setAbilityPieceGuard(record.Type);
+		// 持っているだけで効くアビリティ(狂戦士・真狂戦士・封印無効)
+		if(record.Type == (int)masterDataManager.AUTO_SKILL_EFFECT.AUTO_SKILL_EFFECT_BERSERK){
+			abilityBerserk = true;
+		}else if(record.Type == (int)masterDataManager.AUTO_SKILL_EFFECT.AUTO_SKILL_EFFECT_BERSERK_TRUE){
+			abilityBerserkTrue = true;
+		}else if(record.Type == (int)masterDataManager.AUTO_SKILL_EFFECT.AUTO_SKILL_EFFECT_SILENT_GUARD){
+			abilitySilentGuard = true;
+		}
 	}
 
 	// 発動条件で使えるかを切り替える

@@ -341,6 +341,9 @@ public partial class masterDataManager : Singleton<masterDataManager>
 		PIECE_GUARD_EARTH,
 		PIECE_GUARD_FIRE,
 		AUTO_SKILL_EFFECT_KILLER,
+		AUTO_SKILL_EFFECT_BERSERK,
+		AUTO_SKILL_EFFECT_BERSERK_TRUE,
+		AUTO_SKILL_EFFECT_SILENT_GUARD,
 	}
 
 	/// <summary>
