@@ -233,7 +233,10 @@ public partial class battleMain : MonoBehaviour
 		{
 			return;
 		}
+		// 最大ダメージのスコアは通常攻撃をスキルID 0として数える
+		setScoreUnitAttackInfo(_unit, 0);
 		setEnemyDamage(_unit, _target, getUnitSkillDamage(_unit, _target, damage), 1, true);
+		updateScoreUnitAttack();
 		setAttackHitSe(_unit);
 	}
 
