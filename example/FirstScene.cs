@@ -1,7 +1,8 @@
 // The engine's part of the game's first scene: the GameObject tree that UIManager's Awake looks up,
 // with UIManager on it and ScreenSplash as its first screen, beside the objects that the game finds in
 // the scene rather than making: one of each Singleton<T> manager, the API agent with its callback
-// checker, the download manager and the gesture manager. Nothing else is set here.
+// checker, the download manager and the gesture manager, and the overlay prefabs that UIManager lists.
+// Nothing else is set here.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -9,6 +10,8 @@ using UnityEngine;
 public static class FirstScene
 {
 	public const string StartingScreen = "ScreenSplash";
+	// The overlay prefabs that the scene's UIManager lists (GlobalAnnouncement's script is OverlayGlobalAnnouncement).
+	static readonly string[] Overlays = { "BlackSheet", "BrickSheet", "GlobalAnnouncement", "Spinner", "SpinnerBottomLeft" };
 
 	// Builds the scene as the engine loads it: the fields are set before the objects wake, then the
 	// root is activated, which runs UIManager's Awake.
@@ -43,7 +46,7 @@ public static class FirstScene
 
 		UIManager manager = root.AddComponent<UIManager>();
 		manager.m_StartingScreen = StartingScreen;
-		manager.OverlayList = new GameObject[0];
+		manager.OverlayList = Overlays.Select(name => (GameObject)Resources.Load("UIPrefabs/" + name)).ToArray();
 		root.SetActive(true);
 		return manager;
 	}

@@ -1140,6 +1140,7 @@ public class APIRequest
 		{
 			Status = APIRequest.STATUS.ERROR;
 		}else{
+			m_bTimeOut = m_oWWW != null && m_oWWW.isTimeOut;
 			if (m_bTimeOut == true || m_oWWW == null || m_oWWW.error != null || m_oWWW.isDone == false)
 			{
 				Status = APIRequest.STATUS.ERROR;

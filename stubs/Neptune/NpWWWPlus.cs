@@ -1,6 +1,7 @@
 // Stand-in for Neptune's NpWWWPlus: one HTTP request to the settings' server (see NpSettings),
 // sent for real with HttpClient. send() is a coroutine for the engine's frame loop; it ends when the
-// answer or the failure is in, and then isDone, error and text hold it (error null on success).
+// answer or the failure is in, and then isDone, error and text hold it (error null on success; isTimeOut
+// when the time that SetTimeouts gives ran out).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -23,6 +24,8 @@ public class NpWWWPlus
 	public bool isDone { get; private set; }
 	public string error { get; private set; }
 	public string text { get; private set; }
+	/// <summary>True when the request ran out of its time (error then says so).</summary>
+	public bool isTimeOut { get; private set; }
 
 	public NpWWWPlus(string url, WWWForm form)
 	{
@@ -91,6 +94,7 @@ public class NpWWWPlus
 		catch (OperationCanceledException)
 		{
 			error = "Request timeout";
+			isTimeOut = true;
 		}
 		catch (HttpRequestException e)
 		{

@@ -1,0 +1,95 @@
+// The user's taps, as the engine's touch screen and NGUI's buttons would deliver them, read from a text
+// (example's standard input) one a line: the name of an active GameObject (or its path), the method that
+// its button calls, and an optional text argument. Like a button's onClick, the method is sent to the
+// object (SendMessage), once the object is active and the game takes input: no screen transition and no
+// server access under way for a second of frames. When the game is quiet again after a tap, the active
+// screen and the open windows and modals are named.
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+
+public sealed class Taps
+{
+	// A second of frames: a user taps what has been still on screen that long.
+	const int QuietFrames = 30;
+	// A line whose object doesn't come in a minute of quiet frames is given up.
+	const int PatienceFrames = 1800;
+
+	readonly BlockingCollection<string> m_Lines = new BlockingCollection<string>();
+	string m_Line;
+	string m_Sent;
+	int m_Quiet;
+	int m_Waited;
+
+	public Taps(TextReader input)
+	{
+		Thread reader = new Thread(() =>
+		{
+			string line;
+			while ((line = input.ReadLine()) != null)
+			{
+				if (line.Trim().Length > 0) m_Lines.Add(line.Trim());
+			}
+			m_Lines.CompleteAdding();
+		});
+		reader.IsBackground = true;
+		reader.Start();
+	}
+
+	// While a line waits, a tap's outcome isn't named yet, or more lines may come.
+	public bool Pending { get { return m_Line != null || m_Sent != null || !m_Lines.IsCompleted; } }
+
+	// Called after each frame: sends the waiting line when its object takes the tap, and returns what is
+	// to be printed (the outcome of the last tap, or a line given up), else null.
+	public string Step(UIManager manager)
+	{
+		bool quiet = !UIManager.IsInTransition() && !APIAgent.Instance.IsActive();
+		m_Quiet = quiet ? m_Quiet + 1 : 0;
+		if (m_Sent != null)
+		{
+			if (m_Quiet < QuietFrames) return null;
+			string report = m_Sent + " -> " + Describe(manager);
+			m_Sent = null;
+			return report;
+		}
+		if (m_Line == null && !m_Lines.TryTake(out m_Line)) return null;
+		string[] parts = m_Line.Split(new[] { ' ', '\t' }, 3, StringSplitOptions.RemoveEmptyEntries);
+		GameObject target = GameObject.Find(parts[0]);
+		if (quiet && target == null) m_Waited++;
+		if (parts.Length < 2 || m_Waited > PatienceFrames)
+		{
+			string dropped = m_Line;
+			m_Line = null;
+			m_Waited = 0;
+			return "not tapped (" + (parts.Length < 2 ? "no method" : "no active " + parts[0]) + "): " + dropped;
+		}
+		if (target == null || m_Quiet < QuietFrames) return null;
+		if (parts.Length > 2) target.SendMessage(parts[1], parts[2]);
+		else target.SendMessage(parts[1]);
+		m_Sent = m_Line;
+		m_Line = null;
+		m_Waited = 0;
+		m_Quiet = 0;
+		return null;
+	}
+
+	// The active screen, then the open windows and modals (the modal inside each modal container).
+	static string Describe(UIManager manager)
+	{
+		Transform root = manager.transform.Find("Root");
+		return "screen " + (manager.m_ActiveScreen != null ? manager.m_ActiveScreen.name : "none")
+			+ "; windows: " + Open(root.Find("Windows")) + "; modals: " + Open(root.Find("Modals"));
+	}
+
+	static string Open(Transform holder)
+	{
+		string[] names = holder.Cast<Transform>()
+			.Where(t => t.gameObject.activeSelf && t.GetComponent<UIBase>() != null)
+			.Select(t => t.GetComponent<UIModalContainer>() is UIModalContainer c && c.m_modal != null ? c.m_modal.name : t.name)
+			.ToArray();
+		return names.Length > 0 ? string.Join(", ", names) : "none";
+	}
+}
