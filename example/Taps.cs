@@ -57,7 +57,7 @@ public sealed class Taps
 		}
 		if (m_Line == null && !m_Lines.TryTake(out m_Line)) return null;
 		string[] parts = m_Line.Split(new[] { ' ', '\t' }, 3, StringSplitOptions.RemoveEmptyEntries);
-		GameObject target = GameObject.Find(parts[0]);
+		GameObject target = Find(parts[0]);
 		if (quiet && target == null) m_Waited++;
 		if (parts.Length < 2 || m_Waited > PatienceFrames)
 		{
@@ -74,6 +74,16 @@ public sealed class Taps
 		m_Waited = 0;
 		m_Quiet = 0;
 		return null;
+	}
+
+	// The active object of the name or path; else an open modal of the name with its running number.
+	static GameObject Find(string name)
+	{
+		GameObject found = GameObject.Find(name);
+		if (found != null) return found;
+		UIBase modal = UnityEngine.Object.FindObjectsOfType<UIBase>().FirstOrDefault(ui => ui.gameObject.activeInHierarchy
+			&& ui.name.Length > name.Length && ui.name.StartsWith(name) && ui.name.Substring(name.Length).All(char.IsDigit));
+		return modal != null ? modal.gameObject : null;
 	}
 
 	// The active screen, then the open windows and modals (the modal inside each modal container).

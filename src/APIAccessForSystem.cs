@@ -2540,8 +2540,8 @@ public class APIAccessForSystem
         Singleton<StageResultManager>.Instance.setPreUserData(mdm.userDataInfo);
 
         // Extras that the basic info response lacks are carried over from the current user data
-        // before it is replaced; the first reply after a start has none to carry over.
-        if (mdm.userDataInfo != null) data.CopyExtrasFromOther(mdm.userDataInfo);
+        // before it is replaced.
+        data.CopyExtrasFromOther(mdm.userDataInfo);
         mdm.userDataInfo = data;
         
         Singleton<GuildManager>.Instance.SetMyGuildPartial (mdm.userDataInfo.GuildId, mdm.userDataInfo.GuildName, 

@@ -402,7 +402,7 @@ public partial class masterDataManager : Singleton<masterDataManager>
 
 	#region user data
 
-	public userData userDataInfo;
+	public userData userDataInfo = new userData();
 	public userData otherUserDataInfo;
 	public bool IsUserDataValid;
 	public WorldQuestData worldQuestData = new WorldQuestData();
