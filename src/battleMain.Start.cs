@@ -334,6 +334,11 @@ public partial class battleMain : MonoBehaviour
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_TERN:
+                if (playerAttackMain())
+                {
+                    // 敵が残っていれば敵のターンへ、全滅していれば敵のターンを飛ばしてターンの終わりへ
+                    mSeq = checkEnemyDead() ? _SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END : _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_BREAK_END;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_BATTLE_MAIN:
                 break;
@@ -346,10 +351,23 @@ public partial class battleMain : MonoBehaviour
             case _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN_ATTACK_MAIN:
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_COUNTER:
+                if (playerCounterMain())
+                {
+                    // 次の敵の行動へ(パーティが全滅していればゲームオーバーの確認へ)
+                    mSeq = checkUnitState(gb2PlayerUnit._UNIT_STATE._UNIT_STATE_LIVE) == 0 ? _SEQ_PUZZLE._SEQ_PUZZLE_GAMEOVER_CHECK : _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_CORE_EFFECT:
+                if (enemyCoreEffectMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_CORE_EFFECT;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_CORE_EFFECT:
+                if (playerCoreEffectMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END:
                 break;

@@ -390,6 +390,12 @@ public class gb2PlayerUnit
 		turnDamageHit = false;
 		actionEnd = false;
 		actionSkillPieceIndexList.Clear();
+		// カウンターは1ターンに1回
+		skillData.abilityUsePartyCounter = false;
+		skillData.abilityUseAttackCounter = false;
+		skillData.abilityUseSkillCounter = false;
+		skillData.abilityUseSkillSealedCounter = false;
+		skillData.abilityUseDamageUpCounter = false;
 	}
 
 	/// <summary>

@@ -72,7 +72,9 @@ public class BattleTests
         Set(battle, "puzzlePrefab", PiecePrefab());
         Set(battle, "eggPanel", new GameObject("eggPanel"));
         Set(battle, "puzzleDeleteEffectRoot", new GameObject("effects"));
-        Set(battle, "pieceMagicSquarePrefab", new GameObject("magicSquare"));
+        GameObject magicSquare = new GameObject("magicSquare");
+        magicSquare.AddComponent<ParticleSystem>();
+        Set(battle, "pieceMagicSquarePrefab", magicSquare);
         Set(battle, "puzzleSkillMatchEffectPrefab", new GameObject("skillMatch"));
         for (int i = 0; i < battle.Pzl.Length; i++)
         {
@@ -253,6 +255,76 @@ public class BattleTests
         Call(battle, "actionSkillMagicPercentageGuarantee", 0, 0, 1, 100, 10);
 
         Assert.Equal(damage, (int)enemy.totalDamage);
+        EngineHost.Reset();
+    }
+
+    // The API agent, which the battle asks whether enemies endure, with its sign-in stopped.
+    static void IdleAgent()
+    {
+        new GameObject("APIAgent").AddComponent<APIAgent>().enabled = false;
+    }
+
+    // Runs frames with the battle's own Update while its state is at or before the given one. The battle is set up
+    // here as the tests above do, so its Start (the quest's set-up from the server's reply) is kept from running.
+    static battleMain._SEQ_PUZZLE RunThrough(battleMain battle, battleMain._SEQ_PUZZLE last)
+    {
+        battle.enabled = false;
+        for (int frame = 0; frame < 1000 && Get<battleMain._SEQ_PUZZLE>(battle, "mSeq") <= last; frame++)
+        {
+            EngineHost.RunFrame(0.05f);
+            Call(battle, "Update");
+        }
+        return Get<battleMain._SEQ_PUZZLE>(battle, "mSeq");
+    }
+
+    [Fact]
+    public void AMatchIsFollowedByThePartysAttackAndThenTheEnemiesTurn()
+    {
+        Scene();
+        battleMain battle = Battle(new gb2PlayerUnit { attribute = monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_RED, unitAttack = 1000, unitHp = 500, unitMaxHp = 500 });
+        Board(battle, "1,2 2,2 3,2");
+        gb2Enemy enemy = Enemy(3, (int)monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_YELLOW, 50000);
+        Set(enemy, "enemyHpBarObj", new GameObject("EnemyHpBar"));
+        battle.EnemyList.Add(enemy);
+        Set(battle, "pieceNotSelectObject", new GameObject("pieceNotSelect"));
+        IdleAgent();
+        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_MAIN);
+        Set(battle, "mSeqPlay", battleMain._SUB_SEQ_PLAY_PUZZLE._SUB_SEQ_PLAY_PUZZLE_DELETE_CHECK);
+
+        battleMain._SEQ_PUZZLE next = RunThrough(battle, battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_TERN);
+
+        // Each red piece gone (three, more if the refill chains) raises the red unit's attack by 10%; yellow
+        // neither resists red nor is weak to it.
+        gb2PlayerUnit unit = battle.BattlePlayer.unitData[0];
+        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_BREAK_END, next);
+        Assert.True(unit.totalAttackPiece >= 3);
+        Assert.Equal(50000 - 1000 * (100 + 10 * unit.totalAttackPiece) / 100, enemy.hp);
+        Assert.True(battle.BattlePlayer.unitData[0].actionEnd);
+        EngineHost.Reset();
+    }
+
+    [Fact]
+    public void AUnitHitOnTheEnemiesTurnCountersTheEnemyThatHitItOncePerTurn()
+    {
+        Scene();
+        DataAssetManager.Instance.LoadTableSync("AbilityTable");
+        ((AbilityTable)DataAssetManager.Instance.GetTable("AbilityTable")).AddData(new AbilityTable.AbilityData { ability_id_ = 41, type_ = (int)masterDataManager.AUTO_SKILL_EFFECT.AUTO_SKILL_EFFECT_ATTACK_COUNTER, effect_value_ = 50 });
+        gb2PlayerUnit unit = new gb2PlayerUnit { attribute = monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_RED, unitAttack = 1000, unitHp = 500, unitMaxHp = 500, turnDamageHit = true };
+        unit.skillData.setAbilitySkill(41, false);
+        battleMain battle = Battle(unit, new gb2PlayerUnit { unitAttack = 1000, unitHp = 500, unitMaxHp = 500 });
+        gb2Enemy enemy = Enemy(3, (int)monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_YELLOW, 50000);
+        Set(enemy, "enemyHpBarObj", new GameObject("EnemyHpBar"));
+        battle.EnemyList.Add(enemy);
+        IdleAgent();
+        Set(battle, "actEnemy", 0);
+        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_COUNTER);
+
+        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN, RunThrough(battle, battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_COUNTER));
+        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_COUNTER);
+        RunThrough(battle, battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_COUNTER);
+
+        // Half the unit's attack, once; the unit that has no counter does nothing.
+        Assert.Equal(50000 - 500, enemy.hp);
         EngineHost.Reset();
     }
 }
