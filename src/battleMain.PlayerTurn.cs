@@ -149,8 +149,19 @@ public partial class battleMain : MonoBehaviour
 				// 倒れるアニメーションの終了待ち
 				if (checkEnemyState(gb2Enemy._ENEMY_STATE._ENEMY_STATE_DEAD) == 0)
 				{
-					m_seqPlayerAttack = _SEQ_PLAYER_ATTACK._SEQ_PLAYER_ATTACK_END_CHECK;
+					m_seqPlayerAttack = _SEQ_PLAYER_ATTACK._SEQ_PLAYER_ATTACK_ENEMY_DEAD_END;
 				}
+				break;
+			case _SEQ_PLAYER_ATTACK._SEQ_PLAYER_ATTACK_ENEMY_DEAD_END:
+				// 倒れ終わった敵の表示を片付ける(リストには残る)
+				for (int i = 0; i < enemyList.Count; i++)
+				{
+					if (enemyList[i].state == gb2Enemy._ENEMY_STATE._ENEMY_STATE_NONE && enemyList[i].hp <= 0 && enemyList[i].enemyPrefab != null)
+					{
+						enemyDelete(i);
+					}
+				}
+				m_seqPlayerAttack = _SEQ_PLAYER_ATTACK._SEQ_PLAYER_ATTACK_END_CHECK;
 				break;
 			case _SEQ_PLAYER_ATTACK._SEQ_PLAYER_ATTACK_END_CHECK:
 				m_seqPlayerAttack = _SEQ_PLAYER_ATTACK._SEQ_PLAYER_ATTACK_END;

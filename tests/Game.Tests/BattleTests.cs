@@ -327,4 +327,27 @@ public class BattleTests
         Assert.Equal(50000 - 500, enemy.hp);
         EngineHost.Reset();
     }
+
+    [Fact]
+    public void WhenThePartysAttackDefeatsEveryEnemyTheEnemiesTurnIsSkipped()
+    {
+        Scene();
+        battleMain battle = Battle(new gb2PlayerUnit { attribute = monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_RED, unitAttack = 1000, unitHp = 500, unitMaxHp = 500 });
+        Board(battle, "1,2 2,2 3,2");
+        gb2Enemy enemy = Enemy(3, (int)monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_YELLOW, 1000);
+        foreach (string part in new[] { "enemyHpBarObj", "hpGaugeObj", "attackTargetObj", "enemyShadow", "poisonStateEffectObj" })
+        {
+            Set(enemy, part, new GameObject(part));
+        }
+        battle.EnemyList.Add(enemy);
+        Set(battle, "pieceNotSelectObject", new GameObject("pieceNotSelect"));
+        IdleAgent();
+        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_MAIN);
+        Set(battle, "mSeqPlay", battleMain._SUB_SEQ_PLAY_PUZZLE._SUB_SEQ_PLAY_PUZZLE_DELETE_CHECK);
+
+        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END, RunThrough(battle, battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_TERN));
+        Assert.Equal(0, enemy.hp);
+        Assert.Null(enemy.enemyPrefab);
+        EngineHost.Reset();
+    }
 }
