@@ -1,0 +1,184 @@
+// Stand-in for the game's server: a plain HTTP server on loopback that lets the client's code run, with
+// no game rules. POST /app/LaunchController answers the sign-in with the data folder's
+// LaunchController.json (a user id). POST /app/ActivityController answers each activity of the form's
+// activityList with the data folder's <REQUEST_ID>.json ({} for an id that has none), inside the envelope
+// that the client reads: venus_status 1, resData by id, and reqData echoing activityList; LOGIN (000001)
+// gets the server's clock as its serverUnixTime. Any other path
+// is served as a file of the data folder. The data folder is the setting GAME_SERVER_DATA, by default this
+// project's own data/.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
+
+public sealed class GameServer : IDisposable
+{
+	readonly HttpListener listener = new HttpListener();
+	public readonly int Port;
+	public readonly string DataDir;
+
+	public GameServer(int port, string dataDir)
+	{
+		Port = port;
+		DataDir = dataDir;
+		listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+		listener.Start();
+		Task.Run(Serve);
+	}
+
+	/// <summary>GAME_SERVER_DATA, else this project's own data/.</summary>
+	public static string DefaultDataDir
+	{
+		get
+		{
+			string dir = Environment.GetEnvironmentVariable("GAME_SERVER_DATA");
+			if (!string.IsNullOrEmpty(dir))
+			{
+				return dir;
+			}
+			return typeof(GameServer).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "GameServerData").Value;
+		}
+	}
+
+	public static int FreePort()
+	{
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		return port;
+	}
+
+	/// <summary>Unless GAME_SERVER_HOST names a server already (then null), starts the stand-in on a free
+	/// loopback port with the default data and points GAME_SERVER_HOST at it.</summary>
+	public static GameServer StartUnlessSet()
+	{
+		if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER_HOST")))
+		{
+			return null;
+		}
+		GameServer server = new GameServer(FreePort(), DefaultDataDir);
+		Environment.SetEnvironmentVariable("GAME_SERVER_HOST", "127.0.0.1:" + server.Port);
+		return server;
+	}
+
+	async Task Serve()
+	{
+		while (listener.IsListening)
+		{
+			HttpListenerContext context;
+			try
+			{
+				context = await listener.GetContextAsync();
+			}
+			catch (Exception)
+			{
+				return;
+			}
+			_ = Task.Run(() => Answer(context));
+		}
+	}
+
+	async Task Answer(HttpListenerContext context)
+	{
+		string path = context.Request.Url.AbsolutePath;
+		int status = 200;
+		string text;
+		try
+		{
+			switch (path)
+			{
+			case "/app/LaunchController":
+				text = File.ReadAllText(Path.Combine(DataDir, "LaunchController.json"));
+				break;
+			case "/app/ActivityController":
+				text = Activities(Form(context.Request)).ToJsonString();
+				break;
+			default:
+				string file = Path.Combine(DataDir, Uri.UnescapeDataString(path).TrimStart('/'));
+				if (!File.Exists(file))
+				{
+					context.Response.StatusCode = 404;
+					context.Response.Close();
+					return;
+				}
+				byte[] content = File.ReadAllBytes(file);
+				context.Response.ContentLength64 = content.Length;
+				await context.Response.OutputStream.WriteAsync(content);
+				context.Response.Close();
+				return;
+			}
+		}
+		catch (Exception e)
+		{
+			Console.Error.WriteLine("game server: " + path + ": " + e);
+			status = 500;
+			text = e.Message;
+		}
+		try
+		{
+			byte[] bytes = Encoding.UTF8.GetBytes(text);
+			context.Response.StatusCode = status;
+			context.Response.ContentType = "application/json; charset=utf-8";
+			context.Response.ContentLength64 = bytes.Length;
+			await context.Response.OutputStream.WriteAsync(bytes);
+			context.Response.Close();
+		}
+		catch (Exception)
+		{
+			// the client gave up or the server stopped
+		}
+	}
+
+	/// <summary>The fields of a form-urlencoded body.</summary>
+	static Dictionary<string, string> Form(HttpListenerRequest request)
+	{
+		string body;
+		using (StreamReader reader = new StreamReader(request.InputStream, Encoding.UTF8))
+		{
+			body = reader.ReadToEnd();
+		}
+		Dictionary<string, string> form = new Dictionary<string, string>();
+		foreach (string pair in body.Split('&', StringSplitOptions.RemoveEmptyEntries))
+		{
+			int mark = pair.IndexOf('=');
+			form[WebUtility.UrlDecode(mark < 0 ? pair : pair.Substring(0, mark))] = mark < 0 ? "" : WebUtility.UrlDecode(pair.Substring(mark + 1));
+		}
+		return form;
+	}
+
+	/// <summary>The reply to one call: each activity's document by its id, in the client's envelope.</summary>
+	JsonObject Activities(Dictionary<string, string> form)
+	{
+		JsonObject list = JsonNode.Parse(form["activityList"]).AsObject();
+		JsonObject results = new JsonObject();
+		foreach (KeyValuePair<string, JsonNode> activity in list)
+		{
+			results[activity.Key] = Reply(activity.Key);
+		}
+		// The sign-in's reply carries the server's clock.
+		if (results["000001"] is JsonObject login)
+		{
+			login["serverUnixTime"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		}
+		return new JsonObject { ["venus_status"] = 1, ["resData"] = results, ["reqData"] = list.DeepClone() };
+	}
+
+	JsonNode Reply(string id)
+	{
+		string file = Path.Combine(DataDir, id + ".json");
+		return File.Exists(file) ? JsonNode.Parse(File.ReadAllText(file)) : new JsonObject();
+	}
+
+	public void Dispose()
+	{
+		listener.Stop();
+		listener.Close();
+	}
+}
