@@ -1,10 +1,12 @@
-// Stand-in for the game's server: a plain HTTP server on loopback that lets the client's code run, with
-// no game rules. POST /app/LaunchController answers the sign-in with the data folder's
-// LaunchController.json (a user id). POST /app/ActivityController answers each activity of the form's
-// activityList with the data folder's <REQUEST_ID>.json ({} for an id that has none), inside the envelope
-// that the client reads: venus_status 1, resData by id, and reqData echoing activityList; LOGIN (000001)
-// gets the server's clock as its serverUnixTime. Any other path
-// is served as a file of the data folder. The data folder is the setting GAME_SERVER_DATA, by default this
+// Stand-in for the game's server: a plain server on loopback that lets the client's code run, with no
+// game rules. POST /app/LaunchController answers the sign-in with the data folder's LaunchController.json
+// (a user id). POST /app/ActivityController (and the chat's /app/ChatController) answers each activity of
+// the form's activityList with the data folder's <REQUEST_ID>.json ({} for an id that has none), inside
+// the envelope that the client reads: venus_status 1, resData by id, and reqData echoing activityList;
+// LOGIN (000001) gets the server's clock as its serverUnixTime, and the world chat's post and log
+// (210001, 210002) are answered from the lines kept (Chat.cs). A WebSocket request is the game socket
+// (GameSocket.cs); /socket/ShardingOn names the chat's line socket (Chat.cs). Any other path is served
+// as a file of the data folder. The data folder is the setting GAME_SERVER_DATA, by default this
 // project's own data/.
 using System;
 using System.Collections.Generic;
@@ -20,6 +22,9 @@ using System.Threading.Tasks;
 public sealed class GameServer : IDisposable
 {
 	readonly HttpListener listener = new HttpListener();
+	readonly GameSocket gameSocket = new GameSocket();
+	readonly LineChat lineChat = new LineChat();
+	readonly WorldChat worldChat = new WorldChat();
 	public readonly int Port;
 	public readonly string DataDir;
 
@@ -92,13 +97,22 @@ public sealed class GameServer : IDisposable
 		string text;
 		try
 		{
+			if (context.Request.IsWebSocketRequest)
+			{
+				await gameSocket.Accept(context);
+				return;
+			}
 			switch (path)
 			{
 			case "/app/LaunchController":
 				text = File.ReadAllText(Path.Combine(DataDir, "LaunchController.json"));
 				break;
 			case "/app/ActivityController":
-				text = Activities(Form(context.Request)).ToJsonString();
+			case "/app/ChatController":
+				text = Activities(Form(context.Request), int.Parse(context.Request.Headers["X-User-Id"] ?? "0")).ToJsonString();
+				break;
+			case "/socket/ShardingOn":
+				text = "127.0.0.1:" + lineChat.Port;
 				break;
 			default:
 				string file = Path.Combine(DataDir, Uri.UnescapeDataString(path).TrimStart('/'));
@@ -154,13 +168,13 @@ public sealed class GameServer : IDisposable
 	}
 
 	/// <summary>The reply to one call: each activity's document by its id, in the client's envelope.</summary>
-	JsonObject Activities(Dictionary<string, string> form)
+	JsonObject Activities(Dictionary<string, string> form, int userId)
 	{
 		JsonObject list = JsonNode.Parse(form["activityList"]).AsObject();
 		JsonObject results = new JsonObject();
 		foreach (KeyValuePair<string, JsonNode> activity in list)
 		{
-			results[activity.Key] = Reply(activity.Key);
+			results[activity.Key] = Reply(activity.Key, activity.Value.AsObject(), userId);
 		}
 		// The sign-in's reply carries the server's clock.
 		if (results["000001"] is JsonObject login)
@@ -170,8 +184,15 @@ public sealed class GameServer : IDisposable
 		return new JsonObject { ["venus_status"] = 1, ["resData"] = results, ["reqData"] = list.DeepClone() };
 	}
 
-	JsonNode Reply(string id)
+	JsonNode Reply(string id, JsonObject request, int userId)
 	{
+		switch (id)
+		{
+		case "210001":
+			return worldChat.Post(request, userId);
+		case "210002":
+			return worldChat.Read(request);
+		}
 		string file = Path.Combine(DataDir, id + ".json");
 		return File.Exists(file) ? JsonNode.Parse(File.ReadAllText(file)) : new JsonObject();
 	}
@@ -180,5 +201,6 @@ public sealed class GameServer : IDisposable
 	{
 		listener.Stop();
 		listener.Close();
+		lineChat.Dispose();
 	}
 }

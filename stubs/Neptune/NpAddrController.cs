@@ -38,9 +38,10 @@ public static class NpAddrController
 		return NpSettings.RootUrl + "app/ActivityController";
 	}
 
-	/// <summary>Path of the game sockets, put after the socket server's address.</summary>
+	/// <summary>Path of the game sockets, put after the socket server's address, with the four places that
+	/// MultiplayerSocketConnection fills when it connects (player id, 0, "true", the codec).</summary>
 	public static string GetSocketUrl()
 	{
-		return "/socket";
+		return "/socket?p={0}&n={1}&r={2}&c={3}";
 	}
 }
