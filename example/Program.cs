@@ -1,7 +1,8 @@
 // Starts the game: loads the first scene and runs the engine stand-in's frame loop, at 30 frames a
 // second, until the game quits, or until the user's taps (standard input, see Taps) are done and the
 // given number of frames (default 300) has run. Besides what the game itself writes, it names each
-// screen that becomes active and what each tap led to.
+// screen that becomes active and what each tap led to. Unless GAME_SERVER_HOST names a server, the
+// stand-in game server (stubs/GameServer) runs in-process on a free loopback port.
 using System;
 using System.Diagnostics;
 using System.Threading;
@@ -12,6 +13,7 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		int frames = args.Length > 0 ? int.Parse(args[0]) : 300;
+		using GameServer server = GameServer.StartUnlessSet();
 		UIManager manager = FirstScene.Load();
 		Taps taps = new Taps(Console.In);
 		Stopwatch clock = Stopwatch.StartNew();
