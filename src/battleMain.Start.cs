@@ -442,9 +442,15 @@ public partial class battleMain : MonoBehaviour
     private _SEQ_UNIT_AROUSAL m_seqUnitArousal;
     private _SEQ_PLAYER_ABILITY_TURN_START m_seqPlayerAbilityTurnStart;
 
-    // 戦闘に使うリソースの読み込み待ち
+    // 階層のリソース(床ギミックのエフェクト、BGM)を読み込む。再開なら setLoadSaveData が済ませている
     private bool resourcesLoadMain()
     {
+        if (!autoSaveController.interruptionLoad)
+        {
+            BattleInfo info = masterDataManager.Instance.battleData.battleInfo;
+            loadFloorBoardGimmickEffect(getFloorBoardGimmickType(stageNo));
+            GameSoundManager.Instance.queueBGM(GameSoundManager._SOUND_BGM._SOUND_BGM_BATTLE, info.BgmId, info.BgmLoop, info.BgmStart, false);
+        }
         return true;
     }
 
@@ -454,6 +460,7 @@ public partial class battleMain : MonoBehaviour
         switch (m_seqStageTitle)
         {
             case _SEQ_STAGE_TITLE._SEQ_STAGE_TITLE_INIT:
+                setPieceBgFadeIn();
                 m_seqEffectWait = SEQ_EFFECT_WAIT;
                 m_seqStageTitle = _SEQ_STAGE_TITLE._SEQ_STAGE_TITLE;
                 break;
@@ -472,6 +479,12 @@ public partial class battleMain : MonoBehaviour
     // 天候演出
     private bool weatherEffectMain()
     {
+        BattleInfo info = masterDataManager.Instance.battleData.battleInfo;
+        int weather = bossFloor ? info.BossWeatherType : info.WeatherType;
+        if (!autoSaveController.interruptionLoad && weather > 0)
+        {
+            changeWeather(weather);
+        }
         return true;
     }
 
@@ -481,7 +494,25 @@ public partial class battleMain : MonoBehaviour
         switch (m_seqPlayerFirstAbility)
         {
             case _SEQ_PLAYER_FIRST_ABILITY._SEQ_PLAYER_FIRST_ABILITY_INIT:
-                m_seqPlayerFirstAbility = _SEQ_PLAYER_FIRST_ABILITY._SEQ_PLAYER_FIRST_ABILITY_END;
+                // ボード生成特性: 少ない属性のコマを置き換える
+                if (!autoSaveController.interruptionLoad && allCheckAbilityBoardRefresh())
+                {
+                    m_seqPlayerFirstAbility = _SEQ_PLAYER_FIRST_ABILITY._SEQ_PLAYER_FIRST_ABILITY_PIECE_CHANGE_INIT;
+                }
+                else
+                {
+                    m_seqPlayerFirstAbility = _SEQ_PLAYER_FIRST_ABILITY._SEQ_PLAYER_FIRST_ABILITY_END;
+                }
+                break;
+            case _SEQ_PLAYER_FIRST_ABILITY._SEQ_PLAYER_FIRST_ABILITY_PIECE_CHANGE_INIT:
+                m_seqEffectWait = SEQ_EFFECT_WAIT;
+                m_seqPlayerFirstAbility = _SEQ_PLAYER_FIRST_ABILITY._SEQ_PLAYER_FIRST_ABILITY_PIECE_CHANGE;
+                break;
+            case _SEQ_PLAYER_FIRST_ABILITY._SEQ_PLAYER_FIRST_ABILITY_PIECE_CHANGE:
+                if (waitSeqEffect() && allCheckPzlState(gb2Puzzle._PZL_STATE._PZL_STATE_LIVE))
+                {
+                    m_seqPlayerFirstAbility = _SEQ_PLAYER_FIRST_ABILITY._SEQ_PLAYER_FIRST_ABILITY_END;
+                }
                 break;
             case _SEQ_PLAYER_FIRST_ABILITY._SEQ_PLAYER_FIRST_ABILITY_END:
                 return true;
