@@ -1304,6 +1304,8 @@ public partial class battleMain : MonoBehaviour
             }
             setDamageInfo(damage);
             enemy.totalDamage += damage;
+            // 反撃の相手として攻撃したユニットを覚える(反撃はフェーズの後)
+            enemy.setCounterDamage(damage, _unit);
             setEnemyCollaboScore(damage, enemy.getLocalPos().x, enemy.getLocalPos().y);
             enemy.skillNumSubstraction();
             setEffectDataParticle(damageEffectData, enemy.getWorldPos().x + notSeedRandom(-0.075f, 0.075f), enemy.getWorldPos().y + notSeedRandom(-0.075f, 0.075f), 1f);
