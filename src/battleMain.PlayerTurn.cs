@@ -84,6 +84,8 @@ public partial class battleMain : MonoBehaviour
 				m_seqPlayerAttack = _SEQ_PLAYER_ATTACK._SEQ_PLAYER_ATTACK_UNIT_ATTACK_INIT;
 				break;
 			case _SEQ_PLAYER_ATTACK._SEQ_PLAYER_ATTACK_UNIT_ATTACK_INIT:
+				// 全員の攻撃が終わったら演出を待ってダメージの反映へ
+				m_seqEffectWait = SEQ_EFFECT_WAIT;
 				m_seqPlayerAttack = m_playerAttackHit ? _SEQ_PLAYER_ATTACK._SEQ_PLAYER_ATTACK_EFFECT : _SEQ_PLAYER_ATTACK._SEQ_PLAYER_ATTACK_END_CHECK;
 				for (int i = m_playerAttackUnit + 1; i < turnBattlePlayer.unitData.Length; i++)
 				{
@@ -96,7 +98,6 @@ public partial class battleMain : MonoBehaviour
 					m_seqPlayerAttack = _SEQ_PLAYER_ATTACK._SEQ_PLAYER_ATTACK_UNIT_ATTACK_SET;
 					break;
 				}
-				m_seqEffectWait = SEQ_EFFECT_WAIT;
 				break;
 			case _SEQ_PLAYER_ATTACK._SEQ_PLAYER_ATTACK_UNIT_ATTACK_SET:
 				m_playerAttackTarget = getPlayerAttackTarget();

@@ -3924,6 +3924,8 @@ public partial class battleMain : MonoBehaviour
         switch (mSeqPuzzleSelect)
         {
             case _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_INIT:
+                // ユニットのこのターンの攻撃コマ・行動済み・被弾・カウンター使用を戻す
+                pieceSelectStartPlayerUnitWeapon(ref turnBattlePlayer);
                 setTouchPosition();
                 m_selectMas.indexX = -1;
                 m_selectMas.indexY = -1;
