@@ -350,8 +350,27 @@ public partial class battleMain : MonoBehaviour
 				{
 					// カウンターの前に選んでいたスキルに戻す
 					gb2PlayerUnitSkillData skill = turnBattlePlayer.unitData[m_playerCounterUnit].skillData;
+					int select = skill.actionSkillSelect;
 					skill.actionSkillSelect = skill.abilitySkillCounterBackUpSkillSelect;
 					skill.abilitySkillCounter = false;
+					// スキルの間に後ろへ下げた敵の表示順を戻す
+					if (!skill.checkSkillTypeChangeColor(select, true))
+					{
+						if (checkEnemyPlayerBattle())
+						{
+							for (int i = 0; i < battleEnemyPlayer.unitData.Length; i++)
+							{
+								battleEnemyPlayer.unitData[i].addDepth(0);
+							}
+						}
+						else
+						{
+							for (int i = 0; i < enemyList.Count; i++)
+							{
+								enemyList[i].addDepth(0);
+							}
+						}
+					}
 					battleSkillDataList.RemoveAll(data => data.m_unit == m_playerCounterUnit);
 					m_seqPlayerCounter = _SEQ_PLAYER_COUNTER._SEQ_PLAYER_COUNTER_SKILL_INIT;
 				}
