@@ -267,13 +267,15 @@ public partial class battleMain : MonoBehaviour
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_UNIT_FIRST_ATTACK_CHECK:
-                // 次は敵の先制攻撃(ENEMY_FIRST_ATTACK_CHECK の後は UNIT_AROUSAL)
                 if (unitFirstAttackMain())
                 {
                     mSeq = _SEQ_PUZZLE._SEQ_ENEMY_FIRST_ATTACK_CHECK;
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_ENEMY_FIRST_ATTACK_CHECK:
+                // 敵の先制攻撃の後は覚醒へ
+                m_seqUnitArousal = _SEQ_UNIT_AROUSAL._SEQ_UNIT_AROUSAL_INIT;
+                mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_UNIT_AROUSAL;
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_TURN_DECISION:
                 break;
