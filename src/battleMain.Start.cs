@@ -314,6 +314,7 @@ public partial class battleMain : MonoBehaviour
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_SELECT_INIT:
                 // ターン制限は puzzleMain の中で数える
+                pieceSelectStartPlayerUnitWeapon(ref turnBattlePlayer);
                 mSeqPlay = _SUB_SEQ_PLAY_PUZZLE._SUB_SEQ_PLAY_PUZZLE_INIT;
                 mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_MAIN;
                 break;
@@ -528,7 +529,33 @@ public partial class battleMain : MonoBehaviour
         switch (m_seqUnitFirstAttack)
         {
             case _SEQ_UNIT_FIRST_ATTACK.INIT:
+                m_seqUnitFirstAttack = _SEQ_UNIT_FIRST_ATTACK.FIRST_ATTACK_CHECK;
+                break;
+            case _SEQ_UNIT_FIRST_ATTACK.FIRST_ATTACK_CHECK:
+                // 先制攻撃のアビリティを持つユニットに攻撃の権利を持たせる
                 m_seqUnitFirstAttack = _SEQ_UNIT_FIRST_ATTACK.END;
+                if (autoSaveController.interruptionLoad)
+                {
+                    break;
+                }
+                for (int i = 0; i < turnBattlePlayer.unitData.Length; i++)
+                {
+                    if (!turnBattlePlayer.unitData[i].checkDead() && checkAbilityFirstAttack(ref turnBattlePlayer, i))
+                    {
+                        turnBattlePlayer.unitData[i].attackPzl = 1;
+                        m_seqUnitFirstAttack = _SEQ_UNIT_FIRST_ATTACK.ATTACK_INIT;
+                    }
+                }
+                break;
+            case _SEQ_UNIT_FIRST_ATTACK.ATTACK_INIT:
+                m_seqPlayerAttack = _SEQ_PLAYER_ATTACK._SEQ_PLAYER_ATTACK_INIT;
+                m_seqUnitFirstAttack = _SEQ_UNIT_FIRST_ATTACK.ATTACK;
+                break;
+            case _SEQ_UNIT_FIRST_ATTACK.ATTACK:
+                if (playerAttackMain())
+                {
+                    m_seqUnitFirstAttack = _SEQ_UNIT_FIRST_ATTACK.END;
+                }
                 break;
             case _SEQ_UNIT_FIRST_ATTACK.END:
                 return true;
