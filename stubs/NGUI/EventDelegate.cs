@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
+[Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();
@@ -27,7 +28,7 @@ public class EventDelegate
 		internal bool isBound { get { return mValue != null || obj != null; } }
 	}
 
-	MonoBehaviour mTarget;
+	[SerializeField] MonoBehaviour mTarget;
 	MethodInfo mMethod;
 	Parameter[] mParameters;
 	Callback mCallback;

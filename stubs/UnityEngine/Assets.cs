@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine: Resources, AssetBundle and the assets they give. An asset that the project holds
-// (a file under GAME_RESOURCES_DIR, or in a bundle: a folder or a zip of files) loads from its file; one that it
-// doesn't hold loads as a blank placeholder: an empty text or texture, or a GameObject named as asked which carries
-// the MonoBehaviour named by the last part of the path, whose serialized fields hold blank objects of their types.
+// (a file under GAME_RESOURCES_DIR, or in a bundle: a folder or a zip of files) loads from its file (a prefab from its
+// plain text file, see PrefabFile.cs); one that it doesn't hold loads as a blank placeholder: an empty text or
+// texture, or a GameObject named as asked which carries the MonoBehaviour named by the last part of the path, whose
+// serialized fields hold blank objects of their types.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -182,6 +183,11 @@ namespace UnityEngine
 			string name = Path.GetFileNameWithoutExtension(n);
 			string ext = Path.GetExtension(n).ToLowerInvariant();
 			bool image = ext == ".png" || ext == ".jpg" || ext == ".jpeg";
+			if (ext == ".prefab" && (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
+			{
+				GameObject go = PrefabFile.Read(name, Read(n));
+				return typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : go;
+			}
 			if (image && type.IsAssignableFrom(typeof(Texture2D)))
 			{
 				Texture2D tex = new Texture2D(2, 2) { name = name };
@@ -244,7 +250,7 @@ namespace UnityEngine
 
 		// Gives the null serialized fields of a placeholder's script what Unity's loading would: blank children
 		// for objects and components, blank assets, empty strings, arrays and lists, new serializable classes.
-		static void Fill(Component c, int depth)
+		internal static void Fill(Component c, int depth)
 		{
 			if (!(c is MonoBehaviour)) return;
 			foreach (FieldInfo f in Cloner.SerializedFields(c.GetType()))

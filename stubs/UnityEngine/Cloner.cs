@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: Instantiate's copy. As Unity does, it copies the object tree with its components
-// and the values of their serialized fields, and points references into the tree at the copies.
+// and the values of their serialized fields, and points references into the tree at the copies. A delegate is not
+// copied (Unity serializes none): a copied NGUI EventDelegate keeps its target and method, not a callback set in code.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -153,6 +154,7 @@ namespace UnityEngine
 			object result = t.IsValueType ? value : RuntimeHelpers.GetUninitializedObject(t);
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 			{
+				if (typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
 				if (f.IsNotSerialized || f.IsInitOnly || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || !Serializable(f.FieldType))
 				{
 					if (!t.IsValueType) f.SetValue(result, f.GetValue(value));

@@ -162,7 +162,6 @@ public class ApiTests : IDisposable
         using LocalServer server = new LocalServer(call => (200, "{\"status\":3,\"type\":2,\"message\":\"until noon\"}", 500));
         UIManager manager = TestScene.Load();
         Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen != null && manager.m_ActiveScreen.name == "ScreenDownloadTitle"));
-        GameScene.ModalContainerPrefab();
 
         Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() != null));
         Assert.StartsWith("ModalMaintenance", UIManager.GetTopModal().name);

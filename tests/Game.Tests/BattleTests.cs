@@ -26,7 +26,6 @@ public class BattleTests
     static void Scene()
     {
         GameScene.Start();
-        GameScene.StopLogin();
         masterDataManager.Instance.battleData.battleInfo.FloorMax = 1;
         masterDataManager.Instance.battleData.battleFloorLists = new[] { new BattleFloorList() };
     }

@@ -104,7 +104,6 @@ public class LuaErrorTests
                 File.WriteAllText(Path.Combine(folder, SELLEVIK.Zenbevan.Core.CpCrc32.Compute(nameAndCode[i]) + ".txt"), nameAndCode[i + 1]);
             }
             LuaScriptManager.Instance.LoadLuaScripts();
-            GameScene.ModalContainerPrefab();
             test();
         }
         finally

@@ -20,31 +20,13 @@ public class PurchaseTests
     static void Scene()
     {
         GameScene.Start();
-        GameScene.ModalContainerPrefab();
-        GameScene.StopLogin();
         GameObject agent = new GameObject("APIAgent");
         agent.SetActive(false);
         agent.AddComponent<APIAgent>();
         agent.AddComponent<APIAccessCallbackChecker>();
         agent.SetActive(true);
-        MessagePrefab();
         masterDataManager.Instance.IsUserDataValid = true;
         masterDataManager.Instance.userDataInfo = new userData { StarPiece = 50 };
-    }
-
-    // The message modal's prefab with the parts that it fills: its title, message and single button.
-    static void MessagePrefab()
-    {
-        GameObject prefab = Resources.Load<GameObject>("UIPrefabs/ModalMessage");
-        if (prefab.transform.Find("wrap") != null) return;
-        GameObject wrap = new GameObject("wrap");
-        wrap.transform.SetParent(prefab.transform, false);
-        foreach (string part in new[] { "Title", "Message", "Btn_Yes_Single" })
-        {
-            GameObject child = new GameObject(part);
-            child.transform.SetParent(wrap.transform, false);
-            child.AddComponent<UILabel>();
-        }
     }
 
     static string Shown(UIBase modal, string part)

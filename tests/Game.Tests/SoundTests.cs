@@ -7,14 +7,7 @@ public class SoundTests
 {
     static OptionsDialog ShowOptions()
     {
-        GameScene.ModalContainerPrefab();
-        OptionsDialog prefab = Resources.Load<GameObject>("UIPrefabs/OptionsDialog").GetComponent<OptionsDialog>();
-        if (prefab.m_sliderBGM.GetComponent<UISlider>() == null)
-        {
-            prefab.m_sliderBGM.AddComponent<UISlider>();
-            prefab.m_sliderSE.AddComponent<UISlider>();
-        }
-        return (OptionsDialog)UIManager.ShowModal("OptionsDialog");
+        return (OptionsDialog)UIManager.ShowModal("PopupOptions");
     }
 
     static AudioSource BgmSource()
@@ -67,8 +60,6 @@ public class SoundTests
     public void TheMusicFallsToHalfWhileAModalIsOpenAndComesBackWhenTheLastOneCloses()
     {
         GameScene.Start();
-        GameScene.StopLogin();
-        GameScene.ModalContainerPrefab();
         UIBase first = UIManager.ShowModal("PopupCredit");
         UIBase second = UIManager.ShowModalNoBgmFade("ModalPassConfirm");
         EngineHost.RunFrame(2f);

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The first scene of example/, run into ScreenDownloadTitle, with the prefabs that the game's assets would give.
+// The first scene of example/, run into ScreenDownloadTitle. With no game server its sign-in only fails and opens
+// its error dialog, so the API agent is taken out of the scene and the dialog closed.
 static class GameScene
 {
     public static UIManager Start()
@@ -11,6 +11,8 @@ static class GameScene
         EngineHost.Reset();
         UIManager manager = FirstScene.Load();
         EngineHost.Run(60, 1f / 30f);
+        UnityEngine.Object.DestroyImmediate(GameObject.Find("APIAgent"));
+        UIManager.HideAllModals();
         return manager;
     }
 
@@ -19,36 +21,12 @@ static class GameScene
         EngineHost.Run(count, 1f / 30f);
     }
 
-    // With no game server the login keeps opening its error dialog once modals can open: a test whose modals
-    // live through frames takes the API agent out of the scene first.
-    public static void StopLogin()
-    {
-        UnityEngine.Object.DestroyImmediate(GameObject.Find("APIAgent"));
-    }
-
-    // The ModalContainer prefab that wraps every modal carries UIModalContainer with its panel and background;
-    // a screen change unloads the assets, so this is set again before a modal opens.
-    public static void ModalContainerPrefab()
-    {
-        GameObject prefab = Resources.Load<GameObject>("UIPrefabs/ModalContainer");
-        if (prefab.GetComponent<UIModalContainer>() != null) return;
-        prefab.AddComponent<UIPanel>();
-        UIModalContainer container = prefab.AddComponent<UIModalContainer>();
-        Set(container, "m_background", prefab.AddComponent<UISprite>());
-        Set(container, "m_bgAlpha", prefab.AddComponent<TweenAlpha>());
-    }
-
     // A transition named as given, with no animation: its first half ends on the next frame.
     public static void Transition(UIManager manager, string name)
     {
         GameObject transition = new GameObject(name);
         transition.AddComponent<UITransitionComponent>();
         manager.TransitionManager.Setup(new[] { transition });
-    }
-
-    static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }
 }
 
@@ -126,7 +104,6 @@ public class UiTests
     public void AModalShowsItsDataAndHandsItsAnswerToTheCallbackWhenItCloses()
     {
         GameScene.Start();
-        GameScene.ModalContainerPrefab();
         Dictionary<string, object> answer = null;
 
         UIBase modal = UIManager.ShowModal("ModalFullEnhanceConfirm", new Dictionary<string, object> { { "Level", "12" }, { "Mana", "3400" } }, d => answer = d);
@@ -141,10 +118,27 @@ public class UiTests
     }
 
     [Fact]
+    public void AMessageModalOpensInItsContainerFromTheProjectsPrefabsAndItsButtonAnswersTheCallback()
+    {
+        GameScene.Start();
+        Dictionary<string, object> answer = null;
+
+        UIBase modal = UIManager.ShowModal("ModalMessage", new Dictionary<string, object> { { "Title", "T" }, { "Message", "M" } }, d => answer = d);
+        Assert.IsType<UIModalContainer>(modal.ParentUI);
+        Assert.Equal("M", modal.transform.Find("wrap/Message").GetComponent<UILabel>().text);
+        Assert.False(modal.transform.Find("wrap/Btn_Yes").gameObject.activeSelf);
+        modal.transform.Find("wrap/Btn_Yes_Single").gameObject.SendMessage("OnClick");
+        GameScene.Frames(30);
+
+        Assert.Equal("success", answer["Response"]);
+        Assert.Equal(0, UIManager.GetModalCount());
+        EngineHost.Reset();
+    }
+
+    [Fact]
     public void ClosingAModalUnderTheTopKeepsTheOthersInOrderAndBackClosesTheTopOne()
     {
         GameScene.Start();
-        GameScene.ModalContainerPrefab();
         List<string> closed = new List<string>();
         UIBase first = UIManager.ShowModal("ModalPassConfirm", null, d => closed.Add("first"));
         UIBase second = UIManager.ShowModal("PopupCredit", null, d => closed.Add("second"));
@@ -168,7 +162,6 @@ public class UiTests
     public void AModalShownWithoutOverlapClosesTheOneOfTheSameNameFirst()
     {
         GameScene.Start();
-        GameScene.ModalContainerPrefab();
         bool firstClosed = false;
         UIManager.ShowModal("PopupCredit", null, d => firstClosed = true);
 
