@@ -341,6 +341,9 @@ public partial class masterDataManager : Singleton<masterDataManager>
 		PIECE_GUARD_EARTH,
 		PIECE_GUARD_FIRE,
 		AUTO_SKILL_EFFECT_KILLER,
+		AUTO_SKILL_EFFECT_BERSERK,
+		AUTO_SKILL_EFFECT_BERSERK_TRUE,
+		AUTO_SKILL_EFFECT_SILENT_GUARD,
 	}
 
 	/// <summary>
@@ -402,7 +405,7 @@ public partial class masterDataManager : Singleton<masterDataManager>
 
 	#region user data
 
-	public userData userDataInfo;
+	public userData userDataInfo = new userData();
 	public userData otherUserDataInfo;
 	public bool IsUserDataValid;
 	public WorldQuestData worldQuestData = new WorldQuestData();
@@ -433,7 +436,7 @@ public partial class masterDataManager : Singleton<masterDataManager>
 	/// <summary>マルチプレイのリスト取得結果の一時保持. 無い場合は null.</summary>
 	public APIRequestResult resultTemporary;
 
-	public ExchangeData exchangeData;
+	public ExchangeData exchangeData = new ExchangeData();
 	public ExchangeListData spExchangeData;
 	public Dictionary<ItemMenuData.ITEM_MENU_TYPE, ItemMenuData> itemMenuDataDic;
 	public PresentInfoList presentInfoList;

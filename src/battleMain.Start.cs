@@ -1,0 +1,564 @@
+using UnityEngine;
+
+// battleMain's top level: Start sets the battle up, Update runs the per-frame managers and the
+// state machine over mSeq. Each state calls its handler and moves on once the handler is done.
+public partial class battleMain : MonoBehaviour
+{
+    private const float PIECE_INTERVAL = 106.0f;    // 盤面のマスの間隔
+
+    [SerializeField]
+    private GameObject pieceBgPrefab;                // マスの背景
+    [SerializeField]
+    private GameObject mapObject;                    // 背景マップ
+
+    // バトル開始: 開始データからバトルを組み立てる(中断からの再開なら保存データから戻す)
+    void Start()
+    {
+        BattleData battleData = masterDataManager.Instance.battleData;
+        switch (GameManager.instance.GameMode)
+        {
+            case GameManager.GAME_MODE.GAME_MODE_MULTI:
+                battleData.UpdateForMultiQuest();
+                break;
+            case GameManager.GAME_MODE.GAME_MODE_PVP:
+                battleData.UpdateForPvP();
+                break;
+            case GameManager.GAME_MODE.GAME_MODE_GUILD_WAR:
+                battleData.UpdateForGuildWar();
+                break;
+            default:
+                battleData.UpdateForQuest();
+                break;
+        }
+        BattleInfo info = battleData.battleInfo;
+        stageNo = 0;
+        floorContinueNum = new int[info.FloorMax];
+        m_gimmickTurnLimit = info.StageLimitTurn > 0;
+        expViewFlag = info.ExpView > 0;
+
+        // パーティ
+        battlePlayer = createBattlePlayer(battleData.battlePlayerMonsterLists, true);
+        turnBattlePlayer = battlePlayer;
+        if (checkEnemyPlayerBattle())
+        {
+            battleEnemyPlayer = createBattlePlayer(battleData.battleEnemyPlayerMonsterLists, false);
+            turnBattleEnemyPlayer = battleEnemyPlayer;
+        }
+
+        // 盤面
+        for (int i = 0; i < _PUZZLE_MAX; i++)
+        {
+            initPuzzle(i);
+        }
+        for (int x = 0; x < _PUZZLE_MAS_LINE; x++)
+        {
+            for (int y = 0; y < _PUZZLE_MAS_COLUMN; y++)
+            {
+                PUZZLE_MAS mas = pzlMas[x][y];
+                mas.pzl = x * _PUZZLE_MAS_COLUMN + y;
+                mas.x = (x - (_PUZZLE_MAS_LINE - 1) / 2.0f) * PIECE_INTERVAL;
+                mas.y = ((_PUZZLE_MAS_COLUMN - 1) / 2.0f - y) * PIECE_INTERVAL;
+                GameObject bg = (GameObject)Instantiate(pieceBgPrefab);
+                bg.transform.parent = eggPanel.transform;
+                bg.transform.localPosition = new Vector3(mas.x, mas.y, 0.0f);
+                mas.bgObjSprite = bg.GetComponent<UISprite>();
+            }
+        }
+        initWeapon();
+        initScoreData();
+
+        mapController = new battleMapController();
+        mapController.createMapObject(mapObject, gameObject);
+
+        // 中断からの再開
+        autoSaveController.autoSaveFlag = true;
+        autoSaveController.loadSaveData();
+        if (autoSaveController.interruptionLoad)
+        {
+            Random.seed = autoSaveController.saveSeed;
+            loadCount = autoSaveController.loadCount;
+            setLoadSaveData();
+        }
+        else
+        {
+            Random.seed = info.RandomSeed;
+            checkPlayerUnitAbilityTrigger(ref battlePlayer);
+            setAbilityStart(ref battlePlayer);
+            checkAbilityChangeHp(ref battlePlayer);
+            setFloorEnemy(stageNo);
+            for (int x = 0; x < _PUZZLE_MAS_LINE; x++)
+            {
+                for (int y = 0; y < _PUZZLE_MAS_COLUMN; y++)
+                {
+                    PUZZLE_MAS mas = pzlMas[x][y];
+                    pzl[mas.pzl].setPuzzleDrop((gb2Puzzle._PZL_TYPE)random(0, (int)gb2Puzzle._PZL_TYPE._PZL_TYPE_DROP_MAX), mas.x, mas.y, mas.scale, 0);
+                }
+            }
+        }
+        setTouchPosition();
+        mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_RESOURCES_LOAD;
+    }
+
+    // デッキのモンスターからプレイヤー(のユニット)を作る
+    private battlePlayerData createBattlePlayer(BattlePlayerMonsterList[] _monsters, bool _player)
+    {
+        battlePlayerData player = new battlePlayerData();
+        player.playerFlag = _player;
+        player.unitData = new gb2PlayerUnit[_monsters.Length];
+        for (int i = 0; i < _monsters.Length; i++)
+        {
+            BattlePlayerMonsterList monster = _monsters[i];
+            gb2PlayerUnit unit = new gb2PlayerUnit();
+            unit.userMonsterID = monster.UserMonsterId;
+            unit.monsterID = monster.MonsterId;
+            unit.monsterSkinID = monster.SkinId;
+            unit.textureMonsterId = monster.MonsterId;
+            unit.textureSkinId = monster.SkinId;
+            unit.monsterLv = monster.Level;
+            unit.soul = monster.Soul;
+            unit.attribute = (monsterMasterData.MONSTER_ATTRIBUTE)monster.Attribute;
+            unit.tribe = (monsterMasterData.MONSTER_TRIBE)monster.Tribe;
+            unit.gender = (monsterMasterData.MONSTER_GENDER)monster.Gender;
+            unit.unitBaseHp = monster.Hp;
+            unit.unitHp = monster.Hp;
+            unit.unitMaxHp = monster.Hp;
+            unit.unitAttack = monster.Attack;
+            unit.playerFlag = _player;
+            unit.touchId = i;
+            monsterMasterData master = masterDataManager.Instance.getMonsterMasterData(monster.MonsterId);
+            if (master != null)
+            {
+                unit.monsterCategoryID = master.MonsterCategoryId;
+            }
+            userMonsterData own = masterDataManager.Instance.userMonster.getMonsterData(monster.UserMonsterId);
+            if (_player && own != null)
+            {
+                unit.arousal = own.Unlock;
+                unit.learnExAbility = own.ExUnlock;
+            }
+            if (monster.AbilitySkillId != null)
+            {
+                foreach (int ability in monster.AbilitySkillId)
+                {
+                    unit.unitAbilitys.Add(ability);
+                    unit.skillData.setAbilitySkill(ability, false);
+                }
+            }
+            unit.skillData.arousalAbilityId = monster.ArousalSkillId;
+            if (monster.BattleSkillIdList != null)
+            {
+                foreach (int skill in monster.BattleSkillIdList)
+                {
+                    gb2PlayerUnitSkillData.ACTIONSKILL_DATA data = new gb2PlayerUnitSkillData.ACTIONSKILL_DATA();
+                    data.actionSkillId = skill;
+                    data.actionSkillData = masterDataManager.Instance.getActionSkillMasterData(skill);
+                    unit.skillData.actionSkillList.Add(data);
+                }
+            }
+            unit.equipWeaponData.setEquip(monster.WeaponData);
+            player.setUnitMonsterCategoryIdList(unit.monsterCategoryID);
+            player.unitData[i] = unit;
+        }
+        if (_monsters.Length > 0)
+        {
+            player.playerUserId = _monsters[0].OwnerUserId;
+        }
+        return player;
+    }
+
+    // 階層の敵を配置する(ボスの階層なら bossFloor)
+    private void setFloorEnemy(int _stage)
+    {
+        BattleEnemyList[] enemies = masterDataManager.Instance.battleData.battleEnemyLists;
+        floorEnemyList.Clear();
+        floorEnemyMax = 0;
+        bossFloor = false;
+        for (int i = 0; i < enemies.Length && floorEnemyList.Count < 4; i++)
+        {
+            if (enemies[i].Floor == _stage + 1 && enemies[i].MonsterType != 1)
+            {
+                floorEnemyList.Add(i);
+                floorEnemyMax++;
+                bossFloor |= enemies[i].Boss;
+            }
+        }
+        for (int i = 0; i < floorEnemyList.Count; i++)
+        {
+            Vector2 pos = getEnemyPosition(i, floorEnemyMax, bossFloor);
+            setEnemy(floorEnemyList[i], i, pos.x, pos.y, 1.0f, 1.0f, enemies[floorEnemyList[i]], floorEnemyMax);
+        }
+    }
+
+    void Update()
+    {
+        puzzleManager();
+        enemyManager();
+        playerUnitManager();
+        mapManager();
+        itemDropManager();
+        floorProgressMain();
+        pieceBgFadeMain();
+        fpsController.fpsControlMain();
+        tutorialController.cursorAnimeMain();
+        tutorialController.pieceGrowAnimeMain();
+
+        switch (mSeq)
+        {
+            case _SEQ_PUZZLE._SEQ_PUZZLE_RESOURCES_LOAD:
+                if (resourcesLoadMain())
+                {
+                    m_seqStageTitle = _SEQ_STAGE_TITLE._SEQ_STAGE_TITLE_INIT;
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_STAGE_TITLE;
+                }
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_STAGE_TITLE:
+                if (stageTitleMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_WEATHER_EFFECT;
+                }
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_CUTIN:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_GUILD_WAR_CUTIN:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_NEXT_STAGE_CHECK:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_SCORE_EVENT_RESULT_MAIN:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_SCORE_EVENT_LAST_RESULT_MAIN:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_FLOOR_MISSION_RESULT_MAIN:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_NEXT_FLOOR_MAIN:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_WEATHER_EFFECT:
+                if (weatherEffectMain())
+                {
+                    m_seqPlayerBattleStartAbility = _SEQ_PLAYER_BATTLE_START_ABILITY.INIT;
+                    mSeq = _SEQ_PUZZLE._SEQ_UNIT_BATTLE_START_ABILITY_CHECK;
+                }
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_TUTORIAL1:
+                if (puzzleTutorial1Main())
+                {
+                    m_seqPuzzleTutorial2 = _SUB_SEQ_PUZZLE_TUTORIAL2._SUB_SEQ_PUZZLE_TUTORIAL2_INIT;
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_TUTORIAL2;
+                }
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_TUTORIAL2:
+                if (puzzleTutorial2Main())
+                {
+                    m_seqPlayerBattleStartAbility = _SEQ_PLAYER_BATTLE_START_ABILITY.INIT;
+                    mSeq = _SEQ_PUZZLE._SEQ_UNIT_BATTLE_START_ABILITY_CHECK;
+                }
+                break;
+            case _SEQ_PUZZLE._SEQ_UNIT_BATTLE_START_ABILITY_CHECK:
+                if (playerBattleStartAbilityMain())
+                {
+                    m_seqPlayerFirstAbility = _SEQ_PLAYER_FIRST_ABILITY._SEQ_PLAYER_FIRST_ABILITY_INIT;
+                    mSeq = _SEQ_PUZZLE._SEQ_UNIT_FIRST_ABILITY_CHECK;
+                }
+                break;
+            case _SEQ_PUZZLE._SEQ_UNIT_FIRST_ABILITY_CHECK:
+                if (playerFirstAbilityMain())
+                {
+                    m_seqUnitFirstAttack = _SEQ_UNIT_FIRST_ATTACK.INIT;
+                    mSeq = _SEQ_PUZZLE._SEQ_UNIT_FIRST_ATTACK_CHECK;
+                }
+                break;
+            case _SEQ_PUZZLE._SEQ_UNIT_FIRST_ATTACK_CHECK:
+                // 次は敵の先制攻撃(ENEMY_FIRST_ATTACK_CHECK の後は UNIT_AROUSAL)
+                if (unitFirstAttackMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_ENEMY_FIRST_ATTACK_CHECK;
+                }
+                break;
+            case _SEQ_PUZZLE._SEQ_ENEMY_FIRST_ATTACK_CHECK:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_TURN_DECISION:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_TURN_DECISION_WAIT:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_TURN_GUEST_COST_PAYMENT:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_TURN_START_INIT:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_TURN_START:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_UNIT_AROUSAL:
+                if (unitArousalMain())
+                {
+                    m_seqPlayerAbilityTurnStart = _SEQ_PLAYER_ABILITY_TURN_START._SEQ_PLAYER_ABILITY_TURN_START_INIT;
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_UNIT_ABILITY_TURN_START;
+                }
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_UNIT_ABILITY_TURN_START:
+                if (playerAbilityTurnStartMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_SELECT_INIT;
+                }
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_EVALUATION:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_FINAL_TURN:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_PLAYER_SET:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_START_CHECK:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_START_INIT:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_START:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_SELECT_INIT:
+                // ターン制限は puzzleMain の中で数える
+                mSeqPlay = _SUB_SEQ_PLAY_PUZZLE._SUB_SEQ_PLAY_PUZZLE_INIT;
+                mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_MAIN;
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_LIMIT_TURN_START:
+                if (limitTurnStartMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_SELECT_INIT;
+                }
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_FIRST_BOARD_REFRESH:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_ARENA_FIRST_ABILITY_CHECK:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_STAGE_GIMMICK:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_MAIN:
+                if (puzzleMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_TERN;
+                }
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_TERN:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_BATTLE_MAIN:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_BREAK_END:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN_ATTACK:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN_ATTACK_MAIN:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_COUNTER:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_CORE_EFFECT:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_CORE_EFFECT:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_ESCAPE:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_GIMMICK_TURN_END:
+                break;
+            case _SEQ_PUZZLE._SEQ_GUILD_RAID_MEMBER_DAMAGE_MAIN:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_TURN_END:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_TUTORIAL_TURNEND1:
+                if (puzzleTutorial3Main())
+                {
+                    m_seqPuzzleTutorial5 = _SUB_SEQ_PUZZLE_TUTORIAL5._SUB_SEQ_PUZZLE_TUTORIAL5_INIT;
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_TUTORIAL_TURNEND2;
+                }
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_TUTORIAL_TURNEND2:
+                if (puzzleTutorial5Main())
+                {
+                    m_seqUnitArousal = _SEQ_UNIT_AROUSAL._SEQ_UNIT_AROUSAL_INIT;
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_UNIT_AROUSAL;
+                }
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_TUTORIAL_TRANS_FLOOR1_END:
+                if (tutorialTransFloor1EndMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_NEXT_FLOOR_MAIN;
+                }
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_TUTORIAL_TRANS_FLOOR2_END:
+                if (tutorialTransFloor2EndMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_NEXT_FLOOR_MAIN;
+                }
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_GAME_END:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_RESULT:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_GUILD_WAR_RESULT:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_GAME_END_FADE_OUT:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_MENU_INIT:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_MENU:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_GAMEOVER_CHECK:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_INIT:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_CONECT:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_CONECT_WAIT:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_END:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_MULTI_STAND_BY:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_PIECE_REFRESH_INIT:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_PIECE_REFRESH:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_SKIP_WAIT:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_SKIP:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_GAMEOVER_EFFECT:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_SHOP_INIT:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_SHOP:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_ROOM_OUT_WAIT:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_ROOM_OUT_END:
+                break;
+            case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_DISCONNECT:
+                break;
+        }
+    }
+
+    private _SEQ_STAGE_TITLE m_seqStageTitle;
+    private _SEQ_PLAYER_FIRST_ABILITY m_seqPlayerFirstAbility;
+    private _SEQ_UNIT_FIRST_ATTACK m_seqUnitFirstAttack;
+    private _SEQ_UNIT_AROUSAL m_seqUnitArousal;
+    private _SEQ_PLAYER_ABILITY_TURN_START m_seqPlayerAbilityTurnStart;
+
+    // 階層のリソース(床ギミックのエフェクト、BGM)を読み込む。再開なら setLoadSaveData が済ませている
+    private bool resourcesLoadMain()
+    {
+        if (!autoSaveController.interruptionLoad)
+        {
+            BattleInfo info = masterDataManager.Instance.battleData.battleInfo;
+            loadFloorBoardGimmickEffect(getFloorBoardGimmickType(stageNo));
+            GameSoundManager.Instance.queueBGM(GameSoundManager._SOUND_BGM._SOUND_BGM_BATTLE, info.BgmId, info.BgmLoop, info.BgmStart, false);
+        }
+        return true;
+    }
+
+    // ステージタイトル表示
+    private bool stageTitleMain()
+    {
+        switch (m_seqStageTitle)
+        {
+            case _SEQ_STAGE_TITLE._SEQ_STAGE_TITLE_INIT:
+                setPieceBgFadeIn();
+                m_seqEffectWait = SEQ_EFFECT_WAIT;
+                m_seqStageTitle = _SEQ_STAGE_TITLE._SEQ_STAGE_TITLE;
+                break;
+            case _SEQ_STAGE_TITLE._SEQ_STAGE_TITLE:
+                if (waitSeqEffect())
+                {
+                    m_seqStageTitle = _SEQ_STAGE_TITLE._SEQ_STAGE_TITLE_END;
+                }
+                break;
+            case _SEQ_STAGE_TITLE._SEQ_STAGE_TITLE_END:
+                return true;
+        }
+        return false;
+    }
+
+    // 天候演出
+    private bool weatherEffectMain()
+    {
+        BattleInfo info = masterDataManager.Instance.battleData.battleInfo;
+        int weather = bossFloor ? info.BossWeatherType : info.WeatherType;
+        if (!autoSaveController.interruptionLoad && weather > 0)
+        {
+            changeWeather(weather);
+        }
+        return true;
+    }
+
+    // 最初のアビリティ
+    private bool playerFirstAbilityMain()
+    {
+        switch (m_seqPlayerFirstAbility)
+        {
+            case _SEQ_PLAYER_FIRST_ABILITY._SEQ_PLAYER_FIRST_ABILITY_INIT:
+                // ボード生成特性: 少ない属性のコマを置き換える
+                if (!autoSaveController.interruptionLoad && allCheckAbilityBoardRefresh())
+                {
+                    m_seqPlayerFirstAbility = _SEQ_PLAYER_FIRST_ABILITY._SEQ_PLAYER_FIRST_ABILITY_PIECE_CHANGE_INIT;
+                }
+                else
+                {
+                    m_seqPlayerFirstAbility = _SEQ_PLAYER_FIRST_ABILITY._SEQ_PLAYER_FIRST_ABILITY_END;
+                }
+                break;
+            case _SEQ_PLAYER_FIRST_ABILITY._SEQ_PLAYER_FIRST_ABILITY_PIECE_CHANGE_INIT:
+                m_seqEffectWait = SEQ_EFFECT_WAIT;
+                m_seqPlayerFirstAbility = _SEQ_PLAYER_FIRST_ABILITY._SEQ_PLAYER_FIRST_ABILITY_PIECE_CHANGE;
+                break;
+            case _SEQ_PLAYER_FIRST_ABILITY._SEQ_PLAYER_FIRST_ABILITY_PIECE_CHANGE:
+                if (waitSeqEffect() && allCheckPzlState(gb2Puzzle._PZL_STATE._PZL_STATE_LIVE))
+                {
+                    m_seqPlayerFirstAbility = _SEQ_PLAYER_FIRST_ABILITY._SEQ_PLAYER_FIRST_ABILITY_END;
+                }
+                break;
+            case _SEQ_PLAYER_FIRST_ABILITY._SEQ_PLAYER_FIRST_ABILITY_END:
+                return true;
+        }
+        return false;
+    }
+
+    // 先制攻撃
+    private bool unitFirstAttackMain()
+    {
+        switch (m_seqUnitFirstAttack)
+        {
+            case _SEQ_UNIT_FIRST_ATTACK.INIT:
+                m_seqUnitFirstAttack = _SEQ_UNIT_FIRST_ATTACK.END;
+                break;
+            case _SEQ_UNIT_FIRST_ATTACK.END:
+                return true;
+        }
+        return false;
+    }
+
+    // 覚醒
+    private bool unitArousalMain()
+    {
+        switch (m_seqUnitArousal)
+        {
+            case _SEQ_UNIT_AROUSAL._SEQ_UNIT_AROUSAL_INIT:
+                m_seqUnitArousal = _SEQ_UNIT_AROUSAL._SEQ_UNIT_AROUSAL_END;
+                break;
+            case _SEQ_UNIT_AROUSAL._SEQ_UNIT_AROUSAL_END:
+                return true;
+        }
+        return false;
+    }
+
+    // ターン開始時のアビリティ
+    private bool playerAbilityTurnStartMain()
+    {
+        switch (m_seqPlayerAbilityTurnStart)
+        {
+            case _SEQ_PLAYER_ABILITY_TURN_START._SEQ_PLAYER_ABILITY_TURN_START_INIT:
+                m_seqPlayerAbilityTurnStart = _SEQ_PLAYER_ABILITY_TURN_START._SEQ_PLAYER_ABILITY_TURN_START_END;
+                break;
+            case _SEQ_PLAYER_ABILITY_TURN_START._SEQ_PLAYER_ABILITY_TURN_START_END:
+                return true;
+        }
+        return false;
+    }
+}
