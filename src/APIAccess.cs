@@ -400,6 +400,9 @@ public class APIAccess : APIAccessBase
 					m_oRequest.SetSuccessForLocal();
 				}
 
+				// コールバック（マルチ・PvP）が読むこの通信の結果
+				masterDataManager.Instance.resultTemporary = m_oResult;
+
 				// 成功とみなされた場合のその後の処理
 				if (m_oRequest.IsSuccess())
 				{
