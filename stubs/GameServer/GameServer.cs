@@ -5,8 +5,9 @@
 // the envelope that the client reads: venus_status 1, resData by id, and reqData echoing activityList;
 // LOGIN (000001) gets the server's clock as its serverUnixTime, and the world chat's post and log
 // (210001, 210002) are answered from the lines kept (Chat.cs). A WebSocket request is the game socket
-// (GameSocket.cs); /socket/ShardingOn names the chat's line socket (Chat.cs). Any other path is served
-// as a file of the data folder. The data folder is the setting GAME_SERVER_DATA, by default this
+// (GameSocket.cs; its rooms are Rooms.cs, whose open multiplayer rooms 120101 and 120106 list);
+// /socket/ShardingOn names the chat's line socket (Chat.cs). Any other path is served as a file of the
+// data folder. The data folder is the setting GAME_SERVER_DATA, by default this
 // project's own data/.
 using System;
 using System.Collections.Generic;
@@ -22,7 +23,7 @@ using System.Threading.Tasks;
 public sealed class GameServer : IDisposable
 {
 	readonly HttpListener listener = new HttpListener();
-	readonly GameSocket gameSocket = new GameSocket();
+	readonly GameSocket gameSocket;
 	readonly LineChat lineChat = new LineChat();
 	readonly WorldChat worldChat = new WorldChat();
 	public readonly int Port;
@@ -32,6 +33,7 @@ public sealed class GameServer : IDisposable
 	{
 		Port = port;
 		DataDir = dataDir;
+		gameSocket = new GameSocket(Data);
 		listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 		listener.Start();
 		Task.Run(Serve);
@@ -192,7 +194,16 @@ public sealed class GameServer : IDisposable
 			return worldChat.Post(request, userId);
 		case "210002":
 			return worldChat.Read(request);
+		case "120101":
+		case "120106":
+			return gameSocket.Rooms.List(id, request, Data(id) as JsonObject ?? new JsonObject());
 		}
+		return Data(id);
+	}
+
+	/// <summary>The data folder's reply to an activity: data/<id>.json, {} if none.</summary>
+	JsonNode Data(string id)
+	{
 		string file = Path.Combine(DataDir, id + ".json");
 		return File.Exists(file) ? JsonNode.Parse(File.ReadAllText(file)) : new JsonObject();
 	}

@@ -1,16 +1,20 @@
 // Part of the stand-in game server: the game socket of 000401's address (a WebSocket, which multiplayer
-// and PvP use). Each connection is the player of its address's `p`; the server pings it ("VESS:PING",
-// which the client answers "VESS:PONG") so that the client sees it alive, and relays each text frame
-// {"content":{"to":[ids],"msg":{...}}} as its msg to every connection of the players named in `to`.
-// Putting players into one room is left to the socket jobs.
+// and PvP use). Each connection is the player of its address's `p`, speaking MessagePack in binary frames
+// where its `c` is msgpack and JSON in text frames otherwise; the server pings it ("VESS:PING", which the
+// client answers "VESS:PONG") so that the client sees it alive, and relays each frame
+// {"content":{"to":[ids],"msg":{...}}} as its msg to every connection of the players named in `to`. A
+// frame's content.activityList is answered by Rooms.cs, {id: reply, ...}, to the players it names.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.WebSockets;
 using System.Text;
 using System.Text.Json.Nodes;
 using System.Threading;
 using System.Threading.Tasks;
+using MessagePack;
 
 sealed class GameSocket
 {
@@ -21,15 +25,24 @@ sealed class GameSocket
 	{
 		public string Id;
 		public WebSocket Socket;
+		public bool Binary;
 		public readonly SemaphoreSlim Sending = new SemaphoreSlim(1);
 	}
 
 	readonly ConcurrentDictionary<Player, bool> players = new ConcurrentDictionary<Player, bool>();
+	readonly Func<string, JsonNode> data;
+	public readonly Rooms Rooms = new Rooms();
+
+	/// <summary>data: the data folder's reply to an activity id.</summary>
+	public GameSocket(Func<string, JsonNode> data)
+	{
+		this.data = data;
+	}
 
 	public async Task Accept(HttpListenerContext context)
 	{
 		WebSocketContext opened = await context.AcceptWebSocketAsync(null);
-		Player player = new Player { Id = context.Request.QueryString["p"], Socket = opened.WebSocket };
+		Player player = new Player { Id = context.Request.QueryString["p"], Socket = opened.WebSocket, Binary = context.Request.QueryString["c"] == "msgpack" };
 		players[player] = true;
 		_ = Ping(player);
 		byte[] buffer = new byte[64 * 1024];
@@ -37,22 +50,21 @@ sealed class GameSocket
 		{
 			while (player.Socket.State == WebSocketState.Open)
 			{
-				StringBuilder text = new StringBuilder();
+				List<byte> frame = new List<byte>();
 				WebSocketReceiveResult received;
 				do
 				{
 					received = await player.Socket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None);
-					text.Append(Encoding.UTF8.GetString(buffer, 0, received.Count));
+					frame.AddRange(new ArraySegment<byte>(buffer, 0, received.Count));
 				}
 				while (!received.EndOfMessage);
 				if (received.MessageType == WebSocketMessageType.Close)
 				{
 					break;
 				}
-				if (received.MessageType == WebSocketMessageType.Text)
-				{
-					await Relay(text.ToString());
-				}
+				await Relay(player, received.MessageType == WebSocketMessageType.Binary
+					? MessagePackSerializer.ConvertToJson(frame.ToArray())
+					: Encoding.UTF8.GetString(frame.ToArray()));
 			}
 		}
 		catch (WebSocketException)
@@ -67,43 +79,46 @@ sealed class GameSocket
 	{
 		while (player.Socket.State == WebSocketState.Open)
 		{
-			await Send(player, "VESS:PING");
+			await Send(player, "VESS:PING", false);
 			await Task.Delay(PingMs);
 		}
 	}
 
-	async Task Relay(string frame)
+	async Task Relay(Player sender, string frame)
 	{
 		if (!frame.StartsWith("{"))
 		{
 			return;  // the client's pong
 		}
 		JsonNode content = JsonNode.Parse(frame)["content"];
-		JsonArray to = content?["to"] as JsonArray;
+		HashSet<string> to = new HashSet<string>();
 		JsonNode msg = content?["msg"];
-		if (to == null || msg == null)
+		if (content?["activityList"] is JsonObject activities)
+		{
+			msg = Rooms.Answer(sender.Id, activities, data, to);
+		}
+		else if (content?["to"] is JsonArray ids)
+		{
+			to.UnionWith(ids.Select(id => id.ToString()));
+		}
+		if (msg == null)
 		{
 			return;
 		}
 		string text = msg.ToJsonString();
-		foreach (JsonNode id in to)
+		foreach (Player player in players.Keys.Where(p => to.Contains(p.Id)))
 		{
-			foreach (Player player in players.Keys)
-			{
-				if (player.Id == id.ToString())
-				{
-					await Send(player, text);
-				}
-			}
+			await Send(player, text, player.Binary);
 		}
 	}
 
-	static async Task Send(Player player, string text)
+	static async Task Send(Player player, string text, bool binary)
 	{
 		await player.Sending.WaitAsync();
 		try
 		{
-			await player.Socket.SendAsync(Encoding.UTF8.GetBytes(text), WebSocketMessageType.Text, true, CancellationToken.None);
+			byte[] bytes = binary ? MessagePackSerializer.ConvertFromJson(text) : Encoding.UTF8.GetBytes(text);
+			await player.Socket.SendAsync(bytes, binary ? WebSocketMessageType.Binary : WebSocketMessageType.Text, true, CancellationToken.None);
 		}
 		catch (Exception e) when (e is WebSocketException || e is ObjectDisposedException)
 		{

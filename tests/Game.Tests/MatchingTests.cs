@@ -1,0 +1,80 @@
+using UnityEngine;
+using Xunit;
+
+// Two players matched over the stand-in game server's socket (stubs/GameServer): the game, signed in as the
+// server's user, through its own lobby classes, and a second client on its own SocketSystem sending the
+// activities as the game's lobby sends them.
+public class MatchingTests : IDisposable
+{
+    public void Dispose()
+    {
+        EngineHost.Reset();
+        NpOAuthController.clearInitialized();
+    }
+
+    /// <summary>Signs the game in against the server and takes the socket address from 000401.</summary>
+    static void SignIn()
+    {
+        TestScene.Load();
+        Assert.True(LocalServer.RunUntil(() => APIAgent.Instance.userId == 100001));
+        APIAgent.Instance.Access(APIAccessId.ID.SYSTEM_GET_SOKET_SERVER_URL);
+        Assert.True(LocalServer.RunUntil(() => !string.IsNullOrEmpty(masterDataManager.Instance.userTemporary.m_sSocketUrl)));
+        masterDataManager.Instance.userDataInfo = new userData { UserId = 100001 };  // as START's 020001 leaves it
+    }
+
+    /// <summary>The second player: a SocketSystem connected as player 2 to socket server 01 of the address.</summary>
+    static SocketSystem Other(List<JSONObject> heard)
+    {
+        GameObject go = new GameObject("other");
+        SocketSystem sockets = go.AddComponent<SocketSystem>();
+        sockets.playerID = 2;
+        bool connected = false;
+        string url = UIUtil.Format(masterDataManager.Instance.userTemporary.m_sSocketUrl, "01") + NpAddrController.GetSocketUrl();
+        sockets.SetSocketIOConnection(go, () => connected = true, null, url, false, SOCKET_INDEX_TYPE.FOR_PVP);
+        Assert.True(LocalServer.RunUntil(() => connected));
+        sockets.addReceiveAction(heard.Add);
+        return sockets;
+    }
+
+    /// <summary>Sends one activity through the server and waits for its reply.</summary>
+    static JSONObject Ask(SocketSystem sockets, List<JSONObject> heard, string id, Dictionary<string, object> request)
+    {
+        Message message = new Message(SendCategory.VIA_SERVER, null, null, sockets.playerID, SOCKET_INDEX_TYPE.FOR_PVP);
+        message.socketAddActivityList(id, request);
+        sockets.AddMessage(message);
+        Assert.True(LocalServer.RunUntil(() => heard.Any(m => m[id] != null)));
+        return heard.Last(m => m[id] != null)[id];
+    }
+
+    // The game makes its arena room (the socket number from 000402, read from the access's result) and
+    // enters; the other player, entered already, is paired with it: the game's poll gives both the pair,
+    // and the game takes the other as its rival.
+    [Fact]
+    public void TwoPlayersAreMatchedIntoOneArenaRoom()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        SignIn();
+        List<JSONObject> heard = new List<JSONObject>();
+        SocketSystem other = Other(heard);
+        int otherRoom = Ask(other, heard, "110202", new Dictionary<string, object> { { "deckNum", 0 } }).GetInt("roomId", 0);
+        Ask(other, heard, "110301", new Dictionary<string, object> { { "roomId", otherRoom } });
+
+        PvPSystem.PvPInfo.InitializeData(PvPInfomation.PvPType.BATTLE_ARENA);
+        bool made = false, matched = false;
+        string failure = null;
+        PvPSystem.PvPLobby.CreateLobby(0, () => made = true, (title, message) => failure = message, () => { });
+        Assert.True(LocalServer.RunUntil(() => made || failure != null));
+        Assert.Null(failure);
+        Assert.Equal(1, PvPSystem.Instance.SocketNum);
+        PvPSystem.PvPLobby.EntryPvP(() => matched = true, (title, message) => failure = message, () => { }, (go, stop) => { });
+
+        Assert.True(LocalServer.RunUntil(() => matched || failure != null, 10000));
+        Assert.Null(failure);
+        Assert.Equal(new[] { 2 }, PvPSystem.PvPInfo.OtherUserList);
+        Assert.True(PvPSystem.PvPInfo.OtherUsers[2].IsRival);
+        JSONObject pair = heard.Last(m => m["110401"] != null)["110401"];
+        Assert.Equal(1, pair.GetInt("matchingStatus", 0));
+        Assert.Equal(new[] { 100001, 2 }.OrderBy(i => i), pair.GetJSONObject("roomUserListDetail").list.Select(u => u.GetJSONObject("userData").GetInt("userId", 0)).OrderBy(i => i));
+    }
+}
