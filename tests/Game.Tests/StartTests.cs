@@ -16,4 +16,53 @@ public class StartTests
         Assert.Equal("ScreenDownloadTitle", manager.m_ActiveScreen.name);
         EngineHost.Reset();
     }
+
+    // A new install's start as the user runs it (the README's two input lines): the title's tap signs in
+    // and logs in, the terms are agreed to, and the game starts into the world map.
+    [Fact]
+    public void TheTitlesTapAndTheAgreementLeadANewInstallIntoTheWorldMap()
+    {
+        string oldDataDir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+        string dataDir = Directory.CreateTempSubdirectory("new-install-").FullName;
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+        try
+        {
+            using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+            using ServerHost host = new ServerHost(server.Port);
+            UIManager manager = TestScene.Load();
+            Taps taps = new Taps(new StringReader("ScreenDownloadTitle OnTapStart\nPopupAgreement OnAgree\n"));
+
+            Assert.True(LocalServer.RunUntil(() => taps.Step(manager) != null && !taps.Pending, 60000));
+            Assert.Equal("ScreenWorldMap", manager.m_ActiveScreen.name);
+            Assert.True(ClientDataMgr.CheckClientFlag(ClientDataMgr.DATA_ID.SYSTEM_AGREEMENT));
+        }
+        finally
+        {
+            EngineHost.Reset();
+            NpOAuthController.clearInitialized();
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", oldDataDir);
+            Directory.Delete(dataDir, true);
+        }
+    }
+
+    // A request that outlives its timeouts is told apart from other failures (its dialog's code is E-CL198).
+    [Fact]
+    public void ARequestPastItsTimeoutsIsReportedAsTimedOut()
+    {
+        using LocalServer server = new LocalServer(call => (200, "{}", 3000));
+        TestScene.Load();
+        masterDataManager.Instance.connectTimeout = 0;
+        masterDataManager.Instance.sendTimeout = 0;
+        masterDataManager.Instance.receiveTimeout = 1;
+        APIRequest request = new APIRequest();
+        request.SetDictRequest(new Dictionary<string, string> { { "000503", "{}" } });
+        System.Collections.IEnumerator send = request.CheckThenStartRequest(true, true, true).send();
+
+        Assert.True(LocalServer.RunUntil(() => !send.MoveNext()));
+        request.FinishRequest();
+        Assert.True(request.IsError());
+        Assert.True(request.IsTimeOut());
+        EngineHost.Reset();
+        NpOAuthController.clearInitialized();
+    }
 }
