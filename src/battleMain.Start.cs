@@ -267,13 +267,15 @@ public partial class battleMain : MonoBehaviour
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_UNIT_FIRST_ATTACK_CHECK:
-                // 次は敵の先制攻撃(ENEMY_FIRST_ATTACK_CHECK の後は UNIT_AROUSAL)
                 if (unitFirstAttackMain())
                 {
                     mSeq = _SEQ_PUZZLE._SEQ_ENEMY_FIRST_ATTACK_CHECK;
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_ENEMY_FIRST_ATTACK_CHECK:
+                // 敵の先制攻撃の後は覚醒へ
+                m_seqUnitArousal = _SEQ_UNIT_AROUSAL._SEQ_UNIT_AROUSAL_INIT;
+                mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_UNIT_AROUSAL;
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_TURN_DECISION:
                 break;
@@ -312,6 +314,7 @@ public partial class battleMain : MonoBehaviour
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_SELECT_INIT:
                 // ターン制限は puzzleMain の中で数える
+                pieceSelectStartPlayerUnitWeapon(ref turnBattlePlayer);
                 mSeqPlay = _SUB_SEQ_PLAY_PUZZLE._SUB_SEQ_PLAY_PUZZLE_INIT;
                 mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_MAIN;
                 break;
@@ -334,6 +337,11 @@ public partial class battleMain : MonoBehaviour
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_TERN:
+                if (playerAttackMain())
+                {
+                    // 敵が残っていれば敵のターンへ、全滅していれば敵のターンを飛ばしてターンの終わりへ
+                    mSeq = checkEnemyDead() ? _SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END : _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_BREAK_END;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_BATTLE_MAIN:
                 break;
@@ -346,10 +354,23 @@ public partial class battleMain : MonoBehaviour
             case _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN_ATTACK_MAIN:
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_COUNTER:
+                if (playerCounterMain())
+                {
+                    // 次の敵の行動へ(パーティが全滅していればゲームオーバーの確認へ)
+                    mSeq = checkUnitState(gb2PlayerUnit._UNIT_STATE._UNIT_STATE_LIVE) == 0 ? _SEQ_PUZZLE._SEQ_PUZZLE_GAMEOVER_CHECK : _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_CORE_EFFECT:
+                if (enemyCoreEffectMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_CORE_EFFECT;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_CORE_EFFECT:
+                if (playerCoreEffectMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END:
                 break;
@@ -526,7 +547,33 @@ public partial class battleMain : MonoBehaviour
         switch (m_seqUnitFirstAttack)
         {
             case _SEQ_UNIT_FIRST_ATTACK.INIT:
+                m_seqUnitFirstAttack = _SEQ_UNIT_FIRST_ATTACK.FIRST_ATTACK_CHECK;
+                break;
+            case _SEQ_UNIT_FIRST_ATTACK.FIRST_ATTACK_CHECK:
+                // 先制攻撃のアビリティを持つユニットに攻撃の権利を持たせる
                 m_seqUnitFirstAttack = _SEQ_UNIT_FIRST_ATTACK.END;
+                if (autoSaveController.interruptionLoad)
+                {
+                    break;
+                }
+                for (int i = 0; i < turnBattlePlayer.unitData.Length; i++)
+                {
+                    if (!turnBattlePlayer.unitData[i].checkDead() && checkAbilityFirstAttack(ref turnBattlePlayer, i))
+                    {
+                        turnBattlePlayer.unitData[i].attackPzl = 1;
+                        m_seqUnitFirstAttack = _SEQ_UNIT_FIRST_ATTACK.ATTACK_INIT;
+                    }
+                }
+                break;
+            case _SEQ_UNIT_FIRST_ATTACK.ATTACK_INIT:
+                m_seqPlayerAttack = _SEQ_PLAYER_ATTACK._SEQ_PLAYER_ATTACK_INIT;
+                m_seqUnitFirstAttack = _SEQ_UNIT_FIRST_ATTACK.ATTACK;
+                break;
+            case _SEQ_UNIT_FIRST_ATTACK.ATTACK:
+                if (playerAttackMain())
+                {
+                    m_seqUnitFirstAttack = _SEQ_UNIT_FIRST_ATTACK.END;
+                }
                 break;
             case _SEQ_UNIT_FIRST_ATTACK.END:
                 return true;
