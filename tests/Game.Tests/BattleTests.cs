@@ -30,51 +30,18 @@ public class BattleTests
         masterDataManager.Instance.battleData.battleFloorLists = new[] { new BattleFloorList() };
     }
 
-    static GameObject Part(GameObject parent, string name)
+    // The battle screen's battle object as its prefab gives it.
+    static battleMain BattleObject()
     {
-        GameObject part = new GameObject(name);
-        part.transform.SetParent(parent.transform, false);
-        part.AddComponent<UISprite>();
-        return part;
-    }
-
-    // The piece prefab with the parts that initPuzzle takes from it.
-    static GameObject PiecePrefab()
-    {
-        GameObject piece = new GameObject("puzzle");
-        piece.SetActive(false);
-        GameObject anime = Part(piece, "Puzzle");
-        Set(anime.AddComponent<PieceAnimationManager>(), "pieceAnimations", new PieceAnimation());
-        foreach (string name in new[] { "puzzlePiece", "puzzleCover", "changeColorBase", "changeColor", "sealedColor", "bookOpenColor", "bookCloseColor" })
-        {
-            Part(anime, name);
-        }
-        foreach (string name in new[] { "pieceShadow", "pieceSilence", "pieceAura" })
-        {
-            Part(piece, name);
-        }
-        Part(Part(piece, "pieceGauge"), "gaugeBar");
-        GameObject level = Part(piece, "pieceLevel");
-        for (int i = 1; i <= 5; i++)
-        {
-            Part(level, "iconLv" + i);
-        }
-        piece.SetActive(true);
-        return piece;
+        GameObject screen = Resources.Load<GameObject>("UIPrefabs/ScreenBattle");
+        return ((GameObject)UnityEngine.Object.Instantiate(screen.GetComponent<ScreenBattle>().m_battleMainObject)).GetComponent<battleMain>();
     }
 
     // A battle with its board of pieces (initPuzzle) laid out cell by cell, and the player's party of the given
     // units on the turn's side.
     static battleMain Battle(params gb2PlayerUnit[] units)
     {
-        battleMain battle = new GameObject("battleMain").AddComponent<battleMain>();
-        Set(battle, "puzzlePrefab", PiecePrefab());
-        Set(battle, "eggPanel", new GameObject("eggPanel"));
-        Set(battle, "puzzleDeleteEffectRoot", new GameObject("effects"));
-        GameObject magicSquare = new GameObject("magicSquare");
-        magicSquare.AddComponent<ParticleSystem>();
-        Set(battle, "pieceMagicSquarePrefab", magicSquare);
-        Set(battle, "puzzleSkillMatchEffectPrefab", new GameObject("skillMatch"));
+        battleMain battle = BattleObject();
         for (int i = 0; i < battle.Pzl.Length; i++)
         {
             Call(battle, "initPuzzle", i);
@@ -347,6 +314,31 @@ public class BattleTests
         Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END, RunThrough(battle, battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_TERN));
         Assert.Equal(0, enemy.hp);
         Assert.Null(enemy.enemyPrefab);
+        EngineHost.Reset();
+    }
+
+    [Fact]
+    public void AQuestBattleStartedFromTheDungeonStartReplyRunsIntoThePlayersPieceSelection()
+    {
+        UIManager manager = GameScene.Start();
+        string reply = System.IO.File.ReadAllText(System.IO.Path.Combine(GameServer.DefaultDataDir, "090002.json"));
+        masterDataManager.Instance.worldQuestData.dungeonStartData = new response_WORLD_START_DUNGEON(new JSONObject(reply)).CreateDungeonStartData();
+        GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_NORMAL;
+
+        UIManager.ChangeScreen("ScreenBattle", null, "", false);
+        GameScene.Frames(5);
+        battleMain battle = ((ScreenBattle)manager.m_ActiveScreen).m_battleMainObject.GetComponent<battleMain>();
+        for (int i = 0; i < 300 && Get<battleMain._SUB_SEQ_PLAY_PUZZLE>(battle, "mSeqPlay") != battleMain._SUB_SEQ_PLAY_PUZZLE._SUB_SEQ_PLAY_PUZZLE_SELECT; i++)
+        {
+            GameScene.Frames(1);
+        }
+
+        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_MAIN, Get<battleMain._SEQ_PUZZLE>(battle, "mSeq"));
+        Assert.Equal(battleMain._SUB_SEQ_PLAY_PUZZLE._SUB_SEQ_PLAY_PUZZLE_SELECT, Get<battleMain._SUB_SEQ_PLAY_PUZZLE>(battle, "mSeqPlay"));
+        Assert.Equal(new[] { 1200, 900, 700 }, System.Array.ConvertAll(battle.BattlePlayer.unitData, u => u.unitHp));
+        Assert.Equal(new[] { 300, 250, 200 }, System.Array.ConvertAll(battle.BattlePlayer.unitData, u => u.unitAttack));
+        Assert.Equal(new[] { 800, 600 }, battle.EnemyList.ConvertAll(e => e.hp));
+        Assert.All(battle.Pzl, p => Assert.Equal(gb2Puzzle._PZL_STATE._PZL_STATE_LIVE, p.state));
         EngineHost.Reset();
     }
 }
