@@ -23,14 +23,14 @@ public class MatchingTests : IDisposable
     }
 
     /// <summary>The second player: a SocketSystem connected as player 2 to socket server 01 of the address.</summary>
-    static SocketSystem Other(List<JSONObject> heard)
+    static SocketSystem Other(List<JSONObject> heard, SOCKET_INDEX_TYPE type)
     {
         GameObject go = new GameObject("other");
         SocketSystem sockets = go.AddComponent<SocketSystem>();
         sockets.playerID = 2;
         bool connected = false;
         string url = UIUtil.Format(masterDataManager.Instance.userTemporary.m_sSocketUrl, "01") + NpAddrController.GetSocketUrl();
-        sockets.SetSocketIOConnection(go, () => connected = true, null, url, false, SOCKET_INDEX_TYPE.FOR_PVP);
+        sockets.SetSocketIOConnection(go, () => connected = true, null, url, false, type);
         Assert.True(LocalServer.RunUntil(() => connected));
         sockets.addReceiveAction(heard.Add);
         return sockets;
@@ -39,7 +39,7 @@ public class MatchingTests : IDisposable
     /// <summary>Sends one activity through the server and waits for its reply.</summary>
     static JSONObject Ask(SocketSystem sockets, List<JSONObject> heard, string id, Dictionary<string, object> request)
     {
-        Message message = new Message(SendCategory.VIA_SERVER, null, null, sockets.playerID, SOCKET_INDEX_TYPE.FOR_PVP);
+        Message message = new Message(SendCategory.VIA_SERVER, null, null, sockets.playerID, SOCKET_INDEX_TYPE.NONE);
         message.socketAddActivityList(id, request);
         sockets.AddMessage(message);
         Assert.True(LocalServer.RunUntil(() => heard.Any(m => m[id] != null)));
@@ -56,7 +56,7 @@ public class MatchingTests : IDisposable
         using ServerHost host = new ServerHost(server.Port);
         SignIn();
         List<JSONObject> heard = new List<JSONObject>();
-        SocketSystem other = Other(heard);
+        SocketSystem other = Other(heard, SOCKET_INDEX_TYPE.FOR_PVP);
         int otherRoom = Ask(other, heard, "110202", new Dictionary<string, object> { { "deckNum", 0 } }).GetInt("roomId", 0);
         Ask(other, heard, "110301", new Dictionary<string, object> { { "roomId", otherRoom } });
 
@@ -76,5 +76,34 @@ public class MatchingTests : IDisposable
         JSONObject pair = heard.Last(m => m["110401"] != null)["110401"];
         Assert.Equal(1, pair.GetInt("matchingStatus", 0));
         Assert.Equal(new[] { 100001, 2 }.OrderBy(i => i), pair.GetJSONObject("roomUserListDetail").list.Select(u => u.GetJSONObject("userData").GetInt("userId", 0)).OrderBy(i => i));
+    }
+
+    // The game makes a multiplayer room as the quest popup does (the socket number from 000402, read from the
+    // access's result); a guest joins it: both hear the join with the room's two members, and the host takes
+    // the guest into its lobby.
+    [Fact]
+    public void AGuestJoinsTheGamesMultiplayerRoom()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        SignIn();
+        UIMonsterParty deck = new UIMonsterParty();  // a full deck, as START gives it (090002's monsters)
+        deck.monsterData = new List<UIMonsterData> { new UIMonsterData(101, 1001), new UIMonsterData(102, 1002), new UIMonsterData(103, 1003) };
+        MonsterManager.Instance.monsterPartyList = new List<UIMonsterParty> { deck };
+        bool made = false;
+        string failure = null;
+        MultiplayerSystem.Lobby.CreateLobby(1, 0, text => made = true, (title, message) => failure = message);
+        Assert.True(LocalServer.RunUntil(() => made || failure != null, 10000));
+        Assert.Null(failure);
+        Assert.Equal(1, MultiplayerSystem.Instance.SocketNum);
+        MultiplayerSystem.Lobby.isCreateLobbySuccess = true;  // as the room's screen (MultiplayerTeam) sets it once shown
+
+        List<JSONObject> heard = new List<JSONObject>();
+        SocketSystem guest = Other(heard, SOCKET_INDEX_TYPE.FOR_MULTI);
+        JSONObject join = Ask(guest, heard, "120103", new Dictionary<string, object> { { "roomId", MultiplayerSystem.Lobby.GetLobbyID().ToString() }, { "deckNum", "0" } });
+
+        Assert.Equal(new[] { 100001, 2 }, join.GetJSONObject("ruld").list.Select(u => u.GetJSONObject("st").GetInt("ui", 0)));
+        Assert.True(LocalServer.RunUntil(() => MultiplayerSystem.Lobby.GetUserIDList().Contains(2)));
+        Assert.Equal(MultiplayerSystem.MultiplayerState.LOBBY, MultiplayerSystem.Instance.State);
     }
 }
