@@ -22,7 +22,8 @@ public class MatchingTests : IDisposable
         masterDataManager.Instance.userDataInfo = new userData { UserId = 100001 };  // as START's 020001 leaves it
     }
 
-    /// <summary>The second player: a SocketSystem connected as player 2 to socket server 01 of the address.</summary>
+    /// <summary>The second player: a SocketSystem connected as player 2 to socket server 01 of the address, sending JSON
+    /// text frames (the game sends MessagePack, as 000401 says).</summary>
     static SocketSystem Other(List<JSONObject> heard, SOCKET_INDEX_TYPE type)
     {
         GameObject go = new GameObject("other");
