@@ -1,8 +1,10 @@
 // Stand-in for the game's server: a plain server on loopback that lets the client's code run, with no
 // game rules. POST /app/LaunchController answers the sign-in with the data folder's LaunchController.json
-// (a user id). POST /app/ActivityController (and the chat's /app/ChatController) answers each activity of
-// the form's activityList with the data folder's <REQUEST_ID>.json ({} for an id that has none), inside
-// the envelope that the client reads: venus_status 1, resData by id, and reqData echoing activityList;
+// (a user id: the first install's; each other install, by its uuid, gets the next id, and 020001's
+// playerInfo is the caller's). POST /app/ActivityController (and the chat's /app/ChatController) answers
+// each activity of the form's activityList with the data folder's <REQUEST_ID>.json ({} for an id that
+// has none), inside the envelope that the client reads: venus_status 1, resData by id, and reqData
+// echoing activityList;
 // LOGIN (000001) gets the server's clock as its serverUnixTime, and the world chat's post and log
 // (210001, 210002) are answered from the lines kept (Chat.cs). A WebSocket request is the game socket
 // (GameSocket.cs; its rooms are Rooms.cs, whose open multiplayer rooms 120101 and 120106 list);
@@ -26,6 +28,7 @@ public sealed class GameServer : IDisposable
 	readonly GameSocket gameSocket;
 	readonly LineChat lineChat = new LineChat();
 	readonly WorldChat worldChat = new WorldChat();
+	readonly Dictionary<string, long> users = new Dictionary<string, long>();
 	public readonly int Port;
 	public readonly string DataDir;
 
@@ -107,7 +110,7 @@ public sealed class GameServer : IDisposable
 			switch (path)
 			{
 			case "/app/LaunchController":
-				text = File.ReadAllText(Path.Combine(DataDir, "LaunchController.json"));
+				text = SignIn(Form(context.Request)).ToJsonString();
 				break;
 			case "/app/ActivityController":
 			case "/app/ChatController":
@@ -152,6 +155,27 @@ public sealed class GameServer : IDisposable
 		}
 	}
 
+	/// <summary>The sign-in's reply: LaunchController.json, whose user is the first install's (the form's
+	/// uuid); each other install gets a user of its own, the next id.</summary>
+	JsonObject SignIn(Dictionary<string, string> form)
+	{
+		JsonObject reply = JsonNode.Parse(File.ReadAllText(Path.Combine(DataDir, "LaunchController.json"))).AsObject();
+		if (reply["userId"] != null)
+		{
+			lock (users)
+			{
+				string uuid = form.GetValueOrDefault("uuid", "");
+				if (!users.TryGetValue(uuid, out long id))
+				{
+					id = (long)reply["userId"] + users.Count;
+					users[uuid] = id;
+				}
+				reply["userId"] = id;
+			}
+		}
+		return reply;
+	}
+
 	/// <summary>The fields of a form-urlencoded body.</summary>
 	static Dictionary<string, string> Form(HttpListenerRequest request)
 	{
@@ -182,6 +206,12 @@ public sealed class GameServer : IDisposable
 		if (results["000001"] is JsonObject login)
 		{
 			login["serverUnixTime"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		}
+		// The user's own info is the caller's.
+		if (results["020001"]?["playerInfo"] is JsonObject player && userId != 0)
+		{
+			player["userId"] = userId;
+			player["userCode"] = userId.ToString();
 		}
 		return new JsonObject { ["venus_status"] = 1, ["resData"] = results, ["reqData"] = list.DeepClone() };
 	}
