@@ -105,10 +105,15 @@ sealed class GameSocket
 		{
 			return;
 		}
-		string text = msg.ToJsonString();
 		foreach (Player player in players.Keys.Where(p => to.Contains(p.Id)))
 		{
-			await Send(player, text, player.Binary);
+			// The user's own info (020001, which a multiplayer start carries) is each receiver's.
+			if (msg["020001"]?["playerInfo"] is JsonObject && long.TryParse(player.Id, out long id))
+			{
+				msg["020001"]["playerInfo"]["userId"] = id;
+				msg["020001"]["playerInfo"]["userCode"] = player.Id;
+			}
+			await Send(player, msg.ToJsonString(), player.Binary);
 		}
 	}
 

@@ -8,7 +8,8 @@
 //   first room's) to the players of both rooms;
 // - multiplayer (120102 make, 120103 join, 120104 quit, 120105 break up, 120201 start): a room keeps its
 //   members, and each of these is answered to all of them (the data's ruld entry for each member, "ui" its
-//   id); the room list (120101) and the pass look-up (120106) over HTTP list the rooms not yet started.
+//   id; the start's worldStartInfo.deck, the data's monsters for each member as its ownerUserId); the room
+//   list (120101) and the pass look-up (120106) over HTTP list the rooms not yet started.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -109,6 +110,15 @@ sealed class Rooms
 					}
 					reply["roomId"] = room.Id;
 					reply["userId"] = long.Parse(player);
+					if (id == Start && reply["worldStartInfo"]?["deck"] is JsonArray deck)
+					{
+						reply["worldStartInfo"]["deck"] = new JsonArray(room.Players.SelectMany(p => deck.Select(monster =>
+						{
+							JsonNode own = monster.DeepClone();
+							own["ownerUserId"] = long.Parse(p);
+							return own;
+						})).ToArray());
+					}
 					if (room.Kind == MultiRoom)
 					{
 						reply["ruld"] = Members(reply["ruld"], new[] { room }, (entry, r, p) =>

@@ -81,7 +81,7 @@ public class MatchingTests : IDisposable
 
     // The game makes a multiplayer room as the quest popup does (the socket number from 000402, read from the
     // access's result); a guest joins it: both hear the join with the room's two members, and the host takes
-    // the guest into its lobby.
+    // the guest into its lobby; then the host starts the quest for both.
     [Fact]
     public void AGuestJoinsTheGamesMultiplayerRoom()
     {
@@ -106,5 +106,15 @@ public class MatchingTests : IDisposable
         Assert.Equal(new[] { 100001, 2 }, join.GetJSONObject("ruld").list.Select(u => u.GetJSONObject("st").GetInt("ui", 0)));
         Assert.True(LocalServer.RunUntil(() => MultiplayerSystem.Lobby.GetUserIDList().Contains(2)));
         Assert.Equal(MultiplayerSystem.MultiplayerState.LOBBY, MultiplayerSystem.Instance.State);
+
+        // The host starts: both hear the start, with each member's monsters and each its own user info.
+        bool started = false;
+        MultiplayerSystem.Lobby.RequestStartGame(text => started = true, (title, message) => failure = message, new List<string>());
+        Assert.True(LocalServer.RunUntil(() => heard.Any(m => m["120201"] != null) && (started || failure != null)));
+        Assert.Null(failure);
+        JSONObject start = heard.Last(m => m["120201"] != null);
+        Assert.Equal(2, start["020001"]["playerInfo"].GetInt("userId", 0));
+        Assert.Equal(100001, masterDataManager.Instance.userDataInfo.UserId);
+        Assert.Equal(new[] { 100001, 2 }, start["120201"]["worldStartInfo"]["deck"].list.Select(m => m.GetInt("ownerUserId", 0)).Distinct());
     }
 }
