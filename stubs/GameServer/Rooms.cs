@@ -3,9 +3,9 @@
 // data folder's <id>.json, and the ones that make, fill or leave a room get the room's facts added:
 // - arena (110202 make, 110301 entry, 110401 poll, 110205 leave) and championship (191002, 191101, 191201,
 //   191005): each player makes a room of its own; an entered room waits for another entered room of its kind
-//   and the two are paired; a poll answers matchingStatus 0 until then, and then 1 with the pair's details
-//   (the data's roomUserListDetail entry for each player, with its userId and roomId; the first turn is the
-//   first room's) to the players of both rooms;
+//   (of other players) and the two are paired; a poll answers matchingStatus 0 until then, and then 1 with
+//   the pair's details (the data's roomUserListDetail entry for each player, with its userId and roomId; the
+//   first turn is the first room's) to the players of both rooms;
 // - multiplayer (120102 make, 120103 join, 120104 quit, 120105 break up, 120201 start): a room keeps its
 //   members, and each of these is answered to all of them (the data's ruld entry for each member, "ui" its
 //   id; the start's worldStartInfo.deck, the data's monsters for each member as its ownerUserId); the room
@@ -69,7 +69,7 @@ sealed class Rooms
 				else if (Entries.Contains(id))
 				{
 					room.Entered = true;
-					room.Pair ??= rooms.Values.FirstOrDefault(r => r != room && r.Kind == room.Kind && r.Entered && r.Pair == null);
+					room.Pair ??= rooms.Values.FirstOrDefault(r => r.Kind == room.Kind && r.Entered && r.Pair == null && !r.Players.Intersect(room.Players).Any());
 					if (room.Pair != null)
 					{
 						room.Pair.Pair = room;
