@@ -22,15 +22,16 @@ public class MatchingTests : IDisposable
         masterDataManager.Instance.userDataInfo = new userData { UserId = 100001 };  // as START's 020001 leaves it
     }
 
-    /// <summary>The second player: a SocketSystem connected as player 2 to socket server 01 of the address.</summary>
-    static SocketSystem Other(List<JSONObject> heard)
+    /// <summary>The second player: a SocketSystem connected as player 2 to socket server 01 of the address, sending JSON
+    /// text frames (the game sends MessagePack, as 000401 says).</summary>
+    static SocketSystem Other(List<JSONObject> heard, SOCKET_INDEX_TYPE type)
     {
         GameObject go = new GameObject("other");
         SocketSystem sockets = go.AddComponent<SocketSystem>();
         sockets.playerID = 2;
         bool connected = false;
         string url = UIUtil.Format(masterDataManager.Instance.userTemporary.m_sSocketUrl, "01") + NpAddrController.GetSocketUrl();
-        sockets.SetSocketIOConnection(go, () => connected = true, null, url, false, SOCKET_INDEX_TYPE.FOR_PVP);
+        sockets.SetSocketIOConnection(go, () => connected = true, null, url, false, type);
         Assert.True(LocalServer.RunUntil(() => connected));
         sockets.addReceiveAction(heard.Add);
         return sockets;
@@ -39,7 +40,7 @@ public class MatchingTests : IDisposable
     /// <summary>Sends one activity through the server and waits for its reply.</summary>
     static JSONObject Ask(SocketSystem sockets, List<JSONObject> heard, string id, Dictionary<string, object> request)
     {
-        Message message = new Message(SendCategory.VIA_SERVER, null, null, sockets.playerID, SOCKET_INDEX_TYPE.FOR_PVP);
+        Message message = new Message(SendCategory.VIA_SERVER, null, null, sockets.playerID, SOCKET_INDEX_TYPE.NONE);
         message.socketAddActivityList(id, request);
         sockets.AddMessage(message);
         Assert.True(LocalServer.RunUntil(() => heard.Any(m => m[id] != null)));
@@ -56,7 +57,7 @@ public class MatchingTests : IDisposable
         using ServerHost host = new ServerHost(server.Port);
         SignIn();
         List<JSONObject> heard = new List<JSONObject>();
-        SocketSystem other = Other(heard);
+        SocketSystem other = Other(heard, SOCKET_INDEX_TYPE.FOR_PVP);
         int otherRoom = Ask(other, heard, "110202", new Dictionary<string, object> { { "deckNum", 0 } }).GetInt("roomId", 0);
         Ask(other, heard, "110301", new Dictionary<string, object> { { "roomId", otherRoom } });
 
@@ -76,5 +77,44 @@ public class MatchingTests : IDisposable
         JSONObject pair = heard.Last(m => m["110401"] != null)["110401"];
         Assert.Equal(1, pair.GetInt("matchingStatus", 0));
         Assert.Equal(new[] { 100001, 2 }.OrderBy(i => i), pair.GetJSONObject("roomUserListDetail").list.Select(u => u.GetJSONObject("userData").GetInt("userId", 0)).OrderBy(i => i));
+    }
+
+    // The game makes a multiplayer room as the quest popup does (the socket number from 000402, read from the
+    // access's result); a guest joins it: both hear the join with the room's two members, and the host takes
+    // the guest into its lobby; then the host starts the quest for both.
+    [Fact]
+    public void AGuestJoinsTheGamesMultiplayerRoom()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        SignIn();
+        UIMonsterParty deck = new UIMonsterParty();  // a full deck, as START gives it (090002's monsters)
+        deck.monsterData = new List<UIMonsterData> { new UIMonsterData(101, 1001), new UIMonsterData(102, 1002), new UIMonsterData(103, 1003) };
+        MonsterManager.Instance.monsterPartyList = new List<UIMonsterParty> { deck };
+        bool made = false;
+        string failure = null;
+        MultiplayerSystem.Lobby.CreateLobby(1, 0, text => made = true, (title, message) => failure = message);
+        Assert.True(LocalServer.RunUntil(() => made || failure != null, 10000));
+        Assert.Null(failure);
+        Assert.Equal(1, MultiplayerSystem.Instance.SocketNum);
+        MultiplayerSystem.Lobby.isCreateLobbySuccess = true;  // as the room's screen (MultiplayerTeam) sets it once shown
+
+        List<JSONObject> heard = new List<JSONObject>();
+        SocketSystem guest = Other(heard, SOCKET_INDEX_TYPE.FOR_MULTI);
+        JSONObject join = Ask(guest, heard, "120103", new Dictionary<string, object> { { "roomId", MultiplayerSystem.Lobby.GetLobbyID().ToString() }, { "deckNum", "0" } });
+
+        Assert.Equal(new[] { 100001, 2 }, join.GetJSONObject("ruld").list.Select(u => u.GetJSONObject("st").GetInt("ui", 0)));
+        Assert.True(LocalServer.RunUntil(() => MultiplayerSystem.Lobby.GetUserIDList().Contains(2)));
+        Assert.Equal(MultiplayerSystem.MultiplayerState.LOBBY, MultiplayerSystem.Instance.State);
+
+        // The host starts: both hear the start, with each member's monsters and each its own user info.
+        bool started = false;
+        MultiplayerSystem.Lobby.RequestStartGame(text => started = true, (title, message) => failure = message, new List<string>());
+        Assert.True(LocalServer.RunUntil(() => heard.Any(m => m["120201"] != null) && (started || failure != null)));
+        Assert.Null(failure);
+        JSONObject start = heard.Last(m => m["120201"] != null);
+        Assert.Equal(2, start["020001"]["playerInfo"].GetInt("userId", 0));
+        Assert.Equal(100001, masterDataManager.Instance.userDataInfo.UserId);
+        Assert.Equal(new[] { 100001, 2 }, start["120201"]["worldStartInfo"]["deck"].list.Select(m => m.GetInt("ownerUserId", 0)).Distinct());
     }
 }
