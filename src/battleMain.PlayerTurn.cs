@@ -84,6 +84,8 @@ public partial class battleMain : MonoBehaviour
 				m_seqPlayerAttack = _SEQ_PLAYER_ATTACK._SEQ_PLAYER_ATTACK_UNIT_ATTACK_INIT;
 				break;
 			case _SEQ_PLAYER_ATTACK._SEQ_PLAYER_ATTACK_UNIT_ATTACK_INIT:
+				// 全員の攻撃が終わったら演出を待ってダメージの反映へ
+				m_seqEffectWait = SEQ_EFFECT_WAIT;
 				m_seqPlayerAttack = m_playerAttackHit ? _SEQ_PLAYER_ATTACK._SEQ_PLAYER_ATTACK_EFFECT : _SEQ_PLAYER_ATTACK._SEQ_PLAYER_ATTACK_END_CHECK;
 				for (int i = m_playerAttackUnit + 1; i < turnBattlePlayer.unitData.Length; i++)
 				{
@@ -96,7 +98,6 @@ public partial class battleMain : MonoBehaviour
 					m_seqPlayerAttack = _SEQ_PLAYER_ATTACK._SEQ_PLAYER_ATTACK_UNIT_ATTACK_SET;
 					break;
 				}
-				m_seqEffectWait = SEQ_EFFECT_WAIT;
 				break;
 			case _SEQ_PLAYER_ATTACK._SEQ_PLAYER_ATTACK_UNIT_ATTACK_SET:
 				m_playerAttackTarget = getPlayerAttackTarget();
@@ -149,8 +150,19 @@ public partial class battleMain : MonoBehaviour
 				// 倒れるアニメーションの終了待ち
 				if (checkEnemyState(gb2Enemy._ENEMY_STATE._ENEMY_STATE_DEAD) == 0)
 				{
-					m_seqPlayerAttack = _SEQ_PLAYER_ATTACK._SEQ_PLAYER_ATTACK_END_CHECK;
+					m_seqPlayerAttack = _SEQ_PLAYER_ATTACK._SEQ_PLAYER_ATTACK_ENEMY_DEAD_END;
 				}
+				break;
+			case _SEQ_PLAYER_ATTACK._SEQ_PLAYER_ATTACK_ENEMY_DEAD_END:
+				// 倒れ終わった敵の表示を片付ける(リストには残る)
+				for (int i = 0; i < enemyList.Count; i++)
+				{
+					if (enemyList[i].state == gb2Enemy._ENEMY_STATE._ENEMY_STATE_NONE && enemyList[i].hp <= 0 && enemyList[i].enemyPrefab != null)
+					{
+						enemyDelete(i);
+					}
+				}
+				m_seqPlayerAttack = _SEQ_PLAYER_ATTACK._SEQ_PLAYER_ATTACK_END_CHECK;
 				break;
 			case _SEQ_PLAYER_ATTACK._SEQ_PLAYER_ATTACK_END_CHECK:
 				m_seqPlayerAttack = _SEQ_PLAYER_ATTACK._SEQ_PLAYER_ATTACK_END;
@@ -338,8 +350,27 @@ public partial class battleMain : MonoBehaviour
 				{
 					// カウンターの前に選んでいたスキルに戻す
 					gb2PlayerUnitSkillData skill = turnBattlePlayer.unitData[m_playerCounterUnit].skillData;
+					int select = skill.actionSkillSelect;
 					skill.actionSkillSelect = skill.abilitySkillCounterBackUpSkillSelect;
 					skill.abilitySkillCounter = false;
+					// スキルの間に後ろへ下げた敵の表示順を戻す
+					if (!skill.checkSkillTypeChangeColor(select, true))
+					{
+						if (checkEnemyPlayerBattle())
+						{
+							for (int i = 0; i < battleEnemyPlayer.unitData.Length; i++)
+							{
+								battleEnemyPlayer.unitData[i].addDepth(0);
+							}
+						}
+						else
+						{
+							for (int i = 0; i < enemyList.Count; i++)
+							{
+								enemyList[i].addDepth(0);
+							}
+						}
+					}
 					battleSkillDataList.RemoveAll(data => data.m_unit == m_playerCounterUnit);
 					m_seqPlayerCounter = _SEQ_PLAYER_COUNTER._SEQ_PLAYER_COUNTER_SKILL_INIT;
 				}

@@ -1304,6 +1304,8 @@ public partial class battleMain : MonoBehaviour
             }
             setDamageInfo(damage);
             enemy.totalDamage += damage;
+            // 反撃の相手として攻撃したユニットを覚える(反撃はフェーズの後)
+            enemy.setCounterDamage(damage, _unit);
             setEnemyCollaboScore(damage, enemy.getLocalPos().x, enemy.getLocalPos().y);
             enemy.skillNumSubstraction();
             setEffectDataParticle(damageEffectData, enemy.getWorldPos().x + notSeedRandom(-0.075f, 0.075f), enemy.getWorldPos().y + notSeedRandom(-0.075f, 0.075f), 1f);
@@ -3922,6 +3924,8 @@ public partial class battleMain : MonoBehaviour
         switch (mSeqPuzzleSelect)
         {
             case _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_INIT:
+                // ユニットのこのターンの攻撃コマ・行動済み・被弾・カウンター使用を戻す
+                pieceSelectStartPlayerUnitWeapon(ref turnBattlePlayer);
                 setTouchPosition();
                 m_selectMas.indexX = -1;
                 m_selectMas.indexY = -1;
