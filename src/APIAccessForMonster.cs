@@ -22,16 +22,18 @@ public class APIAccessForMonster
 			return;
 		}
 		
-		request.AddRequestParam("baseMonster", UIUtil.GetData<int>(param.m_parameterDictionary, "baseMonster", 0));
-		request.AddRequestParam("addExp", UIUtil.GetData<int>(param.m_parameterDictionary, "addExp", 0));
+		// 強化画面はパラメータの項目と ScreenMonsterManage.enhanceDiff で渡す
+		request.AddRequestParam("baseMonster", UIUtil.GetData<int>(param.m_parameterDictionary, "baseMonster", param.m_nMonsterTargetId));
+		request.AddRequestParam("addExp", UIUtil.GetData<int>(param.m_parameterDictionary, "addExp", param.m_nKyoukaAddMonsterExp));
 		
 		if( masterDataManager.Instance.isEnhanceValidate ) {
-			request.AddRequestParam("befLv", UIUtil.GetData<int>(param.m_parameterDictionary, "befLv", 0));
-			request.AddRequestParam("befExp", UIUtil.GetData<int>(param.m_parameterDictionary, "befExp", 0));
-			request.AddRequestParam("befMana", UIUtil.GetData<int>(param.m_parameterDictionary, "befMana", 0));
-			request.AddRequestParam("aftLv", UIUtil.GetData<int>(param.m_parameterDictionary, "aftLv", 0));
-			request.AddRequestParam("aftExp", UIUtil.GetData<int>(param.m_parameterDictionary, "aftExp", 0));
-			request.AddRequestParam("aftMana", UIUtil.GetData<int>(param.m_parameterDictionary, "aftMana", 0));
+			ScreenMonsterManage.EnhanceDiff diff = ScreenMonsterManage.enhanceDiff;
+			request.AddRequestParam("befLv", UIUtil.GetData<int>(param.m_parameterDictionary, "befLv", diff.beforeLv));
+			request.AddRequestParam("befExp", UIUtil.GetData<int>(param.m_parameterDictionary, "befExp", diff.beforeExp));
+			request.AddRequestParam("befMana", UIUtil.GetData<int>(param.m_parameterDictionary, "befMana", diff.beforeMana));
+			request.AddRequestParam("aftLv", UIUtil.GetData<int>(param.m_parameterDictionary, "aftLv", diff.afterLv));
+			request.AddRequestParam("aftExp", UIUtil.GetData<int>(param.m_parameterDictionary, "aftExp", diff.afterExp));
+			request.AddRequestParam("aftMana", UIUtil.GetData<int>(param.m_parameterDictionary, "aftMana", diff.afterMana));
 		}
 
 		request.SetRequestId( APIRequest.REQUEST_ID.MONSTER_POWER_UP );
