@@ -69,10 +69,16 @@ public class NpWWWPlus
 		// The device's old and new request paths are one HttpClient here: nothing to switch.
 	}
 
+	// As on a device, the answer is taken in on a later frame, never within the call that sends it (a reply
+	// quick enough to be in at once would otherwise reach the callbacks before the caller has set its state).
 	public IEnumerator send()
 	{
 		Task task = Run();
-		while (!task.IsCompleted) yield return null;
+		do
+		{
+			yield return null;
+		}
+		while (!task.IsCompleted);
 	}
 
 	async Task Run()
