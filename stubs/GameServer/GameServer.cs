@@ -7,11 +7,12 @@
 // (210001, 210002) are answered from the lines kept (Chat.cs). A WebSocket request is the game socket
 // (GameSocket.cs; its rooms are Rooms.cs, whose open multiplayer rooms 120101 and 120106 list);
 // /socket/ShardingOn names the chat's line socket (Chat.cs). Any other path is served as a file of the
-// data folder. The data folder is the setting GAME_SERVER_DATA, by default this
-// project's own data/.
+// data folder (a folder as the zip of its files: an asset bundle). The data folder is the setting
+// GAME_SERVER_DATA, by default this project's own data/.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -118,13 +119,13 @@ public sealed class GameServer : IDisposable
 				break;
 			default:
 				string file = Path.Combine(DataDir, Uri.UnescapeDataString(path).TrimStart('/'));
-				if (!File.Exists(file))
+				if (!File.Exists(file) && !Directory.Exists(file))
 				{
 					context.Response.StatusCode = 404;
 					context.Response.Close();
 					return;
 				}
-				byte[] content = File.ReadAllBytes(file);
+				byte[] content = File.Exists(file) ? File.ReadAllBytes(file) : Zip(file);
 				context.Response.ContentLength64 = content.Length;
 				await context.Response.OutputStream.WriteAsync(content);
 				context.Response.Close();
@@ -199,6 +200,19 @@ public sealed class GameServer : IDisposable
 			return gameSocket.Rooms.List(id, request, Data(id) as JsonObject ?? new JsonObject());
 		}
 		return Data(id);
+	}
+
+	/// <summary>A folder of the data folder as the zip of its files (an asset bundle, such as a master table's).</summary>
+	static byte[] Zip(string folder)
+	{
+		using (MemoryStream m = new MemoryStream())
+		{
+			using (ZipArchive zip = new ZipArchive(m, ZipArchiveMode.Create))
+				foreach (string f in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
+					using (Stream s = zip.CreateEntry(Path.GetRelativePath(folder, f).Replace('\\', '/')).Open())
+						s.Write(File.ReadAllBytes(f));
+			return m.ToArray();
+		}
 	}
 
 	/// <summary>The data folder's reply to an activity: data/<id>.json, {} if none.</summary>

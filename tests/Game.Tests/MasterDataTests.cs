@@ -43,7 +43,8 @@ public class MasterDataTests
         EngineHost.Run(5, 1f / 30f);
 
         var lookup = manager.GetMessageLookup();
-        Assert.Equal(new[] { "COMMON_CANCEL", "COMMON_OK" }, lookup.Keys.OrderBy(k => k).ToArray());
+        Assert.Equal(new[] { "COMMON_CANCEL", "COMMON_OK" }, lookup.Keys.Where(k => k.StartsWith("COMMON_")).OrderBy(k => k).ToArray());
+        Assert.DoesNotContain("", lookup.Keys);
         Assert.Equal("OK", lookup["COMMON_OK"].MessageText);
         EngineHost.Reset();
     }
