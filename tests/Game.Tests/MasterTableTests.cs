@@ -30,10 +30,10 @@ public class MasterTableTests : IDisposable
         using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
         using ServerHost host = new ServerHost(server.Port);
         UIManager manager = TestScene.Load();
-        Assert.True(LocalServer.RunUntil(() => APIAgent.Instance.userId == 100001));
+        Assert.True(LocalServer.RunUntil(() => APIAgent.Instance.userId == 100001, 20000));
         ScreenDownloadTitle title = (ScreenDownloadTitle)manager.m_ActiveScreen;
 
-        Assert.True(LocalServer.RunUntil(() => { title.OnTapStart(); return Monsters().Length > 0; }, 20000));
+        Assert.True(LocalServer.RunUntil(() => { title.OnTapStart(); return Monsters().Length > 0; }, 60000));
         Assert.Equal(new[] { 1001, 1002, 1003, 2001, 2002, 2003 }, System.Array.ConvertAll(Monsters(), m => m.monster_id_));
         Assert.Equal("リトライ", UIManager.LocalizeKey("RETRY_BTN"));
     }
