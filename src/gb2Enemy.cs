@@ -1546,6 +1546,8 @@ public partial class gb2Enemy
 	{
 		enemyPrefab = _obj;
 		enemyObj = _obj;
+		enemyThumTex = _obj.transform.FindChild("EnemyTexture").gameObject;
+		animation = _obj.GetComponent<Animation>();
 		setHpGauge();
 		setEnemyShadow();
 		setEnemyUnitToast();

@@ -317,21 +317,33 @@ public class BattleTests
         EngineHost.Reset();
     }
 
-    [Fact]
-    public void AQuestBattleStartedFromTheDungeonStartReplyRunsIntoThePlayersPieceSelection()
+    // The stand-in server's dungeon start reply (090002) as the quest's start stores it.
+    static void DungeonStartReply()
     {
-        UIManager manager = GameScene.Start();
         string reply = System.IO.File.ReadAllText(System.IO.Path.Combine(GameServer.DefaultDataDir, "090002.json"));
         masterDataManager.Instance.worldQuestData.dungeonStartData = new response_WORLD_START_DUNGEON(new JSONObject(reply)).CreateDungeonStartData();
         GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_NORMAL;
+    }
 
-        UIManager.ChangeScreen("ScreenBattle", null, "", false);
-        GameScene.Frames(5);
-        battleMain battle = ((ScreenBattle)manager.m_ActiveScreen).m_battleMainObject.GetComponent<battleMain>();
+    // Runs the battle's own frames until the player can select pieces (or 300 frames have gone).
+    static void RunToSelection(battleMain battle)
+    {
         for (int i = 0; i < 300 && Get<battleMain._SUB_SEQ_PLAY_PUZZLE>(battle, "mSeqPlay") != battleMain._SUB_SEQ_PLAY_PUZZLE._SUB_SEQ_PLAY_PUZZLE_SELECT; i++)
         {
             GameScene.Frames(1);
         }
+    }
+
+    [Fact]
+    public void AQuestBattleStartedFromTheDungeonStartReplyRunsIntoThePlayersPieceSelection()
+    {
+        UIManager manager = GameScene.Start();
+        DungeonStartReply();
+
+        UIManager.ChangeScreen("ScreenBattle", null, "", false);
+        GameScene.Frames(5);
+        battleMain battle = ((ScreenBattle)manager.m_ActiveScreen).m_battleMainObject.GetComponent<battleMain>();
+        RunToSelection(battle);
 
         Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_MAIN, Get<battleMain._SEQ_PUZZLE>(battle, "mSeq"));
         Assert.Equal(battleMain._SUB_SEQ_PLAY_PUZZLE._SUB_SEQ_PLAY_PUZZLE_SELECT, Get<battleMain._SUB_SEQ_PLAY_PUZZLE>(battle, "mSeqPlay"));
@@ -339,6 +351,31 @@ public class BattleTests
         Assert.Equal(new[] { 300, 250, 200 }, System.Array.ConvertAll(battle.BattlePlayer.unitData, u => u.unitAttack));
         Assert.Equal(new[] { 800, 600 }, battle.EnemyList.ConvertAll(e => e.hp));
         Assert.All(battle.Pzl, p => Assert.Equal(gb2Puzzle._PZL_STATE._PZL_STATE_LIVE, p.state));
+        EngineHost.Reset();
+    }
+
+    [Fact]
+    public void AResumedBattleStartsFromItsAutoSaveInsteadOfTheReply()
+    {
+        GameScene.Start();
+        DungeonStartReply();
+        battleMain first = BattleObject();
+        RunToSelection(first);
+        first.BattlePlayer.unitData[1].unitHp = 450;
+        first.EnemyList[0].hp = 123;
+        Set(first, "turnCount", 4);
+        Call(first, "setSaveData", battleAutoSaveController.AUTO_SAVE_POINT.SELECT_END);
+        UnityEngine.Object.Destroy(first.gameObject);
+
+        GameManager.instance.Resume = true;
+        battleMain resumed = BattleObject();
+        RunToSelection(resumed);
+
+        Assert.Equal(battleMain._SUB_SEQ_PLAY_PUZZLE._SUB_SEQ_PLAY_PUZZLE_SELECT, Get<battleMain._SUB_SEQ_PLAY_PUZZLE>(resumed, "mSeqPlay"));
+        Assert.Equal(new[] { 1200, 450, 700 }, System.Array.ConvertAll(resumed.BattlePlayer.unitData, u => u.unitHp));
+        Assert.Equal(new[] { 123, 600 }, resumed.EnemyList.ConvertAll(e => e.hp));
+        Assert.Equal(4, Get<int>(resumed, "turnCount"));
+        Assert.Equal(1, Get<int>(resumed, "loadCount"));
         EngineHost.Reset();
     }
 }
