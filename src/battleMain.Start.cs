@@ -31,6 +31,7 @@ public partial class battleMain : MonoBehaviour
                 break;
         }
         BattleInfo info = battleData.battleInfo;
+        tutorialController.setTutorial((int)TutorialManager.Instance.Sequence);
         stageNo = 0;
         floorContinueNum = new int[info.FloorMax];
         m_gimmickTurnLimit = info.StageLimitTurn > 0;
