@@ -186,7 +186,8 @@ public partial class battleMain : MonoBehaviour
         for (int i = 0; i < floorEnemyList.Count; i++)
         {
             Vector2 pos = getEnemyPosition(i, floorEnemyMax, bossFloor);
-            setEnemy(floorEnemyList[i], i, pos.x, pos.y, 1.0f, 1.0f, enemies[floorEnemyList[i]], floorEnemyMax);
+            int posId = setEnemy(floorEnemyList[i], i, pos.x, pos.y, 1.0f, 1.0f, enemies[floorEnemyList[i]], floorEnemyMax);
+            enemyList[posId].setStartBreakInfo();
         }
     }
 
