@@ -3,12 +3,13 @@
 // data folder's <id>.json, and the ones that make, fill or leave a room get the room's facts added:
 // - arena (110202 make, 110301 entry, 110401 poll, 110205 leave) and championship (191002, 191101, 191201,
 //   191005): each player makes a room of its own; an entered room waits for another entered room of its kind
-//   and the two are paired; a poll answers matchingStatus 0 until then, and then 1 with the pair's details
-//   (the data's roomUserListDetail entry for each player, with its userId and roomId; the first turn is the
-//   first room's) to the players of both rooms;
+//   (of other players) and the two are paired; a poll answers matchingStatus 0 until then, and then 1 with
+//   the pair's details (the data's roomUserListDetail entry for each player, with its userId and roomId; the
+//   first turn is the first room's) to the players of both rooms;
 // - multiplayer (120102 make, 120103 join, 120104 quit, 120105 break up, 120201 start): a room keeps its
 //   members, and each of these is answered to all of them (the data's ruld entry for each member, "ui" its
-//   id); the room list (120101) and the pass look-up (120106) over HTTP list the rooms not yet started.
+//   id; the start's worldStartInfo.deck, the data's monsters for each member as its ownerUserId); the room
+//   list (120101) and the pass look-up (120106) over HTTP list the rooms not yet started.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -68,7 +69,7 @@ sealed class Rooms
 				else if (Entries.Contains(id))
 				{
 					room.Entered = true;
-					room.Pair ??= rooms.Values.FirstOrDefault(r => r != room && r.Kind == room.Kind && r.Entered && r.Pair == null);
+					room.Pair ??= rooms.Values.FirstOrDefault(r => r.Kind == room.Kind && r.Entered && r.Pair == null && !r.Players.Intersect(room.Players).Any());
 					if (room.Pair != null)
 					{
 						room.Pair.Pair = room;
@@ -109,6 +110,15 @@ sealed class Rooms
 					}
 					reply["roomId"] = room.Id;
 					reply["userId"] = long.Parse(player);
+					if (id == Start && reply["worldStartInfo"]?["deck"] is JsonArray deck)
+					{
+						reply["worldStartInfo"]["deck"] = new JsonArray(room.Players.SelectMany(p => deck.Select(monster =>
+						{
+							JsonNode own = monster.DeepClone();
+							own["ownerUserId"] = long.Parse(p);
+							return own;
+						})).ToArray());
+					}
 					if (room.Kind == MultiRoom)
 					{
 						reply["ruld"] = Members(reply["ruld"], new[] { room }, (entry, r, p) =>
