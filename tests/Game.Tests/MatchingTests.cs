@@ -22,6 +22,14 @@ public class MatchingTests : IDisposable
         masterDataManager.Instance.userDataInfo = new userData { UserId = 100001 };  // as START's 020001 leaves it
     }
 
+    /// <summary>A full deck, as START gives it (090002's monsters).</summary>
+    static void GiveDeck()
+    {
+        UIMonsterParty deck = new UIMonsterParty();
+        deck.monsterData = new List<UIMonsterData> { new UIMonsterData(101, 1001), new UIMonsterData(102, 1002), new UIMonsterData(103, 1003) };
+        MonsterManager.Instance.monsterPartyList = new List<UIMonsterParty> { deck };
+    }
+
     /// <summary>The second player: a SocketSystem connected as player 2 to socket server 01 of the address, sending JSON
     /// text frames (the game sends MessagePack, as 000401 says).</summary>
     static SocketSystem Other(List<JSONObject> heard, SOCKET_INDEX_TYPE type)
@@ -88,9 +96,7 @@ public class MatchingTests : IDisposable
         using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
         using ServerHost host = new ServerHost(server.Port);
         SignIn();
-        UIMonsterParty deck = new UIMonsterParty();  // a full deck, as START gives it (090002's monsters)
-        deck.monsterData = new List<UIMonsterData> { new UIMonsterData(101, 1001), new UIMonsterData(102, 1002), new UIMonsterData(103, 1003) };
-        MonsterManager.Instance.monsterPartyList = new List<UIMonsterParty> { deck };
+        GiveDeck();
         bool made = false;
         string failure = null;
         MultiplayerSystem.Lobby.CreateLobby(1, 0, text => made = true, (title, message) => failure = message);
@@ -116,5 +122,42 @@ public class MatchingTests : IDisposable
         Assert.Equal(2, start["020001"]["playerInfo"].GetInt("userId", 0));
         Assert.Equal(100001, masterDataManager.Instance.userDataInfo.UserId);
         Assert.Equal(new[] { 100001, 2 }, start["120201"]["worldStartInfo"]["deck"].list.Select(m => m.GetInt("ownerUserId", 0)).Distinct());
+    }
+
+    // Another player makes a room, and the game, choosing a room, types its pass into PopupMultiCodeInput: the pass look-up (read from the access's result) finds the room and the game joins
+    // it, on the room's socket server; the host hears the join with both members.
+    [Fact]
+    public void AGuestJoinsAMultiplayerRoomByItsPass()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        SignIn();
+        GiveDeck();
+        bool joined = false;
+        string failure = null;
+        // as PopupMultiplayerJoin's room list leaves it (the list reads the monster and stage masters, which no
+        // table holds yet)
+        MultiplayerSystem.Instance.State = MultiplayerSystem.MultiplayerState.SELECT_LOBBY;
+        List<JSONObject> heard = new List<JSONObject>();
+        SocketSystem other = Other(heard, SOCKET_INDEX_TYPE.FOR_MULTI);
+        JSONObject made = Ask(other, heard, "120102", new Dictionary<string, object> { { "stageId", "1" }, { "deckNum", "0" }, { "wsNo", 1 } });
+
+        UIManager.ShowModal("PopupMultiCodeInput", new Dictionary<string, object>
+        {
+            { "deckNum", 0 },
+            { "joinSuccess_callBack", (Action<string>)(text => joined = true) },
+            { "joinFail_callBack", (Action<string, string>)((title, message) => failure = message) },
+        });
+        PopupMultiCodeInput popup = null;
+        Assert.True(LocalServer.RunUntil(() => (popup = UnityEngine.Object.FindObjectOfType<PopupMultiCodeInput>()) != null));
+        popup.transform.Find("Code").GetComponent<UILabel>().text = made.GetString("pass", "");
+        popup.OnIDSubmit();
+
+        Assert.True(LocalServer.RunUntil(() => joined || failure != null));
+        Assert.Null(failure);
+        Assert.Equal(made.GetInt("roomId", 0), MultiplayerSystem.Lobby.GetLobbyID());
+        Assert.Equal(MultiplayerSystem.MultiplayerState.LOBBY, MultiplayerSystem.Instance.State);
+        JSONObject join = heard.Last(m => m["120103"] != null)["120103"];
+        Assert.Equal(new[] { 2, 100001 }, join.GetJSONObject("ruld").list.Select(u => u.GetJSONObject("st").GetInt("ui", 0)));
     }
 }
