@@ -39,7 +39,8 @@ public sealed class GameServer : IDisposable
 		Task.Run(Serve);
 	}
 
-	/// <summary>GAME_SERVER_DATA, else this project's own data/.</summary>
+	/// <summary>GAME_SERVER_DATA, else this project's own data/. Several folders may be given, separated as PATH
+	/// is: each file is taken from the first that holds it.</summary>
 	public static string DefaultDataDir
 	{
 		get
@@ -107,7 +108,7 @@ public sealed class GameServer : IDisposable
 			switch (path)
 			{
 			case "/app/LaunchController":
-				text = File.ReadAllText(Path.Combine(DataDir, "LaunchController.json"));
+				text = File.ReadAllText(DataFile("LaunchController.json"));
 				break;
 			case "/app/ActivityController":
 			case "/app/ChatController":
@@ -117,7 +118,7 @@ public sealed class GameServer : IDisposable
 				text = "127.0.0.1:" + lineChat.Port;
 				break;
 			default:
-				string file = Path.Combine(DataDir, Uri.UnescapeDataString(path).TrimStart('/'));
+				string file = DataFile(Uri.UnescapeDataString(path).TrimStart('/'));
 				if (!File.Exists(file))
 				{
 					context.Response.StatusCode = 404;
@@ -204,8 +205,16 @@ public sealed class GameServer : IDisposable
 	/// <summary>The data folder's reply to an activity: data/<id>.json, {} if none.</summary>
 	JsonNode Data(string id)
 	{
-		string file = Path.Combine(DataDir, id + ".json");
+		string file = DataFile(id + ".json");
 		return File.Exists(file) ? JsonNode.Parse(File.ReadAllText(file)) : new JsonObject();
+	}
+
+	/// <summary>A file of the data folders (DataDir may list several, separated as PATH is): the first that
+	/// holds it.</summary>
+	string DataFile(string name)
+	{
+		string[] dirs = DataDir.Split(Path.PathSeparator);
+		return dirs.Select(d => Path.Combine(d, name)).FirstOrDefault(File.Exists) ?? Path.Combine(dirs[0], name);
 	}
 
 	public void Dispose()
