@@ -22,7 +22,8 @@ public class MatchingTests : IDisposable
         masterDataManager.Instance.userDataInfo = new userData { UserId = 100001 };  // as START's 020001 leaves it
     }
 
-    /// <summary>A full deck, as START gives it (090002's monsters).</summary>
+    /// <summary>A full deck (090002's monsters), as START gives a user who has one (the stand-in's user has no
+    /// monster party yet).</summary>
     static void GiveDeck()
     {
         UIMonsterParty deck = new UIMonsterParty();
@@ -124,40 +125,58 @@ public class MatchingTests : IDisposable
         Assert.Equal(new[] { 100001, 2 }, start["120201"]["worldStartInfo"]["deck"].list.Select(m => m.GetInt("ownerUserId", 0)).Distinct());
     }
 
-    // Another player makes a room, and the game, choosing a room, types its pass into PopupMultiCodeInput: the pass look-up (read from the access's result) finds the room and the game joins
-    // it, on the room's socket server; the host hears the join with both members.
+    // A new install starts into the world map (its masters and user from the server); another player makes a
+    // room; the game's room list (PopupMultiplayerJoin's request, read from the access's result) shows it, and
+    // the game types its pass into PopupMultiCodeInput: the pass look-up finds the room and the game joins it,
+    // on the room's socket server; the host hears the join with both members.
     [Fact]
-    public void AGuestJoinsAMultiplayerRoomByItsPass()
+    public void AGuestFindsAMultiplayerRoomAndJoinsItByItsPass()
     {
-        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
-        using ServerHost host = new ServerHost(server.Port);
-        SignIn();
-        GiveDeck();
-        bool joined = false;
-        string failure = null;
-        // as PopupMultiplayerJoin's room list leaves it (the list reads the monster and stage masters, which no
-        // table holds yet)
-        MultiplayerSystem.Instance.State = MultiplayerSystem.MultiplayerState.SELECT_LOBBY;
-        List<JSONObject> heard = new List<JSONObject>();
-        SocketSystem other = Other(heard, SOCKET_INDEX_TYPE.FOR_MULTI);
-        JSONObject made = Ask(other, heard, "120102", new Dictionary<string, object> { { "stageId", "1" }, { "deckNum", "0" }, { "wsNo", 1 } });
-
-        UIManager.ShowModal("PopupMultiCodeInput", new Dictionary<string, object>
+        string oldDataDir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+        string dataDir = Directory.CreateTempSubdirectory("guest-").FullName;
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+        try
         {
-            { "deckNum", 0 },
-            { "joinSuccess_callBack", (Action<string>)(text => joined = true) },
-            { "joinFail_callBack", (Action<string, string>)((title, message) => failure = message) },
-        });
-        PopupMultiCodeInput popup = null;
-        Assert.True(LocalServer.RunUntil(() => (popup = UnityEngine.Object.FindObjectOfType<PopupMultiCodeInput>()) != null));
-        popup.transform.Find("Code").GetComponent<UILabel>().text = made.GetString("pass", "");
-        popup.OnIDSubmit();
+            using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+            using ServerHost host = new ServerHost(server.Port);
+            UIManager manager = TestScene.Load();
+            Taps taps = new Taps(new StringReader("ScreenDownloadTitle OnTapStart\nPopupAgreement OnAgree\n"));
+            Assert.True(LocalServer.RunUntil(() => taps.Step(manager) != null && !taps.Pending, 60000));
+            GiveDeck();
+            List<JSONObject> heard = new List<JSONObject>();
+            SocketSystem other = Other(heard, SOCKET_INDEX_TYPE.FOR_MULTI);
+            JSONObject made = Ask(other, heard, "120102", new Dictionary<string, object> { { "stageId", "1" }, { "deckNum", "0" }, { "wsNo", 1 } });
 
-        Assert.True(LocalServer.RunUntil(() => joined || failure != null));
-        Assert.Null(failure);
-        Assert.Equal(made.GetInt("roomId", 0), MultiplayerSystem.Lobby.GetLobbyID());
-        Assert.Equal(MultiplayerSystem.MultiplayerState.LOBBY, MultiplayerSystem.Instance.State);
-        JSONObject join = heard.Last(m => m["120103"] != null)["120103"];
-        Assert.Equal(new[] { 2, 100001 }, join.GetJSONObject("ruld").list.Select(u => u.GetJSONObject("st").GetInt("ui", 0)));
+            bool listed = false, joined = false;
+            string failure = null;
+            MultiplayerSystem.Lobby.RequestLobbyList(0, text => listed = true, (title, message) => failure = message);
+            Assert.True(LocalServer.RunUntil(() => listed || failure != null));
+            Assert.Null(failure);
+            LobbyData lobby = MultiplayerSystem.Lobby.GetLobbyList().Single();
+            Assert.Equal((made.GetInt("roomId", 0), 2, 1), (lobby.LobbyID, lobby.HostID, lobby.StageID));
+            UIManager.ShowModal("PopupMultiCodeInput", new Dictionary<string, object>
+            {
+                { "deckNum", 0 },
+                { "joinSuccess_callBack", (Action<string>)(text => joined = true) },
+                { "joinFail_callBack", (Action<string, string>)((title, message) => failure = message) },
+            });
+            PopupMultiCodeInput popup = null;
+            Assert.True(LocalServer.RunUntil(() => (popup = UnityEngine.Object.FindObjectOfType<PopupMultiCodeInput>()) != null));
+            popup.transform.Find("Code").GetComponent<UILabel>().text = made.GetString("pass", "");
+            popup.OnIDSubmit();
+
+            Assert.True(LocalServer.RunUntil(() => joined || failure != null));
+            Assert.Null(failure);
+            Assert.Equal(MultiplayerSystem.MultiplayerState.LOBBY, MultiplayerSystem.Instance.State);
+            JSONObject join = heard.Last(m => m["120103"] != null)["120103"];
+            Assert.Equal(new[] { 2, 100001 }, join.GetJSONObject("ruld").list.Select(u => u.GetJSONObject("st").GetInt("ui", 0)));
+        }
+        finally
+        {
+            EngineHost.Reset();
+            NpOAuthController.clearInitialized();
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", oldDataDir);
+            Directory.Delete(dataDir, true);
+        }
     }
 }
