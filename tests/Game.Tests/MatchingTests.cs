@@ -1,25 +1,49 @@
 using UnityEngine;
 using Xunit;
 
-// Two players matched over the stand-in game server's socket (stubs/GameServer): the game, signed in as the
-// server's user, through its own lobby classes, and a second client on its own SocketSystem sending the
-// activities as the game's lobby sends them.
-public class MatchingTests : IDisposable
+// Two players matched over the stand-in game server's socket (stubs/GameServer): the game, a new install started
+// into the world map as the server's first user, through its own lobby classes, and a second client on its own
+// SocketSystem sending the activities as the game's lobby sends them.
+public class MatchingTests
 {
-    public void Dispose()
+    /// <summary>The stand-in server and a new install of the game started against it as the user starts it: the
+    /// title's tap and the agreement, into the world map (the user, the masters and the socket address from the
+    /// server). Dispose stops both and drops the install.</summary>
+    sealed class NewInstall : IDisposable
     {
-        EngineHost.Reset();
-        NpOAuthController.clearInitialized();
-    }
+        readonly string oldDataDir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+        readonly string dataDir = Directory.CreateTempSubdirectory("install-").FullName;
+        readonly GameServer server;
+        readonly ServerHost host;
 
-    /// <summary>Signs the game in against the server and takes the socket address from 000401.</summary>
-    static void SignIn()
-    {
-        TestScene.Load();
-        Assert.True(LocalServer.RunUntil(() => APIAgent.Instance.userId == 100001));
-        APIAgent.Instance.Access(APIAccessId.ID.SYSTEM_GET_SOKET_SERVER_URL);
-        Assert.True(LocalServer.RunUntil(() => !string.IsNullOrEmpty(masterDataManager.Instance.userTemporary.m_sSocketUrl)));
-        masterDataManager.Instance.userDataInfo = new userData { UserId = 100001 };  // as START's 020001 leaves it
+        public NewInstall()
+        {
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+            server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+            host = new ServerHost(server.Port);
+            try
+            {
+                UIManager manager = TestScene.Load();
+                Taps taps = new Taps(new StringReader("ScreenDownloadTitle OnTapStart\nPopupAgreement OnAgree\n"));
+                Assert.True(LocalServer.RunUntil(() => taps.Step(manager) != null && !taps.Pending, 60000));
+                Assert.Equal("ScreenWorldMap", manager.m_ActiveScreen.name);
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
+        }
+
+        public void Dispose()
+        {
+            EngineHost.Reset();
+            NpOAuthController.clearInitialized();
+            host.Dispose();
+            server.Dispose();
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", oldDataDir);
+            Directory.Delete(dataDir, true);
+        }
     }
 
     /// <summary>A full deck (090002's monsters), as START gives a user who has one (the stand-in's user has no
@@ -62,9 +86,7 @@ public class MatchingTests : IDisposable
     [Fact]
     public void TwoPlayersAreMatchedIntoOneArenaRoom()
     {
-        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
-        using ServerHost host = new ServerHost(server.Port);
-        SignIn();
+        using NewInstall game = new NewInstall();
         List<JSONObject> heard = new List<JSONObject>();
         SocketSystem other = Other(heard, SOCKET_INDEX_TYPE.FOR_PVP);
         int otherRoom = Ask(other, heard, "110202", new Dictionary<string, object> { { "deckNum", 0 } }).GetInt("roomId", 0);
@@ -94,9 +116,7 @@ public class MatchingTests : IDisposable
     [Fact]
     public void AGuestJoinsTheGamesMultiplayerRoom()
     {
-        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
-        using ServerHost host = new ServerHost(server.Port);
-        SignIn();
+        using NewInstall game = new NewInstall();
         GiveDeck();
         bool made = false;
         string failure = null;
@@ -132,51 +152,34 @@ public class MatchingTests : IDisposable
     [Fact]
     public void AGuestFindsAMultiplayerRoomAndJoinsItByItsPass()
     {
-        string oldDataDir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
-        string dataDir = Directory.CreateTempSubdirectory("guest-").FullName;
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-        try
-        {
-            using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
-            using ServerHost host = new ServerHost(server.Port);
-            UIManager manager = TestScene.Load();
-            Taps taps = new Taps(new StringReader("ScreenDownloadTitle OnTapStart\nPopupAgreement OnAgree\n"));
-            Assert.True(LocalServer.RunUntil(() => taps.Step(manager) != null && !taps.Pending, 60000));
-            GiveDeck();
-            List<JSONObject> heard = new List<JSONObject>();
-            SocketSystem other = Other(heard, SOCKET_INDEX_TYPE.FOR_MULTI);
-            JSONObject made = Ask(other, heard, "120102", new Dictionary<string, object> { { "stageId", "1" }, { "deckNum", "0" }, { "wsNo", 1 } });
+        using NewInstall game = new NewInstall();
+        GiveDeck();
+        List<JSONObject> heard = new List<JSONObject>();
+        SocketSystem other = Other(heard, SOCKET_INDEX_TYPE.FOR_MULTI);
+        JSONObject made = Ask(other, heard, "120102", new Dictionary<string, object> { { "stageId", "1" }, { "deckNum", "0" }, { "wsNo", 1 } });
 
-            bool listed = false, joined = false;
-            string failure = null;
-            MultiplayerSystem.Lobby.RequestLobbyList(0, text => listed = true, (title, message) => failure = message);
-            Assert.True(LocalServer.RunUntil(() => listed || failure != null));
-            Assert.Null(failure);
-            LobbyData lobby = MultiplayerSystem.Lobby.GetLobbyList().Single();
-            Assert.Equal((made.GetInt("roomId", 0), 2, 1), (lobby.LobbyID, lobby.HostID, lobby.StageID));
-            UIManager.ShowModal("PopupMultiCodeInput", new Dictionary<string, object>
-            {
-                { "deckNum", 0 },
-                { "joinSuccess_callBack", (Action<string>)(text => joined = true) },
-                { "joinFail_callBack", (Action<string, string>)((title, message) => failure = message) },
-            });
-            PopupMultiCodeInput popup = null;
-            Assert.True(LocalServer.RunUntil(() => (popup = UnityEngine.Object.FindObjectOfType<PopupMultiCodeInput>()) != null));
-            popup.transform.Find("Code").GetComponent<UILabel>().text = made.GetString("pass", "");
-            popup.OnIDSubmit();
-
-            Assert.True(LocalServer.RunUntil(() => joined || failure != null));
-            Assert.Null(failure);
-            Assert.Equal(MultiplayerSystem.MultiplayerState.LOBBY, MultiplayerSystem.Instance.State);
-            JSONObject join = heard.Last(m => m["120103"] != null)["120103"];
-            Assert.Equal(new[] { 2, 100001 }, join.GetJSONObject("ruld").list.Select(u => u.GetJSONObject("st").GetInt("ui", 0)));
-        }
-        finally
+        bool listed = false, joined = false;
+        string failure = null;
+        MultiplayerSystem.Lobby.RequestLobbyList(0, text => listed = true, (title, message) => failure = message);
+        Assert.True(LocalServer.RunUntil(() => listed || failure != null));
+        Assert.Null(failure);
+        LobbyData lobby = MultiplayerSystem.Lobby.GetLobbyList().Single();
+        Assert.Equal((made.GetInt("roomId", 0), 2, 1), (lobby.LobbyID, lobby.HostID, lobby.StageID));
+        UIManager.ShowModal("PopupMultiCodeInput", new Dictionary<string, object>
         {
-            EngineHost.Reset();
-            NpOAuthController.clearInitialized();
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", oldDataDir);
-            Directory.Delete(dataDir, true);
-        }
+            { "deckNum", 0 },
+            { "joinSuccess_callBack", (Action<string>)(text => joined = true) },
+            { "joinFail_callBack", (Action<string, string>)((title, message) => failure = message) },
+        });
+        PopupMultiCodeInput popup = null;
+        Assert.True(LocalServer.RunUntil(() => (popup = UnityEngine.Object.FindObjectOfType<PopupMultiCodeInput>()) != null));
+        popup.transform.Find("Code").GetComponent<UILabel>().text = made.GetString("pass", "");
+        popup.OnIDSubmit();
+
+        Assert.True(LocalServer.RunUntil(() => joined || failure != null));
+        Assert.Null(failure);
+        Assert.Equal(MultiplayerSystem.MultiplayerState.LOBBY, MultiplayerSystem.Instance.State);
+        JSONObject join = heard.Last(m => m["120103"] != null)["120103"];
+        Assert.Equal(new[] { 2, 100001 }, join.GetJSONObject("ruld").list.Select(u => u.GetJSONObject("st").GetInt("ui", 0)));
     }
 }
