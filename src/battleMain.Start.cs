@@ -273,9 +273,12 @@ public partial class battleMain : MonoBehaviour
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_ENEMY_FIRST_ATTACK_CHECK:
-                // 敵の先制攻撃の後は覚醒へ
-                m_seqUnitArousal = _SEQ_UNIT_AROUSAL._SEQ_UNIT_AROUSAL_INIT;
-                mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_UNIT_AROUSAL;
+                if (enemyFirstAttackCheckMain())
+                {
+                    // 先制する敵がいれば敵の行動へ(終われば覚醒へ)、いなければ覚醒へ
+                    m_seqUnitArousal = _SEQ_UNIT_AROUSAL._SEQ_UNIT_AROUSAL_INIT;
+                    mSeq = m_enemyFirstAttack ? _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN : _SEQ_PUZZLE._SEQ_PUZZLE_UNIT_AROUSAL;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_TURN_DECISION:
                 break;
@@ -346,12 +349,49 @@ public partial class battleMain : MonoBehaviour
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_BATTLE_MAIN:
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_BREAK_END:
+                if (enemyBreakEndMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN:
+                if (enemyTurnMain())
+                {
+                    // 行動する敵がいればその行動へ。全ての敵が終えたらコアの効果へ(先制攻撃なら覚醒へ)
+                    if (m_enemyTurnAction)
+                    {
+                        mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN_ATTACK;
+                    }
+                    else if (m_enemyFirstAttack)
+                    {
+                        m_enemyFirstAttack = false;
+                        mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_UNIT_AROUSAL;
+                    }
+                    else
+                    {
+                        mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_CORE_EFFECT;
+                    }
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN_ATTACK:
+                if (enemyTurnAttackMain())
+                {
+                    // 攻撃の前なら攻撃へ。行動を終えたら攻撃を受けたユニットの反撃へ(攻撃しなかったなら次の敵へ)
+                    if (m_seqEnemyAct == _SUB_SEQ_ENEMY_ACT._SUB_SEQ_ENEMY_ACT_ATTACK)
+                    {
+                        mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN_ATTACK_MAIN;
+                    }
+                    else
+                    {
+                        mSeq = m_enemyActAttack ? _SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_COUNTER : _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN;
+                    }
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN_ATTACK_MAIN:
+                if (enemyAttackMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN_ATTACK;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_COUNTER:
                 if (playerCounterMain())
@@ -375,6 +415,10 @@ public partial class battleMain : MonoBehaviour
             case _SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END:
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_ESCAPE:
+                if (enemyEscapeMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_GIMMICK_TURN_END;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_GIMMICK_TURN_END:
                 break;

@@ -3825,6 +3825,12 @@ public partial class battleMain : MonoBehaviour
         obj.transform.localScale = new Vector3(_scaleX, _scaleY, 1.0f);
         enemy.basePosition = new Vector3(_x, _y, 0.0f);
         enemy.setEnemyObject(obj);
+        // 攻撃アップ・コアの効果のエフェクト(効果がある間だけ表示する)
+        GameObject effectRoot = centerPanel != null ? centerPanel : obj;
+        enemy.setEnemyAttackUpEffect((GameObject)Instantiate(loadEffectPrefab(null, "EnemyAttackUp")), effectRoot);
+        enemy.setEnemyCoreAttackEffect((GameObject)Instantiate(loadEffectPrefab(null, "EnemyCoreAttack")), effectRoot);
+        enemy.setEnemyCoreDefenseEffect((GameObject)Instantiate(loadEffectPrefab(null, "EnemyCoreDefense")), effectRoot);
+        enemy.setEnemyCoreHealEffect((GameObject)Instantiate(loadEffectPrefab(null, "EnemyCoreHeal")), effectRoot);
         enemyList.Add(enemy);
         return enemyList.Count - 1;
     }

@@ -1527,6 +1527,7 @@ public partial class gb2Enemy
 		hpPresentValue = 1.0f;
 		attackTurn = _info.FirstAttackTern > 0 ? _info.FirstAttackTern : _info.AttackTern;
 		escapeTurn = _info.Escape_trun;
+		escapeFlag = _info.Escape > 0;
 		attribute = (monsterMasterData.MONSTER_ATTRIBUTE)_info.Attribute;
 		subAttribute = (monsterMasterData.MONSTER_ATTRIBUTE)_info.SubAttribute;
 		tribe = (monsterMasterData.MONSTER_TRIBE)_info.Tribe;

@@ -318,7 +318,8 @@ public class BattleTests
         Set(battle, "actEnemy", 0);
         Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_COUNTER);
 
-        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN, RunThrough(battle, battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_COUNTER));
+        // On to the next enemy's turn, where no enemy is due, so on to the cores' effects.
+        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_CORE_EFFECT, RunThrough(battle, battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_COUNTER));
         Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_COUNTER);
         RunThrough(battle, battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_COUNTER);
 
@@ -347,6 +348,62 @@ public class BattleTests
         Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END, RunThrough(battle, battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_TERN));
         Assert.Equal(0, enemy.hp);
         Assert.Null(enemy.enemyPrefab);
+        EngineHost.Reset();
+    }
+    // An enemy of the battle's data, shown as Enemy() shows it, with the parts that its attack, death and escape use.
+    static gb2Enemy DataEnemy(BattleEnemyList data)
+    {
+        gb2Enemy enemy = Enemy(0);
+        data.AiData = new DungeonFloorMonsterAI();
+        enemy.setEnemyData(data, 0, 0);
+        foreach (string part in new[] { "enemyHpBarObj", "hpGaugeObj", "attackTargetObj", "enemyShadow", "poisonStateEffectObj", "enemyAtkUpEffectObject" })
+        {
+            Set(enemy, part, new GameObject(part));
+        }
+        return enemy;
+    }
+
+    [Fact]
+    public void AnEnemyWhoseCountdownRunsOutHitsThePartyAndTheTurnGoesOnToItsEnd()
+    {
+        Scene();
+        battleMain battle = Battle(
+            new gb2PlayerUnit { attribute = monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_RED, unitHp = 500, unitMaxHp = 500 },
+            new gb2PlayerUnit { attribute = monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_GREEN, unitHp = 500, unitMaxHp = 500 });
+        gb2Enemy waiting = DataEnemy(new BattleEnemyList { AttackTern = 2, Attack = 100, Hp = 1000 });
+        gb2Enemy striking = DataEnemy(new BattleEnemyList { FirstAttackTern = 1, AttackTern = 3, Attack = 100, Hp = 1000, AttackTargetType = 1, Attribute = (int)monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_BLUE });
+        battle.EnemyList.AddRange(new[] { waiting, striking });
+        IdleAgent();
+        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_BREAK_END);
+
+        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END, RunThrough(battle, battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_CORE_EFFECT));
+
+        // The blue enemy hits the whole party: twice its attack on red, half on green; its countdown starts again.
+        Assert.Equal(new[] { 300, 450 }, System.Array.ConvertAll(battle.BattlePlayer.unitData, u => u.unitHp));
+        Assert.Equal(new[] { 1, 3 }, battle.EnemyList.ConvertAll(e => e.attackTurn));
+        EngineHost.Reset();
+    }
+
+    [Fact]
+    public void AtTheTurnsEndAnEnemyWhoseEscapeTurnsRunOutLeavesWithoutItsDrops()
+    {
+        Scene();
+        battleMain battle = Battle(new gb2PlayerUnit { unitHp = 500, unitMaxHp = 500 });
+        gb2Enemy staying = DataEnemy(new BattleEnemyList { AttackTern = 2, Hp = 1000, Escape = 1, Escape_trun = 2 });
+        gb2Enemy leaving = DataEnemy(new BattleEnemyList { AttackTern = 2, Hp = 1000, Escape = 1, Escape_trun = 1, DropMana = 50 });
+        battle.EnemyList.AddRange(new[] { staying, leaving });
+        IdleAgent();
+        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_ESCAPE);
+
+        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_GIMMICK_TURN_END, RunThrough(battle, battleMain._SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_ESCAPE));
+
+        Assert.True(leaving.deadEscapeFlag);
+        Assert.Null(leaving.enemyPrefab);
+        Assert.Equal(0, leaving.hp);
+        Assert.Equal(0, Get<int>(battle, "manaNum"));
+        Assert.Equal(1, staying.escapeTurn);
+        Assert.NotNull(staying.enemyPrefab);
+        Assert.Single(battle.EnemyEscapeList);
         EngineHost.Reset();
     }
 }
