@@ -1186,9 +1186,13 @@ public partial class battleMain : MonoBehaviour
 	 * ダメージ
 	 **************************************************************/
 
-    // 属性の相性(有利2倍、不利0.5倍)。火は水に、水は木に、木は火に弱く、光と闇は互いに弱い
+    // 属性の相性(有利2倍、不利0.5倍)。火は水に、水は木に、木は火に弱く、光と闇は互いに弱い。属性なしは相性なし
     private float getAttributeRate(monsterMasterData.MONSTER_ATTRIBUTE _attack, monsterMasterData.MONSTER_ATTRIBUTE _target)
     {
+        if (_attack == monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_NONE || _target == monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_NONE)
+        {
+            return 1.0f;
+        }
         if (getWeakAttribute(_target) == _attack)
         {
             return 2.0f;

@@ -1541,12 +1541,14 @@ public partial class gb2Enemy
 	}
 
 	/// <summary>
-	/// 敵の表示オブジェクトを設定する(HPゲージ・影・トースト・ダメージ表示)
+	/// 敵の表示オブジェクトを設定する(モーション・画像・HPゲージ・影・トースト・ダメージ表示)
 	/// </summary>
 	public void setEnemyObject(GameObject _obj)
 	{
 		enemyPrefab = _obj;
 		enemyObj = _obj;
+		animation = _obj.GetComponent<Animation>();
+		enemyThumTex = _obj.transform.FindChild("EnemyTexture").gameObject;
 		setHpGauge();
 		setEnemyShadow();
 		setEnemyUnitToast();

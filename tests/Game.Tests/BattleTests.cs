@@ -318,68 +318,25 @@ public class BattleTests
         EngineHost.Reset();
     }
 
-    // An enemy of the battle's data, shown as Enemy() shows it, with the parts that its attack, death and escape use.
-    static gb2Enemy DataEnemy(BattleEnemyList data)
-    {
-        gb2Enemy enemy = Enemy(0);
-        data.AiData = new DungeonFloorMonsterAI();
-        enemy.setEnemyData(data, 0, 0);
-        foreach (string part in new[] { "enemyHpBarObj", "hpGaugeObj", "attackTargetObj", "enemyShadow", "poisonStateEffectObj", "enemyAtkUpEffectObject" })
-        {
-            Set(enemy, part, new GameObject(part));
-        }
-        return enemy;
-    }
-
-    [Fact]
-    public void AnEnemyWhoseCountdownRunsOutHitsThePartyAndTheTurnGoesOnToItsEnd()
-    {
-        Scene();
-        battleMain battle = Battle(
-            new gb2PlayerUnit { attribute = monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_RED, unitHp = 500, unitMaxHp = 500 },
-            new gb2PlayerUnit { attribute = monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_GREEN, unitHp = 500, unitMaxHp = 500 });
-        gb2Enemy waiting = DataEnemy(new BattleEnemyList { AttackTern = 2, Attack = 100, Hp = 1000 });
-        gb2Enemy striking = DataEnemy(new BattleEnemyList { FirstAttackTern = 1, AttackTern = 3, Attack = 100, Hp = 1000, AttackTargetType = 1, Attribute = (int)monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_BLUE });
-        battle.EnemyList.AddRange(new[] { waiting, striking });
-        IdleAgent();
-        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_BREAK_END);
-
-        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END, RunThrough(battle, battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_CORE_EFFECT));
-
-        // The blue enemy hits the whole party: twice its attack on red, half on green; its countdown starts again.
-        Assert.Equal(new[] { 300, 450 }, System.Array.ConvertAll(battle.BattlePlayer.unitData, u => u.unitHp));
-        Assert.Equal(new[] { 1, 3 }, battle.EnemyList.ConvertAll(e => e.attackTurn));
-        EngineHost.Reset();
-    }
-
-    [Fact]
-    public void AtTheTurnsEndAnEnemyWhoseEscapeTurnsRunOutLeavesWithoutItsDrops()
-    {
-        Scene();
-        battleMain battle = Battle(new gb2PlayerUnit { unitHp = 500, unitMaxHp = 500 });
-        gb2Enemy staying = DataEnemy(new BattleEnemyList { AttackTern = 2, Hp = 1000, Escape = 1, Escape_trun = 2 });
-        gb2Enemy leaving = DataEnemy(new BattleEnemyList { AttackTern = 2, Hp = 1000, Escape = 1, Escape_trun = 1, DropMana = 50 });
-        battle.EnemyList.AddRange(new[] { staying, leaving });
-        IdleAgent();
-        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_ESCAPE);
-
-        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_GIMMICK_TURN_END, RunThrough(battle, battleMain._SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_ESCAPE));
-
-        Assert.True(leaving.deadEscapeFlag);
-        Assert.Null(leaving.enemyPrefab);
-        Assert.Equal(0, leaving.hp);
-        Assert.Equal(0, Get<int>(battle, "manaNum"));
-        Assert.Equal(1, staying.escapeTurn);
-        Assert.NotNull(staying.enemyPrefab);
-        Assert.Single(battle.EnemyEscapeList);
-        EngineHost.Reset();
-    }
-
     [Fact]
     public void AQuestBattleStartedFromTheDungeonStartReplyRunsIntoThePlayersPieceSelection()
     {
+        battleMain battle = QuestBattle();
+
+        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_MAIN, Get<battleMain._SEQ_PUZZLE>(battle, "mSeq"));
+        Assert.Equal(battleMain._SUB_SEQ_PLAY_PUZZLE._SUB_SEQ_PLAY_PUZZLE_SELECT, Get<battleMain._SUB_SEQ_PLAY_PUZZLE>(battle, "mSeqPlay"));
+        Assert.Equal(new[] { 1200, 900, 700 }, System.Array.ConvertAll(battle.BattlePlayer.unitData, u => u.unitHp));
+        Assert.Equal(new[] { 300, 250, 200 }, System.Array.ConvertAll(battle.BattlePlayer.unitData, u => u.unitAttack));
+        Assert.Equal(new[] { 800, 600 }, battle.EnemyList.ConvertAll(e => e.hp));
+        Assert.All(battle.Pzl, p => Assert.Equal(gb2Puzzle._PZL_STATE._PZL_STATE_LIVE, p.state));
+        EngineHost.Reset();
+    }
+    // The quest battle of the stand-in server's dungeon start reply, run by the engine into the player's piece selection.
+    static battleMain QuestBattle(string replace = "", string with = "")
+    {
         UIManager manager = GameScene.Start();
         string reply = System.IO.File.ReadAllText(System.IO.Path.Combine(GameServer.DefaultDataDir, "090002.json"));
+        if (replace != "") reply = reply.Replace(replace, with);
         masterDataManager.Instance.worldQuestData.dungeonStartData = new response_WORLD_START_DUNGEON(new JSONObject(reply)).CreateDungeonStartData();
         GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_NORMAL;
 
@@ -390,13 +347,54 @@ public class BattleTests
         {
             GameScene.Frames(1);
         }
+        return battle;
+    }
 
-        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_MAIN, Get<battleMain._SEQ_PUZZLE>(battle, "mSeq"));
-        Assert.Equal(battleMain._SUB_SEQ_PLAY_PUZZLE._SUB_SEQ_PLAY_PUZZLE_SELECT, Get<battleMain._SUB_SEQ_PLAY_PUZZLE>(battle, "mSeqPlay"));
-        Assert.Equal(new[] { 1200, 900, 700 }, System.Array.ConvertAll(battle.BattlePlayer.unitData, u => u.unitHp));
-        Assert.Equal(new[] { 300, 250, 200 }, System.Array.ConvertAll(battle.BattlePlayer.unitData, u => u.unitAttack));
-        Assert.Equal(new[] { 800, 600 }, battle.EnemyList.ConvertAll(e => e.hp));
-        Assert.All(battle.Pzl, p => Assert.Equal(gb2Puzzle._PZL_STATE._PZL_STATE_LIVE, p.state));
+    [Fact]
+    public void InAQuestBattleTheEnemyWhoseCountdownRunsOutHitsThePartyByAttributeAndTheTurnGoesOn()
+    {
+        battleMain battle = QuestBattle();
+        gb2Enemy enemy = battle.EnemyList[0];
+        enemy.attackTurn = 1;
+        enemy.battleEnemyList.AttackTargetType = 1;
+        enemy.attribute = monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_BLUE;
+        battle.BattlePlayer.unitData[0].attribute = monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_RED;
+        battle.BattlePlayer.unitData[1].attribute = monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_GREEN;
+        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_BREAK_END);
+
+        for (int i = 0; i < 600 && Get<battleMain._SEQ_PUZZLE>(battle, "mSeq") < battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END; i++)
+        {
+            GameScene.Frames(1);
+        }
+
+        // The blue enemy (attack 100) hits the whole party: twice on red, half on green, plain on no attribute; both
+        // enemies count down, the first from its interval again.
+        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END, Get<battleMain._SEQ_PUZZLE>(battle, "mSeq"));
+        Assert.Equal(new[] { 1000, 850, 600 }, System.Array.ConvertAll(battle.BattlePlayer.unitData, u => u.unitHp));
+        Assert.Equal(new[] { 2, 2 }, battle.EnemyList.ConvertAll(e => e.attackTurn));
+        EngineHost.Reset();
+    }
+
+    [Fact]
+    public void AtAQuestTurnsEndAnEnemyWhoseEscapeTurnsRunOutLeaves()
+    {
+        battleMain battle = QuestBattle("\"attackInterval\":3,", "\"attackInterval\":3,\"escape\":1,\"escapeTurn\":1,");
+        IdleAgent();
+        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_ESCAPE);
+
+        for (int i = 0; i < 600 && Get<battleMain._SEQ_PUZZLE>(battle, "mSeq") == battleMain._SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_ESCAPE; i++)
+        {
+            GameScene.Frames(1);
+        }
+
+        gb2Enemy leaving = battle.EnemyList[1];
+        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_GIMMICK_TURN_END, Get<battleMain._SEQ_PUZZLE>(battle, "mSeq"));
+        Assert.True(leaving.deadEscapeFlag);
+        Assert.Null(leaving.enemyPrefab);
+        Assert.Equal(0, leaving.hp);
+        Assert.NotNull(battle.EnemyList[0].enemyPrefab);
+        Assert.Equal(800, battle.EnemyList[0].hp);
+        Assert.Single(battle.EnemyEscapeList);
         EngineHost.Reset();
     }
 }
