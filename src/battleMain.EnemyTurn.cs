@@ -99,6 +99,9 @@ public partial class battleMain : MonoBehaviour
 				m_seqEnemyAct = m_enemyActSkill != null && m_enemyActSkill.SkillNameViewFlg > 0 ? _SUB_SEQ_ENEMY_ACT._SUB_SEQ_ENEMY_ACT_SKILL_NAME_INIT : _SUB_SEQ_ENEMY_ACT._SUB_SEQ_ENEMY_ACT_ACTION;
 				break;
 			case _SUB_SEQ_ENEMY_ACT._SUB_SEQ_ENEMY_ACT_SKILL_NAME_INIT:
+				// スキル名は敵のトーストに出す
+				enemyList[actEnemy].unitToast.SetUnitToast(m_enemyActSkill.Name, gb2PlayerUnitToast._PRIORITY._NONE);
+				enemyList[actEnemy].unitToast.ShowUnitToast();
 				enemyList[actEnemy].setAnime(gb2Enemy._ENEMY_ANIME_TYPE._ENEMY_ANIME_TYPE_SKILL_NAME);
 				m_seqEffectWait = SEQ_EFFECT_WAIT;
 				m_seqEnemyAct = _SUB_SEQ_ENEMY_ACT._SUB_SEQ_ENEMY_ACT_SKILL_NAME;
