@@ -31,6 +31,7 @@ public partial class battleMain : MonoBehaviour
                 break;
         }
         BattleInfo info = battleData.battleInfo;
+        tutorialController.setTutorial((int)TutorialManager.Instance.Sequence);
         stageNo = 0;
         floorContinueNum = new int[info.FloorMax];
         m_gimmickTurnLimit = info.StageLimitTurn > 0;
@@ -185,7 +186,8 @@ public partial class battleMain : MonoBehaviour
         for (int i = 0; i < floorEnemyList.Count; i++)
         {
             Vector2 pos = getEnemyPosition(i, floorEnemyMax, bossFloor);
-            setEnemy(floorEnemyList[i], i, pos.x, pos.y, 1.0f, 1.0f, enemies[floorEnemyList[i]], floorEnemyMax);
+            int posId = setEnemy(floorEnemyList[i], i, pos.x, pos.y, 1.0f, 1.0f, enemies[floorEnemyList[i]], floorEnemyMax);
+            enemyList[posId].setStartBreakInfo();
         }
     }
 

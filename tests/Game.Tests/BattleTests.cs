@@ -318,10 +318,34 @@ public class BattleTests
         EngineHost.Reset();
     }
 
+    // The stand-in server's dungeon start reply (090002) as the quest's start stores it.
+    static void DungeonStartReply(string replace = "", string with = "")
+    {
+        string reply = System.IO.File.ReadAllText(System.IO.Path.Combine(GameServer.DefaultDataDir, "090002.json"));
+        if (replace != "") reply = reply.Replace(replace, with);
+        masterDataManager.Instance.worldQuestData.dungeonStartData = new response_WORLD_START_DUNGEON(new JSONObject(reply)).CreateDungeonStartData();
+        GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_NORMAL;
+    }
+
+    // Runs the battle's own frames until the player can select pieces (or 300 frames have gone).
+    static void RunToSelection(battleMain battle)
+    {
+        for (int i = 0; i < 300 && Get<battleMain._SUB_SEQ_PLAY_PUZZLE>(battle, "mSeqPlay") != battleMain._SUB_SEQ_PLAY_PUZZLE._SUB_SEQ_PLAY_PUZZLE_SELECT; i++)
+        {
+            GameScene.Frames(1);
+        }
+    }
+
     [Fact]
     public void AQuestBattleStartedFromTheDungeonStartReplyRunsIntoThePlayersPieceSelection()
     {
-        battleMain battle = QuestBattle();
+        UIManager manager = GameScene.Start();
+        DungeonStartReply();
+
+        UIManager.ChangeScreen("ScreenBattle", null, "", false);
+        GameScene.Frames(5);
+        battleMain battle = ((ScreenBattle)manager.m_ActiveScreen).m_battleMainObject.GetComponent<battleMain>();
+        RunToSelection(battle);
 
         Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_MAIN, Get<battleMain._SEQ_PUZZLE>(battle, "mSeq"));
         Assert.Equal(battleMain._SUB_SEQ_PLAY_PUZZLE._SUB_SEQ_PLAY_PUZZLE_SELECT, Get<battleMain._SUB_SEQ_PLAY_PUZZLE>(battle, "mSeqPlay"));
@@ -331,22 +355,40 @@ public class BattleTests
         Assert.All(battle.Pzl, p => Assert.Equal(gb2Puzzle._PZL_STATE._PZL_STATE_LIVE, p.state));
         EngineHost.Reset();
     }
-    // The quest battle of the stand-in server's dungeon start reply, run by the engine into the player's piece selection.
+
+    [Fact]
+    public void AResumedBattleStartsFromItsAutoSaveInsteadOfTheReply()
+    {
+        GameScene.Start();
+        DungeonStartReply();
+        battleMain first = BattleObject();
+        RunToSelection(first);
+        first.BattlePlayer.unitData[1].unitHp = 450;
+        first.EnemyList[0].hp = 123;
+        Set(first, "turnCount", 4);
+        Call(first, "setSaveData", battleAutoSaveController.AUTO_SAVE_POINT.SELECT_END);
+        UnityEngine.Object.Destroy(first.gameObject);
+
+        GameManager.instance.Resume = true;
+        battleMain resumed = BattleObject();
+        RunToSelection(resumed);
+
+        Assert.Equal(battleMain._SUB_SEQ_PLAY_PUZZLE._SUB_SEQ_PLAY_PUZZLE_SELECT, Get<battleMain._SUB_SEQ_PLAY_PUZZLE>(resumed, "mSeqPlay"));
+        Assert.Equal(new[] { 1200, 450, 700 }, System.Array.ConvertAll(resumed.BattlePlayer.unitData, u => u.unitHp));
+        Assert.Equal(new[] { 123, 600 }, resumed.EnemyList.ConvertAll(e => e.hp));
+        Assert.Equal(4, Get<int>(resumed, "turnCount"));
+        Assert.Equal(1, Get<int>(resumed, "loadCount"));
+        EngineHost.Reset();
+    }
+
+    // The quest battle of the dungeon start reply (with a text of it replaced), run by the engine into the player's
+    // piece selection.
     static battleMain QuestBattle(string replace = "", string with = "")
     {
-        UIManager manager = GameScene.Start();
-        string reply = System.IO.File.ReadAllText(System.IO.Path.Combine(GameServer.DefaultDataDir, "090002.json"));
-        if (replace != "") reply = reply.Replace(replace, with);
-        masterDataManager.Instance.worldQuestData.dungeonStartData = new response_WORLD_START_DUNGEON(new JSONObject(reply)).CreateDungeonStartData();
-        GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_NORMAL;
-
-        UIManager.ChangeScreen("ScreenBattle", null, "", false);
-        GameScene.Frames(5);
-        battleMain battle = ((ScreenBattle)manager.m_ActiveScreen).m_battleMainObject.GetComponent<battleMain>();
-        for (int i = 0; i < 300 && Get<battleMain._SUB_SEQ_PLAY_PUZZLE>(battle, "mSeqPlay") != battleMain._SUB_SEQ_PLAY_PUZZLE._SUB_SEQ_PLAY_PUZZLE_SELECT; i++)
-        {
-            GameScene.Frames(1);
-        }
+        GameScene.Start();
+        DungeonStartReply(replace, with);
+        battleMain battle = BattleObject();
+        RunToSelection(battle);
         return battle;
     }
 
