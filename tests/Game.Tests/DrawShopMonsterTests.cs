@@ -1,0 +1,152 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// The gacha, the shop's mana buy, a monster's evolution and a weapon's equip, each through the game's own calls
+// against a local server that answers each activity by its id.
+public class DrawShopMonsterTests : IDisposable
+{
+    public void Dispose()
+    {
+        EngineHost.Reset();
+        NpOAuthController.clearInitialized();
+    }
+
+    // A server that answers an activity whose id the test names with its reply, any other with nothing, and echoes
+    // the activities asked (reqData) as the game's server does.
+    static LocalServer Server(Dictionary<string, string> replies)
+    {
+        return new LocalServer(call =>
+        {
+            string res = "";
+            foreach (KeyValuePair<string, string> r in replies)
+                if (call.Body.Contains("\"" + r.Key + "\"")) res += (res.Length > 0 ? "," : "") + "\"" + r.Key + "\":" + r.Value;
+            string asked = call.Body.Split('&').FirstOrDefault(p => p.StartsWith("activityList=")) ?? "activityList={}";
+            return (200, "{\"venus_status\":1,\"resData\":{" + res + "},\"reqData\":" + asked.Substring(13) + "}", 0);
+        });
+    }
+
+    // The first scene, its sign-in left out, with the API agent as the scene holds it.
+    static void Scene()
+    {
+        GameScene.Start();
+        GameObject agent = new GameObject("APIAgent");
+        agent.SetActive(false);
+        agent.AddComponent<APIAgent>();
+        agent.AddComponent<APIAccessCallbackChecker>();
+        agent.SetActive(true);
+        masterDataManager.Instance.IsUserDataValid = true;
+    }
+
+    // The master tables named, empty, then the monster 101 (its soul abilities group 3) and its evolution 102.
+    static void Monsters(params string[] tables)
+    {
+        foreach (string name in tables.Append("MonsterTable")) DataAssetManager.Instance.LoadTableSync(name);
+        MonsterTable table = (MonsterTable)DataAssetManager.Instance.GetTable("MonsterTable");
+        table.AddData(new MonsterTable.MonsterData { monster_id_ = 101, monster_category_id_ = 7, evolution_step_ = 1, max_level_ = 10, soul_ability_group_id_ = 3 });
+        table.AddData(new MonsterTable.MonsterData { monster_id_ = 102, monster_category_id_ = 7, evolution_step_ = 2, max_level_ = 20 });
+        masterDataManager.Instance.fastConfFlexibleBf = 1 << (int)masterDataManager.FC_FLEXIBLE_BF.OPTIMIZE_LOAD_MONSTER_DATA;
+        MasterDataAssets.LoadMonsterData();
+    }
+
+    // The gacha list from the stand-in server (050001: theme 5, crystals), a single crystal draw confirmed, its
+    // result (050002: monster 1002) shown in the list that the machine screen opens.
+    [Fact]
+    public void APaidDrawConfirmedRunsAndShowsItsResultList()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        Scene();
+        masterDataManager.Instance.userDataInfo = new userData { StarPiece = 500 };
+        APIAgent.Instance.Access(APIAccessId.ID.GACHA_GET_LIST);
+        Assert.True(LocalServer.RunUntil(() => masterDataManager.Instance.gachaData.gachaLists.ContainsKey(5)));
+
+        GachaManager.Instance.ConfirmGacha(5, 1, 50, null);
+        GameScene.Frames(3);
+        ((PopupGachaConfirm)UIManager.GetTopModal()).OnOK();
+
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is ModalGachaResultList));
+        GameScene.Frames(60);
+        Assert.Equal("ScreenGachaMachine", UIManager.Internal.m_ActiveScreen.name);
+        ListPartGachaResult shown = Assert.Single(UIManager.GetTopModal().GetComponentsInChildren<ListPartGachaResult>(true));
+        Assert.Equal(1002, ((GachaResult)shown.GetData()["result"]).m_hitMonsterId);
+    }
+
+    // The exchange shop's list (140001) is merged into the exchange data that the game starts with.
+    [Fact]
+    public void TheExchangeShopsListIsKeptByItsType()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        Scene();
+
+        APIAgent.Instance.Access(APIAccessId.ID.EXCHANGE_TOP);
+
+        Assert.True(LocalServer.RunUntil(() => masterDataManager.Instance.exchangeData.exchangeList.ContainsKey(2)));
+        Assert.Equal("Exchange", Assert.Single(masterDataManager.Instance.exchangeData.exchangeList[2]).name);
+    }
+
+    [Fact]
+    public void AManaBuyIsSentAndCountsTheServersMana()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        Scene();
+        masterDataManager.Instance.userDataInfo = new userData { StarPiece = 50, Gamemoney = 0 };
+        ShopBothUserData mana = new ShopBothUserData { ShopAssetId = 31, DataType = ShopBothUserData.DATA_TYPE.TYPE_GAMEMONEY, PriceExchange = 10, GameMoneyNum = 5000 };
+        ShopData shop = new ShopData { shopDefaultUserDataArray = new[] { mana } };
+        ListPartShop offer = (ListPartShop)UIManager.LoadCommonWidget("ListPartShop", new Dictionary<string, object>
+        {
+            { "ShopType", PopupShop.SHOP_ITEM_TYPE.MANA }, { "ShopData", shop }, { "ItemIndex", 0 }, { "ShopBothData", mana }, { "ShopReference", null },
+        });
+
+        offer.AccessShop();
+        GameScene.Frames(3);
+        ((PopupShopExchange)UIManager.GetTopModal()).Confirm();
+
+        Assert.True(LocalServer.RunUntil(() => !DataAgent.Instance.HaltPurchase));
+        Assert.Equal(1000, masterDataManager.Instance.userDataInfo.Gamemoney);
+        Assert.NotNull(UIManager.GetTopModal().GetComponentInChildren<ShopResult>());
+    }
+
+    [Fact]
+    public void AnEvolutionShowsTheEvolvedMonster()
+    {
+        using LocalServer server = Server(new Dictionary<string, string> { { "010301", "{}" } });
+        Scene();
+        Monsters("AbilityGrowthTable", "AbilityTable", "ConstantNumberTable", "MonsterExperienceTable");
+        ((AbilityGrowthTable)DataAssetManager.Instance.GetTable("AbilityGrowthTable")).AddData(new AbilityGrowthTable.AbilityGrowthData { ability_group_id_ = 3, growth_point_ = 10, ability_id_ = 1 });
+        userMonsterData owned = new userMonsterData { UserMonsterId = 5001, MonsterId = 101, Level = 10 };
+        masterDataManager.Instance.userMonster.SetMonsterList(new Dictionary<int, userMonsterData> { { 5001, owned } });
+        UIManager.ShowModal("PopupEvolveSoul", new Dictionary<string, object> { { "userMonsterData", owned } });
+        GameScene.Frames(10);
+
+        ((PopupEvolveSoul)UIManager.GetTopModal()).OnSoulEvolution();
+
+        Assert.True(LocalServer.RunUntil(() => UIManager.Internal.m_ActiveScreen is ScreenEvolve));
+        Assert.Contains(server.Calls, c => c.Body.Contains("\"010301\":{\"baseMonster\":5001"));
+        Assert.Equal(102, UIManager.Internal.m_ActiveScreen.GetData()["EvolveMonsterID"]);
+    }
+
+    [Fact]
+    public void AWeaponEquippedIsTheMonstersOnceTheServerSaysSo()
+    {
+        const string Weapons = "{{\"userWeaponList\":{{\"weaponIds\":[30],\"userWeaponIds\":[900],\"souls\":[1],\"userMonsterIds\":[{0}],\"vers\":[0]}}}}";
+        using LocalServer server = Server(new Dictionary<string, string> { { "010802", "{}" }, { "020109", string.Format(Weapons, 5001) } });
+        Scene();
+        Monsters("WeaponTable", "WeaponGrowthTable", "WeaponActionSkillTable", "AbilityTable", "AbilityGrowthTable");
+        ((WeaponTable)DataAssetManager.Instance.GetTable("WeaponTable")).AddData(new WeaponTable.WeaponData { weapon_id_ = 30 });
+        ((WeaponGrowthTable)DataAssetManager.Instance.GetTable("WeaponGrowthTable")).AddData(new WeaponGrowthTable.WeaponGrowthData { weapon_id_ = 30, soul_ = 1, weapon_skill_id_ = 40 });
+        ((WeaponActionSkillTable)DataAssetManager.Instance.GetTable("WeaponActionSkillTable")).AddData(new WeaponActionSkillTable.WeaponActionSkillData { weapon_action_skill_id_ = 40, skill_attribute_ = 1 });
+        MasterDataAssets.LoadWeaponDataOverall();
+        userMonsterData owner = new userMonsterData { UserMonsterId = 5001, MonsterId = 101 };
+        Singleton<WeaponManager>.Instance.SetUserWeaponDataList(UserWeaponData.CreateListByJson(new JSONObject(string.Format(Weapons, 0))), true);
+
+        UIManager.ShowModal("ModalWeaponEquipConfirm", new Dictionary<string, object> { { "userMonsterData", owner }, { "EquipWeaponId", 30 } });
+        GameScene.Frames(3);
+        ((ModalWeaponEquipConfirm)UIManager.GetTopModal()).OnBtnDecide();
+
+        Assert.True(LocalServer.RunUntil(() => Singleton<WeaponManager>.Instance.GetEquippedWeapon(5001) != null));
+        Assert.Contains(server.Calls, c => c.Body.Contains("\"010802\":{\"userWeaponIds\":[900],\"userMonsterIds\":[5001],\"setTypes\":[1]"));
+    }
+}
