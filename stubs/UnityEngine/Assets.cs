@@ -251,12 +251,13 @@ namespace UnityEngine
 
 		// Gives the null serialized fields of a placeholder's script what Unity's loading would: blank children
 		// for objects and components, blank assets, empty strings, arrays and lists, new serializable classes.
-		internal static void Fill(Component c, int depth)
+		// The fields that a prefab file names (null among them) are left as the file set them.
+		internal static void Fill(Component c, int depth, ICollection<string> named = null)
 		{
 			if (!(c is MonoBehaviour)) return;
 			foreach (FieldInfo f in Cloner.SerializedFields(c.GetType()))
 			{
-				if (f.GetValue(c) != null || f.FieldType.IsValueType) continue;
+				if (f.GetValue(c) != null || f.FieldType.IsValueType || named != null && named.Contains(f.Name)) continue;
 				Type t = f.FieldType;
 				object value = null;
 				if (t == typeof(string)) value = "";
