@@ -135,6 +135,21 @@ public class UiTests
         EngineHost.Reset();
     }
 
+    // Each prefab that the project holds as a file loads with its root script (a field or part renamed in src/
+    // breaks its file); a window, modal or overlay's is a UIBase.
+    [Fact]
+    public void EveryPrefabFileOfTheProjectLoadsWithItsRootScript()
+    {
+        EngineHost.Reset();
+        string folder = System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources");
+        foreach (string file in System.IO.Directory.GetFiles(folder, "*.prefab", System.IO.SearchOption.AllDirectories))
+        {
+            string path = System.IO.Path.GetRelativePath(folder, file).Replace('\\', '/');
+            GameObject prefab = Resources.Load<GameObject>(path.Substring(0, path.Length - ".prefab".Length));
+            Assert.NotNull(path.StartsWith("UIPrefabs/") ? prefab.GetComponent<UIBase>() : prefab.GetComponent<MonoBehaviour>());
+        }
+    }
+
     [Fact]
     public void ClosingAModalUnderTheTopKeepsTheOthersInOrderAndBackClosesTheTopOne()
     {
