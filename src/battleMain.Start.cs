@@ -79,6 +79,7 @@ public partial class battleMain : MonoBehaviour
             Random.seed = autoSaveController.saveSeed;
             loadCount = autoSaveController.loadCount;
             setLoadSaveData();
+            pieceMoveEnd();
         }
         else
         {
@@ -517,14 +518,16 @@ public partial class battleMain : MonoBehaviour
         switch (m_seqPlayerFirstAbility)
         {
             case _SEQ_PLAYER_FIRST_ABILITY._SEQ_PLAYER_FIRST_ABILITY_INIT:
-                // ボード生成特性: 少ない属性のコマを置き換える
-                if (!autoSaveController.interruptionLoad && allCheckAbilityBoardRefresh())
+                // 序盤に盤面をフラットにする特性と、ボード生成特性(少ない属性のコマを置き換える)
+                m_seqEffectWait = 0.0f;
+                m_seqPlayerFirstAbility = _SEQ_PLAYER_FIRST_ABILITY._SEQ_PLAYER_FIRST_ABILITY_PIECE_CHANGE;
+                if (!autoSaveController.interruptionLoad)
                 {
-                    m_seqPlayerFirstAbility = _SEQ_PLAYER_FIRST_ABILITY._SEQ_PLAYER_FIRST_ABILITY_PIECE_CHANGE_INIT;
-                }
-                else
-                {
-                    m_seqPlayerFirstAbility = _SEQ_PLAYER_FIRST_ABILITY._SEQ_PLAYER_FIRST_ABILITY_END;
+                    checkAbilityStartBoardFlat();
+                    if (allCheckAbilityBoardRefresh())
+                    {
+                        m_seqPlayerFirstAbility = _SEQ_PLAYER_FIRST_ABILITY._SEQ_PLAYER_FIRST_ABILITY_PIECE_CHANGE_INIT;
+                    }
                 }
                 break;
             case _SEQ_PLAYER_FIRST_ABILITY._SEQ_PLAYER_FIRST_ABILITY_PIECE_CHANGE_INIT:

@@ -375,6 +375,7 @@ public class BattleTests
         Assert.Equal(new[] { 1200, 450, 700 }, System.Array.ConvertAll(resumed.BattlePlayer.unitData, u => u.unitHp));
         Assert.Equal(new[] { 123, 600 }, resumed.EnemyList.ConvertAll(e => e.hp));
         Assert.Equal(4, Get<int>(resumed, "turnCount"));
+        Assert.All(resumed.Pzl, p => Assert.Equal(gb2Puzzle._PZL_STATE._PZL_STATE_LIVE, p.state));
         Assert.Equal(1, Get<int>(resumed, "loadCount"));
         EngineHost.Reset();
     }
