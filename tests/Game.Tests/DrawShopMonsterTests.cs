@@ -50,7 +50,8 @@ public class DrawShopMonsterTests : IDisposable
     }
 
     // The gacha list from the stand-in server (050001: theme 5, crystals), a single crystal draw confirmed, its
-    // result (050002: monster 1002) shown in the list that the machine screen opens.
+    // result (050002: monster 1002) shown in the list that the machine screen opens; closing it goes back to the
+    // gacha top.
     [Fact]
     public void APaidDrawConfirmedRunsAndShowsItsResultList()
     {
@@ -70,6 +71,9 @@ public class DrawShopMonsterTests : IDisposable
         Assert.Equal("ScreenGachaMachine", UIManager.Internal.m_ActiveScreen.name);
         ListPartGachaResult shown = Assert.Single(UIManager.GetTopModal().GetComponentsInChildren<ListPartGachaResult>(true));
         Assert.Equal(1002, ((GachaResult)shown.GetData()["result"]).m_hitMonsterId);
+
+        UIManager.GetTopModal().Hide();
+        Assert.True(LocalServer.RunUntil(() => UIManager.Internal.m_ActiveScreen is ScreenGachaTop));
     }
 
     // The exchange shop's list (140001) is merged into the exchange data that the game starts with.
