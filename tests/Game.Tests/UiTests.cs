@@ -146,7 +146,7 @@ public class UiTests
         {
             string path = System.IO.Path.GetRelativePath(folder, file).Replace('\\', '/');
             GameObject prefab = Resources.Load<GameObject>(path.Substring(0, path.Length - ".prefab".Length));
-            Assert.NotNull(path.StartsWith("UIPrefabs/") ? prefab.GetComponent<UIBase>() : prefab.GetComponent<MonoBehaviour>());
+            Assert.True((path.StartsWith("UIPrefabs/") ? prefab.GetComponent<UIBase>() : prefab.GetComponent<Behaviour>()) != null, path);
         }
     }
 
