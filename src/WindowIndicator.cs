@@ -40,6 +40,16 @@ public class WindowIndicator : UIWindow
 	private readonly Queue<RewardAnimation> m_rewardQueue = new Queue<RewardAnimation>();
 	private IEnumerator m_rewardCoroutine;
 
+	/// <summary>開くときにヘッダーも開く (Header.Initialize が表示物を揃え、今のユーザー情報を出す)</summary>
+	public override void Initialize(Dictionary<string, object> data, System.Action<Dictionary<string, object>> cb)
+	{
+		base.Initialize(data, cb);
+		if (header != null)
+		{
+			header.Initialize(data, null);
+		}
+	}
+
 	/// <summary>
 	/// 画面のボタンをインジケーターの流儀で無効にする: 色を暗くし、押せなくする。
 	/// </summary>
