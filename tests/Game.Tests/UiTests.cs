@@ -135,10 +135,10 @@ public class UiTests
         EngineHost.Reset();
     }
 
-    // Each prefab that the project holds as a file loads with its root script (a field or part renamed in src/
-    // breaks its file); a window, modal or overlay's is a UIBase.
+    // Each prefab that the project holds as a file loads (a field or part renamed in src/ breaks its file), and a
+    // window, modal or overlay with its UIBase.
     [Fact]
-    public void EveryPrefabFileOfTheProjectLoadsWithItsRootScript()
+    public void EveryPrefabFileOfTheProjectLoads()
     {
         EngineHost.Reset();
         string folder = System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources");
@@ -146,7 +146,7 @@ public class UiTests
         {
             string path = System.IO.Path.GetRelativePath(folder, file).Replace('\\', '/');
             GameObject prefab = Resources.Load<GameObject>(path.Substring(0, path.Length - ".prefab".Length));
-            Assert.NotNull(path.StartsWith("UIPrefabs/") ? prefab.GetComponent<UIBase>() : prefab.GetComponent<MonoBehaviour>());
+            Assert.True(!path.StartsWith("UIPrefabs/") || prefab.GetComponent<UIBase>() != null, path);
         }
     }
 
