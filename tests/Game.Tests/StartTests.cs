@@ -4,6 +4,20 @@ using Xunit;
 // The engine stand-in is one static scene: the tests run one after another.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
+// A run of the tests keeps its data (saves, preferences, downloaded bundles such as the master tables) in a folder
+// of its own, removed when it ends, unless GAME_DATA_DIR names one.
+static class TestData
+{
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void Init()
+    {
+        if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_DATA_DIR"))) return;
+        string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+        AppDomain.CurrentDomain.ProcessExit += (s, e) => { if (Directory.Exists(dir)) Directory.Delete(dir, true); };
+    }
+}
+
 public class StartTests
 {
     [Fact]
