@@ -42,7 +42,9 @@ public partial class battleMain : MonoBehaviour
         turnBattlePlayer = battlePlayer;
         if (checkEnemyPlayerBattle())
         {
-            battleEnemyPlayer = createBattlePlayer(battleData.battleEnemyPlayerMonsterLists, false);
+            // ギルド戦は最初の相手から
+            bool guildWar = GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_GUILD_WAR;
+            battleEnemyPlayer = createBattlePlayer(guildWar ? battleData.battleGuildWarEnemyPlayerMonsterLists[0] : battleData.battleEnemyPlayerMonsterLists, false);
             turnBattleEnemyPlayer = battleEnemyPlayer;
         }
 
