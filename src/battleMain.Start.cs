@@ -608,6 +608,12 @@ public partial class battleMain : MonoBehaviour
         switch (m_seqPlayerAbilityTurnStart)
         {
             case _SEQ_PLAYER_ABILITY_TURN_START._SEQ_PLAYER_ABILITY_TURN_START_INIT:
+                // アリーナ: 正面の敵のスキル封印(両方のパーティ)
+                checkAbilityArenaTurnStart(ref turnBattlePlayer);
+                if (checkEnemyPlayerBattle())
+                {
+                    checkAbilityArenaTurnStart(ref turnBattleEnemyPlayer);
+                }
                 m_seqPlayerAbilityTurnStart = _SEQ_PLAYER_ABILITY_TURN_START._SEQ_PLAYER_ABILITY_TURN_START_END;
                 break;
             case _SEQ_PLAYER_ABILITY_TURN_START._SEQ_PLAYER_ABILITY_TURN_START_END:
