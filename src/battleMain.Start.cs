@@ -42,7 +42,9 @@ public partial class battleMain : MonoBehaviour
         turnBattlePlayer = battlePlayer;
         if (checkEnemyPlayerBattle())
         {
-            battleEnemyPlayer = createBattlePlayer(battleData.battleEnemyPlayerMonsterLists, false);
+            // ギルド戦は最初の相手から
+            bool guildWar = GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_GUILD_WAR;
+            battleEnemyPlayer = createBattlePlayer(guildWar ? battleData.battleGuildWarEnemyPlayerMonsterLists[0] : battleData.battleEnemyPlayerMonsterLists, false);
             turnBattleEnemyPlayer = battleEnemyPlayer;
         }
 
@@ -650,6 +652,12 @@ public partial class battleMain : MonoBehaviour
         switch (m_seqPlayerAbilityTurnStart)
         {
             case _SEQ_PLAYER_ABILITY_TURN_START._SEQ_PLAYER_ABILITY_TURN_START_INIT:
+                // アリーナ: 正面の敵のスキル封印(両方のパーティ)
+                checkAbilityArenaTurnStart(ref turnBattlePlayer);
+                if (checkEnemyPlayerBattle())
+                {
+                    checkAbilityArenaTurnStart(ref turnBattleEnemyPlayer);
+                }
                 m_seqPlayerAbilityTurnStart = _SEQ_PLAYER_ABILITY_TURN_START._SEQ_PLAYER_ABILITY_TURN_START_END;
                 break;
             case _SEQ_PLAYER_ABILITY_TURN_START._SEQ_PLAYER_ABILITY_TURN_START_END:
