@@ -1186,9 +1186,13 @@ public partial class battleMain : MonoBehaviour
 	 * ダメージ
 	 **************************************************************/
 
-    // 属性の相性(有利2倍、不利0.5倍)。火は水に、水は木に、木は火に弱く、光と闇は互いに弱い
+    // 属性の相性(有利2倍、不利0.5倍)。火は水に、水は木に、木は火に弱く、光と闇は互いに弱い。属性なしは相性なし
     private float getAttributeRate(monsterMasterData.MONSTER_ATTRIBUTE _attack, monsterMasterData.MONSTER_ATTRIBUTE _target)
     {
+        if (_attack == monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_NONE || _target == monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_NONE)
+        {
+            return 1.0f;
+        }
         if (getWeakAttribute(_target) == _attack)
         {
             return 2.0f;
@@ -3825,6 +3829,12 @@ public partial class battleMain : MonoBehaviour
         obj.transform.localScale = new Vector3(_scaleX, _scaleY, 1.0f);
         enemy.basePosition = new Vector3(_x, _y, 0.0f);
         enemy.setEnemyObject(obj);
+        // 攻撃アップ・コアの効果のエフェクト(効果がある間だけ表示する)
+        GameObject effectRoot = centerPanel != null ? centerPanel : obj;
+        enemy.setEnemyAttackUpEffect((GameObject)Instantiate(loadEffectPrefab(null, "EnemyAttackUp")), effectRoot);
+        enemy.setEnemyCoreAttackEffect((GameObject)Instantiate(loadEffectPrefab(null, "EnemyCoreAttack")), effectRoot);
+        enemy.setEnemyCoreDefenseEffect((GameObject)Instantiate(loadEffectPrefab(null, "EnemyCoreDefense")), effectRoot);
+        enemy.setEnemyCoreHealEffect((GameObject)Instantiate(loadEffectPrefab(null, "EnemyCoreHeal")), effectRoot);
         enemyList.Add(enemy);
         return enemyList.Count - 1;
     }

@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine: Resources, AssetBundle and the assets they give. An asset that the project holds
 // (a file under GAME_RESOURCES_DIR, or in a bundle: a folder or a zip of files) loads from its file (a prefab from its
-// plain text file, see PrefabFile.cs); one that it doesn't hold loads as a blank placeholder: an empty text or
-// texture, or a GameObject named as asked which carries the MonoBehaviour named by the last part of the path, whose
-// serialized fields hold blank objects of their types.
+// plain text file, see PrefabFile.cs; a ScriptableObject from a JSON file of its fields, see AssetJson.cs); one that it
+// doesn't hold loads as a blank placeholder: an empty text or texture, or a GameObject named as asked which carries the
+// MonoBehaviour named by the last part of the path, whose serialized fields hold blank objects of their types.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -194,6 +194,7 @@ namespace UnityEngine
 				tex.LoadImage(Read(n));
 				return tex;
 			}
+			if (ext == ".json" && typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract) return AssetJson.Read(type, name, Read(n));
 			if (!image && type.IsAssignableFrom(typeof(TextAsset))) return new TextAsset(name, Read(n));
 			return null;
 		}
@@ -250,12 +251,13 @@ namespace UnityEngine
 
 		// Gives the null serialized fields of a placeholder's script what Unity's loading would: blank children
 		// for objects and components, blank assets, empty strings, arrays and lists, new serializable classes.
-		internal static void Fill(Component c, int depth)
+		// The fields that a prefab file names (null among them) are left as the file set them.
+		internal static void Fill(Component c, int depth, ICollection<string> named = null)
 		{
 			if (!(c is MonoBehaviour)) return;
 			foreach (FieldInfo f in Cloner.SerializedFields(c.GetType()))
 			{
-				if (f.GetValue(c) != null || f.FieldType.IsValueType) continue;
+				if (f.GetValue(c) != null || f.FieldType.IsValueType || named != null && named.Contains(f.Name)) continue;
 				Type t = f.FieldType;
 				object value = null;
 				if (t == typeof(string)) value = "";
