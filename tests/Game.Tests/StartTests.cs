@@ -17,6 +17,21 @@ public class StartTests
         EngineHost.Reset();
     }
 
+    // The overlays that the scene lists are shown by name (the title's tap shows SpinnerBottomLeft), the
+    // announcement banner with its script.
+    [Fact]
+    public void TheScenesOverlaysAreShownByName()
+    {
+        TestScene.Load();
+        foreach (string name in new[] { "BlackSheet", "BrickSheet", "Spinner", "SpinnerBottomLeft" })
+        {
+            Assert.True(UIManager.ShowOverlay(name).activeSelf);
+        }
+        Assert.NotNull(UIManager.Internal.GetOverlay("GlobalAnnouncement").GetComponent<OverlayGlobalAnnouncement>());
+        EngineHost.Reset();
+        NpOAuthController.clearInitialized();
+    }
+
     // A new install's start as the user runs it (the README's two input lines): the title's tap signs in
     // and logs in, the terms are agreed to, and the game starts into the world map.
     [Fact]
