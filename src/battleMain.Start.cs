@@ -42,7 +42,9 @@ public partial class battleMain : MonoBehaviour
         turnBattlePlayer = battlePlayer;
         if (checkEnemyPlayerBattle())
         {
-            battleEnemyPlayer = createBattlePlayer(battleData.battleEnemyPlayerMonsterLists, false);
+            // ギルド戦は最初の相手から
+            bool guildWar = GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_GUILD_WAR;
+            battleEnemyPlayer = createBattlePlayer(guildWar ? battleData.battleGuildWarEnemyPlayerMonsterLists[0] : battleData.battleEnemyPlayerMonsterLists, false);
             turnBattleEnemyPlayer = battleEnemyPlayer;
         }
 
@@ -79,6 +81,7 @@ public partial class battleMain : MonoBehaviour
             Random.seed = autoSaveController.saveSeed;
             loadCount = autoSaveController.loadCount;
             setLoadSaveData();
+            pieceMoveEnd();
         }
         else
         {
@@ -275,9 +278,12 @@ public partial class battleMain : MonoBehaviour
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_ENEMY_FIRST_ATTACK_CHECK:
-                // 敵の先制攻撃の後は覚醒へ
-                m_seqUnitArousal = _SEQ_UNIT_AROUSAL._SEQ_UNIT_AROUSAL_INIT;
-                mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_UNIT_AROUSAL;
+                if (enemyFirstAttackCheckMain())
+                {
+                    // 先制する敵がいれば敵の行動へ(終われば覚醒へ)、いなければ覚醒へ
+                    m_seqUnitArousal = _SEQ_UNIT_AROUSAL._SEQ_UNIT_AROUSAL_INIT;
+                    mSeq = m_enemyFirstAttack ? _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN : _SEQ_PUZZLE._SEQ_PUZZLE_UNIT_AROUSAL;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_TURN_DECISION:
                 break;
@@ -348,12 +354,49 @@ public partial class battleMain : MonoBehaviour
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_BATTLE_MAIN:
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_BREAK_END:
+                if (enemyBreakEndMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN:
+                if (enemyTurnMain())
+                {
+                    // 行動する敵がいればその行動へ。全ての敵が終えたらコアの効果へ(先制攻撃なら覚醒へ)
+                    if (m_enemyTurnAction)
+                    {
+                        mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN_ATTACK;
+                    }
+                    else if (m_enemyFirstAttack)
+                    {
+                        m_enemyFirstAttack = false;
+                        mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_UNIT_AROUSAL;
+                    }
+                    else
+                    {
+                        mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_CORE_EFFECT;
+                    }
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN_ATTACK:
+                if (enemyTurnAttackMain())
+                {
+                    // 攻撃の前なら攻撃へ。行動を終えたら攻撃を受けたユニットの反撃へ(攻撃しなかったなら次の敵へ)
+                    if (m_seqEnemyAct == _SUB_SEQ_ENEMY_ACT._SUB_SEQ_ENEMY_ACT_ATTACK)
+                    {
+                        mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN_ATTACK_MAIN;
+                    }
+                    else
+                    {
+                        mSeq = m_enemyActAttack ? _SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_COUNTER : _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN;
+                    }
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN_ATTACK_MAIN:
+                if (enemyAttackMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN_ATTACK;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_COUNTER:
                 if (playerCounterMain())
@@ -377,6 +420,10 @@ public partial class battleMain : MonoBehaviour
             case _SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END:
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_ESCAPE:
+                if (enemyEscapeMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_GIMMICK_TURN_END;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_GIMMICK_TURN_END:
                 break;
@@ -517,14 +564,16 @@ public partial class battleMain : MonoBehaviour
         switch (m_seqPlayerFirstAbility)
         {
             case _SEQ_PLAYER_FIRST_ABILITY._SEQ_PLAYER_FIRST_ABILITY_INIT:
-                // ボード生成特性: 少ない属性のコマを置き換える
-                if (!autoSaveController.interruptionLoad && allCheckAbilityBoardRefresh())
+                // 序盤に盤面をフラットにする特性と、ボード生成特性(少ない属性のコマを置き換える)
+                m_seqEffectWait = 0.0f;
+                m_seqPlayerFirstAbility = _SEQ_PLAYER_FIRST_ABILITY._SEQ_PLAYER_FIRST_ABILITY_PIECE_CHANGE;
+                if (!autoSaveController.interruptionLoad)
                 {
-                    m_seqPlayerFirstAbility = _SEQ_PLAYER_FIRST_ABILITY._SEQ_PLAYER_FIRST_ABILITY_PIECE_CHANGE_INIT;
-                }
-                else
-                {
-                    m_seqPlayerFirstAbility = _SEQ_PLAYER_FIRST_ABILITY._SEQ_PLAYER_FIRST_ABILITY_END;
+                    checkAbilityStartBoardFlat();
+                    if (allCheckAbilityBoardRefresh())
+                    {
+                        m_seqPlayerFirstAbility = _SEQ_PLAYER_FIRST_ABILITY._SEQ_PLAYER_FIRST_ABILITY_PIECE_CHANGE_INIT;
+                    }
                 }
                 break;
             case _SEQ_PLAYER_FIRST_ABILITY._SEQ_PLAYER_FIRST_ABILITY_PIECE_CHANGE_INIT:
@@ -603,6 +652,12 @@ public partial class battleMain : MonoBehaviour
         switch (m_seqPlayerAbilityTurnStart)
         {
             case _SEQ_PLAYER_ABILITY_TURN_START._SEQ_PLAYER_ABILITY_TURN_START_INIT:
+                // アリーナ: 正面の敵のスキル封印(両方のパーティ)
+                checkAbilityArenaTurnStart(ref turnBattlePlayer);
+                if (checkEnemyPlayerBattle())
+                {
+                    checkAbilityArenaTurnStart(ref turnBattleEnemyPlayer);
+                }
                 m_seqPlayerAbilityTurnStart = _SEQ_PLAYER_ABILITY_TURN_START._SEQ_PLAYER_ABILITY_TURN_START_END;
                 break;
             case _SEQ_PLAYER_ABILITY_TURN_START._SEQ_PLAYER_ABILITY_TURN_START_END:

@@ -285,7 +285,8 @@ public class BattleTests
         Set(battle, "actEnemy", 0);
         Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_COUNTER);
 
-        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN, RunThrough(battle, battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_COUNTER));
+        // On to the next enemy's turn, where no enemy is due, so on to the cores' effects.
+        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_CORE_EFFECT, RunThrough(battle, battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_COUNTER));
         Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_COUNTER);
         RunThrough(battle, battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_COUNTER);
 
@@ -318,9 +319,10 @@ public class BattleTests
     }
 
     // The stand-in server's dungeon start reply (090002) as the quest's start stores it.
-    static void DungeonStartReply()
+    static void DungeonStartReply(string replace = "", string with = "")
     {
         string reply = System.IO.File.ReadAllText(System.IO.Path.Combine(GameServer.DefaultDataDir, "090002.json"));
+        if (replace != "") reply = reply.Replace(replace, with);
         masterDataManager.Instance.worldQuestData.dungeonStartData = new response_WORLD_START_DUNGEON(new JSONObject(reply)).CreateDungeonStartData();
         GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_NORMAL;
     }
@@ -375,7 +377,67 @@ public class BattleTests
         Assert.Equal(new[] { 1200, 450, 700 }, System.Array.ConvertAll(resumed.BattlePlayer.unitData, u => u.unitHp));
         Assert.Equal(new[] { 123, 600 }, resumed.EnemyList.ConvertAll(e => e.hp));
         Assert.Equal(4, Get<int>(resumed, "turnCount"));
+        Assert.All(resumed.Pzl, p => Assert.Equal(gb2Puzzle._PZL_STATE._PZL_STATE_LIVE, p.state));
         Assert.Equal(1, Get<int>(resumed, "loadCount"));
+        EngineHost.Reset();
+    }
+
+    // The quest battle of the dungeon start reply (with a text of it replaced), run by the engine into the player's
+    // piece selection.
+    static battleMain QuestBattle(string replace = "", string with = "")
+    {
+        GameScene.Start();
+        DungeonStartReply(replace, with);
+        battleMain battle = BattleObject();
+        RunToSelection(battle);
+        return battle;
+    }
+
+    [Fact]
+    public void InAQuestBattleTheEnemyWhoseCountdownRunsOutHitsThePartyByAttributeAndTheTurnGoesOn()
+    {
+        battleMain battle = QuestBattle();
+        gb2Enemy enemy = battle.EnemyList[0];
+        enemy.attackTurn = 1;
+        enemy.battleEnemyList.AttackTargetType = 1;
+        enemy.attribute = monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_BLUE;
+        battle.BattlePlayer.unitData[0].attribute = monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_RED;
+        battle.BattlePlayer.unitData[1].attribute = monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_GREEN;
+        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_BREAK_END);
+
+        for (int i = 0; i < 600 && Get<battleMain._SEQ_PUZZLE>(battle, "mSeq") < battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END; i++)
+        {
+            GameScene.Frames(1);
+        }
+
+        // The blue enemy (attack 100) hits the whole party: twice on red, half on green, plain on no attribute; both
+        // enemies count down, the first from its interval again.
+        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END, Get<battleMain._SEQ_PUZZLE>(battle, "mSeq"));
+        Assert.Equal(new[] { 1000, 850, 600 }, System.Array.ConvertAll(battle.BattlePlayer.unitData, u => u.unitHp));
+        Assert.Equal(new[] { 2, 2 }, battle.EnemyList.ConvertAll(e => e.attackTurn));
+        EngineHost.Reset();
+    }
+
+    [Fact]
+    public void AtAQuestTurnsEndAnEnemyWhoseEscapeTurnsRunOutLeaves()
+    {
+        battleMain battle = QuestBattle("\"attackInterval\":3,", "\"attackInterval\":3,\"escape\":1,\"escapeTurn\":1,");
+        IdleAgent();
+        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_ESCAPE);
+
+        for (int i = 0; i < 600 && Get<battleMain._SEQ_PUZZLE>(battle, "mSeq") == battleMain._SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_ESCAPE; i++)
+        {
+            GameScene.Frames(1);
+        }
+
+        gb2Enemy leaving = battle.EnemyList[1];
+        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_GIMMICK_TURN_END, Get<battleMain._SEQ_PUZZLE>(battle, "mSeq"));
+        Assert.True(leaving.deadEscapeFlag);
+        Assert.Null(leaving.enemyPrefab);
+        Assert.Equal(0, leaving.hp);
+        Assert.NotNull(battle.EnemyList[0].enemyPrefab);
+        Assert.Equal(800, battle.EnemyList[0].hp);
+        Assert.Single(battle.EnemyEscapeList);
         EngineHost.Reset();
     }
 }

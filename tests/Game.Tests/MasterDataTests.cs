@@ -8,8 +8,24 @@ using Xunit;
 
 // The master data: DataAssetManager loads each table, MasterDataAssets turns the rows into the masters
 // that the screens read from masterDataManager.
-public class MasterDataTests
+public class MasterDataTests : System.IDisposable
 {
+    // A data folder of the tests' own: a start against the stand-in server leaves its downloaded tables in the
+    // default one.
+    readonly string dataDir = Path.Combine(Path.GetTempPath(), "MasterDataTests-" + System.Guid.NewGuid().ToString("N"));
+    readonly string oldDataDir = System.Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+
+    public MasterDataTests()
+    {
+        System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+    }
+
+    public void Dispose()
+    {
+        System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", oldDataDir);
+        if (Directory.Exists(dataDir)) Directory.Delete(dataDir, true);
+    }
+
     [Fact]
     public void EveryListedTableLoads()
     {
