@@ -225,14 +225,45 @@ public partial class battleMain : MonoBehaviour
             case _SEQ_PUZZLE._SEQ_PUZZLE_GUILD_WAR_CUTIN:
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_NEXT_STAGE_CHECK:
+                // 次の階層があれば階層の結果から次の階層へ、無ければ(スコアイベントの結果から)ゲームの終わりへ
+                if (nextStageCheckMain())
+                {
+                    mSeq = checkScoreGameOverResult() ? _SEQ_PUZZLE._SEQ_PUZZLE_SCORE_EVENT_RESULT_MAIN : getFloorResultNextSeq();
+                }
+                else if (checkScoreGameOverResult())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_SCORE_EVENT_LAST_RESULT_MAIN;
+                }
+                else
+                {
+                    mSubSeq = _SUB_SEQ_GAME_END._GAME_CLEAR_INIT;
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_GAME_END;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_SCORE_EVENT_RESULT_MAIN:
+                if (scoreEventResultMain())
+                {
+                    mSeq = getFloorResultNextSeq();
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_SCORE_EVENT_LAST_RESULT_MAIN:
+                if (scoreEventLastResultMain())
+                {
+                    mSubSeq = _SUB_SEQ_GAME_END._GAME_CLEAR_INIT;
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_GAME_END;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_FLOOR_MISSION_RESULT_MAIN:
+                if (floorMissionResultMain())
+                {
+                    mSeq = getNextFloorSeq();
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_NEXT_FLOOR_MAIN:
+                if (nextFloorMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_WEATHER_EFFECT;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_WEATHER_EFFECT:
                 if (weatherEffectMain())
@@ -416,6 +447,10 @@ public partial class battleMain : MonoBehaviour
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END:
+                if (playerAbilityTurnEndMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_ESCAPE;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_ESCAPE:
                 if (enemyEscapeMain())
@@ -424,10 +459,25 @@ public partial class battleMain : MonoBehaviour
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_GIMMICK_TURN_END:
+                if (gimmickTurnEndMain())
+                {
+                    // 制限ターンを使い切ればゲームオーバーの確認へ
+                    mSeq = gameOverFlag ? _SEQ_PUZZLE._SEQ_PUZZLE_GAMEOVER_CHECK : checkGuildRaid() ? _SEQ_PUZZLE._SEQ_GUILD_RAID_MEMBER_DAMAGE_MAIN : _SEQ_PUZZLE._SEQ_PUZZLE_TURN_END;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_GUILD_RAID_MEMBER_DAMAGE_MAIN:
+                if (guildRaidMemberDamageMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_TURN_END;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_TURN_END:
+                if (turnEndMain())
+                {
+                    // 階層の敵が全滅していれば次の階層の確認へ、残っていれば次のターン(覚醒からコマ選択)へ
+                    m_seqUnitArousal = _SEQ_UNIT_AROUSAL._SEQ_UNIT_AROUSAL_INIT;
+                    mSeq = checkEnemyDead() ? _SEQ_PUZZLE._SEQ_PUZZLE_NEXT_STAGE_CHECK : _SEQ_PUZZLE._SEQ_PUZZLE_UNIT_AROUSAL;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_TUTORIAL_TURNEND1:
                 if (puzzleTutorial3Main())

@@ -3835,6 +3835,7 @@ public partial class battleMain : MonoBehaviour
         enemy.setEnemyCoreAttackEffect((GameObject)Instantiate(loadEffectPrefab(null, "EnemyCoreAttack")), effectRoot);
         enemy.setEnemyCoreDefenseEffect((GameObject)Instantiate(loadEffectPrefab(null, "EnemyCoreDefense")), effectRoot);
         enemy.setEnemyCoreHealEffect((GameObject)Instantiate(loadEffectPrefab(null, "EnemyCoreHeal")), effectRoot);
+        enemy.setEnemyStatePoisonEffect((GameObject)Instantiate(loadEffectPrefab(null, "EnemyStatePoison")), effectRoot);
         enemyList.Add(enemy);
         return enemyList.Count - 1;
     }

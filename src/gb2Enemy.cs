@@ -1541,7 +1541,7 @@ public partial class gb2Enemy
 	}
 
 	/// <summary>
-	/// 敵の表示オブジェクトを設定する(HPゲージ・影・トースト・ダメージ表示)
+	/// 敵の表示オブジェクトを設定する(HPゲージ・影・攻撃対象マーク・トースト・ダメージ表示)
 	/// </summary>
 	public void setEnemyObject(GameObject _obj)
 	{
@@ -1551,6 +1551,7 @@ public partial class gb2Enemy
 		animation = _obj.GetComponent<Animation>();
 		setHpGauge();
 		setEnemyShadow();
+		setEnemyTarget();
 		setEnemyUnitToast();
 		setTotalDamage();
 	}

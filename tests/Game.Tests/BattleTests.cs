@@ -440,4 +440,36 @@ public class BattleTests
         Assert.Single(battle.EnemyEscapeList);
         EngineHost.Reset();
     }
+
+    [Fact]
+    public void WhenAFloorsLastEnemyIsDownTheTurnEndsIntoTheNextFloorWhoseSaveAResumeReads()
+    {
+        battleMain battle = QuestBattle();
+        IdleAgent();
+        battle.EnemyList[0].totalDamage = battle.EnemyList[0].hp;
+        battle.EnemyList[1].totalDamage = battle.EnemyList[1].hp;
+        Call(battle, "enemyDamageHit", false);
+        Set(battle, "mSeqPlay", battleMain._SUB_SEQ_PLAY_PUZZLE._SUB_SEQ_PLAY_PUZZLE_INIT);
+        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END);
+
+        // Through the turn's end, the map's move and the second floor's opening into its piece selection.
+        for (int i = 0; i < 900 && Get<battleMain._SUB_SEQ_PLAY_PUZZLE>(battle, "mSeqPlay") != battleMain._SUB_SEQ_PLAY_PUZZLE._SUB_SEQ_PLAY_PUZZLE_SELECT; i++)
+        {
+            GameScene.Frames(1);
+        }
+
+        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_MAIN, Get<battleMain._SEQ_PUZZLE>(battle, "mSeq"));
+        Assert.Equal(1, Get<int>(battle, "stageNo"));
+        Assert.Equal(new[] { 3000 }, battle.EnemyList.ConvertAll(e => e.hp));
+        Assert.True(Get<bool>(battle, "bossFloor"));
+        UnityEngine.Object.Destroy(battle.gameObject);
+
+        GameManager.instance.Resume = true;
+        battleMain resumed = BattleObject();
+        RunToSelection(resumed);
+
+        Assert.Equal(1, Get<int>(resumed, "stageNo"));
+        Assert.Equal(new[] { 3000 }, resumed.EnemyList.ConvertAll(e => e.hp));
+        EngineHost.Reset();
+    }
 }
