@@ -34,8 +34,6 @@ public class GuildTests : IDisposable
         return body.Substring(body.IndexOf("activityList=") + "activityList=".Length).Split('&')[0];
     }
 
-    // ModalGuildTop asks for its guild's info with the members (addMLReq), as itself; the reply fills
-    // the guild it shows, its join request badge, and the member list with the user's own role.
     static LocalServer SignIn()
     {
         LocalServer server = new LocalServer(call =>
@@ -60,23 +58,25 @@ public class GuildTests : IDisposable
         return client;
     }
 
+    // The guild top (as the footer's guild button opens it for a user in a guild) asks for its guild's info
+    // with the members (addMLReq) and activity log (addALReq), as itself; the reply fills the guild it shows,
+    // its join request badge, and the member widgets around its hall, with the user's own role.
     [Fact]
     public void TheGuildTopsInfoIsSentWithItsParametersAndItsReplyFillsTheMembers()
     {
         using LocalServer server = SignIn();
         GuildManager guild = Singleton<GuildManager>.Instance;
-        Client client = Ask(true);
+        GuildManager.ShowGuildTop();
+        Assert.True(LocalServer.RunUntil(() => UnityEngine.Object.FindObjectsOfType<WidgetGuildMember>().Any(w => w.UserId != 0)));
 
-        Assert.Equal(new[] { "ok" }, client.Got);
         JsonObject sent = JsonNode.Parse(Activities(server.Calls.Single(c => c.Body.Contains("\"220001\"")).Body))!.AsObject();
         Assert.Equal("7", sent["220001"]!["gdId"]!.ToString());
         Assert.Equal("1", sent["220001"]!["isSelf"]!.ToString());
         Assert.Equal("7", sent["220002"]!["gdId"]!.ToString());
-        Assert.Null(sent["220009"]);
+        Assert.NotNull(sent["220009"]);
         Assert.Equal("Seven", guild.GetMyGuild().GuildName);
-        Assert.Equal(2, guild.GetMyGuild().MemberCnt);
         Assert.Equal(3, guild.OtherJoinReqCntForMyGuild);
-        Assert.Equal(new[] { "me", "you" }, guild.GetMyGuildMembers(true).Select(m => m.Nickname).OrderBy(n => n));
+        Assert.Equal(new[] { 42, 43 }, UnityEngine.Object.FindObjectsOfType<WidgetGuildMember>().Select(w => w.UserId).Where(id => id != 0).OrderBy(id => id));
         Assert.Equal(GuildMemberData.ROLE.LEADER, guild.GetSelfRole());
     }
 
