@@ -9,11 +9,12 @@
 // (210001, 210002) are answered from the lines kept (Chat.cs). A WebSocket request is the game socket
 // (GameSocket.cs; its rooms are Rooms.cs, whose open multiplayer rooms 120101 and 120106 list);
 // /socket/ShardingOn names the chat's line socket (Chat.cs). Any other path is served as a file of the
-// data folder. The data folder is the setting GAME_SERVER_DATA, by default this
-// project's own data/.
+// data folder (a folder as the zip of its files: an asset bundle). The data folder is the setting
+// GAME_SERVER_DATA, by default this project's own data/.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -42,7 +43,8 @@ public sealed class GameServer : IDisposable
 		Task.Run(Serve);
 	}
 
-	/// <summary>GAME_SERVER_DATA, else this project's own data/.</summary>
+	/// <summary>GAME_SERVER_DATA, else this project's own data/. Several folders may be given, separated as PATH
+	/// is: each file is taken from the first that holds it.</summary>
 	public static string DefaultDataDir
 	{
 		get
@@ -120,14 +122,14 @@ public sealed class GameServer : IDisposable
 				text = "127.0.0.1:" + lineChat.Port;
 				break;
 			default:
-				string file = Path.Combine(DataDir, Uri.UnescapeDataString(path).TrimStart('/'));
-				if (!File.Exists(file))
+				string file = DataFile(Uri.UnescapeDataString(path).TrimStart('/'));
+				if (!File.Exists(file) && !Directory.Exists(file))
 				{
 					context.Response.StatusCode = 404;
 					context.Response.Close();
 					return;
 				}
-				byte[] content = File.ReadAllBytes(file);
+				byte[] content = File.Exists(file) ? File.ReadAllBytes(file) : Zip(file);
 				context.Response.ContentLength64 = content.Length;
 				await context.Response.OutputStream.WriteAsync(content);
 				context.Response.Close();
@@ -159,7 +161,7 @@ public sealed class GameServer : IDisposable
 	/// uuid); each other install gets a user of its own, the next id.</summary>
 	JsonObject SignIn(Dictionary<string, string> form)
 	{
-		JsonObject reply = JsonNode.Parse(File.ReadAllText(Path.Combine(DataDir, "LaunchController.json"))).AsObject();
+		JsonObject reply = JsonNode.Parse(File.ReadAllText(DataFile("LaunchController.json"))).AsObject();
 		if (reply["userId"] != null)
 		{
 			lock (users)
@@ -231,11 +233,32 @@ public sealed class GameServer : IDisposable
 		return Data(id);
 	}
 
+	/// <summary>A folder of the data folder as the zip of its files (an asset bundle, such as a master table's).</summary>
+	static byte[] Zip(string folder)
+	{
+		using (MemoryStream m = new MemoryStream())
+		{
+			using (ZipArchive zip = new ZipArchive(m, ZipArchiveMode.Create))
+				foreach (string f in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
+					using (Stream s = zip.CreateEntry(Path.GetRelativePath(folder, f).Replace('\\', '/')).Open())
+						s.Write(File.ReadAllBytes(f));
+			return m.ToArray();
+		}
+	}
+
 	/// <summary>The data folder's reply to an activity: data/<id>.json, {} if none.</summary>
 	JsonNode Data(string id)
 	{
-		string file = Path.Combine(DataDir, id + ".json");
+		string file = DataFile(id + ".json");
 		return File.Exists(file) ? JsonNode.Parse(File.ReadAllText(file)) : new JsonObject();
+	}
+
+	/// <summary>A file (or folder) of the data folders (DataDir may list several, separated as PATH is): the
+	/// first that holds it.</summary>
+	string DataFile(string name)
+	{
+		string[] dirs = DataDir.Split(Path.PathSeparator);
+		return dirs.Select(d => Path.Combine(d, name)).FirstOrDefault(f => File.Exists(f) || Directory.Exists(f)) ?? Path.Combine(dirs[0], name);
 	}
 
 	public void Dispose()
