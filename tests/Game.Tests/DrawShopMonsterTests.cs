@@ -38,12 +38,13 @@ public class DrawShopMonsterTests : IDisposable
         masterDataManager.Instance.IsUserDataValid = true;
     }
 
-    // The master tables named, empty, then the monster 101 (its soul abilities group 3) and its evolution 102.
+    // The master tables named, empty, then the monster 101 (its soul abilities group 3, experience type 1) and its
+    // evolution 102.
     static void Monsters(params string[] tables)
     {
         foreach (string name in tables.Append("MonsterTable")) DataAssetManager.Instance.LoadTableSync(name);
         MonsterTable table = (MonsterTable)DataAssetManager.Instance.GetTable("MonsterTable");
-        table.AddData(new MonsterTable.MonsterData { monster_id_ = 101, monster_category_id_ = 7, evolution_step_ = 1, max_level_ = 10, soul_ability_group_id_ = 3 });
+        table.AddData(new MonsterTable.MonsterData { monster_id_ = 101, monster_category_id_ = 7, evolution_step_ = 1, max_level_ = 10, soul_ability_group_id_ = 3, experience_type_ = 1 });
         table.AddData(new MonsterTable.MonsterData { monster_id_ = 102, monster_category_id_ = 7, evolution_step_ = 2, max_level_ = 20 });
         masterDataManager.Instance.fastConfFlexibleBf = 1 << (int)masterDataManager.FC_FLEXIBLE_BF.OPTIMIZE_LOAD_MONSTER_DATA;
         MasterDataAssets.LoadMonsterData();
@@ -152,5 +153,31 @@ public class DrawShopMonsterTests : IDisposable
 
         Assert.True(LocalServer.RunUntil(() => Singleton<WeaponManager>.Instance.GetEquippedWeapon(5001) != null));
         Assert.Contains(server.Calls, c => c.Body.Contains("\"010802\":{\"userWeaponIds\":[900],\"userMonsterIds\":[5001],\"setTypes\":[1]"));
+    }
+
+    // The mana level-up asks for the exp that the chosen level needs (two exp a mana) and hands back the monster.
+    [Fact]
+    public void AManaLevelUpSendsTheExpOfTheChosenLevel()
+    {
+        using LocalServer server = Server(new Dictionary<string, string> { { "010201", "{\"fusionType\":1}" } });
+        Scene();
+        Monsters("MonsterExperienceTable");
+        MonsterExperienceTable exp = (MonsterExperienceTable)DataAssetManager.Instance.GetTable("MonsterExperienceTable");
+        foreach (int[] row in new[] { new[] { 1, 0 }, new[] { 2, 100 }, new[] { 3, 301 } }) exp.AddData(new MonsterExperienceTable.MonsterExperienceData { experience_type_ = 1, level_ = row[0], experience_num_ = row[1] });
+        MasterDataAssets.LoadMonsterExperienceData();
+        masterDataManager.Instance.userDataInfo = new userData { Gamemoney = 1000 };
+        userMonsterData owned = new userMonsterData { UserMonsterId = 5001, MonsterId = 101, Level = 1 };
+        masterDataManager.Instance.userMonster.SetMonsterList(new Dictionary<int, userMonsterData> { { 5001, owned } });
+        Dictionary<string, object> returned = null;
+        UIManager.ShowModal("PopupManaLevelUp", new Dictionary<string, object> { { "UserMonster", owned } }, x => returned = x);
+        GameScene.Frames(3);
+
+        PopupManaLevelUp popup = (PopupManaLevelUp)UIManager.GetTopModal();
+        popup.OnPlus();
+        popup.OnOK();
+
+        Assert.True(LocalServer.RunUntil(() => returned != null));
+        Assert.Contains(server.Calls, c => c.Body.Contains("\"010201\":{\"baseMonster\":5001,\"addExp\":301"));
+        Assert.Same(owned, returned["ReturningMonster"]);
     }
 }
