@@ -180,4 +180,26 @@ public class DrawShopMonsterTests : IDisposable
         Assert.Contains(server.Calls, c => c.Body.Contains("\"010201\":{\"baseMonster\":5001,\"addExp\":301"));
         Assert.Same(owned, returned["ReturningMonster"]);
     }
+
+    // The crystal awakening asks the server for its crystal count, then awakes with that many crystals.
+    [Fact]
+    public void ACrystalAwakeningPaysTheCountTheServerAsks()
+    {
+        using LocalServer server = Server(new Dictionary<string, string> { { "010307", "{\"needItemList\":{\"1\":30}}" }, { "010306", "{}" } });
+        Scene();
+        Monsters();
+        masterDataManager.Instance.userDataInfo = new userData { StarPiece = 50 };
+        userMonsterData owned = new userMonsterData { UserMonsterId = 5001, MonsterId = 101, Level = 10 };
+        masterDataManager.Instance.userMonster.SetMonsterList(new Dictionary<int, userMonsterData> { { 5001, owned } });
+        Dictionary<string, object> returned = null;
+        UIManager.ShowModal("PopupCrystalAwake", new Dictionary<string, object> { { "UserMonster", owned } }, x => returned = x);
+        Assert.True(LocalServer.RunUntil(() => masterDataManager.Instance.userMonster.ArousalNeedData != null));
+        GameScene.Frames(3);
+
+        ((PopupCrystalAwake)UIManager.GetTopModal()).OnOK();
+
+        Assert.True(LocalServer.RunUntil(() => returned != null));
+        Assert.Contains(server.Calls, c => c.Body.Contains("\"010306\":{\"baseMonster\":101,\"num\":30,\"type\":1"));
+        Assert.Same(owned, returned["ReturningMonster"]);
+    }
 }
