@@ -508,44 +508,119 @@ public partial class battleMain : MonoBehaviour
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_GAME_END:
+                if (gameEndMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_GAME_END_FADE_OUT;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_RESULT:
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_GUILD_WAR_RESULT:
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_GAME_END_FADE_OUT:
+                if (gameEndFadeOutMain())
+                {
+                    mSubSeq = _SUB_SEQ_GAME_END._NONE;
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_NONE;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_MENU_INIT:
+                if (menuInitMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_MENU;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_MENU:
+                if (menuMain())
+                {
+                    // リタイアなら結果へ、でなければメニューを開く前へ
+                    if (resultState == _RESULT_STATE._RESULT_STATE_RETIRE)
+                    {
+                        mSubSeq = _SUB_SEQ_GAME_END._RETIRE;
+                        mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_GAME_END;
+                    }
+                    else
+                    {
+                        mSeq = m_seqBeforeMenu;
+                    }
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_GAMEOVER_CHECK:
+                if (gameOverCheckMain())
+                {
+                    // 全滅ならコンティニューの確認へ(できなければ負けの演出へ)、でなければ次の敵の行動へ
+                    mSeq = !gameOverFlag ? _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN : checkContinue() ? _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_INIT : _SEQ_PUZZLE._SEQ_PUZZLE_GAMEOVER_EFFECT;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_INIT:
+                if (continueInitMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE:
+                if (continueMain())
+                {
+                    // コンティニュー: クリスタルが足りなければショップへ。リタイアなら負けの演出へ
+                    mSeq = m_continueAnswer != 0 ? _SEQ_PUZZLE._SEQ_PUZZLE_GAMEOVER_EFFECT : checkContinueCrystal() ? _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_CONECT : _SEQ_PUZZLE._SEQ_PUZZLE_SHOP_INIT;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_CONECT:
+                if (continueConnectMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_CONECT_WAIT;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_CONECT_WAIT:
+                if (continueConnectWaitMain())
+                {
+                    // 送れなければダイアログからやり直す
+                    mSeq = m_continueAnswer == 0 ? _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_END : _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_INIT;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_END:
+                if (continueEndMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_PIECE_REFRESH_INIT;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_MULTI_STAND_BY:
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_PIECE_REFRESH_INIT:
+                if (continuePieceRefreshInitMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_PIECE_REFRESH;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_PIECE_REFRESH:
+                if (continuePieceRefreshMain())
+                {
+                    // 残りの敵の行動から続ける
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_SKIP_WAIT:
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_SKIP:
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_GAMEOVER_EFFECT:
+                if (gameOverEffectMain())
+                {
+                    mSubSeq = _SUB_SEQ_GAME_END._GAME_RESULT_CONNECT_INIT;
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_GAME_END;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_SHOP_INIT:
+                if (shopInitMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_SHOP;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_SHOP:
+                if (shopMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_INIT;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_ROOM_OUT_WAIT:
                 break;

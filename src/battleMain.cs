@@ -37,6 +37,7 @@ public partial class battleMain : MonoBehaviour
     private enum _RESULT_STATE
     {
         _RESULT_STATE_RETIRE,
+        _RESULT_STATE_CLEAR,
     }
 
     // マルチ勝利時エモーション
@@ -3350,6 +3351,17 @@ public partial class battleMain : MonoBehaviour
     // 戻るボタン: オプション(リタイア確認)を開く。リタイアを選んだら結果をリタイアにする
     public void onBackMenuButton()
     {
+        // パズル選択中ならメニューへ(MENU_INIT がここに戻ってオプションを開く)
+        if (mSeq == _SEQ_PUZZLE._SEQ_PUZZLE_MAIN)
+        {
+            m_seqBeforeMenu = mSeq;
+            mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_MENU_INIT;
+            return;
+        }
+        if (mSeq != _SEQ_PUZZLE._SEQ_PUZZLE_MENU_INIT)
+        {
+            return;
+        }
         BattleInfo info = masterDataManager.Instance.battleData.battleInfo;
         int mode = 1;
         if (GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_MULTI)
@@ -3373,8 +3385,10 @@ public partial class battleMain : MonoBehaviour
             { "stageName", info.StageName ?? string.Empty },
             { "wave", stageNo },
         };
+        m_modalOpen = true;
         UIManager.ShowModal("ModalGameOption", data, (result) =>
         {
+            m_modalOpen = false;
             if (result != null && result.ContainsKey("ButtonIndex") && (int)result["ButtonIndex"] == 0)
             {
                 resultState = _RESULT_STATE._RESULT_STATE_RETIRE;
