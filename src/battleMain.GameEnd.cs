@@ -239,11 +239,11 @@ public partial class battleMain : MonoBehaviour
             case _SUB_SEQ_GAME_END._GAME_RESULT_SCORE_INIT:
                 // リザルト(経験値、報酬)
                 m_modalOpen = true;
+                mSubSeq = _SUB_SEQ_GAME_END._GAME_RESULT_SCORE_TOTAL_SCORE;
                 UIManager.ShowModal("ModalStageClear", new Dictionary<string, object> { { "StageResultInfoForUI", getStageResultInfo(info) } }, (result) =>
                 {
                     m_modalOpen = false;
                 });
-                mSubSeq = _SUB_SEQ_GAME_END._GAME_RESULT_SCORE_TOTAL_SCORE;
                 break;
             case _SUB_SEQ_GAME_END._GAME_RESULT_SCORE_TOTAL_SCORE:
                 if (!m_modalOpen)

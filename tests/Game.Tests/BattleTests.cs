@@ -473,3 +473,111 @@ public class BattleTests
         EngineHost.Reset();
     }
 }
+
+// The end of a quest battle against a server that answers the dungeon result (090003) as the stand-in server does.
+public class BattleEndTests : IDisposable
+{
+    readonly List<string> results = new List<string>();
+    readonly LocalServer server;
+
+    // Each activity asked is answered with the stand-in server's data/<id>.json ({} if none); the results are kept.
+    public BattleEndTests()
+    {
+        server = new LocalServer(call =>
+        {
+            if (call.Path == "/app/LaunchController") return (200, "{\"userId\":42}", 0);
+            string asked = (call.Body.Split('&').FirstOrDefault(p => p.StartsWith("activityList=")) ?? "activityList={}").Substring(13);
+            System.Text.Json.Nodes.JsonObject replies = new System.Text.Json.Nodes.JsonObject();
+            foreach (var activity in System.Text.Json.Nodes.JsonNode.Parse(asked).AsObject())
+            {
+                string file = System.IO.Path.Combine(GameServer.DefaultDataDir, activity.Key + ".json");
+                replies[activity.Key] = System.IO.File.Exists(file) ? System.Text.Json.Nodes.JsonNode.Parse(System.IO.File.ReadAllText(file)) : new System.Text.Json.Nodes.JsonObject();
+            }
+            if (replies.ContainsKey("090003")) lock (results) results.Add(asked);
+            return (200, "{\"venus_status\":1,\"resData\":" + replies.ToJsonString() + ",\"reqData\":" + asked + "}", 0);
+        });
+    }
+
+    public void Dispose()
+    {
+        server.Dispose();
+        EngineHost.Reset();
+        NpOAuthController.clearInitialized();
+    }
+
+    static T Get<T>(object target, string field)
+    {
+        return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+    }
+
+    static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+    }
+
+    // The quest battle of the stand-in server's start reply, signed in, run into its piece selection.
+    static (UIManager, battleMain) QuestBattle()
+    {
+        UIManager manager = TestScene.Load();
+        Assert.True(LocalServer.RunUntil(() => APIAgent.Instance.userId == 42 && !APIAgent.Instance.IsActive()));
+        // The party's monsters in the master data, as the start's download gives it.
+        DataAssetManager.Instance.LoadTableSync("MonsterTable");
+        MonsterTable table = (MonsterTable)DataAssetManager.Instance.GetTable("MonsterTable");
+        foreach (int id in new[] { 1001, 1002, 1003 }) table.AddData(new MonsterTable.MonsterData { monster_id_ = id, max_level_ = 10, experience_type_ = 1 });
+        MasterDataAssets.LoadMonsterData();
+        string start = System.IO.File.ReadAllText(System.IO.Path.Combine(GameServer.DefaultDataDir, "090002.json"));
+        masterDataManager.Instance.worldQuestData.dungeonStartData = new response_WORLD_START_DUNGEON(new JSONObject(start)).CreateDungeonStartData();
+        GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_NORMAL;
+        UIManager.ChangeScreen("ScreenBattle", null, "", false);
+        Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen is ScreenBattle));
+        battleMain battle = ((ScreenBattle)manager.m_ActiveScreen).m_battleMainObject.GetComponent<battleMain>();
+        Assert.True(LocalServer.RunUntil(() => Get<battleMain._SUB_SEQ_PLAY_PUZZLE>(battle, "mSeqPlay") == battleMain._SUB_SEQ_PLAY_PUZZLE._SUB_SEQ_PLAY_PUZZLE_SELECT, 20000));
+        return (manager, battle);
+    }
+
+    [Fact]
+    public void TheLastFloorsLastEnemyDownSendsTheResultAndItsScreenLeadsBackToTheWorldMap()
+    {
+        (UIManager manager, battleMain battle) = QuestBattle();
+        Set(battle, "stageNo", 1);
+        Set(battle, "turnCount", 3);
+        Set(battle, "maxCombo", 4);
+        battle.BattlePlayer.unitData[1].unitHp = 450;
+        foreach (gb2Enemy enemy in battle.EnemyList) enemy.totalDamage = enemy.hp;
+        battle.GetType().GetMethod("enemyDamageHit", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(battle, new object[] { false });
+        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END);
+
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is ModalStageClear, 20000));
+        string sent = results.Single();
+        Assert.Contains("\"clear\":1", sent);
+        Assert.Contains("\"waveNum\":2", sent);
+        Assert.Contains("\"maxCombo\":4", sent);
+        Assert.Contains("\"unitHpList\":{\"0\":1200,\"1\":450,\"2\":700}", sent);
+        Assert.Equal(120, masterDataManager.Instance.worldQuestData.dungeonResultData.totalMoney);
+
+        ModalStageClear result = (ModalStageClear)UIManager.GetTopModal();
+        Assert.True(LocalServer.RunUntil(() => { result.DialogTapped(); return manager.m_ActiveScreen != null && manager.m_ActiveScreen.name == "ScreenWorldMap"; }, 20000));
+        Assert.False(LocalQuestMgr.isExistSaveFile());
+    }
+
+    [Fact]
+    public void APartyWipedOutIsOfferedAContinueAndARetireSendsTheLossAndGoesBackToTheWorldMap()
+    {
+        (UIManager manager, battleMain battle) = QuestBattle();
+        foreach (gb2PlayerUnit unit in battle.BattlePlayer.unitData)
+        {
+            unit.unitHp = 0;
+            unit.state = gb2PlayerUnit._UNIT_STATE._UNIT_STATE_DEAD;
+        }
+        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_GAMEOVER_CHECK);
+
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is ModalGameOver, 20000));
+        ((ModalGameOver)UIManager.GetTopModal()).RetireButtonPressed();
+        Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen != null && manager.m_ActiveScreen.name == "ScreenWorldMap", 20000));
+
+        string sent = results.Single();
+        Assert.Contains("\"clear\":2", sent);
+        Assert.Contains("\"waveNum\":1", sent);
+        Assert.Contains("\"unitHpList\":{\"0\":0,\"1\":0,\"2\":0}", sent);
+    }
+}
