@@ -132,10 +132,6 @@ public partial class battleMain : MonoBehaviour
 			case _SEQ_PLAYER_ABILITY_TURN_END._SEQ_PLAYER_ABILITY_TURN_END_END:
 				m_seqPlayerAbilityTurnEnd = _SEQ_PLAYER_ABILITY_TURN_END._SEQ_PLAYER_ABILITY_TURN_END_INIT;
 				return true;
-			default:
-				// 能力を持つユニットのいない段階は飛ばす
-				m_seqPlayerAbilityTurnEnd = _SEQ_PLAYER_ABILITY_TURN_END._SEQ_PLAYER_ABILITY_TURN_END_END;
-				break;
 		}
 		return false;
 	}
@@ -358,9 +354,6 @@ public partial class battleMain : MonoBehaviour
 				setSaveData(battleAutoSaveController.AUTO_SAVE_POINT.SELECT_END);
 				m_seqNextFloor = _SUB_SEQ_NEXT_FLOOR._SUB_SEQ_NEXT_FLOOR_INIT;
 				return true;
-			default:
-				m_seqNextFloor = _SUB_SEQ_NEXT_FLOOR._SUB_SEQ_NEXT_FLOOR_END;
-				break;
 		}
 		return false;
 	}

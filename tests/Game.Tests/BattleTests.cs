@@ -472,4 +472,23 @@ public class BattleTests
         Assert.Equal(new[] { 3000 }, resumed.EnemyList.ConvertAll(e => e.hp));
         EngineHost.Reset();
     }
+
+    [Fact]
+    public void ATurnWhoseEnemiesRemainEndsWithASaveAndComesBackToThePiecesSelection()
+    {
+        battleMain battle = QuestBattle();
+        battle.EnemyList[0].hp = 123;
+        Set(battle, "mSeqPlay", battleMain._SUB_SEQ_PLAY_PUZZLE._SUB_SEQ_PLAY_PUZZLE_INIT);
+        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END);
+        RunToSelection(battle);
+        UnityEngine.Object.Destroy(battle.gameObject);
+
+        GameManager.instance.Resume = true;
+        battleMain resumed = BattleObject();
+        RunToSelection(resumed);
+
+        Assert.Equal(0, Get<int>(resumed, "stageNo"));
+        Assert.Equal(new[] { 123, 600 }, resumed.EnemyList.ConvertAll(e => e.hp));
+        EngineHost.Reset();
+    }
 }
