@@ -491,4 +491,20 @@ public class BattleTests
         Assert.Equal(new[] { 123, 600 }, resumed.EnemyList.ConvertAll(e => e.hp));
         EngineHost.Reset();
     }
+
+    [Fact]
+    public void WhenTheStagesLimitTurnsAreUsedUpWithEnemiesLeftTheTurnEndsInAGameOver()
+    {
+        battleMain battle = QuestBattle("\"clearBorderTurn\":10,", "\"clearBorderTurn\":10,\"stageLimitTurn\":1,");
+        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END);
+
+        for (int i = 0; i < 300 && Get<battleMain._SEQ_PUZZLE>(battle, "mSeq") >= battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END && Get<battleMain._SEQ_PUZZLE>(battle, "mSeq") <= battleMain._SEQ_PUZZLE._SEQ_PUZZLE_TURN_END; i++)
+        {
+            GameScene.Frames(1);
+        }
+
+        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_GAMEOVER_CHECK, Get<battleMain._SEQ_PUZZLE>(battle, "mSeq"));
+        Assert.True(Get<bool>(battle, "gameOverFlag"));
+        EngineHost.Reset();
+    }
 }
