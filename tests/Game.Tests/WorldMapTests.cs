@@ -88,4 +88,43 @@ public class WorldMapTests : IDisposable
             Assert.True(MultiplayerSystem.Instance.isResume);
         }
     }
+
+    // From the world map a user taps a stage: its quest popup opens, the popup's single play starts the quest
+    // (WORLD_DUNGEON_START) and the battle's screen opens on the server's dungeon (its seed).
+    [Fact]
+    public void AStagesQuestPopupStartsTheQuestAndTheBattleOpens()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        UIManager manager = Start(server);
+        Assert.Equal("ScreenWorldMap", manager.m_ActiveScreen.name);
+        Assert.True(LocalServer.RunUntil(() => WorldMapDataManager.Instance.IsWorldMapLoaded() && WorldMapDataManager.Instance.GetWorldMap().GetMapObjectFromStageId(2) != null, 60000));
+
+        WorldMapDataManager.Instance.GetWorldMap().GetMapObjectFromStageId(2).ForceTouch();
+        PopupQuestConfirm popup = Assert.IsType<PopupQuestConfirm>(UIManager.GetTopModal());
+        Assert.Equal(2, QuestManager.Instance.DungeonID);
+        popup.StartSinglePlay();
+
+        Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenBattle", 60000));
+        Assert.Equal(2, GameManager.instance.SelectDungeonId);
+        Assert.Equal(12345, masterDataManager.Instance.worldQuestData.dungeonStartData.RandomSeed);
+    }
+
+    // From the world map the solo tower's screen (as its map object's tap opens it) fetches the running event from
+    // the server and, the event being open and its how-to not yet seen, shows its first view.
+    [Fact]
+    public void TheSoloTowersScreenOpensWithTheServersEvent()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        UIManager manager = Start(server);
+        Assert.Equal("ScreenWorldMap", manager.m_ActiveScreen.name);
+
+        UIManager.ChangeScreen("ScreenSoloTower");
+        Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenSoloTower" && manager.m_ActiveScreen.transform.Find("First").gameObject.activeSelf, 60000));
+        SoloTowerInfo tower = Assert.Single(masterDataManager.Instance.worldQuestData.soloTowerInfoList);
+        Assert.Equal(1, tower.worldScoreEventId);
+        Assert.True(tower.IsValid);
+        Assert.False(manager.m_ActiveScreen.transform.Find("Normal").gameObject.activeSelf);
+    }
 }
