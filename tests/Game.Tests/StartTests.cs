@@ -4,6 +4,20 @@ using Xunit;
 // The engine stand-in is one static scene: the tests run one after another.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
+// A run of the tests keeps its data (saves, preferences, downloaded bundles such as the master tables) in a folder
+// of its own, removed when it ends, unless GAME_DATA_DIR names one.
+static class TestData
+{
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void Init()
+    {
+        if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_DATA_DIR"))) return;
+        string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+        AppDomain.CurrentDomain.ProcessExit += (s, e) => { if (Directory.Exists(dir)) Directory.Delete(dir, true); };
+    }
+}
+
 public class StartTests
 {
     [Fact]
@@ -15,6 +29,21 @@ public class StartTests
 
         Assert.Equal("ScreenDownloadTitle", manager.m_ActiveScreen.name);
         EngineHost.Reset();
+    }
+
+    // The overlays that the scene lists are shown by name (the title's tap shows SpinnerBottomLeft), the
+    // announcement banner with its script.
+    [Fact]
+    public void TheScenesOverlaysAreShownByName()
+    {
+        TestScene.Load();
+        foreach (string name in new[] { "BlackSheet", "BrickSheet", "Spinner", "SpinnerBottomLeft" })
+        {
+            Assert.True(UIManager.ShowOverlay(name).activeSelf);
+        }
+        Assert.NotNull(UIManager.Internal.GetOverlay("GlobalAnnouncement").GetComponent<OverlayGlobalAnnouncement>());
+        EngineHost.Reset();
+        NpOAuthController.clearInitialized();
     }
 
     // A new install's start as the user runs it (the README's two input lines): the title's tap signs in
