@@ -127,4 +127,22 @@ public class WorldMapTests : IDisposable
         Assert.True(tower.IsValid);
         Assert.False(manager.m_ActiveScreen.transform.Find("Normal").gameObject.activeSelf);
     }
+
+    // Right after a cold start no tower map reply has filled the tower's events, yet a tower stage is known as the
+    // tower world's by its master (so a resumed tower quest fetches the tower's data first); a normal stage stays in
+    // the world map's world.
+    [Fact]
+    public void ATowerStageIsTheTowerWorldsBeforeAnyTowerReply()
+    {
+        TestScene.Load();
+        foreach ((int id, WorldStageMasterData.STAGE_TYPE type) in new[] { (801, WorldStageMasterData.STAGE_TYPE.TOWER), (802, WorldStageMasterData.STAGE_TYPE.NORMAL) })
+        {
+            WorldStageTable.WorldStageData row = new WorldStageTable.WorldStageData { world_stage_id_ = id, world_area_id_ = 1, type_ = (int)type };
+            masterDataManager.Instance.addWorldStageMasterList(WorldStageMasterData.makeInstance(row));
+        }
+        Assert.Null(masterDataManager.Instance.worldQuestData.worldEventInfoInTower);
+
+        Assert.Equal(WorldQuestData.TOWER_WORLD_ID, WorldMapManager.GetWorldId(801));
+        Assert.Equal(WorldQuestData.MAIN_WORLD_ID, WorldMapManager.GetWorldId(802));
+    }
 }
