@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// Reply of the news list ("informationList").
+/// Reply of the news list ("infoList", as updateOnline_GET_CAMPAIGN_LIST_Simple reads it).
 /// </summary>
 public class response_GET_INFORMATION_LIST : responseBase
 {
@@ -9,7 +9,7 @@ public class response_GET_INFORMATION_LIST : responseBase
 
 	public response_GET_INFORMATION_LIST(JSONObject json)
 	{
-		JSONObject list = json.GetJSONObject("informationList");
+		JSONObject list = json.GetJSONObject("infoList");
 		if (list != null && list.IsArray)
 		{
 			foreach (JSONObject item in list.list)
