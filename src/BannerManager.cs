@@ -9,11 +9,11 @@ using System.Collections.Generic;
 /// </summary>
 public class BannerManager : Singleton<BannerManager> {
 	/// <summary>
-	/// Banner types of StartDownloadBannerEx.
+	/// Banner types of StartDownloadBannerEx: each is the BANNER_TYPE of its banners.
 	/// </summary>
 	public enum BannerTypeEx
 	{
-		ArtifactGachaListItem,
+		ArtifactGachaListItem = BANNER_TYPE.ARTIFACT_GACHA_M,
 	}
 
 
