@@ -472,6 +472,41 @@ public class BattleTests
         Assert.Equal(new[] { 3000 }, resumed.EnemyList.ConvertAll(e => e.hp));
         EngineHost.Reset();
     }
+
+    [Fact]
+    public void ATurnWhoseEnemiesRemainEndsWithASaveAndComesBackToThePiecesSelection()
+    {
+        battleMain battle = QuestBattle();
+        battle.EnemyList[0].hp = 123;
+        Set(battle, "mSeqPlay", battleMain._SUB_SEQ_PLAY_PUZZLE._SUB_SEQ_PLAY_PUZZLE_INIT);
+        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END);
+        RunToSelection(battle);
+        UnityEngine.Object.Destroy(battle.gameObject);
+
+        GameManager.instance.Resume = true;
+        battleMain resumed = BattleObject();
+        RunToSelection(resumed);
+
+        Assert.Equal(0, Get<int>(resumed, "stageNo"));
+        Assert.Equal(new[] { 123, 600 }, resumed.EnemyList.ConvertAll(e => e.hp));
+        EngineHost.Reset();
+    }
+
+    [Fact]
+    public void WhenTheStagesLimitTurnsAreUsedUpWithEnemiesLeftTheTurnEndsInAGameOver()
+    {
+        battleMain battle = QuestBattle("\"clearBorderTurn\":10,", "\"clearBorderTurn\":10,\"stageLimitTurn\":1,");
+        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END);
+
+        for (int i = 0; i < 300 && Get<battleMain._SEQ_PUZZLE>(battle, "mSeq") >= battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END && Get<battleMain._SEQ_PUZZLE>(battle, "mSeq") <= battleMain._SEQ_PUZZLE._SEQ_PUZZLE_TURN_END; i++)
+        {
+            GameScene.Frames(1);
+        }
+
+        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_GAMEOVER_CHECK, Get<battleMain._SEQ_PUZZLE>(battle, "mSeq"));
+        Assert.True(Get<bool>(battle, "gameOverFlag"));
+        EngineHost.Reset();
+    }
 }
 
 // The end of a quest battle against a server that answers the dungeon result (090003) as the stand-in server does.
