@@ -615,4 +615,25 @@ public class BattleEndTests : IDisposable
         Assert.Contains("\"waveNum\":1", sent);
         Assert.Contains("\"unitHpList\":{\"0\":0,\"1\":0,\"2\":0}", sent);
     }
+
+    [Fact]
+    public void AContinueBringsTheWholePartyBackAtFullHpAndTheEnemiesTurnGoesOn()
+    {
+        (UIManager manager, battleMain battle) = QuestBattle();
+        foreach (gb2PlayerUnit unit in battle.BattlePlayer.unitData)
+        {
+            unit.unitHp = 0;
+            unit.state = gb2PlayerUnit._UNIT_STATE._UNIT_STATE_DEAD;
+        }
+        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_GAMEOVER_CHECK);
+
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is ModalGameOver, 20000));
+        ((ModalGameOver)UIManager.GetTopModal()).ContinueButtonPressed();
+        Assert.True(LocalServer.RunUntil(() => Get<battleMain._SEQ_PUZZLE>(battle, "mSeq") < battleMain._SEQ_PUZZLE._SEQ_PUZZLE_GAME_END, 20000));
+
+        Assert.Equal(new[] { 1200, 900, 700 }, System.Array.ConvertAll(battle.BattlePlayer.unitData, u => u.unitHp));
+        Assert.Equal(1, battle.ContinueCount);
+        Assert.Equal(new[] { 1, 0 }, battle.FloorContinueNum);
+        Assert.Empty(results);
+    }
 }
