@@ -222,7 +222,19 @@ public partial class battleMain : MonoBehaviour
                 // 返事(resultConnectSuccess / resultConnectError)を待つ
                 break;
             case _SUB_SEQ_GAME_END._GAME_RESULT_CONNECT_RETRY:
-                mSubSeq = _SUB_SEQ_GAME_END._GAME_RESULT_CONNECT_INIT;
+                // 再通信の確認。閉じたら送り直す
+                mSubSeq = _SUB_SEQ_GAME_END._GAME_RESULT_CONNECT;
+                Dictionary<string, object> retry = new Dictionary<string, object>
+                {
+                    { "Title", UIManager.LocalizeTitleKey("ERROR_WEAK_SIGNAL_USER", null) },
+                    { "Message", UIManager.LocalizeKey("ERROR_WEAK_SIGNAL_USER", null) },
+                    { "ConfirmText", UIManager.LocalizeKey("RETRY_BTN", null) },
+                    { "Layout", ModalMessage.Layout.ONE_BUTTON },
+                };
+                UIManager.ShowModal("ModalMessage", retry, (result) =>
+                {
+                    mSubSeq = _SUB_SEQ_GAME_END._GAME_RESULT_CONNECT_INIT;
+                });
                 break;
             case _SUB_SEQ_GAME_END._GAME_RESULT_CONNECT_WAIT:
                 resultWaitTime -= Time.deltaTime;
