@@ -32,7 +32,7 @@ public partial class battleMain : MonoBehaviour
         Dictionary<string, object> data = new Dictionary<string, object>
         {
             { "mana", dropMana },
-            { "exp", dropUserExp },
+            { "exp", dropMonsterExp },
             { "stageid", masterDataManager.Instance.battleData.battleInfo.DungeonId },
         };
         UIManager.ShowModal("ModalGameOver", data, (result) =>
