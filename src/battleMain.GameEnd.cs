@@ -181,12 +181,6 @@ public partial class battleMain : MonoBehaviour
                 resultState = _RESULT_STATE._RESULT_STATE_CLEAR;
                 GameSoundManager.Instance.stopBGM();
                 m_seqEffectWait = SEQ_EFFECT_WAIT;
-                mSubSeq = _SUB_SEQ_GAME_END._GAME_CLEAR_EFFECT_WAIT;
-                break;
-            case _SUB_SEQ_GAME_END._GAME_CLEAR_EFFECT_WAIT:
-                mSubSeq = _SUB_SEQ_GAME_END._GAME_CLEAR_EFFECT_LOAD;
-                break;
-            case _SUB_SEQ_GAME_END._GAME_CLEAR_EFFECT_LOAD:
                 mSubSeq = _SUB_SEQ_GAME_END._GAME_CLEAR;
                 break;
             case _SUB_SEQ_GAME_END._GAME_CLEAR:
