@@ -86,19 +86,21 @@ public sealed class Taps
 		return modal != null ? modal.gameObject : null;
 	}
 
-	// The active screen, then the open windows and modals (the modal inside each modal container).
+	// The active screen, then the open windows and modals (the modal inside each modal container); a window that
+	// UIManager keeps hidden in its cache (as the preloaded ones) is not open.
 	static string Describe(UIManager manager)
 	{
 		Transform root = manager.transform.Find("Root");
 		return "screen " + (manager.m_ActiveScreen != null ? manager.m_ActiveScreen.name : "none")
-			+ "; windows: " + Open(root.Find("Windows")) + "; modals: " + Open(root.Find("Modals"));
+			+ "; windows: " + Open(manager, root.Find("Windows")) + "; modals: " + Open(manager, root.Find("Modals"));
 	}
 
-	static string Open(Transform holder)
+	static string Open(UIManager manager, Transform holder)
 	{
 		string[] names = holder.Cast<Transform>()
 			.Where(t => t.gameObject.activeSelf && t.GetComponent<UIBase>() != null)
 			.Select(t => t.GetComponent<UIModalContainer>() is UIModalContainer c && c.m_modal != null ? c.m_modal.name : t.name)
+			.Where(name => manager.FindWindowLike(name) is UIBase open && open.Name == name)
 			.ToArray();
 		return names.Length > 0 ? string.Join(", ", names) : "none";
 	}
