@@ -219,12 +219,18 @@ public partial class battleMain : MonoBehaviour
             case _SEQ_PUZZLE._SEQ_PUZZLE_STAGE_TITLE:
                 if (stageTitleMain())
                 {
-                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_WEATHER_EFFECT;
+                    // 対人戦・ギルド戦はカットインから
+                    m_seqPvpCutin = _SEQ_PVP_CUTIN._SEQ_PVP_CUTIN_INIT;
+                    mSeq = !checkEnemyPlayerBattle() ? _SEQ_PUZZLE._SEQ_PUZZLE_WEATHER_EFFECT : GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_GUILD_WAR ? _SEQ_PUZZLE._SEQ_PUZZLE_GUILD_WAR_CUTIN : _SEQ_PUZZLE._SEQ_PUZZLE_PVP_CUTIN;
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_CUTIN:
-                break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_GUILD_WAR_CUTIN:
+                if (pvpCutinMain())
+                {
+                    m_seqPvpBoardRefresh = _SEQ_PVP_BOARD_REFRESH._SEQ_PVP_BOARD_REFRESH_INIT;
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_PVP_FIRST_BOARD_REFRESH;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_NEXT_STAGE_CHECK:
                 // 次の階層があれば階層の結果から次の階層へ、無ければ(スコアイベントの結果から)ゲームの終わりへ
@@ -340,16 +346,38 @@ public partial class battleMain : MonoBehaviour
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_EVALUATION:
+                if (pvpTurnEvaluationMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_PVP_FINAL_TURN;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_FINAL_TURN:
+                // 制限ターンを使い切れば結果へ
+                if (pvpFinalTurnMain())
+                {
+                    mSeq = m_pvpReason == APIAccessParameter.PVP_REASON_TYPE.LIMIT_TURN ? (GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_GUILD_WAR ? _SEQ_PUZZLE._SEQ_PUZZLE_GUILD_WAR_RESULT : _SEQ_PUZZLE._SEQ_PUZZLE_PVP_RESULT) : _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_PLAYER_SET;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_PLAYER_SET:
+                pvpTurnPlayerSet();
+                mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_START_CHECK;
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_START_CHECK:
+                // 相手との接続が切れていれば切断の知らせへ
+                m_seqPvpDisconnect = _SEQ_PVP_DISCONNECT._SEQ_PVP_DISCONNECT_INIT;
+                mSeq = checkPvpDisconnect() ? _SEQ_PUZZLE._SEQ_PUZZLE_PVP_DISCONNECT : _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_START_INIT;
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_START_INIT:
+                m_seqPlayerAbilityTurnStart = _SEQ_PLAYER_ABILITY_TURN_START._SEQ_PLAYER_ABILITY_TURN_START_INIT;
+                mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_START;
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_START:
+                // 手番のターン開始時のアビリティから、覚醒を経てコマ選択へ
+                if (playerAbilityTurnStartMain())
+                {
+                    m_seqUnitArousal = _SEQ_UNIT_AROUSAL._SEQ_UNIT_AROUSAL_INIT;
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_UNIT_AROUSAL;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_SELECT_INIT:
                 // ターン制限は puzzleMain の中で数える
@@ -364,15 +392,31 @@ public partial class battleMain : MonoBehaviour
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_FIRST_BOARD_REFRESH:
+                if (pvpFirstBoardRefreshMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_ARENA_FIRST_ABILITY_CHECK;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_ARENA_FIRST_ABILITY_CHECK:
+                if (arenaFirstAbilityMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_PVP_STAGE_GIMMICK;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_STAGE_GIMMICK:
+                // 天候の後は通常のバトル開始のアビリティから
+                if (pvpStageGimmickMain())
+                {
+                    m_seqPlayerBattleStartAbility = _SEQ_PLAYER_BATTLE_START_ABILITY.INIT;
+                    mSeq = _SEQ_PUZZLE._SEQ_UNIT_BATTLE_START_ABILITY_CHECK;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_MAIN:
                 if (puzzleMain())
                 {
-                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_TERN;
+                    // 対人戦は手番のパーティの攻撃へ
+                    m_seqPvpBattle = _SEQ_PVP_BATTLE._SEQ_PVP_BATTLE_INIT;
+                    mSeq = checkEnemyPlayerBattle() ? _SEQ_PUZZLE._SEQ_PUZZLE_PVP_BATTLE_MAIN : _SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_TERN;
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_TERN:
@@ -383,6 +427,11 @@ public partial class battleMain : MonoBehaviour
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_BATTLE_MAIN:
+                // 勝負がつけば結果へ、でなければターンの評価へ
+                if (pvpBattleMain())
+                {
+                    mSeq = !checkPvpDecision() ? _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_EVALUATION : GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_GUILD_WAR ? _SEQ_PUZZLE._SEQ_PUZZLE_GUILD_WAR_RESULT : _SEQ_PUZZLE._SEQ_PUZZLE_PVP_RESULT;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_BREAK_END:
                 if (enemyBreakEndMain())
@@ -514,8 +563,11 @@ public partial class battleMain : MonoBehaviour
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_RESULT:
-                break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_GUILD_WAR_RESULT:
+                if (pvpResultMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_GAME_END_FADE_OUT;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_GAME_END_FADE_OUT:
                 if (gameEndFadeOutMain())
@@ -627,6 +679,10 @@ public partial class battleMain : MonoBehaviour
             case _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_ROOM_OUT_END:
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_DISCONNECT:
+                if (pvpDisconnectMain())
+                {
+                    mSeq = GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_GUILD_WAR ? _SEQ_PUZZLE._SEQ_PUZZLE_GUILD_WAR_RESULT : _SEQ_PUZZLE._SEQ_PUZZLE_PVP_RESULT;
+                }
                 break;
         }
     }

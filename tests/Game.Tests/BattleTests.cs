@@ -507,4 +507,75 @@ public class BattleTests
         Assert.True(Get<bool>(battle, "gameOverFlag"));
         EngineHost.Reset();
     }
+
+    // Runs the battle's own frames (the engine's with it) until a side may select pieces again or the battle leaves
+    // the board for its end.
+    static battleMain._SEQ_PUZZLE RunPvPTurn(battleMain battle)
+    {
+        battle.enabled = false;
+        for (int i = 0; i < 600; i++)
+        {
+            GameScene.Frames(1);
+            Call(battle, "Update");
+            battleMain._SEQ_PUZZLE seq = Get<battleMain._SEQ_PUZZLE>(battle, "mSeq");
+            if (seq == battleMain._SEQ_PUZZLE._SEQ_PUZZLE_MAIN && Get<battleMain._SUB_SEQ_PLAY_PUZZLE>(battle, "mSeqPlay") == battleMain._SUB_SEQ_PLAY_PUZZLE._SUB_SEQ_PLAY_PUZZLE_SELECT) return seq;
+            if (seq == battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PVP_RESULT && UIManager.GetTopModal() is ModalPvPResult) return seq;
+        }
+        return Get<battleMain._SEQ_PUZZLE>(battle, "mSeq");
+    }
+
+    // A match on the board, as the side whose turn it is makes it.
+    static void Match(battleMain battle)
+    {
+        Board(battle, "1,2 2,2 3,2");
+        Set(battle, "mSeqPlay", battleMain._SUB_SEQ_PLAY_PUZZLE._SUB_SEQ_PLAY_PUZZLE_DELETE_CHECK);
+    }
+
+    // An arena battle against the stand-in server: my match hits the rival's unit and the turn passes to the rival,
+    // whose match hits mine and passes it back; my next match downs the rival's last unit, which ends the battle in
+    // the PvP result, sent (110501) and shown as a win.
+    [Fact]
+    public void APvPBattlesTurnPassesToTheOtherSideAndItsEndOpensThePvPResult()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        Scene();
+        GameObject agent = new GameObject("APIAgent");
+        agent.SetActive(false);
+        agent.AddComponent<APIAgent>();
+        agent.AddComponent<APIAccessCallbackChecker>();
+        agent.SetActive(true);
+        masterDataManager.Instance.IsUserDataValid = true;
+        GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_PVP;
+        gb2PlayerUnit mine = new gb2PlayerUnit { attribute = monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_RED, unitAttack = 1000, unitHp = 500, unitMaxHp = 500, playerFlag = true };
+        gb2PlayerUnit theirs = new gb2PlayerUnit { attribute = monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_RED, unitAttack = 100, unitHp = 2500, unitMaxHp = 2500 };
+        battleMain battle = Battle(mine);
+        battle.BattlePlayer.playerUserId = 1;
+        battlePlayerData rival = new battlePlayerData { playerUserId = 2, unitData = new[] { theirs } };
+        Set(battle, "battleEnemyPlayer", rival);
+        Set(battle, "turnBattleEnemyPlayer", rival);
+        Set(battle, "pieceNotSelectObject", new GameObject("pieceNotSelect"));
+        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_MAIN);
+        masterDataManager.Instance.worldQuestData.dungeonResultData = null;
+
+        Match(battle);
+        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_MAIN, RunPvPTurn(battle));
+        Assert.Same(rival, battle.BattlePlayer);
+        Assert.Equal(2, battle.BattleMultiData.multiTurnUserId);
+        Assert.InRange(theirs.unitHp, 1, 2500 - 1300);
+        Assert.Equal(500, mine.unitHp);
+
+        Match(battle);
+        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_MAIN, RunPvPTurn(battle));
+        Assert.Equal(1, battle.BattleMultiData.multiTurnUserId);
+        Assert.InRange(mine.unitHp, 1, 500 - 130);
+
+        Match(battle);
+        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PVP_RESULT, RunPvPTurn(battle));
+        Assert.True(theirs.checkDead());
+        Assert.NotNull(masterDataManager.Instance.worldQuestData.dungeonResultData);
+        Assert.True(Get<bool>(UIManager.GetTopModal(), "m_isWin"));
+        GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_NORMAL;
+        EngineHost.Reset();
+    }
 }

@@ -1,0 +1,439 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+// battleMain's states of the battles against another player's party (arena PvP, guild war): the opening
+// (cut-in and coin toss, the first board refresh, the arena's first abilities, the stage's gimmick), the
+// battle after each puzzle (the turn's side attacks the other side), the turn's evaluation, the final turn,
+// the change of the turn's side and its start, the result and the opponent's disconnect. The turn's side is
+// turnBattlePlayer and the other side turnBattleEnemyPlayer; a turn change swaps them.
+public partial class battleMain : MonoBehaviour
+{
+	private _SEQ_PVP_CUTIN m_seqPvpCutin;
+	private _SEQ_PVP_BOARD_REFRESH m_seqPvpBoardRefresh;
+	private _SEQ_PVP_BATTLE m_seqPvpBattle;
+	private _SEQ_PVP_TURN_EVALUATION m_seqPvpTurnEvaluation;
+	private _SEQ_PVP_FINAL_TURN m_seqPvpFinalTurn;
+	private _SEQ_PVP_RESULT m_seqPvpResult;
+	private _SEQ_PVP_DISCONNECT m_seqPvpDisconnect;
+
+	private int m_pvpTurnNum;					// 両方のプレイヤーが終えたターン数
+	private int m_pvpTurnSide = 1;				// このターンの手番のプレイヤーの数(1: 先攻 2: 後攻)
+	private bool m_pvpWin;						// 勝ち
+	private bool m_pvpResultConnect;			// 結果の送信中
+	private APIAccessParameter.PVP_REASON_TYPE m_pvpReason = APIAccessParameter.PVP_REASON_TYPE.NORMAL;
+
+	/**************************************************************
+	 * 対戦の始まり
+	 **************************************************************/
+
+	// カットイン: 対戦相手の紹介、コイントスで先攻を決める(乱数の種は両方で同じ)
+	private bool pvpCutinMain()
+	{
+		switch (m_seqPvpCutin)
+		{
+			case _SEQ_PVP_CUTIN._SEQ_PVP_CUTIN_INIT:
+				m_pvpTurnNum = 0;
+				m_pvpTurnSide = 1;
+				m_seqEffectWait = SEQ_EFFECT_WAIT;
+				m_seqPvpCutin = _SEQ_PVP_CUTIN._SEQ_PVP_CUTIN_MAIN;
+				break;
+			case _SEQ_PVP_CUTIN._SEQ_PVP_CUTIN_MAIN:
+				if (waitSeqEffect())
+				{
+					m_seqPvpCutin = _SEQ_PVP_CUTIN._SEQ_PVP_CUTIN_COIN_TOSS_INIT;
+				}
+				break;
+			case _SEQ_PVP_CUTIN._SEQ_PVP_CUTIN_COIN_TOSS_INIT:
+				if (random(0, 2) == 1)
+				{
+					// 相手が先攻
+					swapPvpTurnPlayer();
+				}
+				battleMultiData.multiTurnUserId = turnBattlePlayer.playerUserId;
+				m_seqEffectWait = SEQ_EFFECT_WAIT;
+				m_seqPvpCutin = _SEQ_PVP_CUTIN._SEQ_PVP_CUTIN_COIN_TOSS;
+				break;
+			case _SEQ_PVP_CUTIN._SEQ_PVP_CUTIN_COIN_TOSS:
+				if (waitSeqEffect())
+				{
+					m_seqPvpCutin = _SEQ_PVP_CUTIN._SEQ_PVP_CUTIN_END;
+				}
+				break;
+			case _SEQ_PVP_CUTIN._SEQ_PVP_CUTIN_END:
+				return true;
+		}
+		return false;
+	}
+
+	// 最初の盤面の入れ替え(ステージの設定にあれば)
+	private bool pvpFirstBoardRefreshMain()
+	{
+		switch (m_seqPvpBoardRefresh)
+		{
+			case _SEQ_PVP_BOARD_REFRESH._SEQ_PVP_BOARD_REFRESH_INIT:
+				m_seqPvpBoardRefresh = masterDataManager.Instance.battleData.battleInfo.FirstRefresh > 0 ? _SEQ_PVP_BOARD_REFRESH._SEQ_PVP_BOARD_REFRESH_PIECE_REFRESH : _SEQ_PVP_BOARD_REFRESH._SEQ_PVP_BOARD_REFRESH_END;
+				break;
+			case _SEQ_PVP_BOARD_REFRESH._SEQ_PVP_BOARD_REFRESH_PIECE_REFRESH:
+				pvpBoardRefresh(true);
+				m_seqEffectWait = SEQ_EFFECT_WAIT;
+				m_seqPvpBoardRefresh = _SEQ_PVP_BOARD_REFRESH._SEQ_PVP_BOARD_REFRESH_PIECE_DROP;
+				break;
+			case _SEQ_PVP_BOARD_REFRESH._SEQ_PVP_BOARD_REFRESH_PIECE_DROP:
+				if (waitSeqEffect() && allCheckPzlState(gb2Puzzle._PZL_STATE._PZL_STATE_LIVE))
+				{
+					m_seqPvpBoardRefresh = _SEQ_PVP_BOARD_REFRESH._SEQ_PVP_BOARD_REFRESH_END;
+				}
+				break;
+			case _SEQ_PVP_BOARD_REFRESH._SEQ_PVP_BOARD_REFRESH_END:
+				return true;
+		}
+		return false;
+	}
+
+	// アリーナの最初のアビリティ: 魅了・狙われやすさで攻撃先を決める(両方のパーティ)
+	private bool arenaFirstAbilityMain()
+	{
+		checkAbilityAttackTargetChangeArena(ref turnBattlePlayer);
+		checkAbilityAttackTargetChangeArena(ref turnBattleEnemyPlayer);
+		return true;
+	}
+
+	// ステージのギミック(天候)
+	private bool pvpStageGimmickMain()
+	{
+		BattleInfo info = masterDataManager.Instance.battleData.battleInfo;
+		if (info.WeatherType > 0)
+		{
+			changeWeather(info.WeatherType);
+		}
+		return true;
+	}
+
+	/**************************************************************
+	 * 手番の攻撃
+	 **************************************************************/
+
+	// パズルの後: 手番のユニットが相手のユニットを攻撃し、相手が全滅したかを見る
+	private bool pvpBattleMain()
+	{
+		switch (m_seqPvpBattle)
+		{
+			case _SEQ_PVP_BATTLE._SEQ_PVP_BATTLE_INIT:
+				m_seqPlayerAttack = _SEQ_PLAYER_ATTACK._SEQ_PLAYER_ATTACK_INIT;
+				m_seqPvpBattle = _SEQ_PVP_BATTLE._SEQ_PVP_BATTLE_UNIT_ACTION_ATTACK;
+				break;
+			case _SEQ_PVP_BATTLE._SEQ_PVP_BATTLE_UNIT_ACTION_ATTACK:
+				if (playerAttackMain())
+				{
+					m_seqPvpBattle = _SEQ_PVP_BATTLE._SEQ_PVP_BATTLE_ENEMY_PLAYER_LOSE_CHECK;
+				}
+				break;
+			case _SEQ_PVP_BATTLE._SEQ_PVP_BATTLE_ENEMY_PLAYER_LOSE_CHECK:
+				// どちらかのパーティが全滅すれば勝負あり(自分のパーティが残っていれば勝ち)
+				if (checkPvpPartyDead(battleEnemyPlayer) || checkPvpPartyDead(battlePlayer))
+				{
+					m_pvpWin = !checkPvpPartyDead(battlePlayer);
+					m_pvpReason = APIAccessParameter.PVP_REASON_TYPE.NORMAL;
+					m_seqPvpResult = _SEQ_PVP_RESULT._SEQ_PVP_RESULT_INIT;
+				}
+				m_seqPvpBattle = _SEQ_PVP_BATTLE._SEQ_PVP_BATTLE_END;
+				break;
+			case _SEQ_PVP_BATTLE._SEQ_PVP_BATTLE_END:
+				m_seqPvpBattle = _SEQ_PVP_BATTLE._SEQ_PVP_BATTLE_INIT;
+				return true;
+		}
+		return false;
+	}
+
+	// パーティが全滅しているか
+	private bool checkPvpPartyDead(battlePlayerData _player)
+	{
+		foreach (gb2PlayerUnit unit in _player.unitData)
+		{
+			if (!unit.checkDead())
+			{
+				return false;
+			}
+		}
+		return true;
+	}
+
+	// 勝負がついたか(結果へ進む)
+	private bool checkPvpDecision()
+	{
+		return checkPvpPartyDead(battleEnemyPlayer) || checkPvpPartyDead(battlePlayer);
+	}
+
+	/**************************************************************
+	 * ターンの評価、最終ターン、手番の交代
+	 **************************************************************/
+
+	// ターンの評価: このターンのコンボ数、次に逆転(HPの割合が設定より下の側は逆転のアビリティが働く)
+	private bool pvpTurnEvaluationMain()
+	{
+		switch (m_seqPvpTurnEvaluation)
+		{
+			case _SEQ_PVP_TURN_EVALUATION._SEQ_PVP_TURN_EVALUATION_INIT:
+				m_seqPvpTurnEvaluation = _SEQ_PVP_TURN_EVALUATION._SEQ_PVP_TURN_EVALUATION_COMBO_INIT;
+				break;
+			case _SEQ_PVP_TURN_EVALUATION._SEQ_PVP_TURN_EVALUATION_COMBO_INIT:
+				setPvpPlayerCombo(turnBattlePlayer.playerUserId, turnBattlePlayer.pzlMatch);
+				m_seqPvpTurnEvaluation = _SEQ_PVP_TURN_EVALUATION._SEQ_PVP_TURN_EVALUATION_REVERSAL_INIT;
+				break;
+			case _SEQ_PVP_TURN_EVALUATION._SEQ_PVP_TURN_EVALUATION_REVERSAL_INIT:
+				BattleInfo info = masterDataManager.Instance.battleData.battleInfo;
+				if (info.Reversal > 0)
+				{
+					setPvpReversal(ref turnBattlePlayer, info.ReversalValue1);
+					setPvpReversal(ref turnBattleEnemyPlayer, info.ReversalValue1);
+				}
+				m_seqPvpTurnEvaluation = _SEQ_PVP_TURN_EVALUATION._SEQ_PVP_TURN_EVALUATION_END;
+				break;
+			case _SEQ_PVP_TURN_EVALUATION._SEQ_PVP_TURN_EVALUATION_END:
+				m_seqPvpTurnEvaluation = _SEQ_PVP_TURN_EVALUATION._SEQ_PVP_TURN_EVALUATION_INIT;
+				return true;
+		}
+		return false;
+	}
+
+	// 残りHPの割合(%)が境目以下になった側は一度だけ逆転する
+	private void setPvpReversal(ref battlePlayerData _player, int _border)
+	{
+		if (_player.pvpReversal)
+		{
+			return;
+		}
+		long hp = 0;
+		long maxHp = 0;
+		foreach (gb2PlayerUnit unit in _player.unitData)
+		{
+			hp += unit.unitHp;
+			maxHp += unit.unitMaxHp;
+		}
+		if (maxHp > 0 && hp * 100 <= maxHp * _border)
+		{
+			_player.pvpReversal = true;
+			checkAbilityArenaReversal(ref _player);
+		}
+	}
+
+	// 最終ターン: 制限ターンを使い切れば残りHPの多い方の勝ち
+	private bool pvpFinalTurnMain()
+	{
+		switch (m_seqPvpFinalTurn)
+		{
+			case _SEQ_PVP_FINAL_TURN._SEQ_PVP_FINAL_TURN_INIT:
+				int limit = masterDataManager.Instance.battleData.battleInfo.BattleLimitTurn;
+				m_seqPvpFinalTurn = _SEQ_PVP_FINAL_TURN._SEQ_PVP_FINAL_TURN_END;
+				if (m_pvpTurnSide == 2)
+				{
+					m_pvpTurnNum++;
+				}
+				if (limit > 0 && m_pvpTurnNum >= limit)
+				{
+					m_pvpWin = getPvpHpRate(battlePlayer) > getPvpHpRate(battleEnemyPlayer);
+					m_pvpReason = APIAccessParameter.PVP_REASON_TYPE.LIMIT_TURN;
+					m_seqPvpResult = _SEQ_PVP_RESULT._SEQ_PVP_RESULT_INIT;
+					m_seqEffectWait = SEQ_EFFECT_WAIT;
+					m_seqPvpFinalTurn = _SEQ_PVP_FINAL_TURN._SEQ_PVP_FINAL_TURN;
+				}
+				break;
+			case _SEQ_PVP_FINAL_TURN._SEQ_PVP_FINAL_TURN:
+				if (waitSeqEffect())
+				{
+					m_seqPvpFinalTurn = _SEQ_PVP_FINAL_TURN._SEQ_PVP_FINAL_TURN_END;
+				}
+				break;
+			case _SEQ_PVP_FINAL_TURN._SEQ_PVP_FINAL_TURN_END:
+				m_seqPvpFinalTurn = _SEQ_PVP_FINAL_TURN._SEQ_PVP_FINAL_TURN_INIT;
+				return true;
+		}
+		return false;
+	}
+
+	// 残りHPの割合(万分率)
+	private long getPvpHpRate(battlePlayerData _player)
+	{
+		long hp = 0;
+		long maxHp = 0;
+		foreach (gb2PlayerUnit unit in _player.unitData)
+		{
+			hp += unit.unitHp;
+			maxHp += unit.unitMaxHp;
+		}
+		return maxHp > 0 ? hp * 10000 / maxHp : 0;
+	}
+
+	// 手番を相手に渡す
+	private void pvpTurnPlayerSet()
+	{
+		swapPvpTurnPlayer();
+		m_pvpTurnSide = m_pvpTurnSide == 1 ? 2 : 1;
+		battleMultiData.multiTurnUserId = turnBattlePlayer.playerUserId;
+		battleMultiData.multiSelectHistoryList.Clear();
+		if (PvPSystem.isSocketActive())
+		{
+			PvPSystem.PvPGame.ChangePlayerTurn(turnBattlePlayer.playerUserId, (int)(m_pvpTurnSide == 1 ? PvPInfomation.PLAY_MODE.PLAY_TOP : PvPInfomation.PLAY_MODE.PLAY_BOTTOM));
+		}
+	}
+
+	private void swapPvpTurnPlayer()
+	{
+		battlePlayerData player = turnBattlePlayer;
+		turnBattlePlayer = turnBattleEnemyPlayer;
+		turnBattleEnemyPlayer = player;
+	}
+
+	// 手番の始まりに、相手との接続が切れていないか
+	private bool checkPvpDisconnect()
+	{
+		return PvPSystem.isSocketActive() && PvPSystem.PvPInfo.IsTimeOut;
+	}
+
+	/**************************************************************
+	 * 結果
+	 **************************************************************/
+
+	// 結果: 勝敗の演出、結果の送信、結果のモーダル(アリーナは ModalPvPResult、ギルド戦は IsGuildWar 付き)
+	private bool pvpResultMain()
+	{
+		bool guildWar = GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_GUILD_WAR;
+		switch (m_seqPvpResult)
+		{
+			case _SEQ_PVP_RESULT._SEQ_PVP_RESULT_INIT:
+				clearSaveData();
+				m_seqPvpResult = _SEQ_PVP_RESULT._SEQ_PVP_RESULT_EFFECT_INIT;
+				break;
+			case _SEQ_PVP_RESULT._SEQ_PVP_RESULT_EFFECT_INIT:
+				m_seqEffectWait = SEQ_EFFECT_WAIT;
+				m_seqPvpResult = _SEQ_PVP_RESULT._SEQ_PVP_RESULT_EFFECT;
+				break;
+			case _SEQ_PVP_RESULT._SEQ_PVP_RESULT_EFFECT:
+				if (waitSeqEffect())
+				{
+					m_seqPvpResult = _SEQ_PVP_RESULT._SEQ_PVP_RESULT_CONNECT_INIT;
+				}
+				break;
+			case _SEQ_PVP_RESULT._SEQ_PVP_RESULT_CONNECT_INIT:
+				m_pvpResultConnect = true;
+				APIAgent.Instance.Access(guildWar ? APIAccessId.ID.GUILD_WAR_BATTLE_RESULT : APIAccessId.ID.ARENA_BATTLE_RESULT, this, "pvpResultConnectSuccess", "pvpResultConnectError", getPvpResultParameter(), true);
+				m_seqPvpResult = _SEQ_PVP_RESULT._SEQ_PVP_RESULT_CONNECT;
+				break;
+			case _SEQ_PVP_RESULT._SEQ_PVP_RESULT_CONNECT:
+				if (!m_pvpResultConnect)
+				{
+					m_seqPvpResult = _SEQ_PVP_RESULT._SEQ_PVP_RESULT_REWARD_INIT;
+				}
+				break;
+			case _SEQ_PVP_RESULT._SEQ_PVP_RESULT_REWARD_INIT:
+				m_modalOpen = true;
+				Dictionary<string, object> data = new Dictionary<string, object>
+				{
+					{ "IsWin", m_pvpWin },
+					{ "IsRetire", m_pvpReason == APIAccessParameter.PVP_REASON_TYPE.RETIRE },
+					{ "IsGuildWar", guildWar },
+					{ "EnemyData", battleEnemyPlayer },
+				};
+				UIManager.ShowModal("ModalPvPResult", data, (result) =>
+				{
+					m_modalOpen = false;
+				});
+				m_seqPvpResult = _SEQ_PVP_RESULT._SEQ_PVP_RESULT_REWARD;
+				break;
+			case _SEQ_PVP_RESULT._SEQ_PVP_RESULT_REWARD:
+				if (!m_modalOpen)
+				{
+					m_seqPvpResult = _SEQ_PVP_RESULT._SEQ_PVP_RESULT_END;
+				}
+				break;
+			case _SEQ_PVP_RESULT._SEQ_PVP_RESULT_END:
+				if (PvPSystem.isSocketActive())
+				{
+					PvPSystem.Instance.DeleteSocketSystem();
+					PvPSystem.Instance.DeleteTimeOutController();
+				}
+				return true;
+		}
+		return false;
+	}
+
+	private void pvpResultConnectSuccess()
+	{
+		m_pvpResultConnect = false;
+	}
+
+	// 送れなければ送り直す
+	private void pvpResultConnectError()
+	{
+		m_seqPvpResult = _SEQ_PVP_RESULT._SEQ_PVP_RESULT_CONNECT_INIT;
+	}
+
+	// 結果送信のパラメータ(バトルの記録と、両方のユニットの残りHP・攻撃力から)
+	private APIAccessParameter getPvpResultParameter()
+	{
+		BattleInfo info = masterDataManager.Instance.battleData.battleInfo;
+		APIAccessParameter param = new APIAccessParameter();
+		param.m_nPvpBattleId = info.arenaBattleId;
+		param.m_nPvpBattleResult = m_pvpWin ? m_statusWin : m_statusLose;
+		param.m_nPvpReasonType = m_pvpReason;
+		param.m_nPvpBattleClearTurn = m_pvpTurnNum + 1;
+		param.m_nPvpBattleMaxDamage = MaxDamage;
+		param.m_nPvpBattleTotalDamage = BattleTotalDamage;
+		param.m_naPvpBattleClearUserList = new int[0];
+		param.m_nPvpBattleSkillCount = new Dictionary<int, int>();
+		param.m_nPvpBattleLastHpList = new Dictionary<int, int>();
+		param.m_nPvpBattleLastAtkList = new Dictionary<int, int>();
+		foreach (gb2PlayerUnit unit in battlePlayer.unitData)
+		{
+			param.m_nPvpBattleLastHpList[(int)unit.userMonsterID] = unit.unitHp;
+			param.m_nPvpBattleLastAtkList[(int)unit.userMonsterID] = unit.unitAttack;
+		}
+		param.m_nPvpBattleCrushMonsterIds = new int[0];
+		return param;
+	}
+
+	/**************************************************************
+	 * 切断
+	 **************************************************************/
+
+	// 相手との接続が切れた: 知らせを出し、閉じたら結果へ(相手の切断なら勝ち、自分の切断なら負け)
+	private bool pvpDisconnectMain()
+	{
+		switch (m_seqPvpDisconnect)
+		{
+			case _SEQ_PVP_DISCONNECT._SEQ_PVP_DISCONNECT_INIT:
+				m_pvpReason = PvPSystem.PvPInfo.ReasonType;
+				m_pvpWin = m_pvpReason == APIAccessParameter.PVP_REASON_TYPE.DISCONECTED_BY_ENEMY || m_pvpReason == APIAccessParameter.PVP_REASON_TYPE.RETIRE;
+				m_seqPvpDisconnect = _SEQ_PVP_DISCONNECT._SEQ_PVP_DISCONNECT_ALERT_WAIT;
+				break;
+			case _SEQ_PVP_DISCONNECT._SEQ_PVP_DISCONNECT_ALERT_WAIT:
+				if (!m_modalOpen)
+				{
+					m_seqPvpDisconnect = _SEQ_PVP_DISCONNECT._SEQ_PVP_DISCONNECT_ALERT_INIT;
+				}
+				break;
+			case _SEQ_PVP_DISCONNECT._SEQ_PVP_DISCONNECT_ALERT_INIT:
+				m_modalOpen = true;
+				UIManager.ShowModal("ModalMessage", new Dictionary<string, object>
+				{
+					{ "Message", UIManager.LocalizeKey(m_pvpWin ? "PVP_DISCONNECTED_BY_ENEMY" : "PVP_DISCONNECTED", null) },
+				}, (result) =>
+				{
+					m_modalOpen = false;
+				});
+				m_seqPvpDisconnect = _SEQ_PVP_DISCONNECT._SEQ_PVP_DISCONNECT_ALERT;
+				break;
+			case _SEQ_PVP_DISCONNECT._SEQ_PVP_DISCONNECT_ALERT:
+				if (!m_modalOpen)
+				{
+					m_seqPvpDisconnect = _SEQ_PVP_DISCONNECT._SEQ_PVP_DISCONNECT_END;
+				}
+				break;
+			case _SEQ_PVP_DISCONNECT._SEQ_PVP_DISCONNECT_END:
+				m_seqPvpDisconnect = _SEQ_PVP_DISCONNECT._SEQ_PVP_DISCONNECT_INIT;
+				m_seqPvpResult = _SEQ_PVP_RESULT._SEQ_PVP_RESULT_INIT;
+				return true;
+		}
+		return false;
+	}
+}
