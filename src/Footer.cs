@@ -204,7 +204,106 @@ public sealed class Footer : UIWindow
 	// ギルドが使えてこの画面で出せるときだけ：加入していればギルドTOP、していなければギルド一覧
 	public void ChangeToGuildTop()
 	{
+		if (!CanTap(m_guildButton))
+		{
+			return;
+		}
 		Singleton<GuildManager>.Instance.ShowCurrentGuildTop();
+	}
+
+	// 各ボタンの onClick (プレハブのボタンが呼ぶ)
+
+	/// <summary>アイテムメニュー (交換所・工房・アイテム一覧)</summary>
+	public void OnTapItem()
+	{
+		if (CanTapTab())
+		{
+			UIManager.ShowModal("PopupItemSelect");
+		}
+	}
+
+	public void OnTapGacha()
+	{
+		if (CanTapTab())
+		{
+			UIManager.ChangeScreen("ScreenGachaTop");
+		}
+	}
+
+	public void OnTapShop()
+	{
+		if (CanTapTab())
+		{
+			ShopManager.OpenShop(PopupShop.SHOP_LIST_TYPE.RECOMMEND, false, null, null, null, false, false, ShopManager.FromWhrere.FROM_FOOTER);
+		}
+	}
+
+	public void OnTapMonster()
+	{
+		if (CanTapTab())
+		{
+			UIManager.ChangeScreen("ScreenMonsterManage");
+		}
+	}
+
+	/// <summary>その他メニュー (OtherScreenController)</summary>
+	public void OnTapOther()
+	{
+		if (CanTapTab())
+		{
+			UIManager.ShowModal("ModalOther");
+		}
+	}
+
+	/// <summary>マルチプレイの部屋探し</summary>
+	public void OnTapMulti()
+	{
+		if (CanTap(m_multiButton))
+		{
+			UIManager.ShowModal("PopupMultiplayerJoin");
+		}
+	}
+
+	/// <summary>チャット欄を開く</summary>
+	public void OnTapChat()
+	{
+		GameObject overlay = UIManager.Internal.GetOverlay("OverlayChat", false);
+		if (overlay == null || !CanTap(m_chatButton))
+		{
+			return;
+		}
+		OverlayChat chat = overlay.GetComponent<OverlayChat>();
+		if (chat != null)
+		{
+			chat.TapChatBtn(OverlayChat.BUTTON_ON);
+		}
+	}
+
+	/// <summary>戻るボタン: 今の画面の戻る</summary>
+	public void OnTapBack()
+	{
+		UIBase screen = UIManager.CurrentScreen();
+		if (screen != null && CanTap(m_backButton))
+		{
+			screen.OnBack();
+		}
+	}
+
+	/// <summary>タブはチュートリアルで止めておらず、出ている (SwitchFooterTab) ときだけ押せる</summary>
+	private bool CanTapTab()
+	{
+		return !m_halted && CanTap(m_tabRoot);
+	}
+
+	/// <summary>ボタンが出ていて、無効にされていない (TutorialHalt, DisableMultiButton, ActivateBackButton) ときだけ押せる</summary>
+	private bool CanTap(GameObject button)
+	{
+		if (button == null || !button.activeInHierarchy)
+		{
+			return false;
+		}
+		UIButton uiButton = button.GetComponent<UIButton>();
+		return uiButton == null || uiButton.isEnabled;
 	}
 
 	/// <summary>
