@@ -3,8 +3,8 @@
 // (a user id: the first install's; each other install, by its uuid, gets the next id, and 020001's
 // playerInfo is the caller's). POST /app/ActivityController (and the chat's /app/ChatController) answers
 // each activity of the form's activityList with the data folder's <REQUEST_ID>.json ({} for an id that
-// has none), inside the envelope that the client reads: venus_status 1, resData by id, and reqData
-// echoing activityList;
+// has none; <REQUEST_ID>.w<worldId>.json first for an activity asking for a world), inside the envelope
+// that the client reads: venus_status 1, resData by id, and reqData echoing activityList;
 // LOGIN (000001) gets the server's clock as its serverUnixTime, and the world chat's post and log
 // (210001, 210002) are answered from the lines kept (Chat.cs). A WebSocket request is the game socket
 // (GameSocket.cs; its rooms are Rooms.cs, whose open multiplayer rooms 120101 and 120106 list);
@@ -229,6 +229,11 @@ public sealed class GameServer : IDisposable
 		case "120101":
 		case "120106":
 			return gameSocket.Rooms.List(id, request, Data(id) as JsonObject ?? new JsonObject());
+		}
+		// A reply that differs by the world asked for (a map's progress) is data/<id>.w<worldId>.json where it is held.
+		if (request["worldId"] != null && File.Exists(DataFile(id + ".w" + request["worldId"] + ".json")))
+		{
+			return Data(id + ".w" + request["worldId"]);
 		}
 		return Data(id);
 	}
