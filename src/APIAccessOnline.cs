@@ -793,6 +793,10 @@ public class APIAccessOnline
 		case APIAccessId.ID.SYSTEM_SET_USER_LEADER:
 			APIAccessForSystem.updateOnline_SET_USER_LEADER(result);
 			break;
+		case APIAccessId.ID.SYSTEM_SET_USER_PROFILE:
+			// setRequestOnline_SET_USER_PROFILE がプロフィール取得(GET_USER_PROFILE_INFO)も積むので、その応答を反映します
+			APIAccessForSystem.updateOnline_GET_USER_PROFILE_INFO(result);
+			break;
 		case APIAccessId.ID.SYSTEM_LOGIN:
 			APIAccessForSystem.updateOnline_LOGIN(result);
 			break;
