@@ -178,6 +178,23 @@ public class APIAccessForBrother {
 	}
 
 
+	public static void setRequestOnline_BROTHER_GET_NEW(APIRequest request, APIAccessParameter param)
+	{
+		request.SetRequestId( APIRequest.REQUEST_ID.BROTHER_GET_NEW );
+	}
+
+	// NEW表示数: 新しいブラザーと申請の数 (ブラザートップのバッジ)
+	public static void updateOnline_BROTHER_GET_NEW( APIRequestResult result )
+	{
+		JSONObject response = result.GetActivityResponse( APIRequest.REQUEST_ID.BROTHER_GET_NEW );
+		if( response == null ) {
+			return;
+		}
+		BrotherManager.Instance.NewBrotherCnt = response.GetInt("newBrotherCnt", 0);
+		BrotherManager.Instance.NewApplyCnt = response.GetInt("newApplyCnt", 0);
+	}
+
+
 	public static void setRequestOnline_BROTHER_PUSH_MULTI_CALL(APIRequest request, APIAccessParameter param)
 	{
 		// The id list comes from BrotherManager and is read back from the request on reply.

@@ -537,6 +537,9 @@ public class APIAccessOnline
 		case APIAccessId.ID.BROTHER_UPDATE_MARK:
 			APIAccessForBrother.setRequestOnline_BROTHER_UPDATE_MARK(request, param);
 			break;
+		case APIAccessId.ID.BROTHER_GET_NEW:
+			APIAccessForBrother.setRequestOnline_BROTHER_GET_NEW(request, param);
+			break;
 		case APIAccessId.ID.BROTHER_PUSH_MULTI_CALL:
 			APIAccessForBrother.setRequestOnline_BROTHER_PUSH_MULTI_CALL(request, param);
 			break;
@@ -1261,6 +1264,9 @@ public class APIAccessOnline
 			break;
 		case APIAccessId.ID.BROTHER_UPDATE_MARK:
 			APIAccessForBrother.updateOnline_BROTHER_UPDATE_MARK(result);
+			break;
+		case APIAccessId.ID.BROTHER_GET_NEW:
+			APIAccessForBrother.updateOnline_BROTHER_GET_NEW(result);
 			break;
 		case APIAccessId.ID.BROTHER_PUSH_MULTI_CALL:
 			APIAccessForBrother.updateOnline_BROTHER_PUSH_MULTI_CALL(result);

@@ -44,8 +44,12 @@ public class TW_OldBrotherManager : Singleton<TW_OldBrotherManager>
 	private Dictionary<int, BrotherData>	m_waitingApproveList	= new Dictionary<int, BrotherData>();
 	private Dictionary<int, BrotherData>	m_searchResultList		= new Dictionary<int, BrotherData>();
 
-	// NEW表示数
-	public int NewBrotherCnt { get; set; }
+	// NEW表示数: 旧兄弟トップが出す BrotherManager の数 (BROTHER_GET_NEW) と同じもので、リストを見ると 0 に戻る
+	public int NewBrotherCnt
+	{
+		get { return BrotherManager.Instance.NewBrotherCnt; }
+		set { BrotherManager.Instance.NewBrotherCnt = value; }
+	}
 	public int BrotherCnt { get; set; }
 	public DownloadImageData ResultHintBannerData { get; set; }
 
