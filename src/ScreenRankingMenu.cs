@@ -5,9 +5,9 @@ using UnityEngine;
 /// </summary>
 public class ScreenRankingMenu : UIScreen
 {
-	/// <summary>RankingManager.SetupRequestData に渡すランキングの種類</summary>
+	/// <summary>RankingManager.SetupRequestData に渡すランキングの種類 (viewType として送られる)</summary>
 	public enum RankingRequestType
 	{
-		SCORE,
+		SCORE = 1,	// スコアのランキング: 他のスコア・ステージのランキング (PopupScore など) と同じく viewType 1 (自分の周り)
 	}
 }
