@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// <summary>
 /// ランキング一覧のポップアップ。RankingManager に用意された条件でランキングを取り、WidgetRankingList で並べる。
 /// 行を押すとその人のプロフィールを開く。
-/// データ: "Title"、"ShowMissionListButton" (WidgetRankingList に渡す)。
+/// データ: "Title"、"EventType"、"ShowMissionListButton" (WidgetRankingList に渡す)。
 /// </summary>
 public class PopupRankingList : UIWindow
 {
@@ -47,8 +47,16 @@ public class PopupRankingList : UIWindow
 			m_listWidget = null;
 		}
 		RankingInfo info = masterDataManager.Instance.rankingInfo;
+		RankingRequestData request = RankingManager.Instance.RequestData;
 		Dictionary<string, object> listData = new Dictionary<string, object>();
 		listData.Add("RankingData", info != null ? info.RankingDataList : null);
+		// 行の部品はイベントの種類・表示の範囲・ランキングの種類で選ぶので、開いたときと取った条件のものを渡す
+		listData.Add("EventType", GetData<EventData.EVENT_TYPE>("EventType", EventData.EVENT_TYPE.ORDEAL_EVENT));
+		listData.Add("ViewType", (RankingManager.ViewType)request.ViewType);
+		if (request.RankingType != null && request.RankingType.Length > 0)
+		{
+			listData.Add("RankingType", (RankingManager.RankingType)request.RankingType[0]);
+		}
 		listData.Add("ParentWindow", this);
 		listData.Add("useAuto", true);
 		listData.Add("ShowMissionListButton", GetData<bool>("ShowMissionListButton", false));
