@@ -1745,9 +1745,10 @@ public static class UIUtil
 		}
 	}
 
+	// A zip bundle is unpacked into a folder named like it (the download check looks for that folder).
 	public static bool FileExists(string strFileName)
 	{
-		return !string.IsNullOrEmpty(strFileName) && File.Exists(strFileName);
+		return !string.IsNullOrEmpty(strFileName) && (File.Exists(strFileName) || Directory.Exists(strFileName));
 	}
 
 	public static AssetBundle AssetCreateFromFile(string strFileName)
