@@ -537,6 +537,9 @@ public class APIAccessOnline
 		case APIAccessId.ID.BROTHER_UPDATE_MARK:
 			APIAccessForBrother.setRequestOnline_BROTHER_UPDATE_MARK(request, param);
 			break;
+		case APIAccessId.ID.BROTHER_GET_NEW:
+			APIAccessForBrother.setRequestOnline_BROTHER_GET_NEW(request, param);
+			break;
 		case APIAccessId.ID.BROTHER_PUSH_MULTI_CALL:
 			APIAccessForBrother.setRequestOnline_BROTHER_PUSH_MULTI_CALL(request, param);
 			break;
@@ -792,6 +795,10 @@ public class APIAccessOnline
 			break;
 		case APIAccessId.ID.SYSTEM_SET_USER_LEADER:
 			APIAccessForSystem.updateOnline_SET_USER_LEADER(result);
+			break;
+		case APIAccessId.ID.SYSTEM_SET_USER_PROFILE:
+			// setRequestOnline_SET_USER_PROFILE がプロフィール取得(GET_USER_PROFILE_INFO)も積むので、その応答を反映します
+			APIAccessForSystem.updateOnline_GET_USER_PROFILE_INFO(result);
 			break;
 		case APIAccessId.ID.SYSTEM_LOGIN:
 			APIAccessForSystem.updateOnline_LOGIN(result);
@@ -1257,6 +1264,9 @@ public class APIAccessOnline
 			break;
 		case APIAccessId.ID.BROTHER_UPDATE_MARK:
 			APIAccessForBrother.updateOnline_BROTHER_UPDATE_MARK(result);
+			break;
+		case APIAccessId.ID.BROTHER_GET_NEW:
+			APIAccessForBrother.updateOnline_BROTHER_GET_NEW(result);
 			break;
 		case APIAccessId.ID.BROTHER_PUSH_MULTI_CALL:
 			APIAccessForBrother.updateOnline_BROTHER_PUSH_MULTI_CALL(result);
