@@ -86,31 +86,38 @@ public class LuaErrorTests
         EngineHost.Reset();
     }
 
-    // Starts the game with its data under a new folder, then leaves there the scripts that the download gives:
-    // the ScriptData bundle in the save folder (after the splash's first-start wipe), each script under the CRC of
-    // its name; the given test runs with modals able to open, and the folder goes at the end.
+    // Starts the game as a user does, against the stand-in server with the given scripts laid over its data as
+    // the ScriptData bundle (each under the CRC of its name), into the world map: the title downloads the bundle
+    // and loads its scripts. The given test runs there; the folders go at the end.
     private static void WithScripts(System.Action test, params string[] nameAndCode)
     {
-        string dataDir = Path.Combine(Path.GetTempPath(), "LuaErrorTests-" + System.Guid.NewGuid().ToString("N"));
+        string dataDir = Directory.CreateTempSubdirectory("LuaErrorTests-").FullName;
+        string serverDir = Directory.CreateTempSubdirectory("LuaErrorTests-server-").FullName;
         string oldDataDir = System.Environment.GetEnvironmentVariable("GAME_DATA_DIR");
         System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
         try
         {
-            GameScene.Start();
-            string folder = Path.Combine(dataDir, "persistent", "System", "ScriptData");
+            string folder = Path.Combine(serverDir, "asset", "System", "ScriptData.unity3d");
             Directory.CreateDirectory(folder);
             for (int i = 0; i < nameAndCode.Length; i += 2)
             {
                 File.WriteAllText(Path.Combine(folder, SELLEVIK.Zenbevan.Core.CpCrc32.Compute(nameAndCode[i]) + ".txt"), nameAndCode[i + 1]);
             }
-            LuaScriptManager.Instance.LoadLuaScripts();
+            using GameServer server = new GameServer(GameServer.FreePort(), serverDir + Path.PathSeparator + GameServer.DefaultDataDir);
+            using ServerHost host = new ServerHost(server.Port);
+            UIManager manager = TestScene.Load();
+            Taps taps = new Taps(new StringReader("ScreenDownloadTitle OnTapStart\nPopupAgreement OnAgree\n"));
+            Assert.True(LocalServer.RunUntil(() => taps.Step(manager) != null && !taps.Pending, 60000));
+            UIManager.HideAllModals();
             test();
         }
         finally
         {
             EngineHost.Reset();
+            NpOAuthController.clearInitialized();
             System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", oldDataDir);
             Directory.Delete(dataDir, true);
+            Directory.Delete(serverDir, true);
         }
     }
 
