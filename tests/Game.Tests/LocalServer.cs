@@ -117,6 +117,21 @@ public static class TestScene
         NpOAuthController.clearInitialized();
         return FirstScene.Load();
     }
+
+    /// <summary>Gives the running scene the user's taps (example's input lines, one a line) and waits until the
+    /// last one's outcome; every line must be tapped.</summary>
+    public static void Tap(UIManager manager, string lines)
+    {
+        Taps taps = new Taps(new StringReader(lines));
+        List<string> reports = new List<string>();
+        Xunit.Assert.True(LocalServer.RunUntil(() =>
+        {
+            string report = taps.Step(manager);
+            if (report != null) reports.Add(report);
+            return report != null && !taps.Pending;
+        }, 90000), string.Join("\n", reports));
+        Xunit.Assert.DoesNotContain(reports, r => r.StartsWith("not tapped"));
+    }
 }
 
 /// <summary>

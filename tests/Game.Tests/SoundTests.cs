@@ -1,30 +1,40 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
 
 public class SoundTests
 {
-    static OptionsDialog ShowOptions()
-    {
-        return (OptionsDialog)UIManager.ShowModal("PopupOptions");
-    }
-
     static AudioSource BgmSource()
     {
         return GameSoundManager.Instance.GetComponents<AudioSource>()[0];
     }
 
-    [Fact]
-    public void VolumesSetOnTheOptionDialogAreSavedAndPlayAfterARestart()
+    // The other menu's "options" and "push settings" entries (OtherScreenController.GoOptions, GoPushOptions).
+    static OptionsDialog ShowOptions()
     {
-        string dataDir = Path.Combine(Path.GetTempPath(), "SoundTests-" + Guid.NewGuid().ToString("N"));
+        return (OptionsDialog)UIManager.ShowModal("PopupOptions", new Dictionary<string, object> { { "IgnoreBgmFade", true } }, null, false);
+    }
+
+    // From the world map (a user past the tutorial, on the stand-in server): the volumes set on the options dialog
+    // play at once and are saved, a push setting turned off is sent (020301) and kept; at the next start the music
+    // plays at the saved volume, SE muted, and the dialogs show what was set.
+    [Fact]
+    public void VolumesAndPushSettingsSetFromTheWorldMapAreSavedAndHoldAfterARestart()
+    {
+        string dataDir = Directory.CreateTempSubdirectory("SoundTests-").FullName;
         string oldDataDir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
         try
         {
+            using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+            using ServerHost host = new ServerHost(server.Port);
             ClientDataMgr.ResetAll();
-            GameScene.Start();
+            UIManager manager = TestScene.Load();
+            TestScene.Tap(manager, "ScreenDownloadTitle OnTapStart\nPopupAgreement OnAgree\n");
+            Assert.Equal("ScreenWorldMap", manager.m_ActiveScreen.name);
+            UIManager.HideAllModals();
             OptionsDialog dialog = ShowOptions();
             Assert.Equal(1f, dialog.m_sliderBGM.GetComponent<UISlider>().value);
 
@@ -34,15 +44,24 @@ public class SoundTests
             dialog.But_SE();
             Assert.Equal(GameSoundManager.Instance.getNowVolume() * 0.4f, BgmSource().volume, 3);
             dialog.Hide();
-            Application.Quit();
+            UIManager.ShowModal("PopupOptionsPush", null, null, false);
+            TestScene.Tap(manager, "PopupOptionsPush But_LIFE\nPopupOptionsPush But_Decide\n");
+            Assert.Equal(0, UIManager.GetModalCount());
 
             // A new start: the engine reads the preferences file again and the client data is the defaults'.
+            Application.Quit();
+            EngineHost.Reset();
+            NpOAuthController.clearInitialized();
             ClientDataMgr.ResetAll();
-            GameScene.Start();
+            manager = TestScene.Load();
+            TestScene.Tap(manager, "ScreenDownloadTitle OnTapStart\n");
 
             Assert.Equal(40, ClientDataMgr.GetClientData(ClientDataMgr.DATA_ID.OPTION_BGM));
             Assert.Equal(GameSoundManager.Instance.getNowVolume() * 0.4f, BgmSource().volume, 3);
             Assert.True(Array.TrueForAll(GameSoundManager.Instance.GetComponents<AudioSource>()[2..], s => s.mute));
+            Assert.False(ClientDataMgr.CheckClientFlag(ClientDataMgr.DATA_ID.PUSH_LIFE));
+            Assert.True(ClientDataMgr.CheckClientFlag(ClientDataMgr.DATA_ID.PUSH_EVENT));
+            UIManager.HideAllModals();
             dialog = ShowOptions();
             Assert.Equal(0.4f, dialog.m_sliderBGM.GetComponent<UISlider>().value, 3);
             Assert.Equal(0f, dialog.m_sliderSE.GetComponent<UISlider>().value);
@@ -50,6 +69,7 @@ public class SoundTests
         finally
         {
             EngineHost.Reset();
+            NpOAuthController.clearInitialized();
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", oldDataDir);
             ClientDataMgr.ResetAll();
             Directory.Delete(dataDir, true);
