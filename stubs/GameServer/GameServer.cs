@@ -6,7 +6,9 @@
 // has none), inside the envelope that the client reads: venus_status 1, resData by id, and reqData
 // echoing activityList;
 // LOGIN (000001) gets the server's clock as its serverUnixTime, and the world chat's post and log
-// (210001, 210002) are answered from the lines kept (Chat.cs). A WebSocket request is the game socket
+// (210001, 210002) are answered from the lines kept (Chat.cs); the data transfer issues a code for the
+// caller's user (000102) and, given that user's code and id, moves the sending install over to that user
+// (000103: its next sign-in is that user's), else answers an application error. A WebSocket request is the game socket
 // (GameSocket.cs; its rooms are Rooms.cs, whose open multiplayer rooms 120101 and 120106 list);
 // /socket/ShardingOn names the chat's line socket (Chat.cs). Any other path is served as a file of the
 // data folder (a folder as the zip of its files: an asset bundle). The data folder is the setting
@@ -30,6 +32,7 @@ public sealed class GameServer : IDisposable
 	readonly LineChat lineChat = new LineChat();
 	readonly WorldChat worldChat = new WorldChat();
 	readonly Dictionary<string, long> users = new Dictionary<string, long>();
+	readonly Dictionary<long, string> transferCodes = new Dictionary<long, string>();
 	public readonly int Port;
 	public readonly string DataDir;
 
@@ -204,6 +207,10 @@ public sealed class GameServer : IDisposable
 		{
 			results[activity.Key] = Reply(activity.Key, activity.Value.AsObject(), userId);
 		}
+		if (results.Any(r => r.Value == null))
+		{
+			return new JsonObject { ["venus_status"] = 7, ["subject"] = "E-SV103", ["message"] = "ERROR_TRANSFER_CODE" };
+		}
 		// The sign-in's reply carries the server's clock.
 		if (results["000001"] is JsonObject login)
 		{
@@ -226,11 +233,42 @@ public sealed class GameServer : IDisposable
 			return worldChat.Post(request, userId);
 		case "210002":
 			return worldChat.Read(request);
+		case "000102":
+			return IssueTransferCode(userId);
+		case "000103":
+			return TakeTransferCode(request);
 		case "120101":
 		case "120106":
 			return gameSocket.Rooms.List(id, request, Data(id) as JsonObject ?? new JsonObject());
 		}
 		return Data(id);
+	}
+
+	/// <summary>A new transfer code for the user, good for a week (it replaces the user's last one).</summary>
+	JsonObject IssueTransferCode(long userId)
+	{
+		string code = new string(Enumerable.Range(0, 8).Select(i => "ABCDEFGHJKLMNPQRSTUVWXYZ23456789"[Random.Shared.Next(32)]).ToArray());
+		lock (users)
+		{
+			transferCodes[userId] = code;
+		}
+		return new JsonObject { ["transferCode"] = code, ["expireTime"] = DateTime.Now.AddDays(7).ToString("yyyy/MM/dd HH:mm:ss") };
+	}
+
+	/// <summary>The install (uuid) becomes the user whose id and code it sends; null when they don't match.</summary>
+	JsonObject TakeTransferCode(JsonObject request)
+	{
+		long userId = long.Parse((string)request["transferUserId"]);
+		lock (users)
+		{
+			if (!transferCodes.TryGetValue(userId, out string code) || code != (string)request["transferCode"])
+			{
+				return null;
+			}
+			transferCodes.Remove(userId);
+			users[(string)request["uuid"]] = userId;
+		}
+		return new JsonObject();
 	}
 
 	/// <summary>A folder of the data folder as the zip of its files (an asset bundle, such as a master table's).</summary>
