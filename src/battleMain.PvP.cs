@@ -294,10 +294,12 @@ public partial class battleMain : MonoBehaviour
 	 * 結果
 	 **************************************************************/
 
-	// 結果: 勝敗の演出、結果の送信、結果のモーダル(アリーナは ModalPvPResult、ギルド戦は IsGuildWar 付き)
+	// 結果: 勝敗の演出、結果の送信、結果のモーダル(アリーナは ModalPvPResult、ギルド戦は IsGuildWar 付き、
+	// チャンピオンシップは ModalChampionshipResult)
 	private bool pvpResultMain()
 	{
 		bool guildWar = GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_GUILD_WAR;
+		bool championship = !guildWar && PvPSystem.isSocketActive() && PvPSystem.PvPInfo.CurrentPvPType == PvPInfomation.PvPType.CHAMPIONSHIP;
 		switch (m_seqPvpResult)
 		{
 			case _SEQ_PVP_RESULT._SEQ_PVP_RESULT_INIT:
@@ -316,7 +318,7 @@ public partial class battleMain : MonoBehaviour
 				break;
 			case _SEQ_PVP_RESULT._SEQ_PVP_RESULT_CONNECT_INIT:
 				m_pvpResultConnect = true;
-				APIAgent.Instance.Access(guildWar ? APIAccessId.ID.GUILD_WAR_BATTLE_RESULT : APIAccessId.ID.ARENA_BATTLE_RESULT, this, "pvpResultConnectSuccess", "pvpResultConnectError", getPvpResultParameter(), true);
+				APIAgent.Instance.Access(guildWar ? APIAccessId.ID.GUILD_WAR_BATTLE_RESULT : championship ? APIAccessId.ID.CHAMPIONSHIP_BATTLE_RESULT : APIAccessId.ID.ARENA_BATTLE_RESULT, this, "pvpResultConnectSuccess", "pvpResultConnectError", getPvpResultParameter(), true);
 				m_seqPvpResult = _SEQ_PVP_RESULT._SEQ_PVP_RESULT_CONNECT;
 				break;
 			case _SEQ_PVP_RESULT._SEQ_PVP_RESULT_CONNECT:
@@ -334,7 +336,11 @@ public partial class battleMain : MonoBehaviour
 					{ "IsGuildWar", guildWar },
 					{ "EnemyData", battleEnemyPlayer },
 				};
-				UIManager.ShowModal("ModalPvPResult", data, (result) =>
+				if (championship)
+				{
+					data["matchState"] = Singleton<ChampionshipDataManager>.Instance.GetData<ChampionshipMatchStatus>(APIAccessForChampionship.ManagementKey.MATCH_STATUS);
+				}
+				UIManager.ShowModal(championship ? "ModalChampionshipResult" : "ModalPvPResult", data, (result) =>
 				{
 					m_modalOpen = false;
 				});
@@ -435,5 +441,106 @@ public partial class battleMain : MonoBehaviour
 				return true;
 		}
 		return false;
+	}
+
+	/**************************************************************
+	 * マルチ: 手番の決定
+	 **************************************************************/
+
+	// マルチの参加者(部屋のメンバー)、ホストが最初の手番、乱数の種は開始データから
+	private void setMultiBattleData()
+	{
+		battleMultiData.multiUserId = MultiplayerBridgeCode.GetUserIDFromGame();
+		battleMultiData.multiHost = MultiplayerSystem.Instance.userType == UserType.HOST;
+		battleMultiData.multiHostUserId = MultiplayerSystem.Lobby.GetHostID();
+		battleMultiData.multiMemberInfoList.Clear();
+		foreach (int id in MultiplayerSystem.Lobby.GetSortedIDList())
+		{
+			battleMultiData.multiMemberInfoList.Add(new battleMultiData.MULTI_MEMBER_INFO { id = id, connect = true });
+		}
+		setMultiTurn(battleMultiData.multiHostUserId, masterDataManager.Instance.battleData.battleInfo.RandomSeed);
+	}
+
+	// ターンの始まり(覚醒の前): マルチは先に次の手番を決める
+	private _SEQ_PUZZLE getTurnStartSeq()
+	{
+		return GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_MULTI ? _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_TURN_DECISION : _SEQ_PUZZLE._SEQ_PUZZLE_UNIT_AROUSAL;
+	}
+
+	// 手番の決定: ホストは次の参加者(つながっている人を順番に)と乱数の種を全員に送る。ひとりなら自分の手番
+	private bool multiTurnDecisionMain()
+	{
+		if (battleMultiData.multiOffLineMode)
+		{
+			setMultiTurn(battleMultiData.multiUserId, random(0, int.MaxValue));
+		}
+		else if (battleMultiData.multiHost)
+		{
+			MultiplayerSystem.Game.sendTurnAllUser(getMultiNextTurnUser(), random(0, int.MaxValue));
+		}
+		return true;
+	}
+
+	// 全員が受け取ったら、その手番と乱数の種で続ける
+	private bool multiTurnDecisionWaitMain()
+	{
+		if (battleMultiData.multiOffLineMode)
+		{
+			return true;
+		}
+		if (!MultiplayerSystem.Game.isAllUserReceived())
+		{
+			return false;
+		}
+		setMultiTurn(MultiplayerSystem.Game.getNextTurnUser(), MultiplayerSystem.Game.getRandomSeed());
+		return true;
+	}
+
+	// 今の手番の次の、つながっている参加者
+	private int getMultiNextTurnUser()
+	{
+		List<battleMultiData.MULTI_MEMBER_INFO> members = battleMultiData.multiMemberInfoList;
+		for (int i = 1; i <= members.Count; i++)
+		{
+			battleMultiData.MULTI_MEMBER_INFO member = members[(battleMultiData.multiTurnOrder + i) % members.Count];
+			if (member.connect && MultiplayerSystem.Game.isUserConnect(member.id))
+			{
+				return member.id;
+			}
+		}
+		return battleMultiData.multiUserId;
+	}
+
+	private void setMultiTurn(int _userId, int _seed)
+	{
+		battleMultiData.multiTurnUserId = _userId;
+		battleMultiData.multiTurnOrder = battleMultiData.multiMemberInfoList.FindIndex(m => m.id == _userId);
+		battleMultiData.multiRandSeed = _seed;
+		battleMultiData.multiSelectHistoryList.Clear();
+		battleMultiData.multiSelectHistoryStep = 0;
+		Random.seed = _seed;
+	}
+
+	// ゲストがひとり残された: ソロモードが許されていればひとりで続け(ゲストのコストを払う)、でなければ部屋を出る
+	private bool checkMultiGuestAlone()
+	{
+		return !battleMultiData.multiHost && !battleMultiData.multiOffLineMode && MultiplayerSystem.Game.GetLiveMemberCount() <= 1;
+	}
+
+	private void setMultiGuestSingleMode()
+	{
+		battleMultiData.multiOffLineMode = true;
+		battleMultiData.multiGuestCostPayment = true;
+		battleMultiData.multiTurnUserId = battleMultiData.multiUserId;
+	}
+
+	// 部屋を出る: ゲームを抜け、抜けたらワールドマップへ
+	private bool multiRoomOutWaitMain()
+	{
+		if (!battleMultiData.multiOffLineMode)
+		{
+			MultiplayerSystem.Game.QuitGame("battleMain.multiRoomOut");
+		}
+		return true;
 	}
 }

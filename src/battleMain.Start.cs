@@ -19,6 +19,7 @@ public partial class battleMain : MonoBehaviour
         {
             case GameManager.GAME_MODE.GAME_MODE_MULTI:
                 battleData.UpdateForMultiQuest();
+                setMultiBattleData();
                 break;
             case GameManager.GAME_MODE.GAME_MODE_PVP:
                 battleData.UpdateForPvP();
@@ -319,18 +320,45 @@ public partial class battleMain : MonoBehaviour
                 {
                     // 先制する敵がいれば敵の行動へ(終われば覚醒へ)、いなければ覚醒へ
                     m_seqUnitArousal = _SEQ_UNIT_AROUSAL._SEQ_UNIT_AROUSAL_INIT;
-                    mSeq = m_enemyFirstAttack ? _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN : _SEQ_PUZZLE._SEQ_PUZZLE_UNIT_AROUSAL;
+                    mSeq = m_enemyFirstAttack ? _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN : getTurnStartSeq();
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_TURN_DECISION:
+                if (multiTurnDecisionMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_TURN_DECISION_WAIT;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_TURN_DECISION_WAIT:
+                if (multiTurnDecisionWaitMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_TURN_GUEST_COST_PAYMENT;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_TURN_GUEST_COST_PAYMENT:
+                // ひとり残されたゲストは、ソロモードが許されていればひとりで続け、でなければ部屋を出る
+                if (checkMultiGuestAlone())
+                {
+                    if (!MultiplayerSystem.Instance.EnableGuestSingleMode)
+                    {
+                        mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_ROOM_OUT_WAIT;
+                        break;
+                    }
+                    setMultiGuestSingleMode();
+                }
+                mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_TURN_START_INIT;
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_TURN_START_INIT:
+                // 手番が替わればスキップの印を戻す
+                if (!battleMultiData.multiOffLineMode)
+                {
+                    MultiplayerSystem.Game.ResetTurnPlayerSkip();
+                }
+                mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_TURN_START;
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_TURN_START:
+                m_seqUnitArousal = _SEQ_UNIT_AROUSAL._SEQ_UNIT_AROUSAL_INIT;
+                mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_UNIT_AROUSAL;
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_UNIT_AROUSAL:
                 if (unitArousalMain())
@@ -450,7 +478,7 @@ public partial class battleMain : MonoBehaviour
                     else if (m_enemyFirstAttack)
                     {
                         m_enemyFirstAttack = false;
-                        mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_UNIT_AROUSAL;
+                        mSeq = getTurnStartSeq();
                     }
                     else
                     {
@@ -527,7 +555,7 @@ public partial class battleMain : MonoBehaviour
                 {
                     // 階層の敵が全滅していれば次の階層の確認へ、残っていれば次のターン(覚醒からコマ選択)へ
                     m_seqUnitArousal = _SEQ_UNIT_AROUSAL._SEQ_UNIT_AROUSAL_INIT;
-                    mSeq = checkEnemyDead() ? _SEQ_PUZZLE._SEQ_PUZZLE_NEXT_STAGE_CHECK : _SEQ_PUZZLE._SEQ_PUZZLE_UNIT_AROUSAL;
+                    mSeq = checkEnemyDead() ? _SEQ_PUZZLE._SEQ_PUZZLE_NEXT_STAGE_CHECK : getTurnStartSeq();
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_TUTORIAL_TURNEND1:
@@ -675,8 +703,13 @@ public partial class battleMain : MonoBehaviour
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_ROOM_OUT_WAIT:
+                if (multiRoomOutWaitMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_ROOM_OUT_END;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_ROOM_OUT_END:
+                mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_GAME_END_FADE_OUT;
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_DISCONNECT:
                 if (pvpDisconnectMain())

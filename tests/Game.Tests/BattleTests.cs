@@ -578,4 +578,40 @@ public class BattleTests
         GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_NORMAL;
         EngineHost.Reset();
     }
+
+    // A multiplayer battle that goes on alone (its guest's single mode): the turn's end decides the next turn before
+    // the arousal, which falls to the player left alone, on a new seed, with the last turn's
+    // moves dropped.
+    [Fact]
+    public void AMultiplayerTurnEndDecidesTheNextTurnsPlayerAndSeedBeforeThePiecesSelection()
+    {
+        battleMain battle = QuestBattle();
+        GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_MULTI;
+        battleMultiData multi = battle.BattleMultiData;
+        multi.multiOffLineMode = true;
+        multi.multiUserId = 7;
+        multi.multiTurnUserId = 3;
+        multi.multiRandSeed = 5;
+        multi.multiMemberInfoList.Add(new battleMultiData.MULTI_MEMBER_INFO { id = 3 });
+        multi.multiMemberInfoList.Add(new battleMultiData.MULTI_MEMBER_INFO { id = 7, connect = true });
+        multi.multiSelectHistoryList.Add(new battleMultiData.MULTI_SELECT_HISTORY());
+        Set(battle, "mSeqPlay", battleMain._SUB_SEQ_PLAY_PUZZLE._SUB_SEQ_PLAY_PUZZLE_INIT);
+        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_TURN_END);
+
+        List<battleMain._SEQ_PUZZLE> seen = new List<battleMain._SEQ_PUZZLE>();
+        for (int i = 0; i < 300 && Get<battleMain._SUB_SEQ_PLAY_PUZZLE>(battle, "mSeqPlay") != battleMain._SUB_SEQ_PLAY_PUZZLE._SUB_SEQ_PLAY_PUZZLE_SELECT; i++)
+        {
+            GameScene.Frames(1);
+            seen.Add(Get<battleMain._SEQ_PUZZLE>(battle, "mSeq"));
+        }
+
+        Assert.Contains(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_MULTI_TURN_DECISION_WAIT, seen);
+        Assert.True(seen.IndexOf(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_MULTI_TURN_START) < seen.IndexOf(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_UNIT_AROUSAL));
+        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_MAIN, Get<battleMain._SEQ_PUZZLE>(battle, "mSeq"));
+        Assert.Equal((7, 1), (multi.multiTurnUserId, multi.multiTurnOrder));
+        Assert.NotEqual(5, multi.multiRandSeed);
+        Assert.Empty(multi.multiSelectHistoryList);
+        GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_NORMAL;
+        EngineHost.Reset();
+    }
 }
