@@ -1,0 +1,118 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The news and presents, the profile, the rankings and the asset download, from the start against the stand-in
+// server's data.
+public class NewsProfileRankingTests : IDisposable
+{
+    readonly string oldDataDir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+    readonly string dataDir = Directory.CreateTempSubdirectory("news-").FullName;
+
+    public NewsProfileRankingTests()
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+    }
+
+    public void Dispose()
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", oldDataDir);
+        EngineHost.Reset();
+        NpOAuthController.clearInitialized();
+        Directory.Delete(dataDir, true);
+    }
+
+    // The README's two input lines, then the world map's own information request (the news list).
+    static UIManager Start()
+    {
+        UIManager manager = TestScene.Load();
+        Taps taps = new Taps(new StringReader("ScreenDownloadTitle OnTapStart\nPopupAgreement OnAgree\n"));
+        Assert.True(LocalServer.RunUntil(() => taps.Step(manager) != null && !taps.Pending, 60000));
+        Assert.Equal("ScreenWorldMap", manager.m_ActiveScreen.name);
+        return manager;
+    }
+
+    // The world map fetches the news: the list holds the server's items (infoList), and "receive all" on the news
+    // list opens the received presents, a row each.
+    [Fact]
+    public void TheNewsListShowsTheServersItemsAndReceiveAllShowsThePresents()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        Start();
+        Assert.True(LocalServer.RunUntil(() => masterDataManager.Instance.userEtcData.informationListItems.Length == 2, 60000));
+        Assert.Equal(new[] { 101, 102 }, masterDataManager.Instance.userEtcData.informationListItems.Select(x => x.InformationId));
+
+        UIManager.ShowModal("PopupNews");
+        PopupNewsList news = Assert.IsType<PopupNewsList>(UIManager.GetTopModal());
+        Assert.True(LocalServer.RunUntil(() => news.GetComponentsInChildren<WidgetNews>().Length == 2));
+        Assert.Equal(new[] { "Maintenance on Tuesday", "A present for every player" }, news.GetComponentsInChildren<WidgetNews>().Select(w => w.transform.Find("Title").GetComponent<UILabel>().text));
+        news.OnAllKaifeng();
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is PopupNewsPresent, 60000));
+        Transform grid = UIManager.GetTopModal().transform.Find("List/Grid");
+        Assert.True(grid.childCount == 1, grid.childCount + " " + masterDataManager.Instance.userEtcData.informationDetailListItems.Count + " " + string.Join(",", UIManager.GetTopModal().GetComponentsInChildren<Transform>(true).Select(t => t.name)));
+        Assert.NotNull(grid.GetChild(0).GetComponent<WidgetNewsPresent>());
+    }
+
+    // A profile edit (as PopupUserProfileEdit sends it) reads back the profile that its request also fetches.
+    [Fact]
+    public void AProfileEditReadsBackTheServersProfile()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        Start();
+        ApiTests.Client client = new GameObject("client").AddComponent<ApiTests.Client>();
+        APIAccessParameter param = new APIAccessParameter();
+        param.m_parameterDictionary = new System.Collections.Generic.Dictionary<string, object> { { "nickname", "Renamed" } };
+        Assert.True(LocalServer.RunUntil(() => masterDataManager.Instance.userEtcData.informationListItems.Length == 2, 60000));
+        Assert.True(APIAgent.Instance.Access(APIAccessId.ID.SYSTEM_SET_USER_PROFILE, client, "Ok", "Err", param, false));
+
+        Assert.True(LocalServer.RunUntil(() => client.Got.Count > 0, 60000));
+        Assert.Equal("ok", Assert.Single(client.Got));
+        Assert.Equal(12, masterDataManager.Instance.userDataInfo.TrophyCount);
+    }
+
+    // A guild raid's personal ranking (as PopupGuildRaidScore opens it) shows the server's rows as the event's leader
+    // rows, not the ordeal's party rows.
+    [Fact]
+    public void ARankingShowsItsEventsRows()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        Start();
+        Assert.True(LocalServer.RunUntil(() => masterDataManager.Instance.userEtcData.informationListItems.Length == 2, 60000));
+        RankingManager.Instance.SetupRequestData(0, 23, new[] { 1 }, 1, 10, 1, 5, 5, -1);
+        RankingManager.OpenRankingList(EventData.EVENT_TYPE.GUILD_RAID, string.Empty, false);
+
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is PopupRankingList popup && popup.GetComponentsInChildren<ListPartRankingBase>().Length > 0, 60000));
+        ListPartRankingBase[] rows = UIManager.GetTopModal().GetComponentsInChildren<ListPartRankingBase>();
+        Assert.Equal(2, rows.Length);
+        Assert.All(rows, r => Assert.IsType<ListPartLeaderRanking>(r));
+    }
+
+    // A zip bundle of the list (its folder once unpacked) is fetched at the first start and not at the next.
+    [Fact]
+    public void AListedBundleIsFetchedOnceAndNotAgain()
+    {
+        string unpacked = Path.Combine(AssetManager.SavPath(), "Images", "News", "News", "news_1.png");
+        using (GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir))
+        using (ServerHost host = new ServerHost(server.Port))
+        {
+            Start();
+        }
+        Assert.True(File.Exists(unpacked));
+        DateTime old = new DateTime(2000, 1, 1);
+        File.SetLastWriteTime(unpacked, old);
+        EngineHost.Reset();
+        NpOAuthController.clearInitialized();
+
+        using (GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir))
+        using (ServerHost host = new ServerHost(server.Port))
+        {
+            Start();
+        }
+        Assert.Equal(old, File.GetLastWriteTime(unpacked));
+    }
+}
