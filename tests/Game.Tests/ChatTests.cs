@@ -43,24 +43,57 @@ public class ChatTests : IDisposable
         return log.Select(l => l.Msg).ToArray();
     }
 
-    [Fact]
-    public void TheWorldChatTakesTheRoomListThenTheNewLogOfTheActiveRoom()
+    // An install whose data is in the folder, from the title into the world map against the running server; returns
+    // once the world map's chat start (ChatManager.Init: the world's rooms and log, the guild's room from the user's
+    // guild) has the world's room and the guild's.
+    static ChatManager StartInto(string dataDir)
     {
-        using LocalServer server = Start(call => call.Body.Contains("\"210003\"")
-            ? (200, RoomList, 0)
-            : (200, LogReply(Line(5, "hi") + "," + Line(6, "yo"), 10), 0));
-        HttpChatSystem world = Singleton<ChatManager>.Instance.GetComponent<HttpChatSystem>();
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+        ClientDataMgr.ResetAll();
+        UIManager manager = TestScene.Load();
+        TestScene.Tap(manager, "ScreenDownloadTitle OnTapStart\nPopupAgreement OnAgree\n");
+        ChatManager chat = Singleton<ChatManager>.Instance;
+        Assert.True(LocalServer.RunUntil(() => chat.IsGuildChatActive && chat.GetComponent<HttpChatSystem>().ActiveRoomId != 0));
+        return chat;
+    }
 
-        world.GetRoomList();
-        Assert.True(LocalServer.RunUntil(() => world.ChatLog.Count == 2));
-        Assert.Equal(new[] { "hi", "yo" }, Messages(world.ChatLog));
-        Assert.Equal("Ann", world.ChatLog.Peek().Name);
-        Assert.Equal(6, world.LastMsgId);
-        Assert.Equal(2, world.ActiveRoomId);
-        Assert.Equal("B", world.WorldRoomList[2]);
-        LocalServer.Call log = server.Calls.Single(c => c.Body.Contains("\"210002\""));
-        Assert.Contains("\"210002\":{\"getType\":1,\"ch\":2,", log.Body);
-        Assert.Contains("chatMode=1", log.Body);
+    // The world chat (210003, 210002, 210001 over HTTP) and the guild chat (the line socket that /socket/ShardingOn
+    // names) against the stand-in server: the lines that one install sends, as the chat box sends them, are shown to
+    // another install at its start.
+    [Fact]
+    public void LinesSentFromOneInstallAreShownToAnotherAtItsStart()
+    {
+        string oldDataDir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+        string first = Directory.CreateTempSubdirectory("chat-from-").FullName;
+        string second = Directory.CreateTempSubdirectory("chat-to-").FullName;
+        try
+        {
+            using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+            using ServerHost host = new ServerHost(server.Port);
+            ChatManager chat = StartInto(first);
+            HttpChatSystem world = chat.GetComponent<HttpChatSystem>();
+            chat.SendWorldMessage(new ChatLogData("hello world", 0));
+            Assert.True(chat.SendGuildMessage(new ChatLogData("hello guild", 0)));
+            Assert.True(LocalServer.RunUntil(() => Messages(world.ChatLog).Contains("hello world") && Messages(chat.GUildLogList).Contains("hello guild")));
+            Assert.True(chat.SendGuildMessage(new ChatLogData("again", 0)));
+            Assert.True(LocalServer.RunUntil(() => Messages(chat.GUildLogList).Contains("again")));
+            Application.Quit();
+
+            chat = StartInto(second);
+            world = chat.GetComponent<HttpChatSystem>();
+            Assert.True(LocalServer.RunUntil(() => Messages(world.ChatLog).Contains("hello world") && Messages(chat.GUildLogList).Contains("again")));
+            Assert.Equal(new[] { "hello guild", "again" }, Messages(chat.GUildLogList).TakeLast(2));
+            Assert.Equal("Player", world.ChatLog.Last().Name);
+        }
+        finally
+        {
+            EngineHost.Reset();
+            NpOAuthController.clearInitialized();
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", oldDataDir);
+            ClientDataMgr.ResetAll();
+            Directory.Delete(first, true);
+            Directory.Delete(second, true);
+        }
     }
 
     // Polling asks for the lines after the last one held and keeps only the new ones; a reply that says
