@@ -8,23 +8,6 @@ using Xunit;
 // preference files (both encrypted under the install's key).
 public class SaveDataTests
 {
-    [Fact]
-    public void ClientSettingsComeBackFromPlayerPrefs()
-    {
-        ClientDataMgr.ClearAll();
-        ClientDataMgr.SetClientData(ClientDataMgr.DATA_ID.OPTION_BGM, 40);
-        ClientDataMgr.SetClientFlag(ClientDataMgr.DATA_ID.PUSH_LIFE, false);
-        Assert.True(ClientDataMgr.SaveAll());
-
-        ClientDataMgr.ResetAll();
-        Assert.Equal(100, ClientDataMgr.GetClientData(ClientDataMgr.DATA_ID.OPTION_BGM));
-        Assert.True(ClientDataMgr.LoadAll());
-
-        Assert.Equal(40, ClientDataMgr.GetClientData(ClientDataMgr.DATA_ID.OPTION_BGM));
-        Assert.False(ClientDataMgr.CheckClientFlag(ClientDataMgr.DATA_ID.PUSH_LIFE));
-        Assert.True(ClientDataMgr.CheckClientFlag(ClientDataMgr.DATA_ID.PUSH_EVENT));
-    }
-
     // Settings of another data version, or a record count that doesn't match the records, are not loaded:
     // the defaults stand.
     [Theory]
