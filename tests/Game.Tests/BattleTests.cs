@@ -507,4 +507,204 @@ public class BattleTests
         Assert.True(Get<bool>(battle, "gameOverFlag"));
         EngineHost.Reset();
     }
+
+    // Runs the battle's own frames (the engine's with it) until a side may select pieces again or the battle leaves
+    // the board for its end.
+    static battleMain._SEQ_PUZZLE RunPvPTurn(battleMain battle)
+    {
+        battle.enabled = false;
+        for (int i = 0; i < 600; i++)
+        {
+            GameScene.Frames(1);
+            Call(battle, "Update");
+            battleMain._SEQ_PUZZLE seq = Get<battleMain._SEQ_PUZZLE>(battle, "mSeq");
+            if (seq == battleMain._SEQ_PUZZLE._SEQ_PUZZLE_MAIN && Get<battleMain._SUB_SEQ_PLAY_PUZZLE>(battle, "mSeqPlay") == battleMain._SUB_SEQ_PLAY_PUZZLE._SUB_SEQ_PLAY_PUZZLE_SELECT) return seq;
+            if (seq == battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PVP_RESULT && UIManager.GetTopModal() is ModalPvPResult) return seq;
+        }
+        return Get<battleMain._SEQ_PUZZLE>(battle, "mSeq");
+    }
+
+    // A match on the board, as the side whose turn it is makes it.
+    static void Match(battleMain battle)
+    {
+        Board(battle, "1,2 2,2 3,2");
+        Set(battle, "mSeqPlay", battleMain._SUB_SEQ_PLAY_PUZZLE._SUB_SEQ_PLAY_PUZZLE_DELETE_CHECK);
+    }
+
+    // An arena battle against the stand-in server: my match hits the rival's unit and the turn passes to the rival,
+    // whose match hits mine and passes it back; my next match downs the rival's last unit, which ends the battle in
+    // the PvP result, sent (110501) and shown as a win.
+    [Fact]
+    public void APvPBattlesTurnPassesToTheOtherSideAndItsEndOpensThePvPResult()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        Scene();
+        GameObject agent = new GameObject("APIAgent");
+        agent.SetActive(false);
+        agent.AddComponent<APIAgent>();
+        agent.AddComponent<APIAccessCallbackChecker>();
+        agent.SetActive(true);
+        masterDataManager.Instance.IsUserDataValid = true;
+        GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_PVP;
+        gb2PlayerUnit mine = new gb2PlayerUnit { attribute = monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_RED, unitAttack = 1000, unitHp = 500, unitMaxHp = 500, playerFlag = true };
+        gb2PlayerUnit theirs = new gb2PlayerUnit { attribute = monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_RED, unitAttack = 100, unitHp = 2500, unitMaxHp = 2500 };
+        battleMain battle = Battle(mine);
+        battle.BattlePlayer.playerUserId = 1;
+        battlePlayerData rival = new battlePlayerData { playerUserId = 2, unitData = new[] { theirs } };
+        Set(battle, "battleEnemyPlayer", rival);
+        Set(battle, "turnBattleEnemyPlayer", rival);
+        Set(battle, "pieceNotSelectObject", new GameObject("pieceNotSelect"));
+        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_MAIN);
+        masterDataManager.Instance.worldQuestData.dungeonResultData = null;
+
+        Match(battle);
+        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_MAIN, RunPvPTurn(battle));
+        Assert.Same(rival, battle.BattlePlayer);
+        Assert.Equal(2, battle.BattleMultiData.multiTurnUserId);
+        Assert.InRange(theirs.unitHp, 1, 2500 - 1300);
+        Assert.Equal(500, mine.unitHp);
+
+        Match(battle);
+        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_MAIN, RunPvPTurn(battle));
+        Assert.Equal(1, battle.BattleMultiData.multiTurnUserId);
+        Assert.InRange(mine.unitHp, 1, 500 - 130);
+
+        Match(battle);
+        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PVP_RESULT, RunPvPTurn(battle));
+        Assert.True(theirs.checkDead());
+        Assert.NotNull(masterDataManager.Instance.worldQuestData.dungeonResultData);
+        Assert.True(Get<bool>(UIManager.GetTopModal(), "m_isWin"));
+        GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_NORMAL;
+        EngineHost.Reset();
+    }
+}
+
+// The end of a quest battle against a server that answers the dungeon result (090003) as the stand-in server does.
+public class BattleEndTests : IDisposable
+{
+    readonly List<string> results = new List<string>();
+    readonly LocalServer server;
+
+    // Each activity asked is answered with the stand-in server's data/<id>.json ({} if none); the results are kept.
+    public BattleEndTests()
+    {
+        server = new LocalServer(call =>
+        {
+            if (call.Path == "/app/LaunchController") return (200, "{\"userId\":42}", 0);
+            string asked = (call.Body.Split('&').FirstOrDefault(p => p.StartsWith("activityList=")) ?? "activityList={}").Substring(13);
+            System.Text.Json.Nodes.JsonObject replies = new System.Text.Json.Nodes.JsonObject();
+            foreach (var activity in System.Text.Json.Nodes.JsonNode.Parse(asked).AsObject())
+            {
+                string file = System.IO.Path.Combine(GameServer.DefaultDataDir, activity.Key + ".json");
+                replies[activity.Key] = System.IO.File.Exists(file) ? System.Text.Json.Nodes.JsonNode.Parse(System.IO.File.ReadAllText(file)) : new System.Text.Json.Nodes.JsonObject();
+            }
+            if (replies.ContainsKey("090003")) lock (results) results.Add(asked);
+            return (200, "{\"venus_status\":1,\"resData\":" + replies.ToJsonString() + ",\"reqData\":" + asked + "}", 0);
+        });
+    }
+
+    public void Dispose()
+    {
+        server.Dispose();
+        EngineHost.Reset();
+        NpOAuthController.clearInitialized();
+    }
+
+    static T Get<T>(object target, string field)
+    {
+        return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+    }
+
+    static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+    }
+
+    // The quest battle of the stand-in server's start reply, signed in, run into its piece selection.
+    static (UIManager, battleMain) QuestBattle()
+    {
+        UIManager manager = TestScene.Load();
+        Assert.True(LocalServer.RunUntil(() => APIAgent.Instance.userId == 42 && !APIAgent.Instance.IsActive()));
+        // The party's monsters in the master data, as the start's download gives it.
+        DataAssetManager.Instance.LoadTableSync("MonsterTable");
+        MonsterTable table = (MonsterTable)DataAssetManager.Instance.GetTable("MonsterTable");
+        foreach (int id in new[] { 1001, 1002, 1003 }) table.AddData(new MonsterTable.MonsterData { monster_id_ = id, max_level_ = 10, experience_type_ = 1 });
+        MasterDataAssets.LoadMonsterData();
+        string start = System.IO.File.ReadAllText(System.IO.Path.Combine(GameServer.DefaultDataDir, "090002.json"));
+        masterDataManager.Instance.worldQuestData.dungeonStartData = new response_WORLD_START_DUNGEON(new JSONObject(start)).CreateDungeonStartData();
+        GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_NORMAL;
+        UIManager.ChangeScreen("ScreenBattle", null, "", false);
+        Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen is ScreenBattle));
+        battleMain battle = ((ScreenBattle)manager.m_ActiveScreen).m_battleMainObject.GetComponent<battleMain>();
+        Assert.True(LocalServer.RunUntil(() => Get<battleMain._SUB_SEQ_PLAY_PUZZLE>(battle, "mSeqPlay") == battleMain._SUB_SEQ_PLAY_PUZZLE._SUB_SEQ_PLAY_PUZZLE_SELECT, 20000));
+        return (manager, battle);
+    }
+
+    [Fact]
+    public void TheLastFloorsLastEnemyDownSendsTheResultAndItsScreenLeadsBackToTheWorldMap()
+    {
+        (UIManager manager, battleMain battle) = QuestBattle();
+        Set(battle, "stageNo", 1);
+        Set(battle, "turnCount", 3);
+        Set(battle, "maxCombo", 4);
+        battle.BattlePlayer.unitData[1].unitHp = 450;
+        foreach (gb2Enemy enemy in battle.EnemyList) enemy.totalDamage = enemy.hp;
+        battle.GetType().GetMethod("enemyDamageHit", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(battle, new object[] { false });
+        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END);
+
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is ModalStageClear, 20000));
+        string sent = results.Single();
+        Assert.Contains("\"clear\":1", sent);
+        Assert.Contains("\"waveNum\":2", sent);
+        Assert.Contains("\"maxCombo\":4", sent);
+        Assert.Contains("\"unitHpList\":{\"0\":1200,\"1\":450,\"2\":700}", sent);
+        Assert.Equal(120, masterDataManager.Instance.worldQuestData.dungeonResultData.totalMoney);
+
+        ModalStageClear result = (ModalStageClear)UIManager.GetTopModal();
+        Assert.True(LocalServer.RunUntil(() => { result.DialogTapped(); return manager.m_ActiveScreen != null && manager.m_ActiveScreen.name == "ScreenWorldMap"; }, 20000));
+        Assert.False(LocalQuestMgr.isExistSaveFile());
+    }
+
+    [Fact]
+    public void APartyWipedOutIsOfferedAContinueAndARetireSendsTheLossAndGoesBackToTheWorldMap()
+    {
+        (UIManager manager, battleMain battle) = QuestBattle();
+        foreach (gb2PlayerUnit unit in battle.BattlePlayer.unitData)
+        {
+            unit.unitHp = 0;
+            unit.state = gb2PlayerUnit._UNIT_STATE._UNIT_STATE_DEAD;
+        }
+        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_GAMEOVER_CHECK);
+
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is ModalGameOver, 20000));
+        ((ModalGameOver)UIManager.GetTopModal()).RetireButtonPressed();
+        Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen != null && manager.m_ActiveScreen.name == "ScreenWorldMap", 20000));
+
+        string sent = results.Single();
+        Assert.Contains("\"clear\":2", sent);
+        Assert.Contains("\"waveNum\":1", sent);
+        Assert.Contains("\"unitHpList\":{\"0\":0,\"1\":0,\"2\":0}", sent);
+    }
+
+    [Fact]
+    public void AContinueBringsTheWholePartyBackAtFullHpAndTheEnemiesTurnGoesOn()
+    {
+        (UIManager manager, battleMain battle) = QuestBattle();
+        foreach (gb2PlayerUnit unit in battle.BattlePlayer.unitData)
+        {
+            unit.unitHp = 0;
+            unit.state = gb2PlayerUnit._UNIT_STATE._UNIT_STATE_DEAD;
+        }
+        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_GAMEOVER_CHECK);
+
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is ModalGameOver, 20000));
+        ((ModalGameOver)UIManager.GetTopModal()).ContinueButtonPressed();
+        Assert.True(LocalServer.RunUntil(() => Get<battleMain._SEQ_PUZZLE>(battle, "mSeq") < battleMain._SEQ_PUZZLE._SEQ_PUZZLE_GAME_END, 20000));
+
+        Assert.Equal(new[] { 1200, 900, 700 }, System.Array.ConvertAll(battle.BattlePlayer.unitData, u => u.unitHp));
+        Assert.Equal(1, battle.ContinueCount);
+        Assert.Equal(new[] { 1, 0 }, battle.FloorContinueNum);
+        Assert.Empty(results);
+    }
 }
