@@ -11,10 +11,11 @@ public class SoundTests
         return GameSoundManager.Instance.GetComponents<AudioSource>()[0];
     }
 
-    // The other menu's "options" and "push settings" entries (OtherScreenController.GoOptions, GoPushOptions).
-    static OptionsDialog ShowOptions()
+    // The footer's "other" tab, then the other menu's options entry (OtherScreenController.GoOptions).
+    static OptionsDialog ShowOptions(UIManager manager)
     {
-        return (OptionsDialog)UIManager.ShowModal("PopupOptions", new Dictionary<string, object> { { "IgnoreBgmFade", true } }, null, false);
+        TestScene.Tap(manager, "Footer OnTapOther\nModalOther GoOptions\n");
+        return (OptionsDialog)UIManager.GetTopModal();
     }
 
     // From the world map (a user past the tutorial, on the stand-in server): the volumes set on the options dialog
@@ -35,7 +36,7 @@ public class SoundTests
             TestScene.Tap(manager, "ScreenDownloadTitle OnTapStart\nPopupAgreement OnAgree\n");
             Assert.Equal("ScreenWorldMap", manager.m_ActiveScreen.name);
             UIManager.HideAllModals();
-            OptionsDialog dialog = ShowOptions();
+            OptionsDialog dialog = ShowOptions(manager);
             Assert.Equal(1f, dialog.m_sliderBGM.GetComponent<UISlider>().value);
 
             dialog.m_sliderBGM.GetComponent<UISlider>().value = 0.4f;
@@ -44,9 +45,8 @@ public class SoundTests
             dialog.But_SE();
             Assert.Equal(GameSoundManager.Instance.getNowVolume() * 0.4f, BgmSource().volume, 3);
             dialog.Hide();
-            UIManager.ShowModal("PopupOptionsPush", null, null, false);
-            TestScene.Tap(manager, "PopupOptionsPush But_LIFE\nPopupOptionsPush But_Decide\n");
-            Assert.Equal(0, UIManager.GetModalCount());
+            TestScene.Tap(manager, "ModalOther GoPushOptions\nPopupOptionsPush But_LIFE\nPopupOptionsPush But_Decide\n");
+            Assert.IsType<OtherScreenController>(UIManager.GetTopModal());
 
             // A new start: the engine reads the preferences file again and the client data is the defaults'.
             Application.Quit();
@@ -62,7 +62,7 @@ public class SoundTests
             Assert.False(ClientDataMgr.CheckClientFlag(ClientDataMgr.DATA_ID.PUSH_LIFE));
             Assert.True(ClientDataMgr.CheckClientFlag(ClientDataMgr.DATA_ID.PUSH_EVENT));
             UIManager.HideAllModals();
-            dialog = ShowOptions();
+            dialog = ShowOptions(manager);
             Assert.Equal(0.4f, dialog.m_sliderBGM.GetComponent<UISlider>().value, 3);
             Assert.Equal(0f, dialog.m_sliderSE.GetComponent<UISlider>().value);
         }

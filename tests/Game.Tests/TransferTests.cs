@@ -5,8 +5,8 @@ using Xunit;
 
 public class TransferTests
 {
-    // Starts the install whose data is in the folder, against the running server, into the world map; the transfer
-    // menu opens as the other menu's GoTransfer opens it.
+    // Starts the install whose data is in the folder, against the running server, into the world map, and opens the
+    // transfer menu: the footer's "other" tab, then the other menu's data transfer entry (GoTransfer).
     static UIManager StartInto(string dataDir)
     {
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
@@ -14,7 +14,7 @@ public class TransferTests
         UIManager manager = TestScene.Load();
         TestScene.Tap(manager, "ScreenDownloadTitle OnTapStart\nPopupAgreement OnAgree\n");
         UIManager.HideAllModals();
-        UIManager.ShowModal("PopupTransferPlatformSelect", null, null, false);
+        TestScene.Tap(manager, "Footer OnTapOther\nModalOther GoTransfer\n");
         return manager;
     }
 
