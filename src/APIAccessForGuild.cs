@@ -319,6 +319,28 @@ public class APIAccessForGuild
 	}
 
 	/// <summary>
+	/// GUILD_LEAVE / GUILD_BREAK_UP通信:リクエスト（自分のギルド gdId から抜ける・解散する）
+	/// </summary>
+	public static void setRequestOnline_GUILD_LEAVE(APIRequest request, APIAccessParameter param, APIRequest.REQUEST_ID id)
+	{
+		request.AddRequestParam("gdId", GetInt(param, "gdId"));
+		request.SetRequestId(id);
+	}
+
+	/// <summary>
+	/// GUILD_LEAVE / GUILD_BREAK_UP通信:レスポンス（ギルドに所属していない状態に戻します：IsInGuild はギルドIDで見ます）
+	/// </summary>
+	public static void updateOnline_GUILD_LEAVE(APIRequestResult result)
+	{
+		GuildManager manager = Singleton<GuildManager>.Instance;
+		manager.SetMyGuild(new GuildData());
+		manager.SetSelfMember(new GuildMemberData());
+		manager.ClearMyGuildMemberList();
+		manager.ClearActivityLogs();
+		masterDataManager.Instance.userDataInfo.GuildRoomId = string.Empty;
+	}
+
+	/// <summary>
 	/// GUILD_INVITE_REQUEST通信:レスポンス（結果の種別）
 	/// </summary>
 	public static void updateOnline_GUILD_INVITE_REQUEST(APIRequestResult result)

@@ -696,6 +696,12 @@ public class APIAccessOnline
 		case APIAccessId.ID.GUILD_JOIN_REQUEST:
 			APIAccessForGuild.setRequestOnline_GUILD_JOIN(request, param, APIRequest.REQUEST_ID.GUILD_JOIN_REQUEST);
 			break;
+		case APIAccessId.ID.GUILD_LEAVE:
+			APIAccessForGuild.setRequestOnline_GUILD_LEAVE(request, param, APIRequest.REQUEST_ID.GUILD_LEAVE);
+			break;
+		case APIAccessId.ID.GUILD_BREAK_UP:
+			APIAccessForGuild.setRequestOnline_GUILD_LEAVE(request, param, APIRequest.REQUEST_ID.GUILD_BREAK_UP);
+			break;
 		case APIAccessId.ID.GUILD_JOIN_CANCEL:
 			APIAccessForGuild.setRequestOnline_GUILD_JOIN(request, param, APIRequest.REQUEST_ID.GUILD_JOIN_CANCEL);
 			break;
@@ -1405,6 +1411,10 @@ public class APIAccessOnline
 			break;
 		case APIAccessId.ID.GUILD_INVITE_REQUEST:
 			APIAccessForGuild.updateOnline_GUILD_INVITE_REQUEST(result);
+			break;
+		case APIAccessId.ID.GUILD_LEAVE:
+		case APIAccessId.ID.GUILD_BREAK_UP:
+			APIAccessForGuild.updateOnline_GUILD_LEAVE(result);
 			break;
 		case APIAccessId.ID.GUILD_JOIN_REQUEST:
 		case APIAccessId.ID.GUILD_JOIN_CANCEL:

@@ -95,4 +95,21 @@ public class GuildTests : IDisposable
         Assert.Equal(GuildData.INIT_TYPE.PARTIAL, guild.GetMyGuild().InitType);
         Assert.Empty(guild.GetMyGuildMembers(true));
     }
+
+    // The leader breaks the guild up from the guild menu: its confirm sends GUILD_BREAK_UP for the guild,
+    // and the reply leaves the user without a guild.
+    [Fact]
+    public void TheMenusBreakUpConfirmSendsItAndTheReplyLeavesTheGuild()
+    {
+        using LocalServer server = SignIn();
+        UIManager.ShowModal("PopupGuildMenu", new Dictionary<string, object>(), null);
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetWindowLike("PopupGuildMenu") != null));
+        ((PopupGuildMenu)UIManager.GetWindowLike("PopupGuildMenu")).OnTapButtons((int)GuildMemberData.PERMISSION.GUILD_BREAKUP);
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetWindowLike("PopupGuildLeaveConfirm") != null));
+        ((PopupGuildLeaveConfirm)UIManager.GetWindowLike("PopupGuildLeaveConfirm")).BtnYes();
+
+        Assert.True(LocalServer.RunUntil(() => !Singleton<GuildManager>.Instance.IsInGuild()));
+        JsonObject sent = JsonNode.Parse(Activities(server.Calls.Single(c => c.Body.Contains("\"220108\"")).Body))!.AsObject();
+        Assert.Equal("7", sent["220108"]!["gdId"]!.ToString());
+    }
 }
