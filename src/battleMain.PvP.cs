@@ -20,6 +20,8 @@ public partial class battleMain : MonoBehaviour
 	private int m_pvpTurnSide = 1;				// このターンの手番のプレイヤーの数(1: 先攻 2: 後攻)
 	private bool m_pvpWin;						// 勝ち
 	private bool m_pvpResultConnect;			// 結果の送信中
+	private int m_guildWarEnemyIndex;			// ギルド戦の何人目の相手か
+	private bool m_multiContinueStandBy;		// ホストのコンティニューを待っている
 	private APIAccessParameter.PVP_REASON_TYPE m_pvpReason = APIAccessParameter.PVP_REASON_TYPE.NORMAL;
 
 	/**************************************************************
@@ -155,6 +157,23 @@ public partial class battleMain : MonoBehaviour
 				return false;
 			}
 		}
+		return true;
+	}
+
+	// ギルド戦: 相手のパーティを倒し、次の相手がいれば入れ替えて(自分の先攻から)カットインをやり直す
+	private bool setGuildWarNextEnemy()
+	{
+		BattlePlayerMonsterList[][] enemies = masterDataManager.Instance.battleData.battleGuildWarEnemyPlayerMonsterLists;
+		if (GameManager.instance.GameMode != GameManager.GAME_MODE.GAME_MODE_GUILD_WAR || !checkPvpPartyDead(battleEnemyPlayer) ||
+			checkPvpPartyDead(battlePlayer) || m_guildWarEnemyIndex + 1 >= enemies.Length)
+		{
+			return false;
+		}
+		m_guildWarEnemyIndex++;
+		battleEnemyPlayer = createBattlePlayer(enemies[m_guildWarEnemyIndex], false);
+		turnBattlePlayer = battlePlayer;
+		turnBattleEnemyPlayer = battleEnemyPlayer;
+		m_seqPvpCutin = _SEQ_PVP_CUTIN._SEQ_PVP_CUTIN_INIT;
 		return true;
 	}
 
@@ -532,6 +551,22 @@ public partial class battleMain : MonoBehaviour
 		battleMultiData.multiOffLineMode = true;
 		battleMultiData.multiGuestCostPayment = true;
 		battleMultiData.multiTurnUserId = battleMultiData.multiUserId;
+	}
+
+	// ゲストはホストのコンティニューを待つ(ホストが続ければ一緒に続ける)
+	private bool multiContinueStandByMain()
+	{
+		if (!m_multiContinueStandBy)
+		{
+			MultiplayerSystem.Game.WaiContinue();
+			m_multiContinueStandBy = true;
+		}
+		if (!MultiplayerSystem.Game.isHostSuccessContinue())
+		{
+			return false;
+		}
+		m_multiContinueStandBy = false;
+		return true;
 	}
 
 	// 部屋を出る: ゲームを抜け、抜けたらワールドマップへ

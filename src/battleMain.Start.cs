@@ -455,10 +455,10 @@ public partial class battleMain : MonoBehaviour
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_BATTLE_MAIN:
-                // 勝負がつけば結果へ、でなければターンの評価へ
+                // ギルド戦で次の相手がいればそのカットインへ。勝負がつけば結果へ、でなければターンの評価へ
                 if (pvpBattleMain())
                 {
-                    mSeq = !checkPvpDecision() ? _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_EVALUATION : GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_GUILD_WAR ? _SEQ_PUZZLE._SEQ_PUZZLE_GUILD_WAR_RESULT : _SEQ_PUZZLE._SEQ_PUZZLE_PVP_RESULT;
+                    mSeq = setGuildWarNextEnemy() ? _SEQ_PUZZLE._SEQ_PUZZLE_GUILD_WAR_CUTIN : !checkPvpDecision() ? _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_EVALUATION : GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_GUILD_WAR ? _SEQ_PUZZLE._SEQ_PUZZLE_GUILD_WAR_RESULT : _SEQ_PUZZLE._SEQ_PUZZLE_PVP_RESULT;
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_BREAK_END:
@@ -629,7 +629,9 @@ public partial class battleMain : MonoBehaviour
                 if (gameOverCheckMain())
                 {
                     // 全滅ならコンティニューの確認へ(できなければ負けの演出へ)、でなければ次の敵の行動へ
-                    mSeq = !gameOverFlag ? _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN : checkContinue() ? _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_INIT : _SEQ_PUZZLE._SEQ_PUZZLE_GAMEOVER_EFFECT;
+                    // (マルチのゲストはホストのコンティニューを待つ)
+                    mSeq = !gameOverFlag ? _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN : !checkContinue() ? _SEQ_PUZZLE._SEQ_PUZZLE_GAMEOVER_EFFECT :
+                           GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_MULTI && !battleMultiData.multiHost && !battleMultiData.multiOffLineMode ? _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_MULTI_STAND_BY : _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_INIT;
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_INIT:
@@ -665,6 +667,10 @@ public partial class battleMain : MonoBehaviour
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_MULTI_STAND_BY:
+                if (multiContinueStandByMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_END;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_PIECE_REFRESH_INIT:
                 if (continuePieceRefreshInitMain())

@@ -614,6 +614,35 @@ public class BattleTests
         GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_NORMAL;
         EngineHost.Reset();
     }
+    // A guild war against two parties: when my attack downs the first one, the second comes in (from the guild war's
+    // list of opponents) with its cut-in, and the battle goes on to a piece selection instead of the result.
+    [Fact]
+    public void InAGuildWarTheNextOpponentsPartyComesInWhenOneIsDefeated()
+    {
+        Scene();
+        IdleAgent();
+        GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_GUILD_WAR;
+        masterDataManager.Instance.battleData.battleGuildWarEnemyPlayerMonsterLists = new[]
+        {
+            new[] { new BattlePlayerMonsterList() },
+            new[] { new BattlePlayerMonsterList { OwnerUserId = 9, Hp = 3000, Attack = 100 } },
+        };
+        battleMain battle = Battle(new gb2PlayerUnit { attribute = monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_RED, unitAttack = 1000, unitHp = 500, unitMaxHp = 500, playerFlag = true });
+        battlePlayerData first = new battlePlayerData { playerUserId = 8, unitData = new[] { new gb2PlayerUnit { unitHp = 100, unitMaxHp = 100 } } };
+        Set(battle, "battleEnemyPlayer", first);
+        Set(battle, "turnBattleEnemyPlayer", first);
+        Set(battle, "pieceNotSelectObject", new GameObject("pieceNotSelect"));
+        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_MAIN);
+        Match(battle);
+
+        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_MAIN, RunPvPTurn(battle));
+        Assert.Equal(battleMain._SEQ_PVP_CUTIN._SEQ_PVP_CUTIN_END, Get<battleMain._SEQ_PVP_CUTIN>(battle, "m_seqPvpCutin"));
+        battlePlayerData second = Get<battlePlayerData>(battle, "battleEnemyPlayer");
+        Assert.Equal(9, second.playerUserId);
+        Assert.Equal(3000, second.unitData[0].unitHp);
+        GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_NORMAL;
+        EngineHost.Reset();
+    }
 }
 
 // The end of a quest battle against a server that answers the dungeon result (090003) as the stand-in server does.
