@@ -22,6 +22,7 @@ public partial class battleMain : MonoBehaviour
 	private bool m_pvpResultConnect;			// 結果の送信中
 	private int m_guildWarEnemyIndex;			// ギルド戦の何人目の相手か
 	private bool m_multiContinueStandBy;		// ホストのコンティニューを待っている
+	private BattleFloorList m_pvpFloor;			// 対人戦の盤面(階層の代わり)
 	private APIAccessParameter.PVP_REASON_TYPE m_pvpReason = APIAccessParameter.PVP_REASON_TYPE.NORMAL;
 
 	/**************************************************************
@@ -175,6 +176,21 @@ public partial class battleMain : MonoBehaviour
 		turnBattleEnemyPlayer = battleEnemyPlayer;
 		m_seqPvpCutin = _SEQ_PVP_CUTIN._SEQ_PVP_CUTIN_INIT;
 		return true;
+	}
+
+	// 階層の設定。対人戦・ギルド戦には階層が無く(BattleData.UpdateForPvP は階層を作らない)、盤面の形はバトルの設定が持つ
+	private BattleFloorList getBattleFloor(int _stage)
+	{
+		BattleData data = masterDataManager.Instance.battleData;
+		if (!checkEnemyPlayerBattle())
+		{
+			return data.battleFloorLists[_stage];
+		}
+		if (m_pvpFloor == null)
+		{
+			m_pvpFloor = new BattleFloorList { Puzzle_board_form = data.battleInfo.Puzzle_board_form };
+		}
+		return m_pvpFloor;
 	}
 
 	// 勝負がついたか(結果へ進む)

@@ -1658,21 +1658,21 @@ public partial class battleMain : MonoBehaviour
     // 階層の盤面で穴のマスか(盤面の形はコマの種類の番号で持つ)
     private bool checkFloorBrokenBoard(int _stage, int _x, int _y)
     {
-        int[] form = masterDataManager.Instance.battleData.battleFloorLists[_stage].Puzzle_board_form_Array;
+        int[] form = getBattleFloor(_stage).Puzzle_board_form_Array;
         return getFloorBoardForm(form, _x, _y) == (int)gb2Puzzle._PZL_TYPE._PZL_TYPE_SP_BROKEN;
     }
 
     // 階層のギミックの種類
     private int getFloorBoardGimmickType(int _stage)
     {
-        BattleFloorGimmick gimmick = masterDataManager.Instance.battleData.battleFloorLists[_stage].BattleFloorGimmickInfo;
+        BattleFloorGimmick gimmick = getBattleFloor(_stage).BattleFloorGimmickInfo;
         return gimmick == null ? 0 : gimmick.Type;
     }
 
     // 階層の盤面で火山ギミックのマスか
     private bool checkFloorBoardGimmickVolcano(int _stage, int _x, int _y)
     {
-        BattleFloorGimmick gimmick = masterDataManager.Instance.battleData.battleFloorLists[_stage].BattleFloorGimmickInfo;
+        BattleFloorGimmick gimmick = getBattleFloor(_stage).BattleFloorGimmickInfo;
         if (gimmick == null)
         {
             return false;
@@ -3708,7 +3708,7 @@ public partial class battleMain : MonoBehaviour
         {
             case _SEQ_FLOOR_BOARD_GIMMICK.INIT:
                 m_floorBoardGimmickTurn++;
-                BattleFloorGimmick gimmick = masterDataManager.Instance.battleData.battleFloorLists[_stage].BattleFloorGimmickInfo;
+                BattleFloorGimmick gimmick = getBattleFloor(_stage).BattleFloorGimmickInfo;
                 bool change = false;
                 if (gimmick != null && gimmick.Turn > 0 && m_floorBoardGimmickTurn % gimmick.Turn == 0)
                 {

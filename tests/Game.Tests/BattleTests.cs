@@ -643,6 +643,28 @@ public class BattleTests
         GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_NORMAL;
         EngineHost.Reset();
     }
+    // An arena battle started from its start data (the rival's deck beside the player's) opens with the cut-in and
+    // runs into the first side's piece selection, both parties built from the decks.
+    [Fact]
+    public void AnArenaBattleOpensWithItsCutInIntoTheFirstSidesPieceSelection()
+    {
+        GameScene.Start();
+        DungeonStartReply();
+        DungeonStartData start = masterDataManager.Instance.worldQuestData.dungeonStartData;
+        start.EnemyDeckMonsters = start.DeckMonsters;
+        start.GimmickData ??= new DungeonGimmickData[0];
+        start.puzzleBoardForm ??= string.Empty;
+        GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_PVP;
+        battleMain battle = BattleObject();
+        RunToSelection(battle);
+
+        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_MAIN, Get<battleMain._SEQ_PUZZLE>(battle, "mSeq"));
+        Assert.Equal(battleMain._SEQ_PVP_CUTIN._SEQ_PVP_CUTIN_END, Get<battleMain._SEQ_PVP_CUTIN>(battle, "m_seqPvpCutin"));
+        Assert.Equal(new[] { 1200, 900, 700 }, System.Array.ConvertAll(Get<battlePlayerData>(battle, "battleEnemyPlayer").unitData, u => u.unitHp));
+        Assert.Equal(battle.BattlePlayer.playerUserId, battle.BattleMultiData.multiTurnUserId);
+        GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_NORMAL;
+        EngineHost.Reset();
+    }
 }
 
 // The end of a quest battle against a server that answers the dungeon result (090003) as the stand-in server does.
