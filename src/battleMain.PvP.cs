@@ -312,6 +312,21 @@ public partial class battleMain : MonoBehaviour
 		}
 	}
 
+	// 手番の始まり: このターンを終えたことを相手に伝える
+	private void pvpTurnStartInit()
+	{
+		if (PvPSystem.isSocketActive())
+		{
+			PvPSystem.PvPGame.GoNext();
+		}
+	}
+
+	// 両方がターンを終えるのを待つ
+	private bool pvpTurnStartMain()
+	{
+		return !PvPSystem.isSocketActive() || PvPSystem.PvPGame.IsGoToNext();
+	}
+
 	private void swapPvpTurnPlayer()
 	{
 		battlePlayerData player = turnBattlePlayer;

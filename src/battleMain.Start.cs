@@ -396,12 +396,12 @@ public partial class battleMain : MonoBehaviour
                 mSeq = checkPvpDisconnect() ? _SEQ_PUZZLE._SEQ_PUZZLE_PVP_DISCONNECT : _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_START_INIT;
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_START_INIT:
-                m_seqPlayerAbilityTurnStart = _SEQ_PLAYER_ABILITY_TURN_START._SEQ_PLAYER_ABILITY_TURN_START_INIT;
+                pvpTurnStartInit();
                 mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_START;
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_START:
-                // 手番のターン開始時のアビリティから、覚醒を経てコマ選択へ
-                if (playerAbilityTurnStartMain())
+                // 相手もターンを終えたら、覚醒(ターン開始時のアビリティ)を経てコマ選択へ
+                if (pvpTurnStartMain())
                 {
                     m_seqUnitArousal = _SEQ_UNIT_AROUSAL._SEQ_UNIT_AROUSAL_INIT;
                     mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_UNIT_AROUSAL;
@@ -455,10 +455,11 @@ public partial class battleMain : MonoBehaviour
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_BATTLE_MAIN:
-                // ギルド戦で次の相手がいればそのカットインへ。勝負がつけば結果へ、でなければターンの評価へ
+                // ギルド戦で次の相手がいればそのカットインへ。勝負がつけば結果へ、でなければターンの終わりへ
                 if (pvpBattleMain())
                 {
-                    mSeq = setGuildWarNextEnemy() ? _SEQ_PUZZLE._SEQ_PUZZLE_GUILD_WAR_CUTIN : !checkPvpDecision() ? _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_EVALUATION : GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_GUILD_WAR ? _SEQ_PUZZLE._SEQ_PUZZLE_GUILD_WAR_RESULT : _SEQ_PUZZLE._SEQ_PUZZLE_PVP_RESULT;
+                    m_seqPlayerAbilityTurnEnd = _SEQ_PLAYER_ABILITY_TURN_END._SEQ_PLAYER_ABILITY_TURN_END_INIT;
+                    mSeq = setGuildWarNextEnemy() ? _SEQ_PUZZLE._SEQ_PUZZLE_GUILD_WAR_CUTIN : !checkPvpDecision() ? _SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END : GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_GUILD_WAR ? _SEQ_PUZZLE._SEQ_PUZZLE_GUILD_WAR_RESULT : _SEQ_PUZZLE._SEQ_PUZZLE_PVP_RESULT;
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_BREAK_END:
@@ -555,7 +556,8 @@ public partial class battleMain : MonoBehaviour
                 {
                     // 階層の敵が全滅していれば次の階層の確認へ、残っていれば次のターン(覚醒からコマ選択)へ
                     m_seqUnitArousal = _SEQ_UNIT_AROUSAL._SEQ_UNIT_AROUSAL_INIT;
-                    mSeq = checkEnemyDead() ? _SEQ_PUZZLE._SEQ_PUZZLE_NEXT_STAGE_CHECK : getTurnStartSeq();
+                    // (対人戦はターンの評価から手番の交代へ)
+                    mSeq = checkEnemyDead() ? _SEQ_PUZZLE._SEQ_PUZZLE_NEXT_STAGE_CHECK : checkEnemyPlayerBattle() ? _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_EVALUATION : getTurnStartSeq();
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_TUTORIAL_TURNEND1:
