@@ -182,4 +182,33 @@ public class MatchingTests
         JSONObject join = heard.Last(m => m["120103"] != null)["120103"];
         Assert.Equal(new[] { 2, 100001 }, join.GetJSONObject("ruld").list.Select(u => u.GetJSONObject("st").GetInt("ui", 0)));
     }
+
+    // The host makes its room as the user does: a stage's quest popup on the world map, its multiplayer button, the
+    // guild room of the mode choice (ModalMultiSelect); the room's screen (MultiplayerTeam) opens on the new room, a
+    // guest who joins is taken into the host's lobby, and the host's play button starts the quest into the battle.
+    [Fact]
+    public void AHostMakesARoomFromTheQuestPopupAndAGuestJoins()
+    {
+        using NewInstall game = new NewInstall();
+        UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
+        Assert.True(LocalServer.RunUntil(() => WorldMapDataManager.Instance.IsWorldMapLoaded() && WorldMapDataManager.Instance.GetWorldMap().GetMapObjectFromStageId(2) != null, 60000));
+        WorldMapDataManager.Instance.GetWorldMap().GetMapObjectFromStageId(2).ForceTouch();
+        PopupQuestConfirm popup = Assert.IsType<PopupQuestConfirm>(UIManager.GetTopModal());
+        GiveDeck();
+        popup.StartMultiPlay();
+        ModalMultiSelect select = null;
+        Assert.True(LocalServer.RunUntil(() => (select = UnityEngine.Object.FindObjectOfType<ModalMultiSelect>()) != null && select.CurrentState == UIBase.UIState.READY, 10000), UIManager.GetTopModal()?.name);
+        select.BtnSelectGuild();
+        Assert.True(LocalServer.RunUntil(() => MultiplayerSystem.Lobby.isCreateLobbySuccess, 30000), UIManager.GetTopModal()?.name);
+        MultiplayerTeam room = Assert.IsType<MultiplayerTeam>(UIManager.GetTopModal());
+        Assert.Equal(2, MultiplayerSystem.Lobby.GetStageID());
+
+        List<JSONObject> heard = new List<JSONObject>();
+        SocketSystem guest = Other(heard, SOCKET_INDEX_TYPE.FOR_MULTI);
+        Ask(guest, heard, "120103", new Dictionary<string, object> { { "roomId", MultiplayerSystem.Lobby.GetLobbyID().ToString() }, { "deckNum", "0" } });
+        Assert.True(LocalServer.RunUntil(() => MultiplayerSystem.Lobby.GetUserIDList().Contains(2)));
+
+        room.transform.Find("PlayBtn").SendMessage("OnClick");
+        Assert.True(LocalServer.RunUntil(() => heard.Any(m => m["120201"] != null) && manager.m_ActiveScreen?.name == "ScreenBattle", 30000), manager.m_ActiveScreen?.name + " " + UIManager.GetTopModal()?.name);
+    }
 }
