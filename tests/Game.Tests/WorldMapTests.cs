@@ -128,6 +128,22 @@ public class WorldMapTests : IDisposable
         Assert.False(manager.m_ActiveScreen.transform.Find("Normal").gameObject.activeSelf);
     }
 
+    // The tower's map (as its map object's tap enters it): the tower map reply, the server's map progress for the tower
+    // world, fills the tower's event, whose background theme picks the map's art and text; ScreenTowerMap opens on it.
+    [Fact]
+    public void TheTowersMapOpensWithTheServersTowerEvent()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        UIManager manager = Start(server);
+        Assert.Equal("ScreenWorldMap", manager.m_ActiveScreen.name);
+
+        TowerMapDataManager.Instance.APIToEnterTowerMap(() => UIManager.ChangeScreen("ScreenTowerMap", null, null, false), null);
+        Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenTowerMap" && manager.m_ActiveScreen.CurrentState == UIBase.UIState.READY, 60000));
+        Assert.Equal("Fire", masterDataManager.Instance.worldQuestData.towerEventInfo.BackgroundTheme);
+        Assert.NotNull(TowerMapDataManager.Instance.TowerMap.GetComponent<TowerMap>().GetMapObjectFromStageId(901));
+    }
+
     // Right after a cold start no tower map reply has filled the tower's events, yet a tower stage is known as the
     // tower world's by its master (so a resumed tower quest fetches the tower's data first); a normal stage stays in
     // the world map's world.
