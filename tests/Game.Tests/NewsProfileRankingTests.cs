@@ -56,7 +56,8 @@ public class NewsProfileRankingTests : IDisposable
         Assert.NotNull(grid.GetChild(0).GetComponent<WidgetNewsPresent>());
     }
 
-    // A profile edit (as PopupUserProfileEdit sends it) reads back the profile that its request also fetches.
+    // A profile edit (as PopupUserProfileEdit sends it) reads back the profile that its request also fetches (the
+    // world map's news request has read it once already: it is forgotten first).
     [Fact]
     public void AProfileEditReadsBackTheServersProfile()
     {
@@ -67,6 +68,7 @@ public class NewsProfileRankingTests : IDisposable
         APIAccessParameter param = new APIAccessParameter();
         param.m_parameterDictionary = new System.Collections.Generic.Dictionary<string, object> { { "nickname", "Renamed" } };
         Assert.True(LocalServer.RunUntil(() => masterDataManager.Instance.userEtcData.informationListItems.Length == 2, 60000));
+        masterDataManager.Instance.userDataInfo.ResetExtraInfo();
         Assert.True(APIAgent.Instance.Access(APIAccessId.ID.SYSTEM_SET_USER_PROFILE, client, "Ok", "Err", param, false));
 
         Assert.True(LocalServer.RunUntil(() => client.Got.Count > 0, 60000));
