@@ -19,6 +19,7 @@ public partial class battleMain : MonoBehaviour
         {
             case GameManager.GAME_MODE.GAME_MODE_MULTI:
                 battleData.UpdateForMultiQuest();
+                setMultiBattleData();
                 break;
             case GameManager.GAME_MODE.GAME_MODE_PVP:
                 battleData.UpdateForPvP();
@@ -219,12 +220,18 @@ public partial class battleMain : MonoBehaviour
             case _SEQ_PUZZLE._SEQ_PUZZLE_STAGE_TITLE:
                 if (stageTitleMain())
                 {
-                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_WEATHER_EFFECT;
+                    // 対人戦・ギルド戦はカットインから
+                    m_seqPvpCutin = _SEQ_PVP_CUTIN._SEQ_PVP_CUTIN_INIT;
+                    mSeq = !checkEnemyPlayerBattle() ? _SEQ_PUZZLE._SEQ_PUZZLE_WEATHER_EFFECT : GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_GUILD_WAR ? _SEQ_PUZZLE._SEQ_PUZZLE_GUILD_WAR_CUTIN : _SEQ_PUZZLE._SEQ_PUZZLE_PVP_CUTIN;
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_CUTIN:
-                break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_GUILD_WAR_CUTIN:
+                if (pvpCutinMain())
+                {
+                    m_seqPvpBoardRefresh = _SEQ_PVP_BOARD_REFRESH._SEQ_PVP_BOARD_REFRESH_INIT;
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_PVP_FIRST_BOARD_REFRESH;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_NEXT_STAGE_CHECK:
                 // 次の階層があれば階層の結果から次の階層へ、無ければ(スコアイベントの結果から)ゲームの終わりへ
@@ -313,18 +320,45 @@ public partial class battleMain : MonoBehaviour
                 {
                     // 先制する敵がいれば敵の行動へ(終われば覚醒へ)、いなければ覚醒へ
                     m_seqUnitArousal = _SEQ_UNIT_AROUSAL._SEQ_UNIT_AROUSAL_INIT;
-                    mSeq = m_enemyFirstAttack ? _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN : _SEQ_PUZZLE._SEQ_PUZZLE_UNIT_AROUSAL;
+                    mSeq = m_enemyFirstAttack ? _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN : getTurnStartSeq();
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_TURN_DECISION:
+                if (multiTurnDecisionMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_TURN_DECISION_WAIT;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_TURN_DECISION_WAIT:
+                if (multiTurnDecisionWaitMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_TURN_GUEST_COST_PAYMENT;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_TURN_GUEST_COST_PAYMENT:
+                // ひとり残されたゲストは、ソロモードが許されていればひとりで続け、でなければ部屋を出る
+                if (checkMultiGuestAlone())
+                {
+                    if (!MultiplayerSystem.Instance.EnableGuestSingleMode)
+                    {
+                        mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_ROOM_OUT_WAIT;
+                        break;
+                    }
+                    setMultiGuestSingleMode();
+                }
+                mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_TURN_START_INIT;
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_TURN_START_INIT:
+                // 手番が替わればスキップの印を戻す
+                if (!battleMultiData.multiOffLineMode)
+                {
+                    MultiplayerSystem.Game.ResetTurnPlayerSkip();
+                }
+                mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_TURN_START;
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_TURN_START:
+                m_seqUnitArousal = _SEQ_UNIT_AROUSAL._SEQ_UNIT_AROUSAL_INIT;
+                mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_UNIT_AROUSAL;
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_UNIT_AROUSAL:
                 if (unitArousalMain())
@@ -340,16 +374,38 @@ public partial class battleMain : MonoBehaviour
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_EVALUATION:
+                if (pvpTurnEvaluationMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_PVP_FINAL_TURN;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_FINAL_TURN:
+                // 制限ターンを使い切れば結果へ
+                if (pvpFinalTurnMain())
+                {
+                    mSeq = m_pvpReason == APIAccessParameter.PVP_REASON_TYPE.LIMIT_TURN ? (GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_GUILD_WAR ? _SEQ_PUZZLE._SEQ_PUZZLE_GUILD_WAR_RESULT : _SEQ_PUZZLE._SEQ_PUZZLE_PVP_RESULT) : _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_PLAYER_SET;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_PLAYER_SET:
+                pvpTurnPlayerSet();
+                mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_START_CHECK;
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_START_CHECK:
+                // 相手との接続が切れていれば切断の知らせへ
+                m_seqPvpDisconnect = _SEQ_PVP_DISCONNECT._SEQ_PVP_DISCONNECT_INIT;
+                mSeq = checkPvpDisconnect() ? _SEQ_PUZZLE._SEQ_PUZZLE_PVP_DISCONNECT : _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_START_INIT;
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_START_INIT:
+                m_seqPlayerAbilityTurnStart = _SEQ_PLAYER_ABILITY_TURN_START._SEQ_PLAYER_ABILITY_TURN_START_INIT;
+                mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_START;
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_START:
+                // 手番のターン開始時のアビリティから、覚醒を経てコマ選択へ
+                if (playerAbilityTurnStartMain())
+                {
+                    m_seqUnitArousal = _SEQ_UNIT_AROUSAL._SEQ_UNIT_AROUSAL_INIT;
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_UNIT_AROUSAL;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_SELECT_INIT:
                 // ターン制限は puzzleMain の中で数える
@@ -364,15 +420,31 @@ public partial class battleMain : MonoBehaviour
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_FIRST_BOARD_REFRESH:
+                if (pvpFirstBoardRefreshMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_ARENA_FIRST_ABILITY_CHECK;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_ARENA_FIRST_ABILITY_CHECK:
+                if (arenaFirstAbilityMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_PVP_STAGE_GIMMICK;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_STAGE_GIMMICK:
+                // 天候の後は通常のバトル開始のアビリティから
+                if (pvpStageGimmickMain())
+                {
+                    m_seqPlayerBattleStartAbility = _SEQ_PLAYER_BATTLE_START_ABILITY.INIT;
+                    mSeq = _SEQ_PUZZLE._SEQ_UNIT_BATTLE_START_ABILITY_CHECK;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_MAIN:
                 if (puzzleMain())
                 {
-                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_TERN;
+                    // 対人戦は手番のパーティの攻撃へ
+                    m_seqPvpBattle = _SEQ_PVP_BATTLE._SEQ_PVP_BATTLE_INIT;
+                    mSeq = checkEnemyPlayerBattle() ? _SEQ_PUZZLE._SEQ_PUZZLE_PVP_BATTLE_MAIN : _SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_TERN;
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_TERN:
@@ -383,6 +455,11 @@ public partial class battleMain : MonoBehaviour
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_BATTLE_MAIN:
+                // 勝負がつけば結果へ、でなければターンの評価へ
+                if (pvpBattleMain())
+                {
+                    mSeq = !checkPvpDecision() ? _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_EVALUATION : GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_GUILD_WAR ? _SEQ_PUZZLE._SEQ_PUZZLE_GUILD_WAR_RESULT : _SEQ_PUZZLE._SEQ_PUZZLE_PVP_RESULT;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_BREAK_END:
                 if (enemyBreakEndMain())
@@ -401,7 +478,7 @@ public partial class battleMain : MonoBehaviour
                     else if (m_enemyFirstAttack)
                     {
                         m_enemyFirstAttack = false;
-                        mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_UNIT_AROUSAL;
+                        mSeq = getTurnStartSeq();
                     }
                     else
                     {
@@ -478,7 +555,7 @@ public partial class battleMain : MonoBehaviour
                 {
                     // 階層の敵が全滅していれば次の階層の確認へ、残っていれば次のターン(覚醒からコマ選択)へ
                     m_seqUnitArousal = _SEQ_UNIT_AROUSAL._SEQ_UNIT_AROUSAL_INIT;
-                    mSeq = checkEnemyDead() ? _SEQ_PUZZLE._SEQ_PUZZLE_NEXT_STAGE_CHECK : _SEQ_PUZZLE._SEQ_PUZZLE_UNIT_AROUSAL;
+                    mSeq = checkEnemyDead() ? _SEQ_PUZZLE._SEQ_PUZZLE_NEXT_STAGE_CHECK : getTurnStartSeq();
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_TUTORIAL_TURNEND1:
@@ -508,50 +585,137 @@ public partial class battleMain : MonoBehaviour
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_GAME_END:
+                if (gameEndMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_GAME_END_FADE_OUT;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_RESULT:
-                break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_GUILD_WAR_RESULT:
+                if (pvpResultMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_GAME_END_FADE_OUT;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_GAME_END_FADE_OUT:
+                if (gameEndFadeOutMain())
+                {
+                    mSubSeq = _SUB_SEQ_GAME_END._NONE;
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_NONE;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_MENU_INIT:
+                if (menuInitMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_MENU;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_MENU:
+                if (menuMain())
+                {
+                    // リタイアなら結果へ、でなければメニューを開く前へ
+                    if (resultState == _RESULT_STATE._RESULT_STATE_RETIRE)
+                    {
+                        mSubSeq = _SUB_SEQ_GAME_END._RETIRE;
+                        mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_GAME_END;
+                    }
+                    else
+                    {
+                        mSeq = m_seqBeforeMenu;
+                    }
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_GAMEOVER_CHECK:
+                if (gameOverCheckMain())
+                {
+                    // 全滅ならコンティニューの確認へ(できなければ負けの演出へ)、でなければ次の敵の行動へ
+                    mSeq = !gameOverFlag ? _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN : checkContinue() ? _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_INIT : _SEQ_PUZZLE._SEQ_PUZZLE_GAMEOVER_EFFECT;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_INIT:
+                if (continueInitMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE:
+                if (continueMain())
+                {
+                    // コンティニュー: クリスタルが足りなければショップへ。リタイアなら負けの演出へ
+                    mSeq = m_continueAnswer != 0 ? _SEQ_PUZZLE._SEQ_PUZZLE_GAMEOVER_EFFECT : checkContinueCrystal() ? _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_CONECT : _SEQ_PUZZLE._SEQ_PUZZLE_SHOP_INIT;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_CONECT:
+                if (continueConnectMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_CONECT_WAIT;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_CONECT_WAIT:
+                if (continueConnectWaitMain())
+                {
+                    // 送れなければダイアログからやり直す
+                    mSeq = m_continueAnswer == 0 ? _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_END : _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_INIT;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_END:
+                if (continueEndMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_PIECE_REFRESH_INIT;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_MULTI_STAND_BY:
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_PIECE_REFRESH_INIT:
+                if (continuePieceRefreshInitMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_PIECE_REFRESH;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_PIECE_REFRESH:
+                if (continuePieceRefreshMain())
+                {
+                    // 残りの敵の行動から続ける
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_SKIP_WAIT:
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_SKIP:
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_GAMEOVER_EFFECT:
+                if (gameOverEffectMain())
+                {
+                    mSubSeq = _SUB_SEQ_GAME_END._GAME_RESULT_CONNECT_INIT;
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_GAME_END;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_SHOP_INIT:
+                if (shopInitMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_SHOP;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_SHOP:
+                if (shopMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_CONTINUE_INIT;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_ROOM_OUT_WAIT:
+                if (multiRoomOutWaitMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_ROOM_OUT_END;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_ROOM_OUT_END:
+                mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_GAME_END_FADE_OUT;
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_PVP_DISCONNECT:
+                if (pvpDisconnectMain())
+                {
+                    mSeq = GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_GUILD_WAR ? _SEQ_PUZZLE._SEQ_PUZZLE_GUILD_WAR_RESULT : _SEQ_PUZZLE._SEQ_PUZZLE_PVP_RESULT;
+                }
                 break;
         }
     }
