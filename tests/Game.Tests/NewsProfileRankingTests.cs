@@ -4,8 +4,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The news and presents, the profile, the rankings and the asset download, from the start against the stand-in
-// server's data.
+// The news and presents, the profile, the rankings, the missions and the asset download, from the start against the
+// stand-in server's data.
 public class NewsProfileRankingTests : IDisposable
 {
     readonly string oldDataDir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
@@ -52,7 +52,7 @@ public class NewsProfileRankingTests : IDisposable
         news.OnAllKaifeng();
         Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is PopupNewsPresent, 60000));
         Transform grid = UIManager.GetTopModal().transform.Find("List/Grid");
-        Assert.True(grid.childCount == 1, grid.childCount + " " + masterDataManager.Instance.userEtcData.informationDetailListItems.Count + " " + string.Join(",", UIManager.GetTopModal().GetComponentsInChildren<Transform>(true).Select(t => t.name)));
+        Assert.Equal(1, grid.childCount);
         Assert.NotNull(grid.GetChild(0).GetComponent<WidgetNewsPresent>());
     }
 
@@ -92,6 +92,29 @@ public class NewsProfileRankingTests : IDisposable
         ListPartRankingBase[] rows = UIManager.GetTopModal().GetComponentsInChildren<ListPartRankingBase>();
         Assert.Equal(2, rows.Length);
         Assert.All(rows, r => Assert.IsType<ListPartLeaderRanking>(r));
+    }
+
+    // The world map's mission button opens the mission list with the server's mission; receive-all shows the cleared
+    // missions, and once their list animation is closed receives the rewards (MISSION_PRIZE_RECEIVE), a row each.
+    [Fact]
+    public void AMissionsRewardIsReceived()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        UIManager manager = Start();
+        ScreenWorldMap map = (ScreenWorldMap)manager.m_ActiveScreen;
+        Assert.True(LocalServer.RunUntil(() => MissionManager.MissionTabDic.ContainsKey(MissionTabType.Daily), 60000));
+
+        // The button answers once the world map's own requests are done.
+        Assert.True(LocalServer.RunUntil(() => { map.OnTapMissionListBtn(); return UIManager.GetTopModal() is PopupMission; }, 60000));
+        PopupMission popup = (PopupMission)UIManager.GetTopModal();
+        Assert.True(LocalServer.RunUntil(() => popup.GetComponentsInChildren<ListPartMission>().Length == 1));
+        popup.OnTapReceive();
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal()?.name.StartsWith("WindowMissionClearListAnimation") == true, 60000));
+        UIManager.GetTopModal().Hide();
+
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is ModalMissionResultAll modal && modal.GetComponentsInChildren<WidgetNewsPresent>().Length == 1, 60000));
+        Assert.NotNull(MissionManager.ReceiveReward);
     }
 
     // A zip bundle of the list (its folder once unpacked) is fetched at the first start and not at the next.
