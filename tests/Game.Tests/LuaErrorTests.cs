@@ -89,7 +89,7 @@ public class LuaErrorTests
     // Starts the game as a user does, against the stand-in server with the given scripts laid over its data as
     // the ScriptData bundle (each under the CRC of its name), into the world map: the title downloads the bundle
     // and loads its scripts. The given test runs there; the folders go at the end.
-    private static void WithScripts(System.Action test, params string[] nameAndCode)
+    private static void WithScripts(System.Action<UIManager> test, params string[] nameAndCode)
     {
         string dataDir = Directory.CreateTempSubdirectory("LuaErrorTests-").FullName;
         string serverDir = Directory.CreateTempSubdirectory("LuaErrorTests-server-").FullName;
@@ -109,7 +109,7 @@ public class LuaErrorTests
             Taps taps = new Taps(new StringReader("ScreenDownloadTitle OnTapStart\nPopupAgreement OnAgree\n"));
             Assert.True(LocalServer.RunUntil(() => taps.Step(manager) != null && !taps.Pending, 60000));
             UIManager.HideAllModals();
-            test();
+            test(manager);
         }
         finally
         {
@@ -121,12 +121,14 @@ public class LuaErrorTests
         }
     }
 
+    // The credits, opened from the world map's other menu, run their script from the downloaded bundle.
     [Fact]
     public void AWindowsScriptRunsOnOpeningAndGetsTheAnswerOfTheModalItOpens()
     {
-        WithScripts(() =>
+        WithScripts(manager =>
         {
-            UIBase credit = UIManager.ShowModal("PopupCredit");
+            TestScene.Tap(manager, "Footer OnTapOther\nModalOther GoCredit\n");
+            UIBase credit = UnityEngine.Object.FindObjectOfType<PopupCredit>();
             ((ModalFullEnhanceConfirm)UIManager.GetTopModal()).OnClick_Accept();
 
             List<object> results = new List<object>();
@@ -145,7 +147,7 @@ public class LuaErrorTests
     [Fact]
     public void AWindowOpensDespiteAnErrorInItsScriptsInitialize()
     {
-        WithScripts(() =>
+        WithScripts(manager =>
         {
             UIBase broken = UIManager.ShowModal("ModalPassConfirm");
 
