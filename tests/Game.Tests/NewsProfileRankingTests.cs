@@ -117,6 +117,29 @@ public class NewsProfileRankingTests : IDisposable
         Assert.NotNull(MissionManager.ReceiveReward);
     }
 
+    // The brothers' new count (BROTHER_GET_NEW, as PopupBrotherTop asks for it) shows on the old brothers' top that the
+    // world map opens; its list shows the server's brother and, seen, clears the count.
+    [Fact]
+    public void TheOldBrothersListShowsTheServersBrotherAndClearsTheNewCount()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        UIManager manager = Start();
+        Assert.True(LocalServer.RunUntil(() => masterDataManager.Instance.userEtcData.informationListItems.Length == 2, 60000));
+        ApiTests.Client client = new GameObject("client").AddComponent<ApiTests.Client>();
+        Assert.True(APIAgent.Instance.Access(APIAccessId.ID.BROTHER_GET_NEW, client, "Ok", "Err", null, false));
+        Assert.True(LocalServer.RunUntil(() => client.Got.Count > 0, 60000));
+
+        ((ScreenWorldMap)manager.m_ActiveScreen).OnTapOpenOldBrotherTop();
+        TW_PopupOldBrotherTop top = Assert.IsType<TW_PopupOldBrotherTop>(UIManager.GetTopModal());
+        Assert.Equal("1", top.transform.Find("ListBtn/Alert/Num").GetComponent<UILabel>().text);
+        top.OpenPopupBrotherList();
+
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is TW_PopupOldBrotherList list && list.GetComponentsInChildren<ListPartBrother>().Length == 1, 60000));
+        Assert.Equal("Old Friend", UIManager.GetTopModal().GetComponentInChildren<ListPartBrother>().transform.Find("Name").GetComponent<UILabel>().text);
+        Assert.Equal(0, BrotherManager.Instance.NewBrotherCnt);
+    }
+
     // A zip bundle of the list (its folder once unpacked) is fetched at the first start and not at the next.
     [Fact]
     public void AListedBundleIsFetchedOnceAndNotAgain()
