@@ -211,4 +211,27 @@ public class MatchingTests
         room.transform.Find("PlayBtn").SendMessage("OnClick");
         Assert.True(LocalServer.RunUntil(() => heard.Any(m => m["120201"] != null) && manager.m_ActiveScreen?.name == "ScreenBattle", 30000), manager.m_ActiveScreen?.name + " " + UIManager.GetTopModal()?.name);
     }
+
+    // The arena's screens as its map object opens them: the choice's training button changes to the arena's top,
+    // which fetches the user's class and the arena's stage (110001, 110002) and, for a user new to the arena, shows
+    // the tutorial's slides; after them the battle button opens the battle choice on the arena's stage.
+    [Fact]
+    public void TheArenasScreensOpenFromItsChoiceToTheBattleChoice()
+    {
+        using NewInstall game = new NewInstall();
+        UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
+        UIManager.ShowModal("PopupArenaSelect", new Dictionary<string, object>(), null, false);
+        PopupArenaSelect select = null;
+        Assert.True(LocalServer.RunUntil(() => (select = UnityEngine.Object.FindObjectOfType<PopupArenaSelect>()) != null && select.CurrentState == UIBase.UIState.READY, 10000));
+        select.transform.Find("BattleArena").SendMessage("OnClick");
+        Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenArena" && UIManager.GetTopModal() is PopupSlideHelp, 20000), manager.m_ActiveScreen?.name);
+        ScreenArena arena = (ScreenArena)manager.m_ActiveScreen;
+        Assert.Equal(3, PvPSystem.Instance.PvPPlayerData.ClassInfo.ClassUpCondition);
+        UIManager.GetTopModal().Hide();
+        Assert.True(LocalServer.RunUntil(() => !arena.IsButtonPressed, 20000), arena.Status.ToString());
+        arena.transform.Find("Battle").SendMessage("OnClick");
+        PopupPvPConfirm confirm = null;
+        Assert.True(LocalServer.RunUntil(() => (confirm = UnityEngine.Object.FindObjectOfType<PopupPvPConfirm>()) != null && confirm.CurrentState == UIBase.UIState.READY, 10000), UIManager.GetTopModal()?.name);
+        Assert.Equal("5", confirm.transform.Find("Random/Cost").GetComponent<UILabel>().text);
+    }
 }
