@@ -140,6 +140,26 @@ public class NewsProfileRankingTests : IDisposable
         Assert.Equal(0, BrotherManager.Instance.NewBrotherCnt);
     }
 
+    // A campaign code typed into its dialog (which the other menu opens) is sent (SOCIAL_SEND_CAMPAIGN_CODE); the
+    // server's acceptance shows its message and closes the dialog.
+    [Fact]
+    public void ACampaignCodeIsSentAndItsAcceptanceShown()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        Start();
+        Assert.True(LocalServer.RunUntil(() => masterDataManager.Instance.userEtcData.informationListItems.Length == 2, 60000));
+        UIManager.ShowModal("PupupCampaignCode", null, null, false);
+        PupupCampaignCodeDialog dialog = Assert.IsType<PupupCampaignCodeDialog>(UIManager.GetTopModal());
+        LocalServer.RunUntil(() => false, 200);
+        dialog.transform.Find("Input/T_NameChange").GetComponent<UILabel>().text = "SPRING2026";
+        dialog.OnNameSubmit();
+
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is ModalMessage, 60000));
+        Assert.Equal(1, masterDataManager.Instance.socialData.SocialCampaignCodeData.campaignStatus);
+        Assert.True(LocalServer.RunUntil(() => dialog == null || !dialog.gameObject.activeInHierarchy));
+    }
+
     // A zip bundle of the list (its folder once unpacked) is fetched at the first start and not at the next.
     [Fact]
     public void AListedBundleIsFetchedOnceAndNotAgain()
