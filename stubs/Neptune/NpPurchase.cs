@@ -1,6 +1,6 @@
 // Stand-in for Neptune's billing layer (NpPurchaseParentController, NpPurchaseController,
 // NpPurchaseAuMarket, NpAuMarketReceiptData): a store that sells nothing. A purchase ends in the
-// error callback as a store that refuses; a retry finds no unfinished transaction.
+// error callback as a store that refuses; a retry finds no unfinished transaction; a product list is empty.
 using System;
 
 public static class NpPurchaseParentController
@@ -33,6 +33,12 @@ public static class NpPurchaseController
 	public static void Purchase(string productId, bool consumable, Action<string> success, Action<int, string, string> error, Action cancel)
 	{
 		error(Refused, string.Empty, Refused.ToString());
+	}
+
+	/// <summary>The store's prices of the products asked: this store sells nothing, so it lists none.</summary>
+	public static void RequestProducts(NpPurchaseParentController.requestCallback success, NpPurchaseParentController.requestErrorCallback error, string[] productIds)
+	{
+		success("[]");
 	}
 
 	public static void RetryTransaction(NpPurchaseParentController.RetryTransactionSuccessCallback success, NpPurchaseParentController.RetryTransactionErrorCallback error)
