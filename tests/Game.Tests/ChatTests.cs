@@ -57,6 +57,16 @@ public class ChatTests : IDisposable
         return chat;
     }
 
+    // The maps, the encounter and the arena show the chat overlay from the project's prefab.
+    [Fact]
+    public void TheChatOverlayShowsFromItsPrefab()
+    {
+        GameScene.Start();
+        GameObject obj = UIManager.ShowOverlay("OverlayChat");
+        GameScene.Frames(10);
+        Assert.NotNull(obj.GetComponent<OverlayChat>());
+    }
+
     // The world chat (210003, 210002, 210001 over HTTP) and the guild chat (the line socket that /socket/ShardingOn
     // names) against the stand-in server: the lines that one install sends, as the chat box sends them, are shown to
     // another install at its start.
