@@ -76,14 +76,19 @@ public sealed class Taps
 		return null;
 	}
 
-	// The active object of the name or path; else an open modal of the name with its running number.
+	// The active object of the name or path; else an open modal of the name with its running number, or the active
+	// object at a path under it ("ModalGachaResultList/CloseButton").
 	static GameObject Find(string name)
 	{
 		GameObject found = GameObject.Find(name);
 		if (found != null) return found;
+		int slash = name.IndexOf('/');
+		string modalName = slash > 0 ? name.Substring(0, slash) : name;
 		UIBase modal = UnityEngine.Object.FindObjectsOfType<UIBase>().FirstOrDefault(ui => ui.gameObject.activeInHierarchy
-			&& ui.name.Length > name.Length && ui.name.StartsWith(name) && ui.name.Substring(name.Length).All(char.IsDigit));
-		return modal != null ? modal.gameObject : null;
+			&& ui.name.Length > modalName.Length && ui.name.StartsWith(modalName) && ui.name.Substring(modalName.Length).All(char.IsDigit));
+		if (modal == null || slash < 0) return modal != null ? modal.gameObject : null;
+		Transform child = modal.transform.Find(name.Substring(slash + 1));
+		return child != null && child.gameObject.activeInHierarchy ? child.gameObject : null;
 	}
 
 	// The active screen, then the open windows and modals (the modal inside each modal container); a window that

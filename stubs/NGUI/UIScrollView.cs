@@ -167,6 +167,26 @@ public class UICenterOnChild : MonoBehaviour
 	const float springStrength = 8f;
 	public OnCenterCallback onCenter;
 
+	// As NGUI's: on its start the child nearest the panel's centre is centred on (and onCenter told).
+	void Start() { Recenter(); }
+
+	public void Recenter()
+	{
+		UIScrollView sv = NGUITools.FindInParents<UIScrollView>(gameObject);
+		if (sv == null || sv.panel == null) return;
+		Vector4 cr = sv.panel.finalClipRegion;
+		Vector3 centre = sv.panel.transform.TransformPoint(new Vector3(cr.x, cr.y, 0f));
+		Transform closest = null;
+		float min = float.MaxValue;
+		foreach (Transform child in transform)
+		{
+			if (!child.gameObject.activeInHierarchy) continue;
+			float d = (child.position - centre).sqrMagnitude;
+			if (d < min) { min = d; closest = child; }
+		}
+		CenterOn(closest);
+	}
+
 	/// <summary>Springs the scroll view above so that the target sits at the centre of its panel.</summary>
 	public void CenterOn(Transform target)
 	{

@@ -1,8 +1,10 @@
 // Stand-in for the Unity engine: Animation, Animator, ParticleSystem and AudioSource. They keep their values and
-// show and play nothing; a clip or effect "plays" for its length in game time, so code that waits on it goes on.
+// show and play nothing; a clip or effect "plays" for its length in game time, so code that waits on it goes on; an
+// animator with a controller file plays its states and raises their animation events.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -121,11 +123,70 @@ namespace UnityEngine
 		}
 	}
 
+	// An animator's controller, read from a plain text file (NAME.controller in the resources folder or a bundle),
+	// one state a line, "#" starts a comment line:
+	//   STATE WHEN LENGTH [EVENT@TIME ...]
+	// WHEN is "-" for the state the animator enters when it is enabled, else [FROM,...>]PARAM,...: the bool parameters
+	// or triggers whose turning true (all of them) moves the animator into the state, using up its triggers, from any
+	// state or only from the FROM states named; LENGTH is the state's clip length in seconds; each EVENT is the
+	// function that the clip's animation event calls at TIME (seconds from the state's start), sent to the animator's
+	// object as Unity sends animation events. The first line whose parameters have turned true wins; a state is
+	// entered again only once its parameters have been false since.
+	public sealed class RuntimeAnimatorController : Object
+	{
+		internal sealed class State
+		{
+			internal string name;
+			internal string[] from;
+			internal string[] when;
+			internal float length;
+			internal KeyValuePair<string, float>[] events;
+		}
+
+		internal readonly List<State> m_States = new List<State>();
+
+		internal static RuntimeAnimatorController Read(string name, byte[] bytes)
+		{
+			RuntimeAnimatorController c = new RuntimeAnimatorController { name = name };
+			foreach (string raw in System.Text.Encoding.UTF8.GetString(bytes).Split('\n'))
+			{
+				string line = raw.Trim();
+				if (line.Length == 0 || line.StartsWith("#")) continue;
+				string[] t = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+				if (t.Length < 3) throw new FormatException(name + ".controller: " + line);
+				int arrow = t[1].IndexOf('>');
+				c.m_States.Add(new State
+				{
+					name = t[0],
+					from = arrow >= 0 ? t[1].Substring(0, arrow).Split(',') : null,
+					when = t[1] == "-" ? new string[0] : t[1].Substring(arrow + 1).Split(','),
+					length = float.Parse(t[2], System.Globalization.CultureInfo.InvariantCulture),
+					events = t.Skip(3).Select(e => new KeyValuePair<string, float>(e.Substring(0, e.IndexOf('@')),
+						float.Parse(e.Substring(e.IndexOf('@') + 1), System.Globalization.CultureInfo.InvariantCulture))).ToArray(),
+				});
+			}
+			return c;
+		}
+	}
+
+	// Keeps its parameters; with a controller it plays the controller's states on the frame loop (after Update, as
+	// the engine does) and raises their animation events.
 	public class Animator : Behaviour
 	{
+		static readonly List<Animator> s_Live = new List<Animator>();
+
 		readonly Dictionary<string, object> m_Parameters = new Dictionary<string, object>();
+		readonly HashSet<string> m_Triggers = new HashSet<string>();
+		RuntimeAnimatorController m_Controller;
+		[NonSerialized] bool m_Listed;
+		[NonSerialized] bool m_Running;
+		[NonSerialized] RuntimeAnimatorController.State m_State;
+		[NonSerialized] float m_Time;
+		[NonSerialized] int m_NextEvent;
+		[NonSerialized] HashSet<RuntimeAnimatorController.State> m_Spent = new HashSet<RuntimeAnimatorController.State>();
 
 		public float speed { get; set; } = 1f;
+		public RuntimeAnimatorController runtimeAnimatorController { get { return m_Controller; } set { m_Controller = value; } }
 
 		public void SetBool(string name, bool value) { m_Parameters[name] = value; }
 		public bool GetBool(string name) { object v; return m_Parameters.TryGetValue(name, out v) && v is bool b && b; }
@@ -133,11 +194,78 @@ namespace UnityEngine
 		public int GetInteger(string name) { object v; return m_Parameters.TryGetValue(name, out v) && v is int i ? i : 0; }
 		public void SetFloat(string name, float value) { m_Parameters[name] = value; }
 		public float GetFloat(string name) { object v; return m_Parameters.TryGetValue(name, out v) && v is float f ? f : 0f; }
-		public void SetTrigger(string name) { m_Parameters[name] = true; }
+		public void SetTrigger(string name) { m_Parameters[name] = true; m_Triggers.Add(name); }
 		public void ResetTrigger(string name) { m_Parameters[name] = false; }
-		public void Play(string stateName) { }
-		public void Play(string stateName, int layer) { }
-		public void Play(string stateName, int layer, float normalizedTime) { }
+		public void Play(string stateName) { Play(stateName, -1, 0f); }
+		public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
+		public void Play(string stateName, int layer, float normalizedTime)
+		{
+			RuntimeAnimatorController.State state = m_Controller != null ? m_Controller.m_States.Find(s => s.name == stateName) : null;
+			if (state != null) Enter(state, normalizedTime * state.length);
+		}
+
+		internal override void OnActivated()
+		{
+			if (m_Listed) return;
+			m_Listed = true;
+			s_Live.Add(this);
+		}
+
+		void Enter(RuntimeAnimatorController.State state, float time)
+		{
+			m_State = state;
+			m_Time = time;
+			m_NextEvent = 0;
+			while (m_NextEvent < state.events.Length && state.events[m_NextEvent].Value < time) m_NextEvent++;
+		}
+
+		// One frame of every live animator with a controller: a disabled or inactive one starts again at its entry
+		// state when it runs next.
+		internal static void StepAll(float deltaTime)
+		{
+			s_Live.RemoveAll(a => a.m_Destroyed || a.m_GameObject == null || a.m_GameObject.m_Destroyed);
+			foreach (Animator a in s_Live.ToArray())
+			{
+				if (a.m_Controller == null || a.m_Destroyed) continue;
+				if (!a.m_Enabled || !a.m_GameObject.activeInHierarchy) { a.m_Running = false; continue; }
+				a.Step(deltaTime);
+			}
+		}
+
+		internal static void Clear() { s_Live.Clear(); }
+
+		void Step(float deltaTime)
+		{
+			List<RuntimeAnimatorController.State> states = m_Controller.m_States;
+			if (!m_Running)
+			{
+				m_Running = true;
+				m_State = null;
+				RuntimeAnimatorController.State entry = states.Find(s => s.when.Length == 0);
+				if (entry != null) Enter(entry, 0f);
+			}
+			foreach (RuntimeAnimatorController.State s in states)
+			{
+				if (s.when.Length == 0) continue;
+				if (s.from != null && (m_State == null || Array.IndexOf(s.from, m_State.name) < 0)) continue;
+				if (!s.when.All(GetBool)) { m_Spent.Remove(s); continue; }
+				if (m_Spent.Contains(s)) continue;
+				m_Spent.Add(s);
+				// A trigger is used up by the transition that it takes.
+				foreach (string p in s.when) if (m_Triggers.Remove(p)) { m_Parameters[p] = false; m_Spent.Remove(s); }
+				Enter(s, 0f);
+				break;
+			}
+			if (m_State == null) return;
+			RuntimeAnimatorController.State playing = m_State;
+			m_Time += deltaTime * speed;
+			while (m_State == playing && m_Running && m_Enabled && !m_Destroyed && m_NextEvent < playing.events.Length
+				&& playing.events[m_NextEvent].Value <= m_Time)
+			{
+				string function = playing.events[m_NextEvent++].Key;
+				if (m_GameObject.activeInHierarchy) m_GameObject.SendMessage(function);
+			}
+		}
 	}
 
 	public sealed class ParticleSystem : Component

@@ -35,6 +35,7 @@ namespace UnityEngine
 				Coroutines.Resume(Coroutines.Phase.FixedUpdate);
 				ForEachRunning("Update");
 				Coroutines.Resume(Coroutines.Phase.Update);
+				Animator.StepAll(Time.deltaTime);
 				Invokes.Run();
 				ForEachRunning("LateUpdate");
 				Coroutines.Resume(Coroutines.Phase.EndOfFrame);
@@ -86,6 +87,7 @@ namespace UnityEngine
 			s_PendingDestroy.Clear();
 			Coroutines.Clear();
 			Invokes.Clear();
+			Animator.Clear();
 			s_QuitRequested = s_QuitSent = false;
 			Time.Reset();
 			Resources.UnloadUnusedAssets();

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -50,31 +52,35 @@ public class DrawShopMonsterTests : IDisposable
         MasterDataAssets.LoadMonsterData();
     }
 
-    // The gacha list from the stand-in server (050001: theme 5, crystals), a single crystal draw confirmed, its
-    // result (050002: monster 1002) shown in the list that the machine screen opens; closing it goes back to the
-    // gacha top.
+    // From the world map, as the user taps it: the footer's gacha tab, the gacha top's single crystal draw (theme 5 of
+    // 050001) and its confirmation (GACHA_PLAY, 050002: monster 1002); the ball opens through its animator's events,
+    // the new monster's get animation and information are tapped through, the list shows the revealed monster and its
+    // close button (shown once all are revealed) goes back to the gacha top.
     [Fact]
-    public void APaidDrawConfirmedRunsAndShowsItsResultList()
+    public void ADrawFromTheWorldMapShowsItsResultListAndGoesBackToTheGachaTop()
     {
-        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
-        using ServerHost host = new ServerHost(server.Port);
-        Scene();
-        masterDataManager.Instance.userDataInfo = new userData { StarPiece = 500 };
-        APIAgent.Instance.Access(APIAccessId.ID.GACHA_GET_LIST);
-        Assert.True(LocalServer.RunUntil(() => masterDataManager.Instance.gachaData.gachaLists.ContainsKey(5)));
+        string oldDataDir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("DrawTests-").FullName);
+        try
+        {
+            using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+            using ServerHost host = new ServerHost(server.Port);
+            UIManager manager = TestScene.Load();
+            TestScene.Tap(manager, "ScreenDownloadTitle OnTapStart\nPopupAgreement OnAgree\nFooter OnTapGacha\n"
+                + "ListPartGachaDetailRun OnPushRunSingle\nPopupGachaConfirm OnOK\nModalMonsterGetAnimation OnPress\n"
+                + "ModalMonsterInformation OnBack\n");
 
-        GachaManager.Instance.ConfirmGacha(5, 1, 50, null);
-        GameScene.Frames(3);
-        ((PopupGachaConfirm)UIManager.GetTopModal()).OnOK();
-
-        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is ModalGachaResultList));
-        GameScene.Frames(60);
-        Assert.Equal("ScreenGachaMachine", UIManager.Internal.m_ActiveScreen.name);
-        ListPartGachaResult shown = Assert.Single(UIManager.GetTopModal().GetComponentsInChildren<ListPartGachaResult>(true));
-        Assert.Equal(1002, ((GachaResult)shown.GetData()["result"]).m_hitMonsterId);
-
-        UIManager.GetTopModal().Hide();
-        Assert.True(LocalServer.RunUntil(() => UIManager.Internal.m_ActiveScreen is ScreenGachaTop));
+            ModalGachaResultList list = Assert.IsType<ModalGachaResultList>(UIManager.GetTopModal());
+            ListPartGachaResult shown = Assert.Single(list.GetComponentsInChildren<ListPartGachaResult>());
+            Assert.Equal(1002, ((GachaResult)shown.GetData()["result"]).m_hitMonsterId);
+            Assert.True(shown.GachaAnimator.GetBool("IsRevealedGacha"));
+            TestScene.Tap(manager, "ModalGachaResultList/CloseButton OnClick\n");
+            Assert.IsType<ScreenGachaTop>(manager.m_ActiveScreen);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", oldDataDir);
+        }
     }
 
     // The exchange shop's list (140001) is merged into the exchange data that the game starts with.
