@@ -83,6 +83,34 @@ public class DrawShopMonsterTests : IDisposable
         }
     }
 
+    // An artifact draw (AFGACHA_PLAY: one box, effect "good") changes to the box's screen as the gacha top's success
+    // does; the user's tap opens the box through its animator's events, the get popup shows the artifact and, closed,
+    // leads back to the gacha top.
+    [Fact]
+    public void AnArtifactBoxOpensOnTheTapAndItsPopupLeadsBackToTheGachaTop()
+    {
+        using LocalServer server = Server(new Dictionary<string, string> { { "200002", "{\"result\":[{\"base\":[1,7001,9001],\"before\":[0,0,0],\"after\":[1,0,0]}],\"effect\":2,\"heraldBf\":0}" } });
+        Scene();
+        DataAssetManager.Instance.LoadTableSync("ArtifactTable");
+        ((ArtifactTable)DataAssetManager.Instance.GetTable("ArtifactTable")).AddData(new ArtifactTable.ArtifactData { artifact_id_ = 7001, rarity_ = 3 });
+        MasterDataAssets.LoadArtifactData();
+        APIAccessParameter param = new APIAccessParameter { m_parameterDictionary = new Dictionary<string, object> { { "gpThemeId", 8 }, { "gpPlayCnt", 1 } } };
+        APIAgent.Instance.Access(APIAccessId.ID.AFGACHA_PLAY, null, null, null, param);
+        Assert.True(LocalServer.RunUntil(() => Singleton<ArtifactManager>.Instance.GetArtifactGachaResultDatas().Count == 1));
+        UIManager.ChangeScreen("ScreenArtifactGachaAnimation", new Dictionary<string, object> { { "boxViewType", 0 } });
+        Assert.True(LocalServer.RunUntil(() => UIManager.Internal.m_ActiveScreen is ScreenArtifactGachaAnimation && !UIManager.IsInTransition()));
+        GameScene.Frames(10);
+
+        UIManager.Internal.m_ActiveScreen.SendMessage("OnPress");
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is ModalArtifactGetAnimation));
+        GameScene.Frames(40);
+        ((ModalArtifactGetAnimation)UIManager.GetTopModal()).DialogTapped();
+        GameScene.Frames(40);
+        ((ModalArtifactGetAnimation)UIManager.GetTopModal()).DialogTapped();
+
+        Assert.True(LocalServer.RunUntil(() => UIManager.Internal.m_ActiveScreen is ScreenGachaTop));
+    }
+
     // The exchange shop's list (140001) is merged into the exchange data that the game starts with.
     [Fact]
     public void TheExchangeShopsListIsKeptByItsType()
