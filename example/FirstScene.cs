@@ -1,7 +1,8 @@
 // The engine's part of the game's first scene: the GameObject tree that UIManager's Awake looks up,
 // with UIManager on it and ScreenSplash as its first screen, beside the objects that the game finds in
 // the scene rather than making: one of each Singleton<T> manager, the API agent with its callback
-// checker, the download manager and the gesture manager, and the overlay prefabs that UIManager lists.
+// checker, the download manager, the gesture manager and EasyTouch (which turns touches into the gestures that
+// the maps and the gesture manager listen to), and the overlay prefabs that UIManager lists.
 // Nothing else is set here.
 using System;
 using System.Linq;
@@ -20,8 +21,11 @@ public static class FirstScene
 		GameObject root = new GameObject("UIManager");
 		root.SetActive(false);
 
+		// NGUI's camera: orthographic, the screen's height two units (UIRoot scales the UI to it).
 		GameObject camera = Child(root, "Camera");
-		camera.AddComponent<Camera>();
+		Camera ui = camera.AddComponent<Camera>();
+		ui.orthographic = true;
+		ui.orthographicSize = 1f;
 		Child(camera, "BattleUI").AddComponent<Camera>();
 
 		GameObject canvas = Child(root, "Root");
@@ -43,6 +47,7 @@ public static class FirstScene
 		}
 		new GameObject("DownloadManager").AddComponent<DownloadManager>();
 		new GameObject("GestureManager").AddComponent<GestureManager>();
+		new GameObject("EasyTouch").AddComponent<EasyTouch>();
 
 		UIManager manager = root.AddComponent<UIManager>();
 		manager.m_StartingScreen = StartingScreen;

@@ -3,7 +3,9 @@
 // its button calls, and an optional text argument. Like a button's onClick, the method is sent to the
 // object (SendMessage), once the object is active and the game takes input: no screen transition and no
 // server access under way for a second of frames. When the game is quiet again after a tap, the active
-// screen and the open windows and modals are named.
+// screen and the open windows and modals are named. A line `touch STAGE` (a stage's id, or the name of a map
+// object's GameObject, with or without "(Clone)") touches that map object on the screen: a finger down and up at
+// its point on its map's camera, which the map's gestures take as a tap.
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -57,7 +59,8 @@ public sealed class Taps
 		}
 		if (m_Line == null && !m_Lines.TryTake(out m_Line)) return null;
 		string[] parts = m_Line.Split(new[] { ' ', '\t' }, 3, StringSplitOptions.RemoveEmptyEntries);
-		GameObject target = Find(parts[0]);
+		bool touch = parts[0] == "touch" && parts.Length == 2;
+		GameObject target = touch ? MapObjectOnScreen(parts[1]) : Find(parts[0]);
 		if (quiet && target == null) m_Waited++;
 		if (parts.Length < 2 || m_Waited > PatienceFrames)
 		{
@@ -67,7 +70,8 @@ public sealed class Taps
 			return "not tapped (" + (parts.Length < 2 ? "no method" : "no active " + parts[0]) + "): " + dropped;
 		}
 		if (target == null || m_Quiet < QuietFrames) return null;
-		if (parts.Length > 2) target.SendMessage(parts[1], parts[2]);
+		if (touch) Input.Tap(ScreenPoint(target));
+		else if (parts.Length > 2) target.SendMessage(parts[1], parts[2]);
 		else target.SendMessage(parts[1]);
 		m_Sent = m_Line;
 		m_Line = null;
@@ -84,6 +88,23 @@ public sealed class Taps
 		UIBase modal = UnityEngine.Object.FindObjectsOfType<UIBase>().FirstOrDefault(ui => ui.gameObject.activeInHierarchy
 			&& ui.name.Length > name.Length && ui.name.StartsWith(name) && ui.name.Substring(name.Length).All(char.IsDigit));
 		return modal != null ? modal.gameObject : null;
+	}
+
+	// The active map's stage of the id, else the map object's active GameObject of the name; while on the screen.
+	static GameObject MapObjectOnScreen(string name)
+	{
+		GameObject found = int.TryParse(name, out int stage)
+			? UnityEngine.Object.FindObjectsOfType<WorldMap>().Where(map => map.gameObject.activeInHierarchy)
+				.Select(map => map.GetMapObjectFromStageId(stage)?.GetGameObject()).FirstOrDefault(go => go != null && go.activeInHierarchy)
+			: GameObject.Find(name) ?? GameObject.Find(name + "(Clone)");
+		if (found == null || found.GetComponentInParent<WorldMap>() == null) return null;
+		Vector2 point = ScreenPoint(found);
+		return point.x >= 0f && point.x <= Screen.width && point.y >= 0f && point.y <= Screen.height ? found : null;
+	}
+
+	static Vector2 ScreenPoint(GameObject mapObject)
+	{
+		return mapObject.GetComponentInParent<WorldMap>().GetMapCamera().WorldToScreenPoint(mapObject.transform.position);
 	}
 
 	// The active screen, then the open windows and modals (the modal inside each modal container); a window that

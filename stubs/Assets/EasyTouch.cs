@@ -1,5 +1,5 @@
 // Stand-in for the EasyTouch add-on: an EasyTouch object turns the engine's touches into Gesture events (touch
-// start/down/up, swipe, pinch). It raises events only when touches come in; this host has none.
+// start/down/up, swipe, pinch). It raises events only when touches come in: the host's taps (Input.Tap).
 using UnityEngine;
 
 public class Gesture

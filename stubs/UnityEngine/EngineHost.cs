@@ -25,6 +25,7 @@ namespace UnityEngine
 			try
 			{
 				Time.BeginFrame(deltaSeconds);
+				Input.BeginFrame();
 				foreach (MonoBehaviour mb in s_Behaviours.ToArray())
 				{
 					if (mb.m_Destroyed || mb.m_Started || !mb.m_Awoken || !mb.isActiveAndEnabled) continue;
@@ -88,6 +89,7 @@ namespace UnityEngine
 			Invokes.Clear();
 			s_QuitRequested = s_QuitSent = false;
 			Time.Reset();
+			Input.Reset();
 			Resources.UnloadUnusedAssets();
 			PlayerPrefs.Reload();
 		}

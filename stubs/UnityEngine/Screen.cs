@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine: the device (Screen, Input, SystemInfo and the handheld settings). There is no
-// display, touch or sensor: the screen keeps the values set on it, and no key or button is ever pressed.
+// display or sensor: the screen keeps the values set on it, and no key or button is ever pressed. The only touches
+// are the host's taps (Input.Tap): a finger down at a screen point for one frame, up at the next.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -38,8 +40,29 @@ namespace UnityEngine
 	{
 		public static LocationService location { get; } = new LocationService();
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
-		public static int touchCount { get { return 0; } }
-		public static Touch[] touches { get { return new Touch[0]; } }
+		static readonly Queue<Touch> s_Taps = new Queue<Touch>();
+		static Touch[] s_Touches = new Touch[0];
+		public static int touchCount { get { return s_Touches.Length; } }
+		public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }
+
+		// The host's tap at a screen point: it begins at the next frame and ends at the one after.
+		public static void Tap(Vector2 position)
+		{
+			s_Taps.Enqueue(new Touch { position = position, phase = TouchPhase.Began, tapCount = 1 });
+			s_Taps.Enqueue(new Touch { position = position, phase = TouchPhase.Ended, tapCount = 1 });
+		}
+
+		// Each frame the next phase of a tap is the frame's touch; none once it ended.
+		internal static void BeginFrame()
+		{
+			s_Touches = s_Taps.Count > 0 ? new[] { s_Taps.Dequeue() } : new Touch[0];
+		}
+
+		internal static void Reset()
+		{
+			s_Taps.Clear();
+			s_Touches = new Touch[0];
+		}
 		public static bool anyKey { get { return false; } }
 		public static bool anyKeyDown { get { return false; } }
 		public static float GetAxis(string axisName) { return 0f; }
@@ -55,7 +78,11 @@ namespace UnityEngine
 		public static bool GetKeyDown(string name) { return false; }
 		public static bool GetKeyUp(KeyCode key) { return false; }
 		public static bool GetKeyUp(string name) { return false; }
-		public static Touch GetTouch(int index) { throw new ArgumentOutOfRangeException("index", "Index out of bounds."); }
+		public static Touch GetTouch(int index)
+		{
+			if (index < 0 || index >= s_Touches.Length) throw new ArgumentOutOfRangeException("index", "Index out of bounds.");
+			return s_Touches[index];
+		}
 	}
 
 	// There is no location sensor: the service is never enabled by the user, and stays stopped.

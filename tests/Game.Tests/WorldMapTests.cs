@@ -89,8 +89,9 @@ public class WorldMapTests : IDisposable
         }
     }
 
-    // From the world map a user taps a stage: its quest popup opens, the popup's single play starts the quest
-    // (WORLD_DUNGEON_START) and the battle's screen opens on the server's dungeon (its seed).
+    // From the world map a user touches a stage (example's touch line: a finger down and up at the stage's point on the
+    // map's camera, which the map's gestures take as a tap): its quest popup opens, the popup's single play starts the
+    // quest (WORLD_DUNGEON_START) and the battle's screen opens on the server's dungeon (its seed).
     [Fact]
     public void AStagesQuestPopupStartsTheQuestAndTheBattleOpens()
     {
@@ -98,13 +99,8 @@ public class WorldMapTests : IDisposable
         using ServerHost host = new ServerHost(server.Port);
         UIManager manager = Start(server);
         Assert.Equal("ScreenWorldMap", manager.m_ActiveScreen.name);
-        Assert.True(LocalServer.RunUntil(() => WorldMapDataManager.Instance.IsWorldMapLoaded() && WorldMapDataManager.Instance.GetWorldMap().GetMapObjectFromStageId(2) != null, 60000));
 
-        WorldMapDataManager.Instance.GetWorldMap().GetMapObjectFromStageId(2).ForceTouch();
-        PopupQuestConfirm popup = Assert.IsType<PopupQuestConfirm>(UIManager.GetTopModal());
-        Assert.Equal(2, QuestManager.Instance.DungeonID);
-        popup.StartSinglePlay();
-
+        TestScene.Tap(manager, "touch 2\nPopupQuestConfirm StartSinglePlay\n");
         Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenBattle", 60000));
         Assert.Equal(2, GameManager.instance.SelectDungeonId);
         Assert.Equal(12345, masterDataManager.Instance.worldQuestData.dungeonStartData.RandomSeed);
