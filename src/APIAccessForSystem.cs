@@ -1333,6 +1333,10 @@ public class APIAccessForSystem
         // This syncs the sub-tutorial state after all the per-tutorial flags above have been set
         // from the response.
         DataAgent.Instance.SyncSubTutorialFlag();
+        // 追加チュートリアル（アリーナなど）の済みフラグ: the server's bits, with those this install saved added
+        if (0 <= responsedata.additionalTutorialStatus) {
+            AdditionalTutorialManager.Instance.LoadAdditionalTutorialStepFromServer(responsedata.additionalTutorialStatus);
+        }
         
         UserEtcData playerEtc = masterDataManager.Instance.userEtcData;
         playerEtc.friendReferalUrl = responsedata.friendInviteUrl;

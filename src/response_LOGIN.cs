@@ -1,7 +1,9 @@
 /// <summary>
 /// Reply of the login: the server time, the login bonus and stamp sheets, the tutorial progress
 /// and which one-off tutorials were seen, the push notification settings stored on the server
-/// ("flag1" to "flag7", each optional), and other per-player switches.
+/// ("flag1" to "flag7", each optional), the additional tutorials done ("additionalTutorialStatus", the bit set of
+/// AdditionalTutorialManager.TUTORIAL_STEP that ADDITIONAL_TUTORIAL_SET_STEP sends as its statusId; optional), and
+/// other per-player switches.
 /// </summary>
 public class response_LOGIN : responseBase
 {
@@ -39,6 +41,8 @@ public class response_LOGIN : responseBase
 	public int myMonsterMission2;
 	public int PVPTutoWebView;
 	public int SecondGacha;
+	// AdditionalTutorialManager.TUTORIAL_STEP のビット、-1 は送られていない
+	public int additionalTutorialStatus = -1;
 
 	private TutorialData.STATUS m_tutorialStatus = TutorialData.STATUS.NONE;
 	private int m_tutorialStep;
@@ -95,6 +99,7 @@ public class response_LOGIN : responseBase
 		myMonsterMission2 = json.GetInt("myMonsterMission2", 0);
 		PVPTutoWebView = json.GetInt("PVPTutoWebView", 0);
 		SecondGacha = json.GetInt("secondGacha", 0);
+		additionalTutorialStatus = json.GetInt("additionalTutorialStatus", -1);
 
 		for (int i = 0; i < FLAG_NUM; i++)
 		{

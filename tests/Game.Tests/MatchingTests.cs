@@ -46,15 +46,6 @@ public class MatchingTests
         }
     }
 
-    /// <summary>A full deck (090002's monsters), as START gives a user who has one (the stand-in's user has no
-    /// monster party yet).</summary>
-    static void GiveDeck()
-    {
-        UIMonsterParty deck = new UIMonsterParty();
-        deck.monsterData = new List<UIMonsterData> { new UIMonsterData(101, 1001), new UIMonsterData(102, 1002), new UIMonsterData(103, 1003) };
-        MonsterManager.Instance.monsterPartyList = new List<UIMonsterParty> { deck };
-    }
-
     /// <summary>The second player: a SocketSystem connected as player 2 to socket server 01 of the address, sending JSON
     /// text frames (the game sends MessagePack, as 000401 says).</summary>
     static SocketSystem Other(List<JSONObject> heard, SOCKET_INDEX_TYPE type)
@@ -80,36 +71,6 @@ public class MatchingTests
         return heard.Last(m => m[id] != null)[id];
     }
 
-    // The game makes its arena room (the socket number from 000402, read from the access's result) and
-    // enters; the other player, entered already, is paired with it: the game's poll gives both the pair,
-    // and the game takes the other as its rival.
-    [Fact]
-    public void TwoPlayersAreMatchedIntoOneArenaRoom()
-    {
-        using NewInstall game = new NewInstall();
-        List<JSONObject> heard = new List<JSONObject>();
-        SocketSystem other = Other(heard, SOCKET_INDEX_TYPE.FOR_PVP);
-        int otherRoom = Ask(other, heard, "110202", new Dictionary<string, object> { { "deckNum", 0 } }).GetInt("roomId", 0);
-        Ask(other, heard, "110301", new Dictionary<string, object> { { "roomId", otherRoom } });
-
-        PvPSystem.PvPInfo.InitializeData(PvPInfomation.PvPType.BATTLE_ARENA);
-        bool made = false, matched = false;
-        string failure = null;
-        PvPSystem.PvPLobby.CreateLobby(0, () => made = true, (title, message) => failure = message, () => { });
-        Assert.True(LocalServer.RunUntil(() => made || failure != null));
-        Assert.Null(failure);
-        Assert.Equal(1, PvPSystem.Instance.SocketNum);
-        PvPSystem.PvPLobby.EntryPvP(() => matched = true, (title, message) => failure = message, () => { }, (go, stop) => { });
-
-        Assert.True(LocalServer.RunUntil(() => matched || failure != null, 10000));
-        Assert.Null(failure);
-        Assert.Equal(new[] { 2 }, PvPSystem.PvPInfo.OtherUserList);
-        Assert.True(PvPSystem.PvPInfo.OtherUsers[2].IsRival);
-        JSONObject pair = heard.Last(m => m["110401"] != null)["110401"];
-        Assert.Equal(1, pair.GetInt("matchingStatus", 0));
-        Assert.Equal(new[] { 100001, 2 }.OrderBy(i => i), pair.GetJSONObject("roomUserListDetail").list.Select(u => u.GetJSONObject("userData").GetInt("userId", 0)).OrderBy(i => i));
-    }
-
     // The game makes a multiplayer room as the quest popup does (the socket number from 000402, read from the
     // access's result); a guest joins it: both hear the join with the room's two members, and the host takes
     // the guest into its lobby; then the host starts the quest for both.
@@ -117,7 +78,6 @@ public class MatchingTests
     public void AGuestJoinsTheGamesMultiplayerRoom()
     {
         using NewInstall game = new NewInstall();
-        GiveDeck();
         bool made = false;
         string failure = null;
         MultiplayerSystem.Lobby.CreateLobby(1, 0, text => made = true, (title, message) => failure = message);
@@ -153,7 +113,6 @@ public class MatchingTests
     public void AGuestFindsAMultiplayerRoomAndJoinsItByItsPass()
     {
         using NewInstall game = new NewInstall();
-        GiveDeck();
         List<JSONObject> heard = new List<JSONObject>();
         SocketSystem other = Other(heard, SOCKET_INDEX_TYPE.FOR_MULTI);
         JSONObject made = Ask(other, heard, "120102", new Dictionary<string, object> { { "stageId", "1" }, { "deckNum", "0" }, { "wsNo", 1 } });
@@ -179,6 +138,7 @@ public class MatchingTests
         Assert.True(LocalServer.RunUntil(() => joined || failure != null));
         Assert.Null(failure);
         Assert.Equal(MultiplayerSystem.MultiplayerState.LOBBY, MultiplayerSystem.Instance.State);
+        Assert.True(LocalServer.RunUntil(() => heard.Any(m => m["120103"] != null)));  // the host's copy may come after the game's
         JSONObject join = heard.Last(m => m["120103"] != null)["120103"];
         Assert.Equal(new[] { 2, 100001 }, join.GetJSONObject("ruld").list.Select(u => u.GetJSONObject("st").GetInt("ui", 0)));
     }
@@ -194,7 +154,6 @@ public class MatchingTests
         Assert.True(LocalServer.RunUntil(() => WorldMapDataManager.Instance.IsWorldMapLoaded() && WorldMapDataManager.Instance.GetWorldMap().GetMapObjectFromStageId(2) != null, 60000));
         WorldMapDataManager.Instance.GetWorldMap().GetMapObjectFromStageId(2).ForceTouch();
         PopupQuestConfirm popup = Assert.IsType<PopupQuestConfirm>(UIManager.GetTopModal());
-        GiveDeck();
         popup.StartMultiPlay();
         ModalMultiSelect select = null;
         Assert.True(LocalServer.RunUntil(() => (select = UnityEngine.Object.FindObjectOfType<ModalMultiSelect>()) != null && select.CurrentState == UIBase.UIState.READY, 10000), UIManager.GetTopModal()?.name);
@@ -212,26 +171,38 @@ public class MatchingTests
         Assert.True(LocalServer.RunUntil(() => heard.Any(m => m["120201"] != null) && manager.m_ActiveScreen?.name == "ScreenBattle", 30000), manager.m_ActiveScreen?.name + " " + UIManager.GetTopModal()?.name);
     }
 
-    // The arena's screens as its map object opens them: the choice's training button changes to the arena's top,
-    // which fetches the user's class and the arena's stage (110001, 110002) and, for a user new to the arena, shows
-    // the tutorial's slides; after them the battle button opens the battle choice on the arena's stage.
+    // The arena as its map object opens it, for a user past its tutorial (LOGIN's additionalTutorialStatus) with a
+    // full party (010401): the choice's training button changes to the arena's top (110001, 110002), its battle button
+    // opens the battle choice on the arena's stage; its random match opens the matching popup, which makes a room and
+    // enters it; another player, entered already, is paired with it and the game goes into the battle against it.
     [Fact]
-    public void TheArenasScreensOpenFromItsChoiceToTheBattleChoice()
+    public void TheArenaMatchesTheGameWithAnotherPlayerIntoABattle()
     {
         using NewInstall game = new NewInstall();
         UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
+        List<JSONObject> heard = new List<JSONObject>();
+        SocketSystem other = Other(heard, SOCKET_INDEX_TYPE.FOR_PVP);
+        int otherRoom = Ask(other, heard, "110202", new Dictionary<string, object> { { "deckNum", 0 } }).GetInt("roomId", 0);
+        Ask(other, heard, "110301", new Dictionary<string, object> { { "roomId", otherRoom } });
+
         UIManager.ShowModal("PopupArenaSelect", new Dictionary<string, object>(), null, false);
         PopupArenaSelect select = null;
         Assert.True(LocalServer.RunUntil(() => (select = UnityEngine.Object.FindObjectOfType<PopupArenaSelect>()) != null && select.CurrentState == UIBase.UIState.READY, 10000));
         select.transform.Find("BattleArena").SendMessage("OnClick");
-        Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenArena" && UIManager.GetTopModal() is PopupSlideHelp, 20000), manager.m_ActiveScreen?.name);
-        ScreenArena arena = (ScreenArena)manager.m_ActiveScreen;
-        Assert.Equal(3, PvPSystem.Instance.PvPPlayerData.ClassInfo.ClassUpCondition);
-        UIManager.GetTopModal().Hide();
-        Assert.True(LocalServer.RunUntil(() => !arena.IsButtonPressed, 20000), arena.Status.ToString());
+        ScreenArena arena = null;
+        Assert.True(LocalServer.RunUntil(() => (arena = manager.m_ActiveScreen as ScreenArena) != null && !arena.IsButtonPressed && !UIManager.IsInTransition(), 20000), manager.m_ActiveScreen?.name);
+        Assert.False(PvPSystem.Instance.IsExistArenaTutorial());
         arena.transform.Find("Battle").SendMessage("OnClick");
         PopupPvPConfirm confirm = null;
-        Assert.True(LocalServer.RunUntil(() => (confirm = UnityEngine.Object.FindObjectOfType<PopupPvPConfirm>()) != null && confirm.CurrentState == UIBase.UIState.READY, 10000), UIManager.GetTopModal()?.name);
+        Assert.True(LocalServer.RunUntil(() => (confirm = UnityEngine.Object.FindObjectOfType<PopupPvPConfirm>()) != null && confirm.transform.Find("Random").GetComponent<UIButton>().isEnabled, 10000), UIManager.GetTopModal()?.name);
         Assert.Equal("5", confirm.transform.Find("Random/Cost").GetComponent<UILabel>().text);
+        confirm.transform.Find("Random").SendMessage("OnClick");
+
+        Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenBattle", 30000), manager.m_ActiveScreen?.name + " " + UIManager.GetTopModal()?.name);
+        Assert.Equal(GameManager.GAME_MODE.GAME_MODE_PVP, GameManager.instance.GameMode);
+        Assert.Equal(new[] { 2 }, PvPSystem.PvPInfo.OtherUserList);
+        JSONObject pair = heard.Last(m => m["110401"] != null)["110401"];
+        Assert.Equal(1, pair.GetInt("matchingStatus", 0));
+        Assert.Equal(new[] { 2, 100001 }, pair.GetJSONObject("roomUserListDetail").list.Select(u => u.GetJSONObject("userData").GetInt("userId", 0)));
     }
 }
