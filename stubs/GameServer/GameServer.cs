@@ -3,7 +3,8 @@
 // (a user id: the first install's; each other install, by its uuid, gets the next id, and 020001's
 // playerInfo is the caller's). POST /app/ActivityController (and the chat's /app/ChatController) answers
 // each activity of the form's activityList with the data folder's <REQUEST_ID>.json ({} for an id that
-// has none; <REQUEST_ID>.w<worldId>.json first for an activity asking for a world), inside the envelope
+// has none; <REQUEST_ID>.w<worldId>.json first for an activity asking for a world, else <REQUEST_ID>.<field><value>.json
+// for a field of the activity where it is held), inside the envelope
 // that the client reads: venus_status 1, resData by id, and reqData echoing activityList;
 // LOGIN (000001) gets the server's clock as its serverUnixTime, and the world chat's post and log
 // (210001, 210002) are answered from the lines kept (Chat.cs); the data transfer issues a code for the
@@ -245,6 +246,15 @@ public sealed class GameServer : IDisposable
 		if (request["worldId"] != null && File.Exists(DataFile(id + ".w" + request["worldId"] + ".json")))
 		{
 			return Data(id + ".w" + request["worldId"]);
+		}
+		// A reply that differs by a field of the request (the old brothers' list, its search and its request by
+		// viewType) is data/<id>.<field><value>.json where it is held.
+		foreach (KeyValuePair<string, JsonNode> field in request)
+		{
+			if (field.Value is JsonValue && File.Exists(DataFile(id + "." + field.Key + field.Value + ".json")))
+			{
+				return Data(id + "." + field.Key + field.Value);
+			}
 		}
 		return Data(id);
 	}

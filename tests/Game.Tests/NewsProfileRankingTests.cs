@@ -34,19 +34,19 @@ public class NewsProfileRankingTests : IDisposable
         return manager;
     }
 
-    // The world map fetches the news: the list holds the server's items (infoList), and "receive all" on the news
-    // list opens the received presents, a row each.
+    // The world map fetches the news: its information button opens the list with the server's items (infoList), and
+    // "receive all" on the news list opens the received presents, a row each.
     [Fact]
     public void TheNewsListShowsTheServersItemsAndReceiveAllShowsThePresents()
     {
         using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
         using ServerHost host = new ServerHost(server.Port);
-        Start();
+        ScreenWorldMap map = (ScreenWorldMap)Start().m_ActiveScreen;
         Assert.True(LocalServer.RunUntil(() => masterDataManager.Instance.userEtcData.informationListItems.Length == 2, 60000));
         Assert.Equal(new[] { 101, 102 }, masterDataManager.Instance.userEtcData.informationListItems.Select(x => x.InformationId));
 
-        UIManager.ShowModal("PopupNews");
-        PopupNewsList news = Assert.IsType<PopupNewsList>(UIManager.GetTopModal());
+        Assert.True(LocalServer.RunUntil(() => { map.OpenInformationPopup(); return UIManager.GetTopModal() is PopupNewsList; }, 60000));
+        PopupNewsList news = (PopupNewsList)UIManager.GetTopModal();
         Assert.True(LocalServer.RunUntil(() => news.GetComponentsInChildren<WidgetNews>().Length == 2));
         Assert.Equal(new[] { "Maintenance on Tuesday", "A present for every player" }, news.GetComponentsInChildren<WidgetNews>().Select(w => w.transform.Find("Title").GetComponent<UILabel>().text));
         news.OnAllKaifeng();
@@ -138,6 +138,31 @@ public class NewsProfileRankingTests : IDisposable
         Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is TW_PopupOldBrotherList list && list.GetComponentsInChildren<ListPartBrother>().Length == 1, 60000));
         Assert.Equal("Old Friend", UIManager.GetTopModal().GetComponentInChildren<ListPartBrother>().transform.Find("Name").GetComponent<UILabel>().text);
         Assert.Equal(0, BrotherManager.Instance.NewBrotherCnt);
+    }
+
+    // The old brothers' search (from their top) finds the user of a typed code (OLDBROTHER_LIST with viewType 1), whose
+    // confirm sends the request (viewType 2, the list after it): the search says it was sent and counts the places left.
+    [Fact]
+    public void AnOldBrotherFoundByCodeIsAsked()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        UIManager manager = Start();
+        Assert.True(LocalServer.RunUntil(() => masterDataManager.Instance.userEtcData.informationListItems.Length == 2, 60000));
+        ((ScreenWorldMap)manager.m_ActiveScreen).OnTapOpenOldBrotherTop();
+        ((TW_PopupOldBrotherTop)UIManager.GetTopModal()).OpenPopupBrotherApplyList();
+        TW_PopupOldBrotherSearch search = Assert.IsType<TW_PopupOldBrotherSearch>(UIManager.GetTopModal());
+        Assert.True(LocalServer.RunUntil(() => !APIAgent.Instance.IsActive(), 60000));
+        search.transform.Find("InviteCodeInput").GetComponent<UIInput>().value = "20000003";
+        search.Search();
+
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is TW_PopupOldBrotherConfirm, 60000));
+        TW_PopupOldBrotherConfirm confirm = (TW_PopupOldBrotherConfirm)UIManager.GetTopModal();
+        Assert.Equal("New Friend", confirm.transform.Find("NameFrame/Name").GetComponent<UILabel>().text);
+        confirm.OnTapDone();
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() == search, 60000));
+        Assert.Equal("己提出邀請", search.transform.Find("State").GetComponent<UILabel>().text);
+        Assert.Equal("3/5", search.transform.Find("FollowCount").GetComponent<UILabel>().text);
     }
 
     // A campaign code typed into its dialog (which the other menu opens) is sent (SOCIAL_SEND_CAMPAIGN_CODE); the
