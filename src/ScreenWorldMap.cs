@@ -5646,6 +5646,7 @@ public class ScreenWorldMap : UIScreen
 		}
 
 
+		Singleton<ChatManager>.Instance.ShowOverlayChat();
 		m_map.SetScreenChangeComplete();
 		AddCmGachaHintPop();
 		//別終点

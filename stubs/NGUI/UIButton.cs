@@ -220,6 +220,12 @@ public class UIInput : MonoBehaviour
 	{
 		if (UICamera.selectedObject == gameObject) UICamera.selectedObject = null;
 	}
+
+	/// <summary>Text typed on the keyboard, added at the end of the value (a tap line sends it: "PATH Insert TEXT").</summary>
+	protected virtual void Insert(string input)
+	{
+		value = mValue + input;
+	}
 }
 
 public class UIPopupList : UIWidgetContainer

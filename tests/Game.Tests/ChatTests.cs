@@ -43,10 +43,13 @@ public class ChatTests : IDisposable
         return log.Select(l => l.Msg).ToArray();
     }
 
-    // An install whose data is in the folder, from the title into the world map against the running server; returns
-    // once the world map's chat start (ChatManager.Init: the world's rooms and log, the guild's room from the user's
-    // guild) has the world's room and the guild's.
-    static ChatManager StartInto(string dataDir)
+    const string Overlay = "UIManager/Root/Overlays/OverlayChat/";
+    const string Send = Overlay + "ChatListWrap/Bottom/Message Insert {0}\n" + Overlay + "ChatListWrap/Bottom/Send OnClick\n";
+
+    // An install whose data is in the folder, from the title into the world map against the running server, where the
+    // chat overlay's switch opens the chat box once the world map's chat start (ChatManager.Init: the world's rooms and
+    // log, the guild's room from the user's guild) has the world's room and the guild's.
+    static UIManager StartInto(string dataDir)
     {
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
         ClientDataMgr.ResetAll();
@@ -54,22 +57,23 @@ public class ChatTests : IDisposable
         TestScene.Tap(manager, "ScreenDownloadTitle OnTapStart\nPopupAgreement OnAgree\n");
         ChatManager chat = Singleton<ChatManager>.Instance;
         Assert.True(LocalServer.RunUntil(() => chat.IsGuildChatActive && chat.GetComponent<HttpChatSystem>().ActiveRoomId != 0));
-        return chat;
+        TestScene.Tap(manager, Overlay + "Switch/On OnClick\n");
+        return manager;
     }
 
-    // The maps, the encounter and the arena show the chat overlay from the project's prefab.
-    [Fact]
-    public void TheChatOverlayShowsFromItsPrefab()
+    // The lines that the chat box shows (its list's parts, newest first): "own"/"other" and the text.
+    static string[] Shown()
     {
-        GameScene.Start();
-        GameObject obj = UIManager.ShowOverlay("OverlayChat");
-        GameScene.Frames(10);
-        Assert.NotNull(obj.GetComponent<OverlayChat>());
+        return UnityEngine.Object.FindObjectsOfType<ListPartChatText>().Where(part => part.gameObject.activeInHierarchy)
+            .OrderBy(part => part.CurrentIndex)
+            .SelectMany(part => new[] { "Own", "Other" }.Select(wrap => part.transform.Find(wrap)).Where(wrap => wrap.gameObject.activeSelf)
+                .Select(wrap => wrap.name + ":" + wrap.Find("Name").GetComponent<UILabel>().text + ":" + wrap.Find("Text").GetComponent<UILabel>().text))
+            .ToArray();
     }
 
     // The world chat (210003, 210002, 210001 over HTTP) and the guild chat (the line socket that /socket/ShardingOn
-    // names) against the stand-in server: the lines that one install sends, as the chat box sends them, are shown to
-    // another install at its start.
+    // names) against the stand-in server: the lines that one install types into the world map's chat box and sends
+    // are shown in another install's chat box at its start, as another's lines.
     [Fact]
     public void LinesSentFromOneInstallAreShownToAnotherAtItsStart()
     {
@@ -80,20 +84,17 @@ public class ChatTests : IDisposable
         {
             using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
             using ServerHost host = new ServerHost(server.Port);
-            ChatManager chat = StartInto(first);
-            HttpChatSystem world = chat.GetComponent<HttpChatSystem>();
-            chat.SendWorldMessage(new ChatLogData("hello world", 0));
-            Assert.True(chat.SendGuildMessage(new ChatLogData("hello guild", 0)));
-            Assert.True(LocalServer.RunUntil(() => Messages(world.ChatLog).Contains("hello world") && Messages(chat.GUildLogList).Contains("hello guild")));
-            Assert.True(chat.SendGuildMessage(new ChatLogData("again", 0)));
-            Assert.True(LocalServer.RunUntil(() => Messages(chat.GUildLogList).Contains("again")));
+            UIManager manager = StartInto(first);
+            TestScene.Tap(manager, string.Format(Send, "hello world"));
+            Assert.True(LocalServer.RunUntil(() => Shown().FirstOrDefault() == "Own:Player:hello world"));
+            TestScene.Tap(manager, Overlay + "ChatListWrap/Tabs/Guild/On OnClick\n" + string.Format(Send, "hello guild") + string.Format(Send, "again"));
+            Assert.True(LocalServer.RunUntil(() => Shown().FirstOrDefault() == "Own:Player:again"));
             Application.Quit();
 
-            chat = StartInto(second);
-            world = chat.GetComponent<HttpChatSystem>();
-            Assert.True(LocalServer.RunUntil(() => Messages(world.ChatLog).Contains("hello world") && Messages(chat.GUildLogList).Contains("again")));
-            Assert.Equal(new[] { "hello guild", "again" }, Messages(chat.GUildLogList).TakeLast(2));
-            Assert.Equal("Player", world.ChatLog.Last().Name);
+            manager = StartInto(second);
+            Assert.True(LocalServer.RunUntil(() => Shown().FirstOrDefault() == "Other:Player:hello world"));
+            TestScene.Tap(manager, Overlay + "ChatListWrap/Tabs/Guild/On OnClick\n");
+            Assert.True(LocalServer.RunUntil(() => Shown().Take(2).SequenceEqual(new[] { "Other:Player:again", "Other:Player:hello guild" })));
         }
         finally
         {
