@@ -38,16 +38,26 @@ public partial class battleMain : MonoBehaviour
 				m_pvpTurnNum = 0;
 				m_pvpTurnSide = 1;
 				m_seqEffectWait = SEQ_EFFECT_WAIT;
+				// 対戦相手がいれば(デッキにオーナーが無いので)ユーザーIDはマッチングの相手から。読み込みが済んだことを伝え、両方が済むのを待つ
+				if (PvPSystem.isSocketActive() && PvPSystem.PvPInfo.MyStatus.GAME_STATE == PvPInfomation.GameState.LOADING)
+				{
+					battlePlayer.playerUserId = PvPSystem.Instance.UserID;
+					battleEnemyPlayer.playerUserId = PvPSystem.PvPInfo.OtherUserList.Find(id => PvPSystem.PvPInfo.OtherUsers[id].IsRival);
+					PvPSystem.PvPGame.FinishLoading();
+				}
+				battleMultiData.multiUserId = battlePlayer.playerUserId;
+				battleMultiData.multiSelectHistoryStep = 0;
 				m_seqPvpCutin = _SEQ_PVP_CUTIN._SEQ_PVP_CUTIN_MAIN;
 				break;
 			case _SEQ_PVP_CUTIN._SEQ_PVP_CUTIN_MAIN:
-				if (waitSeqEffect())
+				if (waitSeqEffect() && (!PvPSystem.isSocketActive() || PvPSystem.PvPInfo.MyStatus.GAME_STATE != PvPInfomation.GameState.WAIT_OTHER))
 				{
 					m_seqPvpCutin = _SEQ_PVP_CUTIN._SEQ_PVP_CUTIN_COIN_TOSS_INIT;
 				}
 				break;
 			case _SEQ_PVP_CUTIN._SEQ_PVP_CUTIN_COIN_TOSS_INIT:
-				if (random(0, 2) == 1)
+				// 対戦相手がいればマッチングで決まった先攻(PLAY_TOP)、いなければコイントス
+				if (PvPSystem.isSocketActive() ? PvPSystem.PvPInfo.MyStatus.PlayState == PvPInfomation.PLAY_MODE.PLAY_BOTTOM : random(0, 2) == 1)
 				{
 					// 相手が先攻
 					swapPvpTurnPlayer();
@@ -306,6 +316,7 @@ public partial class battleMain : MonoBehaviour
 		m_pvpTurnSide = m_pvpTurnSide == 1 ? 2 : 1;
 		battleMultiData.multiTurnUserId = turnBattlePlayer.playerUserId;
 		battleMultiData.multiSelectHistoryList.Clear();
+		battleMultiData.multiSelectHistoryStep = 0;
 		if (PvPSystem.isSocketActive())
 		{
 			PvPSystem.PvPGame.ChangePlayerTurn(turnBattlePlayer.playerUserId, (int)(m_pvpTurnSide == 1 ? PvPInfomation.PLAY_MODE.PLAY_TOP : PvPInfomation.PLAY_MODE.PLAY_BOTTOM));
@@ -338,6 +349,123 @@ public partial class battleMain : MonoBehaviour
 	private bool checkPvpDisconnect()
 	{
 		return PvPSystem.isSocketActive() && PvPSystem.PvPInfo.IsTimeOut;
+	}
+
+	/**************************************************************
+	 * 手番の操作: 自分の手番は操作を送り、相手の手番は受け取った操作を再生する
+	 **************************************************************/
+
+	// 相手とつながった対人戦・マルチか
+	private bool checkSelectHistoryOnline()
+	{
+		if (GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_MULTI)
+		{
+			return !battleMultiData.multiOffLineMode && MultiplayerSystem.Game != null;
+		}
+		return checkEnemyPlayerBattle() && PvPSystem.isSocketActive();
+	}
+
+	// 相手の手番で、その操作を再生するか
+	private bool checkReplayTurn()
+	{
+		return checkSelectHistoryOnline() && battleMultiData.multiTurnUserId != battleMultiData.multiUserId;
+	}
+
+	// 自分の操作を履歴に足して送る(_update なら最後の操作の位置を置き換える)
+	private void addSelectHistory(battleMultiData.MULTI_ACTION_STATE _state, int _x, int _y, bool _update)
+	{
+		if (!checkSelectHistoryOnline())
+		{
+			return;
+		}
+		Vector3 pos = getTouchWorldPos();
+		battleMultiData.MULTI_SELECT_HISTORY hist = new battleMultiData.MULTI_SELECT_HISTORY { state = _state, pieceX = _x, pieceY = _y, piecePositionX = pos.x, piecePositionY = pos.y };
+		List<battleMultiData.MULTI_SELECT_HISTORY> list = battleMultiData.multiSelectHistoryList;
+		if (_update && list.Count > 0)
+		{
+			list[list.Count - 1] = hist;
+		}
+		else
+		{
+			list.Add(hist);
+		}
+		if (GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_MULTI)
+		{
+			multiActiveUserSetHistory();
+		}
+		else
+		{
+			pvpActiveUserSetHistory();
+		}
+	}
+
+	// 操作の終わり(コマを離した、オートで動かした)を送る
+	private void sendSelectHistoryEnd()
+	{
+		addSelectHistory(battleMultiData.MULTI_ACTION_STATE.MULTI_ACTION_STATE_PIECE_DROP, m_selectMas.indexX, m_selectMas.indexY, false);
+		addSelectHistory(battleMultiData.MULTI_ACTION_STATE.MULTI_ACTION_STATE_END, m_selectMas.indexX, m_selectMas.indexY, false);
+	}
+
+	// 受け取った相手の操作を順に再生する。操作の終わりまで再生したら true
+	private bool replaySelectHistory()
+	{
+		List<battleMultiData.MULTI_SELECT_HISTORY> list = GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_MULTI ? MultiplayerSystem.Game.GetHistory() : PvPSystem.PvPGame.GetHistory();
+		while (list != null && battleMultiData.multiSelectHistoryStep < list.Count)
+		{
+			battleMultiData.MULTI_SELECT_HISTORY hist = list[battleMultiData.multiSelectHistoryStep];
+			switch (hist.state)
+			{
+				case battleMultiData.MULTI_ACTION_STATE.MULTI_ACTION_STATE_PIECE_SELECT:
+					SELECT_MAS_INDEX mas;
+					mas.indexX = hist.pieceX;
+					mas.indexY = hist.pieceY;
+					if (!m_bSelectTimeStart)
+					{
+						// コマを持つ
+						m_selectMas = mas;
+						m_bSelectTimeStart = true;
+						pzl[pzlMas[mas.indexX][mas.indexY].pzl].dragPosition();
+						playSePieceSelect();
+					}
+					else if (mas.indexX != m_selectMas.indexX || mas.indexY != m_selectMas.indexY)
+					{
+						moveSelectPiece(mas);
+					}
+					pzl[pzlMas[m_selectMas.indexX][m_selectMas.indexY].pzl].dragMove(hist.piecePositionX, hist.piecePositionY);
+					// 最後の操作は動かしている途中なら置き換わるので、次が届くまで待つ
+					if (battleMultiData.multiSelectHistoryStep == list.Count - 1)
+					{
+						return false;
+					}
+					break;
+				case battleMultiData.MULTI_ACTION_STATE.MULTI_ACTION_STATE_PIECE_DROP:
+					if (m_bSelectTimeStart)
+					{
+						pzl[pzlMas[m_selectMas.indexX][m_selectMas.indexY].pzl].dragRelease();
+						m_bSelectTimeStart = false;
+					}
+					break;
+				case battleMultiData.MULTI_ACTION_STATE.MULTI_ACTION_STATE_ENEMY_TARGET:
+					setEnemyTarget(hist.pieceX);
+					break;
+				case battleMultiData.MULTI_ACTION_STATE.MULTI_ACTION_STATE_END:
+					battleMultiData.multiSelectHistoryStep++;
+					// 対人戦は全部受け取ったことを手番のプレイヤーに伝える
+					if (checkEnemyPlayerBattle())
+					{
+						PvPSystem.PvPGame.DataReceiveEND();
+					}
+					return true;
+			}
+			battleMultiData.multiSelectHistoryStep++;
+		}
+		return false;
+	}
+
+	// 対人戦の手番のプレイヤーは、相手が操作を全部受け取るのを待つ
+	private bool checkPvpSelectHistoryReceived()
+	{
+		return !checkEnemyPlayerBattle() || !PvPSystem.isSocketActive() || PvPSystem.GameInfo.IsOtherReceiveEnd;
 	}
 
 	/**************************************************************

@@ -3955,7 +3955,20 @@ public partial class battleMain : MonoBehaviour
                 m_selectMas.indexX = -1;
                 m_selectMas.indexY = -1;
                 m_bSelectTimeStart = false;
-                mSeqPuzzleSelect = GameManager.instance.AutoButtonFlag ? _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_AUTO : _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_SELECT;
+                // 相手の手番はその操作を受け取って再生する
+                mSeqPuzzleSelect = checkReplayTurn() ? _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_MULTI_STAND_BY : GameManager.instance.AutoButtonFlag ? _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_AUTO : _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_SELECT;
+                break;
+            case _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_MULTI_STAND_BY:
+                if (replaySelectHistory())
+                {
+                    mSeqPuzzleSelect = _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_END_WAIT;
+                }
+                break;
+            case _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_PVP_STAND_BY:
+                if (checkPvpSelectHistoryReceived())
+                {
+                    mSeqPuzzleSelect = _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_END;
+                }
                 break;
             case _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_SELECT:
                 if (Input.GetMouseButtonDown(0))
@@ -3968,6 +3981,7 @@ public partial class battleMain : MonoBehaviour
                         m_bSelectTimeStart = true;
                         pzl[pzlMas[mas.indexX][mas.indexY].pzl].dragPosition();
                         playSePieceSelect();
+                        addSelectHistory(battleMultiData.MULTI_ACTION_STATE.MULTI_ACTION_STATE_PIECE_SELECT, mas.indexX, mas.indexY, false);
                         mSeqPuzzleSelect = _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_SELECT_TARGET;
                     }
                 }
@@ -3984,24 +3998,32 @@ public partial class battleMain : MonoBehaviour
                         !checkUnmovable(over))
                     {
                         moveSelectPiece(over);
+                        addSelectHistory(battleMultiData.MULTI_ACTION_STATE.MULTI_ACTION_STATE_PIECE_SELECT, over.indexX, over.indexY, false);
+                    }
+                    else
+                    {
+                        addSelectHistory(battleMultiData.MULTI_ACTION_STATE.MULTI_ACTION_STATE_PIECE_SELECT, m_selectMas.indexX, m_selectMas.indexY, true);
                     }
                     if (!Input.GetMouseButton(0) || m_pieceMoveTime >= PIECE_MOVE_TIME_MAX)
                     {
                         pzl[pzlMas[m_selectMas.indexX][m_selectMas.indexY].pzl].dragRelease();
                         m_bSelectTimeStart = false;
-                        mSeqPuzzleSelect = _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_END;
+                        sendSelectHistoryEnd();
+                        mSeqPuzzleSelect = _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_PVP_STAND_BY;
                     }
                 }
                 break;
             case _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_AUTO:
                 autoCount++;
                 autoSelectPiece();
+                sendSelectHistoryEnd();
                 mSeqPuzzleSelect = _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_END_WAIT;
                 break;
             case _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_END_WAIT:
                 if (allCheckPzlState(gb2Puzzle._PZL_STATE._PZL_STATE_LIVE))
                 {
-                    mSeqPuzzleSelect = _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_END;
+                    // 手番のプレイヤーは相手が操作を受け取るのを待つ
+                    mSeqPuzzleSelect = checkReplayTurn() ? _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_END : _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_PVP_STAND_BY;
                 }
                 break;
             case _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_END:
@@ -4045,6 +4067,8 @@ public partial class battleMain : MonoBehaviour
         if (match)
         {
             changeMovePiece(_x1, _y1, _x2, _y2);
+            addSelectHistory(battleMultiData.MULTI_ACTION_STATE.MULTI_ACTION_STATE_PIECE_SELECT, _x1, _y1, false);
+            addSelectHistory(battleMultiData.MULTI_ACTION_STATE.MULTI_ACTION_STATE_PIECE_SELECT, _x2, _y2, false);
         }
         return match;
     }

@@ -795,3 +795,59 @@ public class BattleEndTests : IDisposable
         Assert.Empty(results);
     }
 }
+
+// An arena battle against a live rival: a second client on the stand-in server's socket, matched with the game through
+// the game's own lobby, which sends what the rival's game sends.
+public class LivePvPBattleTests
+{
+    static T Get<T>(object target, string field)
+    {
+        return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+    }
+
+    // The rival (first to enter, so first to play) says it has loaded, then drags a piece one cell right and lets go:
+    // the game replays the move on its board, tells the rival it has all of it, and goes on to the rival's attack.
+    [Fact]
+    public void TheRivalsMovesComeFromTheSocketAndAreReplayedOnTheBoardInItsTurn()
+    {
+        using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
+        List<JSONObject> heard = new List<JSONObject>();
+        SocketSystem rival = MatchingTests.Other(heard, SOCKET_INDEX_TYPE.FOR_PVP);
+        int rivalRoom = MatchingTests.Ask(rival, heard, "110202", new Dictionary<string, object> { { "deckNum", 0 } }).GetInt("roomId", 0);
+        MatchingTests.Ask(rival, heard, "110301", new Dictionary<string, object> { { "roomId", rivalRoom } });
+        PvPSystem.PvPInfo.InitializeData(PvPInfomation.PvPType.BATTLE_ARENA);
+        bool matched = false;
+        PvPSystem.PvPLobby.CreateLobby(0, () => PvPSystem.PvPLobby.EntryPvP(() => matched = true, (t, m) => { }, () => { }, (go, stop) => { }), (t, m) => { }, () => { });
+        Assert.True(LocalServer.RunUntil(() => matched, 10000));
+
+        GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_PVP;
+        UIManager.ChangeScreen("ScreenBattle", null, "", false);
+        Assert.True(LocalServer.RunUntil(() => UIManager.CurrentScreen() is ScreenBattle));
+        battleMain battle = ((ScreenBattle)UIManager.CurrentScreen()).m_battleMainObject.GetComponent<battleMain>();
+        void Send(string key, object value, params (string, object)[] more)
+        {
+            Message message = new Message(SendCategory.SEND_ONCE, null, null, rival.playerID, SOCKET_INDEX_TYPE.FOR_PVP);
+            message.socketAddToList(PvPSystem.Instance.UserID);
+            message.socketAddDataList(key, value);
+            foreach ((string k, object v) in more) message.socketAddDataList(k, v);
+            rival.AddMessage(message);
+        }
+        Send("m", (int)PvPInfomation.GameState.WAIT_OTHER);
+        Assert.True(LocalServer.RunUntil(() => Get<battleMain._SUB_SEQ_PUZZLE_SELECT>(battle, "mSeqPuzzleSelect") == battleMain._SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_MULTI_STAND_BY, 20000));
+        Assert.Equal(2, battle.BattleMultiData.multiTurnUserId);
+
+        Send("g", 0, ("I", 3), ("G", 0), ("s", new List<int> { 0, 0, 2, 4 }), ("x", new List<int> { 1, 2, 2, 2 }), ("y", new List<int> { 2, 2, 2, 2 }),
+            ("X", new List<int> { 0, 0, 0, 0 }), ("Y", new List<int> { 0, 0, 0, 0 }));
+
+        // The piece in hand ends on the cell the rival let it go; the turn's one move is counted and the rival's
+        // party attacks.
+        Assert.True(LocalServer.RunUntil(() => Get<battleMain._SEQ_PUZZLE>(battle, "mSeq") != battleMain._SEQ_PUZZLE._SEQ_PUZZLE_MAIN, 20000));
+        object held = battle.GetType().GetField("m_selectMas", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(battle);
+        Assert.Equal((2, 2), ((int)held.GetType().GetField("indexX").GetValue(held), (int)held.GetType().GetField("indexY").GetValue(held)));
+        Assert.Equal(1, Get<int>(battle, "turnCount"));
+        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PVP_BATTLE_MAIN, Get<battleMain._SEQ_PUZZLE>(battle, "mSeq"));
+        Assert.Equal(2, Get<battlePlayerData>(battle, "turnBattlePlayer").playerUserId);
+        Assert.True(LocalServer.RunUntil(() => heard.Any(m => m["f"] != null)));
+        GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_NORMAL;
+    }
+}

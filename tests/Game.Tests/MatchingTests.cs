@@ -9,7 +9,7 @@ public class MatchingTests
     /// <summary>The stand-in server and a new install of the game started against it as the user starts it: the
     /// title's tap and the agreement, into the world map (the user, the masters and the socket address from the
     /// server). Dispose stops both and drops the install.</summary>
-    sealed class NewInstall : IDisposable
+    internal sealed class NewInstall : IDisposable
     {
         readonly string oldDataDir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
         readonly string dataDir = Directory.CreateTempSubdirectory("install-").FullName;
@@ -57,7 +57,7 @@ public class MatchingTests
 
     /// <summary>The second player: a SocketSystem connected as player 2 to socket server 01 of the address, sending JSON
     /// text frames (the game sends MessagePack, as 000401 says).</summary>
-    static SocketSystem Other(List<JSONObject> heard, SOCKET_INDEX_TYPE type)
+    internal static SocketSystem Other(List<JSONObject> heard, SOCKET_INDEX_TYPE type)
     {
         GameObject go = new GameObject("other");
         SocketSystem sockets = go.AddComponent<SocketSystem>();
@@ -71,7 +71,7 @@ public class MatchingTests
     }
 
     /// <summary>Sends one activity through the server and waits for its reply.</summary>
-    static JSONObject Ask(SocketSystem sockets, List<JSONObject> heard, string id, Dictionary<string, object> request)
+    internal static JSONObject Ask(SocketSystem sockets, List<JSONObject> heard, string id, Dictionary<string, object> request)
     {
         Message message = new Message(SendCategory.VIA_SERVER, null, null, sockets.playerID, SOCKET_INDEX_TYPE.NONE);
         message.socketAddActivityList(id, request);
