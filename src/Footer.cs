@@ -201,14 +201,14 @@ public sealed class Footer : UIWindow
 		UIUtil.SetDisableButton(m_chatButton, disable);
 	}
 
-	// ギルドが使えてこの画面で出せるときだけ：加入していればギルドTOP、していなければギルド一覧
+	// ギルドが使えてこの画面で出せるときだけ：ギルドの入口 (ギルド一覧：対抗戦とギルドTOP、未加入なら結成・加入)
 	public void ChangeToGuildTop()
 	{
 		if (!CanTap(m_guildButton))
 		{
 			return;
 		}
-		Singleton<GuildManager>.Instance.ShowCurrentGuildTop();
+		Singleton<GuildManager>.Instance.ShowCurrentGuildTop(null, false, true);
 	}
 
 	// 各ボタンの onClick (プレハブのボタンが呼ぶ)

@@ -112,4 +112,19 @@ public class GuildTests : IDisposable
         JsonObject sent = JsonNode.Parse(Activities(server.Calls.Single(c => c.Body.Contains("\"220108\"")).Body))!.AsObject();
         Assert.Equal("7", sent["220108"]!["gdId"]!.ToString());
     }
+
+    // From the world map: the footer's guild tab opens the guild's entrance, whose war banner (open to a member while
+    // the stand-in server's war takes entries) changes to the war screen; its top (GUILD_WAR_TOP) names the user's
+    // guild on the screen's plate.
+    [Fact]
+    public void TheFootersGuildEntranceOpensTheWarWithTheServersTop()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        UIManager manager = TestScene.Load();
+        TestScene.Tap(manager, "ScreenDownloadTitle OnTapStart\nPopupAgreement OnAgree\nFooter ChangeToGuildTop\nPopupGuildList OnTapGuildWar\n");
+
+        ScreenGuildWar war = Assert.IsType<ScreenGuildWar>(manager.m_ActiveScreen);
+        Assert.Equal("Morning Star", war.transform.Find("MyGuild/Name").GetComponent<UILabel>().text);
+    }
 }
