@@ -62,6 +62,8 @@ public sealed class Taps
 		bool touch = parts[0] == "touch" && parts.Length == 2;
 		GameObject target = touch ? MapObjectOnScreen(parts[1]) : Find(parts[0]);
 		if (quiet && target == null) m_Waited++;
+		// A map takes touches once it has been still a while, as a user waits for it.
+		if (touch && target == null) m_Quiet = 0;
 		if (parts.Length < 2 || m_Waited > PatienceFrames)
 		{
 			string dropped = m_Line;
@@ -90,14 +92,16 @@ public sealed class Taps
 		return modal != null ? modal.gameObject : null;
 	}
 
-	// The active map's stage of the id, else the map object's active GameObject of the name; while on the screen.
+	// The active map's stage of the id, else the map object's active GameObject of the name; while it is on the screen
+	// and its map is still (no map event playing: the map takes touches then).
 	static GameObject MapObjectOnScreen(string name)
 	{
 		GameObject found = int.TryParse(name, out int stage)
 			? UnityEngine.Object.FindObjectsOfType<WorldMap>().Where(map => map.gameObject.activeInHierarchy)
 				.Select(map => map.GetMapObjectFromStageId(stage)?.GetGameObject()).FirstOrDefault(go => go != null && go.activeInHierarchy)
 			: GameObject.Find(name) ?? GameObject.Find(name + "(Clone)");
-		if (found == null || found.GetComponentInParent<WorldMap>() == null) return null;
+		WorldMap onMap = found != null ? found.GetComponentInParent<WorldMap>() : null;
+		if (onMap == null || onMap.CurrentMapState != WorldMap.MapState.FREE) return null;
 		Vector2 point = ScreenPoint(found);
 		return point.x >= 0f && point.x <= Screen.width && point.y >= 0f && point.y <= Screen.height ? found : null;
 	}
