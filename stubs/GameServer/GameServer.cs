@@ -9,7 +9,8 @@
 // LOGIN (000001) gets the server's clock as its serverUnixTime, and the world chat's post and log
 // (210001, 210002) are answered from the lines kept (Chat.cs); the data transfer issues a code for the
 // caller's user (000102) and, given that user's code and id, moves the sending install over to that user
-// (000103: its next sign-in is that user's), else answers an application error. A WebSocket request is the game socket
+// (000103: its next sign-in is that user's), else answers an application error; a profile set (020005) is laid over
+// that user's player info (020001, 020002) from then on. A WebSocket request is the game socket
 // (GameSocket.cs; its rooms are Rooms.cs, whose open multiplayer rooms 120101 and 120106 list);
 // /socket/ShardingOn names the chat's line socket (Chat.cs). Any other path is served as a file of the
 // data folder (a folder as the zip of its files: an asset bundle). The data folder is the setting
@@ -34,6 +35,8 @@ public sealed class GameServer : IDisposable
 	readonly WorldChat worldChat = new WorldChat();
 	readonly Dictionary<string, long> users = new Dictionary<string, long>();
 	readonly Dictionary<long, string> transferCodes = new Dictionary<long, string>();
+	// The profile fields that each user has set (020005), laid over its player info.
+	readonly Dictionary<long, JsonObject> profiles = new Dictionary<long, JsonObject>();
 	public readonly int Port;
 	public readonly string DataDir;
 
@@ -217,11 +220,28 @@ public sealed class GameServer : IDisposable
 		{
 			login["serverUnixTime"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 		}
-		// The user's own info is the caller's.
+		// The user's own info is the caller's, with the profile it has set (the fields that the player info holds).
 		if (results["020001"]?["playerInfo"] is JsonObject player && userId != 0)
 		{
 			player["userId"] = userId;
 			player["userCode"] = userId.ToString();
+		}
+		lock (profiles)
+		{
+			if (list["020005"] is JsonObject set)
+			{
+				profiles[userId] = set.DeepClone().AsObject();
+			}
+			foreach (string id in new[] { "020001", "020002" })
+			{
+				if (results[id]?["playerInfo"] is JsonObject info && profiles.TryGetValue(userId, out JsonObject profile))
+				{
+					foreach (KeyValuePair<string, JsonNode> field in profile.Where(f => info.ContainsKey(f.Key)))
+					{
+						info[field.Key] = field.Value?.DeepClone();
+					}
+				}
+			}
 		}
 		return new JsonObject { ["venus_status"] = 1, ["resData"] = results, ["reqData"] = list.DeepClone() };
 	}

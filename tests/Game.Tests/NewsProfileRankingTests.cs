@@ -56,23 +56,30 @@ public class NewsProfileRankingTests : IDisposable
         Assert.NotNull(grid.GetChild(0).GetComponent<WidgetNewsPresent>());
     }
 
-    // A profile edit (as PopupUserProfileEdit sends it) reads back the profile that its request also fetches (the
-    // world map's news request has read it once already: it is forgotten first).
+    // The header's profile (PopupUserProfile) opens its edit (PopupUserProfileEdit), which lists the held titles
+    // (180001, named by the title table's bundle); a title picked and decided is sent (SYSTEM_SET_USER_PROFILE), and the
+    // profile shows it back with the extra info that the request also fetches (020002's trophies, forgotten first).
     [Fact]
-    public void AProfileEditReadsBackTheServersProfile()
+    public void AProfileEditsTitleIsShownBack()
     {
         using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
         using ServerHost host = new ServerHost(server.Port);
         Start();
-        ApiTests.Client client = new GameObject("client").AddComponent<ApiTests.Client>();
-        APIAccessParameter param = new APIAccessParameter();
-        param.m_parameterDictionary = new System.Collections.Generic.Dictionary<string, object> { { "nickname", "Renamed" } };
-        Assert.True(LocalServer.RunUntil(() => masterDataManager.Instance.userEtcData.informationListItems.Length == 2, 60000));
+        Assert.True(LocalServer.RunUntil(() => masterDataManager.Instance.userEtcData.informationListItems.Length == 2 && !APIAgent.Instance.IsActive(), 60000));
+        UIManager.GetWindowLike("WindowIndicator").GetComponentInChildren<Header>().OpenPlayerProfile();
+        PopupUserProfile profile = Assert.IsType<PopupUserProfile>(UIManager.GetTopModal());
+        Assert.True(LocalServer.RunUntil(() => !APIAgent.Instance.IsActive(), 60000));
         masterDataManager.Instance.userDataInfo.ResetExtraInfo();
-        Assert.True(APIAgent.Instance.Access(APIAccessId.ID.SYSTEM_SET_USER_PROFILE, client, "Ok", "Err", param, false));
+        profile.OnClick_ChangeProfile();
 
-        Assert.True(LocalServer.RunUntil(() => client.Got.Count > 0, 60000));
-        Assert.Equal("ok", Assert.Single(client.Got));
+        PopupUserProfileEdit edit = Assert.IsType<PopupUserProfileEdit>(UIManager.GetTopModal());
+        ListPartUserProfileTitle[] titles = edit.GetComponentsInChildren<ListPartUserProfileTitle>();
+        Assert.Equal(new[] { "Rookie", "Explorer" }, titles.Select(t => t.transform.Find("Title/Label").GetComponent<UILabel>().text));
+        titles[1].OnClick_Select();
+        edit.AcceptChanges();
+
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() == profile, 60000));
+        Assert.Equal("Explorer", profile.transform.Find("wrap/Main/Title/Label").GetComponent<UILabel>().text);
         Assert.Equal(12, masterDataManager.Instance.userDataInfo.TrophyCount);
     }
 
@@ -165,16 +172,16 @@ public class NewsProfileRankingTests : IDisposable
         Assert.Equal("3/5", search.transform.Find("FollowCount").GetComponent<UILabel>().text);
     }
 
-    // A campaign code typed into its dialog (which the other menu opens) is sent (SOCIAL_SEND_CAMPAIGN_CODE); the
+    // A campaign code typed into its dialog (which the footer's other menu opens) is sent (SOCIAL_SEND_CAMPAIGN_CODE); the
     // server's acceptance shows its message and closes the dialog.
     [Fact]
     public void ACampaignCodeIsSentAndItsAcceptanceShown()
     {
         using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
         using ServerHost host = new ServerHost(server.Port);
-        Start();
+        UIManager manager = Start();
         Assert.True(LocalServer.RunUntil(() => masterDataManager.Instance.userEtcData.informationListItems.Length == 2, 60000));
-        UIManager.ShowModal("PupupCampaignCode", null, null, false);
+        TestScene.Tap(manager, "Footer OnTapOther\nModalOther CampaignCodeSent\n");
         PupupCampaignCodeDialog dialog = Assert.IsType<PupupCampaignCodeDialog>(UIManager.GetTopModal());
         LocalServer.RunUntil(() => false, 200);
         dialog.transform.Find("Input/T_NameChange").GetComponent<UILabel>().text = "SPRING2026";
