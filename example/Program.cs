@@ -32,6 +32,8 @@ public static class Program
 			int ahead = ran * 1000 / 30 - (int)clock.ElapsedMilliseconds;
 			if (ahead > 0) Thread.Sleep(ahead);
 		}
+		// The program closes as a player does: OnApplicationQuit, then the preferences are written.
+		Application.Quit();
 		return 0;
 	}
 }

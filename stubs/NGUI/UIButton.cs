@@ -124,8 +124,10 @@ public class UIProgressBar : UIWidgetContainer
 
 	[SerializeField] float mValue = 1f;
 	Coroutine mInterpolation;
+	bool mStarted;
 
-	/// <summary>The value, clamped to 0..1 and snapped to the steps when there are more than one.</summary>
+	/// <summary>The value, clamped to 0..1 and snapped to the steps when there are more than one; a change runs
+	/// onChange once the bar has started (a value set while its window opens doesn't, as in NGUI).</summary>
 	public float value
 	{
 		get { return mValue; }
@@ -136,8 +138,13 @@ public class UIProgressBar : UIWidgetContainer
 			if (v == mValue) return;
 			mValue = v;
 			ForceUpdate();
-			EventDelegate.Execute(onChange);
+			if (mStarted) EventDelegate.Execute(onChange);
 		}
+	}
+
+	void Start()
+	{
+		mStarted = true;
 	}
 
 	public float alpha
@@ -181,6 +188,12 @@ public class UIProgressBar : UIWidgetContainer
 
 public class UISlider : UIProgressBar
 {
+	/// <summary>The user's drag of the thumb to a point of the bar, 0 to 1 (no touches come on this host: a tap line
+	/// sends it, "PATH OnDragTo 0.4"); the value changes as the drag's would.</summary>
+	protected void OnDragTo(string to)
+	{
+		value = float.Parse(to, System.Globalization.CultureInfo.InvariantCulture);
+	}
 }
 
 public class UIInput : MonoBehaviour

@@ -18,8 +18,8 @@ public class SoundTests
         return (OptionsDialog)UIManager.GetTopModal();
     }
 
-    // From the world map (a user past the tutorial, on the stand-in server): the volumes set on the options dialog
-    // play at once and are saved, a push setting turned off is sent (020301) and kept; at the next start the music
+    // From the world map (a user past the tutorial, on the stand-in server): the volumes that the options dialog's
+    // sliders are dragged to play at once and are saved as it closes, a push setting turned off is sent (020301) and kept; at the next start the music
     // plays at the saved volume, SE muted, and the dialogs show what was set.
     [Fact]
     public void VolumesAndPushSettingsSetFromTheWorldMapAreSavedAndHoldAfterARestart()
@@ -39,13 +39,9 @@ public class SoundTests
             OptionsDialog dialog = ShowOptions(manager);
             Assert.Equal(1f, dialog.m_sliderBGM.GetComponent<UISlider>().value);
 
-            dialog.m_sliderBGM.GetComponent<UISlider>().value = 0.4f;
-            dialog.But_BGM();
-            dialog.m_sliderSE.GetComponent<UISlider>().value = 0f;
-            dialog.But_SE();
+            TestScene.Tap(manager, "BGM OnDragTo 0.4\nSE OnDragTo 0\n");
             Assert.Equal(GameSoundManager.Instance.getNowVolume() * 0.4f, BgmSource().volume, 3);
-            dialog.Hide();
-            TestScene.Tap(manager, "ModalOther GoPushOptions\nPopupOptionsPush But_LIFE\nPopupOptionsPush But_Decide\n");
+            TestScene.Tap(manager, "PopupOptions OnBack\nModalOther GoPushOptions\nPopupOptionsPush But_LIFE\nPopupOptionsPush But_Decide\n");
             Assert.IsType<OtherScreenController>(UIManager.GetTopModal());
 
             // A new start: the engine reads the preferences file again and the client data is the defaults'.

@@ -41,10 +41,8 @@ public class TransferTests
 
             manager = StartInto(second);
             Assert.NotEqual(user, APIAgent.Instance.userId);
-            TestScene.Tap(manager, "PopupTransferPlatformSelect TransferInId\n");
-            GameObject.Find("Box_ID").GetComponent<UIInput>().value = id;
-            GameObject.Find("Box_Code").GetComponent<UIInput>().value = code;
-            TestScene.Tap(manager, "PopupTransferInput InputButton\nPopupTransferIdComplete CloseButton\nScreenDownloadTitle OnTapStart\n");
+            TestScene.Tap(manager, "PopupTransferPlatformSelect TransferInId\nBox_ID Insert " + id + "\nBox_Code Insert " + code + "\n"
+                + "PopupTransferInput InputButton\nPopupTransferIdComplete CloseButton\nScreenDownloadTitle OnTapStart\n");
 
             Assert.Equal("ScreenWorldMap", manager.m_ActiveScreen.name);
             Assert.Equal(user, APIAgent.Instance.userId);
