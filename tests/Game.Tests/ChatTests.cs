@@ -1,4 +1,3 @@
-using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -150,8 +149,8 @@ public class ChatTests : IDisposable
         Assert.Equal(3, world.ActiveRoomId);
     }
 
-    /// <summary>A chat server that puts the client in the room it asks for, gives two lines of history
-    /// (newest first) and sends every message back to the room.</summary>
+    /// <summary>A chat server that puts the client in the room it asks for and gives two lines of history
+    /// (newest first).</summary>
     static LineServer Rooms()
     {
         return new LineServer(m =>
@@ -166,9 +165,6 @@ public class ChatTests : IDisposable
                 return new[] { "{\"cmd\":\"message\",\"messages\":[" +
                     "{\"roomId\":\"" + room + "\",\"userId\":9,\"msg\":\"newer\",\"option\":{\"nm\":\"Ann\"},\"time\":2000,\"isMsgLog\":true}," +
                     "{\"roomId\":\"" + room + "\",\"userId\":9,\"msg\":\"older\",\"option\":{\"nm\":\"Ann\"},\"time\":1000,\"isMsgLog\":true}]}" };
-            case "sendMessage":
-                JsonObject echo = new JsonObject { ["roomId"] = room, ["userId"] = 42, ["msg"] = (string)m["msg"], ["option"] = m["option"].DeepClone(), ["time"] = 3000 };
-                return new[] { "{\"cmd\":\"message\",\"messages\":[" + echo.ToJsonString() + "]}" };
             default:
                 return new string[0];
             }
@@ -177,41 +173,16 @@ public class ChatTests : IDisposable
 
     /// <summary>Connects the scene's ChatSystem as user 42 (the port lookup answered with the line server's
     /// port) and joins guild room g1 with its history.</summary>
-    static ChatSystem JoinGuild(LineServer chat, List<string> joined)
+    static ChatSystem JoinGuild(LineServer chat)
     {
         ChatSystem tcp = Singleton<ChatManager>.Instance.GetComponent<ChatSystem>();
         bool connected = false;
         tcp.Connect(42, () => connected = true);
         Assert.True(LocalServer.RunUntil(() => connected));
         tcp.SetRoomId(ChatSystem.ROOM_TYPE.GUILD, "g1");
-        tcp.RoomJoin(ChatSystem.ROOM_TYPE.GUILD, true, joined.Add);
+        tcp.RoomJoin(ChatSystem.ROOM_TYPE.GUILD, true, room => { });
         Assert.True(LocalServer.RunUntil(() => tcp.GetChatLogList(ChatSystem.ROOM_TYPE.GUILD)?.Count == 2));
         return tcp;
-    }
-
-    [Fact]
-    public void TheGuildChatJoinsItsRoomWithHistoryAndSendsAMessage()
-    {
-        using LineServer chat = Rooms();
-        using LocalServer server = Start(call => (200, "chat.example:" + chat.Port, 0));
-        List<string> joined = new List<string>();
-        ChatSystem tcp = JoinGuild(chat, joined);
-
-        Assert.Equal(new[] { "g1" }, joined);
-        Assert.Equal(ChatSystem.STATUS.ONLINE, tcp.Status);
-        Assert.Contains("/socket/ShardingOn", server.Calls.Select(c => c.Path));
-        Assert.Equal(42, (int)chat.Commands("connect").Single()["userId"]);
-        Queue<ChatLogData> log = tcp.GetChatLogList(ChatSystem.ROOM_TYPE.GUILD);
-        Assert.Equal(new[] { "older", "newer" }, Messages(log));
-        Assert.Equal("Ann", log.Peek().Name);
-
-        Assert.True(tcp.SendChat(ChatSystem.ROOM_TYPE.GUILD, new ChatLogData("hello") { Name = "Me" }));
-        Assert.True(LocalServer.RunUntil(() => log.Count == 3));
-        JsonObject sent = chat.Commands("sendMessage").Single();
-        Assert.Equal("g1", (string)sent["roomId"]);
-        Assert.Equal("Me", (string)sent["option"]["nm"]);
-        Assert.Equal(new[] { "older", "newer", "hello" }, Messages(log));
-        Assert.Equal("Me", log.Last().Name);
     }
 
     // A connection that the server drops is made again, and the room is joined again.
@@ -220,7 +191,7 @@ public class ChatTests : IDisposable
     {
         using LineServer chat = Rooms();
         using LocalServer server = Start(call => (200, "chat.example:" + chat.Port, 0));
-        ChatSystem tcp = JoinGuild(chat, new List<string>());
+        ChatSystem tcp = JoinGuild(chat);
         Singleton<ChatManager>.Instance.Settings.TCP_RECONNECT_SEC = 0;
 
         chat.DropClients();

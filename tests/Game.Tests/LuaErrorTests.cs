@@ -127,9 +127,8 @@ public class LuaErrorTests
     {
         WithScripts(manager =>
         {
-            TestScene.Tap(manager, "Footer OnTapOther\nModalOther GoCredit\n");
+            TestScene.Tap(manager, "Footer OnTapOther\nModalOther GoCredit\nModalFullEnhanceConfirm OnClick_Accept\n");
             UIBase credit = UnityEngine.Object.FindObjectOfType<PopupCredit>();
-            ((ModalFullEnhanceConfirm)UIManager.GetTopModal()).OnClick_Accept();
 
             List<object> results = new List<object>();
             Assert.True(credit.GetSandBox().CallLuaFunction("Opened", results), credit.GetSandBox().LastErrorMessage);
