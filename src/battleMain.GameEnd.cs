@@ -139,6 +139,44 @@ public partial class battleMain : MonoBehaviour
         return false;
     }
 
+    // マルチのスキップボタン: 自分の手番で、コマを持つ前なら手番を飛ばす(参加者にはホストを通して伝わる)
+    public void onSkipButton()
+    {
+        if (mSeq != _SEQ_PUZZLE._SEQ_PUZZLE_MAIN || mSeqPlay != _SUB_SEQ_PLAY_PUZZLE._SUB_SEQ_PLAY_PUZZLE_SELECT || m_bSelectTimeStart ||
+            !checkSelectHistoryOnline() || checkReplayTurn() || MultiplayerSystem.Game.IsAlreadySkipSelf)
+        {
+            return;
+        }
+        MultiplayerSystem.Game.SkipTurn();
+        mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_SKIP_WAIT;
+    }
+
+    // 手番のプレイヤーがスキップしたか(自分のスキップはボタンが SKIP_WAIT にする)
+    private bool checkMultiTurnSkip()
+    {
+        return GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_MULTI && checkReplayTurn() && MultiplayerSystem.Game.IsTurnPlayerSkip;
+    }
+
+    // SKIP_WAIT: 持っているコマを戻し、盤面が止まるのを待つ
+    private bool skipWaitMain()
+    {
+        if (m_bSelectTimeStart)
+        {
+            pzl[pzlMas[m_selectMas.indexX][m_selectMas.indexY].pzl].dragRelease();
+            m_bSelectTimeStart = false;
+        }
+        return allCheckPzlState(gb2Puzzle._PZL_STATE._PZL_STATE_LIVE);
+    }
+
+    // SKIP: スキップした人を記録し(ボタンは一度だけ)、攻撃しないまま敵のターンへ
+    private bool skipMain()
+    {
+        MultiplayerSystem.Game.AddSkipUserList(battleMultiData.multiTurnUserId);
+        SetSkipButton();
+        pieceNotSelectObject.SetActive(true);
+        return true;
+    }
+
     // MENU_INIT: オプション(リタイアの確認)を開く
     private bool menuInitMain()
     {
@@ -258,6 +296,19 @@ public partial class battleMain : MonoBehaviour
                 }
                 break;
             case _SUB_SEQ_GAME_END._GAME_RESULT_SCORE_DROP_INIT:
+                // スコアイベントのゲームオーバー: 記録したスコア(スコアがあればドロップ賞も)を見せてからヒントへ
+                // (クリアなら ModalStageClear が同じように見せる)
+                m_modalOpen = true;
+                System.Action scoreClosed = () => { m_modalOpen = false; };
+                UIManager.ShowModal(masterDataManager.Instance.worldQuestData.eventRankingScore.TotalScore > 0 ? "ModalScoreDropBonus" : "ModalScore", new Dictionary<string, object> { { "ResultCB", scoreClosed } });
+                mSubSeq = _SUB_SEQ_GAME_END._GAME_RESULT_SCORE_DROP;
+                break;
+            case _SUB_SEQ_GAME_END._GAME_RESULT_SCORE_DROP:
+                if (!m_modalOpen)
+                {
+                    mSubSeq = _SUB_SEQ_GAME_END._GAME_RESULT_TIPS_INIT;
+                }
+                break;
             case _SUB_SEQ_GAME_END._GAME_RESULT_TIPS_INIT:
                 // ゲームオーバーのヒント
                 mSubSeq = _SUB_SEQ_GAME_END._GAME_END;

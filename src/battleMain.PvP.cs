@@ -628,6 +628,11 @@ public partial class battleMain : MonoBehaviour
 	// マルチの参加者(部屋のメンバー)、ホストが最初の手番、乱数の種は開始データから
 	private void setMultiBattleData()
 	{
+		// 部屋のゲーム(MultiplayerGameSystem は battleMultiData を継ぎ、スキップの受け取りは手番をそこで読む)と同じデータを使う
+		if (MultiplayerSystem.Game != null)
+		{
+			battleMultiData = MultiplayerSystem.Game;
+		}
 		battleMultiData.multiUserId = MultiplayerBridgeCode.GetUserIDFromGame();
 		battleMultiData.multiHost = MultiplayerSystem.Instance.userType == UserType.HOST;
 		battleMultiData.multiHostUserId = MultiplayerSystem.Lobby.GetHostID();

@@ -440,6 +440,12 @@ public partial class battleMain : MonoBehaviour
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_MAIN:
+                // マルチで手番のプレイヤーがスキップすれば手番を飛ばす
+                if (checkMultiTurnSkip())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_SKIP_WAIT;
+                    break;
+                }
                 if (puzzleMain())
                 {
                     // 対人戦は手番のパーティの攻撃へ
@@ -688,8 +694,17 @@ public partial class battleMain : MonoBehaviour
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_SKIP_WAIT:
+                if (skipWaitMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_SKIP;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_SKIP:
+                // 手番を飛ばしたら、攻撃の後と同じく敵のターンへ
+                if (skipMain())
+                {
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_BREAK_END;
+                }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_GAMEOVER_EFFECT:
                 if (gameOverEffectMain())

@@ -672,6 +672,7 @@ public class BattleEndTests : IDisposable
 {
     readonly List<string> results = new List<string>();
     readonly LocalServer server;
+    string rankingScore;    // a score event's score in the dungeon result's reply
 
     // Each activity asked is answered with the stand-in server's data/<id>.json ({} if none); the results are kept.
     public BattleEndTests()
@@ -687,6 +688,7 @@ public class BattleEndTests : IDisposable
                 replies[activity.Key] = System.IO.File.Exists(file) ? System.Text.Json.Nodes.JsonNode.Parse(System.IO.File.ReadAllText(file)) : new System.Text.Json.Nodes.JsonObject();
             }
             if (replies.ContainsKey("090003")) lock (results) results.Add(asked);
+            if (replies.ContainsKey("090003") && rankingScore != null) replies["090003"]["rankingScore"] = System.Text.Json.Nodes.JsonNode.Parse(rankingScore);
             return (200, "{\"venus_status\":1,\"resData\":" + replies.ToJsonString() + ",\"reqData\":" + asked + "}", 0);
         });
     }
@@ -774,6 +776,28 @@ public class BattleEndTests : IDisposable
         Assert.Contains("\"unitHpList\":{\"0\":0,\"1\":0,\"2\":0}", sent);
     }
 
+    // A score event's battle: the party wiped out, no continue is offered; the loss sent, its reply's score is shown
+    // before the way back.
+    [Fact]
+    public void AScoreEventsGameOverShowsTheScoreOfItsResultBeforeTheWayBack()
+    {
+        rankingScore = "{\"stageId\":1,\"score\":500,\"totalScore\":0}";
+        (UIManager manager, battleMain battle) = QuestBattle();
+        masterDataManager.Instance.worldQuestData.eventRankingScore = EventRankingScore.response_WORLD_END_DUNGEON(new JSONObject("{\"rankingScore\":" + rankingScore + "}"));
+        foreach (gb2PlayerUnit unit in battle.BattlePlayer.unitData)
+        {
+            unit.unitHp = 0;
+            unit.state = gb2PlayerUnit._UNIT_STATE._UNIT_STATE_DEAD;
+        }
+        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_GAMEOVER_CHECK);
+
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is PopupScore, 20000));
+        Assert.Contains("\"clear\":2", results.Single());
+        Assert.Equal(500, masterDataManager.Instance.worldQuestData.eventRankingScore.totalScore);
+        PopupScore score = (PopupScore)UIManager.GetTopModal();
+        Assert.True(LocalServer.RunUntil(() => { score.Hide(); return manager.m_ActiveScreen != null && manager.m_ActiveScreen.name == "ScreenWorldMap"; }, 20000));
+    }
+
     [Fact]
     public void AContinueBringsTheWholePartyBackAtFullHpAndTheEnemiesTurnGoesOn()
     {
@@ -796,17 +820,27 @@ public class BattleEndTests : IDisposable
     }
 }
 
-// An arena battle against a live rival: a second client on the stand-in server's socket, matched with the game through
-// the game's own lobby, which sends what the rival's game sends.
-public class LivePvPBattleTests
+// Battles against live players: a second client on the stand-in server's socket (MatchingTests' second player), in the
+// room that the game's own lobby made or matched, sending what the other player's game sends.
+public class LiveBattleTests
 {
     static T Get<T>(object target, string field)
     {
         return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
     }
 
-    // The rival (first to enter, so first to play) says it has loaded, then drags a piece one cell right and lets go:
-    // the game replays the move on its board, tells the rival it has all of it, and goes on to the rival's attack.
+    // A message of the other player's to the game's user, of the given data.
+    static void Say(SocketSystem from, int to, SOCKET_INDEX_TYPE type, SendCategory category, params (string, object)[] data)
+    {
+        Message message = new Message(category, null, null, from.playerID, type);
+        message.socketAddToList(to);
+        foreach ((string key, object value) in data) message.socketAddDataList(key, value);
+        from.AddMessage(message);
+    }
+
+    // An arena battle, the rival matched through the game's lobby. The rival (first to enter, so first to play) says
+    // it has loaded, then drags a piece one cell right and lets go: the game replays the move on its board, tells the
+    // rival it has all of it, and goes on to the rival's attack.
     [Fact]
     public void TheRivalsMovesComeFromTheSocketAndAreReplayedOnTheBoardInItsTurn()
     {
@@ -824,19 +858,11 @@ public class LivePvPBattleTests
         UIManager.ChangeScreen("ScreenBattle", null, "", false);
         Assert.True(LocalServer.RunUntil(() => UIManager.CurrentScreen() is ScreenBattle));
         battleMain battle = ((ScreenBattle)UIManager.CurrentScreen()).m_battleMainObject.GetComponent<battleMain>();
-        void Send(string key, object value, params (string, object)[] more)
-        {
-            Message message = new Message(SendCategory.SEND_ONCE, null, null, rival.playerID, SOCKET_INDEX_TYPE.FOR_PVP);
-            message.socketAddToList(PvPSystem.Instance.UserID);
-            message.socketAddDataList(key, value);
-            foreach ((string k, object v) in more) message.socketAddDataList(k, v);
-            rival.AddMessage(message);
-        }
-        Send("m", (int)PvPInfomation.GameState.WAIT_OTHER);
+        Say(rival, PvPSystem.Instance.UserID, SOCKET_INDEX_TYPE.FOR_PVP, SendCategory.SEND_ONCE, ("m", (int)PvPInfomation.GameState.WAIT_OTHER));
         Assert.True(LocalServer.RunUntil(() => Get<battleMain._SUB_SEQ_PUZZLE_SELECT>(battle, "mSeqPuzzleSelect") == battleMain._SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_MULTI_STAND_BY, 20000));
         Assert.Equal(2, battle.BattleMultiData.multiTurnUserId);
 
-        Send("g", 0, ("I", 3), ("G", 0), ("s", new List<int> { 0, 0, 2, 4 }), ("x", new List<int> { 1, 2, 2, 2 }), ("y", new List<int> { 2, 2, 2, 2 }),
+        Say(rival, PvPSystem.Instance.UserID, SOCKET_INDEX_TYPE.FOR_PVP, SendCategory.SEND_ONCE, ("g", 0), ("I", 3), ("G", 0), ("s", new List<int> { 0, 0, 2, 4 }), ("x", new List<int> { 1, 2, 2, 2 }), ("y", new List<int> { 2, 2, 2, 2 }),
             ("X", new List<int> { 0, 0, 0, 0 }), ("Y", new List<int> { 0, 0, 0, 0 }));
 
         // The piece in hand ends on the cell the rival let it go; the turn's one move is counted and the rival's
@@ -849,5 +875,63 @@ public class LivePvPBattleTests
         Assert.Equal(2, Get<battlePlayerData>(battle, "turnBattlePlayer").playerUserId);
         Assert.True(LocalServer.RunUntil(() => heard.Any(m => m["f"] != null)));
         GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_NORMAL;
+    }
+
+    // A multiplayer battle that the game hosts: its quest popup, the guild room, a guest who joins, the play button (as
+    // MatchingTests starts it).
+    [Fact]
+    public void TheHostDecidesEachTurnForTheRoomAndATurnSkippedPassesToTheEnemies()
+    {
+        using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
+        UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
+        Assert.True(LocalServer.RunUntil(() => WorldMapDataManager.Instance.IsWorldMapLoaded() && WorldMapDataManager.Instance.GetWorldMap().GetMapObjectFromStageId(2) != null, 60000));
+        WorldMapDataManager.Instance.GetWorldMap().GetMapObjectFromStageId(2).ForceTouch();
+        PopupQuestConfirm popup = Assert.IsType<PopupQuestConfirm>(UIManager.GetTopModal());
+        MatchingTests.GiveDeck();
+        popup.StartMultiPlay();
+        ModalMultiSelect select = null;
+        Assert.True(LocalServer.RunUntil(() => (select = UnityEngine.Object.FindObjectOfType<ModalMultiSelect>()) != null && select.CurrentState == UIBase.UIState.READY, 10000));
+        select.BtnSelectGuild();
+        Assert.True(LocalServer.RunUntil(() => MultiplayerSystem.Lobby.isCreateLobbySuccess, 30000));
+        List<JSONObject> heard = new List<JSONObject>();
+        SocketSystem guest = MatchingTests.Other(heard, SOCKET_INDEX_TYPE.FOR_MULTI);
+        MatchingTests.Ask(guest, heard, "120103", new Dictionary<string, object> { { "roomId", MultiplayerSystem.Lobby.GetLobbyID().ToString() }, { "deckNum", "0" } });
+        Assert.True(LocalServer.RunUntil(() => MultiplayerSystem.Lobby.GetUserIDList().Contains(2)));
+        UIManager.GetTopModal().transform.Find("PlayBtn").SendMessage("OnClick");
+        Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenBattle", 30000));
+        battleMain battle = ((ScreenBattle)manager.m_ActiveScreen).m_battleMainObject.GetComponent<battleMain>();
+
+        // The guest answers the host's turn messages and says every so often (as a guest's game does) that it has
+        // finished its part of the turn.
+        int host = MultiplayerSystem.Lobby.GetHostID();
+        guest.setCheckUserIDList(new List<int> { host });
+        guest.addCheckResponse();
+        int frames = 0;
+        List<battleMain._SEQ_PUZZLE> seen = new List<battleMain._SEQ_PUZZLE>();
+        bool Until(System.Func<bool> done)
+        {
+            if (frames++ % 30 == 0) Say(guest, host, SOCKET_INDEX_TYPE.FOR_MULTI, SendCategory.SEND_ONCE, ("m", (int)MultiplayerSystem.MultiGameState.FINISHED_TURN));
+            seen.Add(Get<battleMain._SEQ_PUZZLE>(battle, "mSeq"));
+            return done();
+        }
+
+        // The host decides the first turn: the member after it, the guest, with a seed, sent to the guest; the host
+        // waits for the guest's moves.
+        Assert.True(LocalServer.RunUntil(() => Until(() => Get<battleMain._SUB_SEQ_PUZZLE_SELECT>(battle, "mSeqPuzzleSelect") == battleMain._SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_MULTI_STAND_BY), 30000));
+        JSONObject turn = heard.Last(m => m["n"] != null);
+        Assert.Equal(2, turn.GetInt("n", 0));
+        Assert.Equal((2, turn.GetInt("t", 0)), (battle.BattleMultiData.multiTurnUserId, battle.BattleMultiData.multiRandSeed));
+
+        // The guest skips its turn: the host tells the room, and the turn passes to the enemies with no move made,
+        // then to the next member, the host.
+        int moves = Get<int>(battle, "turnCount");
+        seen.Clear();
+        Say(guest, host, SOCKET_INDEX_TYPE.FOR_MULTI, SendCategory.FROM_SENDER, ("sk", 2));
+        Assert.True(LocalServer.RunUntil(() => Until(() => heard.Last(m => m["n"] != null).GetInt("n", 0) == host), 30000));
+        Assert.True(seen.IndexOf(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_SKIP) < seen.IndexOf(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN));
+        Assert.DoesNotContain(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_TERN, seen);
+        Assert.Contains(heard, m => m.GetInt("sk", 0) == 2 && m.GetInt("from", 0) == host);
+        Assert.True(MultiplayerSystem.Game.IsAlreadySkip);
+        Assert.Equal(moves, Get<int>(battle, "turnCount"));
     }
 }

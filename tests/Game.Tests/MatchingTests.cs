@@ -48,7 +48,7 @@ public class MatchingTests
 
     /// <summary>A full deck (090002's monsters), as START gives a user who has one (the stand-in's user has no
     /// monster party yet).</summary>
-    static void GiveDeck()
+    internal static void GiveDeck()
     {
         UIMonsterParty deck = new UIMonsterParty();
         deck.monsterData = new List<UIMonsterData> { new UIMonsterData(101, 1001), new UIMonsterData(102, 1002), new UIMonsterData(103, 1003) };
