@@ -276,9 +276,33 @@ public partial class battleMain : MonoBehaviour
                 }
                 break;
             case _SUB_SEQ_GAME_END._GAME_RESULT_STORY_FADEOUT_INIT:
-                // ストーリーはこのバトルの外(ワールドマップ)で見せる
-                resultWaitTime = 0.5f;
-                mSubSeq = _SUB_SEQ_GAME_END._GAME_RESULT_CONNECT_WAIT;
+            case _SUB_SEQ_GAME_END._GAME_RESULT_STORY_FADEIN_INIT:
+                // ストーリー(クエスト開始で届いた worldStoryInfo、battleInfo.AnimationType がその印)の前後の間
+                m_seqEffectWait = SEQ_EFFECT_WAIT;
+                mSubSeq = mSubSeq == _SUB_SEQ_GAME_END._GAME_RESULT_STORY_FADEOUT_INIT ? _SUB_SEQ_GAME_END._GAME_RESULT_STORY_FADEOUT : _SUB_SEQ_GAME_END._GAME_RESULT_STORY_FADEIN;
+                break;
+            case _SUB_SEQ_GAME_END._GAME_RESULT_STORY_FADEOUT:
+            case _SUB_SEQ_GAME_END._GAME_RESULT_STORY_FADEIN:
+                if (waitSeqEffect())
+                {
+                    mSubSeq = mSubSeq == _SUB_SEQ_GAME_END._GAME_RESULT_STORY_FADEOUT ? _SUB_SEQ_GAME_END._GAME_RESULT_STORY_FADEIN_INIT : _SUB_SEQ_GAME_END._GAME_RESULT_STORY_INIT;
+                }
+                break;
+            case _SUB_SEQ_GAME_END._GAME_RESULT_STORY_INIT:
+                // ストーリーを見せ、閉じたらリザルトへ
+                m_modalOpen = true;
+                UIManager.ShowModal("WindowStoryAnimation", null, (result) =>
+                {
+                    m_modalOpen = false;
+                });
+                mSubSeq = _SUB_SEQ_GAME_END._GAME_RESULT_STORY;
+                break;
+            case _SUB_SEQ_GAME_END._GAME_RESULT_STORY:
+                if (!m_modalOpen)
+                {
+                    resultWaitTime = 0.5f;
+                    mSubSeq = _SUB_SEQ_GAME_END._GAME_RESULT_CONNECT_WAIT;
+                }
                 break;
             case _SUB_SEQ_GAME_END._GAME_RESULT_SCORE_INIT:
                 // リザルト(経験値、報酬)

@@ -776,6 +776,28 @@ public class BattleEndTests : IDisposable
         Assert.Contains("\"unitHpList\":{\"0\":0,\"1\":0,\"2\":0}", sent);
     }
 
+    // A stage whose start brought a story (090010's worldStoryFlg and worldStoryInfo): once the result is sent, the story
+    // plays, its message moved on by taps, and closes into the result.
+    [Fact]
+    public void AClearOfAStageWithAStoryPlaysItBeforeTheResult()
+    {
+        (UIManager manager, battleMain battle) = QuestBattle();
+        masterDataManager.Instance.battleData.battleInfo.AnimationType = 1;
+        masterDataManager.Instance.worldQuestData.worldStoryInfo = new List<WorldStoryInfo> { new WorldStoryInfo(1, 0, 0, 0, 0, false, false, "STORY_TEST", 0, 0) };
+        foreach (gb2Enemy enemy in battle.EnemyList) enemy.totalDamage = enemy.hp;
+        battle.GetType().GetMethod("enemyDamageHit", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(battle, new object[] { false });
+        Set(battle, "stageNo", 1);
+        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END);
+
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is WindowStoryAnimation, 20000));
+        Assert.Single(results);
+        WindowStoryAnimation story = (WindowStoryAnimation)UIManager.GetTopModal();
+        Transform tap = story.transform.Find("Tap");
+        UILabel message = story.transform.Find("Message/Text").GetComponent<UILabel>();
+        Assert.True(LocalServer.RunUntil(() => { tap.SendMessage("OnClick"); return message.text == "..."; }, 20000));
+        Assert.True(LocalServer.RunUntil(() => { tap.SendMessage("OnClick"); return UIManager.GetTopModal() is ModalStageClear; }, 20000));
+    }
+
     // A score event's battle: the party wiped out, no continue is offered; the loss sent, its reply's score is shown
     // before the way back.
     [Fact]
