@@ -20,6 +20,9 @@ public class APIAccessForGuild
 	// 自ギルドへの加入申請数・結果の種別
 	const string KEY_JOIN_REQ_CNT = "joinReqCnt";
 	const string KEY_RESULT = "result";
+	// 自分への招待の数・そのうち新しいもの（GUILD_USER_RECRUIT の返信：ワールドマップのブラザーボタンとバッジ）
+	const string KEY_INVITE_CNT = "inviteCnt";
+	const string KEY_NEW_INVITE_CNT = "newInviteCnt";
 
 	static int GetInt(APIAccessParameter param, string key)
 	{
@@ -412,7 +415,7 @@ public class APIAccessForGuild
 	}
 
 	/// <summary>
-	/// GUILD_USER_RECRUIT通信:レスポンス
+	/// GUILD_USER_RECRUIT通信:レスポンス（依頼中のギルドと、自分への招待の数：ワールドマップの情報リクエストにまとめて届きます）
 	/// </summary>
 	public static void updateOnline_GUILD_USER_RECRUIT(APIRequestResult result)
 	{
@@ -423,8 +426,10 @@ public class APIAccessForGuild
 		}
 
 		GuildManager manager = Singleton<GuildManager>.Instance;
+		manager.InviteCntForMe = json.GetInt(KEY_INVITE_CNT, 0);
+		manager.NewInviteCntForMe = json.GetInt(KEY_NEW_INVITE_CNT, 0);
 		manager.ClearJoinRequestingGuildList();
-		JSONObject list = json.IsArray ? json : json.GetJSONObject("guildList");
+		JSONObject list = json.IsArray ? json : json.GetJSONObject(KEY_GUILD_LIST);
 		if (list == null || !list.IsArray)
 		{
 			return;

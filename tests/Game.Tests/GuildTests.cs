@@ -5,10 +5,24 @@ using Xunit;
 // The guild's server calls, run from the program's own start (the title signs in first).
 public class GuildTests : IDisposable
 {
+    readonly string oldDataDir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+
     public void Dispose()
     {
         EngineHost.Reset();
         NpOAuthController.clearInitialized();
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", oldDataDir);
+        ClientDataMgr.ResetAll();
+    }
+
+    // A new install against the stand-in server, past the title and the terms into the world map.
+    static UIManager ToTheWorldMap()
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("GuildTests-").FullName);
+        ClientDataMgr.ResetAll();
+        UIManager manager = TestScene.Load();
+        TestScene.Tap(manager, "ScreenDownloadTitle OnTapStart\nPopupAgreement OnAgree\n");
+        return manager;
     }
 
     public class Client : MonoBehaviour
@@ -121,10 +135,25 @@ public class GuildTests : IDisposable
     {
         using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
         using ServerHost host = new ServerHost(server.Port);
-        UIManager manager = TestScene.Load();
-        TestScene.Tap(manager, "ScreenDownloadTitle OnTapStart\nPopupAgreement OnAgree\nFooter ChangeToGuildTop\nPopupGuildList OnTapGuildWar\n");
+        UIManager manager = ToTheWorldMap();
+        TestScene.Tap(manager, "Footer ChangeToGuildTop\nPopupGuildList OnTapGuildWar\n");
 
         ScreenGuildWar war = Assert.IsType<ScreenGuildWar>(manager.m_ActiveScreen);
         Assert.Equal("Morning Star", war.transform.Find("MyGuild/Name").GetComponent<UILabel>().text);
+    }
+
+    // A user in no guild whom guilds have invited: the world map's information request (with GUILD_USER_RECRUIT in its
+    // batch) gives the invites' counts, and the map shows the invites' button with the new ones on its badge.
+    [Fact]
+    public void TheWorldMapShowsTheGuildInvitesButtonWithTheNewOnesOnItsBadge()
+    {
+        string noGuild = Path.Combine(Path.GetDirectoryName(GameServer.DefaultDataDir.TrimEnd('/', '\\'))!, "data-no-guild");
+        using GameServer server = new GameServer(GameServer.FreePort(), noGuild + Path.PathSeparator + GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        UIManager manager = ToTheWorldMap();
+
+        Transform brother = manager.m_ActiveScreen.transform.Find("Brother");
+        Assert.True(LocalServer.RunUntil(() => brother.gameObject.activeSelf));
+        Assert.Equal("1", brother.Find("Badge/Num").GetComponent<UILabel>().text);
     }
 }
