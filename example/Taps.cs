@@ -3,7 +3,9 @@
 // its button calls, and an optional text argument. Like a button's onClick, the method is sent to the
 // object (SendMessage), once the object is active and the game takes input: no screen transition and no
 // server access under way for a second of frames. When the game is quiet again after a tap, the active
-// screen and the open windows and modals are named.
+// screen and the open windows and modals are named. A line `touch STAGE` (a stage's id, or the name of a map
+// object's GameObject, with or without "(Clone)") touches that map object on the screen: a finger down and up at
+// its point on its map's camera, which the map's gestures take as a tap.
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -57,8 +59,11 @@ public sealed class Taps
 		}
 		if (m_Line == null && !m_Lines.TryTake(out m_Line)) return null;
 		string[] parts = m_Line.Split(new[] { ' ', '\t' }, 3, StringSplitOptions.RemoveEmptyEntries);
-		GameObject target = Find(parts[0]);
+		bool touch = parts[0] == "touch" && parts.Length == 2;
+		GameObject target = touch ? MapObjectOnScreen(parts[1]) : Find(parts[0]);
 		if (quiet && target == null) m_Waited++;
+		// A map takes touches once it has been still a while, as a user waits for it.
+		if (touch && target == null) m_Quiet = 0;
 		if (parts.Length < 2 || m_Waited > PatienceFrames)
 		{
 			string dropped = m_Line;
@@ -67,7 +72,8 @@ public sealed class Taps
 			return "not tapped (" + (parts.Length < 2 ? "no method" : "no active " + parts[0]) + "): " + dropped;
 		}
 		if (target == null || m_Quiet < QuietFrames) return null;
-		if (parts.Length > 2) target.SendMessage(parts[1], parts[2]);
+		if (touch) Input.Tap(ScreenPoint(target));
+		else if (parts.Length > 2) target.SendMessage(parts[1], parts[2]);
 		else target.SendMessage(parts[1]);
 		m_Sent = m_Line;
 		m_Line = null;
@@ -76,14 +82,38 @@ public sealed class Taps
 		return null;
 	}
 
-	// The active object of the name or path; else an open modal of the name with its running number.
+	// The active object of the name or path; else an open modal of the name with its running number, or the active
+	// object at a path under it ("ModalGachaResultList/CloseButton").
 	static GameObject Find(string name)
 	{
 		GameObject found = GameObject.Find(name);
 		if (found != null) return found;
+		int slash = name.IndexOf('/');
+		string modalName = slash > 0 ? name.Substring(0, slash) : name;
 		UIBase modal = UnityEngine.Object.FindObjectsOfType<UIBase>().FirstOrDefault(ui => ui.gameObject.activeInHierarchy
-			&& ui.name.Length > name.Length && ui.name.StartsWith(name) && ui.name.Substring(name.Length).All(char.IsDigit));
-		return modal != null ? modal.gameObject : null;
+			&& ui.name.Length > modalName.Length && ui.name.StartsWith(modalName) && ui.name.Substring(modalName.Length).All(char.IsDigit));
+		if (modal == null || slash < 0) return modal != null ? modal.gameObject : null;
+		Transform child = modal.transform.Find(name.Substring(slash + 1));
+		return child != null && child.gameObject.activeInHierarchy ? child.gameObject : null;
+	}
+
+	// The active map's stage of the id, else the map object's active GameObject of the name; while it is on the screen
+	// and its map is still (no map event playing: the map takes touches then).
+	static GameObject MapObjectOnScreen(string name)
+	{
+		GameObject found = int.TryParse(name, out int stage)
+			? UnityEngine.Object.FindObjectsOfType<WorldMap>().Where(map => map.gameObject.activeInHierarchy)
+				.Select(map => map.GetMapObjectFromStageId(stage)?.GetGameObject()).FirstOrDefault(go => go != null && go.activeInHierarchy)
+			: GameObject.Find(name) ?? GameObject.Find(name + "(Clone)");
+		WorldMap onMap = found != null ? found.GetComponentInParent<WorldMap>() : null;
+		if (onMap == null || onMap.CurrentMapState != WorldMap.MapState.FREE) return null;
+		Vector2 point = ScreenPoint(found);
+		return point.x >= 0f && point.x <= Screen.width && point.y >= 0f && point.y <= Screen.height ? found : null;
+	}
+
+	static Vector2 ScreenPoint(GameObject mapObject)
+	{
+		return mapObject.GetComponentInParent<WorldMap>().GetMapCamera().WorldToScreenPoint(mapObject.transform.position);
 	}
 
 	// The active screen, then the open windows and modals (the modal inside each modal container); a window that

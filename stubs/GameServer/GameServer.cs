@@ -3,12 +3,14 @@
 // (a user id: the first install's; each other install, by its uuid, gets the next id, and 020001's
 // playerInfo is the caller's). POST /app/ActivityController (and the chat's /app/ChatController) answers
 // each activity of the form's activityList with the data folder's <REQUEST_ID>.json ({} for an id that
-// has none; <REQUEST_ID>.w<worldId>.json first for an activity asking for a world), inside the envelope
+// has none; <REQUEST_ID>.w<worldId>.json first for an activity asking for a world, else <REQUEST_ID>.<field><value>.json
+// for a field of the activity where it is held), inside the envelope
 // that the client reads: venus_status 1, resData by id, and reqData echoing activityList;
 // LOGIN (000001) gets the server's clock as its serverUnixTime, and the world chat's post and log
 // (210001, 210002) are answered from the lines kept (Chat.cs); the data transfer issues a code for the
 // caller's user (000102) and, given that user's code and id, moves the sending install over to that user
-// (000103: its next sign-in is that user's), else answers an application error. A WebSocket request is the game socket
+// (000103: its next sign-in is that user's), else answers an application error; a profile set (020005) is laid over
+// that user's player info (020001, 020002) from then on. A WebSocket request is the game socket
 // (GameSocket.cs; its rooms are Rooms.cs, whose open multiplayer rooms 120101 and 120106 list);
 // /socket/ShardingOn names the chat's line socket (Chat.cs). Any other path is served as a file of the
 // data folder (a folder as the zip of its files: an asset bundle). The data folder is the setting
@@ -33,6 +35,8 @@ public sealed class GameServer : IDisposable
 	readonly WorldChat worldChat = new WorldChat();
 	readonly Dictionary<string, long> users = new Dictionary<string, long>();
 	readonly Dictionary<long, string> transferCodes = new Dictionary<long, string>();
+	// The profile fields that each user has set (020005), laid over its player info.
+	readonly Dictionary<long, JsonObject> profiles = new Dictionary<long, JsonObject>();
 	public readonly int Port;
 	public readonly string DataDir;
 
@@ -216,11 +220,28 @@ public sealed class GameServer : IDisposable
 		{
 			login["serverUnixTime"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 		}
-		// The user's own info is the caller's.
+		// The user's own info is the caller's, with the profile it has set (the fields that the player info holds).
 		if (results["020001"]?["playerInfo"] is JsonObject player && userId != 0)
 		{
 			player["userId"] = userId;
 			player["userCode"] = userId.ToString();
+		}
+		lock (profiles)
+		{
+			if (list["020005"] is JsonObject set)
+			{
+				profiles[userId] = set.DeepClone().AsObject();
+			}
+			foreach (string id in new[] { "020001", "020002" })
+			{
+				if (results[id]?["playerInfo"] is JsonObject info && profiles.TryGetValue(userId, out JsonObject profile))
+				{
+					foreach (KeyValuePair<string, JsonNode> field in profile.Where(f => info.ContainsKey(f.Key)))
+					{
+						info[field.Key] = field.Value?.DeepClone();
+					}
+				}
+			}
 		}
 		return new JsonObject { ["venus_status"] = 1, ["resData"] = results, ["reqData"] = list.DeepClone() };
 	}
@@ -245,6 +266,15 @@ public sealed class GameServer : IDisposable
 		if (request["worldId"] != null && File.Exists(DataFile(id + ".w" + request["worldId"] + ".json")))
 		{
 			return Data(id + ".w" + request["worldId"]);
+		}
+		// A reply that differs by a field of the request (the old brothers' list, its search and its request by
+		// viewType) is data/<id>.<field><value>.json where it is held.
+		foreach (KeyValuePair<string, JsonNode> field in request)
+		{
+			if (field.Value is JsonValue && File.Exists(DataFile(id + "." + field.Key + field.Value + ".json")))
+			{
+				return Data(id + "." + field.Key + field.Value);
+			}
 		}
 		return Data(id);
 	}

@@ -34,19 +34,19 @@ public class NewsProfileRankingTests : IDisposable
         return manager;
     }
 
-    // The world map fetches the news: the list holds the server's items (infoList), and "receive all" on the news
-    // list opens the received presents, a row each.
+    // The world map fetches the news: its information button opens the list with the server's items (infoList), and
+    // "receive all" on the news list opens the received presents, a row each.
     [Fact]
     public void TheNewsListShowsTheServersItemsAndReceiveAllShowsThePresents()
     {
         using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
         using ServerHost host = new ServerHost(server.Port);
-        Start();
+        ScreenWorldMap map = (ScreenWorldMap)Start().m_ActiveScreen;
         Assert.True(LocalServer.RunUntil(() => masterDataManager.Instance.userEtcData.informationListItems.Length == 2, 60000));
         Assert.Equal(new[] { 101, 102 }, masterDataManager.Instance.userEtcData.informationListItems.Select(x => x.InformationId));
 
-        UIManager.ShowModal("PopupNews");
-        PopupNewsList news = Assert.IsType<PopupNewsList>(UIManager.GetTopModal());
+        Assert.True(LocalServer.RunUntil(() => { map.OpenInformationPopup(); return UIManager.GetTopModal() is PopupNewsList; }, 60000));
+        PopupNewsList news = (PopupNewsList)UIManager.GetTopModal();
         Assert.True(LocalServer.RunUntil(() => news.GetComponentsInChildren<WidgetNews>().Length == 2));
         Assert.Equal(new[] { "Maintenance on Tuesday", "A present for every player" }, news.GetComponentsInChildren<WidgetNews>().Select(w => w.transform.Find("Title").GetComponent<UILabel>().text));
         news.OnAllKaifeng();
@@ -56,23 +56,30 @@ public class NewsProfileRankingTests : IDisposable
         Assert.NotNull(grid.GetChild(0).GetComponent<WidgetNewsPresent>());
     }
 
-    // A profile edit (as PopupUserProfileEdit sends it) reads back the profile that its request also fetches (the
-    // world map's news request has read it once already: it is forgotten first).
+    // The header's profile (PopupUserProfile) opens its edit (PopupUserProfileEdit), which lists the held titles
+    // (180001, named by the title table's bundle); a title picked and decided is sent (SYSTEM_SET_USER_PROFILE), and the
+    // profile shows it back with the extra info that the request also fetches (020002's trophies, forgotten first).
     [Fact]
-    public void AProfileEditReadsBackTheServersProfile()
+    public void AProfileEditsTitleIsShownBack()
     {
         using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
         using ServerHost host = new ServerHost(server.Port);
         Start();
-        ApiTests.Client client = new GameObject("client").AddComponent<ApiTests.Client>();
-        APIAccessParameter param = new APIAccessParameter();
-        param.m_parameterDictionary = new System.Collections.Generic.Dictionary<string, object> { { "nickname", "Renamed" } };
-        Assert.True(LocalServer.RunUntil(() => masterDataManager.Instance.userEtcData.informationListItems.Length == 2, 60000));
+        Assert.True(LocalServer.RunUntil(() => masterDataManager.Instance.userEtcData.informationListItems.Length == 2 && !APIAgent.Instance.IsActive(), 60000));
+        UIManager.GetWindowLike("WindowIndicator").GetComponentInChildren<Header>().OpenPlayerProfile();
+        PopupUserProfile profile = Assert.IsType<PopupUserProfile>(UIManager.GetTopModal());
+        Assert.True(LocalServer.RunUntil(() => !APIAgent.Instance.IsActive(), 60000));
         masterDataManager.Instance.userDataInfo.ResetExtraInfo();
-        Assert.True(APIAgent.Instance.Access(APIAccessId.ID.SYSTEM_SET_USER_PROFILE, client, "Ok", "Err", param, false));
+        profile.OnClick_ChangeProfile();
 
-        Assert.True(LocalServer.RunUntil(() => client.Got.Count > 0, 60000));
-        Assert.Equal("ok", Assert.Single(client.Got));
+        PopupUserProfileEdit edit = Assert.IsType<PopupUserProfileEdit>(UIManager.GetTopModal());
+        ListPartUserProfileTitle[] titles = edit.GetComponentsInChildren<ListPartUserProfileTitle>();
+        Assert.Equal(new[] { "Rookie", "Explorer" }, titles.Select(t => t.transform.Find("Title/Label").GetComponent<UILabel>().text));
+        titles[1].OnClick_Select();
+        edit.AcceptChanges();
+
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() == profile, 60000));
+        Assert.Equal("Explorer", profile.transform.Find("wrap/Main/Title/Label").GetComponent<UILabel>().text);
         Assert.Equal(12, masterDataManager.Instance.userDataInfo.TrophyCount);
     }
 
@@ -140,16 +147,41 @@ public class NewsProfileRankingTests : IDisposable
         Assert.Equal(0, BrotherManager.Instance.NewBrotherCnt);
     }
 
-    // A campaign code typed into its dialog (which the other menu opens) is sent (SOCIAL_SEND_CAMPAIGN_CODE); the
+    // The old brothers' search (from their top) finds the user of a typed code (OLDBROTHER_LIST with viewType 1), whose
+    // confirm sends the request (viewType 2, the list after it): the search says it was sent and counts the places left.
+    [Fact]
+    public void AnOldBrotherFoundByCodeIsAsked()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        UIManager manager = Start();
+        Assert.True(LocalServer.RunUntil(() => masterDataManager.Instance.userEtcData.informationListItems.Length == 2, 60000));
+        ((ScreenWorldMap)manager.m_ActiveScreen).OnTapOpenOldBrotherTop();
+        ((TW_PopupOldBrotherTop)UIManager.GetTopModal()).OpenPopupBrotherApplyList();
+        TW_PopupOldBrotherSearch search = Assert.IsType<TW_PopupOldBrotherSearch>(UIManager.GetTopModal());
+        Assert.True(LocalServer.RunUntil(() => !APIAgent.Instance.IsActive(), 60000));
+        search.transform.Find("InviteCodeInput").GetComponent<UIInput>().value = "20000003";
+        search.Search();
+
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is TW_PopupOldBrotherConfirm, 60000));
+        TW_PopupOldBrotherConfirm confirm = (TW_PopupOldBrotherConfirm)UIManager.GetTopModal();
+        Assert.Equal("New Friend", confirm.transform.Find("NameFrame/Name").GetComponent<UILabel>().text);
+        confirm.OnTapDone();
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() == search, 60000));
+        Assert.Equal("己提出邀請", search.transform.Find("State").GetComponent<UILabel>().text);
+        Assert.Equal("3/5", search.transform.Find("FollowCount").GetComponent<UILabel>().text);
+    }
+
+    // A campaign code typed into its dialog (which the footer's other menu opens) is sent (SOCIAL_SEND_CAMPAIGN_CODE); the
     // server's acceptance shows its message and closes the dialog.
     [Fact]
     public void ACampaignCodeIsSentAndItsAcceptanceShown()
     {
         using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
         using ServerHost host = new ServerHost(server.Port);
-        Start();
+        UIManager manager = Start();
         Assert.True(LocalServer.RunUntil(() => masterDataManager.Instance.userEtcData.informationListItems.Length == 2, 60000));
-        UIManager.ShowModal("PupupCampaignCode", null, null, false);
+        TestScene.Tap(manager, "Footer OnTapOther\nModalOther CampaignCodeSent\n");
         PupupCampaignCodeDialog dialog = Assert.IsType<PupupCampaignCodeDialog>(UIManager.GetTopModal());
         LocalServer.RunUntil(() => false, 200);
         dialog.transform.Find("Input/T_NameChange").GetComponent<UILabel>().text = "SPRING2026";
