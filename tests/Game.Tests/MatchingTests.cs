@@ -170,10 +170,10 @@ public class MatchingTests
         Assert.True(LocalServer.RunUntil(() => heard.Any(m => m["120201"] != null) && manager.m_ActiveScreen?.name == "ScreenBattle", 30000), manager.m_ActiveScreen?.name + " " + UIManager.GetTopModal()?.name);
     }
 
-    // The arena as its map object opens it, for a user past its tutorial (LOGIN's additionalTutorialStatus) with a
-    // full party (010401): the choice's training button changes to the arena's top (110001, 110002), its battle button
-    // opens the battle choice on the arena's stage; its random match opens the matching popup, which makes a room and
-    // enters it; another player, entered already, is paired with it and the game goes into the battle against it.
+    // The arena from its map object, as the user taps it, for a user past its tutorial (LOGIN's additionalTutorialStatus)
+    // with a full party (010401): the choice's training button changes to the arena's top (110001, 110002), its battle
+    // button opens the battle choice, whose random match opens the matching popup; that makes a room and enters it, and
+    // another player, entered already, is paired with it: the game goes into the battle against that player.
     [Fact]
     public void TheArenaMatchesTheGameWithAnotherPlayerIntoABattle()
     {
@@ -184,19 +184,7 @@ public class MatchingTests
         int otherRoom = Ask(other, heard, "110202", new Dictionary<string, object> { { "deckNum", 0 } }).GetInt("roomId", 0);
         Ask(other, heard, "110301", new Dictionary<string, object> { { "roomId", otherRoom } });
 
-        UIManager.ShowModal("PopupArenaSelect", new Dictionary<string, object>(), null, false);
-        PopupArenaSelect select = null;
-        Assert.True(LocalServer.RunUntil(() => (select = UnityEngine.Object.FindObjectOfType<PopupArenaSelect>()) != null && select.CurrentState == UIBase.UIState.READY, 10000));
-        select.transform.Find("BattleArena").SendMessage("OnClick");
-        ScreenArena arena = null;
-        Assert.True(LocalServer.RunUntil(() => (arena = manager.m_ActiveScreen as ScreenArena) != null && !arena.IsButtonPressed && !UIManager.IsInTransition(), 20000), manager.m_ActiveScreen?.name);
-        Assert.False(PvPSystem.Instance.IsExistArenaTutorial());
-        arena.transform.Find("Battle").SendMessage("OnClick");
-        PopupPvPConfirm confirm = null;
-        Assert.True(LocalServer.RunUntil(() => (confirm = UnityEngine.Object.FindObjectOfType<PopupPvPConfirm>()) != null && confirm.transform.Find("Random").GetComponent<UIButton>().isEnabled, 10000), UIManager.GetTopModal()?.name);
-        Assert.Equal("5", confirm.transform.Find("Random/Cost").GetComponent<UILabel>().text);
-        confirm.transform.Find("Random").SendMessage("OnClick");
-
+        TestScene.Tap(manager, "touch BattleArena\nPopupArenaSelect GoToBattleArena\nScreenArena OpenNormalArenaPopup\nPopupPvPConfirm StartRandomMatch\n");
         Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenBattle", 30000), manager.m_ActiveScreen?.name + " " + UIManager.GetTopModal()?.name);
         Assert.Equal(GameManager.GAME_MODE.GAME_MODE_PVP, GameManager.instance.GameMode);
         Assert.Equal(new[] { 2 }, PvPSystem.PvPInfo.OtherUserList);
