@@ -62,6 +62,8 @@ public sealed class Taps
 		bool touch = parts[0] == "touch" && parts.Length == 2;
 		GameObject target = touch ? MapObjectOnScreen(parts[1]) : Find(parts[0]);
 		if (quiet && target == null) m_Waited++;
+		// A map takes touches once it has been still a while, as a user waits for it.
+		if (touch && target == null) m_Quiet = 0;
 		if (parts.Length < 2 || m_Waited > PatienceFrames)
 		{
 			string dropped = m_Line;
@@ -80,24 +82,31 @@ public sealed class Taps
 		return null;
 	}
 
-	// The active object of the name or path; else an open modal of the name with its running number.
+	// The active object of the name or path; else an open modal of the name with its running number, or the active
+	// object at a path under it ("ModalGachaResultList/CloseButton").
 	static GameObject Find(string name)
 	{
 		GameObject found = GameObject.Find(name);
 		if (found != null) return found;
+		int slash = name.IndexOf('/');
+		string modalName = slash > 0 ? name.Substring(0, slash) : name;
 		UIBase modal = UnityEngine.Object.FindObjectsOfType<UIBase>().FirstOrDefault(ui => ui.gameObject.activeInHierarchy
-			&& ui.name.Length > name.Length && ui.name.StartsWith(name) && ui.name.Substring(name.Length).All(char.IsDigit));
-		return modal != null ? modal.gameObject : null;
+			&& ui.name.Length > modalName.Length && ui.name.StartsWith(modalName) && ui.name.Substring(modalName.Length).All(char.IsDigit));
+		if (modal == null || slash < 0) return modal != null ? modal.gameObject : null;
+		Transform child = modal.transform.Find(name.Substring(slash + 1));
+		return child != null && child.gameObject.activeInHierarchy ? child.gameObject : null;
 	}
 
-	// The active map's stage of the id, else the map object's active GameObject of the name; while on the screen.
+	// The active map's stage of the id, else the map object's active GameObject of the name; while it is on the screen
+	// and its map is still (no map event playing: the map takes touches then).
 	static GameObject MapObjectOnScreen(string name)
 	{
 		GameObject found = int.TryParse(name, out int stage)
 			? UnityEngine.Object.FindObjectsOfType<WorldMap>().Where(map => map.gameObject.activeInHierarchy)
 				.Select(map => map.GetMapObjectFromStageId(stage)?.GetGameObject()).FirstOrDefault(go => go != null && go.activeInHierarchy)
 			: GameObject.Find(name) ?? GameObject.Find(name + "(Clone)");
-		if (found == null || found.GetComponentInParent<WorldMap>() == null) return null;
+		WorldMap onMap = found != null ? found.GetComponentInParent<WorldMap>() : null;
+		if (onMap == null || onMap.CurrentMapState != WorldMap.MapState.FREE) return null;
 		Vector2 point = ScreenPoint(found);
 		return point.x >= 0f && point.x <= Screen.width && point.y >= 0f && point.y <= Screen.height ? found : null;
 	}
