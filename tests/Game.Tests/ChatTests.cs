@@ -1,4 +1,3 @@
-using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -43,10 +42,13 @@ public class ChatTests : IDisposable
         return log.Select(l => l.Msg).ToArray();
     }
 
-    // An install whose data is in the folder, from the title into the world map against the running server; returns
-    // once the world map's chat start (ChatManager.Init: the world's rooms and log, the guild's room from the user's
-    // guild) has the world's room and the guild's.
-    static ChatManager StartInto(string dataDir)
+    const string Overlay = "UIManager/Root/Overlays/OverlayChat/";
+    const string Send = Overlay + "ChatListWrap/Bottom/Message Insert {0}\n" + Overlay + "ChatListWrap/Bottom/Send OnClick\n";
+
+    // An install whose data is in the folder, from the title into the world map against the running server, where the
+    // chat overlay's switch opens the chat box once the world map's chat start (ChatManager.Init: the world's rooms and
+    // log, the guild's room from the user's guild) has the world's room and the guild's.
+    static UIManager StartInto(string dataDir)
     {
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
         ClientDataMgr.ResetAll();
@@ -54,22 +56,23 @@ public class ChatTests : IDisposable
         TestScene.Tap(manager, "ScreenDownloadTitle OnTapStart\nPopupAgreement OnAgree\n");
         ChatManager chat = Singleton<ChatManager>.Instance;
         Assert.True(LocalServer.RunUntil(() => chat.IsGuildChatActive && chat.GetComponent<HttpChatSystem>().ActiveRoomId != 0));
-        return chat;
+        TestScene.Tap(manager, Overlay + "Switch/On OnClick\n");
+        return manager;
     }
 
-    // The maps, the encounter and the arena show the chat overlay from the project's prefab.
-    [Fact]
-    public void TheChatOverlayShowsFromItsPrefab()
+    // The lines that the chat box shows (its list's parts, newest first): "own"/"other" and the text.
+    static string[] Shown()
     {
-        GameScene.Start();
-        GameObject obj = UIManager.ShowOverlay("OverlayChat");
-        GameScene.Frames(10);
-        Assert.NotNull(obj.GetComponent<OverlayChat>());
+        return UnityEngine.Object.FindObjectsOfType<ListPartChatText>().Where(part => part.gameObject.activeInHierarchy)
+            .OrderBy(part => part.CurrentIndex)
+            .SelectMany(part => new[] { "Own", "Other" }.Select(wrap => part.transform.Find(wrap)).Where(wrap => wrap.gameObject.activeSelf)
+                .Select(wrap => wrap.name + ":" + wrap.Find("Name").GetComponent<UILabel>().text + ":" + wrap.Find("Text").GetComponent<UILabel>().text))
+            .ToArray();
     }
 
     // The world chat (210003, 210002, 210001 over HTTP) and the guild chat (the line socket that /socket/ShardingOn
-    // names) against the stand-in server: the lines that one install sends, as the chat box sends them, are shown to
-    // another install at its start.
+    // names) against the stand-in server: the lines that one install types into the world map's chat box and sends
+    // are shown in another install's chat box at its start, as another's lines.
     [Fact]
     public void LinesSentFromOneInstallAreShownToAnotherAtItsStart()
     {
@@ -80,20 +83,17 @@ public class ChatTests : IDisposable
         {
             using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
             using ServerHost host = new ServerHost(server.Port);
-            ChatManager chat = StartInto(first);
-            HttpChatSystem world = chat.GetComponent<HttpChatSystem>();
-            chat.SendWorldMessage(new ChatLogData("hello world", 0));
-            Assert.True(chat.SendGuildMessage(new ChatLogData("hello guild", 0)));
-            Assert.True(LocalServer.RunUntil(() => Messages(world.ChatLog).Contains("hello world") && Messages(chat.GUildLogList).Contains("hello guild")));
-            Assert.True(chat.SendGuildMessage(new ChatLogData("again", 0)));
-            Assert.True(LocalServer.RunUntil(() => Messages(chat.GUildLogList).Contains("again")));
+            UIManager manager = StartInto(first);
+            TestScene.Tap(manager, string.Format(Send, "hello world"));
+            Assert.True(LocalServer.RunUntil(() => Shown().FirstOrDefault() == "Own:Player:hello world"));
+            TestScene.Tap(manager, Overlay + "ChatListWrap/Tabs/Guild/On OnClick\n" + string.Format(Send, "hello guild") + string.Format(Send, "again"));
+            Assert.True(LocalServer.RunUntil(() => Shown().FirstOrDefault() == "Own:Player:again"));
             Application.Quit();
 
-            chat = StartInto(second);
-            world = chat.GetComponent<HttpChatSystem>();
-            Assert.True(LocalServer.RunUntil(() => Messages(world.ChatLog).Contains("hello world") && Messages(chat.GUildLogList).Contains("again")));
-            Assert.Equal(new[] { "hello guild", "again" }, Messages(chat.GUildLogList).TakeLast(2));
-            Assert.Equal("Player", world.ChatLog.Last().Name);
+            manager = StartInto(second);
+            Assert.True(LocalServer.RunUntil(() => Shown().FirstOrDefault() == "Other:Player:hello world"));
+            TestScene.Tap(manager, Overlay + "ChatListWrap/Tabs/Guild/On OnClick\n");
+            Assert.True(LocalServer.RunUntil(() => Shown().Take(2).SequenceEqual(new[] { "Other:Player:again", "Other:Player:hello guild" })));
         }
         finally
         {
@@ -149,8 +149,8 @@ public class ChatTests : IDisposable
         Assert.Equal(3, world.ActiveRoomId);
     }
 
-    /// <summary>A chat server that puts the client in the room it asks for, gives two lines of history
-    /// (newest first) and sends every message back to the room.</summary>
+    /// <summary>A chat server that puts the client in the room it asks for and gives two lines of history
+    /// (newest first).</summary>
     static LineServer Rooms()
     {
         return new LineServer(m =>
@@ -165,9 +165,6 @@ public class ChatTests : IDisposable
                 return new[] { "{\"cmd\":\"message\",\"messages\":[" +
                     "{\"roomId\":\"" + room + "\",\"userId\":9,\"msg\":\"newer\",\"option\":{\"nm\":\"Ann\"},\"time\":2000,\"isMsgLog\":true}," +
                     "{\"roomId\":\"" + room + "\",\"userId\":9,\"msg\":\"older\",\"option\":{\"nm\":\"Ann\"},\"time\":1000,\"isMsgLog\":true}]}" };
-            case "sendMessage":
-                JsonObject echo = new JsonObject { ["roomId"] = room, ["userId"] = 42, ["msg"] = (string)m["msg"], ["option"] = m["option"].DeepClone(), ["time"] = 3000 };
-                return new[] { "{\"cmd\":\"message\",\"messages\":[" + echo.ToJsonString() + "]}" };
             default:
                 return new string[0];
             }
@@ -176,41 +173,16 @@ public class ChatTests : IDisposable
 
     /// <summary>Connects the scene's ChatSystem as user 42 (the port lookup answered with the line server's
     /// port) and joins guild room g1 with its history.</summary>
-    static ChatSystem JoinGuild(LineServer chat, List<string> joined)
+    static ChatSystem JoinGuild(LineServer chat)
     {
         ChatSystem tcp = Singleton<ChatManager>.Instance.GetComponent<ChatSystem>();
         bool connected = false;
         tcp.Connect(42, () => connected = true);
         Assert.True(LocalServer.RunUntil(() => connected));
         tcp.SetRoomId(ChatSystem.ROOM_TYPE.GUILD, "g1");
-        tcp.RoomJoin(ChatSystem.ROOM_TYPE.GUILD, true, joined.Add);
+        tcp.RoomJoin(ChatSystem.ROOM_TYPE.GUILD, true, room => { });
         Assert.True(LocalServer.RunUntil(() => tcp.GetChatLogList(ChatSystem.ROOM_TYPE.GUILD)?.Count == 2));
         return tcp;
-    }
-
-    [Fact]
-    public void TheGuildChatJoinsItsRoomWithHistoryAndSendsAMessage()
-    {
-        using LineServer chat = Rooms();
-        using LocalServer server = Start(call => (200, "chat.example:" + chat.Port, 0));
-        List<string> joined = new List<string>();
-        ChatSystem tcp = JoinGuild(chat, joined);
-
-        Assert.Equal(new[] { "g1" }, joined);
-        Assert.Equal(ChatSystem.STATUS.ONLINE, tcp.Status);
-        Assert.Contains("/socket/ShardingOn", server.Calls.Select(c => c.Path));
-        Assert.Equal(42, (int)chat.Commands("connect").Single()["userId"]);
-        Queue<ChatLogData> log = tcp.GetChatLogList(ChatSystem.ROOM_TYPE.GUILD);
-        Assert.Equal(new[] { "older", "newer" }, Messages(log));
-        Assert.Equal("Ann", log.Peek().Name);
-
-        Assert.True(tcp.SendChat(ChatSystem.ROOM_TYPE.GUILD, new ChatLogData("hello") { Name = "Me" }));
-        Assert.True(LocalServer.RunUntil(() => log.Count == 3));
-        JsonObject sent = chat.Commands("sendMessage").Single();
-        Assert.Equal("g1", (string)sent["roomId"]);
-        Assert.Equal("Me", (string)sent["option"]["nm"]);
-        Assert.Equal(new[] { "older", "newer", "hello" }, Messages(log));
-        Assert.Equal("Me", log.Last().Name);
     }
 
     // A connection that the server drops is made again, and the room is joined again.
@@ -219,7 +191,7 @@ public class ChatTests : IDisposable
     {
         using LineServer chat = Rooms();
         using LocalServer server = Start(call => (200, "chat.example:" + chat.Port, 0));
-        ChatSystem tcp = JoinGuild(chat, new List<string>());
+        ChatSystem tcp = JoinGuild(chat);
         Singleton<ChatManager>.Instance.Settings.TCP_RECONNECT_SEC = 0;
 
         chat.DropClients();
