@@ -66,9 +66,11 @@ public class DrawShopMonsterTests : IDisposable
             using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
             using ServerHost host = new ServerHost(server.Port);
             UIManager manager = TestScene.Load();
-            TestScene.Tap(manager, "ScreenDownloadTitle OnTapStart\nPopupAgreement OnAgree\nFooter OnTapGacha\n"
-                + "ListPartGachaDetailRun OnPushRunSingle\nPopupGachaConfirm OnOK\nModalMonsterGetAnimation OnPress\n"
-                + "ModalMonsterInformation OnBack\n");
+            TestScene.Tap(manager, "ScreenDownloadTitle OnTapStart\nPopupAgreement OnAgree\n");
+            // The map halts the footer while it plays its opening events.
+            Assert.True(LocalServer.RunUntil(() => UnityEngine.Object.FindObjectOfType<WorldMap>().CurrentMapState == WorldMap.MapState.FREE));
+            TestScene.Tap(manager, "Footer OnTapGacha\nListPartGachaDetailRun OnPushRunSingle\nPopupGachaConfirm OnOK\n"
+                + "ModalMonsterGetAnimation OnPress\nModalMonsterInformation OnBack\n");
 
             ModalGachaResultList list = Assert.IsType<ModalGachaResultList>(UIManager.GetTopModal());
             ListPartGachaResult shown = Assert.Single(list.GetComponentsInChildren<ListPartGachaResult>());
