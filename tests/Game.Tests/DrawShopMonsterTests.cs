@@ -59,28 +59,17 @@ public class DrawShopMonsterTests : IDisposable
     [Fact]
     public void ADrawFromTheWorldMapShowsItsResultListAndGoesBackToTheGachaTop()
     {
-        string oldDataDir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("DrawTests-").FullName);
-        try
-        {
-            using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
-            using ServerHost host = new ServerHost(server.Port);
-            UIManager manager = TestScene.Load();
-            TestScene.Tap(manager, "ScreenDownloadTitle OnTapStart\nPopupAgreement OnAgree\nFooter OnTapGacha\n"
-                + "ListPartGachaDetailRun OnPushRunSingle\nPopupGachaConfirm OnOK\nModalMonsterGetAnimation OnPress\n"
-                + "ModalMonsterInformation OnBack\n");
+        using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
+        UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
+        TestScene.Tap(manager, "Footer OnTapGacha\nListPartGachaDetailRun OnPushRunSingle\nPopupGachaConfirm OnOK\n"
+            + "ModalMonsterGetAnimation OnPress\nModalMonsterInformation OnBack\n");
 
-            ModalGachaResultList list = Assert.IsType<ModalGachaResultList>(UIManager.GetTopModal());
-            ListPartGachaResult shown = Assert.Single(list.GetComponentsInChildren<ListPartGachaResult>());
-            Assert.Equal(1002, ((GachaResult)shown.GetData()["result"]).m_hitMonsterId);
-            Assert.True(shown.GachaAnimator.GetBool("IsRevealedGacha"));
-            TestScene.Tap(manager, "ModalGachaResultList/CloseButton OnClick\n");
-            Assert.IsType<ScreenGachaTop>(manager.m_ActiveScreen);
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", oldDataDir);
-        }
+        ModalGachaResultList list = Assert.IsType<ModalGachaResultList>(UIManager.GetTopModal());
+        ListPartGachaResult shown = Assert.Single(list.GetComponentsInChildren<ListPartGachaResult>());
+        Assert.Equal(1002, ((GachaResult)shown.GetData()["result"]).m_hitMonsterId);
+        Assert.True(shown.GachaAnimator.GetBool("IsRevealedGacha"));
+        TestScene.Tap(manager, "ModalGachaResultList/CloseButton OnClick\n");
+        Assert.IsType<ScreenGachaTop>(manager.m_ActiveScreen);
     }
 
     // An artifact draw (AFGACHA_PLAY: one box, effect "good") changes to the box's screen as the gacha top's success
