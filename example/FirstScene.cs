@@ -12,7 +12,7 @@ public static class FirstScene
 {
 	public const string StartingScreen = "ScreenSplash";
 	// The overlay prefabs that the scene's UIManager lists (GlobalAnnouncement's script is OverlayGlobalAnnouncement).
-	static readonly string[] Overlays = { "BlackSheet", "BrickSheet", "GlobalAnnouncement", "Spinner", "SpinnerBottomLeft" };
+	static readonly string[] Overlays = { "BlackSheet", "BrickSheet", "GlobalAnnouncement", "OverlayUndergroundfade", "Spinner", "SpinnerBottomLeft" };
 
 	// Builds the scene as the engine loads it: the fields are set before the objects wake, then the
 	// root is activated, which runs UIManager's Awake.

@@ -106,17 +106,16 @@ public class WorldMapTests : IDisposable
         Assert.Equal(12345, masterDataManager.Instance.worldQuestData.dungeonStartData.RandomSeed);
     }
 
-    // From the world map the solo tower's screen (as its map object's tap opens it) fetches the running event from
-    // the server and, the event being open and its how-to not yet seen, shows its first view.
+    // The solo tower's map object (its event from the world event reply) changes to its screen, which fetches the running
+    // event from the server and, the event being open and its how-to not yet seen, shows its first view.
     [Fact]
-    public void TheSoloTowersScreenOpensWithTheServersEvent()
+    public void TheSoloTowersMapObjectOpensItsScreenWithTheServersEvent()
     {
         using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
         using ServerHost host = new ServerHost(server.Port);
         UIManager manager = Start(server);
-        Assert.Equal("ScreenWorldMap", manager.m_ActiveScreen.name);
 
-        UIManager.ChangeScreen("ScreenSoloTower");
+        TestScene.Tap(manager, "touch SoloTower\n");
         Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenSoloTower" && manager.m_ActiveScreen.transform.Find("First").gameObject.activeSelf, 60000));
         SoloTowerInfo tower = Assert.Single(masterDataManager.Instance.worldQuestData.soloTowerInfoList);
         Assert.Equal(1, tower.worldScoreEventId);
@@ -124,20 +123,63 @@ public class WorldMapTests : IDisposable
         Assert.False(manager.m_ActiveScreen.transform.Find("Normal").gameObject.activeSelf);
     }
 
-    // The tower's map (as its map object's tap enters it): the tower map reply, the server's map progress for the tower
+    // The tower's entrance on the world map enters the tower: the tower map reply, the server's map progress for the tower
     // world, fills the tower's event, whose background theme picks the map's art and text; ScreenTowerMap opens on it.
     [Fact]
-    public void TheTowersMapOpensWithTheServersTowerEvent()
+    public void TheTowersEntranceOpensTheTowersMapWithTheServersTowerEvent()
     {
         using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
         using ServerHost host = new ServerHost(server.Port);
         UIManager manager = Start(server);
-        Assert.Equal("ScreenWorldMap", manager.m_ActiveScreen.name);
 
-        TowerMapDataManager.Instance.APIToEnterTowerMap(() => UIManager.ChangeScreen("ScreenTowerMap", null, null, false), null);
+        TestScene.Tap(manager, "touch TowerEventMarker\n");
         Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenTowerMap" && manager.m_ActiveScreen.CurrentState == UIBase.UIState.READY, 60000));
         Assert.Equal("Fire", masterDataManager.Instance.worldQuestData.towerEventInfo.BackgroundTheme);
         Assert.NotNull(TowerMapDataManager.Instance.TowerMap.GetComponent<TowerMap>().GetMapObjectFromStageId(901));
+    }
+
+    // The encounter's gate (the world event reply's encounter event at its position) changes to ScreenEncounter, which
+    // reads the event's top info from the server (WORLD_ENCOUNTER_INFO).
+    [Fact]
+    public void TheEncountersGateOpensItsScreenWithTheServersTopInfo()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        UIManager manager = Start(server);
+
+        TestScene.Tap(manager, "touch EncounterMarker\n");
+        Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenEncounter" && UIManager.GetTopModal() != null, 60000));
+        TreasureEventInfo encounter = masterDataManager.Instance.worldQuestData.GetTreasureEventByType(EventData.EVENT_TYPE.ENCOUNTER);
+        Assert.Equal(1001, encounter.GetTopInfo<EncounterInfo>().MainMonsterCategory);
+    }
+
+    // The underground's entrance (its gate open and cleared in the world event reply) fades into ModalUnderground on the
+    // gate's layer.
+    [Fact]
+    public void TheUndergroundsEntranceOpensItsWindowOnTheServersLayer()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        UIManager manager = Start(server);
+
+        TestScene.Tap(manager, "touch UndergroundMarker_Fire\n");
+        ModalUnderground window = Assert.IsType<ModalUnderground>(UIManager.GetTopModal());
+        Assert.Equal(1, masterDataManager.Instance.worldQuestData.UndergroundGateDic[1].NowLayerId);
+        Assert.Equal("ScreenWorldMap", manager.m_ActiveScreen.name);
+    }
+
+    // The divine palace (open in the world event reply, the astral world not yet reached) enters ScreenDivinePalaceTop
+    // on the server's completion data.
+    [Fact]
+    public void TheDivinePalaceOpensItsScreenWithTheServersCompletion()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        UIManager manager = Start(server);
+
+        TestScene.Tap(manager, "touch DivinePalaceMarker\n");
+        Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenDivinePalaceTop", 60000));
+        Assert.True(masterDataManager.Instance.userCompletionData.IsOpen);
     }
 
     // Right after a cold start no tower map reply has filled the tower's events, yet a tower stage is known as the
