@@ -672,6 +672,7 @@ public class BattleEndTests : IDisposable
 {
     readonly List<string> results = new List<string>();
     readonly LocalServer server;
+    string rankingScore;    // a score event's score in the dungeon result's reply
 
     // Each activity asked is answered with the stand-in server's data/<id>.json ({} if none); the results are kept.
     public BattleEndTests()
@@ -687,6 +688,7 @@ public class BattleEndTests : IDisposable
                 replies[activity.Key] = System.IO.File.Exists(file) ? System.Text.Json.Nodes.JsonNode.Parse(System.IO.File.ReadAllText(file)) : new System.Text.Json.Nodes.JsonObject();
             }
             if (replies.ContainsKey("090003")) lock (results) results.Add(asked);
+            if (replies.ContainsKey("090003") && rankingScore != null) replies["090003"]["rankingScore"] = System.Text.Json.Nodes.JsonNode.Parse(rankingScore);
             return (200, "{\"venus_status\":1,\"resData\":" + replies.ToJsonString() + ",\"reqData\":" + asked + "}", 0);
         });
     }
@@ -774,6 +776,50 @@ public class BattleEndTests : IDisposable
         Assert.Contains("\"unitHpList\":{\"0\":0,\"1\":0,\"2\":0}", sent);
     }
 
+    // A stage whose start brought a story (090010's worldStoryFlg and worldStoryInfo): once the result is sent, the story
+    // plays, its message moved on by taps, and closes into the result.
+    [Fact]
+    public void AClearOfAStageWithAStoryPlaysItBeforeTheResult()
+    {
+        (UIManager manager, battleMain battle) = QuestBattle();
+        masterDataManager.Instance.battleData.battleInfo.AnimationType = 1;
+        masterDataManager.Instance.worldQuestData.worldStoryInfo = new List<WorldStoryInfo> { new WorldStoryInfo(1, 0, 0, 0, 0, false, false, "STORY_TEST", 0, 0) };
+        foreach (gb2Enemy enemy in battle.EnemyList) enemy.totalDamage = enemy.hp;
+        battle.GetType().GetMethod("enemyDamageHit", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(battle, new object[] { false });
+        Set(battle, "stageNo", 1);
+        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END);
+
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is WindowStoryAnimation, 20000));
+        Assert.Single(results);
+        WindowStoryAnimation story = (WindowStoryAnimation)UIManager.GetTopModal();
+        Transform tap = story.transform.Find("Tap");
+        UILabel message = story.transform.Find("Message/Text").GetComponent<UILabel>();
+        Assert.True(LocalServer.RunUntil(() => { tap.SendMessage("OnClick"); return message.text == "..."; }, 20000));
+        Assert.True(LocalServer.RunUntil(() => { tap.SendMessage("OnClick"); return UIManager.GetTopModal() is ModalStageClear; }, 20000));
+    }
+
+    // A score event's battle: the party wiped out, no continue is offered; the loss sent, its reply's score is shown
+    // before the way back.
+    [Fact]
+    public void AScoreEventsGameOverShowsTheScoreOfItsResultBeforeTheWayBack()
+    {
+        rankingScore = "{\"stageId\":1,\"score\":500,\"totalScore\":0}";
+        (UIManager manager, battleMain battle) = QuestBattle();
+        masterDataManager.Instance.worldQuestData.eventRankingScore = EventRankingScore.response_WORLD_END_DUNGEON(new JSONObject("{\"rankingScore\":" + rankingScore + "}"));
+        foreach (gb2PlayerUnit unit in battle.BattlePlayer.unitData)
+        {
+            unit.unitHp = 0;
+            unit.state = gb2PlayerUnit._UNIT_STATE._UNIT_STATE_DEAD;
+        }
+        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_GAMEOVER_CHECK);
+
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is PopupScore, 20000));
+        Assert.Contains("\"clear\":2", results.Single());
+        Assert.Equal(500, masterDataManager.Instance.worldQuestData.eventRankingScore.totalScore);
+        PopupScore score = (PopupScore)UIManager.GetTopModal();
+        Assert.True(LocalServer.RunUntil(() => { score.Hide(); return manager.m_ActiveScreen != null && manager.m_ActiveScreen.name == "ScreenWorldMap"; }, 20000));
+    }
+
     [Fact]
     public void AContinueBringsTheWholePartyBackAtFullHpAndTheEnemiesTurnGoesOn()
     {
@@ -793,5 +839,120 @@ public class BattleEndTests : IDisposable
         Assert.Equal(1, battle.ContinueCount);
         Assert.Equal(new[] { 1, 0 }, battle.FloorContinueNum);
         Assert.Empty(results);
+    }
+}
+
+// Battles against live players: a second client on the stand-in server's socket (MatchingTests' second player), in the
+// room that the game's own lobby made or matched, sending what the other player's game sends.
+public class LiveBattleTests
+{
+    static T Get<T>(object target, string field)
+    {
+        return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+    }
+
+    // A message of the other player's to the game's user, of the given data.
+    static void Say(SocketSystem from, int to, SOCKET_INDEX_TYPE type, SendCategory category, params (string, object)[] data)
+    {
+        Message message = new Message(category, null, null, from.playerID, type);
+        message.socketAddToList(to);
+        foreach ((string key, object value) in data) message.socketAddDataList(key, value);
+        from.AddMessage(message);
+    }
+
+    // An arena battle, the rival matched through the game's lobby. The rival (first to enter, so first to play) says
+    // it has loaded, then drags a piece one cell right and lets go: the game replays the move on its board, tells the
+    // rival it has all of it, and goes on to the rival's attack.
+    [Fact]
+    public void TheRivalsMovesComeFromTheSocketAndAreReplayedOnTheBoardInItsTurn()
+    {
+        using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
+        List<JSONObject> heard = new List<JSONObject>();
+        SocketSystem rival = MatchingTests.Other(heard, SOCKET_INDEX_TYPE.FOR_PVP);
+        int rivalRoom = MatchingTests.Ask(rival, heard, "110202", new Dictionary<string, object> { { "deckNum", 0 } }).GetInt("roomId", 0);
+        MatchingTests.Ask(rival, heard, "110301", new Dictionary<string, object> { { "roomId", rivalRoom } });
+        PvPSystem.PvPInfo.InitializeData(PvPInfomation.PvPType.BATTLE_ARENA);
+        bool matched = false;
+        PvPSystem.PvPLobby.CreateLobby(0, () => PvPSystem.PvPLobby.EntryPvP(() => matched = true, (t, m) => { }, () => { }, (go, stop) => { }), (t, m) => { }, () => { });
+        Assert.True(LocalServer.RunUntil(() => matched, 10000));
+
+        GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_PVP;
+        UIManager.ChangeScreen("ScreenBattle", null, "", false);
+        Assert.True(LocalServer.RunUntil(() => UIManager.CurrentScreen() is ScreenBattle));
+        battleMain battle = ((ScreenBattle)UIManager.CurrentScreen()).m_battleMainObject.GetComponent<battleMain>();
+        Say(rival, PvPSystem.Instance.UserID, SOCKET_INDEX_TYPE.FOR_PVP, SendCategory.SEND_ONCE, ("m", (int)PvPInfomation.GameState.WAIT_OTHER));
+        Assert.True(LocalServer.RunUntil(() => Get<battleMain._SUB_SEQ_PUZZLE_SELECT>(battle, "mSeqPuzzleSelect") == battleMain._SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_MULTI_STAND_BY, 20000));
+        Assert.Equal(2, battle.BattleMultiData.multiTurnUserId);
+
+        Say(rival, PvPSystem.Instance.UserID, SOCKET_INDEX_TYPE.FOR_PVP, SendCategory.SEND_ONCE, ("g", 0), ("I", 3), ("G", 0), ("s", new List<int> { 0, 0, 2, 4 }), ("x", new List<int> { 1, 2, 2, 2 }), ("y", new List<int> { 2, 2, 2, 2 }),
+            ("X", new List<int> { 0, 0, 0, 0 }), ("Y", new List<int> { 0, 0, 0, 0 }));
+
+        // The piece in hand ends on the cell the rival let it go; the turn's one move is counted and the rival's
+        // party attacks.
+        Assert.True(LocalServer.RunUntil(() => Get<battleMain._SEQ_PUZZLE>(battle, "mSeq") != battleMain._SEQ_PUZZLE._SEQ_PUZZLE_MAIN, 20000));
+        object held = battle.GetType().GetField("m_selectMas", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(battle);
+        Assert.Equal((2, 2), ((int)held.GetType().GetField("indexX").GetValue(held), (int)held.GetType().GetField("indexY").GetValue(held)));
+        Assert.Equal(1, Get<int>(battle, "turnCount"));
+        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PVP_BATTLE_MAIN, Get<battleMain._SEQ_PUZZLE>(battle, "mSeq"));
+        Assert.Equal(2, Get<battlePlayerData>(battle, "turnBattlePlayer").playerUserId);
+        Assert.True(LocalServer.RunUntil(() => heard.Any(m => m["f"] != null)));
+        GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_NORMAL;
+    }
+
+    // A multiplayer battle that the game hosts: its quest popup, the guild room, a guest who joins, the play button (as
+    // MatchingTests starts it).
+    [Fact]
+    public void TheHostDecidesEachTurnForTheRoomAndATurnSkippedPassesToTheEnemies()
+    {
+        using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
+        UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
+        Assert.True(LocalServer.RunUntil(() => WorldMapDataManager.Instance.IsWorldMapLoaded() && WorldMapDataManager.Instance.GetWorldMap().GetMapObjectFromStageId(2) != null, 60000));
+        WorldMapDataManager.Instance.GetWorldMap().GetMapObjectFromStageId(2).ForceTouch();
+        PopupQuestConfirm popup = Assert.IsType<PopupQuestConfirm>(UIManager.GetTopModal());
+        popup.StartMultiPlay();
+        ModalMultiSelect select = null;
+        Assert.True(LocalServer.RunUntil(() => (select = UnityEngine.Object.FindObjectOfType<ModalMultiSelect>()) != null && select.CurrentState == UIBase.UIState.READY, 10000));
+        select.BtnSelectGuild();
+        Assert.True(LocalServer.RunUntil(() => MultiplayerSystem.Lobby.isCreateLobbySuccess, 30000));
+        List<JSONObject> heard = new List<JSONObject>();
+        SocketSystem guest = MatchingTests.Other(heard, SOCKET_INDEX_TYPE.FOR_MULTI);
+        MatchingTests.Ask(guest, heard, "120103", new Dictionary<string, object> { { "roomId", MultiplayerSystem.Lobby.GetLobbyID().ToString() }, { "deckNum", "0" } });
+        Assert.True(LocalServer.RunUntil(() => MultiplayerSystem.Lobby.GetUserIDList().Contains(2)));
+        UIManager.GetTopModal().transform.Find("PlayBtn").SendMessage("OnClick");
+        Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenBattle", 30000));
+        battleMain battle = ((ScreenBattle)manager.m_ActiveScreen).m_battleMainObject.GetComponent<battleMain>();
+
+        // The guest answers the host's turn messages and says every so often (as a guest's game does) that it has
+        // finished its part of the turn.
+        int host = MultiplayerSystem.Lobby.GetHostID();
+        guest.setCheckUserIDList(new List<int> { host });
+        guest.addCheckResponse();
+        int frames = 0;
+        List<battleMain._SEQ_PUZZLE> seen = new List<battleMain._SEQ_PUZZLE>();
+        bool Until(System.Func<bool> done)
+        {
+            if (frames++ % 30 == 0) Say(guest, host, SOCKET_INDEX_TYPE.FOR_MULTI, SendCategory.SEND_ONCE, ("m", (int)MultiplayerSystem.MultiGameState.FINISHED_TURN));
+            seen.Add(Get<battleMain._SEQ_PUZZLE>(battle, "mSeq"));
+            return done();
+        }
+
+        // The host decides the first turn: the member after it, the guest, with a seed, sent to the guest; the host
+        // waits for the guest's moves.
+        Assert.True(LocalServer.RunUntil(() => Until(() => Get<battleMain._SUB_SEQ_PUZZLE_SELECT>(battle, "mSeqPuzzleSelect") == battleMain._SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_MULTI_STAND_BY), 30000));
+        JSONObject turn = heard.Last(m => m["n"] != null);
+        Assert.Equal(2, turn.GetInt("n", 0));
+        Assert.Equal((2, turn.GetInt("t", 0)), (battle.BattleMultiData.multiTurnUserId, battle.BattleMultiData.multiRandSeed));
+
+        // The guest skips its turn: the host tells the room, and the turn passes to the enemies with no move made,
+        // then to the next member, the host.
+        int moves = Get<int>(battle, "turnCount");
+        seen.Clear();
+        Say(guest, host, SOCKET_INDEX_TYPE.FOR_MULTI, SendCategory.FROM_SENDER, ("sk", 2));
+        Assert.True(LocalServer.RunUntil(() => Until(() => heard.Last(m => m["n"] != null).GetInt("n", 0) == host), 30000));
+        Assert.True(seen.IndexOf(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_SKIP) < seen.IndexOf(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_TERN));
+        Assert.DoesNotContain(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_TERN, seen);
+        Assert.Contains(heard, m => m.GetInt("sk", 0) == 2 && m.GetInt("from", 0) == host);
+        Assert.True(MultiplayerSystem.Game.IsAlreadySkip);
+        Assert.Equal(moves, Get<int>(battle, "turnCount"));
     }
 }
