@@ -906,8 +906,7 @@ public class LiveBattleTests
     {
         using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
         UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
-        Assert.True(LocalServer.RunUntil(() => WorldMapDataManager.Instance.IsWorldMapLoaded() && WorldMapDataManager.Instance.GetWorldMap().GetMapObjectFromStageId(2) != null, 60000));
-        WorldMapDataManager.Instance.GetWorldMap().GetMapObjectFromStageId(2).ForceTouch();
+        TestScene.Tap(manager, "touch 2\n");
         PopupQuestConfirm popup = Assert.IsType<PopupQuestConfirm>(UIManager.GetTopModal());
         popup.StartMultiPlay();
         ModalMultiSelect select = null;
