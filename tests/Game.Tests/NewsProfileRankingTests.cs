@@ -101,10 +101,12 @@ public class NewsProfileRankingTests : IDisposable
         Assert.All(rows, r => Assert.IsType<ListPartLeaderRanking>(r));
     }
 
-    // The world map's mission button opens the mission list with the server's mission; receive-all shows the cleared
-    // missions, and once their list animation is closed receives the rewards (MISSION_PRIZE_RECEIVE), a row each.
+    // The world map's mission button opens the mission list with the server's missions: receive-all shows the cleared
+    // missions, and once their list animation is closed receives the rewards (MISSION_PRIZE_RECEIVE), a row each; a
+    // mission not cleared opens its challenge (PopupMissionChallenge, with its prize), whose go button takes the user to
+    // its destination (the gacha).
     [Fact]
-    public void AMissionsRewardIsReceived()
+    public void AMissionsChallengeOpensAndItsRewardIsReceived()
     {
         using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
         using ServerHost host = new ServerHost(server.Port);
@@ -115,13 +117,21 @@ public class NewsProfileRankingTests : IDisposable
         // The button answers once the world map's own requests are done.
         Assert.True(LocalServer.RunUntil(() => { map.OnTapMissionListBtn(); return UIManager.GetTopModal() is PopupMission; }, 60000));
         PopupMission popup = (PopupMission)UIManager.GetTopModal();
-        Assert.True(LocalServer.RunUntil(() => popup.GetComponentsInChildren<ListPartMission>().Length == 1));
+        Assert.True(LocalServer.RunUntil(() => popup.GetComponentsInChildren<ListPartMission>().Length == 2));
         popup.OnTapReceive();
         Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal()?.name.StartsWith("WindowMissionClearListAnimation") == true, 60000));
         UIManager.GetTopModal().Hide();
-
         Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is ModalMissionResultAll modal && modal.GetComponentsInChildren<WidgetNewsPresent>().Length == 1, 60000));
         Assert.NotNull(MissionManager.ReceiveReward);
+        UIManager.GetTopModal().Hide();
+
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() == popup && !APIAgent.Instance.IsActive(), 60000));
+        popup.GetComponentsInChildren<ListPartMission>()[0].OnTap();
+        PopupMissionChallenge challenge = Assert.IsType<PopupMissionChallenge>(UIManager.GetTopModal());
+        Assert.Equal("Draw a gacha", challenge.transform.Find("wrap/MissionWindow/Description").GetComponent<UILabel>().text);
+        Assert.True(LocalServer.RunUntil(() => challenge.GetComponentInChildren<WidgetMissionDetailChallenge>() != null));
+        challenge.GoButtonTapped();
+        Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen is ScreenGachaTop, 60000));
     }
 
     // The brothers' new count (BROTHER_GET_NEW, as PopupBrotherTop asks for it) shows on the old brothers' top that the
