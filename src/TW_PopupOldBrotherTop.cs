@@ -64,7 +64,16 @@ public class TW_PopupOldBrotherTop : UIWindow
 	{
 		base.Initialize(data, cb);
 		m_makeBrotherBomb.SetActive(false);
-		SetUp();
+		// Badge counts are fetched only when the manager allows it, as PopupBrotherTop does; the reply's
+		// cbGetNewSuccess or cbGetNewFail sets the badges up.
+		if (BM.CanGetBadgeCount)
+		{
+			APIAgent.Instance.Access(APIAccessId.ID.BROTHER_GET_NEW, this, "cbGetNewSuccess", "cbGetNewFail", null, false);
+		}
+		else
+		{
+			SetUp();
+		}
 		userData userDataInfo = masterDataManager.Instance.userDataInfo;
 		m_PlayerID.text = "您的邀請碼:\n" + userDataInfo.UserCode;
 		APIAccessParameter apiAccessParameter = new APIAccessParameter();

@@ -134,8 +134,8 @@ public class NewsProfileRankingTests : IDisposable
         Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen is ScreenGachaTop, 60000));
     }
 
-    // The brothers' new count (BROTHER_GET_NEW, as PopupBrotherTop asks for it) shows on the old brothers' top that the
-    // world map opens; its list shows the server's brother and, seen, clears the count.
+    // The old brothers' top that the world map opens asks for the brothers' new count (BROTHER_GET_NEW) and shows it;
+    // its list shows the server's brother and, seen, clears the count.
     [Fact]
     public void TheOldBrothersListShowsTheServersBrotherAndClearsTheNewCount()
     {
@@ -143,13 +143,9 @@ public class NewsProfileRankingTests : IDisposable
         using ServerHost host = new ServerHost(server.Port);
         UIManager manager = Start();
         Assert.True(LocalServer.RunUntil(() => masterDataManager.Instance.userEtcData.informationListItems.Length == 2, 60000));
-        ApiTests.Client client = new GameObject("client").AddComponent<ApiTests.Client>();
-        Assert.True(APIAgent.Instance.Access(APIAccessId.ID.BROTHER_GET_NEW, client, "Ok", "Err", null, false));
-        Assert.True(LocalServer.RunUntil(() => client.Got.Count > 0, 60000));
-
         ((ScreenWorldMap)manager.m_ActiveScreen).OnTapOpenOldBrotherTop();
         TW_PopupOldBrotherTop top = Assert.IsType<TW_PopupOldBrotherTop>(UIManager.GetTopModal());
-        Assert.Equal("1", top.transform.Find("ListBtn/Alert/Num").GetComponent<UILabel>().text);
+        Assert.True(LocalServer.RunUntil(() => top.transform.Find("ListBtn/Alert/Num").GetComponent<UILabel>().text == "1", 60000));
         top.OpenPopupBrotherList();
 
         Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is TW_PopupOldBrotherList list && list.GetComponentsInChildren<ListPartBrother>().Length == 1, 60000));
