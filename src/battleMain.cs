@@ -3384,6 +3384,8 @@ public partial class battleMain : MonoBehaviour
             { "guildWarName", string.Empty },
             { "stageName", info.StageName ?? string.Empty },
             { "wave", stageNo },
+            { "mana", dropMana },
+            { "exp", dropMonsterExp },
         };
         m_modalOpen = true;
         UIManager.ShowModal("ModalGameOption", data, (result) =>

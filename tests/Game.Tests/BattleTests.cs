@@ -776,6 +776,23 @@ public class BattleEndTests : IDisposable
         Assert.Contains("\"unitHpList\":{\"0\":0,\"1\":0,\"2\":0}", sent);
     }
 
+    // The back button in the piece selection opens the battle's option; its retire, confirmed, sends the retire (no
+    // result of the battle) and goes back to the world map.
+    [Fact]
+    public void TheOptionsRetireSendsTheRetireAndGoesBackToTheWorldMap()
+    {
+        (UIManager manager, battleMain battle) = QuestBattle();
+        battle.onBackMenuButton();
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is ModalGameOption, 20000));
+        UIManager.GetTopModal().transform.Find("Wrap/RetireBtn").SendMessage("OnClick");
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is ModalRetireConfirmation, 20000));
+        UIManager.GetTopModal().transform.Find("Wrap/RetireBtn").SendMessage("OnClick");
+
+        Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen != null && manager.m_ActiveScreen.name == "ScreenWorldMap", 20000));
+        Assert.Contains("\"clear\":3", results.Single());
+        Assert.False(LocalQuestMgr.isExistSaveFile());
+    }
+
     // A stage whose start brought a story (090010's worldStoryFlg and worldStoryInfo): once the result is sent, the story
     // plays, its message moved on by taps, and closes into the result.
     [Fact]
