@@ -25,6 +25,7 @@ namespace UnityEngine
 			try
 			{
 				Time.BeginFrame(deltaSeconds);
+				Input.BeginFrame();
 				foreach (MonoBehaviour mb in s_Behaviours.ToArray())
 				{
 					if (mb.m_Destroyed || mb.m_Started || !mb.m_Awoken || !mb.isActiveAndEnabled) continue;
@@ -35,6 +36,7 @@ namespace UnityEngine
 				Coroutines.Resume(Coroutines.Phase.FixedUpdate);
 				ForEachRunning("Update");
 				Coroutines.Resume(Coroutines.Phase.Update);
+				Animator.StepAll(Time.deltaTime);
 				Invokes.Run();
 				ForEachRunning("LateUpdate");
 				Coroutines.Resume(Coroutines.Phase.EndOfFrame);
@@ -86,8 +88,10 @@ namespace UnityEngine
 			s_PendingDestroy.Clear();
 			Coroutines.Clear();
 			Invokes.Clear();
+			Animator.Clear();
 			s_QuitRequested = s_QuitSent = false;
 			Time.Reset();
+			Input.Reset();
 			Resources.UnloadUnusedAssets();
 			PlayerPrefs.Reload();
 		}

@@ -926,7 +926,6 @@ public class LiveBattleTests
         Assert.True(LocalServer.RunUntil(() => WorldMapDataManager.Instance.IsWorldMapLoaded() && WorldMapDataManager.Instance.GetWorldMap().GetMapObjectFromStageId(2) != null, 60000));
         WorldMapDataManager.Instance.GetWorldMap().GetMapObjectFromStageId(2).ForceTouch();
         PopupQuestConfirm popup = Assert.IsType<PopupQuestConfirm>(UIManager.GetTopModal());
-        MatchingTests.GiveDeck();
         popup.StartMultiPlay();
         ModalMultiSelect select = null;
         Assert.True(LocalServer.RunUntil(() => (select = UnityEngine.Object.FindObjectOfType<ModalMultiSelect>()) != null && select.CurrentState == UIBase.UIState.READY, 10000));
