@@ -418,6 +418,28 @@ public class BattleTests
         EngineHost.Reset();
     }
 
+    // A stage that shows experience (090002's expView): an enemy down drops its experience, whose window slides in
+    // and counts it once the drop has flown to its icon; the experience goes into the battle's gains at once.
+    [Fact]
+    public void InAStageThatShowsExperienceAnEnemysDropIsCountedInTheExpWindow()
+    {
+        battleMain battle = QuestBattle();
+        IdleAgent();
+        gb2Enemy enemy = battle.EnemyList[0];
+        enemy.dropExp = 25;
+        enemy.totalDamage = enemy.hp;
+        Call(battle, "enemyDamageHit", false);
+        GameObject window = Get<GameObject>(battle, "expWindowObject");
+        UILabel count = Get<UILabel>(battle, "expNumLabel");
+
+        Assert.True(window.activeSelf);
+        Assert.Equal("0", count.text);
+        Assert.Equal(25, Get<int>(battle, "dropMonsterExp"));
+        GameScene.Frames(60);
+        Assert.Equal("25", count.text);
+        EngineHost.Reset();
+    }
+
     [Fact]
     public void AtAQuestTurnsEndAnEnemyWhoseEscapeTurnsRunOutLeaves()
     {
@@ -923,12 +945,11 @@ public class LiveBattleTests
     {
         using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
         UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
-        Assert.True(LocalServer.RunUntil(() => WorldMapDataManager.Instance.IsWorldMapLoaded() && WorldMapDataManager.Instance.GetWorldMap().GetMapObjectFromStageId(2) != null, 60000));
-        WorldMapDataManager.Instance.GetWorldMap().GetMapObjectFromStageId(2).ForceTouch();
+        TestScene.Tap(manager, "touch 2\n");
         PopupQuestConfirm popup = Assert.IsType<PopupQuestConfirm>(UIManager.GetTopModal());
         popup.StartMultiPlay();
         ModalMultiSelect select = null;
-        Assert.True(LocalServer.RunUntil(() => (select = UnityEngine.Object.FindObjectOfType<ModalMultiSelect>()) != null && select.CurrentState == UIBase.UIState.READY, 10000));
+        Assert.True(LocalServer.RunUntil(() => (select = UnityEngine.Object.FindObjectOfType<ModalMultiSelect>()) != null && select.CurrentState == UIBase.UIState.READY, 10000), UIManager.GetTopModal()?.name);
         select.BtnSelectGuild();
         Assert.True(LocalServer.RunUntil(() => MultiplayerSystem.Lobby.isCreateLobbySuccess, 30000));
         List<JSONObject> heard = new List<JSONObject>();
