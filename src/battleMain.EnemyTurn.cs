@@ -22,7 +22,7 @@ public partial class battleMain : MonoBehaviour
 	 * 敵のターンの始め・終わり
 	 **************************************************************/
 
-	// 敵のターンの始め: ブレイクのターンを進め、全ての敵を未行動に戻す
+	// 敵のターンの始め: ブレイクのターンを進め、生きている敵を未行動に戻す(倒れた敵は行動済みのまま: 表示は片付いている)
 	private bool enemyBreakEndMain()
 	{
 		for (int i = 0; i < enemyList.Count; i++)
@@ -32,7 +32,7 @@ public partial class battleMain : MonoBehaviour
 				enemyList[i].checkBreakStateRefresh();
 				enemyList[i].turnEndBreakInfo();
 			}
-			enemyList[i].actionTurnFlag = false;
+			enemyList[i].actionTurnFlag = !checkEnemyLive(i);
 		}
 		return true;
 	}

@@ -440,6 +440,30 @@ public class BattleTests
         EngineHost.Reset();
     }
 
+    // One of the floor's two enemies is down and cleared away: the enemies' turn counts down the one left and passes
+    // over the fallen one (whose turn count, cleared away with it, threw).
+    [Fact]
+    public void TheEnemiesTurnPassesOverAnEnemyAlreadyDefeated()
+    {
+        battleMain battle = QuestBattle();
+        IdleAgent();
+        battle.EnemyList[0].totalDamage = battle.EnemyList[0].hp;
+        Call(battle, "enemyDamageHit", false);
+        Call(battle, "enemyDelete", 0);
+        int fallen = battle.EnemyList[0].attackTurn;
+        int countdown = battle.EnemyList[1].attackTurn;
+        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_BREAK_END);
+
+        for (int i = 0; i < 600 && Get<battleMain._SEQ_PUZZLE>(battle, "mSeq") < battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END; i++)
+        {
+            GameScene.Frames(1);
+        }
+
+        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END, Get<battleMain._SEQ_PUZZLE>(battle, "mSeq"));
+        Assert.Equal((fallen, countdown - 1), (battle.EnemyList[0].attackTurn, battle.EnemyList[1].attackTurn));
+        EngineHost.Reset();
+    }
+
     [Fact]
     public void AtAQuestTurnsEndAnEnemyWhoseEscapeTurnsRunOutLeaves()
     {
