@@ -48,7 +48,7 @@ public sealed class Taps
 	// to be printed (the outcome of the last tap, or a line given up), else null.
 	public string Step(UIManager manager)
 	{
-		bool quiet = !UIManager.IsInTransition() && !APIAgent.Instance.IsActive();
+		bool quiet = !UIManager.IsInTransition() && !APIAgent.Instance.IsActive() && !MapEventPlaying(manager);
 		m_Quiet = quiet ? m_Quiet + 1 : 0;
 		if (m_Sent != null)
 		{
@@ -109,6 +109,14 @@ public sealed class Taps
 		if (onMap == null || onMap.CurrentMapState != WorldMap.MapState.FREE) return null;
 		Vector2 point = ScreenPoint(found);
 		return point.x >= 0f && point.x <= Screen.width && point.y >= 0f && point.y <= Screen.height ? found : null;
+	}
+
+	// The world map's event (its camera's moves, an unlock) halts its header and footer until the map is free again; a
+	// modal that the event opens takes taps meanwhile.
+	static bool MapEventPlaying(UIManager manager)
+	{
+		WorldMap map = manager.m_ActiveScreen is ScreenWorldMap && UIManager.GetModalCount() == 0 ? WorldMapManager.GetNowWorldMap() : null;
+		return map != null && map.gameObject.activeInHierarchy && map.CurrentMapState == WorldMap.MapState.EVENT;
 	}
 
 	static Vector2 ScreenPoint(GameObject mapObject)
