@@ -1,8 +1,8 @@
 // The user's taps, as the engine's touch screen and NGUI's buttons would deliver them, read from a text
 // (example's standard input) one a line: the name of an active GameObject (or its path), the method that
 // its button calls, and an optional text argument. Like a button's onClick, the method is sent to the
-// object (SendMessage), once the object is active and the game takes input: no screen transition, no map event
-// and no server access under way for a second of frames. When the game is quiet again after a tap, the active
+// object (SendMessage), once the object is active and the game takes input: no screen transition, no world map
+// event and no server access under way for a second of frames. When the game is quiet again after a tap, the active
 // screen and the open windows and modals are named. A line `touch STAGE` (a stage's id, or the name of a map
 // object's GameObject, with or without "(Clone)") touches that map object on the screen: a finger down and up at
 // its point on its map's camera, which the map's gestures take as a tap.
@@ -48,9 +48,9 @@ public sealed class Taps
 	// to be printed (the outcome of the last tap, or a line given up), else null.
 	public string Step(UIManager manager)
 	{
-		// A map event playing with no modal over the map (the footer halted) takes no input either.
-		bool quiet = !UIManager.IsInTransition() && !APIAgent.Instance.IsActive() && (UIManager.GetModalCount() > 0
-			|| !UnityEngine.Object.FindObjectsOfType<WorldMap>().Any(map => map.gameObject.activeInHierarchy && map.CurrentMapState == WorldMap.MapState.EVENT));
+		// The world map's event playing with no modal over it (the footer halted) takes no input either.
+		WorldMap world = manager.m_ActiveScreen is ScreenWorldMap && UIManager.GetModalCount() == 0 ? WorldMapDataManager.Instance.GetWorldMap() : null;
+		bool quiet = !UIManager.IsInTransition() && !APIAgent.Instance.IsActive() && (world == null || world.CurrentMapState != WorldMap.MapState.EVENT);
 		m_Quiet = quiet ? m_Quiet + 1 : 0;
 		if (m_Sent != null)
 		{
