@@ -3,9 +3,10 @@
 // its button calls, and an optional text argument. Like a button's onClick, the method is sent to the
 // object (SendMessage), once the object is active and the game takes input: no screen transition and no
 // server access under way for a second of frames. When the game is quiet again after a tap, the active
-// screen and the open windows and modals are named.
+// screen and the open windows and modals are named. A part NAME[N] of a path names the N-th of alike objects.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -46,7 +47,9 @@ public sealed class Taps
 	// to be printed (the outcome of the last tap, or a line given up), else null.
 	public string Step(UIManager manager)
 	{
-		bool quiet = !UIManager.IsInTransition() && !APIAgent.Instance.IsActive();
+		// An access that waits on its error dialog (a refused purchase) leaves the game taking input for the dialog.
+		bool quiet = !UIManager.IsInTransition() && (!APIAgent.Instance.IsActive()
+			|| !APIAgent.Instance.IsBlockUI() && UIManager.GetTopModal() is ModalMessage);
 		m_Quiet = quiet ? m_Quiet + 1 : 0;
 		if (m_Sent != null)
 		{
@@ -76,9 +79,17 @@ public sealed class Taps
 		return null;
 	}
 
-	// The active object of the name or path; else an open modal of the name with its running number.
+	// The active object of the name or path; else an open modal of the name with its running number. A part of a
+	// path may end in [N] for the N-th (from 1) active object of that name where several are alike (the rows of a
+	// list): the first part among all the active objects in hierarchy order, a later one among its parent's children
+	// (ListPartOther[3]/Button is the third menu row's button); a path may also start at any active object or modal.
 	static GameObject Find(string name)
 	{
+		if (name.Contains("[") || name.Contains("/"))
+		{
+			GameObject byPath = name.Contains("[") ? null : GameObject.Find(name);
+			return byPath ?? FindPath(name);
+		}
 		GameObject found = GameObject.Find(name);
 		if (found != null) return found;
 		UIBase modal = UnityEngine.Object.FindObjectsOfType<UIBase>().FirstOrDefault(ui => ui.gameObject.activeInHierarchy
@@ -86,13 +97,58 @@ public sealed class Taps
 		return modal != null ? modal.gameObject : null;
 	}
 
+	static GameObject FindPath(string path)
+	{
+		string[] parts = path.Trim('/').Split('/');
+		int nth;
+		string first = Part(parts[0], out nth);
+		Transform found = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null && t.gameObject.activeInHierarchy)
+			.SelectMany(Walk).Where(t => t.name == first || IsModal(t, first)).Skip(nth - 1).FirstOrDefault();
+		for (int i = 1; i < parts.Length && found != null; i++)
+		{
+			string part = Part(parts[i], out nth);
+			found = found.Cast<Transform>().Where(t => t.name == part && t.gameObject.activeInHierarchy).Skip(nth - 1).FirstOrDefault();
+		}
+		return found != null ? found.gameObject : null;
+	}
+
+	// A modal of the name with the running number that UIManager adds.
+	static bool IsModal(Transform t, string name)
+	{
+		return t.name.Length > name.Length && t.name.StartsWith(name) && t.name.Substring(name.Length).All(char.IsDigit)
+			&& t.GetComponent<UIBase>() != null;
+	}
+
+	// The part's name, and its number in brackets (1 if none).
+	static string Part(string part, out int nth)
+	{
+		nth = 1;
+		int open = part.LastIndexOf('[');
+		if (open <= 0 || !part.EndsWith("]") || !int.TryParse(part.Substring(open + 1, part.Length - open - 2), out nth) || nth < 1)
+		{
+			nth = 1;
+			return part;
+		}
+		return part.Substring(0, open);
+	}
+
+	// The object and its active descendants, depth first in their order under each parent.
+	static IEnumerable<Transform> Walk(Transform t)
+	{
+		yield return t;
+		foreach (Transform child in t)
+			if (child.gameObject.activeInHierarchy)
+				foreach (Transform d in Walk(child)) yield return d;
+	}
+
 	// The active screen, then the open windows and modals (the modal inside each modal container); a window that
-	// UIManager keeps hidden in its cache (as the preloaded ones) is not open.
+	// UIManager keeps hidden in its cache (as the preloaded ones) is not open. Last, whether the chat overlay is open.
 	static string Describe(UIManager manager)
 	{
 		Transform root = manager.transform.Find("Root");
 		return "screen " + (manager.m_ActiveScreen != null ? manager.m_ActiveScreen.name : "none")
-			+ "; windows: " + Open(manager, root.Find("Windows")) + "; modals: " + Open(manager, root.Find("Modals"));
+			+ "; windows: " + Open(manager, root.Find("Windows")) + "; modals: " + Open(manager, root.Find("Modals"))
+			+ (manager.GetOverlay("OverlayChat") is GameObject chat && chat.activeSelf && chat.GetComponent<OverlayChat>().IsChatOpen ? "; chat open" : "");
 	}
 
 	static string Open(UIManager manager, Transform holder)
