@@ -6,6 +6,6 @@ public class ShopDefaultUserData
 	// 表示形式
 	public enum DISPLAY_TYPE
 	{
-		SINGLE,
+		SINGLE = 1,	// PopupShop.CheckShopData counts only DisplayType 1 (1列) and the products start with 1
 	}
 }

@@ -7,7 +7,7 @@ public class ShopStarPieceUserData
 {
     public enum DISPLAY_TYPE
     {
-        SINGLE,
+        SINGLE = 1,	// PopupShop.CheckShopData counts only DisplayType 1 (1列) and the products start with 1
     }
 
     /// <summary>
