@@ -43,6 +43,18 @@ public class ChatTests : IDisposable
         return log.Select(l => l.Msg).ToArray();
     }
 
+    // The lines that have come to an install's world or guild chat, oldest first: those that the chat overlay over the
+    // world map has taken from ChatManager's queue into its list (newest first there), then those still queued.
+    static IEnumerable<ChatLogData> Lines(ChatManager chat, bool world)
+    {
+        GameObject obj = UIManager.Internal.GetOverlay("OverlayChat", false);
+        System.Reflection.FieldInfo field = typeof(OverlayChat).GetField(world ? "m_worldParamList" : "m_guildParamList",
+            System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        IEnumerable<ChatLogData> taken = obj == null ? Enumerable.Empty<ChatLogData>()
+            : ((List<Dictionary<string, object>>)field.GetValue(obj.GetComponent<OverlayChat>())).Select(p => (ChatLogData)p["logData"]).Reverse();
+        return taken.Concat(world ? chat.GetComponent<HttpChatSystem>().ChatLog : chat.GUildLogList).ToArray();
+    }
+
     // An install whose data is in the folder, from the title into the world map against the running server; returns
     // once the world map's chat start (ChatManager.Init: the world's rooms and log, the guild's room from the user's
     // guild) has the world's room and the guild's.
@@ -81,19 +93,17 @@ public class ChatTests : IDisposable
             using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
             using ServerHost host = new ServerHost(server.Port);
             ChatManager chat = StartInto(first);
-            HttpChatSystem world = chat.GetComponent<HttpChatSystem>();
             chat.SendWorldMessage(new ChatLogData("hello world", 0));
             Assert.True(chat.SendGuildMessage(new ChatLogData("hello guild", 0)));
-            Assert.True(LocalServer.RunUntil(() => Messages(world.ChatLog).Contains("hello world") && Messages(chat.GUildLogList).Contains("hello guild")));
+            Assert.True(LocalServer.RunUntil(() => Messages(Lines(chat, true)).Contains("hello world") && Messages(Lines(chat, false)).Contains("hello guild")));
             Assert.True(chat.SendGuildMessage(new ChatLogData("again", 0)));
-            Assert.True(LocalServer.RunUntil(() => Messages(chat.GUildLogList).Contains("again")));
+            Assert.True(LocalServer.RunUntil(() => Messages(Lines(chat, false)).Contains("again")));
             Application.Quit();
 
             chat = StartInto(second);
-            world = chat.GetComponent<HttpChatSystem>();
-            Assert.True(LocalServer.RunUntil(() => Messages(world.ChatLog).Contains("hello world") && Messages(chat.GUildLogList).Contains("again")));
-            Assert.Equal(new[] { "hello guild", "again" }, Messages(chat.GUildLogList).TakeLast(2));
-            Assert.Equal("Player", world.ChatLog.Last().Name);
+            Assert.True(LocalServer.RunUntil(() => Messages(Lines(chat, true)).Contains("hello world") && Messages(Lines(chat, false)).Contains("again")));
+            Assert.Equal(new[] { "hello guild", "again" }, Messages(Lines(chat, false)).TakeLast(2));
+            Assert.Equal("Player", Lines(chat, true).Last().Name);
         }
         finally
         {
