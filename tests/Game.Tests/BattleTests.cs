@@ -418,6 +418,52 @@ public class BattleTests
         EngineHost.Reset();
     }
 
+    // A stage that shows experience (090002's expView): an enemy down drops its experience, whose window slides in
+    // and counts it once the drop has flown to its icon; the experience goes into the battle's gains at once.
+    [Fact]
+    public void InAStageThatShowsExperienceAnEnemysDropIsCountedInTheExpWindow()
+    {
+        battleMain battle = QuestBattle();
+        IdleAgent();
+        gb2Enemy enemy = battle.EnemyList[0];
+        enemy.dropExp = 25;
+        enemy.totalDamage = enemy.hp;
+        Call(battle, "enemyDamageHit", false);
+        GameObject window = Get<GameObject>(battle, "expWindowObject");
+        UILabel count = Get<UILabel>(battle, "expNumLabel");
+
+        Assert.True(window.activeSelf);
+        Assert.Equal("0", count.text);
+        Assert.Equal(25, Get<int>(battle, "dropMonsterExp"));
+        GameScene.Frames(60);
+        Assert.Equal("25", count.text);
+        EngineHost.Reset();
+    }
+
+    // One of the floor's two enemies is down and cleared away: the enemies' turn counts down the one left and passes
+    // over the fallen one (whose turn count, cleared away with it, threw).
+    [Fact]
+    public void TheEnemiesTurnPassesOverAnEnemyAlreadyDefeated()
+    {
+        battleMain battle = QuestBattle();
+        IdleAgent();
+        battle.EnemyList[0].totalDamage = battle.EnemyList[0].hp;
+        Call(battle, "enemyDamageHit", false);
+        Call(battle, "enemyDelete", 0);
+        int fallen = battle.EnemyList[0].attackTurn;
+        int countdown = battle.EnemyList[1].attackTurn;
+        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_ENEMY_BREAK_END);
+
+        for (int i = 0; i < 600 && Get<battleMain._SEQ_PUZZLE>(battle, "mSeq") < battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END; i++)
+        {
+            GameScene.Frames(1);
+        }
+
+        Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END, Get<battleMain._SEQ_PUZZLE>(battle, "mSeq"));
+        Assert.Equal((fallen, countdown - 1), (battle.EnemyList[0].attackTurn, battle.EnemyList[1].attackTurn));
+        EngineHost.Reset();
+    }
+
     [Fact]
     public void AtAQuestTurnsEndAnEnemyWhoseEscapeTurnsRunOutLeaves()
     {
@@ -776,6 +822,23 @@ public class BattleEndTests : IDisposable
         Assert.Contains("\"unitHpList\":{\"0\":0,\"1\":0,\"2\":0}", sent);
     }
 
+    // The back button in the piece selection opens the battle's option; its retire, confirmed, sends the retire (no
+    // result of the battle) and goes back to the world map.
+    [Fact]
+    public void TheOptionsRetireSendsTheRetireAndGoesBackToTheWorldMap()
+    {
+        (UIManager manager, battleMain battle) = QuestBattle();
+        battle.onBackMenuButton();
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is ModalGameOption, 20000));
+        UIManager.GetTopModal().transform.Find("Wrap/RetireBtn").SendMessage("OnClick");
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is ModalRetireConfirmation, 20000));
+        UIManager.GetTopModal().transform.Find("Wrap/RetireBtn").SendMessage("OnClick");
+
+        Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen != null && manager.m_ActiveScreen.name == "ScreenWorldMap", 20000));
+        Assert.Contains("\"clear\":3", results.Single());
+        Assert.False(LocalQuestMgr.isExistSaveFile());
+    }
+
     // A stage whose start brought a story (090010's worldStoryFlg and worldStoryInfo): once the result is sent, the story
     // plays, its message moved on by taps, and closes into the result.
     [Fact]
@@ -910,7 +973,7 @@ public class LiveBattleTests
         PopupQuestConfirm popup = Assert.IsType<PopupQuestConfirm>(UIManager.GetTopModal());
         popup.StartMultiPlay();
         ModalMultiSelect select = null;
-        Assert.True(LocalServer.RunUntil(() => (select = UnityEngine.Object.FindObjectOfType<ModalMultiSelect>()) != null && select.CurrentState == UIBase.UIState.READY, 10000));
+        Assert.True(LocalServer.RunUntil(() => (select = UnityEngine.Object.FindObjectOfType<ModalMultiSelect>()) != null && select.CurrentState == UIBase.UIState.READY, 10000), UIManager.GetTopModal()?.name);
         select.BtnSelectGuild();
         Assert.True(LocalServer.RunUntil(() => MultiplayerSystem.Lobby.isCreateLobbySuccess, 30000));
         List<JSONObject> heard = new List<JSONObject>();
