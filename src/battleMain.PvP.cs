@@ -24,6 +24,7 @@ public partial class battleMain : MonoBehaviour
 	private bool m_multiContinueStandBy;		// ホストのコンティニューを待っている
 	private BattleFloorList m_pvpFloor;			// 対人戦の盤面(階層の代わり)
 	private APIAccessParameter.PVP_REASON_TYPE m_pvpReason = APIAccessParameter.PVP_REASON_TYPE.NORMAL;
+	private ChampionshipMatchStatus m_championshipMatchStatus;	// 対戦前のチャンピオンシップの状態(結果で掛け金の上限の上がりを見せる)
 
 	/**************************************************************
 	 * 対戦の始まり
@@ -43,6 +44,7 @@ public partial class battleMain : MonoBehaviour
 				{
 					battlePlayer.playerUserId = PvPSystem.Instance.UserID;
 					battleEnemyPlayer.playerUserId = PvPSystem.PvPInfo.OtherUserList.Find(id => PvPSystem.PvPInfo.OtherUsers[id].IsRival);
+					m_championshipMatchStatus = Singleton<ChampionshipDataManager>.Instance.GetData<ChampionshipMatchStatus>(APIAccessForChampionship.ManagementKey.MATCH_STATUS);
 					PvPSystem.PvPGame.FinishLoading();
 				}
 				battleMultiData.multiUserId = battlePlayer.playerUserId;
@@ -516,7 +518,7 @@ public partial class battleMain : MonoBehaviour
 				};
 				if (championship)
 				{
-					data["matchState"] = Singleton<ChampionshipDataManager>.Instance.GetData<ChampionshipMatchStatus>(APIAccessForChampionship.ManagementKey.MATCH_STATUS);
+					data["matchState"] = m_championshipMatchStatus;
 				}
 				UIManager.ShowModal(championship ? "ModalChampionshipResult" : "ModalPvPResult", data, (result) =>
 				{

@@ -959,6 +959,19 @@ public class LiveBattleTests
         Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PVP_BATTLE_MAIN, Get<battleMain._SEQ_PUZZLE>(battle, "mSeq"));
         Assert.Equal(2, Get<battlePlayerData>(battle, "turnBattlePlayer").playerUserId);
         Assert.True(LocalServer.RunUntil(() => heard.Any(m => m["f"] != null)));
+
+        // Both go on to the next turn, the game's: its move (the auto play) is sent to the rival, and once the rival
+        // has it all, the game's party attacks.
+        Say(rival, PvPSystem.Instance.UserID, SOCKET_INDEX_TYPE.FOR_PVP, SendCategory.SEND_ONCE, ("u", (int)PvPInfomation.GameState.OTHER_TURN_FINISH));
+        Assert.True(LocalServer.RunUntil(() => heard.Any(m => m["g"] != null), 20000));
+        int[] moves = heard.Last(m => m["g"] != null).GetIntArray("s");
+        Assert.Equal((int)battleMultiData.MULTI_ACTION_STATE.MULTI_ACTION_STATE_END, moves[^1]);
+        Assert.True(LocalServer.RunUntil(() => Get<battleMain._SUB_SEQ_PUZZLE_SELECT>(battle, "mSeqPuzzleSelect") == battleMain._SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_PVP_STAND_BY, 20000));
+        LocalServer.RunUntil(() => false, 300);
+        Assert.Equal(battleMain._SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_PVP_STAND_BY, Get<battleMain._SUB_SEQ_PUZZLE_SELECT>(battle, "mSeqPuzzleSelect"));
+        Say(rival, PvPSystem.Instance.UserID, SOCKET_INDEX_TYPE.FOR_PVP, SendCategory.SEND_ONCE, ("f", 1));
+        Assert.True(LocalServer.RunUntil(() => Get<battleMain._SEQ_PUZZLE>(battle, "mSeq") == battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PVP_BATTLE_MAIN, 20000));
+        Assert.Equal(PvPSystem.Instance.UserID, Get<battlePlayerData>(battle, "turnBattlePlayer").playerUserId);
         GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_NORMAL;
     }
 
