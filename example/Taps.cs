@@ -49,12 +49,9 @@ public sealed class Taps
 	// to be printed (the outcome of the last tap, or a line given up), else null.
 	public string Step(UIManager manager)
 	{
-		// The world map's event playing with no modal over it (the footer halted) takes no input either; an access that
-		// waits on its error dialog (a refused purchase) leaves the game taking input for the dialog.
-		WorldMap world = manager.m_ActiveScreen is ScreenWorldMap && UIManager.GetModalCount() == 0 ? WorldMapDataManager.Instance.GetWorldMap() : null;
+		// An access that waits on its error dialog (a refused purchase) leaves the game taking input for the dialog.
 		bool quiet = !UIManager.IsInTransition() && (!APIAgent.Instance.IsActive()
-			|| !APIAgent.Instance.IsBlockUI() && UIManager.GetTopModal() is ModalMessage)
-			&& (world == null || world.CurrentMapState != WorldMap.MapState.EVENT);
+			|| !APIAgent.Instance.IsBlockUI() && UIManager.GetTopModal() is ModalMessage) && !MapEventPlaying(manager);
 		m_Quiet = quiet ? m_Quiet + 1 : 0;
 		if (m_Sent != null)
 		{
@@ -118,6 +115,14 @@ public sealed class Taps
 		if (onMap == null || onMap.CurrentMapState != WorldMap.MapState.FREE) return null;
 		Vector2 point = ScreenPoint(found);
 		return point.x >= 0f && point.x <= Screen.width && point.y >= 0f && point.y <= Screen.height ? found : null;
+	}
+
+	// The world map's event (its camera's moves, an unlock) halts its header and footer until the map is free again; a
+	// modal that the event opens takes taps meanwhile.
+	static bool MapEventPlaying(UIManager manager)
+	{
+		WorldMap map = manager.m_ActiveScreen is ScreenWorldMap && UIManager.GetModalCount() == 0 ? WorldMapManager.GetNowWorldMap() : null;
+		return map != null && map.gameObject.activeInHierarchy && map.CurrentMapState == WorldMap.MapState.EVENT;
 	}
 
 	static Vector2 ScreenPoint(GameObject mapObject)
