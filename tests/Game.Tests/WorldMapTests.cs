@@ -154,7 +154,7 @@ public class WorldMapTests : IDisposable
     }
 
     // The underground's entrance (its gate open and cleared in the world event reply) fades into ModalUnderground on the
-    // gate's layer.
+    // gate's layer (a first entry shows its help slides over it).
     [Fact]
     public void TheUndergroundsEntranceOpensItsWindowOnTheServersLayer()
     {
@@ -163,7 +163,7 @@ public class WorldMapTests : IDisposable
         UIManager manager = Start(server);
 
         TestScene.Tap(manager, "touch UndergroundMarker_Fire\n");
-        ModalUnderground window = Assert.IsType<ModalUnderground>(UIManager.GetTopModal());
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<ModalUnderground>());
         Assert.Equal(1, masterDataManager.Instance.worldQuestData.UndergroundGateDic[1].NowLayerId);
         Assert.Equal("ScreenWorldMap", manager.m_ActiveScreen.name);
     }
