@@ -47,7 +47,8 @@ public class ChatTests : IDisposable
 
     // An install whose data is in the folder, from the title into the world map against the running server, where the
     // chat overlay's switch opens the chat box once the world map's chat start (ChatManager.Init: the world's rooms and
-    // log, the guild's room from the user's guild) has the world's room and the guild's.
+    // log, the guild's room from the user's guild) has the world's room and the guild's. While the map moves (its events
+    // after the start) the overlay disables the switch, so a tap then does nothing and the user taps again.
     static UIManager StartInto(string dataDir)
     {
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
@@ -56,7 +57,11 @@ public class ChatTests : IDisposable
         TestScene.Tap(manager, "ScreenDownloadTitle OnTapStart\nPopupAgreement OnAgree\n");
         ChatManager chat = Singleton<ChatManager>.Instance;
         Assert.True(LocalServer.RunUntil(() => chat.IsGuildChatActive && chat.GetComponent<HttpChatSystem>().ActiveRoomId != 0));
-        TestScene.Tap(manager, Overlay + "Switch/On OnClick\n");
+        for (int tap = 0; tap < 5 && GameObject.Find(Overlay + "ChatListWrap") == null; tap++)
+        {
+            TestScene.Tap(manager, Overlay + "Switch/On OnClick\n");
+        }
+        Assert.NotNull(GameObject.Find(Overlay + "ChatListWrap"));
         return manager;
     }
 
