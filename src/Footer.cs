@@ -176,17 +176,12 @@ public sealed class Footer : UIWindow
 		}
 	}
 
-	/// <summary>
-	/// チャットのオーバーレイをフッターの上に出し (チャットを始めた画面: ワールドマップ、アストラルマップ、神殿が
-	/// ChatManager.Init のすぐあとに呼ぶ)、フッターに合わせたボタン表示をさせる。出ていればボタン表示だけ。
-	/// </summary>
+	/// <summary>チャットのオーバーレイに、フッターに合わせたボタン表示をさせる</summary>
 	public void SetChatUI()
 	{
 		GameObject overlay = UIManager.Internal.GetOverlay("OverlayChat", false);
-		if (overlay == null || !overlay.activeSelf)
+		if (overlay == null)
 		{
-			// 出すと OverlayChat.Initialize がマップの上でまたここを呼び、ボタン表示を合わせる (始める前は出ない)
-			Singleton<ChatManager>.Instance.ShowOverlayChat();
 			return;
 		}
 		OverlayChat chat = overlay.GetComponent<OverlayChat>();

@@ -92,22 +92,6 @@ public class FooterTests : IDisposable
         Assert.False(DataAgent.Instance.HaltPurchase);
     }
 
-    // On the world map the chat overlay sits over the footer (the footer's SetChatUI shows it once the chat has started;
-    // the stand-in server's world and guild chats are on): its switch opens the chat window and its close closes it.
-    [Fact]
-    public void TheChatSwitchOverTheFooterOpensTheChatWindow()
-    {
-        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
-        using ServerHost host = new ServerHost(server.Port);
-        UIManager manager = TestScene.Load();
-        Tap(manager, "ScreenDownloadTitle OnTapStart\nPopupAgreement OnAgree\nOverlayChat/Switch/On OnClick\n");
-        OverlayChat chat = Open<OverlayChat>();
-        Assert.True(chat.IsChatOpen);
-
-        Tap(manager, "OverlayChat/Switch/Close OnClick\n");
-        Assert.False(chat.IsChatOpen);
-    }
-
     // The other menu's first entry is the friend invite, there while the server hands out an invite address (000002's
     // inviteUrl); tapped as the first of the menu's rows, it opens the invite.
     [Fact]
