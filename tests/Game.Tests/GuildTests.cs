@@ -129,7 +129,7 @@ public class GuildTests : IDisposable
 
     // From the world map: the footer's guild tab opens the guild's entrance, whose war banner (open to a member while
     // the stand-in server's war takes entries) changes to the war screen; its top (GUILD_WAR_TOP) names the user's
-    // guild on the screen's plate.
+    // guild on the screen's plate, and its map comes to rest (free: its forts take touches).
     [Fact]
     public void TheFootersGuildEntranceOpensTheWarWithTheServersTop()
     {
@@ -140,6 +140,7 @@ public class GuildTests : IDisposable
 
         ScreenGuildWar war = Assert.IsType<ScreenGuildWar>(manager.m_ActiveScreen);
         Assert.Equal("Morning Star", war.transform.Find("MyGuild/Name").GetComponent<UILabel>().text);
+        Assert.True(LocalServer.RunUntil(() => GuildWarManager.Map.GetComponent<GuildWarMap>().CurrentMapState == WorldMap.MapState.FREE));
     }
 
     // A user in no guild whom guilds have invited: the world map's information request (with GUILD_USER_RECRUIT in its
