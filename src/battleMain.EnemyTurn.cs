@@ -401,7 +401,7 @@ public partial class battleMain : MonoBehaviour
 	 * 敵の逃走(ターンの終わり)
 	 **************************************************************/
 
-	// 逃げる敵の逃げるまでのターンを進め、0になった敵は倒れたように去る(ドロップなし)
+	// 逃げる敵の逃げるまでのターンを進め、0になった敵は逃げる(setEscape: 倒したことにはならずドロップもない)
 	private bool enemyEscapeMain()
 	{
 		if (!m_enemyEscape)
@@ -414,10 +414,9 @@ public partial class battleMain : MonoBehaviour
 					continue;
 				}
 				enemy.deadEscapeFlag = true;
-				enemy.dropMonster = 0;
-				enemy.dropMana = 0;
-				enemy.dropExp = 0;
+				// 階層の敵が残っているかはダメージの合計で数えるので、逃げた敵は残りに数えない
 				enemy.totalDamage = enemy.hp;
+				enemy.setEscape();
 				enemyEscapeList.Add(enemy.id);
 				m_enemyEscape = true;
 			}
@@ -425,10 +424,9 @@ public partial class battleMain : MonoBehaviour
 			{
 				return true;
 			}
-			enemyDamageHit();
 		}
-		// 去るアニメーションの終了待ち
-		if (checkEnemyState(gb2Enemy._ENEMY_STATE._ENEMY_STATE_DEAD) > 0)
+		// 逃げるアニメーションの終了待ち
+		if (checkEnemyState(gb2Enemy._ENEMY_STATE._ENEMY_STATE_ESCAPE) > 0)
 		{
 			return false;
 		}

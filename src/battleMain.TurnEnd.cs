@@ -18,7 +18,7 @@ public partial class battleMain : MonoBehaviour
 	 * ターン終了時のアビリティ
 	 **************************************************************/
 
-	// ターン終了時のアビリティ: 蘇生、マスの状態変化・治癒、指定コマの消去と補充、コアの移動、犠牲、無敵の終わり
+	// ターン終了時のアビリティ: 蘇生、ボード生成、マスの状態変化・治癒、指定コマの消去と補充、コアの移動、犠牲、無敵の終わり
 	private bool playerAbilityTurnEndMain()
 	{
 		switch (m_seqPlayerAbilityTurnEnd)
@@ -33,10 +33,21 @@ public partial class battleMain : MonoBehaviour
 					revive |= abilityTurnEndRevive(ref turnBattleEnemyPlayer);
 				}
 				m_seqEffectWait = SEQ_EFFECT_WAIT;
-				m_seqPlayerAbilityTurnEnd = revive ? _SEQ_PLAYER_ABILITY_TURN_END._SEQ_PLAYER_ABILITY_TURN_END_EFFECT : _SEQ_PLAYER_ABILITY_TURN_END._SEQ_PLAYER_ABILITY_TURN_END_PIECE_STATE_CHANGE_INIT;
+				m_seqPlayerAbilityTurnEnd = revive ? _SEQ_PLAYER_ABILITY_TURN_END._SEQ_PLAYER_ABILITY_TURN_END_EFFECT : _SEQ_PLAYER_ABILITY_TURN_END._SEQ_PLAYER_ABILITY_TURN_END_BOARD_REFRESH_INIT;
 				break;
 			case _SEQ_PLAYER_ABILITY_TURN_END._SEQ_PLAYER_ABILITY_TURN_END_EFFECT:
 				if (waitSeqEffect())
+				{
+					m_seqPlayerAbilityTurnEnd = _SEQ_PLAYER_ABILITY_TURN_END._SEQ_PLAYER_ABILITY_TURN_END_BOARD_REFRESH_INIT;
+				}
+				break;
+			case _SEQ_PLAYER_ABILITY_TURN_END._SEQ_PLAYER_ABILITY_TURN_END_BOARD_REFRESH_INIT:
+				// ボード生成特性(指定属性のコマが指定数以下なら盤面を引き直し、その属性を指定数置く)
+				m_seqEffectWait = SEQ_EFFECT_WAIT;
+				m_seqPlayerAbilityTurnEnd = allCheckAbilityBoardRefresh() ? _SEQ_PLAYER_ABILITY_TURN_END._SEQ_PLAYER_ABILITY_TURN_END_BOARD_REFRESH : _SEQ_PLAYER_ABILITY_TURN_END._SEQ_PLAYER_ABILITY_TURN_END_PIECE_STATE_CHANGE_INIT;
+				break;
+			case _SEQ_PLAYER_ABILITY_TURN_END._SEQ_PLAYER_ABILITY_TURN_END_BOARD_REFRESH:
+				if (waitSeqEffect() && allCheckPzlState(gb2Puzzle._PZL_STATE._PZL_STATE_LIVE))
 				{
 					m_seqPlayerAbilityTurnEnd = _SEQ_PLAYER_ABILITY_TURN_END._SEQ_PLAYER_ABILITY_TURN_END_PIECE_STATE_CHANGE_INIT;
 				}

@@ -480,7 +480,7 @@ public class BattleTests
         Assert.Equal(battleMain._SEQ_PUZZLE._SEQ_PUZZLE_GIMMICK_TURN_END, Get<battleMain._SEQ_PUZZLE>(battle, "mSeq"));
         Assert.True(leaving.deadEscapeFlag);
         Assert.Null(leaving.enemyPrefab);
-        Assert.Equal(0, leaving.hp);
+        Assert.Equal(gb2Enemy._ENEMY_STATE._ENEMY_STATE_NONE, leaving.state);
         Assert.NotNull(battle.EnemyList[0].enemyPrefab);
         Assert.Equal(800, battle.EnemyList[0].hp);
         Assert.Single(battle.EnemyEscapeList);
@@ -535,6 +535,23 @@ public class BattleTests
 
         Assert.Equal(0, Get<int>(resumed, "stageNo"));
         Assert.Equal(new[] { 123, 600 }, resumed.EnemyList.ConvertAll(e => e.hp));
+        EngineHost.Reset();
+    }
+
+    // A board-making ability (20 red): a turn that ends with 20 red pieces or fewer on the board redraws it with 20.
+    [Fact]
+    public void AtATurnsEndABoardMakingAbilityRedrawsTheBoardWithItsCountOfItsColour()
+    {
+        battleMain battle = QuestBattle();
+        DataAssetManager.Instance.LoadTableSync("AbilityTable");
+        ((AbilityTable)DataAssetManager.Instance.GetTable("AbilityTable")).AddData(new AbilityTable.AbilityData { ability_id_ = 42, type_ = (int)masterDataManager.AUTO_SKILL_EFFECT.AUTO_SKILL_EFFECT_PIECE_NUM_BORDER_REFRESH, attribute_ = 1, effect_value_ = 20 });
+        battle.BattlePlayer.unitData[0].skillData.setAbilitySkill(42, false);
+        gb2Puzzle._PZL_TYPE red = battle.getMonsterAttributeEggType(monsterMasterData.MONSTER_ATTRIBUTE.ATTRIBUTE_RED);
+        Set(battle, "mSeqPlay", battleMain._SUB_SEQ_PLAY_PUZZLE._SUB_SEQ_PLAY_PUZZLE_INIT);
+        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END);
+        RunToSelection(battle);
+
+        Assert.True(System.Array.FindAll(battle.Pzl, p => p.type == red).Length >= 20);
         EngineHost.Reset();
     }
 
