@@ -16,6 +16,7 @@
 // data folder (a folder as the zip of its files: an asset bundle). The data folder is the setting
 // GAME_SERVER_DATA, by default this project's own data/.
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
@@ -219,6 +220,18 @@ public sealed class GameServer : IDisposable
 		if (results["000001"] is JsonObject login)
 		{
 			login["serverUnixTime"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		}
+		// The championship's schedule (190002) is asked from a day ("extra", yyyy-MM-dd) for "range" days: its
+		// records are those days in turn (segmentId yyyyMMdd, date the day's start), since the client keys them by
+		// its own date.
+		if (results["190002"]?["schedule"] is JsonArray schedule && list["190002"]?["extra"] is JsonNode extra)
+		{
+			DateTime day = DateTime.ParseExact((string)extra, "yyyy-MM-dd", CultureInfo.InvariantCulture);
+			for (int i = 0; i < schedule.Count; i++)
+			{
+				schedule[i]["segmentId"] = day.AddDays(i).ToString("yyyyMMdd");
+				schedule[i]["date"] = new DateTimeOffset(day.AddDays(i)).ToUnixTimeSeconds();
+			}
 		}
 		// The user's own info is the caller's, with the profile it has set (the fields that the player info holds).
 		if (results["020001"]?["playerInfo"] is JsonObject player && userId != 0)

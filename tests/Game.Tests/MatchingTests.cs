@@ -192,4 +192,19 @@ public class MatchingTests
         Assert.Equal(1, pair.GetInt("matchingStatus", 0));
         Assert.Equal(new[] { 2, 100001 }, pair.GetJSONObject("roomUserListDetail").list.Select(u => u.GetJSONObject("userData").GetInt("userId", 0)));
     }
+
+    // The championship from the arena's map object: the choice's championship button changes to its top, whose one
+    // request (190001 with the schedule 190002 from yesterday and the match status 190301) gives today's schedule;
+    // past its first help page the opening runs through to its end.
+    [Fact]
+    public void TheChampionshipTopOpensFromTheMapWithTodaysSchedule()
+    {
+        using NewInstall game = new NewInstall();
+        UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
+        TestScene.Tap(manager, "touch BattleArena\nPopupArenaSelect GoToChampionship\nModalWebWindow Hide\n");
+        ScreenChampionship top = Assert.IsType<ScreenChampionship>(manager.m_ActiveScreen);
+        Assert.True(LocalServer.RunUntil(() => top.Status == ScreenChampionship.OpeningStatus.Finish), top.Status.ToString());
+        Assert.Equal(DateTime.Now.ToString("yyyyMMdd"), top.DisplayInfo.TodaySchedule.SegmentId);
+        Assert.Equal(ScreenChampionship.SubScreen.TOP, top.CurrentSubScreen);
+    }
 }
