@@ -182,6 +182,22 @@ public class WorldMapTests : IDisposable
         Assert.True(masterDataManager.Instance.userCompletionData.IsOpen);
     }
 
+    // With the user's trophies up to the astral's need (data-astral's world event reply), the divine palace opens the
+    // astral selector (ASTRAL_TOP for world 3), whose beast point's button changes to the astral world's ScreenAstralMap.
+    [Fact]
+    public void TheDivinePalaceOpensTheAstralSelectorAndItsAreaTheAstralMap()
+    {
+        string data = GameServer.DefaultDataDir;
+        using GameServer server = new GameServer(GameServer.FreePort(), Path.Combine(data, "..", "data-astral") + Path.PathSeparator + data);
+        using ServerHost host = new ServerHost(server.Port);
+        UIManager manager = Start(server);
+
+        TestScene.Tap(manager, "touch DivinePalaceMarker\nPoints/Beast OnClick\n");
+        Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenAstralMap" && manager.m_ActiveScreen.CurrentState == UIBase.UIState.READY, 60000), manager.m_ActiveScreen?.name);
+        Assert.True(masterDataManager.Instance.userCompletionData.AstralIsOpen);
+        Assert.Equal(AstralMapDataManager.ASTRAL_TYPE.BEAST, manager.m_ActiveScreen.GetComponent<ScreenAstralMap>().GetAstralType());
+    }
+
     // Right after a cold start no tower map reply has filled the tower's events, yet a tower stage is known as the
     // tower world's by its master (so a resumed tower quest fetches the tower's data first); a normal stage stays in
     // the world map's world.
