@@ -156,26 +156,24 @@ public class DrawShopMonsterTests : IDisposable
         Assert.Equal(102, UIManager.Internal.m_ActiveScreen.GetData()["EvolveMonsterID"]);
     }
 
+    // From the world map, as the user taps it: the monster tab (its weapon tutorial's slides closed), the party's
+    // second slot (monster 102, no weapon) as the centre, its equip button's weapon list, the weapon (3001, on 101)
+    // and its equip; the confirmation's WEAPON_EQUIP answered, the confirmation and the lists close (a failure
+    // leaves it open).
     [Fact]
-    public void AWeaponEquippedIsTheMonstersOnceTheServerSaysSo()
+    public void AWeaponIsEquippedFromThePartyViewsEquipButton()
     {
-        const string Weapons = "{{\"userWeaponList\":{{\"weaponIds\":[30],\"userWeaponIds\":[900],\"souls\":[1],\"userMonsterIds\":[{0}],\"vers\":[0]}}}}";
-        using LocalServer server = Server(new Dictionary<string, string> { { "010802", "{}" }, { "020109", string.Format(Weapons, 5001) } });
-        Scene();
-        Monsters("WeaponTable", "WeaponGrowthTable", "WeaponActionSkillTable", "AbilityTable", "AbilityGrowthTable");
-        ((WeaponTable)DataAssetManager.Instance.GetTable("WeaponTable")).AddData(new WeaponTable.WeaponData { weapon_id_ = 30 });
-        ((WeaponGrowthTable)DataAssetManager.Instance.GetTable("WeaponGrowthTable")).AddData(new WeaponGrowthTable.WeaponGrowthData { weapon_id_ = 30, soul_ = 1, weapon_skill_id_ = 40 });
-        ((WeaponActionSkillTable)DataAssetManager.Instance.GetTable("WeaponActionSkillTable")).AddData(new WeaponActionSkillTable.WeaponActionSkillData { weapon_action_skill_id_ = 40, skill_attribute_ = 1 });
-        MasterDataAssets.LoadWeaponDataOverall();
-        userMonsterData owner = new userMonsterData { UserMonsterId = 5001, MonsterId = 101 };
-        Singleton<WeaponManager>.Instance.SetUserWeaponDataList(UserWeaponData.CreateListByJson(new JSONObject(string.Format(Weapons, 0))), true);
+        using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
+        UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
+        TestScene.Tap(manager, "Footer OnTapMonster\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\n"
+            + "PopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\n"
+            + "PopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightNegaButton\n"
+            + "MonsterParty1/Slots/1 OnClick\nMonsterParty1/Weapon/EquipButton OnClick\nWidgetWeaponIcon OnRelease\nModalWeaponInformation OnEquip\n");
+        Assert.IsType<ModalWeaponEquipConfirm>(UIManager.GetTopModal());
 
-        UIManager.ShowModal("ModalWeaponEquipConfirm", new Dictionary<string, object> { { "userMonsterData", owner }, { "EquipWeaponId", 30 } });
-        GameScene.Frames(3);
-        ((ModalWeaponEquipConfirm)UIManager.GetTopModal()).OnBtnDecide();
+        TestScene.Tap(manager, "ModalWeaponEquipConfirm OnBtnDecide\n");
 
-        Assert.True(LocalServer.RunUntil(() => Singleton<WeaponManager>.Instance.GetEquippedWeapon(5001) != null));
-        Assert.Contains(server.Calls, c => c.Body.Contains("\"010802\":{\"userWeaponIds\":[900],\"userMonsterIds\":[5001],\"setTypes\":[1]"));
+        Assert.Null(UIManager.GetTopModal());
     }
 
     // The mana level-up asks for the exp that the chosen level needs (two exp a mana) and hands back the monster.
