@@ -127,7 +127,7 @@ namespace UnityEngine
 	// one state a line, "#" starts a comment line:
 	//   STATE WHEN LENGTH [EVENT@TIME ...]
 	// WHEN is "-" for the state the animator enters when it is enabled, else [FROM,...>]PARAM,...: the bool parameters
-	// or triggers whose turning true (all of them) moves the animator into the state, using up its triggers, from any
+	// or triggers (a bool as !PARAM: its being false) whose turning true (all of them) moves the animator into the state, using up its triggers, from any
 	// state or only from the FROM states named; LENGTH is the state's clip length in seconds; each EVENT is the
 	// function that the clip's animation event calls at TIME (seconds from the state's start), sent to the animator's
 	// object as Unity sends animation events. The first line whose parameters have turned true wins; a state is
@@ -248,7 +248,7 @@ namespace UnityEngine
 			{
 				if (s.when.Length == 0) continue;
 				if (s.from != null && (m_State == null || Array.IndexOf(s.from, m_State.name) < 0)) continue;
-				if (!s.when.All(GetBool)) { m_Spent.Remove(s); continue; }
+				if (!s.when.All(p => p.StartsWith("!") ? !GetBool(p.Substring(1)) : GetBool(p))) { m_Spent.Remove(s); continue; }
 				if (m_Spent.Contains(s)) continue;
 				m_Spent.Add(s);
 				// A trigger is used up by the transition that it takes.

@@ -195,7 +195,8 @@ public class MatchingTests
 
     // The championship from the arena's map object: the choice's championship button changes to its top, whose one
     // request (190001 with the schedule 190002 from yesterday and the match status 190301) gives today's schedule;
-    // past its first help page the opening and the set-up of its sub screens run through to their end.
+    // past its first help page the opening and the set-up of its sub screens run through to their end;
+    // its entry (190302) switches to the confirm sub screen.
     [Fact]
     public void TheChampionshipTopOpensFromTheMapWithTodaysSchedule()
     {
@@ -207,5 +208,7 @@ public class MatchingTests
         Assert.Equal(DateTime.Now.ToString("yyyyMMdd"), top.DisplayInfo.TodaySchedule.SegmentId);
         Assert.Equal(ScreenChampionship.SubScreen.TOP, top.CurrentSubScreen);
         Assert.False(top.IsButtonPressed);  // its set-up ran through: the buttons take taps
+        TestScene.Tap(manager, "ScreenChampionship OnTapJoin\n");
+        Assert.True(LocalServer.RunUntil(() => top.CurrentSubScreen == ScreenChampionship.SubScreen.CONFIRM), top.CurrentSubScreen.ToString());
     }
 }
