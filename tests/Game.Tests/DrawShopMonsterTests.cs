@@ -137,23 +137,23 @@ public class DrawShopMonsterTests : IDisposable
         Assert.NotNull(UIManager.GetTopModal().GetComponentInChildren<ShopResult>());
     }
 
+    // From the world map, as the user taps it: the monster tab (its weapon tutorial's slides closed), the centre
+    // monster's upgrade view (101, monster 1001, whose material 1 the stand-in user holds) and its evolve button, which
+    // the unfinished evolution tutorial sends straight to MONSTER_EVOLUTION; the evolution screen shows 1001 becoming
+    // its next form 1004.
     [Fact]
     public void AnEvolutionShowsTheEvolvedMonster()
     {
-        using LocalServer server = Server(new Dictionary<string, string> { { "010301", "{}" } });
-        Scene();
-        Monsters("AbilityGrowthTable", "AbilityTable", "ConstantNumberTable", "MonsterExperienceTable");
-        ((AbilityGrowthTable)DataAssetManager.Instance.GetTable("AbilityGrowthTable")).AddData(new AbilityGrowthTable.AbilityGrowthData { ability_group_id_ = 3, growth_point_ = 10, ability_id_ = 1 });
-        userMonsterData owned = new userMonsterData { UserMonsterId = 5001, MonsterId = 101, Level = 10 };
-        masterDataManager.Instance.userMonster.SetMonsterList(new Dictionary<int, userMonsterData> { { 5001, owned } });
-        UIManager.ShowModal("PopupEvolveSoul", new Dictionary<string, object> { { "userMonsterData", owned } });
-        GameScene.Frames(10);
+        using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
+        UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
+        TestScene.Tap(manager, "Footer OnTapMonster\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\n"
+            + "PopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\n"
+            + "PopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightNegaButton\n"
+            + "MonsterParty1 TappedMonsterCamp\nUpgrade/Evolve OnClick\n");
 
-        ((PopupEvolveSoul)UIManager.GetTopModal()).OnSoulEvolution();
-
-        Assert.True(LocalServer.RunUntil(() => UIManager.Internal.m_ActiveScreen is ScreenEvolve));
-        Assert.Contains(server.Calls, c => c.Body.Contains("\"010301\":{\"baseMonster\":5001"));
-        Assert.Equal(102, UIManager.Internal.m_ActiveScreen.GetData()["EvolveMonsterID"]);
+        ScreenEvolve screen = Assert.IsType<ScreenEvolve>(manager.m_ActiveScreen);
+        Assert.Equal(1001, screen.GetData()["MonsterID"]);
+        Assert.Equal(1004, screen.GetData()["EvolveMonsterID"]);
     }
 
     // From the world map, as the user taps it: the monster tab (its weapon tutorial's slides closed), the party's
