@@ -140,7 +140,7 @@ public class DrawShopMonsterTests : IDisposable
     // From the world map, as the user taps it: the monster tab (its weapon tutorial's slides closed), the centre
     // monster's upgrade view (101, monster 1001, whose material 1 the stand-in user holds) and its evolve button, which
     // the unfinished evolution tutorial sends straight to MONSTER_EVOLUTION; the evolution screen shows 1001 becoming
-    // its next form 1004.
+    // its next form 1004: its animator's steps turn the monster into it (ChangeMonster's fade) and show its stars.
     [Fact]
     public void AnEvolutionShowsTheEvolvedMonster()
     {
@@ -154,6 +154,8 @@ public class DrawShopMonsterTests : IDisposable
         ScreenEvolve screen = Assert.IsType<ScreenEvolve>(manager.m_ActiveScreen);
         Assert.Equal(1001, screen.GetData()["MonsterID"]);
         Assert.Equal(1004, screen.GetData()["EvolveMonsterID"]);
+        Assert.True(LocalServer.RunUntil(() => screen.GetComponent<Animator>().GetBool("ShowStars")));
+        Assert.True(screen.monsterTexture.GetComponent<TweenColor>().enabled);
     }
 
     // From the world map, as the user taps it: the monster tab (its weapon tutorial's slides closed), the party's
