@@ -12,6 +12,9 @@ public class DrawShopMonsterTests : IDisposable
     {
         EngineHost.Reset();
         NpOAuthController.clearInitialized();
+        // The game's prefs stay in memory from one install to the next within the test run: the next install's
+        // monster tab shows the weapon tutorial again.
+        TeldevoPrefs.SetInt(TeldevoPrefs.GKEY.WEAPON_SUBTUTO_SHOWED, 0);
     }
 
     // A server that answers an activity whose id the test names with its reply, any other with nothing, and echoes
@@ -156,6 +159,8 @@ public class DrawShopMonsterTests : IDisposable
         Assert.Equal(1004, screen.GetData()["EvolveMonsterID"]);
         Assert.True(LocalServer.RunUntil(() => screen.GetComponent<Animator>().GetBool("ShowStars")));
         Assert.True(screen.monsterTexture.GetComponent<TweenColor>().enabled);
+        TestScene.Tap(manager, "ScreenEvolveAnimation OnPress\n");
+        Assert.IsType<ScreenMonsterManage>(manager.m_ActiveScreen);
     }
 
     // From the world map, as the user taps it: the monster tab (its weapon tutorial's slides closed), the party's
