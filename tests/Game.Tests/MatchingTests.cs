@@ -208,6 +208,11 @@ public class MatchingTests
         Assert.Equal(DateTime.Now.ToString("yyyyMMdd"), top.DisplayInfo.TodaySchedule.SegmentId);
         Assert.Equal(ScreenChampionship.SubScreen.TOP, top.CurrentSubScreen);
         Assert.False(top.IsButtonPressed);  // its set-up ran through: the buttons take taps
+        TestScene.Tap(manager, "ScreenChampionship OnTapHistory\n");  // the record: 190001's userInfo, its entries first
+        Assert.True(LocalServer.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ListPartChampionshipSummary>().Any()));
+        Assert.Contains("3", UnityEngine.Object.FindObjectsOfType<ListPartChampionshipSummary>()[0].GetComponentsInChildren<UILabel>().Single(l => l.name == "Count").text);
+        TestScene.Tap(manager, "ScreenChampionship OnTapTop\n");
+        Assert.True(LocalServer.RunUntil(() => top.CurrentSubScreen == ScreenChampionship.SubScreen.TOP && !top.IsButtonPressed));
         TestScene.Tap(manager, "ScreenChampionship OnTapJoin\n");
         Assert.True(LocalServer.RunUntil(() => top.CurrentSubScreen == ScreenChampionship.SubScreen.CONFIRM), top.CurrentSubScreen.ToString());
     }
