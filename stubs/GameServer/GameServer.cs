@@ -224,14 +224,22 @@ public sealed class GameServer : IDisposable
 		// The championship's schedule (190002) is asked from a day ("extra", yyyy-MM-dd) for "range" days: its
 		// records are those days in turn (segmentId yyyyMMdd, date the day's start), since the client keys them by
 		// its own date.
+		// Asked by a period's count (the calendar's "extra", typeCnt), they are the period's: from today, as the
+		// period event (000011) that runs for as many days as the schedule holds.
 		if (results["190002"]?["schedule"] is JsonArray schedule && list["190002"]?["extra"] is JsonNode extra)
 		{
-			DateTime day = DateTime.ParseExact((string)extra, "yyyy-MM-dd", CultureInfo.InvariantCulture);
+			DateTime day;
+			if (!DateTime.TryParseExact((string)extra, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out day)) day = DateTime.Today;
 			for (int i = 0; i < schedule.Count; i++)
 			{
 				schedule[i]["segmentId"] = day.AddDays(i).ToString("yyyyMMdd");
 				schedule[i]["date"] = new DateTimeOffset(day.AddDays(i)).ToUnixTimeSeconds();
 			}
+		}
+		if (results["000011"]?["event"] is JsonObject period && Data("190002")["schedule"] is JsonArray days)
+		{
+			period["startDateTime"] = DateTime.Today.ToString("yyyy-MM-dd HH:mm:ss");
+			period["endDateTime"] = DateTime.Today.AddDays(days.Count).AddSeconds(-1).ToString("yyyy-MM-dd HH:mm:ss");
 		}
 		// The user's own info is the caller's, with the profile it has set (the fields that the player info holds).
 		if (results["020001"]?["playerInfo"] is JsonObject player && userId != 0)

@@ -213,6 +213,11 @@ public class MatchingTests
         Assert.Contains("3", UnityEngine.Object.FindObjectsOfType<ListPartChampionshipSummary>()[0].GetComponentsInChildren<UILabel>().Single(l => l.name == "Count").text);
         TestScene.Tap(manager, "ScreenChampionship OnTapTop\n");
         Assert.True(LocalServer.RunUntil(() => top.CurrentSubScreen == ScreenChampionship.SubScreen.TOP && !top.IsButtonPressed));
+        TestScene.Tap(manager, "ScreenChampionship OnTapSchedule\nModalWebWindow Hide\n");  // the calendar after its first help: the period's days
+        Assert.True(LocalServer.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ListPartChampionshipCalendar>().Count(d => d.transform.Find("Parts").gameObject.activeSelf) == 2));
+        Assert.Contains(DateTime.Now.Day.ToString(), UnityEngine.Object.FindObjectsOfType<ListPartChampionshipCalendar>().Select(d => d.transform.Find("Parts/Date").GetComponent<UILabel>().text));
+        TestScene.Tap(manager, "ModalChampionshipCalendar Hide\n");
+        Assert.True(LocalServer.RunUntil(() => !top.IsButtonPressed));
         TestScene.Tap(manager, "ScreenChampionship OnTapJoin\n");
         Assert.True(LocalServer.RunUntil(() => top.CurrentSubScreen == ScreenChampionship.SubScreen.CONFIRM), top.CurrentSubScreen.ToString());
     }
