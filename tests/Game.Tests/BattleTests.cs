@@ -638,6 +638,10 @@ public class BattleTests
         Assert.True(theirs.checkDead());
         Assert.NotNull(masterDataManager.Instance.worldQuestData.dungeonResultData);
         Assert.True(Get<bool>(UIManager.GetTopModal(), "m_isWin"));
+        // The championship's result, opened with the same result data, runs its count through to its end.
+        UIManager.ShowModal("ModalChampionshipResult", new Dictionary<string, object> { { "IsWin", true }, { "EnemyData", rival } });
+        ModalChampionshipResult championship = Assert.IsType<ModalChampionshipResult>(UIManager.GetTopModal());
+        Assert.True(LocalServer.RunUntil(() => Get<ModalChampionshipResult.seqResult>(championship, "m_seqResult") == ModalChampionshipResult.seqResult._END));
         GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_NORMAL;
         EngineHost.Reset();
     }
