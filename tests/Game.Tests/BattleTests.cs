@@ -902,6 +902,10 @@ public class BattleEndTests : IDisposable
         Assert.Equal(500, masterDataManager.Instance.worldQuestData.eventRankingScore.totalScore);
         PopupScore score = (PopupScore)UIManager.GetTopModal();
         Assert.True(LocalServer.RunUntil(() => { score.Hide(); return manager.m_ActiveScreen != null && manager.m_ActiveScreen.name == "ScreenWorldMap"; }, 20000));
+        // A total score opens the drop bonus's score instead: its score panel goes above the modal's own.
+        UIManager.ShowModal("ModalScoreDropBonus", new Dictionary<string, object>());
+        UIBase dropBonus = Assert.IsType<ModalScoreDropBonus>(UIManager.GetTopModal());
+        Assert.True(LocalServer.RunUntil(() => Get<bool>(dropBonus, "m_isDepthSet"), 3000));
     }
 
     [Fact]
