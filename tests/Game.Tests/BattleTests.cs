@@ -638,6 +638,10 @@ public class BattleTests
         Assert.True(theirs.checkDead());
         Assert.NotNull(masterDataManager.Instance.worldQuestData.dungeonResultData);
         Assert.True(Get<bool>(UIManager.GetTopModal(), "m_isWin"));
+        // The championship's result, opened with the same result data, runs its count through to its end.
+        UIManager.ShowModal("ModalChampionshipResult", new Dictionary<string, object> { { "IsWin", true }, { "EnemyData", rival } });
+        ModalChampionshipResult championship = Assert.IsType<ModalChampionshipResult>(UIManager.GetTopModal());
+        Assert.True(LocalServer.RunUntil(() => Get<ModalChampionshipResult.seqResult>(championship, "m_seqResult") == ModalChampionshipResult.seqResult._END));
         GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_NORMAL;
         EngineHost.Reset();
     }
@@ -898,6 +902,10 @@ public class BattleEndTests : IDisposable
         Assert.Equal(500, masterDataManager.Instance.worldQuestData.eventRankingScore.totalScore);
         PopupScore score = (PopupScore)UIManager.GetTopModal();
         Assert.True(LocalServer.RunUntil(() => { score.Hide(); return manager.m_ActiveScreen != null && manager.m_ActiveScreen.name == "ScreenWorldMap"; }, 20000));
+        // A total score opens the drop bonus's score instead: its score panel goes above the modal's own.
+        UIManager.ShowModal("ModalScoreDropBonus", new Dictionary<string, object>());
+        UIBase dropBonus = Assert.IsType<ModalScoreDropBonus>(UIManager.GetTopModal());
+        Assert.True(LocalServer.RunUntil(() => Get<bool>(dropBonus, "m_isDepthSet"), 3000));
     }
 
     [Fact]
