@@ -115,6 +115,8 @@ public static class TestScene
     {
         EngineHost.Reset();
         NpOAuthController.clearInitialized();
+        // A new process reads the saved preferences afresh (TeldevoPrefs keeps what it has read in a static buffer).
+        ((System.Collections.IDictionary)typeof(TeldevoPrefs).GetField("m_saveDataBuffer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
         return FirstScene.Load();
     }
 
