@@ -220,5 +220,8 @@ public class MatchingTests
         Assert.True(LocalServer.RunUntil(() => !top.IsButtonPressed));
         TestScene.Tap(manager, "ScreenChampionship OnTapJoin\n");
         Assert.True(LocalServer.RunUntil(() => top.CurrentSubScreen == ScreenChampionship.SubScreen.CONFIRM), top.CurrentSubScreen.ToString());
+        TestScene.Tap(manager, "PopupChampionshipCoinHelp Hide\nConfirm OnTapStartBattleButton\n");  // the confirm's battle button
+        PopupPvPBattleReady ready = null;
+        Assert.True(LocalServer.RunUntil(() => (ready = UnityEngine.Object.FindObjectOfType<PopupPvPBattleReady>()) != null && ready.CurrentState == UIBase.UIState.READY), UIManager.GetTopModal()?.name);
     }
 }
