@@ -5,22 +5,10 @@ using UnityEngine;
 using Xunit;
 
 // The footer's menu on the world map, tapped as the user taps it (example/'s input lines), against the stand-in server.
-public class FooterTests : IDisposable
+public class FooterTests : NewDataFolderTest
 {
-    readonly string oldDataDir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
-    readonly string dataDir = Directory.CreateTempSubdirectory("footer-").FullName;
-
-    public FooterTests()
+    public FooterTests() : base("footer-")
     {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-    }
-
-    public void Dispose()
-    {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", oldDataDir);
-        EngineHost.Reset();
-        NpOAuthController.clearInitialized();
-        Directory.Delete(dataDir, true);
     }
 
     static void Tap(UIManager manager, string lines)

@@ -300,3 +300,25 @@ public sealed class SocketPeer : IDisposable
         host.Dispose();
     }
 }
+
+/// <summary>A test class whose every test runs a new install: a data folder of its own, set while the test runs; then
+/// the setting goes back first, so the engine's reset reloads the player prefs from the usual folder.</summary>
+public abstract class NewDataFolderTest : IDisposable
+{
+    readonly string oldDataDir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+    readonly string dataDir;
+
+    protected NewDataFolderTest(string prefix)
+    {
+        dataDir = Directory.CreateTempSubdirectory(prefix).FullName;
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+    }
+
+    public virtual void Dispose()
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", oldDataDir);
+        EngineHost.Reset();
+        NpOAuthController.clearInitialized();
+        Directory.Delete(dataDir, true);
+    }
+}

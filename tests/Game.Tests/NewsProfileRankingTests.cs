@@ -6,22 +6,10 @@ using Xunit;
 
 // The news and presents, the profile, the rankings, the missions and the asset download, from the start against the
 // stand-in server's data.
-public class NewsProfileRankingTests : IDisposable
+public class NewsProfileRankingTests : NewDataFolderTest
 {
-    readonly string oldDataDir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
-    readonly string dataDir = Directory.CreateTempSubdirectory("news-").FullName;
-
-    public NewsProfileRankingTests()
+    public NewsProfileRankingTests() : base("news-")
     {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-    }
-
-    public void Dispose()
-    {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", oldDataDir);
-        EngineHost.Reset();
-        NpOAuthController.clearInitialized();
-        Directory.Delete(dataDir, true);
     }
 
     // The README's two input lines, then the world map's own information request (the news list).

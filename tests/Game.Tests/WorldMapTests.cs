@@ -5,24 +5,16 @@ using Xunit;
 
 // The world map's jobs from the start, against the stand-in server: a stage's quest, an event mode, a new user's
 // tutorial.
-public class WorldMapTests : IDisposable
+public class WorldMapTests : NewDataFolderTest
 {
-    readonly string oldDataDir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
-    readonly string dataDir = Directory.CreateTempSubdirectory("world-map-").FullName;
-
-    public WorldMapTests()
+    public WorldMapTests() : base("world-map-")
     {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
     }
 
-    // The setting goes back first, so the engine's reset reloads the player prefs from the usual folder.
-    public void Dispose()
+    public override void Dispose()
     {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", oldDataDir);
-        EngineHost.Reset();
-        NpOAuthController.clearInitialized();
+        base.Dispose();
         ForgetQuestSaveData();
-        Directory.Delete(dataDir, true);
     }
 
     // What a new process forgets: LocalQuestMgr keeps the quest's save data it wrote and read in statics.
