@@ -196,12 +196,17 @@ public class MatchingTests
     // The championship from the arena's map object: the choice's championship button changes to its top, whose one
     // request (190001 with the schedule 190002 from yesterday and the match status 190301) gives today's schedule;
     // past its first help page the opening and the set-up of its sub screens run through to their end;
-    // its entry (190302) switches to the confirm sub screen.
+    // its entry (190302) switches to the confirm sub screen, whose battle button matches the game with another
+    // player, entered already, into the championship's battle.
     [Fact]
-    public void TheChampionshipTopOpensFromTheMapWithTodaysSchedule()
+    public void TheChampionshipFromTheMapIntoItsBattle()
     {
         using NewInstall game = new NewInstall();
         UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
+        List<JSONObject> heard = new List<JSONObject>();
+        SocketSystem other = Other(heard, SOCKET_INDEX_TYPE.FOR_PVP);
+        int otherRoom = Ask(other, heard, "191002", new Dictionary<string, object> { { "deckNum", 0 } }).GetInt("roomId", 0);
+        Ask(other, heard, "191101", new Dictionary<string, object> { { "roomId", otherRoom } });
         TestScene.Tap(manager, "touch BattleArena\nPopupArenaSelect GoToChampionship\nModalWebWindow Hide\n");
         ScreenChampionship top = Assert.IsType<ScreenChampionship>(manager.m_ActiveScreen);
         Assert.True(LocalServer.RunUntil(() => top.Status == ScreenChampionship.OpeningStatus.Finish), top.Status.ToString());
@@ -221,7 +226,8 @@ public class MatchingTests
         TestScene.Tap(manager, "ScreenChampionship OnTapJoin\n");
         Assert.True(LocalServer.RunUntil(() => top.CurrentSubScreen == ScreenChampionship.SubScreen.CONFIRM), top.CurrentSubScreen.ToString());
         TestScene.Tap(manager, "PopupChampionshipCoinHelp Hide\nConfirm OnTapStartBattleButton\n");  // the confirm's battle button
-        PopupPvPBattleReady ready = null;
-        Assert.True(LocalServer.RunUntil(() => (ready = UnityEngine.Object.FindObjectOfType<PopupPvPBattleReady>()) != null && ready.CurrentState == UIBase.UIState.READY), UIManager.GetTopModal()?.name);
+        Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenBattle", 30000), manager.m_ActiveScreen?.name + " " + UIManager.GetTopModal()?.name);
+        Assert.Equal(PvPInfomation.PvPType.CHAMPIONSHIP, PvPSystem.PvPInfo.CurrentPvPType);
+        Assert.Equal(new[] { 2 }, PvPSystem.PvPInfo.OtherUserList);
     }
 }
