@@ -61,6 +61,15 @@ public class MatchingTests
         return sockets;
     }
 
+    /// <summary>The second player's room, made and entered as a matching popup does (arena 110202 and 110301,
+    /// championship 191002 and 191101), waiting for the game's to be paired with it.</summary>
+    internal static void OtherEntered(List<JSONObject> heard, string make, string entry)
+    {
+        SocketSystem other = Other(heard, SOCKET_INDEX_TYPE.FOR_PVP);
+        int room = Ask(other, heard, make, new Dictionary<string, object> { { "deckNum", 0 } }).GetInt("roomId", 0);
+        Ask(other, heard, entry, new Dictionary<string, object> { { "roomId", room } });
+    }
+
     /// <summary>Sends one activity through the server and waits for its reply.</summary>
     internal static JSONObject Ask(SocketSystem sockets, List<JSONObject> heard, string id, Dictionary<string, object> request)
     {
@@ -180,9 +189,7 @@ public class MatchingTests
         using NewInstall game = new NewInstall();
         UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
         List<JSONObject> heard = new List<JSONObject>();
-        SocketSystem other = Other(heard, SOCKET_INDEX_TYPE.FOR_PVP);
-        int otherRoom = Ask(other, heard, "110202", new Dictionary<string, object> { { "deckNum", 0 } }).GetInt("roomId", 0);
-        Ask(other, heard, "110301", new Dictionary<string, object> { { "roomId", otherRoom } });
+        OtherEntered(heard, "110202", "110301");
 
         TestScene.Tap(manager, "touch BattleArena\nPopupArenaSelect GoToBattleArena\nScreenArena OpenNormalArenaPopup\nPopupPvPConfirm StartRandomMatch\n");
         Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenBattle", 30000), manager.m_ActiveScreen?.name + " " + UIManager.GetTopModal()?.name);
@@ -204,9 +211,7 @@ public class MatchingTests
         using NewInstall game = new NewInstall();
         UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
         List<JSONObject> heard = new List<JSONObject>();
-        SocketSystem other = Other(heard, SOCKET_INDEX_TYPE.FOR_PVP);
-        int otherRoom = Ask(other, heard, "191002", new Dictionary<string, object> { { "deckNum", 0 } }).GetInt("roomId", 0);
-        Ask(other, heard, "191101", new Dictionary<string, object> { { "roomId", otherRoom } });
+        OtherEntered(heard, "191002", "191101");
         TestScene.Tap(manager, "touch BattleArena\nPopupArenaSelect GoToChampionship\nModalWebWindow Hide\n");
         ScreenChampionship top = Assert.IsType<ScreenChampionship>(manager.m_ActiveScreen);
         Assert.True(LocalServer.RunUntil(() => top.Status == ScreenChampionship.OpeningStatus.Finish), top.Status.ToString());
