@@ -55,6 +55,11 @@ public class DrawShopMonsterTests : IDisposable
         MasterDataAssets.LoadMonsterData();
     }
 
+    // The footer's monster tab, its weapon tutorial's five slides closed.
+    const string MonsterTab = "Footer OnTapMonster\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\n"
+        + "PopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\n"
+        + "PopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightNegaButton\n";
+
     // From the world map, as the user taps it: the footer's gacha tab, the gacha top's single crystal draw (theme 5 of
     // 050001) and its confirmation (GACHA_PLAY, 050002: monster 1002); the ball opens through its animator's events,
     // the new monster's get animation and information are tapped through, the list shows the revealed monster and its
@@ -149,10 +154,7 @@ public class DrawShopMonsterTests : IDisposable
     {
         using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
         UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
-        TestScene.Tap(manager, "Footer OnTapMonster\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\n"
-            + "PopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\n"
-            + "PopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightNegaButton\n"
-            + "MonsterParty1 TappedMonsterCamp\nUpgrade/Evolve OnClick\n");
+        TestScene.Tap(manager, MonsterTab + "MonsterParty1 TappedMonsterCamp\nUpgrade/Evolve OnClick\n");
 
         ScreenEvolve screen = Assert.IsType<ScreenEvolve>(manager.m_ActiveScreen);
         Assert.Equal(1001, screen.GetData()["MonsterID"]);
@@ -172,15 +174,33 @@ public class DrawShopMonsterTests : IDisposable
     {
         using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
         UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
-        TestScene.Tap(manager, "Footer OnTapMonster\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\n"
-            + "PopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\n"
-            + "PopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightNegaButton\n"
-            + "MonsterParty1/Slots/1 OnClick\nMonsterParty1/Weapon/EquipButton OnClick\nWidgetWeaponIcon OnRelease\nModalWeaponInformation OnEquip\n");
+        TestScene.Tap(manager, MonsterTab + "MonsterParty1/Slots/1 OnClick\nMonsterParty1/Weapon/EquipButton OnClick\nWidgetWeaponIcon OnRelease\nModalWeaponInformation OnEquip\n");
         Assert.IsType<ModalWeaponEquipConfirm>(UIManager.GetTopModal());
 
         TestScene.Tap(manager, "ModalWeaponEquipConfirm OnBtnDecide\n");
 
         Assert.Null(UIManager.GetTopModal());
+    }
+
+    // From the world map, as the user taps it: the monster tab, the second slot's monster (102, monster 1002, which
+    // can't evolve) as the centre and its upgrade view, whose evolution and enhance tutorials' messages are tapped away;
+    // the enhance button's mana level-up of one level (MONSTER_POWER_UP) closes on its reply and sets the view up again,
+    // so the soul button takes the tap: its seeds (1002's first soul needs 3, the user holds 10) are used
+    // (MONSTER_SEED_EXCHANGE) and the soul's animation opens.
+    [Fact]
+    public void TheUpgradeViewsEnhanceAndSoulButtonsSendTheirRequests()
+    {
+        using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
+        UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
+        TestScene.Tap(manager, MonsterTab + "MonsterParty1/Slots/1 OnClick\nMonsterParty1 TappedMonsterCamp\n"
+            + "TutorialOverlay/Middle/TabS OnClick\nTutorialOverlay/Middle/TabS OnClick\n"
+            + "Upgrade/Enhance OnClick\nPopupManaLevelUp OnPlus\nPopupManaLevelUp OnOK\n");
+        Assert.Null(UIManager.GetTopModal());
+
+        TestScene.Tap(manager, "Upgrade/Soul OnClick\nModalSoulUpSelect OnPress_UseSoulSeed\nPopupSoulSeedConfirm/Soul/Use OnClick\n"
+            + "ModalMessage NextButton success\n");
+
+        Assert.True(Assert.IsType<ModalMonsterGetAnimation>(UIManager.GetTopModal()).GetData().ContainsKey("SoulSeed"));
     }
 
     // The mana level-up asks for the exp that the chosen level needs (two exp a mana) and hands back the monster.
