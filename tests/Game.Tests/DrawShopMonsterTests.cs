@@ -80,6 +80,24 @@ public class DrawShopMonsterTests : IDisposable
         Assert.IsType<ScreenGachaTop>(manager.m_ActiveScreen);
     }
 
+    // The ten-draw from the gacha top (playCount 10: the stand-in's 050002.playCount10 holds ten results, 2003 new and
+    // nine souls of 1002): the new monster's get animation and information are tapped through, the other balls open on
+    // their own, and the list's close button, shown once all ten are revealed, goes back to the gacha top.
+    [Fact]
+    public void ATenDrawRevealsItsTenBallsAndCloses()
+    {
+        using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
+        UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
+        TestScene.Tap(manager, "Footer OnTapGacha\nListPartGachaDetailRun OnPushRunMultiple\nPopupGachaConfirm OnOK\n"
+            + "ModalMonsterGetAnimation OnPress\nModalMonsterInformation OnBack\n");
+        ModalGachaResultList list = Assert.IsType<ModalGachaResultList>(UIManager.GetTopModal());
+        Assert.True(LocalServer.RunUntil(() => list.GetComponentsInChildren<ListPartGachaResult>().Count(part => part.GachaAnimator.GetBool("IsRevealedGacha")) == 10));
+
+        TestScene.Tap(manager, "ModalGachaResultList/CloseButton OnClick\n");
+
+        Assert.IsType<ScreenGachaTop>(manager.m_ActiveScreen);
+    }
+
     // An artifact draw (AFGACHA_PLAY: one box, effect "good") changes to the box's screen as the gacha top's success
     // does; the user's tap opens the box through its animator's events, the get popup shows the artifact and, closed,
     // leads back to the gacha top.
