@@ -221,6 +221,40 @@ public class DrawShopMonsterTests : IDisposable
         Assert.True(Assert.IsType<ModalMonsterGetAnimation>(UIManager.GetTopModal()).GetData().ContainsKey("SoulSeed"));
     }
 
+    // The party box's edit button opens the party edit, whose list shows the party's four monsters first; tapping the
+    // fourth (104) takes it out and the proceed button saves the party (MONSTER_SET_PARTY_ALL), which closes the edit.
+    [Fact]
+    public void ThePartyEditTakesAMonsterOutAndSavesTheParty()
+    {
+        using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
+        UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
+
+        TestScene.Tap(manager, MonsterTab + "MonsterParty1/EditButton_Small OnClick\nDRVRow0/WidgetMonsterIcon[4] OnClick\n"
+            + "WindowMonsterPartyEdit/Proceed OnClick\n");
+
+        Assert.Null(UIManager.GetTopModal());
+        userMonsterPartyData saved = masterDataManager.Instance.userMonster.getMonsterPartyData(1);
+        Assert.Equal((103, 0), (saved.UserMonsterId3, saved.UserMonsterId4));
+    }
+
+    // The upgrade view of 103 (monster 1003, whose next form 1005 is a rebirth's: its rebirth button shows once the
+    // tutorials' messages are tapped away) opens the rebirth's top, set up with the reborn form, then its first visit's
+    // how-to; the monster list's button opens the owned monsters, a tap on one its information.
+    [Fact]
+    public void TheRebirthTopAndTheMonsterListOpenFromTheMonsterScreen()
+    {
+        using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
+        UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
+
+        TestScene.Tap(manager, MonsterTab + "Party/List OnClick\nDRVRow0/WidgetMonsterIcon[2] OnClick\n");
+        Assert.IsType<ModalMonsterInformation>(UIManager.GetTopModal());
+        TestScene.Tap(manager, "ModalMonsterInformation OnBack\nModalMonsterList Hide\nMonsterParty1/Slots/2 OnClick\nMonsterParty1 TappedMonsterCamp\n"
+            + "TutorialOverlay/Middle/TabS OnClick\nTutorialOverlay/Middle/TabS OnClick\nUpgrade/RebirthInfo OnClick\n");
+
+        Assert.IsType<ScreenRebirthTop>(manager.m_ActiveScreen);
+        Assert.IsType<ModalWebWindow>(UIManager.GetTopModal());
+    }
+
     // The mana level-up asks for the exp that the chosen level needs (two exp a mana) and hands back the monster.
     [Fact]
     public void AManaLevelUpSendsTheExpOfTheChosenLevel()
