@@ -255,6 +255,23 @@ public class DrawShopMonsterTests : IDisposable
         Assert.IsType<ModalWebWindow>(UIManager.GetTopModal());
     }
 
+    // A weapon's information (the weapon list's 3001) opens the workshop by its button; past the workshop's two help
+    // slides its list (140101: 3001's refine to soul 2 for 100 mana) refines the weapon through the confirm and its
+    // message (EXCHANGE_WORKSHOP_EXEC), whose result's effect ends in the got item's window.
+    [Fact]
+    public void TheWorkshopFromAWeaponsInformationRefinesTheWeapon()
+    {
+        using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
+        UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
+
+        TestScene.Tap(manager, MonsterTab + "MonsterParty1/Slots/1 OnClick\nMonsterParty1/Weapon/EquipButton OnClick\nWidgetWeaponIcon OnRelease\n"
+            + "ModalWeaponInformation/Workshop OnClick\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\n"
+            + "PopupSlideHelp/Container0/WidgetTipsSlide OnTapRightNegaButton\nListPartWorkshop/Refine OnClick\n"
+            + "PopupWorkshopConfirm/Refine OnClick\nModalMessage NextButton success\n");
+
+        Assert.IsType<ModalStageClearItemGet>(UIManager.GetTopModal());
+    }
+
     // The mana level-up asks for the exp that the chosen level needs (two exp a mana) and hands back the monster.
     [Fact]
     public void AManaLevelUpSendsTheExpOfTheChosenLevel()

@@ -116,7 +116,8 @@ public static class TestScene
         EngineHost.Reset();
         NpOAuthController.clearInitialized();
         // A new process reads the saved preferences afresh from its own data folder (TeldevoPrefs keeps what it has
-        // read in a static buffer and its folder in a static path).
+        // read in a static buffer and its folder in a static path; DataAgent the sub-tutorials' steps).
+        DataAgent.DestoryDataAgent();
         System.Reflection.BindingFlags statics = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
         ((System.Collections.IDictionary)typeof(TeldevoPrefs).GetField("m_saveDataBuffer", statics).GetValue(null)).Clear();
         typeof(TeldevoPrefs).GetField("m_rootPath", statics).SetValue(null, null);
