@@ -98,6 +98,24 @@ public class DrawShopMonsterTests : IDisposable
         Assert.IsType<ScreenGachaTop>(manager.m_ActiveScreen);
     }
 
+    // The gacha top's right arrow moves to the artifact gacha's tab (050001's header 2), whose first visit shows the
+    // help; its part (AFGACHA_GET_LIST, 200001) opens the appear list (200004: artifact 7001) and runs the gacha
+    // through its confirm (AFGACHA_PLAY), which changes to the box's screen with the drawn artifact.
+    [Fact]
+    public void TheArtifactGachaTabListsItsArtifactsAndDraws()
+    {
+        using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
+        UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
+        TestScene.Tap(manager, "Footer OnTapGacha\nWidgetGachaTabList/ArrowR OnClick\nModalWebWindow Hide\n"
+            + "ListPartGachaDetailArtifact/AppearList OnClick\n");
+        Assert.Equal("炎の杯", Assert.IsType<PopupArtifactGachaAppearList>(UIManager.GetTopModal()).transform.Find("Scroll/Wrap/ListPartArtifactGachaAppear/Name").GetComponent<UILabel>().text);
+
+        TestScene.Tap(manager, "PopupArtifactGachaAppearList/Close OnClick\nListPartGachaDetailArtifact/Run OnClick\nPopupArtifactGachaConfirm OnTapOk\n");
+
+        Assert.IsType<ScreenArtifactGachaAnimation>(manager.m_ActiveScreen);
+        Assert.Equal(7001, Assert.Single(Singleton<ArtifactManager>.Instance.GetArtifactGachaResultDatas()).afterArtifactId);
+    }
+
     // An artifact draw (AFGACHA_PLAY: one box, effect "good") changes to the box's screen as the gacha top's success
     // does; the user's tap opens the box through its animator's events, the get popup shows the artifact and, closed,
     // leads back to the gacha top.
