@@ -3,9 +3,13 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// 転生クエスト (転生先モンスターの RebirthStageId のステージ) の確認。
-/// 開始を押すと注意の確認 (PopupRebirthAttentionConfirm) を出し、そこから LifeCheckAndGoToGame でクエストを始める。
-/// データ: "MonsterMaster" (転生先)、"prevMonsterMaster" (転生前)、"userMonster"、"isRebirthItemUse"。
+/// ボスのクエストの確認。呼び出し元ごとにデータが違い、それぞれのステージのクエストを始める:
+/// 転生 (ScreenRebirthTop): "MonsterMaster" (転生先、その RebirthStageId)、"prevMonsterMaster"、"userMonster"、
+/// "isRebirthItemUse"。開始は注意の確認 (PopupRebirthAttentionConfirm) を経て LifeCheckAndGoToGame から。
+/// 遭遇 (ModalEncounterLevelSelect): "encounterInfo" (選んだレベルの EncounterStageInfo)、"PowerUpDic"、
+/// "DirectEncounter" (リザルトから直接来たか)。
+/// ギルドレイド (ScreenGuildRaid.OpenConfirm): "raidInfo" (その日の RaidDailyInfo)、"raidDifficulty" (無ければ挑戦中の
+/// ボス)、"setDontRefresh" (開始の応答を待つ間は画面の更新を止める)、"refresh" (開始に失敗したら画面を更新)。
 /// </summary>
 public class PopupRebirthQuestConfirm : UIWindow
 {
@@ -17,30 +21,74 @@ public class PopupRebirthQuestConfirm : UIWindow
 
 	private monsterMasterData m_monsterMaster;
 	private bool m_isWaitResponse;
+	private bool m_isRebirth;
+	private int m_stageId;
+	private int m_raidLifeCost;
+	private string m_bossUniqueId;
+	private bool m_directEncounter;
 
-	private int StageId { get { return m_monsterMaster != null ? m_monsterMaster.RebirthStageId : 0; } }
+	private int StageId { get { return m_stageId; } }
+
+	// レイドのボスのライフ (-1 はサーバーが送らなかった: ステージの消費ライフ)
+	private int ConsumeLife { get { return m_raidLifeCost >= 0 ? m_raidLifeCost : DataAgent.Instance.GetConsumeLife(StageId); } }
 
 	public override void Initialize(Dictionary<string, object> data, Action<Dictionary<string, object>> cb)
 	{
 		base.Initialize(data, cb);
 		m_isWaitResponse = false;
+		m_stageId = 0;
+		m_raidLifeCost = -1;
+		m_bossUniqueId = null;
+		m_directEncounter = UIUtil.GetData<bool>(data, "DirectEncounter", false);
 		m_monsterMaster = UIUtil.GetData<monsterMasterData>(data, "MonsterMaster", null);
+		m_isRebirth = m_monsterMaster != null;
+		EncounterStageInfo encounterStage = UIUtil.GetData<EncounterStageInfo>(data, "encounterInfo", null);
+		RaidDailyInfo raidInfo = UIUtil.GetData<RaidDailyInfo>(data, "raidInfo", null);
+		if (m_isRebirth)
+		{
+			m_stageId = m_monsterMaster.RebirthStageId;
+		}
+		else if (encounterStage != null)
+		{
+			m_stageId = encounterStage.StageId;
+			m_monsterMaster = encounterStage.BossMasterData;
+		}
+		else if (raidInfo != null)
+		{
+			RaidDailyInfo.Difficulty? difficulty = UIUtil.GetData<RaidDailyInfo.Difficulty?>(data, "raidDifficulty", null);
+			RaidBossInfo boss = difficulty != null ? raidInfo.GetMasterBossInfo(difficulty.Value) : raidInfo.ActiveBossData;
+			if (boss != null)
+			{
+				m_stageId = boss.StageId;
+				m_raidLifeCost = boss.LifeCost;
+			}
+			m_bossUniqueId = raidInfo.BossUniqueId;
+			m_monsterMaster = masterDataManager.Instance.getMonsterMasterData(raidInfo.BossMonsterId);
+			Action<Func<bool>> setDontRefresh = UIUtil.GetData<Action<Func<bool>>>(data, "setDontRefresh", null);
+			if (setDontRefresh != null)
+			{
+				setDontRefresh(() => m_isWaitResponse);
+			}
+		}
 		UIUtil.SetActive(m_itemUseObject, UIUtil.GetData<bool>(data, "isRebirthItemUse", false));
-		if (m_monsterMaster == null)
+		if (StageId <= 0)
 		{
 			return;
 		}
-		UIUtil.SetText(m_monsterNameLabel, m_monsterMaster.MonsterName);
-		if (m_monsterTexture != null)
+		if (m_monsterMaster != null)
 		{
-			MonsterManager.SetMonsterIconTexture(m_monsterMaster.MonsterId, m_monsterTexture);
+			UIUtil.SetText(m_monsterNameLabel, m_monsterMaster.MonsterName);
+			if (m_monsterTexture != null)
+			{
+				MonsterManager.SetMonsterIconTexture(m_monsterMaster.MonsterId, m_monsterTexture);
+			}
 		}
 		WorldStageTable.WorldStageData stage = MasterDataAssets.GetWorldStageMasterByDungeonID(StageId);
 		UIUtil.SetText(m_stageNameLabel, stage != null ? stage.Name : string.Empty);
-		UIUtil.SetText(m_lifeLabel, DataAgent.Instance.GetConsumeLife(StageId).ToString());
+		UIUtil.SetText(m_lifeLabel, ConsumeLife.ToString());
 	}
 
-	/// <summary>開始ボタン: 注意の確認を出す</summary>
+	/// <summary>開始ボタン: 転生は注意の確認を出し、ほかはすぐクエストを始める</summary>
 	public void OnQuestStart()
 	{
 		if (m_isWaitResponse || StageId <= 0)
@@ -48,6 +96,11 @@ public class PopupRebirthQuestConfirm : UIWindow
 			return;
 		}
 		GameSoundManager.Instance.playSE(GameSoundManager._SOUND_SE._SOUND_SE_OK);
+		if (!m_isRebirth)
+		{
+			LifeCheckAndGoToGame();
+			return;
+		}
 		Dictionary<string, object> data = new Dictionary<string, object>();
 		data.Add("PopupRebirthQuestConfirm", this);
 		UIManager.ShowModal("PopupRebirthAttentionConfirm", data);
@@ -59,7 +112,7 @@ public class PopupRebirthQuestConfirm : UIWindow
 	/// </summary>
 	public void LifeCheckAndGoToGame()
 	{
-		int reducedLife = DataAgent.Instance.GetConsumeLife(StageId);
+		int reducedLife = ConsumeLife;
 		int stamina = masterDataManager.Instance.userDataInfo.Stamina;
 		int staminaMax = masterDataManager.Instance.userDataInfo.StaminaMax;
 		if (stamina < reducedLife && stamina + staminaMax >= reducedLife)
@@ -86,7 +139,7 @@ public class PopupRebirthQuestConfirm : UIWindow
 	{
 		m_isWaitResponse = true;
 		QuestManager.Instance.DungeonID = StageId;
-		QuestManager.Instance.QuestStartWithCB(StageConnectSuccess, StageConnectError);
+		QuestManager.Instance.QuestStartForRebirth(StageConnectSuccess, StageConnectError, m_bossUniqueId, m_directEncounter);
 	}
 
 	private void StageConnectSuccess()
@@ -103,6 +156,11 @@ public class PopupRebirthQuestConfirm : UIWindow
 	private void StageConnectError(APIAccessCallbackArgument arg)
 	{
 		m_isWaitResponse = false;
+		Action refresh = GetData<Action>("refresh", null);
+		if (refresh != null)
+		{
+			refresh();
+		}
 	}
 
 	public override void OnBack()
