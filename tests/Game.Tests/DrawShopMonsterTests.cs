@@ -257,7 +257,8 @@ public class DrawShopMonsterTests : IDisposable
 
     // The upgrade view of 103 (monster 1003, whose next form 1005 is a rebirth's: its rebirth button shows once the
     // tutorials' messages are tapped away) opens the rebirth's top, set up with the reborn form, then its first visit's
-    // how-to; the monster list's button opens the owned monsters, a tap on one its information.
+    // how-to; its challenge plays the trial's opening, whose end opens the trial's confirm. The monster list's button
+    // opens the owned monsters, a tap on one its information.
     [Fact]
     public void TheRebirthTopAndTheMonsterListOpenFromTheMonsterScreen()
     {
@@ -271,6 +272,8 @@ public class DrawShopMonsterTests : IDisposable
 
         Assert.IsType<ScreenRebirthTop>(manager.m_ActiveScreen);
         Assert.IsType<ModalWebWindow>(UIManager.GetTopModal());
+        TestScene.Tap(manager, "ModalWebWindow Hide\nScreenRebirthTop/Challenge OnClick\n");
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is PopupRebirthQuestConfirm));
     }
 
     // A weapon's information (the weapon list's 3001) opens the workshop by its button; past the workshop's two help
