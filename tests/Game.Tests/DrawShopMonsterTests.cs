@@ -60,41 +60,25 @@ public class DrawShopMonsterTests : IDisposable
         + "PopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\n"
         + "PopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightNegaButton\n";
 
-    // From the world map, as the user taps it: the footer's gacha tab, the gacha top's single crystal draw (theme 5 of
-    // 050001) and its confirmation (GACHA_PLAY, 050002: monster 1002); the ball opens through its animator's events,
-    // the new monster's get animation and information are tapped through, the list shows the revealed monster and its
-    // close button (shown once all are revealed) goes back to the gacha top.
-    [Fact]
-    public void ADrawFromTheWorldMapShowsItsResultListAndGoesBackToTheGachaTop()
+    // From the world map, as the user taps it: the footer's gacha tab, the gacha top's single or ten crystal draw (theme
+    // 5 of 050001) and its confirmation (GACHA_PLAY: 050002's monster 1002, or 050002.playCount10's ten, 2003 new and
+    // nine souls of 1002); the new monster's get animation and information are tapped through, the balls open through
+    // their animator's events, and the list's close button, shown once all are revealed, goes back to the gacha top.
+    [Theory]
+    [InlineData("OnPushRunSingle", 1, 1002)]
+    [InlineData("OnPushRunMultiple", 10, 2003)]
+    public void ADrawFromTheWorldMapRevealsItsBallsAndGoesBackToTheGachaTop(string run, int balls, int first)
     {
         using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
         UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
-        TestScene.Tap(manager, "Footer OnTapGacha\nListPartGachaDetailRun OnPushRunSingle\nPopupGachaConfirm OnOK\n"
+        TestScene.Tap(manager, "Footer OnTapGacha\nListPartGachaDetailRun " + run + "\nPopupGachaConfirm OnOK\n"
             + "ModalMonsterGetAnimation OnPress\nModalMonsterInformation OnBack\n");
 
         ModalGachaResultList list = Assert.IsType<ModalGachaResultList>(UIManager.GetTopModal());
-        ListPartGachaResult shown = Assert.Single(list.GetComponentsInChildren<ListPartGachaResult>());
-        Assert.Equal(1002, ((GachaResult)shown.GetData()["result"]).m_hitMonsterId);
-        Assert.True(shown.GachaAnimator.GetBool("IsRevealedGacha"));
+        ListPartGachaResult[] shown = list.GetComponentsInChildren<ListPartGachaResult>();
+        Assert.Equal(first, ((GachaResult)shown[0].GetData()["result"]).m_hitMonsterId);
+        Assert.True(LocalServer.RunUntil(() => shown.Count(part => part.GachaAnimator.GetBool("IsRevealedGacha")) == balls));
         TestScene.Tap(manager, "ModalGachaResultList/CloseButton OnClick\n");
-        Assert.IsType<ScreenGachaTop>(manager.m_ActiveScreen);
-    }
-
-    // The ten-draw from the gacha top (playCount 10: the stand-in's 050002.playCount10 holds ten results, 2003 new and
-    // nine souls of 1002): the new monster's get animation and information are tapped through, the other balls open on
-    // their own, and the list's close button, shown once all ten are revealed, goes back to the gacha top.
-    [Fact]
-    public void ATenDrawRevealsItsTenBallsAndCloses()
-    {
-        using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
-        UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
-        TestScene.Tap(manager, "Footer OnTapGacha\nListPartGachaDetailRun OnPushRunMultiple\nPopupGachaConfirm OnOK\n"
-            + "ModalMonsterGetAnimation OnPress\nModalMonsterInformation OnBack\n");
-        ModalGachaResultList list = Assert.IsType<ModalGachaResultList>(UIManager.GetTopModal());
-        Assert.True(LocalServer.RunUntil(() => list.GetComponentsInChildren<ListPartGachaResult>().Count(part => part.GachaAnimator.GetBool("IsRevealedGacha")) == 10));
-
-        TestScene.Tap(manager, "ModalGachaResultList/CloseButton OnClick\n");
-
         Assert.IsType<ScreenGachaTop>(manager.m_ActiveScreen);
     }
 
