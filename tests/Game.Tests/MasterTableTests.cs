@@ -34,7 +34,7 @@ public class MasterTableTests : IDisposable
         ScreenDownloadTitle title = (ScreenDownloadTitle)manager.m_ActiveScreen;
 
         Assert.True(LocalServer.RunUntil(() => { title.OnTapStart(); return Monsters().Length > 0; }, 60000));
-        Assert.Equal(new[] { 1001, 1002, 1003, 2001, 2002, 2003, 1004 }, System.Array.ConvertAll(Monsters(), m => m.monster_id_));
+        Assert.Equal(new[] { 1001, 1002, 1003, 2001, 2002, 2003, 1004, 1005 }, System.Array.ConvertAll(Monsters(), m => m.monster_id_));
         Assert.Equal("リトライ", UIManager.LocalizeKey("RETRY_BTN"));
     }
 
