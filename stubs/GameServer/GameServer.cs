@@ -10,9 +10,10 @@
 // (210001, 210002) are answered from the lines kept (Chat.cs); the data transfer issues a code for the
 // caller's user (000102) and, given that user's code and id, moves the sending install over to that user
 // (000103: its next sign-in is that user's), else answers an application error; a profile set (020005) is laid over
-// that user's player info (020001, 020002) from then on. A WebSocket request is the game socket
-// (GameSocket.cs; its rooms are Rooms.cs, whose open multiplayer rooms 120101 and 120106 list);
-// /socket/ShardingOn names the chat's line socket (Chat.cs). Any other path is served as a file of the
+// that user's player info (020001, 020002) from then on. A search by a user's code (160006, 169001 with viewType 1)
+// whose reply isn't held answers a not-found error; a campaign code whose reply isn't held (040203) is refused.
+// A WebSocket request is the game socket (GameSocket.cs; its rooms are Rooms.cs, whose open multiplayer rooms 120101
+// and 120106 list); /socket/ShardingOn names the chat's line socket (Chat.cs). Any other path is served as a file of the
 // data folder (a folder as the zip of its files: an asset bundle). The data folder is the setting
 // GAME_SERVER_DATA, by default this project's own data/.
 using System;
@@ -208,13 +209,16 @@ public sealed class GameServer : IDisposable
 	{
 		JsonObject list = JsonNode.Parse(form["activityList"]).AsObject();
 		JsonObject results = new JsonObject();
-		foreach (KeyValuePair<string, JsonNode> activity in list)
+		try
 		{
-			results[activity.Key] = Reply(activity.Key, activity.Value.AsObject(), userId);
+			foreach (KeyValuePair<string, JsonNode> activity in list)
+			{
+				results[activity.Key] = Reply(activity.Key, activity.Value.AsObject(), userId);
+			}
 		}
-		if (results.Any(r => r.Value == null))
+		catch (Refused refused)
 		{
-			return new JsonObject { ["venus_status"] = 7, ["subject"] = "E-SV103", ["message"] = "ERROR_TRANSFER_CODE" };
+			return new JsonObject { ["venus_status"] = refused.Status, ["subject"] = refused.Subject, ["message"] = refused.Message };
 		}
 		// The sign-in's reply carries the server's clock.
 		if (results["000001"] is JsonObject login)
@@ -288,8 +292,28 @@ public sealed class GameServer : IDisposable
 		{
 			return Data(id + ".w" + request["worldId"]);
 		}
-		// A reply that differs by a field of the request (the old brothers' list, its search and its request by
-		// viewType) is data/<id>.<field><value>.json where it is held.
+		// A reply that differs by a field of the request (the old brothers' list and its request by viewType, a
+		// search by the code searched for) is data/<id>.<field><value>.json where it is held.
+		JsonNode byField = ByField(id, request);
+		// A search by a user's code (the brothers' 160006, the old brothers' list asked with viewType 1) finds only
+		// a user whose reply is held for that code; any other code is not found, an error that the client shows and
+		// hands to the search's fail callback.
+		if (byField == null && (id == "160006" || id == "169001" && (int?)request["viewType"] == 1))
+		{
+			throw new Refused(2, "E-US01", "ERROR_USER_NOT_FOUND");
+		}
+		// A campaign code is accepted where its reply is held (040203.campaignCode<CODE>.json); any other is refused
+		// with status 0 (the dialog's FAILED_ERROR) and the message key that the dialog shows.
+		if (byField == null && id == "040203")
+		{
+			return new JsonObject { ["status"] = 0, ["message"] = "CAMPAIGN_INVALID" };
+		}
+		return byField ?? Data(id);
+	}
+
+	/// <summary>data/<id>.<field><value>.json for the first field of the request whose file is held, else null.</summary>
+	JsonNode ByField(string id, JsonObject request)
+	{
 		foreach (KeyValuePair<string, JsonNode> field in request)
 		{
 			if (field.Value is JsonValue && File.Exists(DataFile(id + "." + field.Key + field.Value + ".json")))
@@ -297,7 +321,21 @@ public sealed class GameServer : IDisposable
 				return Data(id + "." + field.Key + field.Value);
 			}
 		}
-		return Data(id);
+		return null;
+	}
+
+	/// <summary>An activity that the server refuses: the whole call is answered with this error (venus_status,
+	/// subject and message key) instead of the replies.</summary>
+	sealed class Refused : Exception
+	{
+		public readonly int Status;
+		public readonly string Subject;
+
+		public Refused(int status, string subject, string message) : base(message)
+		{
+			Status = status;
+			Subject = subject;
+		}
 	}
 
 	/// <summary>A new transfer code for the user, good for a week (it replaces the user's last one).</summary>
@@ -311,7 +349,7 @@ public sealed class GameServer : IDisposable
 		return new JsonObject { ["transferCode"] = code, ["expireTime"] = DateTime.Now.AddDays(7).ToString("yyyy/MM/dd HH:mm:ss") };
 	}
 
-	/// <summary>The install (uuid) becomes the user whose id and code it sends; null when they don't match.</summary>
+	/// <summary>The install (uuid) becomes the user whose id and code it sends; refused when they don't match.</summary>
 	JsonObject TakeTransferCode(JsonObject request)
 	{
 		long userId = long.Parse((string)request["transferUserId"]);
@@ -319,7 +357,7 @@ public sealed class GameServer : IDisposable
 		{
 			if (!transferCodes.TryGetValue(userId, out string code) || code != (string)request["transferCode"])
 			{
-				return null;
+				throw new Refused(7, "E-SV103", "ERROR_TRANSFER_CODE");
 			}
 			transferCodes.Remove(userId);
 			users[(string)request["uuid"]] = userId;

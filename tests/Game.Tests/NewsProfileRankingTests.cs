@@ -166,6 +166,23 @@ public class NewsProfileRankingTests : NewDataFolderTest
         Assert.Equal("3/5", search.transform.Find("FollowCount").GetComponent<UILabel>().text);
     }
 
+    // A code that no user has is not found: the server's error is shown, and the search, told of the failure, asks for a
+    // correct code; no confirm opens.
+    [Fact]
+    public void AnOldBrothersCodeThatNoUserHasIsNotFound()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        UIManager manager = Start();
+        TestScene.Tap(manager, "ScreenWorldMap OnTapOpenOldBrotherTop\nTW_PopupOldBrotherTop OpenPopupBrotherApplyList\n"
+            + "InviteCodeInput Insert 12345678\nTW_PopupOldBrotherSearch Search\n");
+
+        Assert.Equal("該当するユーザーが見つかりませんでした。", Assert.IsType<ModalMessage>(UIManager.GetTopModal()).transform.Find("wrap/Message").GetComponent<UILabel>().text);
+        TestScene.Tap(manager, "ModalMessage NextButton\n");
+        TW_PopupOldBrotherSearch search = Assert.IsType<TW_PopupOldBrotherSearch>(UIManager.GetTopModal());
+        Assert.Equal("請輸入正確的邀請碼", search.transform.Find("State").GetComponent<UILabel>().text);
+    }
+
     // A campaign code typed into its dialog (which the footer's other menu opens) is sent (SOCIAL_SEND_CAMPAIGN_CODE); the
     // server's acceptance shows its message and closes the dialog.
     [Fact]
@@ -183,7 +200,23 @@ public class NewsProfileRankingTests : NewDataFolderTest
 
         Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is ModalMessage, 60000));
         Assert.Equal(1, masterDataManager.Instance.socialData.SocialCampaignCodeData.campaignStatus);
+        Assert.Equal("キャンペーンコードを受け付けました。", UIManager.GetTopModal().transform.Find("wrap/Message").GetComponent<UILabel>().text);
         Assert.True(LocalServer.RunUntil(() => dialog == null || !dialog.gameObject.activeInHierarchy));
+    }
+
+    // A code that the server doesn't know is refused (040203's status 0): the dialog shows the refusal's message and
+    // stays open for another code.
+    [Fact]
+    public void AWrongCampaignCodeIsRefusedAndTheDialogStaysOpen()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        UIManager manager = Start();
+        TestScene.Tap(manager, "Footer OnTapOther\nModalOther CampaignCodeSent\nInput Insert WRONG\nPupupCampaignCode/Send OnClick\n");
+
+        Assert.Equal("このキャンペーンコードは無効です。", Assert.IsType<ModalMessage>(UIManager.GetTopModal()).transform.Find("wrap/Message").GetComponent<UILabel>().text);
+        TestScene.Tap(manager, "ModalMessage NextButton\n");
+        Assert.IsType<PupupCampaignCodeDialog>(UIManager.GetTopModal());
     }
 
     // A zip bundle of the list (its folder once unpacked) is fetched at the first start and not at the next.
