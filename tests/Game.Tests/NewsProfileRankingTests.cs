@@ -12,6 +12,11 @@ public class NewsProfileRankingTests : NewDataFolderTest
     {
     }
 
+    static T Open<T>() where T : Component
+    {
+        return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy);
+    }
+
     // The README's two input lines, then the world map's own information request (the news list).
     static UIManager Start()
     {
@@ -89,10 +94,11 @@ public class NewsProfileRankingTests : NewDataFolderTest
         Assert.All(rows, r => Assert.IsType<ListPartLeaderRanking>(r));
     }
 
-    // The world map's mission button opens the mission list with the server's missions: receive-all shows the cleared
-    // missions, and once their list animation is closed receives the rewards (MISSION_PRIZE_RECEIVE), a row each; a
-    // mission not cleared opens its challenge (PopupMissionChallenge, with its prize), whose go button takes the user to
-    // its destination (the gacha).
+    // The world map's mission button opens the mission list with the server's missions, each row with its description
+    // and progress: receive-all shows the cleared missions, and once their list animation is closed receives the rewards
+    // (MISSION_PRIZE_RECEIVE), a row each; closed, the result leaves a wait that closes once the indicator has shown the
+    // rewards; a mission not cleared opens its challenge (PopupMissionChallenge, with its prize), whose go button takes
+    // the user to its destination (the gacha).
     [Fact]
     public void AMissionsChallengeOpensAndItsRewardIsReceived()
     {
@@ -106,12 +112,16 @@ public class NewsProfileRankingTests : NewDataFolderTest
         Assert.True(LocalServer.RunUntil(() => { map.OnTapMissionListBtn(); return UIManager.GetTopModal() is PopupMission; }, 60000));
         PopupMission popup = (PopupMission)UIManager.GetTopModal();
         Assert.True(LocalServer.RunUntil(() => popup.GetComponentsInChildren<ListPartMission>().Length == 2));
+        Transform row = popup.GetComponentsInChildren<ListPartMission>()[0].transform;
+        Assert.Equal(("Draw a gacha", "0/1"), (row.Find("Description").GetComponent<UILabel>().text, row.Find("Progress/Count").GetComponent<UILabel>().text));
         popup.OnTapReceive();
         Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal()?.name.StartsWith("WindowMissionClearListAnimation") == true, 60000));
         UIManager.GetTopModal().Hide();
         Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is ModalMissionResultAll modal && modal.GetComponentsInChildren<WidgetNewsPresent>().Length == 1, 60000));
         Assert.NotNull(MissionManager.ReceiveReward);
         UIManager.GetTopModal().Hide();
+        Assert.True(LocalServer.RunUntil(() => Open<WindowMissionPrizeGetWaiting>() != null));
+        Assert.True(LocalServer.RunUntil(() => Open<WindowMissionPrizeGetWaiting>() == null));
 
         Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() == popup && !APIAgent.Instance.IsActive(), 60000));
         popup.GetComponentsInChildren<ListPartMission>()[0].OnTap();
