@@ -176,6 +176,27 @@ public class NewsProfileRankingTests : NewDataFolderTest
         Assert.Equal("3/5", search.transform.Find("FollowCount").GetComponent<UILabel>().text);
     }
 
+    // The world map's brother button opens the brothers' top with the new brothers' count (BROTHER_GET_NEW); its list
+    // shows the server's brothers (BROTHER_LIST), its search finds the user of a code (BROTHER_SEARCH), whose confirm
+    // sends the application (BROTHER_APPLY) and says so.
+    [Fact]
+    public void TheBrothersTopListsTheServersBrothersAndItsSearchAppliesToTheFoundUser()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        UIManager manager = Start();
+        TestScene.Tap(manager, "ScreenWorldMap OnTapOpenBrotherTop\nPopupGuildInviteList/ListBtn OnClick\n");
+        Assert.Equal("1", Open<PopupBrotherTop>().transform.Find("ListBtn/Alert/Num").GetComponent<UILabel>().text);
+        Assert.True(LocalServer.RunUntil(() => Open<PopupBrotherList>()?.GetComponentsInChildren<ListPartBrother>().Length == 2));
+        Assert.Equal(new[] { "Brother", "Follower" }, Open<PopupBrotherList>().GetComponentsInChildren<ListPartBrother>().Select(r => r.transform.Find("Name").GetComponent<UILabel>().text).OrderBy(n => n));
+
+        TestScene.Tap(manager, "PopupBrotherList/CloseBtn OnClick\nPopupGuildInviteList/SearchBtn OnClick\nUserCodeInput Insert 200006\nPopupBrotherSearch/SearchBtn OnClick\n");
+        PopupBrotherConfirm confirm = Assert.IsType<PopupBrotherConfirm>(UIManager.GetTopModal());
+        Assert.Equal("Found Brother", confirm.transform.Find("NameFrame/Name").GetComponent<UILabel>().text);
+        TestScene.Tap(manager, "PopupBrotherConfirm/DoneBtn OnClick\n");
+        Assert.Equal("ブラザー申請を送りました。", Assert.IsType<ModalMessage>(UIManager.GetTopModal()).transform.Find("wrap/Message").GetComponent<UILabel>().text);
+    }
+
     // A code that no user has is not found: the server's error is shown, and the search, told of the failure, asks for a
     // correct code; no confirm opens.
     [Fact]
