@@ -19,7 +19,8 @@ public class TipsTable : ScriptableObject
 
     public enum TipsSheetName
     {
-        All,
+        // Every category bit: GetTipsList tests a row's category_id_ against the bits asked for.
+        All = ~0,
     }
 
     [SerializeField]

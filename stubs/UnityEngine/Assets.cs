@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine: Resources, AssetBundle and the assets they give. An asset that the project holds
 // (a file under GAME_RESOURCES_DIR, or in a bundle: a folder or a zip of files) loads from its file (a prefab from its
 // plain text file, see PrefabFile.cs; a ScriptableObject from a JSON file of its fields, see AssetJson.cs; an animator
-// controller from its plain text file, see RuntimeAnimatorController in Animation.cs); one that it
+// controller from its plain text file, see RuntimeAnimatorController in Animation.cs; a legacy animation clip from a
+// plain text file of its length, NAME.anim); one that it
 // doesn't hold loads as a blank placeholder: an empty text or texture, or a GameObject named as asked which carries the
 // MonoBehaviour named by the last part of the path, whose serialized fields hold blank objects of their types.
 using System;
@@ -196,6 +197,12 @@ namespace UnityEngine
 				return tex;
 			}
 			if (ext == ".controller" && type.IsAssignableFrom(typeof(RuntimeAnimatorController))) return RuntimeAnimatorController.Read(name, Read(n));
+			// A legacy animation clip from its plain text file: a line "length SECONDS" ("#" starts a comment line).
+			if (ext == ".anim" && type.IsAssignableFrom(typeof(AnimationClip)))
+			{
+				string length = Encoding.UTF8.GetString(Read(n)).Split('\n').Select(l => l.Trim()).First(l => l.StartsWith("length "));
+				return new AnimationClip { name = name, length = float.Parse(length.Substring(7), System.Globalization.CultureInfo.InvariantCulture) };
+			}
 			if (ext == ".json" && typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract) return AssetJson.Read(type, name, Read(n));
 			if (!image && type.IsAssignableFrom(typeof(TextAsset))) return new TextAsset(name, Read(n));
 			return null;

@@ -123,6 +123,12 @@ public static class TestScene
         return FirstScene.Load();
     }
 
+    /// <summary>The active component of the type (an open window's script), else null.</summary>
+    public static T Open<T>() where T : Component
+    {
+        return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy);
+    }
+
     /// <summary>Gives the running scene the user's taps (example's input lines, one a line) and waits until the
     /// last one's outcome; every line must be tapped.</summary>
     public static void Tap(UIManager manager, string lines)

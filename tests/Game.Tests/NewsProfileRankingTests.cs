@@ -12,11 +12,6 @@ public class NewsProfileRankingTests : NewDataFolderTest
     {
     }
 
-    static T Open<T>() where T : Component
-    {
-        return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy);
-    }
-
     // The README's two input lines, then the world map's own information request (the news list).
     static UIManager Start()
     {
@@ -120,8 +115,8 @@ public class NewsProfileRankingTests : NewDataFolderTest
         Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is ModalMissionResultAll modal && modal.GetComponentsInChildren<WidgetNewsPresent>().Length == 1, 60000));
         Assert.NotNull(MissionManager.ReceiveReward);
         UIManager.GetTopModal().Hide();
-        Assert.True(LocalServer.RunUntil(() => Open<WindowMissionPrizeGetWaiting>() != null));
-        Assert.True(LocalServer.RunUntil(() => Open<WindowMissionPrizeGetWaiting>() == null));
+        Assert.True(LocalServer.RunUntil(() => TestScene.Open<WindowMissionPrizeGetWaiting>() != null));
+        Assert.True(LocalServer.RunUntil(() => TestScene.Open<WindowMissionPrizeGetWaiting>() == null));
 
         Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() == popup && !APIAgent.Instance.IsActive(), 60000));
         popup.GetComponentsInChildren<ListPartMission>()[0].OnTap();
@@ -186,9 +181,9 @@ public class NewsProfileRankingTests : NewDataFolderTest
         using ServerHost host = new ServerHost(server.Port);
         UIManager manager = Start();
         TestScene.Tap(manager, "ScreenWorldMap OnTapOpenBrotherTop\nPopupGuildInviteList/ListBtn OnClick\n");
-        Assert.Equal("1", Open<PopupBrotherTop>().transform.Find("ListBtn/Alert/Num").GetComponent<UILabel>().text);
-        Assert.True(LocalServer.RunUntil(() => Open<PopupBrotherList>()?.GetComponentsInChildren<ListPartBrother>().Length == 2));
-        Assert.Equal(new[] { "Brother", "Follower" }, Open<PopupBrotherList>().GetComponentsInChildren<ListPartBrother>().Select(r => r.transform.Find("Name").GetComponent<UILabel>().text).OrderBy(n => n));
+        Assert.Equal("1", TestScene.Open<PopupBrotherTop>().transform.Find("ListBtn/Alert/Num").GetComponent<UILabel>().text);
+        Assert.True(LocalServer.RunUntil(() => TestScene.Open<PopupBrotherList>()?.GetComponentsInChildren<ListPartBrother>().Length == 2));
+        Assert.Equal(new[] { "Brother", "Follower" }, TestScene.Open<PopupBrotherList>().GetComponentsInChildren<ListPartBrother>().Select(r => r.transform.Find("Name").GetComponent<UILabel>().text).OrderBy(n => n));
 
         TestScene.Tap(manager, "PopupBrotherList/CloseBtn OnClick\nPopupGuildInviteList/SearchBtn OnClick\nUserCodeInput Insert 200006\nPopupBrotherSearch/SearchBtn OnClick\n");
         PopupBrotherConfirm confirm = Assert.IsType<PopupBrotherConfirm>(UIManager.GetTopModal());
