@@ -22,6 +22,12 @@ public class NewsProfileRankingTests : NewDataFolderTest
         return manager;
     }
 
+    // The text of the message dialog on top.
+    static string ShownMessage()
+    {
+        return Assert.IsType<ModalMessage>(UIManager.GetTopModal()).transform.Find("wrap/Message").GetComponent<UILabel>().text;
+    }
+
     // The world map fetches the news: its information button opens the list with the server's items (infoList), and
     // "receive all" on the news list opens the received presents, a row each.
     [Fact]
@@ -189,7 +195,7 @@ public class NewsProfileRankingTests : NewDataFolderTest
         PopupBrotherConfirm confirm = Assert.IsType<PopupBrotherConfirm>(UIManager.GetTopModal());
         Assert.Equal("Found Brother", confirm.transform.Find("NameFrame/Name").GetComponent<UILabel>().text);
         TestScene.Tap(manager, "PopupBrotherConfirm/DoneBtn OnClick\n");
-        Assert.Equal("ブラザー申請を送りました。", Assert.IsType<ModalMessage>(UIManager.GetTopModal()).transform.Find("wrap/Message").GetComponent<UILabel>().text);
+        Assert.Equal("ブラザー申請を送りました。", ShownMessage());
     }
 
     // A code that no user has is not found: the server's error is shown, and the search, told of the failure, asks for a
@@ -203,7 +209,7 @@ public class NewsProfileRankingTests : NewDataFolderTest
         TestScene.Tap(manager, "ScreenWorldMap OnTapOpenOldBrotherTop\nTW_PopupOldBrotherTop OpenPopupBrotherApplyList\n"
             + "InviteCodeInput Insert 12345678\nTW_PopupOldBrotherSearch Search\n");
 
-        Assert.Equal("該当するユーザーが見つかりませんでした。", Assert.IsType<ModalMessage>(UIManager.GetTopModal()).transform.Find("wrap/Message").GetComponent<UILabel>().text);
+        Assert.Equal("該当するユーザーが見つかりませんでした。", ShownMessage());
         TestScene.Tap(manager, "ModalMessage NextButton\n");
         TW_PopupOldBrotherSearch search = Assert.IsType<TW_PopupOldBrotherSearch>(UIManager.GetTopModal());
         Assert.Equal("請輸入正確的邀請碼", search.transform.Find("State").GetComponent<UILabel>().text);
@@ -226,7 +232,7 @@ public class NewsProfileRankingTests : NewDataFolderTest
 
         Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is ModalMessage, 60000));
         Assert.Equal(1, masterDataManager.Instance.socialData.SocialCampaignCodeData.campaignStatus);
-        Assert.Equal("キャンペーンコードを受け付けました。", UIManager.GetTopModal().transform.Find("wrap/Message").GetComponent<UILabel>().text);
+        Assert.Equal("キャンペーンコードを受け付けました。", ShownMessage());
         Assert.True(LocalServer.RunUntil(() => dialog == null || !dialog.gameObject.activeInHierarchy));
     }
 
@@ -240,7 +246,7 @@ public class NewsProfileRankingTests : NewDataFolderTest
         UIManager manager = Start();
         TestScene.Tap(manager, "Footer OnTapOther\nModalOther CampaignCodeSent\nInput Insert WRONG\nPupupCampaignCode/Send OnClick\n");
 
-        Assert.Equal("このキャンペーンコードは無効です。", Assert.IsType<ModalMessage>(UIManager.GetTopModal()).transform.Find("wrap/Message").GetComponent<UILabel>().text);
+        Assert.Equal("このキャンペーンコードは無効です。", ShownMessage());
         TestScene.Tap(manager, "ModalMessage NextButton\n");
         Assert.IsType<PupupCampaignCodeDialog>(UIManager.GetTopModal());
     }
