@@ -13,8 +13,8 @@
 // that user's player info (020001, 020002) from then on. A search by a user's code (160006, 169001 with viewType 1)
 // whose reply isn't held answers a not-found error; a campaign code whose reply isn't held (040203) is refused.
 // A WebSocket request is the game socket (GameSocket.cs; its rooms are Rooms.cs, whose open multiplayer rooms 120101
-// and 120106 list); /socket/ShardingOn names the chat's line socket (Chat.cs). Any other path is served as a file of the
-// data folder (a folder as the zip of its files: an asset bundle). The data folder is the setting
+// and 120106 list); /socket/ShardingOn names the chat's line socket (Chat.cs). Any other path is served as a file of
+// the data folder (a folder as the zip of its files: an asset bundle). The data folder is the setting
 // GAME_SERVER_DATA, by default this project's own data/.
 using System;
 using System.Globalization;
