@@ -6,11 +6,15 @@
 // screen and the open windows and modals are named. A part NAME[N] of a path names the N-th of alike objects. A line
 // `touch STAGE` (a stage's id, or the name of a map object's GameObject, with or without "(Clone)") touches that map
 // object on the screen: a finger down and up at its point on its map's camera, which the map's gestures take as a tap.
+// A line `drag X1 Y1 X2 Y2` moves a battle's piece: once the battle waits in its piece selection, a finger goes down at
+// board cell (X1,Y1), moves over the cells between a frame each and is lifted at (X2,Y2). A line `show PATH` prints
+// the texts of the active labels (an input's text is on its label) under that object, as the user reads them.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 
@@ -63,7 +67,9 @@ public sealed class Taps
 		if (m_Line == null && !m_Lines.TryTake(out m_Line)) return null;
 		string[] parts = m_Line.Split(new[] { ' ', '\t' }, 3, StringSplitOptions.RemoveEmptyEntries);
 		bool touch = parts[0] == "touch" && parts.Length == 2;
-		GameObject target = touch ? MapObjectOnScreen(parts[1]) : Find(parts[0]);
+		bool drag = parts[0] == "drag";
+		bool show = parts[0] == "show" && parts.Length == 2;
+		GameObject target = touch ? MapObjectOnScreen(parts[1]) : drag ? BoardWaiting() : Find(show ? parts[1] : parts[0]);
 		if (quiet && target == null) m_Waited++;
 		// A map takes touches once it has been still a while, as a user waits for it.
 		if (touch && target == null) m_Quiet = 0;
@@ -75,7 +81,15 @@ public sealed class Taps
 			return "not tapped (" + (parts.Length < 2 ? "no method" : "no active " + parts[0]) + "): " + dropped;
 		}
 		if (target == null || m_Quiet < QuietFrames) return null;
+		if (show)
+		{
+			string shown = m_Line + ": " + string.Join(" | ", target.GetComponentsInChildren<UILabel>().Select(label => label.text.Replace('\n', ' ')));
+			m_Line = null;
+			m_Waited = 0;
+			return shown;
+		}
 		if (touch) Input.Tap(ScreenPoint(target));
+		else if (drag) Input.Drag(CellPoints(target.GetComponent<battleMain>(), m_Line.Split(' ').Skip(1).Where(n => n.Length > 0).Select(int.Parse).ToArray()));
 		else if (parts.Length > 2) target.SendMessage(parts[1], parts[2]);
 		else target.SendMessage(parts[1]);
 		m_Sent = m_Line;
@@ -123,6 +137,25 @@ public sealed class Taps
 	{
 		WorldMap map = manager.m_ActiveScreen is ScreenWorldMap && UIManager.GetModalCount() == 0 ? WorldMapManager.GetNowWorldMap() : null;
 		return map != null && map.gameObject.activeInHierarchy && map.CurrentMapState == WorldMap.MapState.EVENT;
+	}
+
+	// The battle shows no state outside: a user sees its board wait for a move, its piece selection.
+	static readonly FieldInfo PieceSelection = typeof(battleMain).GetField("mSeqPuzzleSelect", BindingFlags.Instance | BindingFlags.NonPublic);
+
+	static GameObject BoardWaiting()
+	{
+		battleMain battle = UnityEngine.Object.FindObjectsOfType<battleMain>().FirstOrDefault(b => b.gameObject.activeInHierarchy);
+		return battle != null && (battleMain._SUB_SEQ_PUZZLE_SELECT)PieceSelection.GetValue(battle) == battleMain._SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_SELECT
+			? battle.gameObject : null;
+	}
+
+	// The screen points of the cells from (X1,Y1) to (X2,Y2), a cell a step: their touch areas' centres on the camera that the
+	// battle reads the touch with.
+	static Vector2[] CellPoints(battleMain battle, int[] cells)
+	{
+		int steps = Math.Max(1, Math.Max(Math.Abs(cells[2] - cells[0]), Math.Abs(cells[3] - cells[1])));
+		return Enumerable.Range(0, steps + 1).Select(i => battle.PzlMas[cells[0] + (cells[2] - cells[0]) * i / steps][cells[1] + (cells[3] - cells[1]) * i / steps])
+			.Select(mas => (Vector2)UIManager.Camera.WorldToScreenPoint(new Vector3(mas.touchX + mas.touchWidth / 2f, mas.touchY + mas.touchHeight / 2f, 0f))).ToArray();
 	}
 
 	static Vector2 ScreenPoint(GameObject mapObject)

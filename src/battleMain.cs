@@ -2375,7 +2375,7 @@ public partial class battleMain : MonoBehaviour
                 int p = live[index];
                 if (pzlMas[_x][y].pzl != p)
                 {
-                    pzl[p].setDropMove(mas.x, mas.y, mas.scale, 5, gb2Puzzle._PZL_STATE._PZL_STATE_DROP_FALL, true);
+                    pzl[p].setDropMove(mas.x, mas.y, mas.scale, 5, gb2Puzzle._PZL_STATE._PZL_STATE_MOVE, true);
                 }
                 mas.pzl = p;
             }

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: the device (Screen, Input, SystemInfo and the handheld settings). There is no
-// display or sensor: the screen keeps the values set on it, and no key or button is ever pressed. The only touches
-// are the host's taps (Input.Tap): a finger down at a screen point for one frame, up at the next.
+// display or sensor: the screen keeps the values set on it, and no key is ever pressed. The only touches are the
+// host's taps and drags (Input.Tap, Input.Drag), a phase a frame; as on a touch device, the mouse follows the first
+// touch (pressed at its start, held while it moves, released at its end; its position the touch's point).
 using System;
 using System.Collections.Generic;
 
@@ -39,7 +40,8 @@ namespace UnityEngine
 	public static class Input
 	{
 		public static LocationService location { get; } = new LocationService();
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		static Vector3 s_Mouse;
+		public static Vector3 mousePosition { get { return s_Mouse; } }
 		static readonly Queue<Touch> s_Taps = new Queue<Touch>();
 		static Touch[] s_Touches = new Touch[0];
 		public static int touchCount { get { return s_Touches.Length; } }
@@ -52,16 +54,35 @@ namespace UnityEngine
 			s_Taps.Enqueue(new Touch { position = position, phase = TouchPhase.Ended, tapCount = 1 });
 		}
 
-		// Each frame the next phase of a tap is the frame's touch; none once it ended.
+		// The host's drag through screen points: it begins at the first, moves to each next one a frame, and ends at the last.
+		public static void Drag(Vector2[] points)
+		{
+			for (int i = 0; i < points.Length; i++)
+			{
+				s_Taps.Enqueue(new Touch { position = points[i], deltaPosition = i > 0 ? points[i] - points[i - 1] : Vector2.zero,
+					phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved, tapCount = 1 });
+			}
+			s_Taps.Enqueue(new Touch { position = points[points.Length - 1], phase = TouchPhase.Ended, tapCount = 1 });
+		}
+
+		// Each frame the next phase of a tap or drag is the frame's touch; none once it ended. The mouse stays where it was left.
 		internal static void BeginFrame()
 		{
 			s_Touches = s_Taps.Count > 0 ? new[] { s_Taps.Dequeue() } : new Touch[0];
+			if (s_Touches.Length > 0) s_Mouse = s_Touches[0].position;
 		}
 
 		internal static void Reset()
 		{
 			s_Taps.Clear();
 			s_Touches = new Touch[0];
+			s_Mouse = Vector3.zero;
+		}
+
+		// The mouse's left button (0) is the first touch: down at its start, held until its end, up at its end.
+		static bool TouchIn(int button, params TouchPhase[] phases)
+		{
+			return button == 0 && s_Touches.Length > 0 && Array.IndexOf(phases, s_Touches[0].phase) >= 0;
 		}
 		public static bool anyKey { get { return false; } }
 		public static bool anyKeyDown { get { return false; } }
@@ -69,9 +90,9 @@ namespace UnityEngine
 		public static bool GetButton(string buttonName) { return false; }
 		public static bool GetButtonDown(string buttonName) { return false; }
 		public static bool GetButtonUp(string buttonName) { return false; }
-		public static bool GetMouseButton(int button) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
+		public static bool GetMouseButton(int button) { return TouchIn(button, TouchPhase.Began, TouchPhase.Moved, TouchPhase.Stationary); }
+		public static bool GetMouseButtonDown(int button) { return TouchIn(button, TouchPhase.Began); }
+		public static bool GetMouseButtonUp(int button) { return TouchIn(button, TouchPhase.Ended, TouchPhase.Canceled); }
 		public static bool GetKey(KeyCode key) { return false; }
 		public static bool GetKey(string name) { return false; }
 		public static bool GetKeyDown(KeyCode key) { return false; }

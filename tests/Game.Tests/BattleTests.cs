@@ -985,9 +985,10 @@ public class LiveBattleTests
         Assert.Equal(2, Get<battlePlayerData>(battle, "turnBattlePlayer").playerUserId);
         Assert.True(LocalServer.RunUntil(() => heard.Any(m => m["f"] != null)));
 
-        // Both go on to the next turn, the game's: its move (the auto play) is sent to the rival, and once the rival
+        // Both go on to the next turn, the game's: its move (the user's drag) is sent to the rival, and once the rival
         // has it all, the game's party attacks.
         Say(rival, PvPSystem.Instance.UserID, SOCKET_INDEX_TYPE.FOR_PVP, SendCategory.SEND_ONCE, ("u", (int)PvPInfomation.GameState.OTHER_TURN_FINISH));
+        TestScene.Tap(UnityEngine.Object.FindObjectOfType<UIManager>(), "drag 0 0 1 0\n");
         Assert.True(LocalServer.RunUntil(() => heard.Any(m => m["g"] != null), 20000));
         int[] moves = heard.Last(m => m["g"] != null).GetIntArray("s");
         Assert.Equal((int)battleMultiData.MULTI_ACTION_STATE.MULTI_ACTION_STATE_END, moves[^1]);
