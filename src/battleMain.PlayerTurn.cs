@@ -154,12 +154,13 @@ public partial class battleMain : MonoBehaviour
 				}
 				break;
 			case _SEQ_PLAYER_ATTACK._SEQ_PLAYER_ATTACK_ENEMY_DEAD_END:
-				// 倒れ終わった敵の表示を片付ける(リストには残る)
-				for (int i = 0; i < enemyList.Count; i++)
+				// 倒れ終わった敵の表示を片付けてリストから外す(残すと次の攻撃のenemyDamageHitが片付いた敵をもう一度倒す)
+				for (int i = enemyList.Count - 1; i >= 0; i--)
 				{
 					if (enemyList[i].state == gb2Enemy._ENEMY_STATE._ENEMY_STATE_NONE && enemyList[i].hp <= 0 && enemyList[i].enemyPrefab != null)
 					{
 						enemyDelete(i);
+						enemyList.RemoveAt(i);
 					}
 				}
 				m_seqPlayerAttack = _SEQ_PLAYER_ATTACK._SEQ_PLAYER_ATTACK_END_CHECK;
