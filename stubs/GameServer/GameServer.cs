@@ -10,7 +10,8 @@
 // (210001, 210002) are answered from the lines kept (Chat.cs); the data transfer issues a code for the
 // caller's user (000102) and, given that user's code and id, moves the sending install over to that user
 // (000103: its next sign-in is that user's), else answers an application error; a profile set (020005) is laid over
-// that user's player info (020001, 020002) from then on. A WebSocket request is the game socket
+// that user's player info (020001, 020002) from then on; a guild created, left or broken up changes the user's guild
+// (Guilds.cs). A WebSocket request is the game socket
 // (GameSocket.cs; its rooms are Rooms.cs, whose open multiplayer rooms 120101 and 120106 list);
 // /socket/ShardingOn names the chat's line socket (Chat.cs). Any other path is served as a file of the
 // data folder (a folder as the zip of its files: an asset bundle). The data folder is the setting
@@ -38,6 +39,7 @@ public sealed class GameServer : IDisposable
 	readonly Dictionary<long, string> transferCodes = new Dictionary<long, string>();
 	// The profile fields that each user has set (020005), laid over its player info.
 	readonly Dictionary<long, JsonObject> profiles = new Dictionary<long, JsonObject>();
+	readonly Guilds guilds = new Guilds();
 	public readonly int Port;
 	public readonly string DataDir;
 
@@ -241,6 +243,7 @@ public sealed class GameServer : IDisposable
 			period["startDateTime"] = DateTime.Today.ToString("yyyy-MM-dd HH:mm:ss");
 			period["endDateTime"] = DateTime.Today.AddDays(days.Count).AddSeconds(-1).ToString("yyyy-MM-dd HH:mm:ss");
 		}
+		guilds.Apply(list, results, userId, Data);
 		// The user's own info is the caller's, with the profile it has set (the fields that the player info holds).
 		if (results["020001"]?["playerInfo"] is JsonObject player && userId != 0)
 		{

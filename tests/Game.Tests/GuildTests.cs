@@ -143,13 +143,43 @@ public class GuildTests : IDisposable
         Assert.True(LocalServer.RunUntil(() => GuildWarManager.Map.GetComponent<GuildWarMap>().CurrentMapState == WorldMap.MapState.FREE));
     }
 
+    // The stand-in server's data for a user in no guild, before its usual data.
+    static string NoGuildData
+    {
+        get { return Path.Combine(Path.GetDirectoryName(GameServer.DefaultDataDir.TrimEnd('/', '\\'))!, "data-no-guild") + Path.PathSeparator + GameServer.DefaultDataDir; }
+    }
+
+    // The world map's start shows a user in no guild the creation help (three slides), then the guild's entrance.
+    const string PastTheCreationHelp = "PopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\n"
+        + "PopupSlideHelp/Container1/WidgetTipsSlide OnTapRightNegaButton\n";
+
+    // A user in no guild creates one from the entrance: the first step's next waits for both the name and the comment,
+    // the settings are picked, and the last step's decide sends GUILD_CREATE; the reply's user info names the new guild,
+    // whose top then opens with the name given.
+    [Fact]
+    public void AGuildCreatedFromTheEntranceOpensItsTopWithTheNameGiven()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), NoGuildData);
+        using ServerHost host = new ServerHost(server.Port);
+        UIManager manager = ToTheWorldMap();
+        TestScene.Tap(manager, PastTheCreationHelp + "PopupGuildList OnTapGuildMake\nWidgetGuildEditStep1/Next OnClick\n"
+            + "WidgetGuildEditStep1/Name Insert Sunrise\n");
+        Assert.Null(GameObject.Find("WidgetGuildEditStep2"));
+        TestScene.Tap(manager, "WidgetGuildEditStep1/Comment Insert All welcome\nWidgetGuildEditStep1/Next OnClick\n"
+            + "WidgetGuildEditStep2/Mood/Beginner OnClick\nWidgetGuildEditStep2/Accept/Auto OnClick\nWidgetGuildEditStep2/Time/AllDay OnClick\n"
+            + "WidgetGuildEditStep2/Next OnClick\nWidgetGuildEditStep3/Decide OnClick\nTutorialOverlay OnTapBoard\n");
+
+        ModalGuildTop top = Assert.IsType<ModalGuildTop>(UIManager.GetWindowLike("ModalGuildTop"));
+        Assert.Equal("Sunrise", top.transform.Find("NamePlate/Name").GetComponent<UILabel>().text);
+        Assert.True(Singleton<GuildManager>.Instance.IsInGuild());
+    }
+
     // A user in no guild whom guilds have invited: the world map's information request (with GUILD_USER_RECRUIT in its
     // batch) gives the invites' counts, and the map shows the invites' button with the new ones on its badge.
     [Fact]
     public void TheWorldMapShowsTheGuildInvitesButtonWithTheNewOnesOnItsBadge()
     {
-        string noGuild = Path.Combine(Path.GetDirectoryName(GameServer.DefaultDataDir.TrimEnd('/', '\\'))!, "data-no-guild");
-        using GameServer server = new GameServer(GameServer.FreePort(), noGuild + Path.PathSeparator + GameServer.DefaultDataDir);
+        using GameServer server = new GameServer(GameServer.FreePort(), NoGuildData);
         using ServerHost host = new ServerHost(server.Port);
         UIManager manager = ToTheWorldMap();
 

@@ -1,0 +1,79 @@
+// Stand-in for the game server's guild membership: a guild that a user creates (GUILD_CREATE, 220101, answered
+// with result 1) is held by the server with the request's name, comment and settings and the user as its leader; from
+// then on the user's player info (020001's playerInfo.guild) names it, and the guild's info and member list (220001,
+// 220002 asked for its gdId) answer it, with its leader as its one member. The creation's reply carries the user's
+// info (020001), as a reply may carry the common user info. A user who leaves a guild or breaks it up (220109, 220108)
+// is in no guild from then on.
+using System;
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+
+sealed class Guilds
+{
+	// Each user's guild as the server has changed it: the guild's info, or null for none.
+	readonly Dictionary<long, JsonObject> membership = new Dictionary<long, JsonObject>();
+	int lastId = 1000;
+
+	/// <summary>Applies the call's guild activities (list) to the user's membership and lays it over the results;
+	/// data gives the data folder's reply to an id.</summary>
+	public void Apply(JsonObject list, JsonObject results, long userId, Func<string, JsonNode> data)
+	{
+		lock (membership)
+		{
+			if (list["220101"] is JsonObject create && (int?)results["220101"]?["result"] == 1)
+			{
+				JsonObject player = (data("020001")["playerInfo"] as JsonObject) ?? new JsonObject();
+				int id = ++lastId;
+				membership[userId] = new JsonObject
+				{
+					["gdId"] = id, ["gdName"] = create["gdName"]?.DeepClone(), ["gdComm"] = create["gdComm"]?.DeepClone(),
+					["moodT"] = create["moodT"]?.DeepClone(), ["timeT"] = create["timeT"]?.DeepClone(), ["setBf"] = create["setBf"]?.DeepClone(),
+					["mCnt"] = 1, ["mMax"] = 30, ["leId"] = userId, ["leName"] = player["nickname"]?.DeepClone(), ["leLv"] = player["level"]?.DeepClone(),
+					["iconId"] = player["leaderMonster"]?["monsterId"]?.DeepClone(), ["skinId"] = 0, ["mStatBf"] = 0,
+					["roomId"] = "guild" + id, ["joinReqCnt"] = 0,
+				};
+				results["020001"] ??= data("020001");
+			}
+			if (list["220108"] != null || list["220109"] != null)
+			{
+				membership[userId] = null;
+			}
+			if (!membership.TryGetValue(userId, out JsonObject guild))
+			{
+				return;
+			}
+			if (results["020001"]?["playerInfo"] is JsonObject info)
+			{
+				info.Remove("guild");
+				if (guild != null)
+				{
+					info["guild"] = new JsonObject
+					{
+						["id"] = guild["gdId"]?.DeepClone(), ["name"] = guild["gdName"]?.DeepClone(), ["roomId"] = guild["roomId"]?.DeepClone(),
+						["role"] = 1, ["iconId"] = guild["iconId"]?.DeepClone(), ["skinId"] = 0, ["mStatBf"] = 0,
+					};
+				}
+			}
+			if (guild != null && Asks(list, "220001", guild))
+			{
+				results["220001"] = guild.DeepClone();
+			}
+			if (guild != null && Asks(list, "220002", guild))
+			{
+				results["220002"] = new JsonObject
+				{
+					["memberList"] = new JsonArray(new JsonObject
+					{
+						["userId"] = userId, ["name"] = guild["leName"]?.DeepClone(), ["lv"] = guild["leLv"]?.DeepClone(),
+						["mId"] = guild["iconId"]?.DeepClone(), ["role"] = 1, ["guildId"] = guild["gdId"]?.DeepClone(),
+					}),
+				};
+			}
+		}
+	}
+
+	static bool Asks(JsonObject list, string id, JsonObject guild)
+	{
+		return list[id]?["gdId"]?.ToString() == guild["gdId"].ToString();
+	}
+}
