@@ -143,6 +143,25 @@ public class GuildTests : IDisposable
         Assert.True(LocalServer.RunUntil(() => GuildWarManager.Map.GetComponent<GuildWarMap>().CurrentMapState == WorldMap.MapState.FREE));
     }
 
+    // The leader's guild menu lists the entries that its role permits in the menu's order (join requests, settings,
+    // leader, sub-leader, expel, break-up: the rows name their PERMISSION values); its settings row opens the guild's edit, whose decide sends the changed
+    // comment (GUILD_UPDATE_INFO) and, on the reply, keeps it as the guild's.
+    [Fact]
+    public void TheLeadersMenuListsItsRowsInOrderAndItsSettingsRowSendsTheEdit()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        UIManager manager = ToTheWorldMap();
+        TestScene.Tap(manager, "Footer ChangeToGuildTop\nPopupGuildList OnTapGuildTop\nModalGuildTop OnTapMenu\n");
+
+        string[] rows = UnityEngine.Object.FindObjectsOfType<ListPartGuildMenu>().OrderByDescending(r => r.transform.localPosition.y)
+            .Select(r => r.transform.Find("Button/Label").GetComponent<UILabel>().text).ToArray();
+        Assert.Equal(new[] { "GUILD_MENU_01", "GUILD_MENU_02", "GUILD_MENU_03", "GUILD_MENU_04", "GUILD_MENU_07", "GUILD_MENU_05" }, rows);
+        TestScene.Tap(manager, "ListPartGuildMenu[2]/Button OnClick\nWidgetGuildEditStep1/Comment Insert Also mornings.\nWidgetGuildEditStep1/Next OnClick\n"
+            + "WidgetGuildEditStep2/Next OnClick\nWidgetGuildEditStep3/Decide OnClick\nTutorialOverlay OnTapBoard\n");
+        Assert.Equal("Raids every evening.Also mornings.", Singleton<GuildManager>.Instance.GetMyGuild().GuildComment);
+    }
+
     // The stand-in server's data for a user in no guild, before its usual data.
     static string NoGuildData
     {
