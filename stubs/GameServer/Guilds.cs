@@ -3,9 +3,11 @@
 // then on the user's player info (020001's playerInfo.guild) names it, and the guild's info and member list (220001,
 // 220002 asked for its gdId) answer it, with its leader as its one member. The creation's reply carries the user's
 // info (020001), as a reply may carry the common user info. A user who leaves a guild or breaks it up (220109, 220108)
-// is in no guild from then on.
+// is in no guild from then on. A join request that the guild has answered (GUILD_JOIN_REPLY, 220105) leaves the
+// guild's join request list (220004, viewT 1); one allowed (approvalT 1) is a member of the guild's list (220002).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json.Nodes;
 
 sealed class Guilds
@@ -13,6 +15,8 @@ sealed class Guilds
 	// Each user's guild as the server has changed it: the guild's info, or null for none.
 	readonly Dictionary<long, JsonObject> membership = new Dictionary<long, JsonObject>();
 	int lastId = 1000;
+	// The join requests answered, by the guild's id and the requester's: the answer (approvalT).
+	readonly Dictionary<(string, string), int> answered = new Dictionary<(string, string), int>();
 
 	/// <summary>Applies the call's guild activities (list) to the user's membership and lays it over the results;
 	/// data gives the data folder's reply to an id.</summary>
@@ -37,6 +41,27 @@ sealed class Guilds
 			if (list["220108"] != null || list["220109"] != null)
 			{
 				membership[userId] = null;
+			}
+			if (list["220105"] is JsonObject reply)
+			{
+				answered[(reply["gdId"]?.ToString(), reply["tageUsrId"]?.ToString())] = int.Parse(reply["approvalT"]?.ToString() ?? "0");
+			}
+			if (list["220004"] is JsonObject asked && asked["viewT"]?.ToString() == "1" && results["220004"]?["memberList"] is JsonArray requests)
+			{
+				foreach (JsonNode row in requests.Where(r => answered.ContainsKey((asked["gdId"]?.ToString(), r["userId"]?.ToString()))).ToArray())
+				{
+					requests.Remove(row);
+				}
+				results["220004"]["joinReqCnt"] = requests.Count;
+			}
+			if (list["220002"] is JsonObject members && results["220002"]?["memberList"] is JsonArray memberList && data("220004")["memberList"] is JsonArray joined)
+			{
+				foreach (JsonNode row in joined.Where(r => answered.GetValueOrDefault((members["gdId"]?.ToString(), r["userId"]?.ToString())) == 1))
+				{
+					JsonObject member = row.DeepClone().AsObject();
+					member["guildId"] = members["gdId"]?.DeepClone();
+					memberList.Add(member);
+				}
 			}
 			if (!membership.TryGetValue(userId, out JsonObject guild))
 			{

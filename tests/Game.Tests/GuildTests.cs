@@ -162,6 +162,23 @@ public class GuildTests : IDisposable
         Assert.Equal("Raids every evening.Also mornings.", Singleton<GuildManager>.Instance.GetMyGuild().GuildComment);
     }
 
+    // The menu's join requests (PopupGuildRecruit, GUILD_RECRUIT_LIST) list the stand-in's one requester; its reply
+    // button's confirm allows it (GUILD_JOIN_REPLY), and the list, asked again, has no one left.
+    [Fact]
+    public void TheMenusJoinRequestIsAllowedAndLeavesTheList()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        UIManager manager = ToTheWorldMap();
+        TestScene.Tap(manager, "Footer ChangeToGuildTop\nPopupGuildList OnTapGuildTop\nModalGuildTop OnTapMenu\nListPartGuildMenu[1]/Button OnClick\n");
+        Transform noList = UIManager.GetWindowLike("PopupGuildRecruit").transform.Find("NoList");
+        Assert.False(noList.gameObject.activeSelf);
+
+        TestScene.Tap(manager, "ListPartGuildMember/Buttons/Reply OnClick\nPopupGuildMemberConfirm/Buttons/Allow OnClick\nTutorialOverlay OnTapBoard\n");
+        Assert.True(noList.gameObject.activeSelf);
+        Assert.Equal(0, Singleton<GuildManager>.Instance.OtherJoinReqCntForMyGuild);
+    }
+
     // The stand-in server's data for a user in no guild, before its usual data.
     static string NoGuildData
     {
