@@ -5,6 +5,8 @@
 // info (020001), as a reply may carry the common user info. A user who leaves a guild or breaks it up (220109, 220108)
 // is in no guild from then on. A join request that the guild has answered (GUILD_JOIN_REPLY, 220105) leaves the
 // guild's join request list (220004, viewT 1); one allowed (approvalT 1) is a member of the guild's list (220002).
+// A member search by name (GUILD_SEARCH_MEMBER_CANDIDATE, 220007, sType 1) answers the candidates whose names hold the
+// nickname asked for.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -53,6 +55,14 @@ sealed class Guilds
 					requests.Remove(row);
 				}
 				results["220004"]["joinReqCnt"] = requests.Count;
+			}
+			if (list["220007"] is JsonObject search && search["sType"]?.ToString() == "1" && results["220007"]?["memberList"] is JsonArray candidates)
+			{
+				string name = search["nickname"]?.ToString() ?? "";
+				foreach (JsonNode row in candidates.Where(r => r["name"]?.ToString().Contains(name, StringComparison.OrdinalIgnoreCase) != true).ToArray())
+				{
+					candidates.Remove(row);
+				}
 			}
 			if (list["220002"] is JsonObject members && results["220002"]?["memberList"] is JsonArray memberList && data("220004")["memberList"] is JsonArray joined)
 			{

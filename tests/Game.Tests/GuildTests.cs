@@ -179,6 +179,21 @@ public class GuildTests : IDisposable
         Assert.Equal(0, Singleton<GuildManager>.Instance.OtherJoinReqCntForMyGuild);
     }
 
+    // The member search's name search (PopupGuildMemberSearch, from the search result's name button): the name typed
+    // enables the search, which lists the candidates of that name (GUILD_SEARCH_MEMBER_CANDIDATE by name).
+    [Fact]
+    public void TheMemberSearchByNameListsTheCandidatesOfThatName()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        UIManager manager = ToTheWorldMap();
+        TestScene.Tap(manager, "Footer ChangeToGuildTop\nPopupGuildList OnTapGuildTop\nModalGuildTop OnTapSearchMember\n"
+            + "PopupGuildMemberSearchResult OnTapNameSearch\nPopupGuildMemberSearch/Input Insert Eli\nPopupGuildMemberSearch/Search OnClick\n");
+
+        Assert.NotNull(UIManager.GetWindowLike("PopupGuildMemberSearchResult"));
+        Assert.Equal(new[] { 6 }, Singleton<GuildManager>.Instance.GetSearchGuildMemberResult().Keys);
+    }
+
     // The stand-in server's data for a user in no guild, before its usual data.
     static string NoGuildData
     {
