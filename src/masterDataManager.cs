@@ -406,7 +406,7 @@ public partial class masterDataManager : Singleton<masterDataManager>
 	#region user data
 
 	public userData userDataInfo = new userData();
-	public userData otherUserDataInfo;
+	public userData otherUserDataInfo = new userData();
 	public bool IsUserDataValid;
 	public WorldQuestData worldQuestData = new WorldQuestData();
 	public UserEtcData userEtcData = new UserEtcData();

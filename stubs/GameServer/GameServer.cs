@@ -258,7 +258,9 @@ public sealed class GameServer : IDisposable
 			}
 			foreach (string id in new[] { "020001", "020002" })
 			{
-				if (results[id]?["playerInfo"] is JsonObject info && profiles.TryGetValue(userId, out JsonObject profile))
+				// (not on another user's profile, asked by its targetUserId)
+				bool other = list[id]?["targetUserId"] is JsonNode target && target.ToString() != userId.ToString();
+				if (results[id]?["playerInfo"] is JsonObject info && !other && profiles.TryGetValue(userId, out JsonObject profile))
 				{
 					foreach (KeyValuePair<string, JsonNode> field in profile.Where(f => info.ContainsKey(f.Key)))
 					{

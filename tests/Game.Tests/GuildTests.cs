@@ -194,6 +194,36 @@ public class GuildTests : IDisposable
         Assert.Equal(new[] { 6 }, Singleton<GuildManager>.Instance.GetSearchGuildMemberResult().Keys);
     }
 
+    // A member's row in the guild's member list opens that member's profile, filled from the reply to the profile's
+    // own request (SYSTEM_GET_USER_PROFILE_INFO for its targetUserId).
+    [Fact]
+    public void AMembersRowOpensThatMembersProfile()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        UIManager manager = ToTheWorldMap();
+        TestScene.Tap(manager, "Footer ChangeToGuildTop\nPopupGuildList OnTapGuildTop\nModalGuildTop OnTapMembers\nListPartGuildMember[2]/Tap OnClick\n");
+
+        UIBase profile = UIManager.GetWindowLike("PopupUserProfile");
+        Assert.Equal("Ayame", profile.transform.Find("wrap/Main/Name").GetComponent<UILabel>().text);
+    }
+
+    // A user in no guild: the join confirm's guild row opens that guild's profile (PopupGuildProfile) with its
+    // member count and its members (GUILD_MEMBER_LIST for its id).
+    [Fact]
+    public void TheJoinConfirmsGuildRowOpensThatGuildsProfile()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), NoGuildData);
+        using ServerHost host = new ServerHost(server.Port);
+        UIManager manager = ToTheWorldMap();
+        TestScene.Tap(manager, PastTheCreationHelp + "PopupGuildList OnTapGuildJoin\nListPartGuild OnTapList\n"
+            + "PopupGuildRequest/GuildParts/Info/ListPartGuild OnTapList\n");
+
+        UIBase profile = UIManager.GetWindowLike("PopupGuildProfile");
+        Assert.Equal("12/30", profile.transform.Find("MemberCnt").GetComponent<UILabel>().text);
+        Assert.Equal(new[] { 11, 13 }, Singleton<GuildManager>.Instance.GetOtherGuildMembers().Select(m => m.UserId).OrderBy(id => id));
+    }
+
     // The stand-in server's data for a user in no guild, before its usual data.
     static string NoGuildData
     {
