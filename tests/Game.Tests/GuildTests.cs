@@ -224,6 +224,23 @@ public class GuildTests : IDisposable
         Assert.Equal(new[] { 11, 13 }, Singleton<GuildManager>.Instance.GetOtherGuildMembers().Select(m => m.UserId).OrderBy(id => id));
     }
 
+    // A member (the data folder data-guild-member: role 0) has the menu's leave, whose confirm sends GUILD_LEAVE and
+    // leaves the user in no guild, the guild's windows closed. The guild top showed the member count before.
+    [Fact]
+    public void AMemberLeavesTheGuildFromTheMenu()
+    {
+        string member = Path.Combine(Path.GetDirectoryName(GameServer.DefaultDataDir.TrimEnd('/', '\\'))!, "data-guild-member");
+        using GameServer server = new GameServer(GameServer.FreePort(), member + Path.PathSeparator + GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        UIManager manager = ToTheWorldMap();
+        TestScene.Tap(manager, "Footer ChangeToGuildTop\nPopupGuildList OnTapGuildTop\n");
+        Assert.Equal("3/30", UIManager.GetWindowLike("ModalGuildTop").transform.Find("NamePlate/MemberCnt").GetComponent<UILabel>().text);
+
+        TestScene.Tap(manager, "ModalGuildTop OnTapMenu\nListPartGuildMenu[2]/Button OnClick\nPopupGuildLeaveConfirm BtnYes\n");
+        Assert.False(Singleton<GuildManager>.Instance.IsInGuild());
+        Assert.Equal(0, UIManager.GetModalCount());
+    }
+
     // The stand-in server's data for a user in no guild, before its usual data.
     static string NoGuildData
     {
