@@ -241,6 +241,25 @@ public class GuildTests : IDisposable
         Assert.Equal(0, UIManager.GetModalCount());
     }
 
+    // The guild raid from the guild top: past its five help slides and the day's grade (closed by its tap area), the
+    // enter button's mode select, training, opens the boss's quest confirm, whose start goes into the raid boss's
+    // battle (its stage, 091201's day's stage 1).
+    [Fact]
+    public void TheRaidsTrainingStartsTheBossBattle()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        UIManager manager = ToTheWorldMap();
+        TestScene.Tap(manager, "Footer ChangeToGuildTop\nPopupGuildList OnTapGuildTop\nModalGuildTop OnTapGuildRaid\n"
+            + "PopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\n"
+            + "PopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\n"
+            + "PopupSlideHelp/Container1/WidgetTipsSlide OnTapRightNegaButton\nGuildRaidGradeUp/TapArea OnClick\nScreenGuildRaid/Enter OnClick\n"
+            + "ModalGuildRaidMultiSelect/Training OnClick\nPopupRebirthQuestConfirm/StartButton OnClick\n");
+
+        Assert.IsType<ScreenBattle>(manager.m_ActiveScreen);
+        Assert.Equal(1, GameManager.instance.SelectDungeonId);
+    }
+
     // The stand-in server's data for a user in no guild, before its usual data.
     static string NoGuildData
     {
