@@ -86,12 +86,13 @@ public class PopupGuildWarParty : UIWindow
 
 	/// <summary>
 	/// Any weapon or party change on one widget refreshes all of them and re-checks every select
-	/// button, because deck availability depends on all parties.
+	/// button, because deck availability depends on all parties. The refresh skips the widgets'
+	/// callbacks, which are this method.
 	/// </summary>
 	void UpdatePartys() {
 		if(m_wqPartyCaches == null) return;
 		foreach(WidgetQuestParty wqp in m_wqPartyCaches) {
-			wqp.UpdateParty(ignoreCb:false);
+			wqp.UpdateParty(ignoreCb:true);
 		}
 		SetupSelectBtns();
 	}

@@ -6,7 +6,8 @@
 // is in no guild from then on. A join request that the guild has answered (GUILD_JOIN_REPLY, 220105) leaves the
 // guild's join request list (220004, viewT 1); one allowed (approvalT 1) is a member of the guild's list (220002).
 // A member search by name (GUILD_SEARCH_MEMBER_CANDIDATE, 220007, sType 1) answers the candidates whose names hold the
-// nickname asked for.
+// nickname asked for. The guild war's parties that a user sets (GUILD_WAR_SET_PARTY, 230102: deckData, a row of user
+// monster ids a deck, 0 for an empty slot, and selectDeckNum) are its parties' reply (230101) from then on.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,6 +20,8 @@ sealed class Guilds
 	int lastId = 1000;
 	// The join requests answered, by the guild's id and the requester's: the answer (approvalT).
 	readonly Dictionary<(string, string), int> answered = new Dictionary<(string, string), int>();
+	// Each user's guild war parties as it has set them.
+	readonly Dictionary<long, JsonObject> warParties = new Dictionary<long, JsonObject>();
 
 	/// <summary>Applies the call's guild activities (list) to the user's membership and lays it over the results;
 	/// data gives the data folder's reply to an id.</summary>
@@ -72,6 +75,19 @@ sealed class Guilds
 					member["guildId"] = members["gdId"]?.DeepClone();
 					memberList.Add(member);
 				}
+			}
+			if (list["230102"] is JsonObject set && set["deckData"] is JsonArray decks)
+			{
+				JsonArray deckList = new JsonArray();
+				for (int i = 0; i < decks.Count; i++)
+				{
+					deckList.Add(new JsonObject { ["deckNum"] = i + 1, ["userMonsterIds"] = new JsonArray(decks[i].AsArray().Where(m => (int)m != 0).Select(m => (JsonNode)(int)m).ToArray()) });
+				}
+				warParties[userId] = new JsonObject { ["selectDeckNum"] = set["selectDeckNum"]?.DeepClone(), ["deckList"] = deckList };
+			}
+			if (list["230101"] != null && warParties.TryGetValue(userId, out JsonObject parties))
+			{
+				results["230101"] = parties.DeepClone();
 			}
 			if (!membership.TryGetValue(userId, out JsonObject guild))
 			{

@@ -291,6 +291,28 @@ public class GuildTests : IDisposable
         Assert.True(Singleton<GuildManager>.Instance.IsInGuild());
     }
 
+    // The war screen's first visit shows four help slides.
+    const string IntoTheWar = "Footer ChangeToGuildTop\nPopupGuildList OnTapGuildWar\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\n"
+        + "PopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\n"
+        + "PopupSlideHelp/Container0/WidgetTipsSlide OnTapRightNegaButton\n";
+
+    // The war's parties (past their own three help slides): the first party's edit adds three monsters to its one and
+    // proceeds, which sets the war's parties (GUILD_WAR_SET_PARTY) and, on the reply, closes; the party is full.
+    [Fact]
+    public void TheWarsPartyEditSetsTheWarParty()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        UIManager manager = ToTheWorldMap();
+        TestScene.Tap(manager, IntoTheWar + "ScreenGuildWar OnTapPartyEdit\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\n"
+            + "PopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightNegaButton\n"
+            + "PopupGuildWarParty/Party0/WidgetQuestParty/AllEdit OnClick\nDRVRow0/WidgetMonsterIcon[2] OnClick\nDRVRow0/WidgetMonsterIcon[3] OnClick\n"
+            + "DRVRow0/WidgetMonsterIcon[4] OnClick\nWindowMonsterPartyEdit/Proceed OnClick\n");
+
+        Assert.Null(UIManager.GetWindowLike("WindowMonsterPartyEdit"));
+        Assert.True(MonsterManager.IsMonsterMax(0));
+    }
+
     // A user in no guild whom guilds have invited: the world map's information request (with GUILD_USER_RECRUIT in its
     // batch) gives the invites' counts, and the map shows the invites' button with the new ones on its badge.
     [Fact]
