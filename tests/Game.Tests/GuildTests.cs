@@ -297,20 +297,51 @@ public class GuildTests : IDisposable
         + "PopupSlideHelp/Container0/WidgetTipsSlide OnTapRightNegaButton\n";
 
     // The war's parties (past their own three help slides): the first party's edit adds three monsters to its one and
-    // proceeds, which sets the war's parties (GUILD_WAR_SET_PARTY) and, on the reply, closes; the party is full.
+    // proceeds.
+    const string TheFirstWarPartyFilled = "ScreenGuildWar OnTapPartyEdit\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\n"
+        + "PopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightNegaButton\n"
+        + "PopupGuildWarParty/Party0/WidgetQuestParty/AllEdit OnClick\nDRVRow0/WidgetMonsterIcon[2] OnClick\nDRVRow0/WidgetMonsterIcon[3] OnClick\n"
+        + "DRVRow0/WidgetMonsterIcon[4] OnClick\nWindowMonsterPartyEdit/Proceed OnClick\n";
+
+    // The party edit's proceed sets the war's parties (GUILD_WAR_SET_PARTY) and, on the reply, closes; the party is full.
     [Fact]
     public void TheWarsPartyEditSetsTheWarParty()
     {
         using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
         using ServerHost host = new ServerHost(server.Port);
         UIManager manager = ToTheWorldMap();
-        TestScene.Tap(manager, IntoTheWar + "ScreenGuildWar OnTapPartyEdit\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\n"
-            + "PopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightNegaButton\n"
-            + "PopupGuildWarParty/Party0/WidgetQuestParty/AllEdit OnClick\nDRVRow0/WidgetMonsterIcon[2] OnClick\nDRVRow0/WidgetMonsterIcon[3] OnClick\n"
-            + "DRVRow0/WidgetMonsterIcon[4] OnClick\nWindowMonsterPartyEdit/Proceed OnClick\n");
+        TestScene.Tap(manager, IntoTheWar + TheFirstWarPartyFilled);
 
         Assert.Null(UIManager.GetWindowLike("WindowMonsterPartyEdit"));
         Assert.True(MonsterManager.IsMonsterMax(0));
+    }
+
+    // With the full party, a touch on the map's first fort (held by another guild: 230001's stages) opens its confirm,
+    // whose info comes from GUILD_WAR_STAGE_INFO, and its battle button starts the war's battle (GUILD_WAR_BATTLE_START).
+    [Fact]
+    public void AFortsBattleButtonStartsTheWarBattle()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        UIManager manager = ToTheWorldMap();
+        TestScene.Tap(manager, IntoTheWar + TheFirstWarPartyFilled + "PopupGuildWarParty OnBack\ntouch GuildWarLevelMarker\n");
+        Assert.Equal("North Fort", UIManager.GetWindowLike("PopupGuildWarQuestConfirm").transform.Find("Wrap/Stage/Name").GetComponent<UILabel>().text);
+
+        TestScene.Tap(manager, "PopupGuildWarQuestConfirm/Wrap/Attack/Battle OnClick\n");
+        Assert.IsType<ScreenBattle>(manager.m_ActiveScreen);
+        Assert.Equal(GameManager.GAME_MODE.GAME_MODE_GUILD_WAR, GameManager.instance.GameMode);
+    }
+
+    // The war's bonus lists the stages with a bonus that the user's guild holds (230001's South Fort).
+    [Fact]
+    public void TheWarsBonusListsTheGuildsBonusStages()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        UIManager manager = ToTheWorldMap();
+        TestScene.Tap(manager, IntoTheWar + "ScreenGuildWar OnTapBonus\n");
+
+        Assert.Equal(new[] { "South Fort" }, UnityEngine.Object.FindObjectsOfType<ListPartGuildWarBonus>().Select(r => r.transform.Find("Name").GetComponent<UILabel>().text));
     }
 
     // A user in no guild whom guilds have invited: the world map's information request (with GUILD_USER_RECRUIT in its
