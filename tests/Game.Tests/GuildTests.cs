@@ -25,6 +25,33 @@ public class GuildTests : IDisposable
         return manager;
     }
 
+    // The stand-in server on the data folders (while the test runs) and a new install of the program in its world map.
+    sealed class World : IDisposable
+    {
+        readonly GameServer server;
+        readonly ServerHost host;
+        public readonly UIManager Manager;
+
+        public World(string dataDir)
+        {
+            server = new GameServer(GameServer.FreePort(), dataDir);
+            host = new ServerHost(server.Port);
+            Manager = ToTheWorldMap();
+        }
+
+        public void Dispose()
+        {
+            host.Dispose();
+            server.Dispose();
+        }
+    }
+
+    // A data folder of the stand-in server before its usual data.
+    static string Before(string folder)
+    {
+        return Path.Combine(Path.GetDirectoryName(GameServer.DefaultDataDir.TrimEnd('/', '\\'))!, folder) + Path.PathSeparator + GameServer.DefaultDataDir;
+    }
+
     public class Client : MonoBehaviour
     {
         public readonly List<string> Got = new List<string>();
@@ -133,12 +160,10 @@ public class GuildTests : IDisposable
     [Fact]
     public void TheFootersGuildEntranceOpensTheWarWithTheServersTop()
     {
-        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
-        using ServerHost host = new ServerHost(server.Port);
-        UIManager manager = ToTheWorldMap();
-        TestScene.Tap(manager, "Footer ChangeToGuildTop\nPopupGuildList OnTapGuildWar\n");
+        using World world = new World(GameServer.DefaultDataDir);
+        TestScene.Tap(world.Manager, "Footer ChangeToGuildTop\nPopupGuildList OnTapGuildWar\n");
 
-        ScreenGuildWar war = Assert.IsType<ScreenGuildWar>(manager.m_ActiveScreen);
+        ScreenGuildWar war = Assert.IsType<ScreenGuildWar>(world.Manager.m_ActiveScreen);
         Assert.Equal("Morning Star", war.transform.Find("MyGuild/Name").GetComponent<UILabel>().text);
         Assert.True(LocalServer.RunUntil(() => GuildWarManager.Map.GetComponent<GuildWarMap>().CurrentMapState == WorldMap.MapState.FREE));
     }
@@ -149,15 +174,13 @@ public class GuildTests : IDisposable
     [Fact]
     public void TheLeadersMenuListsItsRowsInOrderAndItsSettingsRowSendsTheEdit()
     {
-        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
-        using ServerHost host = new ServerHost(server.Port);
-        UIManager manager = ToTheWorldMap();
-        TestScene.Tap(manager, "Footer ChangeToGuildTop\nPopupGuildList OnTapGuildTop\nModalGuildTop OnTapMenu\n");
+        using World world = new World(GameServer.DefaultDataDir);
+        TestScene.Tap(world.Manager, "Footer ChangeToGuildTop\nPopupGuildList OnTapGuildTop\nModalGuildTop OnTapMenu\n");
 
         string[] rows = UnityEngine.Object.FindObjectsOfType<ListPartGuildMenu>().OrderByDescending(r => r.transform.localPosition.y)
             .Select(r => r.transform.Find("Button/Label").GetComponent<UILabel>().text).ToArray();
         Assert.Equal(new[] { "GUILD_MENU_01", "GUILD_MENU_02", "GUILD_MENU_03", "GUILD_MENU_04", "GUILD_MENU_07", "GUILD_MENU_05" }, rows);
-        TestScene.Tap(manager, "ListPartGuildMenu[2]/Button OnClick\nWidgetGuildEditStep1/Comment Insert Also mornings.\nWidgetGuildEditStep1/Next OnClick\n"
+        TestScene.Tap(world.Manager, "ListPartGuildMenu[2]/Button OnClick\nWidgetGuildEditStep1/Comment Insert Also mornings.\nWidgetGuildEditStep1/Next OnClick\n"
             + "WidgetGuildEditStep2/Next OnClick\nWidgetGuildEditStep3/Decide OnClick\nTutorialOverlay OnTapBoard\n");
         Assert.Equal("Raids every evening.Also mornings.", Singleton<GuildManager>.Instance.GetMyGuild().GuildComment);
     }
@@ -167,14 +190,12 @@ public class GuildTests : IDisposable
     [Fact]
     public void TheMenusJoinRequestIsAllowedAndLeavesTheList()
     {
-        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
-        using ServerHost host = new ServerHost(server.Port);
-        UIManager manager = ToTheWorldMap();
-        TestScene.Tap(manager, "Footer ChangeToGuildTop\nPopupGuildList OnTapGuildTop\nModalGuildTop OnTapMenu\nListPartGuildMenu[1]/Button OnClick\n");
+        using World world = new World(GameServer.DefaultDataDir);
+        TestScene.Tap(world.Manager, "Footer ChangeToGuildTop\nPopupGuildList OnTapGuildTop\nModalGuildTop OnTapMenu\nListPartGuildMenu[1]/Button OnClick\n");
         Transform noList = UIManager.GetWindowLike("PopupGuildRecruit").transform.Find("NoList");
         Assert.False(noList.gameObject.activeSelf);
 
-        TestScene.Tap(manager, "ListPartGuildMember/Buttons/Reply OnClick\nPopupGuildMemberConfirm/Buttons/Allow OnClick\nTutorialOverlay OnTapBoard\n");
+        TestScene.Tap(world.Manager, "ListPartGuildMember/Buttons/Reply OnClick\nPopupGuildMemberConfirm/Buttons/Allow OnClick\nTutorialOverlay OnTapBoard\n");
         Assert.True(noList.gameObject.activeSelf);
         Assert.Equal(0, Singleton<GuildManager>.Instance.OtherJoinReqCntForMyGuild);
     }
@@ -184,10 +205,8 @@ public class GuildTests : IDisposable
     [Fact]
     public void TheMemberSearchByNameListsTheCandidatesOfThatName()
     {
-        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
-        using ServerHost host = new ServerHost(server.Port);
-        UIManager manager = ToTheWorldMap();
-        TestScene.Tap(manager, "Footer ChangeToGuildTop\nPopupGuildList OnTapGuildTop\nModalGuildTop OnTapSearchMember\n"
+        using World world = new World(GameServer.DefaultDataDir);
+        TestScene.Tap(world.Manager, "Footer ChangeToGuildTop\nPopupGuildList OnTapGuildTop\nModalGuildTop OnTapSearchMember\n"
             + "PopupGuildMemberSearchResult OnTapNameSearch\nPopupGuildMemberSearch/Input Insert Eli\nPopupGuildMemberSearch/Search OnClick\n");
 
         Assert.NotNull(UIManager.GetWindowLike("PopupGuildMemberSearchResult"));
@@ -199,10 +218,8 @@ public class GuildTests : IDisposable
     [Fact]
     public void AMembersRowOpensThatMembersProfile()
     {
-        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
-        using ServerHost host = new ServerHost(server.Port);
-        UIManager manager = ToTheWorldMap();
-        TestScene.Tap(manager, "Footer ChangeToGuildTop\nPopupGuildList OnTapGuildTop\nModalGuildTop OnTapMembers\nListPartGuildMember[2]/Tap OnClick\n");
+        using World world = new World(GameServer.DefaultDataDir);
+        TestScene.Tap(world.Manager, "Footer ChangeToGuildTop\nPopupGuildList OnTapGuildTop\nModalGuildTop OnTapMembers\nListPartGuildMember[2]/Tap OnClick\n");
 
         UIBase profile = UIManager.GetWindowLike("PopupUserProfile");
         Assert.Equal("Ayame", profile.transform.Find("wrap/Main/Name").GetComponent<UILabel>().text);
@@ -213,10 +230,8 @@ public class GuildTests : IDisposable
     [Fact]
     public void TheJoinConfirmsGuildRowOpensThatGuildsProfile()
     {
-        using GameServer server = new GameServer(GameServer.FreePort(), NoGuildData);
-        using ServerHost host = new ServerHost(server.Port);
-        UIManager manager = ToTheWorldMap();
-        TestScene.Tap(manager, PastTheCreationHelp + "PopupGuildList OnTapGuildJoin\nListPartGuild OnTapList\n"
+        using World world = new World(Before("data-no-guild"));
+        TestScene.Tap(world.Manager, PastTheCreationHelp + "PopupGuildList OnTapGuildJoin\nListPartGuild OnTapList\n"
             + "PopupGuildRequest/GuildParts/Info/ListPartGuild OnTapList\n");
 
         UIBase profile = UIManager.GetWindowLike("PopupGuildProfile");
@@ -229,14 +244,11 @@ public class GuildTests : IDisposable
     [Fact]
     public void AMemberLeavesTheGuildFromTheMenu()
     {
-        string member = Path.Combine(Path.GetDirectoryName(GameServer.DefaultDataDir.TrimEnd('/', '\\'))!, "data-guild-member");
-        using GameServer server = new GameServer(GameServer.FreePort(), member + Path.PathSeparator + GameServer.DefaultDataDir);
-        using ServerHost host = new ServerHost(server.Port);
-        UIManager manager = ToTheWorldMap();
-        TestScene.Tap(manager, "Footer ChangeToGuildTop\nPopupGuildList OnTapGuildTop\n");
+        using World world = new World(Before("data-guild-member"));
+        TestScene.Tap(world.Manager, "Footer ChangeToGuildTop\nPopupGuildList OnTapGuildTop\n");
         Assert.Equal("3/30", UIManager.GetWindowLike("ModalGuildTop").transform.Find("NamePlate/MemberCnt").GetComponent<UILabel>().text);
 
-        TestScene.Tap(manager, "ModalGuildTop OnTapMenu\nListPartGuildMenu[2]/Button OnClick\nPopupGuildLeaveConfirm BtnYes\n");
+        TestScene.Tap(world.Manager, "ModalGuildTop OnTapMenu\nListPartGuildMenu[2]/Button OnClick\nPopupGuildLeaveConfirm BtnYes\n");
         Assert.False(Singleton<GuildManager>.Instance.IsInGuild());
         Assert.Equal(0, UIManager.GetModalCount());
     }
@@ -247,23 +259,15 @@ public class GuildTests : IDisposable
     [Fact]
     public void TheRaidsTrainingStartsTheBossBattle()
     {
-        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
-        using ServerHost host = new ServerHost(server.Port);
-        UIManager manager = ToTheWorldMap();
-        TestScene.Tap(manager, "Footer ChangeToGuildTop\nPopupGuildList OnTapGuildTop\nModalGuildTop OnTapGuildRaid\n"
+        using World world = new World(GameServer.DefaultDataDir);
+        TestScene.Tap(world.Manager, "Footer ChangeToGuildTop\nPopupGuildList OnTapGuildTop\nModalGuildTop OnTapGuildRaid\n"
             + "PopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\n"
             + "PopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\n"
             + "PopupSlideHelp/Container1/WidgetTipsSlide OnTapRightNegaButton\nGuildRaidGradeUp/TapArea OnClick\nScreenGuildRaid/Enter OnClick\n"
             + "ModalGuildRaidMultiSelect/Training OnClick\nPopupRebirthQuestConfirm/StartButton OnClick\n");
 
-        Assert.IsType<ScreenBattle>(manager.m_ActiveScreen);
+        Assert.IsType<ScreenBattle>(world.Manager.m_ActiveScreen);
         Assert.Equal(1, GameManager.instance.SelectDungeonId);
-    }
-
-    // The stand-in server's data for a user in no guild, before its usual data.
-    static string NoGuildData
-    {
-        get { return Path.Combine(Path.GetDirectoryName(GameServer.DefaultDataDir.TrimEnd('/', '\\'))!, "data-no-guild") + Path.PathSeparator + GameServer.DefaultDataDir; }
     }
 
     // The world map's start shows a user in no guild the creation help (three slides), then the guild's entrance.
@@ -276,13 +280,11 @@ public class GuildTests : IDisposable
     [Fact]
     public void AGuildCreatedFromTheEntranceOpensItsTopWithTheNameGiven()
     {
-        using GameServer server = new GameServer(GameServer.FreePort(), NoGuildData);
-        using ServerHost host = new ServerHost(server.Port);
-        UIManager manager = ToTheWorldMap();
-        TestScene.Tap(manager, PastTheCreationHelp + "PopupGuildList OnTapGuildMake\nWidgetGuildEditStep1/Next OnClick\n"
+        using World world = new World(Before("data-no-guild"));
+        TestScene.Tap(world.Manager, PastTheCreationHelp + "PopupGuildList OnTapGuildMake\nWidgetGuildEditStep1/Next OnClick\n"
             + "WidgetGuildEditStep1/Name Insert Sunrise\n");
         Assert.Null(GameObject.Find("WidgetGuildEditStep2"));
-        TestScene.Tap(manager, "WidgetGuildEditStep1/Comment Insert All welcome\nWidgetGuildEditStep1/Next OnClick\n"
+        TestScene.Tap(world.Manager, "WidgetGuildEditStep1/Comment Insert All welcome\nWidgetGuildEditStep1/Next OnClick\n"
             + "WidgetGuildEditStep2/Mood/Beginner OnClick\nWidgetGuildEditStep2/Accept/Auto OnClick\nWidgetGuildEditStep2/Time/AllDay OnClick\n"
             + "WidgetGuildEditStep2/Next OnClick\nWidgetGuildEditStep3/Decide OnClick\nTutorialOverlay OnTapBoard\n");
 
@@ -307,10 +309,8 @@ public class GuildTests : IDisposable
     [Fact]
     public void TheWarsPartyEditSetsTheWarParty()
     {
-        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
-        using ServerHost host = new ServerHost(server.Port);
-        UIManager manager = ToTheWorldMap();
-        TestScene.Tap(manager, IntoTheWar + TheFirstWarPartyFilled);
+        using World world = new World(GameServer.DefaultDataDir);
+        TestScene.Tap(world.Manager, IntoTheWar + TheFirstWarPartyFilled);
 
         Assert.Null(UIManager.GetWindowLike("WindowMonsterPartyEdit"));
         Assert.True(MonsterManager.IsMonsterMax(0));
@@ -321,14 +321,12 @@ public class GuildTests : IDisposable
     [Fact]
     public void AFortsBattleButtonStartsTheWarBattle()
     {
-        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
-        using ServerHost host = new ServerHost(server.Port);
-        UIManager manager = ToTheWorldMap();
-        TestScene.Tap(manager, IntoTheWar + TheFirstWarPartyFilled + "PopupGuildWarParty OnBack\ntouch GuildWarLevelMarker\n");
+        using World world = new World(GameServer.DefaultDataDir);
+        TestScene.Tap(world.Manager, IntoTheWar + TheFirstWarPartyFilled + "PopupGuildWarParty OnBack\ntouch GuildWarLevelMarker\n");
         Assert.Equal("North Fort", UIManager.GetWindowLike("PopupGuildWarQuestConfirm").transform.Find("Wrap/Stage/Name").GetComponent<UILabel>().text);
 
-        TestScene.Tap(manager, "PopupGuildWarQuestConfirm/Wrap/Attack/Battle OnClick\n");
-        Assert.IsType<ScreenBattle>(manager.m_ActiveScreen);
+        TestScene.Tap(world.Manager, "PopupGuildWarQuestConfirm/Wrap/Attack/Battle OnClick\n");
+        Assert.IsType<ScreenBattle>(world.Manager.m_ActiveScreen);
         Assert.Equal(GameManager.GAME_MODE.GAME_MODE_GUILD_WAR, GameManager.instance.GameMode);
     }
 
@@ -336,10 +334,8 @@ public class GuildTests : IDisposable
     [Fact]
     public void TheWarsBonusListsTheGuildsBonusStages()
     {
-        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
-        using ServerHost host = new ServerHost(server.Port);
-        UIManager manager = ToTheWorldMap();
-        TestScene.Tap(manager, IntoTheWar + "ScreenGuildWar OnTapBonus\n");
+        using World world = new World(GameServer.DefaultDataDir);
+        TestScene.Tap(world.Manager, IntoTheWar + "ScreenGuildWar OnTapBonus\n");
 
         Assert.Equal(new[] { "South Fort" }, UnityEngine.Object.FindObjectsOfType<ListPartGuildWarBonus>().Select(r => r.transform.Find("Name").GetComponent<UILabel>().text));
     }
@@ -349,11 +345,9 @@ public class GuildTests : IDisposable
     [Fact]
     public void TheWorldMapShowsTheGuildInvitesButtonWithTheNewOnesOnItsBadge()
     {
-        using GameServer server = new GameServer(GameServer.FreePort(), NoGuildData);
-        using ServerHost host = new ServerHost(server.Port);
-        UIManager manager = ToTheWorldMap();
+        using World world = new World(Before("data-no-guild"));
 
-        Transform brother = manager.m_ActiveScreen.transform.Find("Brother");
+        Transform brother = world.Manager.m_ActiveScreen.transform.Find("Brother");
         Assert.True(LocalServer.RunUntil(() => brother.gameObject.activeSelf));
         Assert.Equal("1", brother.Find("Badge/Num").GetComponent<UILabel>().text);
     }
