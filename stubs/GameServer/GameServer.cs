@@ -10,8 +10,9 @@
 // (210001, 210002) are answered from the lines kept (Chat.cs); the data transfer issues a code for the
 // caller's user (000102) and, given that user's code and id, moves the sending install over to that user
 // (000103: its next sign-in is that user's), else answers an application error; a profile set (020005) is laid over
-// that user's player info (020001, 020002) from then on. A search by a user's code (160006, 169001 with viewType 1)
-// whose reply isn't held answers a not-found error; a campaign code whose reply isn't held (040203) is refused.
+// that user's player info (020001, 020002) from then on; a guild created, left or broken up changes the user's guild
+// (Guilds.cs). A search by a user's code (160006, 169001 with viewType 1) whose reply isn't held answers a not-found
+// error; a campaign code whose reply isn't held (040203) is refused.
 // A WebSocket request is the game socket (GameSocket.cs; its rooms are Rooms.cs, whose open multiplayer rooms 120101
 // and 120106 list); /socket/ShardingOn names the chat's line socket (Chat.cs). Any other path is served as a file of
 // the data folder (a folder as the zip of its files: an asset bundle). The data folder is the setting
@@ -39,6 +40,7 @@ public sealed class GameServer : IDisposable
 	readonly Dictionary<long, string> transferCodes = new Dictionary<long, string>();
 	// The profile fields that each user has set (020005), laid over its player info.
 	readonly Dictionary<long, JsonObject> profiles = new Dictionary<long, JsonObject>();
+	readonly Guilds guilds = new Guilds();
 	public readonly int Port;
 	public readonly string DataDir;
 
@@ -245,6 +247,7 @@ public sealed class GameServer : IDisposable
 			period["startDateTime"] = DateTime.Today.ToString("yyyy-MM-dd HH:mm:ss");
 			period["endDateTime"] = DateTime.Today.AddDays(days.Count).AddSeconds(-1).ToString("yyyy-MM-dd HH:mm:ss");
 		}
+		guilds.Apply(list, results, userId, Data);
 		// The user's own info is the caller's, with the profile it has set (the fields that the player info holds).
 		if (results["020001"]?["playerInfo"] is JsonObject player && userId != 0)
 		{
@@ -259,7 +262,9 @@ public sealed class GameServer : IDisposable
 			}
 			foreach (string id in new[] { "020001", "020002" })
 			{
-				if (results[id]?["playerInfo"] is JsonObject info && profiles.TryGetValue(userId, out JsonObject profile))
+				// (not on another user's profile, asked by its targetUserId)
+				bool other = list[id]?["targetUserId"] is JsonNode target && target.ToString() != userId.ToString();
+				if (results[id]?["playerInfo"] is JsonObject info && !other && profiles.TryGetValue(userId, out JsonObject profile))
 				{
 					foreach (KeyValuePair<string, JsonNode> field in profile.Where(f => info.ContainsKey(f.Key)))
 					{
