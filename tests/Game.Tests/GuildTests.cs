@@ -25,6 +25,33 @@ public class GuildTests : IDisposable
         return manager;
     }
 
+    // The stand-in server on the data folders (while the test runs) and a new install of the program in its world map.
+    sealed class World : IDisposable
+    {
+        readonly GameServer server;
+        readonly ServerHost host;
+        public readonly UIManager Manager;
+
+        public World(string dataDir)
+        {
+            server = new GameServer(GameServer.FreePort(), dataDir);
+            host = new ServerHost(server.Port);
+            Manager = ToTheWorldMap();
+        }
+
+        public void Dispose()
+        {
+            host.Dispose();
+            server.Dispose();
+        }
+    }
+
+    // A data folder of the stand-in server before its usual data.
+    static string Before(string folder)
+    {
+        return Path.Combine(Path.GetDirectoryName(GameServer.DefaultDataDir.TrimEnd('/', '\\'))!, folder) + Path.PathSeparator + GameServer.DefaultDataDir;
+    }
+
     public class Client : MonoBehaviour
     {
         public readonly List<string> Got = new List<string>();
@@ -133,14 +160,184 @@ public class GuildTests : IDisposable
     [Fact]
     public void TheFootersGuildEntranceOpensTheWarWithTheServersTop()
     {
-        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
-        using ServerHost host = new ServerHost(server.Port);
-        UIManager manager = ToTheWorldMap();
-        TestScene.Tap(manager, "Footer ChangeToGuildTop\nPopupGuildList OnTapGuildWar\n");
+        using World world = new World(GameServer.DefaultDataDir);
+        TestScene.Tap(world.Manager, "Footer ChangeToGuildTop\nPopupGuildList OnTapGuildWar\n");
 
-        ScreenGuildWar war = Assert.IsType<ScreenGuildWar>(manager.m_ActiveScreen);
+        ScreenGuildWar war = Assert.IsType<ScreenGuildWar>(world.Manager.m_ActiveScreen);
         Assert.Equal("Morning Star", war.transform.Find("MyGuild/Name").GetComponent<UILabel>().text);
         Assert.True(LocalServer.RunUntil(() => GuildWarManager.Map.GetComponent<GuildWarMap>().CurrentMapState == WorldMap.MapState.FREE));
+    }
+
+    // The leader's guild menu lists the entries that its role permits in the menu's order (join requests, settings,
+    // leader, sub-leader, expel, break-up: the rows name their PERMISSION values); its settings row opens the guild's edit, whose decide sends the changed
+    // comment (GUILD_UPDATE_INFO) and, on the reply, keeps it as the guild's.
+    [Fact]
+    public void TheLeadersMenuListsItsRowsInOrderAndItsSettingsRowSendsTheEdit()
+    {
+        using World world = new World(GameServer.DefaultDataDir);
+        TestScene.Tap(world.Manager, "Footer ChangeToGuildTop\nPopupGuildList OnTapGuildTop\nModalGuildTop OnTapMenu\n");
+
+        string[] rows = UnityEngine.Object.FindObjectsOfType<ListPartGuildMenu>().OrderByDescending(r => r.transform.localPosition.y)
+            .Select(r => r.transform.Find("Button/Label").GetComponent<UILabel>().text).ToArray();
+        Assert.Equal(new[] { "GUILD_MENU_01", "GUILD_MENU_02", "GUILD_MENU_03", "GUILD_MENU_04", "GUILD_MENU_07", "GUILD_MENU_05" }, rows);
+        TestScene.Tap(world.Manager, "ListPartGuildMenu[2]/Button OnClick\nWidgetGuildEditStep1/Comment Insert Also mornings.\nWidgetGuildEditStep1/Next OnClick\n"
+            + "WidgetGuildEditStep2/Next OnClick\nWidgetGuildEditStep3/Decide OnClick\nTutorialOverlay OnTapBoard\n");
+        Assert.Equal("Raids every evening.Also mornings.", Singleton<GuildManager>.Instance.GetMyGuild().GuildComment);
+    }
+
+    // The menu's join requests (PopupGuildRecruit, GUILD_RECRUIT_LIST) list the stand-in's one requester; its reply
+    // button's confirm allows it (GUILD_JOIN_REPLY), and the list, asked again, has no one left.
+    [Fact]
+    public void TheMenusJoinRequestIsAllowedAndLeavesTheList()
+    {
+        using World world = new World(GameServer.DefaultDataDir);
+        TestScene.Tap(world.Manager, "Footer ChangeToGuildTop\nPopupGuildList OnTapGuildTop\nModalGuildTop OnTapMenu\nListPartGuildMenu[1]/Button OnClick\n");
+        Transform noList = UIManager.GetWindowLike("PopupGuildRecruit").transform.Find("NoList");
+        Assert.False(noList.gameObject.activeSelf);
+
+        TestScene.Tap(world.Manager, "ListPartGuildMember/Buttons/Reply OnClick\nPopupGuildMemberConfirm/Buttons/Allow OnClick\nTutorialOverlay OnTapBoard\n");
+        Assert.True(noList.gameObject.activeSelf);
+        Assert.Equal(0, Singleton<GuildManager>.Instance.OtherJoinReqCntForMyGuild);
+    }
+
+    // The member search's name search (PopupGuildMemberSearch, from the search result's name button): the name typed
+    // enables the search, which lists the candidates of that name (GUILD_SEARCH_MEMBER_CANDIDATE by name).
+    [Fact]
+    public void TheMemberSearchByNameListsTheCandidatesOfThatName()
+    {
+        using World world = new World(GameServer.DefaultDataDir);
+        TestScene.Tap(world.Manager, "Footer ChangeToGuildTop\nPopupGuildList OnTapGuildTop\nModalGuildTop OnTapSearchMember\n"
+            + "PopupGuildMemberSearchResult OnTapNameSearch\nPopupGuildMemberSearch/Input Insert Eli\nPopupGuildMemberSearch/Search OnClick\n");
+
+        Assert.NotNull(UIManager.GetWindowLike("PopupGuildMemberSearchResult"));
+        Assert.Equal(new[] { 6 }, Singleton<GuildManager>.Instance.GetSearchGuildMemberResult().Keys);
+    }
+
+    // A member's row in the guild's member list opens that member's profile, filled from the reply to the profile's
+    // own request (SYSTEM_GET_USER_PROFILE_INFO for its targetUserId).
+    [Fact]
+    public void AMembersRowOpensThatMembersProfile()
+    {
+        using World world = new World(GameServer.DefaultDataDir);
+        TestScene.Tap(world.Manager, "Footer ChangeToGuildTop\nPopupGuildList OnTapGuildTop\nModalGuildTop OnTapMembers\nListPartGuildMember[2]/Tap OnClick\n");
+
+        UIBase profile = UIManager.GetWindowLike("PopupUserProfile");
+        Assert.Equal("Ayame", profile.transform.Find("wrap/Main/Name").GetComponent<UILabel>().text);
+    }
+
+    // A user in no guild: the join confirm's guild row opens that guild's profile (PopupGuildProfile) with its
+    // member count and its members (GUILD_MEMBER_LIST for its id).
+    [Fact]
+    public void TheJoinConfirmsGuildRowOpensThatGuildsProfile()
+    {
+        using World world = new World(Before("data-no-guild"));
+        TestScene.Tap(world.Manager, PastTheCreationHelp + "PopupGuildList OnTapGuildJoin\nListPartGuild OnTapList\n"
+            + "PopupGuildRequest/GuildParts/Info/ListPartGuild OnTapList\n");
+
+        UIBase profile = UIManager.GetWindowLike("PopupGuildProfile");
+        Assert.Equal("12/30", profile.transform.Find("MemberCnt").GetComponent<UILabel>().text);
+        Assert.Equal(new[] { 11, 13 }, Singleton<GuildManager>.Instance.GetOtherGuildMembers().Select(m => m.UserId).OrderBy(id => id));
+    }
+
+    // A member (the data folder data-guild-member: role 0) has the menu's leave, whose confirm sends GUILD_LEAVE and
+    // leaves the user in no guild, the guild's windows closed. The guild top showed the member count before.
+    [Fact]
+    public void AMemberLeavesTheGuildFromTheMenu()
+    {
+        using World world = new World(Before("data-guild-member"));
+        TestScene.Tap(world.Manager, "Footer ChangeToGuildTop\nPopupGuildList OnTapGuildTop\n");
+        Assert.Equal("3/30", UIManager.GetWindowLike("ModalGuildTop").transform.Find("NamePlate/MemberCnt").GetComponent<UILabel>().text);
+
+        TestScene.Tap(world.Manager, "ModalGuildTop OnTapMenu\nListPartGuildMenu[2]/Button OnClick\nPopupGuildLeaveConfirm BtnYes\n");
+        Assert.False(Singleton<GuildManager>.Instance.IsInGuild());
+        Assert.Equal(0, UIManager.GetModalCount());
+    }
+
+    // The guild raid from the guild top: past its five help slides and the day's grade (closed by its tap area), the
+    // enter button's mode select, training, opens the boss's quest confirm, whose start goes into the raid boss's
+    // battle (its stage, 091201's day's stage 1).
+    [Fact]
+    public void TheRaidsTrainingStartsTheBossBattle()
+    {
+        using World world = new World(GameServer.DefaultDataDir);
+        TestScene.Tap(world.Manager, "Footer ChangeToGuildTop\nPopupGuildList OnTapGuildTop\nModalGuildTop OnTapGuildRaid\n"
+            + "PopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\n"
+            + "PopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\n"
+            + "PopupSlideHelp/Container1/WidgetTipsSlide OnTapRightNegaButton\nGuildRaidGradeUp/TapArea OnClick\nScreenGuildRaid/Enter OnClick\n"
+            + "ModalGuildRaidMultiSelect/Training OnClick\nPopupRebirthQuestConfirm/StartButton OnClick\n");
+
+        Assert.IsType<ScreenBattle>(world.Manager.m_ActiveScreen);
+        Assert.Equal(1, GameManager.instance.SelectDungeonId);
+    }
+
+    // The world map's start shows a user in no guild the creation help (three slides), then the guild's entrance.
+    const string PastTheCreationHelp = "PopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\n"
+        + "PopupSlideHelp/Container1/WidgetTipsSlide OnTapRightNegaButton\n";
+
+    // A user in no guild creates one from the entrance: the first step's next waits for both the name and the comment,
+    // the settings are picked, and the last step's decide sends GUILD_CREATE; the reply's user info names the new guild,
+    // whose top then opens with the name given.
+    [Fact]
+    public void AGuildCreatedFromTheEntranceOpensItsTopWithTheNameGiven()
+    {
+        using World world = new World(Before("data-no-guild"));
+        TestScene.Tap(world.Manager, PastTheCreationHelp + "PopupGuildList OnTapGuildMake\nWidgetGuildEditStep1/Next OnClick\n"
+            + "WidgetGuildEditStep1/Name Insert Sunrise\n");
+        Assert.Null(GameObject.Find("WidgetGuildEditStep2"));
+        TestScene.Tap(world.Manager, "WidgetGuildEditStep1/Comment Insert All welcome\nWidgetGuildEditStep1/Next OnClick\n"
+            + "WidgetGuildEditStep2/Mood/Beginner OnClick\nWidgetGuildEditStep2/Accept/Auto OnClick\nWidgetGuildEditStep2/Time/AllDay OnClick\n"
+            + "WidgetGuildEditStep2/Next OnClick\nWidgetGuildEditStep3/Decide OnClick\nTutorialOverlay OnTapBoard\n");
+
+        ModalGuildTop top = Assert.IsType<ModalGuildTop>(UIManager.GetWindowLike("ModalGuildTop"));
+        Assert.Equal("Sunrise", top.transform.Find("NamePlate/Name").GetComponent<UILabel>().text);
+        Assert.True(Singleton<GuildManager>.Instance.IsInGuild());
+    }
+
+    // The war screen's first visit shows four help slides.
+    const string IntoTheWar = "Footer ChangeToGuildTop\nPopupGuildList OnTapGuildWar\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\n"
+        + "PopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\n"
+        + "PopupSlideHelp/Container0/WidgetTipsSlide OnTapRightNegaButton\n";
+
+    // The war's parties (past their own three help slides): the first party's edit adds three monsters to its one and
+    // proceeds.
+    const string TheFirstWarPartyFilled = "ScreenGuildWar OnTapPartyEdit\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\n"
+        + "PopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightNegaButton\n"
+        + "PopupGuildWarParty/Party0/WidgetQuestParty/AllEdit OnClick\nDRVRow0/WidgetMonsterIcon[2] OnClick\nDRVRow0/WidgetMonsterIcon[3] OnClick\n"
+        + "DRVRow0/WidgetMonsterIcon[4] OnClick\nWindowMonsterPartyEdit/Proceed OnClick\n";
+
+    // The party edit's proceed sets the war's parties (GUILD_WAR_SET_PARTY) and, on the reply, closes; the party is full.
+    [Fact]
+    public void TheWarsPartyEditSetsTheWarParty()
+    {
+        using World world = new World(GameServer.DefaultDataDir);
+        TestScene.Tap(world.Manager, IntoTheWar + TheFirstWarPartyFilled);
+
+        Assert.Null(UIManager.GetWindowLike("WindowMonsterPartyEdit"));
+        Assert.True(MonsterManager.IsMonsterMax(0));
+    }
+
+    // With the full party, a touch on the map's first fort (held by another guild: 230001's stages) opens its confirm,
+    // whose info comes from GUILD_WAR_STAGE_INFO, and its battle button starts the war's battle (GUILD_WAR_BATTLE_START).
+    [Fact]
+    public void AFortsBattleButtonStartsTheWarBattle()
+    {
+        using World world = new World(GameServer.DefaultDataDir);
+        TestScene.Tap(world.Manager, IntoTheWar + TheFirstWarPartyFilled + "PopupGuildWarParty OnBack\ntouch GuildWarLevelMarker\n");
+        Assert.Equal("North Fort", UIManager.GetWindowLike("PopupGuildWarQuestConfirm").transform.Find("Wrap/Stage/Name").GetComponent<UILabel>().text);
+
+        TestScene.Tap(world.Manager, "PopupGuildWarQuestConfirm/Wrap/Attack/Battle OnClick\n");
+        Assert.IsType<ScreenBattle>(world.Manager.m_ActiveScreen);
+        Assert.Equal(GameManager.GAME_MODE.GAME_MODE_GUILD_WAR, GameManager.instance.GameMode);
+    }
+
+    // The war's bonus lists the stages with a bonus that the user's guild holds (230001's South Fort).
+    [Fact]
+    public void TheWarsBonusListsTheGuildsBonusStages()
+    {
+        using World world = new World(GameServer.DefaultDataDir);
+        TestScene.Tap(world.Manager, IntoTheWar + "ScreenGuildWar OnTapBonus\n");
+
+        Assert.Equal(new[] { "South Fort" }, UnityEngine.Object.FindObjectsOfType<ListPartGuildWarBonus>().Select(r => r.transform.Find("Name").GetComponent<UILabel>().text));
     }
 
     // A user in no guild whom guilds have invited: the world map's information request (with GUILD_USER_RECRUIT in its
@@ -148,12 +345,9 @@ public class GuildTests : IDisposable
     [Fact]
     public void TheWorldMapShowsTheGuildInvitesButtonWithTheNewOnesOnItsBadge()
     {
-        string noGuild = Path.Combine(Path.GetDirectoryName(GameServer.DefaultDataDir.TrimEnd('/', '\\'))!, "data-no-guild");
-        using GameServer server = new GameServer(GameServer.FreePort(), noGuild + Path.PathSeparator + GameServer.DefaultDataDir);
-        using ServerHost host = new ServerHost(server.Port);
-        UIManager manager = ToTheWorldMap();
+        using World world = new World(Before("data-no-guild"));
 
-        Transform brother = manager.m_ActiveScreen.transform.Find("Brother");
+        Transform brother = world.Manager.m_ActiveScreen.transform.Find("Brother");
         Assert.True(LocalServer.RunUntil(() => brother.gameObject.activeSelf));
         Assert.Equal("1", brother.Find("Badge/Num").GetComponent<UILabel>().text);
     }

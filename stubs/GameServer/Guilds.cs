@@ -1,0 +1,130 @@
+// Stand-in for the game server's guild membership: a guild that a user creates (GUILD_CREATE, 220101, answered
+// with result 1) is held by the server with the request's name, comment and settings and the user as its leader; from
+// then on the user's player info (020001's playerInfo.guild) names it, and the guild's info and member list (220001,
+// 220002 asked for its gdId) answer it, with its leader as its one member. The creation's reply carries the user's
+// info (020001), as a reply may carry the common user info. A user who leaves a guild or breaks it up (220109, 220108)
+// is in no guild from then on. A join request that the guild has answered (GUILD_JOIN_REPLY, 220105) leaves the
+// guild's join request list (220004, viewT 1); one allowed (approvalT 1) is a member of the guild's list (220002).
+// A member search by name (GUILD_SEARCH_MEMBER_CANDIDATE, 220007, sType 1) answers the candidates whose names hold the
+// nickname asked for. The guild war's parties that a user sets (GUILD_WAR_SET_PARTY, 230102: deckData, a row of user
+// monster ids a deck, 0 for an empty slot, and selectDeckNum) are its parties' reply (230101) from then on.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+sealed class Guilds
+{
+	// Each user's guild as the server has changed it: the guild's info, or null for none.
+	readonly Dictionary<long, JsonObject> membership = new Dictionary<long, JsonObject>();
+	int lastId = 1000;
+	// The join requests answered, by the guild's id and the requester's: the answer (approvalT).
+	readonly Dictionary<(string, string), int> answered = new Dictionary<(string, string), int>();
+	// Each user's guild war parties as it has set them.
+	readonly Dictionary<long, JsonObject> warParties = new Dictionary<long, JsonObject>();
+
+	/// <summary>Applies the call's guild activities (list) to the user's membership and lays it over the results;
+	/// data gives the data folder's reply to an id.</summary>
+	public void Apply(JsonObject list, JsonObject results, long userId, Func<string, JsonNode> data)
+	{
+		lock (membership)
+		{
+			if (list["220101"] is JsonObject create && (int?)results["220101"]?["result"] == 1)
+			{
+				JsonObject player = (data("020001")["playerInfo"] as JsonObject) ?? new JsonObject();
+				int id = ++lastId;
+				membership[userId] = new JsonObject
+				{
+					["gdId"] = id, ["gdName"] = create["gdName"]?.DeepClone(), ["gdComm"] = create["gdComm"]?.DeepClone(),
+					["moodT"] = create["moodT"]?.DeepClone(), ["timeT"] = create["timeT"]?.DeepClone(), ["setBf"] = create["setBf"]?.DeepClone(),
+					["mCnt"] = 1, ["mMax"] = 30, ["leId"] = userId, ["leName"] = player["nickname"]?.DeepClone(), ["leLv"] = player["level"]?.DeepClone(),
+					["iconId"] = player["leaderMonster"]?["monsterId"]?.DeepClone(), ["skinId"] = 0, ["mStatBf"] = 0,
+					["roomId"] = "guild" + id, ["joinReqCnt"] = 0,
+				};
+				results["020001"] ??= data("020001");
+			}
+			if (list["220108"] != null || list["220109"] != null)
+			{
+				membership[userId] = null;
+			}
+			if (list["220105"] is JsonObject reply)
+			{
+				answered[(reply["gdId"]?.ToString(), reply["tageUsrId"]?.ToString())] = int.Parse(reply["approvalT"]?.ToString() ?? "0");
+			}
+			if (list["220004"] is JsonObject asked && asked["viewT"]?.ToString() == "1" && results["220004"]?["memberList"] is JsonArray requests)
+			{
+				foreach (JsonNode row in requests.Where(r => answered.ContainsKey((asked["gdId"]?.ToString(), r["userId"]?.ToString()))).ToArray())
+				{
+					requests.Remove(row);
+				}
+				results["220004"]["joinReqCnt"] = requests.Count;
+			}
+			if (list["220007"] is JsonObject search && search["sType"]?.ToString() == "1" && results["220007"]?["memberList"] is JsonArray candidates)
+			{
+				string name = search["nickname"]?.ToString() ?? "";
+				foreach (JsonNode row in candidates.Where(r => r["name"]?.ToString().Contains(name, StringComparison.OrdinalIgnoreCase) != true).ToArray())
+				{
+					candidates.Remove(row);
+				}
+			}
+			if (list["220002"] is JsonObject members && results["220002"]?["memberList"] is JsonArray memberList && data("220004")["memberList"] is JsonArray joined)
+			{
+				foreach (JsonNode row in joined.Where(r => answered.GetValueOrDefault((members["gdId"]?.ToString(), r["userId"]?.ToString())) == 1))
+				{
+					JsonObject member = row.DeepClone().AsObject();
+					member["guildId"] = members["gdId"]?.DeepClone();
+					memberList.Add(member);
+				}
+			}
+			if (list["230102"] is JsonObject set && set["deckData"] is JsonArray decks)
+			{
+				JsonArray deckList = new JsonArray();
+				for (int i = 0; i < decks.Count; i++)
+				{
+					deckList.Add(new JsonObject { ["deckNum"] = i + 1, ["userMonsterIds"] = new JsonArray(decks[i].AsArray().Where(m => (int)m != 0).Select(m => (JsonNode)(int)m).ToArray()) });
+				}
+				warParties[userId] = new JsonObject { ["selectDeckNum"] = set["selectDeckNum"]?.DeepClone(), ["deckList"] = deckList };
+			}
+			if (list["230101"] != null && warParties.TryGetValue(userId, out JsonObject parties))
+			{
+				results["230101"] = parties.DeepClone();
+			}
+			if (!membership.TryGetValue(userId, out JsonObject guild))
+			{
+				return;
+			}
+			if (results["020001"]?["playerInfo"] is JsonObject info)
+			{
+				info.Remove("guild");
+				if (guild != null)
+				{
+					info["guild"] = new JsonObject
+					{
+						["id"] = guild["gdId"]?.DeepClone(), ["name"] = guild["gdName"]?.DeepClone(), ["roomId"] = guild["roomId"]?.DeepClone(),
+						["role"] = 1, ["iconId"] = guild["iconId"]?.DeepClone(), ["skinId"] = 0, ["mStatBf"] = 0,
+					};
+				}
+			}
+			if (guild != null && Asks(list, "220001", guild))
+			{
+				results["220001"] = guild.DeepClone();
+			}
+			if (guild != null && Asks(list, "220002", guild))
+			{
+				results["220002"] = new JsonObject
+				{
+					["memberList"] = new JsonArray(new JsonObject
+					{
+						["userId"] = userId, ["name"] = guild["leName"]?.DeepClone(), ["lv"] = guild["leLv"]?.DeepClone(),
+						["mId"] = guild["iconId"]?.DeepClone(), ["role"] = 1, ["guildId"] = guild["gdId"]?.DeepClone(),
+					}),
+				};
+			}
+		}
+	}
+
+	static bool Asks(JsonObject list, string id, JsonObject guild)
+	{
+		return list[id]?["gdId"]?.ToString() == guild["gdId"].ToString();
+	}
+}
