@@ -153,7 +153,11 @@ public abstract class ListPartAdditionalWorldBase<
 		IsPlayAnimation = false;
 	}
 
-	/// <summary>ロックされていなければ、このステージのクエスト確認を開く</summary>
+	/// <summary>
+	/// ロックされていなければ、このステージのクエスト確認 (PopupQuestConfirm) を開く。
+	/// 地上のゲートのステージ (MapObject_Glotama_Underground) と同じ通常のクエストで、
+	/// 期間イベントの難易度を持たないので PopupQuestPublicity ("StageMasterData") には行かない。
+	/// </summary>
 	public virtual void OnTap()
 	{
 		if (IsButtonPressed || IsPlayAnimation || StageInfo == null || IsLock)
@@ -166,7 +170,6 @@ public abstract class ListPartAdditionalWorldBase<
 		Dictionary<string, object> info = new Dictionary<string, object>();
 		info.Add("Mode", "Normal");
 		info.Add("DungeonID", StageInfo.StageId);
-		info.Add("StageMasterData", masterDataManager.Instance.getWorldStageMasterData(StageInfo.StageId));
 		if (ConfirmBackground != null)
 		{
 			info.Add("confirmBg", ConfirmBackground);
