@@ -24,6 +24,9 @@ namespace UnityEngine
 			s_InFrame = true;
 			try
 			{
+				// What the host did between frames (a tap) destroyed is gone before this frame starts, as Unity
+				// destroys at the end of the frame that the input came in.
+				DestroyDue();
 				Time.BeginFrame(deltaSeconds);
 				Input.BeginFrame();
 				foreach (MonoBehaviour mb in s_Behaviours.ToArray())
