@@ -99,9 +99,10 @@ public class WorldMapTests : NewDataFolderTest
     }
 
     // The solo tower's map object (its event from the world event reply) changes to its screen, which fetches the running
-    // event from the server and, the event being open and its how-to not yet seen, shows its first view.
+    // event from the server and, the event being open and its how-to not yet seen, shows its first view; past it, the
+    // battle start's confirm (PopupSoloTowerConfirm) starts the tower's stage into its battle.
     [Fact]
-    public void TheSoloTowersMapObjectOpensItsScreenWithTheServersEvent()
+    public void TheSoloTowersMapObjectOpensItsScreenAndItsConfirmStartsTheBattle()
     {
         using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
         using ServerHost host = new ServerHost(server.Port);
@@ -113,6 +114,10 @@ public class WorldMapTests : NewDataFolderTest
         Assert.Equal(1, tower.worldScoreEventId);
         Assert.True(tower.IsValid);
         Assert.False(manager.m_ActiveScreen.transform.Find("Normal").gameObject.activeSelf);
+
+        TestScene.Tap(manager, "First/Next OnClick\nModalWebWindow Hide\nNormal/Start OnClick\nPopupSoloTowerConfirm/Start OnClick\n");
+        Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenBattle", 60000));
+        Assert.Equal(tower.worldStageId, GameManager.instance.SelectDungeonId);
     }
 
     // The tower's entrance on the world map enters the tower: the tower map reply, the server's map progress for the tower
@@ -131,9 +136,10 @@ public class WorldMapTests : NewDataFolderTest
     }
 
     // The encounter's gate (the world event reply's encounter event at its position) changes to ScreenEncounter, which
-    // reads the event's top info from the server (WORLD_ENCOUNTER_INFO).
+    // reads the event's top info from the server (WORLD_ENCOUNTER_INFO); past its first help, the level select's stage
+    // opens the boss quest's confirm (PopupRebirthQuestConfirm), whose start begins that level's stage.
     [Fact]
-    public void TheEncountersGateOpensItsScreenWithTheServersTopInfo()
+    public void TheEncountersGateOpensItsScreenAndItsLevelsQuestStartsTheBattle()
     {
         using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
         using ServerHost host = new ServerHost(server.Port);
@@ -143,12 +149,19 @@ public class WorldMapTests : NewDataFolderTest
         Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenEncounter" && UIManager.GetTopModal() != null, 60000));
         TreasureEventInfo encounter = masterDataManager.Instance.worldQuestData.GetTreasureEventByType(EventData.EVENT_TYPE.ENCOUNTER);
         Assert.Equal(1001, encounter.GetTopInfo<EncounterInfo>().MainMonsterCategory);
+
+        TestScene.Tap(manager, "PopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\n"
+            + "PopupSlideHelp/Container1/WidgetTipsSlide OnTapRightNegaButton\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightNegaButton\n"
+            + "ScreenEncounter OnTapEnter\nModalEncounterLevelSelect/Select/SelectButton OnClick\nPopupRebirthQuestConfirm/StartButton OnClick\n");
+        Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenBattle", 60000));
+        Assert.Equal(encounter.GetTopInfo<EncounterInfo>().StageList[0].StageId, GameManager.instance.SelectDungeonId);
     }
 
     // The underground's entrance (its gate open and cleared in the world event reply) fades into ModalUnderground on the
-    // gate's layer (a first entry shows its help slides over it).
+    // gate's layer (a first entry shows its help slides and page over it); a stage's row opens its quest popup, whose
+    // single play starts that stage.
     [Fact]
-    public void TheUndergroundsEntranceOpensItsWindowOnTheServersLayer()
+    public void TheUndergroundsEntranceOpensItsWindowAndAStagesRowStartsTheBattle()
     {
         using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
         using ServerHost host = new ServerHost(server.Port);
@@ -158,12 +171,18 @@ public class WorldMapTests : NewDataFolderTest
         Assert.NotNull(UnityEngine.Object.FindObjectOfType<ModalUnderground>());
         Assert.Equal(1, masterDataManager.Instance.worldQuestData.UndergroundGateDic[1].NowLayerId);
         Assert.Equal("ScreenWorldMap", manager.m_ActiveScreen.name);
+
+        TestScene.Tap(manager, "PopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container0/WidgetTipsSlide OnTapRightNegaButton\n"
+            + "ModalWebWindow Hide\nListPartUnderground OnClick\nPopupQuestConfirm StartSinglePlay\n");
+        Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenBattle", 60000));
+        Assert.Equal(masterDataManager.Instance.worldQuestData.UndergroundStageDic[1][1][0].StageId, GameManager.instance.SelectDungeonId);
     }
 
     // The divine palace (open in the world event reply, the astral world not yet reached) enters ScreenDivinePalaceTop
-    // on the server's completion data.
+    // on the server's completion data; its first visit's gift and help closed, it is free: the ranking opens, and the
+    // open events' challenge jumps to the event's level on the world map, whose quest popup starts its stage.
     [Fact]
-    public void TheDivinePalaceOpensItsScreenWithTheServersCompletion()
+    public void TheDivinePalacesChallengeStartsItsEventsBattle()
     {
         using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
         using ServerHost host = new ServerHost(server.Port);
@@ -172,12 +191,22 @@ public class WorldMapTests : NewDataFolderTest
         TestScene.Tap(manager, "touch DivinePalaceMarker\n");
         Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenDivinePalaceTop", 60000));
         Assert.True(masterDataManager.Instance.userCompletionData.IsOpen);
+
+        TestScene.Tap(manager, "ModalStageClearItemGet OnPress\nModalWebWindow Hide\nRanking OnClick\n");
+        Assert.Equal(ScreenDivinePalace.State.FREE, manager.m_ActiveScreen.GetComponent<ScreenDivinePalace>().GetState());
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<PopupRankingList>());
+
+        TestScene.Tap(manager, "PopupRankingList OnBack\nQuickEvent OnClick\nPopupDivinePalaceOrdealDetail/Buttons/Challenge OnClick\n"
+            + "PopupQuestPublicity/Wrap/Difficulty/2 OnClick\nPopupQuestConfirm StartSinglePlay\n");
+        Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenBattle", 60000));
+        Assert.Equal(masterDataManager.Instance.userCompletionData.GetMonsterData().GetMonsterItemData(2003).GetDifficultyData(WorldEventDifficultyInfo.DIFFICULTY.NORMAL).StageId, GameManager.instance.SelectDungeonId);
     }
 
     // With the user's trophies up to the astral's need (data-astral's world event reply), the divine palace opens the
-    // astral selector (ASTRAL_TOP for world 3), whose beast point's button changes to the astral world's ScreenAstralMap.
+    // astral selector (ASTRAL_TOP for world 3), whose beast point's button changes to the astral world's ScreenAstralMap;
+    // its stage's quest popup starts that stage.
     [Fact]
-    public void TheDivinePalaceOpensTheAstralSelectorAndItsAreaTheAstralMap()
+    public void TheDivinePalaceOpensTheAstralMapAndItsStagesQuestStartsTheBattle()
     {
         string data = GameServer.DefaultDataDir;
         using GameServer server = new GameServer(GameServer.FreePort(), Path.Combine(data, "..", "data-astral") + Path.PathSeparator + data);
@@ -188,6 +217,10 @@ public class WorldMapTests : NewDataFolderTest
         Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenAstralMap" && manager.m_ActiveScreen.CurrentState == UIBase.UIState.READY, 60000), manager.m_ActiveScreen?.name);
         Assert.True(masterDataManager.Instance.userCompletionData.AstralIsOpen);
         Assert.Equal(AstralMapDataManager.ASTRAL_TYPE.BEAST, manager.m_ActiveScreen.GetComponent<ScreenAstralMap>().GetAstralType());
+
+        TestScene.Tap(manager, "ModalWebWindow Hide\ntouch 951\nPopupQuestConfirm StartSinglePlay\n");
+        Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenBattle", 60000));
+        Assert.Equal(951, GameManager.instance.SelectDungeonId);
     }
 
     // Right after a cold start no tower map reply has filled the tower's events, yet a tower stage is known as the
