@@ -23,12 +23,17 @@ public class WorldStageMasterData
 		QUEST,
 	}
 
+	/// <summary>
+	/// Type as its callers tell stages apart, in STAGE_TYPE's values: the Borg bonus's stage, the reverse quest
+	/// (the rebirth stage of getRebirthMonsterMasterDataFromStageId), the guild raid's boss and the event stage whose
+	/// boss has completion trophies (Type 2 in APIAccessForWorld).
+	/// </summary>
 	public enum TYPE
 	{
-		ENHANCE,
-		REVERSE,
-		RB,
-		WORLD,
+		ENHANCE = (int)STAGE_TYPE.BORG,
+		REVERSE = (int)STAGE_TYPE.REBIRTH_STAGE,
+		RB = (int)STAGE_TYPE.GUILD_RAID,
+		WORLD = (int)STAGE_TYPE.EVENT,
 	}
 
 	public enum DifficultLevel
