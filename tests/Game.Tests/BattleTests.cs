@@ -356,6 +356,55 @@ public class BattleTests
         EngineHost.Reset();
     }
 
+    // A quest played from the start by the user's drags: stage 2's battle, a drag a turn that lines up three alike pieces
+    // as the user reads the board, over both floors (the first floor's fallen enemies are not hit again) into the
+    // result, whose taps (its bonus step) lead back to the world map.
+    [Fact]
+    public void AQuestPlayedByDragsFromTheStartRunsToItsResultAndBackToTheWorldMap()
+    {
+        using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
+        UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
+        TestScene.Tap(manager, "touch 2\nPopupQuestConfirm StartSinglePlay\n");
+        battleMain battle = ((ScreenBattle)manager.m_ActiveScreen).m_battleMainObject.GetComponent<battleMain>();
+        for (int turn = 0; turn < 30 && !(UIManager.GetTopModal() is ModalStageClear); turn++)
+        {
+            Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is ModalStageClear
+                || Get<battleMain._SUB_SEQ_PUZZLE_SELECT>(battle, "mSeqPuzzleSelect") == battleMain._SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_SELECT, 60000));
+            if (!(UIManager.GetTopModal() is ModalStageClear)) TestScene.Tap(manager, LineUp(battle));
+        }
+        for (int tap = 0; tap < 10 && UIManager.GetTopModal() is ModalStageClear; tap++) TestScene.Tap(manager, "ModalStageClear DialogTapped\n");
+        Assert.Equal("ScreenWorldMap", manager.m_ActiveScreen.name);
+    }
+
+    // The drag of a piece to a neighbouring cell (the two swap) that lines up three alike, else any.
+    static string LineUp(battleMain battle)
+    {
+        int[,] board = new int[6, 5];
+        for (int x = 0; x < 6; x++) for (int y = 0; y < 5; y++) board[x, y] = (int)battle.Pzl[battle.PzlMas[x][y].pzl].type;
+        for (int x = 0; x < 6; x++)
+            for (int y = 0; y < 5; y++)
+                foreach ((int tx, int ty) in new[] { (x + 1, y), (x, y + 1), (x + 1, y + 1), (x + 1, y - 1) })
+                {
+                    if (tx > 5 || ty < 0 || ty > 4) continue;
+                    (board[x, y], board[tx, ty]) = (board[tx, ty], board[x, y]);
+                    bool lined = Lined(board, x, y) || Lined(board, tx, ty);
+                    (board[x, y], board[tx, ty]) = (board[tx, ty], board[x, y]);
+                    if (lined) return "drag " + x + " " + y + " " + tx + " " + ty + "\n";
+                }
+        return "drag 0 0 0 1\n";
+    }
+
+    static bool Lined(int[,] board, int x, int y)
+    {
+        int Run(int dx, int dy)
+        {
+            int n = 0;
+            for (int i = 1; x + i * dx >= 0 && x + i * dx < 6 && y + i * dy >= 0 && y + i * dy < 5 && board[x + i * dx, y + i * dy] == board[x, y]; i++) n++;
+            return n;
+        }
+        return Run(-1, 0) + Run(1, 0) >= 2 || Run(0, -1) + Run(0, 1) >= 2;
+    }
+
     [Fact]
     public void AResumedBattleStartsFromItsAutoSaveInsteadOfTheReply()
     {
