@@ -55,24 +55,49 @@ public class DrawShopMonsterTests : IDisposable
         MasterDataAssets.LoadMonsterData();
     }
 
-    // From the world map, as the user taps it: the footer's gacha tab, the gacha top's single crystal draw (theme 5 of
-    // 050001) and its confirmation (GACHA_PLAY, 050002: monster 1002); the ball opens through its animator's events,
-    // the new monster's get animation and information are tapped through, the list shows the revealed monster and its
-    // close button (shown once all are revealed) goes back to the gacha top.
-    [Fact]
-    public void ADrawFromTheWorldMapShowsItsResultListAndGoesBackToTheGachaTop()
+    // The footer's monster tab, its weapon tutorial's five slides closed.
+    const string MonsterTab = "Footer OnTapMonster\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\n"
+        + "PopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\n"
+        + "PopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightNegaButton\n";
+
+    // From the world map, as the user taps it: the footer's gacha tab, the gacha top's single or ten crystal draw (theme
+    // 5 of 050001) and its confirmation (GACHA_PLAY: 050002's monster 1002, or 050002.playCount10's ten, 2003 new and
+    // nine souls of 1002); the new monster's get animation and information are tapped through, the balls open through
+    // their animator's events, and the list's close button, shown once all are revealed, goes back to the gacha top.
+    [Theory]
+    [InlineData("OnPushRunSingle", 1, 1002)]
+    [InlineData("OnPushRunMultiple", 10, 2003)]
+    public void ADrawFromTheWorldMapRevealsItsBallsAndGoesBackToTheGachaTop(string run, int balls, int first)
     {
         using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
         UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
-        TestScene.Tap(manager, "Footer OnTapGacha\nListPartGachaDetailRun OnPushRunSingle\nPopupGachaConfirm OnOK\n"
+        TestScene.Tap(manager, "Footer OnTapGacha\nListPartGachaDetailRun " + run + "\nPopupGachaConfirm OnOK\n"
             + "ModalMonsterGetAnimation OnPress\nModalMonsterInformation OnBack\n");
 
         ModalGachaResultList list = Assert.IsType<ModalGachaResultList>(UIManager.GetTopModal());
-        ListPartGachaResult shown = Assert.Single(list.GetComponentsInChildren<ListPartGachaResult>());
-        Assert.Equal(1002, ((GachaResult)shown.GetData()["result"]).m_hitMonsterId);
-        Assert.True(shown.GachaAnimator.GetBool("IsRevealedGacha"));
+        ListPartGachaResult[] shown = list.GetComponentsInChildren<ListPartGachaResult>();
+        Assert.Equal(first, ((GachaResult)shown[0].GetData()["result"]).m_hitMonsterId);
+        Assert.True(LocalServer.RunUntil(() => shown.Count(part => part.GachaAnimator.GetBool("IsRevealedGacha")) == balls));
         TestScene.Tap(manager, "ModalGachaResultList/CloseButton OnClick\n");
         Assert.IsType<ScreenGachaTop>(manager.m_ActiveScreen);
+    }
+
+    // The gacha top's right arrow moves to the artifact gacha's tab (050001's header 2), whose first visit shows the
+    // help; its part (AFGACHA_GET_LIST, 200001) opens the appear list (200004: artifact 7001) and runs the gacha
+    // through its confirm (AFGACHA_PLAY), which changes to the box's screen with the drawn artifact.
+    [Fact]
+    public void TheArtifactGachaTabListsItsArtifactsAndDraws()
+    {
+        using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
+        UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
+        TestScene.Tap(manager, "Footer OnTapGacha\nWidgetGachaTabList/ArrowR OnClick\nModalWebWindow Hide\n"
+            + "ListPartGachaDetailArtifact/AppearList OnClick\n");
+        Assert.Equal("炎の杯", Assert.IsType<PopupArtifactGachaAppearList>(UIManager.GetTopModal()).transform.Find("Scroll/Wrap/ListPartArtifactGachaAppear/Name").GetComponent<UILabel>().text);
+
+        TestScene.Tap(manager, "PopupArtifactGachaAppearList/Close OnClick\nListPartGachaDetailArtifact/Run OnClick\nPopupArtifactGachaConfirm OnTapOk\n");
+
+        Assert.IsType<ScreenArtifactGachaAnimation>(manager.m_ActiveScreen);
+        Assert.Equal(7001, Assert.Single(Singleton<ArtifactManager>.Instance.GetArtifactGachaResultDatas()).afterArtifactId);
     }
 
     // An artifact draw (AFGACHA_PLAY: one box, effect "good") changes to the box's screen as the gacha top's success
@@ -149,10 +174,7 @@ public class DrawShopMonsterTests : IDisposable
     {
         using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
         UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
-        TestScene.Tap(manager, "Footer OnTapMonster\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\n"
-            + "PopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\n"
-            + "PopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightNegaButton\n"
-            + "MonsterParty1 TappedMonsterCamp\nUpgrade/Evolve OnClick\n");
+        TestScene.Tap(manager, MonsterTab + "MonsterParty1 TappedMonsterCamp\nUpgrade/Evolve OnClick\n");
 
         ScreenEvolve screen = Assert.IsType<ScreenEvolve>(manager.m_ActiveScreen);
         Assert.Equal(1001, screen.GetData()["MonsterID"]);
@@ -172,15 +194,87 @@ public class DrawShopMonsterTests : IDisposable
     {
         using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
         UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
-        TestScene.Tap(manager, "Footer OnTapMonster\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\n"
-            + "PopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\n"
-            + "PopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightNegaButton\n"
-            + "MonsterParty1/Slots/1 OnClick\nMonsterParty1/Weapon/EquipButton OnClick\nWidgetWeaponIcon OnRelease\nModalWeaponInformation OnEquip\n");
+        TestScene.Tap(manager, MonsterTab + "MonsterParty1/Slots/1 OnClick\nMonsterParty1/Weapon/EquipButton OnClick\nWidgetWeaponIcon OnRelease\nModalWeaponInformation OnEquip\n");
         Assert.IsType<ModalWeaponEquipConfirm>(UIManager.GetTopModal());
 
         TestScene.Tap(manager, "ModalWeaponEquipConfirm OnBtnDecide\n");
 
         Assert.Null(UIManager.GetTopModal());
+    }
+
+    // From the world map, as the user taps it: the monster tab, the second slot's monster (102, monster 1002, which
+    // can't evolve) as the centre and its upgrade view, whose evolution and enhance tutorials' messages are tapped away;
+    // the enhance button's mana level-up of one level (MONSTER_POWER_UP) closes on its reply and sets the view up again,
+    // so the soul button takes the tap: its seeds (1002's first soul needs 3, the user holds 10) are used
+    // (MONSTER_SEED_EXCHANGE) and the soul's animation opens.
+    [Fact]
+    public void TheUpgradeViewsEnhanceAndSoulButtonsSendTheirRequests()
+    {
+        using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
+        UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
+        TestScene.Tap(manager, MonsterTab + "MonsterParty1/Slots/1 OnClick\nMonsterParty1 TappedMonsterCamp\n"
+            + "TutorialOverlay/Middle/TabS OnClick\nTutorialOverlay/Middle/TabS OnClick\n"
+            + "Upgrade/Enhance OnClick\nPopupManaLevelUp OnPlus\nPopupManaLevelUp OnOK\n");
+        Assert.Null(UIManager.GetTopModal());
+
+        TestScene.Tap(manager, "Upgrade/Soul OnClick\nModalSoulUpSelect OnPress_UseSoulSeed\nPopupSoulSeedConfirm/Soul/Use OnClick\n"
+            + "ModalMessage NextButton success\n");
+
+        Assert.True(Assert.IsType<ModalMonsterGetAnimation>(UIManager.GetTopModal()).GetData().ContainsKey("SoulSeed"));
+    }
+
+    // The party box's edit button opens the party edit, whose list shows the party's four monsters first; tapping the
+    // fourth (104) takes it out and the proceed button saves the party (MONSTER_SET_PARTY_ALL), which closes the edit.
+    [Fact]
+    public void ThePartyEditTakesAMonsterOutAndSavesTheParty()
+    {
+        using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
+        UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
+
+        TestScene.Tap(manager, MonsterTab + "MonsterParty1/EditButton_Small OnClick\nDRVRow0/WidgetMonsterIcon[4] OnClick\n"
+            + "WindowMonsterPartyEdit/Proceed OnClick\n");
+
+        Assert.Null(UIManager.GetTopModal());
+        userMonsterPartyData saved = masterDataManager.Instance.userMonster.getMonsterPartyData(1);
+        Assert.Equal((103, 0), (saved.UserMonsterId3, saved.UserMonsterId4));
+    }
+
+    // The upgrade view of 103 (monster 1003, whose next form 1005 is a rebirth's: its rebirth button shows once the
+    // tutorials' messages are tapped away) opens the rebirth's top, set up with the reborn form, then its first visit's
+    // how-to; its challenge plays the trial's opening, whose end opens the trial's confirm. The monster list's button
+    // opens the owned monsters, a tap on one its information.
+    [Fact]
+    public void TheRebirthTopAndTheMonsterListOpenFromTheMonsterScreen()
+    {
+        using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
+        UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
+
+        TestScene.Tap(manager, MonsterTab + "Party/List OnClick\nDRVRow0/WidgetMonsterIcon[2] OnClick\n");
+        Assert.IsType<ModalMonsterInformation>(UIManager.GetTopModal());
+        TestScene.Tap(manager, "ModalMonsterInformation OnBack\nModalMonsterList Hide\nMonsterParty1/Slots/2 OnClick\nMonsterParty1 TappedMonsterCamp\n"
+            + "TutorialOverlay/Middle/TabS OnClick\nTutorialOverlay/Middle/TabS OnClick\nUpgrade/RebirthInfo OnClick\n");
+
+        Assert.IsType<ScreenRebirthTop>(manager.m_ActiveScreen);
+        Assert.IsType<ModalWebWindow>(UIManager.GetTopModal());
+        TestScene.Tap(manager, "ModalWebWindow Hide\nScreenRebirthTop/Challenge OnClick\n");
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is PopupRebirthQuestConfirm));
+    }
+
+    // A weapon's information (the weapon list's 3001) opens the workshop by its button; past the workshop's two help
+    // slides its list (140101: 3001's refine to soul 2 for 100 mana) refines the weapon through the confirm and its
+    // message (EXCHANGE_WORKSHOP_EXEC), whose result's effect ends in the got item's window.
+    [Fact]
+    public void TheWorkshopFromAWeaponsInformationRefinesTheWeapon()
+    {
+        using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
+        UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
+
+        TestScene.Tap(manager, MonsterTab + "MonsterParty1/Slots/1 OnClick\nMonsterParty1/Weapon/EquipButton OnClick\nWidgetWeaponIcon OnRelease\n"
+            + "ModalWeaponInformation/Workshop OnClick\nPopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\n"
+            + "PopupSlideHelp/Container0/WidgetTipsSlide OnTapRightNegaButton\nListPartWorkshop/Refine OnClick\n"
+            + "PopupWorkshopConfirm/Refine OnClick\nModalMessage NextButton success\n");
+
+        Assert.IsType<ModalStageClearItemGet>(UIManager.GetTopModal());
     }
 
     // The mana level-up asks for the exp that the chosen level needs (two exp a mana) and hands back the monster.

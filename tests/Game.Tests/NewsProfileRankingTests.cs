@@ -22,6 +22,12 @@ public class NewsProfileRankingTests : NewDataFolderTest
         return manager;
     }
 
+    // The text of the message dialog on top.
+    static string ShownMessage()
+    {
+        return Assert.IsType<ModalMessage>(UIManager.GetTopModal()).transform.Find("wrap/Message").GetComponent<UILabel>().text;
+    }
+
     // The world map fetches the news: its information button opens the list with the server's items (infoList), and
     // "receive all" on the news list opens the received presents, a row each.
     [Fact]
@@ -89,10 +95,11 @@ public class NewsProfileRankingTests : NewDataFolderTest
         Assert.All(rows, r => Assert.IsType<ListPartLeaderRanking>(r));
     }
 
-    // The world map's mission button opens the mission list with the server's missions: receive-all shows the cleared
-    // missions, and once their list animation is closed receives the rewards (MISSION_PRIZE_RECEIVE), a row each; a
-    // mission not cleared opens its challenge (PopupMissionChallenge, with its prize), whose go button takes the user to
-    // its destination (the gacha).
+    // The world map's mission button opens the mission list with the server's missions, each row with its description
+    // and progress: receive-all shows the cleared missions, and once their list animation is closed receives the rewards
+    // (MISSION_PRIZE_RECEIVE), a row each; closed, the result leaves a wait that closes once the indicator has shown the
+    // rewards; a mission not cleared opens its challenge (PopupMissionChallenge, with its prize), whose go button takes
+    // the user to its destination (the gacha).
     [Fact]
     public void AMissionsChallengeOpensAndItsRewardIsReceived()
     {
@@ -106,12 +113,16 @@ public class NewsProfileRankingTests : NewDataFolderTest
         Assert.True(LocalServer.RunUntil(() => { map.OnTapMissionListBtn(); return UIManager.GetTopModal() is PopupMission; }, 60000));
         PopupMission popup = (PopupMission)UIManager.GetTopModal();
         Assert.True(LocalServer.RunUntil(() => popup.GetComponentsInChildren<ListPartMission>().Length == 2));
+        Transform row = popup.GetComponentsInChildren<ListPartMission>()[0].transform;
+        Assert.Equal(("Draw a gacha", "0/1"), (row.Find("Description").GetComponent<UILabel>().text, row.Find("Progress/Count").GetComponent<UILabel>().text));
         popup.OnTapReceive();
         Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal()?.name.StartsWith("WindowMissionClearListAnimation") == true, 60000));
         UIManager.GetTopModal().Hide();
         Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is ModalMissionResultAll modal && modal.GetComponentsInChildren<WidgetNewsPresent>().Length == 1, 60000));
         Assert.NotNull(MissionManager.ReceiveReward);
         UIManager.GetTopModal().Hide();
+        Assert.True(LocalServer.RunUntil(() => TestScene.Open<WindowMissionPrizeGetWaiting>() != null));
+        Assert.True(LocalServer.RunUntil(() => TestScene.Open<WindowMissionPrizeGetWaiting>() == null));
 
         Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() == popup && !APIAgent.Instance.IsActive(), 60000));
         popup.GetComponentsInChildren<ListPartMission>()[0].OnTap();
@@ -166,6 +177,44 @@ public class NewsProfileRankingTests : NewDataFolderTest
         Assert.Equal("3/5", search.transform.Find("FollowCount").GetComponent<UILabel>().text);
     }
 
+    // The world map's brother button opens the brothers' top with the new brothers' count (BROTHER_GET_NEW); its list
+    // shows the server's brothers (BROTHER_LIST), its search finds the user of a code (BROTHER_SEARCH), whose confirm
+    // sends the application (BROTHER_APPLY) and says so.
+    [Fact]
+    public void TheBrothersTopListsTheServersBrothersAndItsSearchAppliesToTheFoundUser()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        UIManager manager = Start();
+        TestScene.Tap(manager, "ScreenWorldMap OnTapOpenBrotherTop\nPopupGuildInviteList/ListBtn OnClick\n");
+        Assert.Equal("1", TestScene.Open<PopupBrotherTop>().transform.Find("ListBtn/Alert/Num").GetComponent<UILabel>().text);
+        Assert.True(LocalServer.RunUntil(() => TestScene.Open<PopupBrotherList>()?.GetComponentsInChildren<ListPartBrother>().Length == 2));
+        Assert.Equal(new[] { "Brother", "Follower" }, TestScene.Open<PopupBrotherList>().GetComponentsInChildren<ListPartBrother>().Select(r => r.transform.Find("Name").GetComponent<UILabel>().text).OrderBy(n => n));
+
+        TestScene.Tap(manager, "PopupBrotherList/CloseBtn OnClick\nPopupGuildInviteList/SearchBtn OnClick\nUserCodeInput Insert 200006\nPopupBrotherSearch/SearchBtn OnClick\n");
+        PopupBrotherConfirm confirm = Assert.IsType<PopupBrotherConfirm>(UIManager.GetTopModal());
+        Assert.Equal("Found Brother", confirm.transform.Find("NameFrame/Name").GetComponent<UILabel>().text);
+        TestScene.Tap(manager, "PopupBrotherConfirm/DoneBtn OnClick\n");
+        Assert.Equal("ブラザー申請を送りました。", ShownMessage());
+    }
+
+    // A code that no user has is not found: the server's error is shown, and the search, told of the failure, asks for a
+    // correct code; no confirm opens.
+    [Fact]
+    public void AnOldBrothersCodeThatNoUserHasIsNotFound()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        UIManager manager = Start();
+        TestScene.Tap(manager, "ScreenWorldMap OnTapOpenOldBrotherTop\nTW_PopupOldBrotherTop OpenPopupBrotherApplyList\n"
+            + "InviteCodeInput Insert 12345678\nTW_PopupOldBrotherSearch Search\n");
+
+        Assert.Equal("該当するユーザーが見つかりませんでした。", ShownMessage());
+        TestScene.Tap(manager, "ModalMessage NextButton\n");
+        TW_PopupOldBrotherSearch search = Assert.IsType<TW_PopupOldBrotherSearch>(UIManager.GetTopModal());
+        Assert.Equal("請輸入正確的邀請碼", search.transform.Find("State").GetComponent<UILabel>().text);
+    }
+
     // A campaign code typed into its dialog (which the footer's other menu opens) is sent (SOCIAL_SEND_CAMPAIGN_CODE); the
     // server's acceptance shows its message and closes the dialog.
     [Fact]
@@ -183,7 +232,23 @@ public class NewsProfileRankingTests : NewDataFolderTest
 
         Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is ModalMessage, 60000));
         Assert.Equal(1, masterDataManager.Instance.socialData.SocialCampaignCodeData.campaignStatus);
+        Assert.Equal("キャンペーンコードを受け付けました。", ShownMessage());
         Assert.True(LocalServer.RunUntil(() => dialog == null || !dialog.gameObject.activeInHierarchy));
+    }
+
+    // A code that the server doesn't know is refused (040203's status 0): the dialog shows the refusal's message and
+    // stays open for another code.
+    [Fact]
+    public void AWrongCampaignCodeIsRefusedAndTheDialogStaysOpen()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        UIManager manager = Start();
+        TestScene.Tap(manager, "Footer OnTapOther\nModalOther CampaignCodeSent\nInput Insert WRONG\nPupupCampaignCode/Send OnClick\n");
+
+        Assert.Equal("このキャンペーンコードは無効です。", ShownMessage());
+        TestScene.Tap(manager, "ModalMessage NextButton\n");
+        Assert.IsType<PupupCampaignCodeDialog>(UIManager.GetTopModal());
     }
 
     // A zip bundle of the list (its folder once unpacked) is fetched at the first start and not at the next.
