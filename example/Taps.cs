@@ -1,11 +1,12 @@
 // The user's taps, as the engine's touch screen and NGUI's buttons would deliver them, read from a text
 // (example's standard input) one a line: the name of an active GameObject (or its path), the method that
 // its button calls, and an optional text argument. Like a button's onClick, the method is sent to the
-// object (SendMessage), once the object is active and the game takes input: no screen transition, no world map
-// event and no server access under way for a second of frames. When the game is quiet again after a tap, the active
-// screen and the open windows and modals are named. A part NAME[N] of a path names the N-th of alike objects. A line
-// `touch STAGE` (a stage's id, or the name of a map object's GameObject, with or without "(Clone)") touches that map
-// object on the screen: a finger down and up at its point on its map's camera, which the map's gestures take as a tap.
+// object (SendMessage), once the object is active, its own animator's clip has played to its end, and the game takes
+// input: no screen transition, no world map event and no server access under way for a second of frames. When the
+// game is quiet again after a tap, the active screen and the open windows and modals are named. A part NAME[N] of a
+// path names the N-th of alike objects. A line `touch STAGE` (a stage's id, or the name of a map object's GameObject,
+// with or without "(Clone)") touches that map object on the screen: a finger down and up at its point on its map's
+// camera, which the map's gestures take as a tap.
 // A line `drag X1 Y1 X2 Y2` moves a battle's piece: once the battle waits in its piece selection, a finger goes down at
 // board cell (X1,Y1), moves over the cells between a frame each and is lifted at (X2,Y2). A line `show PATH` prints
 // the texts of the active labels (an input's text is on its label) under that object, as the user reads them.
@@ -80,6 +81,8 @@ public sealed class Taps
 			m_Waited = 0;
 			return "not tapped (" + (parts.Length < 2 ? "no method" : "no active " + parts[0]) + "): " + dropped;
 		}
+		// An object whose own animator still plays its state's clip has not come to rest: the user waits for it.
+		if (!drag && target != null && Animating(target)) m_Quiet = 0;
 		if (target == null || m_Quiet < QuietFrames) return null;
 		if (show)
 		{
@@ -137,6 +140,12 @@ public sealed class Taps
 	{
 		WorldMap map = manager.m_ActiveScreen is ScreenWorldMap && UIManager.GetModalCount() == 0 ? WorldMapManager.GetNowWorldMap() : null;
 		return map != null && map.gameObject.activeInHierarchy && map.CurrentMapState == WorldMap.MapState.EVENT;
+	}
+
+	static bool Animating(GameObject target)
+	{
+		Animator animator = target.GetComponent<Animator>();
+		return animator != null && animator.isActiveAndEnabled && animator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1f;
 	}
 
 	// The battle shows no state outside: a user sees its board wait for a move, its piece selection.

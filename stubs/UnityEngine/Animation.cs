@@ -196,6 +196,11 @@ namespace UnityEngine
 		public float GetFloat(string name) { object v; return m_Parameters.TryGetValue(name, out v) && v is float f ? f : 0f; }
 		public void SetTrigger(string name) { m_Parameters[name] = true; m_Triggers.Add(name); }
 		public void ResetTrigger(string name) { m_Parameters[name] = false; }
+		// The current state's time in its clip's lengths (1 and past: the clip has played to its end).
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+		{
+			return new AnimatorStateInfo { normalizedTime = m_Running && m_State != null && m_State.length > 0f ? m_Time / m_State.length : 1f };
+		}
 		public void Play(string stateName) { Play(stateName, -1, 0f); }
 		public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
 		public void Play(string stateName, int layer, float normalizedTime)
@@ -266,6 +271,11 @@ namespace UnityEngine
 				if (m_GameObject.activeInHierarchy) m_GameObject.SendMessage(function);
 			}
 		}
+	}
+
+	public struct AnimatorStateInfo
+	{
+		public float normalizedTime;
 	}
 
 	public sealed class ParticleSystem : Component

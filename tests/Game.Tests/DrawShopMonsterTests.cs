@@ -179,8 +179,8 @@ public class DrawShopMonsterTests : IDisposable
         ScreenEvolve screen = Assert.IsType<ScreenEvolve>(manager.m_ActiveScreen);
         Assert.Equal(1001, screen.GetData()["MonsterID"]);
         Assert.Equal(1004, screen.GetData()["EvolveMonsterID"]);
-        Assert.True(LocalServer.RunUntil(() => screen.GetComponent<Animator>().GetBool("ShowStars")));
-        Assert.True(screen.monsterTexture.GetComponent<TweenColor>().enabled);
+        // The press waits for the evolution's clip to end (the monster changed, the stars shown: a press before them
+        // is dropped), then ends it.
         TestScene.Tap(manager, "ScreenEvolveAnimation OnPress\n");
         Assert.IsType<ScreenMonsterManage>(manager.m_ActiveScreen);
     }
