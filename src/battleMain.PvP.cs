@@ -652,14 +652,17 @@ public partial class battleMain : MonoBehaviour
 		return GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_MULTI ? _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_TURN_DECISION : _SEQ_PUZZLE._SEQ_PUZZLE_UNIT_AROUSAL;
 	}
 
-	// 手番の決定: ホストは次の参加者(つながっている人を順番に)と乱数の種を全員に送る。ひとりなら自分の手番
+	// 手番の決定: このターンを終えたことをホストに伝え(ホストはゲスト全員が終えてから次へ進む)、ホストは次の参加者
+	// (つながっている人を順番に)と乱数の種を全員に送る。ひとりなら自分の手番
 	private bool multiTurnDecisionMain()
 	{
 		if (battleMultiData.multiOffLineMode)
 		{
 			setMultiTurn(battleMultiData.multiUserId, random(0, int.MaxValue));
+			return true;
 		}
-		else if (battleMultiData.multiHost)
+		MultiplayerSystem.Game.goToNext();
+		if (battleMultiData.multiHost)
 		{
 			MultiplayerSystem.Game.sendTurnAllUser(getMultiNextTurnUser(), random(0, int.MaxValue));
 		}
@@ -703,7 +706,7 @@ public partial class battleMain : MonoBehaviour
 		battleMultiData.multiRandSeed = _seed;
 		battleMultiData.multiSelectHistoryList.Clear();
 		battleMultiData.multiSelectHistoryStep = 0;
-		Random.seed = _seed;
+		setRandomSeed(_seed);
 	}
 
 	// ゲストがひとり残された: ソロモードが許されていればひとりで続け(ゲストのコストを払う)、でなければ部屋を出る

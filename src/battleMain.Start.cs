@@ -79,14 +79,14 @@ public partial class battleMain : MonoBehaviour
         autoSaveController.loadSaveData();
         if (autoSaveController.interruptionLoad)
         {
-            Random.seed = autoSaveController.saveSeed;
+            setRandomSeed(autoSaveController.saveSeed);
             loadCount = autoSaveController.loadCount;
             setLoadSaveData();
             pieceMoveEnd();
         }
         else
         {
-            Random.seed = info.RandomSeed;
+            setRandomSeed(info.RandomSeed);
             checkPlayerUnitAbilityTrigger(ref battlePlayer);
             setAbilityStart(ref battlePlayer);
             checkAbilityChangeHp(ref battlePlayer);

@@ -914,10 +914,21 @@ public partial class battleMain : MonoBehaviour
     // 演出用の乱数(シード値の流れを変えない)
     private System.Random notSeedRandomGenerator = new System.Random();
 
+    // シード値からの乱数の流れ。バトルの乱数だけが引き、演出やほかのスクリプトの UnityEngine.Random では進まない
+    // (対人戦・マルチは両方が同じ種と同じ操作から同じ結果を出す)
+    private System.Random seedRandomGenerator = new System.Random();
+
+    // シード値を決める(オートセーブが保存する Random.seed も同じ値にする)
+    private void setRandomSeed(int _seed)
+    {
+        Random.seed = _seed;
+        seedRandomGenerator = new System.Random(_seed);
+    }
+
     // 乱数(シード値で再現される。中断からの再開でも同じ結果になる)
     public int random(int _min, int _max)
     {
-        return Random.Range(_min, _max);
+        return _max <= _min ? _min : seedRandomGenerator.Next(_min, _max);
     }
 
     // 演出用の乱数

@@ -8,8 +8,9 @@
 //   first turn is the first room's) to the players of both rooms;
 // - multiplayer (120102 make, 120103 join, 120104 quit, 120105 break up, 120201 start): a room keeps its
 //   members, and each of these is answered to all of them (the data's ruld entry for each member, "ui" its
-//   id; the start's worldStartInfo.deck, the data's monsters for each member as its ownerUserId); the room
-//   list (120101) and the pass look-up (120106) over HTTP list the rooms not yet started.
+//   id; the start's worldStartInfo.deck, the data's monster of each pick of the request's selectMonsterIdList,
+//   "OWNER_USERMONSTERID", with its ownerUserId); the room list (120101) and the pass look-up (120106) over
+//   HTTP list the rooms not yet started.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -112,12 +113,13 @@ sealed class Rooms
 					reply["userId"] = long.Parse(player);
 					if (id == Start && reply["worldStartInfo"]?["deck"] is JsonArray deck)
 					{
-						reply["worldStartInfo"]["deck"] = new JsonArray(room.Players.SelectMany(p => deck.Select(monster =>
-						{
-							JsonNode own = monster.DeepClone();
-							own["ownerUserId"] = long.Parse(p);
-							return own;
-						})).ToArray());
+						reply["worldStartInfo"]["deck"] = new JsonArray(Picks(request["selectMonsterIdList"]).SelectMany(pick => deck
+							.Where(monster => Number(monster["userMonsterId"]) == pick.monster).Select(monster =>
+							{
+								JsonNode own = monster.DeepClone();
+								own["ownerUserId"] = pick.owner;
+								return own;
+							})).ToArray());
 					}
 					if (room.Kind == MultiRoom)
 					{
@@ -177,6 +179,19 @@ sealed class Rooms
 			}
 		}
 		return list;
+	}
+
+	/// <summary>The lobby's picks, "OWNER_USERMONSTERID" each (the members' choices in the shared party's slots).</summary>
+	static IEnumerable<(long owner, int monster)> Picks(JsonNode list)
+	{
+		foreach (JsonNode pick in list as JsonArray ?? new JsonArray())
+		{
+			string[] parts = pick?.ToString().Split('_') ?? new string[0];
+			if (parts.Length == 2 && long.TryParse(parts[0], out long owner) && int.TryParse(parts[1], out int monster))
+			{
+				yield return (owner, monster);
+			}
+		}
 	}
 
 	/// <summary>A number sent as a number or as its text (the client sends both); 0 if none.</summary>

@@ -87,15 +87,16 @@ public sealed class LocalServer : IDisposable
         }
     }
 
-    /// <summary>Runs frames of the engine until the condition holds or about five seconds have passed.</summary>
-    public static bool RunUntil(Func<bool> condition, int maxMs = 5000)
+    /// <summary>Runs frames of the engine until the condition holds or about five seconds have passed; paced, at the
+    /// program's 30 frames a second (as example's Program runs them), so that another program keeps step with it.</summary>
+    public static bool RunUntil(Func<bool> condition, int maxMs = 5000, bool paced = false)
     {
         System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
-        while (!condition())
+        for (int frame = 1; !condition(); frame++)
         {
             if (watch.ElapsedMilliseconds > maxMs) return false;
             EngineHost.RunFrame(1f / 30f);
-            Thread.Sleep(2);
+            Thread.Sleep(paced ? Math.Max(0, frame * 1000 / 30 - (int)watch.ElapsedMilliseconds) : 2);
         }
         return true;
     }
@@ -124,8 +125,8 @@ public static class TestScene
     }
 
     /// <summary>Gives the running scene the user's taps (example's input lines, one a line) and waits until the
-    /// last one's outcome; every line must be tapped.</summary>
-    public static void Tap(UIManager manager, string lines)
+    /// last one's outcome; every line must be tapped. Paced, the frames run at the program's pace (RunUntil).</summary>
+    public static void Tap(UIManager manager, string lines, bool paced = false, int maxMs = 90000)
     {
         Taps taps = new Taps(new StringReader(lines));
         List<string> reports = new List<string>();
@@ -134,7 +135,7 @@ public static class TestScene
             string report = taps.Step(manager);
             if (report != null) reports.Add(report);
             return report != null && !taps.Pending;
-        }, 90000), string.Join("\n", reports));
+        }, maxMs, paced), string.Join("\n", reports));
         Xunit.Assert.DoesNotContain(reports, r => r.StartsWith("not tapped"));
     }
 }

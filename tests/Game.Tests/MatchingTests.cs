@@ -46,6 +46,51 @@ public class MatchingTests
         }
     }
 
+    /// <summary>The other player: a second program, the example started as the README starts it (its own data folder,
+    /// GAME_SERVER_HOST naming the test's server) with the user's input lines on its standard input; its printed lines
+    /// are kept. Dispose stops it and drops its data folder.</summary>
+    internal sealed class OtherProgram : IDisposable
+    {
+        readonly string dataDir = Directory.CreateTempSubdirectory("other-").FullName;
+        readonly System.Diagnostics.Process process;
+        public readonly System.Collections.Concurrent.ConcurrentQueue<string> Lines = new System.Collections.Concurrent.ConcurrentQueue<string>();
+
+        public OtherProgram(string input, int frames)
+        {
+            System.Diagnostics.ProcessStartInfo start = new System.Diagnostics.ProcessStartInfo("dotnet")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Example.dll"));
+            start.ArgumentList.Add(frames.ToString());
+            start.Environment["GAME_DATA_DIR"] = dataDir;
+            process = System.Diagnostics.Process.Start(start);
+            process.OutputDataReceived += (sender, line) => { if (line.Data != null) Lines.Enqueue(line.Data); };
+            process.ErrorDataReceived += (sender, line) => { if (line.Data != null) Lines.Enqueue(line.Data); };
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
+            process.StandardInput.Write(input);
+            process.StandardInput.Close();
+        }
+
+        public bool Printed(string text)
+        {
+            return Lines.Any(line => line.Contains(text));
+        }
+
+        public void Dispose()
+        {
+            if (!process.HasExited)
+            {
+                process.Kill(true);
+            }
+            process.WaitForExit();
+            Directory.Delete(dataDir, true);
+        }
+    }
+
     /// <summary>The second player: a SocketSystem connected as player 2 to socket server 01 of the address, sending JSON
     /// text frames (the game sends MessagePack, as 000401 says).</summary>
     internal static SocketSystem Other(List<JSONObject> heard, SOCKET_INDEX_TYPE type)
@@ -103,15 +148,15 @@ public class MatchingTests
         Assert.True(LocalServer.RunUntil(() => MultiplayerSystem.Lobby.GetUserIDList().Contains(2)));
         Assert.Equal(MultiplayerSystem.MultiplayerState.LOBBY, MultiplayerSystem.Instance.State);
 
-        // The host starts: both hear the start, with each member's monsters and each its own user info.
+        // The host starts with the members' picks: both hear the start, with the picked monsters and each its own user info.
         bool started = false;
-        MultiplayerSystem.Lobby.RequestStartGame(text => started = true, (title, message) => failure = message, new List<string>());
+        MultiplayerSystem.Lobby.RequestStartGame(text => started = true, (title, message) => failure = message, new List<string> { "100001_101", "2_103" });
         Assert.True(LocalServer.RunUntil(() => heard.Any(m => m["120201"] != null) && (started || failure != null)));
         Assert.Null(failure);
         JSONObject start = heard.Last(m => m["120201"] != null);
         Assert.Equal(2, start["020001"]["playerInfo"].GetInt("userId", 0));
         Assert.Equal(100001, masterDataManager.Instance.userDataInfo.UserId);
-        Assert.Equal(new[] { 100001, 2 }, start["120201"]["worldStartInfo"]["deck"].list.Select(m => m.GetInt("ownerUserId", 0)).Distinct());
+        Assert.Equal(new[] { (100001, 101), (2, 103) }, start["120201"]["worldStartInfo"]["deck"].list.Select(m => (m.GetInt("ownerUserId", 0), m.GetInt("userMonsterId", 0))));
     }
 
     // A new install starts into the world map (its masters and user from the server); another player makes a
@@ -153,30 +198,29 @@ public class MatchingTests
     }
 
     // The host makes its room as the user does: a stage's quest popup on the world map, its multiplayer button, the
-    // guild room of the mode choice (ModalMultiSelect); the room's screen (MultiplayerTeam) opens on the new room, a
-    // guest who joins is taken into the host's lobby, and the host's play button starts the quest into the battle.
+    // guild room of the mode choice (ModalMultiSelect), whose lobby (MultiplayerTeam) opens on the new room; the host
+    // picks two of its monsters into the shared party. The guest, a second program, finds the room in its room search,
+    // joins it and picks two of its own; then the host's play button starts the quest with the four picks, and both go
+    // into the battle.
     [Fact]
     public void AHostMakesARoomFromTheQuestPopupAndAGuestJoins()
     {
         using NewInstall game = new NewInstall();
         UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
-        TestScene.Tap(manager, "touch 2\n");
-        PopupQuestConfirm popup = Assert.IsType<PopupQuestConfirm>(UIManager.GetTopModal());
-        popup.StartMultiPlay();
-        ModalMultiSelect select = null;
-        Assert.True(LocalServer.RunUntil(() => (select = UnityEngine.Object.FindObjectOfType<ModalMultiSelect>()) != null && select.CurrentState == UIBase.UIState.READY, 10000), UIManager.GetTopModal()?.name);
-        select.BtnSelectGuild();
-        Assert.True(LocalServer.RunUntil(() => MultiplayerSystem.Lobby.isCreateLobbySuccess, 30000), UIManager.GetTopModal()?.name);
-        MultiplayerTeam room = Assert.IsType<MultiplayerTeam>(UIManager.GetTopModal());
+        TestScene.Tap(manager, "touch 2\nPopupQuestConfirm StartMultiPlay\nModalMultiSelect BtnSelectGuild\n" +
+            "PopupMultiPlayerLobby/Rows/Row2/Monster1 UserSelect\nPopupMultiPlayerLobby/Rows/Row2/Monster2 UserSelect\n");
         Assert.Equal(2, MultiplayerSystem.Lobby.GetStageID());
+        MultiplayerTeam room = Assert.IsType<MultiplayerTeam>(UIManager.GetTopModal());
 
-        List<JSONObject> heard = new List<JSONObject>();
-        SocketSystem guest = Other(heard, SOCKET_INDEX_TYPE.FOR_MULTI);
-        Ask(guest, heard, "120103", new Dictionary<string, object> { { "roomId", MultiplayerSystem.Lobby.GetLobbyID().ToString() }, { "deckNum", "0" } });
-        Assert.True(LocalServer.RunUntil(() => MultiplayerSystem.Lobby.GetUserIDList().Contains(2)));
-
-        room.transform.Find("PlayBtn").SendMessage("OnClick");
-        Assert.True(LocalServer.RunUntil(() => heard.Any(m => m["120201"] != null) && manager.m_ActiveScreen?.name == "ScreenBattle", 30000), manager.m_ActiveScreen?.name + " " + UIManager.GetTopModal()?.name);
+        using OtherProgram guest = new OtherProgram("ScreenDownloadTitle OnTapStart\nPopupAgreement OnAgree\nFooter OnTapMulti\n" +
+            "ListPartMultiPlayerJoin Button_WaitPlayer\nPopupMultiPlayerLobby/Rows/Row3/Monster1 UserSelect\n" +
+            "PopupMultiPlayerLobby/Rows/Row3/Monster2 UserSelect\n", 3000);
+        Assert.True(LocalServer.RunUntil(() => room.PlayerPartyMonster.PlayerMonsters.All(slot => slot.isSetPlayerMonster()), 120000, true), string.Join("\n", guest.Lines));
+        Assert.Equal(new[] { (100001, 101), (100001, 102), (100002, 101), (100002, 102) },
+            room.PlayerPartyMonster.PlayerMonsters.Select(slot => (slot.GetOwnerUserID(), slot.UserMonsterID)));
+        TestScene.Tap(manager, "PlayBtn OnClick\n", true);  // shown once the four slots are filled
+        Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenBattle" && guest.Printed("active screen ScreenBattle"), 30000, true), string.Join("\n", guest.Lines));
+        Assert.Equal(4, masterDataManager.Instance.battleData.battlePlayerMonsterLists.Length);
     }
 
     // The arena from its map object, as the user taps it, for a user past its tutorial (LOGIN's additionalTutorialStatus)
