@@ -475,7 +475,7 @@ public partial class battleMain : MonoBehaviour
 	 **************************************************************/
 
 	// 結果: 勝敗の演出、結果の送信、結果のモーダル(アリーナは ModalPvPResult、ギルド戦は IsGuildWar 付き、
-	// チャンピオンシップは ModalChampionshipResult)
+	// チャンピオンシップは ModalChampionshipResult)、閉じたら闘技場・チャンピオンシップの画面へ
 	private bool pvpResultMain()
 	{
 		bool guildWar = GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_GUILD_WAR;
@@ -537,6 +537,13 @@ public partial class battleMain : MonoBehaviour
 				{
 					PvPSystem.Instance.DeleteSocketSystem();
 					PvPSystem.Instance.DeleteTimeOutController();
+				}
+				// アリーナ・チャンピオンシップは来た画面へ戻る(ギルド戦は終わりのフェードでワールドマップへ)
+				if (!guildWar)
+				{
+					LocalQuestMgr.DeleteSaveFile();
+					GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_NONE;
+					UIManager.ChangeScreen(championship ? "ScreenChampionship" : "ScreenArena", null, "FadeImage", false);
 				}
 				return true;
 		}

@@ -602,7 +602,8 @@ public partial class battleMain : MonoBehaviour
             case _SEQ_PUZZLE._SEQ_PUZZLE_GUILD_WAR_RESULT:
                 if (pvpResultMain())
                 {
-                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_GAME_END_FADE_OUT;
+                    // アリーナ・チャンピオンシップは結果から来た画面へ戻っている。ギルド戦は終わりのフェードへ
+                    mSeq = mSeq == _SEQ_PUZZLE._SEQ_PUZZLE_GUILD_WAR_RESULT ? _SEQ_PUZZLE._SEQ_PUZZLE_GAME_END_FADE_OUT : _SEQ_PUZZLE._SEQ_PUZZLE_NONE;
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_GAME_END_FADE_OUT:
