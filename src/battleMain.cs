@@ -2670,11 +2670,19 @@ public partial class battleMain : MonoBehaviour
     }
 
     // 操作履歴を他の参加者に送る
+    // 手番の操作を送る: ホストは全員へ(SetHistory の turnID 0)、ゲストはホストへ
     private void multiActiveUserSetHistory()
     {
         if (MultiplayerSystem.Game != null)
         {
-            MultiplayerSystem.Game.SetHistory(battleMultiData.multiSelectHistoryList);
+            if (battleMultiData.multiHost)
+            {
+                MultiplayerSystem.Game.SetHistory(battleMultiData.multiSelectHistoryList, 0);
+            }
+            else
+            {
+                MultiplayerSystem.Game.SetHistory(battleMultiData.multiSelectHistoryList);
+            }
         }
     }
 
