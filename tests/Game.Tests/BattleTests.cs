@@ -1019,7 +1019,11 @@ public class LiveBattleTests
         SocketSystem guest = MatchingTests.Other(heard, SOCKET_INDEX_TYPE.FOR_MULTI);
         MatchingTests.Ask(guest, heard, "120103", new Dictionary<string, object> { { "roomId", MultiplayerSystem.Lobby.GetLobbyID().ToString() }, { "deckNum", "0" } });
         Assert.True(LocalServer.RunUntil(() => MultiplayerSystem.Lobby.GetUserIDList().Contains(2)));
-        UIManager.GetTopModal().transform.Find("PlayBtn").SendMessage("OnClick");
+        // Each picks two monsters into the shared party (the guest as its lobby says its picks); then the host plays.
+        TestScene.Tap(manager, "PopupMultiPlayerLobby/Rows/Row2/Monster1 UserSelect\nPopupMultiPlayerLobby/Rows/Row2/Monster2 UserSelect\n");
+        Say(guest, MultiplayerSystem.Lobby.GetHostID(), SOCKET_INDEX_TYPE.FOR_MULTI, SendCategory.SEND_ONCE, ("sd", 1),
+            ("No0", new Dictionary<string, int> { { "ui", 2 }, { "um", 1001 }, { "pi", 2 } }), ("No1", new Dictionary<string, int> { { "ui", 2 }, { "um", 1002 }, { "pi", 3 } }));
+        TestScene.Tap(manager, "PlayBtn OnClick\n");
         Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenBattle", 30000));
         battleMain battle = ((ScreenBattle)manager.m_ActiveScreen).m_battleMainObject.GetComponent<battleMain>();
 
