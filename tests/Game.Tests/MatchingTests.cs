@@ -225,23 +225,32 @@ public class MatchingTests
 
     // The arena from its map object, as the user taps it, for a user past its tutorial (LOGIN's additionalTutorialStatus)
     // with a full party (010401): the choice's training button changes to the arena's top (110001, 110002), its battle
-    // button opens the battle choice, whose random match opens the matching popup; that makes a room and enters it, and
-    // another player, entered already, is paired with it: the game goes into the battle against that player.
+    // button opens the battle choice, whose random match opens the matching popup, which makes a room and enters it.
+    // Another player, a second program started as the README starts it, does the same after it: the server pairs the two
+    // rooms and both go into the battle, the game's turn first (its room was made first). Both sides compute the battle
+    // from the same seed and moves (each replays the other's drags on its board): the game's two drags wipe the other's
+    // party, whose one drag comes between them; the game wins, the other loses, each closes its result (ModalPvPResult)
+    // and both go back to the arena.
     [Fact]
-    public void TheArenaMatchesTheGameWithAnotherPlayerIntoABattle()
+    public void TheArenaMatchesTheGameWithAnotherPlayerIntoABattleThatBothPlayToItsEnd()
     {
         using NewInstall game = new NewInstall();
         UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
-        List<JSONObject> heard = new List<JSONObject>();
-        OtherEntered(heard, "110202", "110301");
-
-        TestScene.Tap(manager, "touch BattleArena\nPopupArenaSelect GoToBattleArena\nScreenArena OpenNormalArenaPopup\nPopupPvPConfirm StartRandomMatch\n");
-        Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenBattle", 30000), manager.m_ActiveScreen?.name + " " + UIManager.GetTopModal()?.name);
+        const string arena = "touch BattleArena\nPopupArenaSelect GoToBattleArena\nScreenArena OpenNormalArenaPopup\nPopupPvPConfirm StartRandomMatch\n";
+        TestScene.Tap(manager, arena, true);
+        using OtherProgram other = new OtherProgram("ScreenDownloadTitle OnTapStart\nPopupAgreement OnAgree\n" + arena + "drag 4 2 5 2\nModalPvPResult Hide\n", 3000);
+        Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenBattle", 60000, true), manager.m_ActiveScreen?.name + " " + UIManager.GetTopModal()?.name);
         Assert.Equal(GameManager.GAME_MODE.GAME_MODE_PVP, GameManager.instance.GameMode);
-        Assert.Equal(new[] { 2 }, PvPSystem.PvPInfo.OtherUserList);
-        JSONObject pair = heard.Last(m => m["110401"] != null)["110401"];
-        Assert.Equal(1, pair.GetInt("matchingStatus", 0));
-        Assert.Equal(new[] { 2, 100001 }, pair.GetJSONObject("roomUserListDetail").list.Select(u => u.GetJSONObject("userData").GetInt("userId", 0)));
+        Assert.Equal(new[] { 100002 }, PvPSystem.PvPInfo.OtherUserList);
+
+        TestScene.Tap(manager, "drag 4 0 5 0\ndrag 3 1 3 3\n", true, 120000);
+        ModalPvPResult result = null;
+        Assert.True(LocalServer.RunUntil(() => (result = UIManager.GetTopModal() as ModalPvPResult) != null, 30000, true));
+        Assert.True((bool)result.GetData()["IsWin"]);
+        TestScene.Tap(manager, "ModalPvPResult Hide\n", true);
+        Assert.Equal("ScreenArena", manager.m_ActiveScreen.name);
+        Assert.True(LocalServer.RunUntil(() => other.Printed("ModalPvPResult Hide -> screen ScreenArena"), 60000, true), string.Join("\n", other.Lines));
+        Assert.False(other.Printed("Exception"), string.Join("\n", other.Lines));
     }
 
     // The championship from the arena's map object: the choice's championship button changes to its top, whose one
