@@ -201,9 +201,10 @@ public class MatchingTests
     // guild room of the mode choice (ModalMultiSelect), whose lobby (MultiplayerTeam) opens on the new room; the host
     // picks two of its monsters into the shared party. The guest, a second program, finds the room in its room search,
     // joins it and picks two of its own; then the host's play button starts the quest with the four picks, and both go
-    // into the battle.
+    // into the battle. The host gives the first turn to the guest, whose drag clears the first floor on both sides; the
+    // host's drag fells the boss: both reach the quest's result (ModalStageClear).
     [Fact]
-    public void AHostMakesARoomFromTheQuestPopupAndAGuestJoins()
+    public void AHostMakesARoomFromTheQuestPopupAndAGuestJoinsAndBothPlayToTheResult()
     {
         using NewInstall game = new NewInstall();
         UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
@@ -214,13 +215,18 @@ public class MatchingTests
 
         using OtherProgram guest = new OtherProgram("ScreenDownloadTitle OnTapStart\nPopupAgreement OnAgree\nFooter OnTapMulti\n" +
             "ListPartMultiPlayerJoin Button_WaitPlayer\nPopupMultiPlayerLobby/Rows/Row3/Monster1 UserSelect\n" +
-            "PopupMultiPlayerLobby/Rows/Row3/Monster2 UserSelect\n", 3000);
+            "PopupMultiPlayerLobby/Rows/Row3/Monster2 UserSelect\ndrag 5 2 4 2\nModalStageClear DialogTapped\n", 3000);
         Assert.True(LocalServer.RunUntil(() => room.PlayerPartyMonster.PlayerMonsters.All(slot => slot.isSetPlayerMonster()), 120000, true), string.Join("\n", guest.Lines));
         Assert.Equal(new[] { (100001, 101), (100001, 102), (100002, 101), (100002, 102) },
             room.PlayerPartyMonster.PlayerMonsters.Select(slot => (slot.GetOwnerUserID(), slot.UserMonsterID)));
         TestScene.Tap(manager, "PlayBtn OnClick\n", true);  // shown once the four slots are filled
         Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenBattle" && guest.Printed("active screen ScreenBattle"), 30000, true), string.Join("\n", guest.Lines));
         Assert.Equal(4, masterDataManager.Instance.battleData.battlePlayerMonsterLists.Length);
+
+        TestScene.Tap(manager, "drag 1 2 4 2\n", true, 120000);
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is ModalStageClear, 30000, true), UIManager.GetTopModal()?.name);
+        Assert.True(LocalServer.RunUntil(() => guest.Printed("ModalStageClear DialogTapped -> screen ScreenBattle; windows: none; modals: ModalStageClear"), 60000, true), string.Join("\n", guest.Lines));
+        Assert.False(guest.Printed("Exception"), string.Join("\n", guest.Lines));
     }
 
     // The arena from its map object, as the user taps it, for a user past its tutorial (LOGIN's additionalTutorialStatus)
