@@ -202,7 +202,7 @@ public class MatchingTests
     // picks two of its monsters into the shared party. The guest, a second program, finds the room in its room search,
     // joins it and picks two of its own; then the host's play button starts the quest with the four picks, and both go
     // into the battle. The host gives the first turn to the guest, whose drag clears the first floor on both sides; the
-    // host's drag fells the boss: both reach the quest's result (ModalStageClear).
+    // host's drag fells the boss: both reach the quest's result (ModalStageClear) and go back to the world map.
     [Fact]
     public void AHostMakesARoomFromTheQuestPopupAndAGuestJoinsAndBothPlayToTheResult()
     {
@@ -215,7 +215,7 @@ public class MatchingTests
 
         using OtherProgram guest = new OtherProgram("ScreenDownloadTitle OnTapStart\nPopupAgreement OnAgree\nFooter OnTapMulti\n" +
             "ListPartMultiPlayerJoin Button_WaitPlayer\nPopupMultiPlayerLobby/Rows/Row3/Monster1 UserSelect\n" +
-            "PopupMultiPlayerLobby/Rows/Row3/Monster2 UserSelect\ndrag 5 2 4 2\nModalStageClear DialogTapped\n", 3000);
+            "PopupMultiPlayerLobby/Rows/Row3/Monster2 UserSelect\ndrag 5 2 4 2\n" + ResultTaps, 3000);
         Assert.True(LocalServer.RunUntil(() => room.PlayerPartyMonster.PlayerMonsters.All(slot => slot.isSetPlayerMonster()), 120000, true), string.Join("\n", guest.Lines));
         Assert.Equal(new[] { (100001, 101), (100001, 102), (100002, 101), (100002, 102) },
             room.PlayerPartyMonster.PlayerMonsters.Select(slot => (slot.GetOwnerUserID(), slot.UserMonsterID)));
@@ -225,9 +225,16 @@ public class MatchingTests
 
         TestScene.Tap(manager, "drag 1 2 4 2\n", true, 120000);
         Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is ModalStageClear, 30000, true), UIManager.GetTopModal()?.name);
-        Assert.True(LocalServer.RunUntil(() => guest.Printed("ModalStageClear DialogTapped -> screen ScreenBattle; windows: none; modals: ModalStageClear"), 60000, true), string.Join("\n", guest.Lines));
+        TestScene.Tap(manager, ResultTaps, true);
+        Assert.Equal("ScreenWorldMap", manager.m_ActiveScreen.name);
+        Assert.True(LocalServer.RunUntil(() => guest.Printed("ModalStageClear DialogTapped -> screen ScreenWorldMap"), 60000, true), string.Join("\n", guest.Lines));
+        Assert.True(guest.Printed("modals: ModalStageClear"));
         Assert.False(guest.Printed("Exception"), string.Join("\n", guest.Lines));
     }
+
+    // The result's taps (EXP, rank, bonus) back to the world map.
+    const string ResultTaps = "ModalStageClear DialogTapped\nModalStageClear DialogTapped\nModalStageClear DialogTapped\n" +
+        "ModalStageClear DialogTapped\nModalStageClear DialogTapped\nModalStageClear DialogTapped\n";
 
     // The arena from its map object, as the user taps it, for a user past its tutorial (LOGIN's additionalTutorialStatus)
     // with a full party (010401): the choice's training button changes to the arena's top (110001, 110002), its battle
