@@ -475,7 +475,7 @@ public partial class battleMain : MonoBehaviour
 	 **************************************************************/
 
 	// 結果: 勝敗の演出、結果の送信、結果のモーダル(アリーナは ModalPvPResult、ギルド戦は IsGuildWar 付き、
-	// チャンピオンシップは ModalChampionshipResult)
+	// チャンピオンシップは ModalChampionshipResult)、閉じたら闘技場・チャンピオンシップの画面へ
 	private bool pvpResultMain()
 	{
 		bool guildWar = GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_GUILD_WAR;
@@ -537,6 +537,13 @@ public partial class battleMain : MonoBehaviour
 				{
 					PvPSystem.Instance.DeleteSocketSystem();
 					PvPSystem.Instance.DeleteTimeOutController();
+				}
+				// アリーナ・チャンピオンシップは来た画面へ戻る(ギルド戦は終わりのフェードでワールドマップへ)
+				if (!guildWar)
+				{
+					LocalQuestMgr.DeleteSaveFile();
+					GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_NONE;
+					UIManager.ChangeScreen(championship ? "ScreenChampionship" : "ScreenArena", null, "FadeImage", false);
 				}
 				return true;
 		}
@@ -652,14 +659,17 @@ public partial class battleMain : MonoBehaviour
 		return GameManager.instance.GameMode == GameManager.GAME_MODE.GAME_MODE_MULTI ? _SEQ_PUZZLE._SEQ_PUZZLE_MULTI_TURN_DECISION : _SEQ_PUZZLE._SEQ_PUZZLE_UNIT_AROUSAL;
 	}
 
-	// 手番の決定: ホストは次の参加者(つながっている人を順番に)と乱数の種を全員に送る。ひとりなら自分の手番
+	// 手番の決定: このターンを終えたことをホストに伝え(ホストはゲスト全員が終えてから次へ進む)、ホストは次の参加者
+	// (つながっている人を順番に)と乱数の種を全員に送る。ひとりなら自分の手番
 	private bool multiTurnDecisionMain()
 	{
 		if (battleMultiData.multiOffLineMode)
 		{
 			setMultiTurn(battleMultiData.multiUserId, random(0, int.MaxValue));
+			return true;
 		}
-		else if (battleMultiData.multiHost)
+		MultiplayerSystem.Game.goToNext();
+		if (battleMultiData.multiHost)
 		{
 			MultiplayerSystem.Game.sendTurnAllUser(getMultiNextTurnUser(), random(0, int.MaxValue));
 		}
@@ -703,7 +713,7 @@ public partial class battleMain : MonoBehaviour
 		battleMultiData.multiRandSeed = _seed;
 		battleMultiData.multiSelectHistoryList.Clear();
 		battleMultiData.multiSelectHistoryStep = 0;
-		Random.seed = _seed;
+		setRandomSeed(_seed);
 	}
 
 	// ゲストがひとり残された: ソロモードが許されていればひとりで続け(ゲストのコストを払う)、でなければ部屋を出る

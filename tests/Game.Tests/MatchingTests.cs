@@ -46,6 +46,51 @@ public class MatchingTests
         }
     }
 
+    /// <summary>The other player: a second program, the example started as the README starts it (its own data folder,
+    /// GAME_SERVER_HOST naming the test's server) with the user's input lines on its standard input; its printed lines
+    /// are kept. Dispose stops it and drops its data folder.</summary>
+    internal sealed class OtherProgram : IDisposable
+    {
+        readonly string dataDir = Directory.CreateTempSubdirectory("other-").FullName;
+        readonly System.Diagnostics.Process process;
+        public readonly System.Collections.Concurrent.ConcurrentQueue<string> Lines = new System.Collections.Concurrent.ConcurrentQueue<string>();
+
+        public OtherProgram(string input, int frames)
+        {
+            System.Diagnostics.ProcessStartInfo start = new System.Diagnostics.ProcessStartInfo("dotnet")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Example.dll"));
+            start.ArgumentList.Add(frames.ToString());
+            start.Environment["GAME_DATA_DIR"] = dataDir;
+            process = System.Diagnostics.Process.Start(start);
+            process.OutputDataReceived += (sender, line) => { if (line.Data != null) Lines.Enqueue(line.Data); };
+            process.ErrorDataReceived += (sender, line) => { if (line.Data != null) Lines.Enqueue(line.Data); };
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
+            process.StandardInput.Write(input);
+            process.StandardInput.Close();
+        }
+
+        public bool Printed(string text)
+        {
+            return Lines.Any(line => line.Contains(text));
+        }
+
+        public void Dispose()
+        {
+            if (!process.HasExited)
+            {
+                process.Kill(true);
+            }
+            process.WaitForExit();
+            Directory.Delete(dataDir, true);
+        }
+    }
+
     /// <summary>The second player: a SocketSystem connected as player 2 to socket server 01 of the address, sending JSON
     /// text frames (the game sends MessagePack, as 000401 says).</summary>
     internal static SocketSystem Other(List<JSONObject> heard, SOCKET_INDEX_TYPE type)
@@ -103,15 +148,15 @@ public class MatchingTests
         Assert.True(LocalServer.RunUntil(() => MultiplayerSystem.Lobby.GetUserIDList().Contains(2)));
         Assert.Equal(MultiplayerSystem.MultiplayerState.LOBBY, MultiplayerSystem.Instance.State);
 
-        // The host starts: both hear the start, with each member's monsters and each its own user info.
+        // The host starts with the members' picks: both hear the start, with the picked monsters and each its own user info.
         bool started = false;
-        MultiplayerSystem.Lobby.RequestStartGame(text => started = true, (title, message) => failure = message, new List<string>());
+        MultiplayerSystem.Lobby.RequestStartGame(text => started = true, (title, message) => failure = message, new List<string> { "100001_101", "2_103" });
         Assert.True(LocalServer.RunUntil(() => heard.Any(m => m["120201"] != null) && (started || failure != null)));
         Assert.Null(failure);
         JSONObject start = heard.Last(m => m["120201"] != null);
         Assert.Equal(2, start["020001"]["playerInfo"].GetInt("userId", 0));
         Assert.Equal(100001, masterDataManager.Instance.userDataInfo.UserId);
-        Assert.Equal(new[] { 100001, 2 }, start["120201"]["worldStartInfo"]["deck"].list.Select(m => m.GetInt("ownerUserId", 0)).Distinct());
+        Assert.Equal(new[] { (100001, 101), (2, 103) }, start["120201"]["worldStartInfo"]["deck"].list.Select(m => (m.GetInt("ownerUserId", 0), m.GetInt("userMonsterId", 0))));
     }
 
     // A new install starts into the world map (its masters and user from the server); another player makes a
@@ -153,51 +198,72 @@ public class MatchingTests
     }
 
     // The host makes its room as the user does: a stage's quest popup on the world map, its multiplayer button, the
-    // guild room of the mode choice (ModalMultiSelect); the room's screen (MultiplayerTeam) opens on the new room, a
-    // guest who joins is taken into the host's lobby, and the host's play button starts the quest into the battle.
+    // guild room of the mode choice (ModalMultiSelect), whose lobby (MultiplayerTeam) opens on the new room; the host
+    // picks two of its monsters into the shared party. The guest, a second program, finds the room in its room search,
+    // joins it and picks two of its own; then the host's play button starts the quest with the four picks, and both go
+    // into the battle. The host gives the first turn to the guest, whose drag clears the first floor on both sides; the
+    // host's drag fells the boss: both reach the quest's result (ModalStageClear) and go back to the world map.
     [Fact]
-    public void AHostMakesARoomFromTheQuestPopupAndAGuestJoins()
+    public void AHostMakesARoomFromTheQuestPopupAndAGuestJoinsAndBothPlayToTheResult()
     {
         using NewInstall game = new NewInstall();
         UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
-        TestScene.Tap(manager, "touch 2\n");
-        PopupQuestConfirm popup = Assert.IsType<PopupQuestConfirm>(UIManager.GetTopModal());
-        popup.StartMultiPlay();
-        ModalMultiSelect select = null;
-        Assert.True(LocalServer.RunUntil(() => (select = UnityEngine.Object.FindObjectOfType<ModalMultiSelect>()) != null && select.CurrentState == UIBase.UIState.READY, 10000), UIManager.GetTopModal()?.name);
-        select.BtnSelectGuild();
-        Assert.True(LocalServer.RunUntil(() => MultiplayerSystem.Lobby.isCreateLobbySuccess, 30000), UIManager.GetTopModal()?.name);
-        MultiplayerTeam room = Assert.IsType<MultiplayerTeam>(UIManager.GetTopModal());
+        TestScene.Tap(manager, "touch 2\nPopupQuestConfirm StartMultiPlay\nModalMultiSelect BtnSelectGuild\n" +
+            "PopupMultiPlayerLobby/Rows/Row2/Monster1 UserSelect\nPopupMultiPlayerLobby/Rows/Row2/Monster2 UserSelect\n");
         Assert.Equal(2, MultiplayerSystem.Lobby.GetStageID());
+        MultiplayerTeam room = Assert.IsType<MultiplayerTeam>(UIManager.GetTopModal());
 
-        List<JSONObject> heard = new List<JSONObject>();
-        SocketSystem guest = Other(heard, SOCKET_INDEX_TYPE.FOR_MULTI);
-        Ask(guest, heard, "120103", new Dictionary<string, object> { { "roomId", MultiplayerSystem.Lobby.GetLobbyID().ToString() }, { "deckNum", "0" } });
-        Assert.True(LocalServer.RunUntil(() => MultiplayerSystem.Lobby.GetUserIDList().Contains(2)));
+        using OtherProgram guest = new OtherProgram("ScreenDownloadTitle OnTapStart\nPopupAgreement OnAgree\nFooter OnTapMulti\n" +
+            "ListPartMultiPlayerJoin Button_WaitPlayer\nPopupMultiPlayerLobby/Rows/Row3/Monster1 UserSelect\n" +
+            "PopupMultiPlayerLobby/Rows/Row3/Monster2 UserSelect\ndrag 5 2 4 2\n" + ResultTaps, 3000);
+        Assert.True(LocalServer.RunUntil(() => room.PlayerPartyMonster.PlayerMonsters.All(slot => slot.isSetPlayerMonster()), 120000, true), string.Join("\n", guest.Lines));
+        Assert.Equal(new[] { (100001, 101), (100001, 102), (100002, 101), (100002, 102) },
+            room.PlayerPartyMonster.PlayerMonsters.Select(slot => (slot.GetOwnerUserID(), slot.UserMonsterID)));
+        TestScene.Tap(manager, "PlayBtn OnClick\n", true);  // shown once the four slots are filled
+        Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenBattle" && guest.Printed("active screen ScreenBattle"), 30000, true), string.Join("\n", guest.Lines));
+        Assert.Equal(4, masterDataManager.Instance.battleData.battlePlayerMonsterLists.Length);
 
-        room.transform.Find("PlayBtn").SendMessage("OnClick");
-        Assert.True(LocalServer.RunUntil(() => heard.Any(m => m["120201"] != null) && manager.m_ActiveScreen?.name == "ScreenBattle", 30000), manager.m_ActiveScreen?.name + " " + UIManager.GetTopModal()?.name);
+        TestScene.Tap(manager, "drag 1 2 4 2\n", true, 120000);
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is ModalStageClear, 30000, true), UIManager.GetTopModal()?.name);
+        TestScene.Tap(manager, ResultTaps, true);
+        Assert.Equal("ScreenWorldMap", manager.m_ActiveScreen.name);
+        Assert.True(LocalServer.RunUntil(() => guest.Printed("ModalStageClear DialogTapped -> screen ScreenWorldMap"), 60000, true), string.Join("\n", guest.Lines));
+        Assert.True(guest.Printed("modals: ModalStageClear"));
+        Assert.False(guest.Printed("Exception"), string.Join("\n", guest.Lines));
     }
+
+    // The result's taps (EXP, rank, bonus) back to the world map.
+    const string ResultTaps = "ModalStageClear DialogTapped\nModalStageClear DialogTapped\nModalStageClear DialogTapped\n" +
+        "ModalStageClear DialogTapped\nModalStageClear DialogTapped\nModalStageClear DialogTapped\n";
 
     // The arena from its map object, as the user taps it, for a user past its tutorial (LOGIN's additionalTutorialStatus)
     // with a full party (010401): the choice's training button changes to the arena's top (110001, 110002), its battle
-    // button opens the battle choice, whose random match opens the matching popup; that makes a room and enters it, and
-    // another player, entered already, is paired with it: the game goes into the battle against that player.
+    // button opens the battle choice, whose random match opens the matching popup, which makes a room and enters it.
+    // Another player, a second program started as the README starts it, does the same after it: the server pairs the two
+    // rooms and both go into the battle, the game's turn first (its room was made first). Both sides compute the battle
+    // from the same seed and moves (each replays the other's drags on its board): the game's two drags wipe the other's
+    // party, whose one drag comes between them; the game wins, the other loses, each closes its result (ModalPvPResult)
+    // and both go back to the arena.
     [Fact]
-    public void TheArenaMatchesTheGameWithAnotherPlayerIntoABattle()
+    public void TheArenaMatchesTheGameWithAnotherPlayerIntoABattleThatBothPlayToItsEnd()
     {
         using NewInstall game = new NewInstall();
         UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
-        List<JSONObject> heard = new List<JSONObject>();
-        OtherEntered(heard, "110202", "110301");
-
-        TestScene.Tap(manager, "touch BattleArena\nPopupArenaSelect GoToBattleArena\nScreenArena OpenNormalArenaPopup\nPopupPvPConfirm StartRandomMatch\n");
-        Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenBattle", 30000), manager.m_ActiveScreen?.name + " " + UIManager.GetTopModal()?.name);
+        const string arena = "touch BattleArena\nPopupArenaSelect GoToBattleArena\nScreenArena OpenNormalArenaPopup\nPopupPvPConfirm StartRandomMatch\n";
+        TestScene.Tap(manager, arena, true);
+        using OtherProgram other = new OtherProgram("ScreenDownloadTitle OnTapStart\nPopupAgreement OnAgree\n" + arena + "drag 4 2 5 2\nModalPvPResult Hide\n", 3000);
+        Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenBattle", 60000, true), manager.m_ActiveScreen?.name + " " + UIManager.GetTopModal()?.name);
         Assert.Equal(GameManager.GAME_MODE.GAME_MODE_PVP, GameManager.instance.GameMode);
-        Assert.Equal(new[] { 2 }, PvPSystem.PvPInfo.OtherUserList);
-        JSONObject pair = heard.Last(m => m["110401"] != null)["110401"];
-        Assert.Equal(1, pair.GetInt("matchingStatus", 0));
-        Assert.Equal(new[] { 2, 100001 }, pair.GetJSONObject("roomUserListDetail").list.Select(u => u.GetJSONObject("userData").GetInt("userId", 0)));
+        Assert.Equal(new[] { 100002 }, PvPSystem.PvPInfo.OtherUserList);
+
+        TestScene.Tap(manager, "drag 4 0 5 0\ndrag 3 1 3 3\n", true, 120000);
+        ModalPvPResult result = null;
+        Assert.True(LocalServer.RunUntil(() => (result = UIManager.GetTopModal() as ModalPvPResult) != null, 30000, true));
+        Assert.True((bool)result.GetData()["IsWin"]);
+        TestScene.Tap(manager, "ModalPvPResult Hide\n", true);
+        Assert.Equal("ScreenArena", manager.m_ActiveScreen.name);
+        Assert.True(LocalServer.RunUntil(() => other.Printed("ModalPvPResult Hide -> screen ScreenArena"), 60000, true), string.Join("\n", other.Lines));
+        Assert.False(other.Printed("Exception"), string.Join("\n", other.Lines));
     }
 
     // The championship from the arena's map object: the choice's championship button changes to its top, whose one
