@@ -405,8 +405,9 @@ public class BattleTests
         return Run(-1, 0) + Run(1, 0) >= 2 || Run(0, -1) + Run(0, 1) >= 2;
     }
 
+    // The second enemy falls as by a counter (no attack's end takes it off the list), so the save holds it dead.
     [Fact]
-    public void AResumedBattleStartsFromItsAutoSaveInsteadOfTheReply()
+    public void AResumedBattleStartsFromItsAutoSaveInsteadOfTheReplyWithoutItsDeadEnemies()
     {
         GameScene.Start();
         DungeonStartReply();
@@ -414,6 +415,9 @@ public class BattleTests
         RunToSelection(first);
         first.BattlePlayer.unitData[1].unitHp = 450;
         first.EnemyList[0].hp = 123;
+        IdleAgent();
+        first.EnemyList[1].totalDamage = 600;
+        Call(first, "enemyDamageHit", false);
         Set(first, "turnCount", 4);
         Call(first, "setSaveData", battleAutoSaveController.AUTO_SAVE_POINT.SELECT_END);
         UnityEngine.Object.Destroy(first.gameObject);
@@ -424,7 +428,7 @@ public class BattleTests
 
         Assert.Equal(battleMain._SUB_SEQ_PLAY_PUZZLE._SUB_SEQ_PLAY_PUZZLE_SELECT, Get<battleMain._SUB_SEQ_PLAY_PUZZLE>(resumed, "mSeqPlay"));
         Assert.Equal(new[] { 1200, 450, 700 }, System.Array.ConvertAll(resumed.BattlePlayer.unitData, u => u.unitHp));
-        Assert.Equal(new[] { 123, 600 }, resumed.EnemyList.ConvertAll(e => e.hp));
+        Assert.Equal(new[] { 123 }, resumed.EnemyList.ConvertAll(e => e.hp));
         Assert.Equal(4, Get<int>(resumed, "turnCount"));
         Assert.All(resumed.Pzl, p => Assert.Equal(gb2Puzzle._PZL_STATE._PZL_STATE_LIVE, p.state));
         Assert.Equal(1, Get<int>(resumed, "loadCount"));
