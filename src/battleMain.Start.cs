@@ -73,6 +73,7 @@ public partial class battleMain : MonoBehaviour
 
         mapController = new battleMapController();
         mapController.createMapObject(mapObject, gameObject);
+        tutorialController.setTutorialCursor(tutorialCursorObject, eggPanel);
 
         // 中断からの再開
         autoSaveController.autoSaveFlag = true;
@@ -96,7 +97,8 @@ public partial class battleMain : MonoBehaviour
                 for (int y = 0; y < _PUZZLE_MAS_COLUMN; y++)
                 {
                     PUZZLE_MAS mas = pzlMas[x][y];
-                    pzl[mas.pzl].setPuzzleDrop((gb2Puzzle._PZL_TYPE)random(0, (int)gb2Puzzle._PZL_TYPE._PZL_TYPE_DROP_MAX), mas.x, mas.y, mas.scale, 0);
+                    // (チュートリアルの戦闘は決まった盤面から)
+                    pzl[mas.pzl].setPuzzleDrop(tutorialController.tutorialFlag ? tutorialController.getTutorialPieceColor(x, y, 0) : (gb2Puzzle._PZL_TYPE)random(0, (int)gb2Puzzle._PZL_TYPE._PZL_TYPE_DROP_MAX), mas.x, mas.y, mas.scale, 0);
                 }
             }
         }
@@ -277,15 +279,16 @@ public partial class battleMain : MonoBehaviour
             case _SEQ_PUZZLE._SEQ_PUZZLE_WEATHER_EFFECT:
                 if (weatherEffectMain())
                 {
+                    // チュートリアルの戦闘は説明から(説明は一度だけ: 次の階層では済んでいる)
                     m_seqPlayerBattleStartAbility = _SEQ_PLAYER_BATTLE_START_ABILITY.INIT;
-                    mSeq = _SEQ_PUZZLE._SEQ_UNIT_BATTLE_START_ABILITY_CHECK;
+                    mSeq = tutorialController.tutorialFlag ? _SEQ_PUZZLE._SEQ_PUZZLE_TUTORIAL1 : _SEQ_PUZZLE._SEQ_UNIT_BATTLE_START_ABILITY_CHECK;
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_TUTORIAL1:
+                // (TUTORIAL2 の攻撃領域の説明はチュートリアルを終わらせるので、チュートリアルの戦闘は通らない)
                 if (puzzleTutorial1Main())
                 {
-                    m_seqPuzzleTutorial2 = _SUB_SEQ_PUZZLE_TUTORIAL2._SUB_SEQ_PUZZLE_TUTORIAL2_INIT;
-                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_TUTORIAL2;
+                    mSeq = _SEQ_PUZZLE._SEQ_UNIT_BATTLE_START_ABILITY_CHECK;
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_TUTORIAL2:
@@ -563,14 +566,15 @@ public partial class battleMain : MonoBehaviour
                     // 階層の敵が全滅していれば次の階層の確認へ、残っていれば次のターン(覚醒からコマ選択)へ
                     m_seqUnitArousal = _SEQ_UNIT_AROUSAL._SEQ_UNIT_AROUSAL_INIT;
                     // (対人戦はターンの評価から手番の交代へ)
-                    mSeq = checkEnemyDead() ? _SEQ_PUZZLE._SEQ_PUZZLE_NEXT_STAGE_CHECK : checkEnemyPlayerBattle() ? _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_EVALUATION : getTurnStartSeq();
+                    // (チュートリアルの戦闘はターンの終わりの説明から)
+                    mSeq = checkEnemyDead() ? _SEQ_PUZZLE._SEQ_PUZZLE_NEXT_STAGE_CHECK : checkEnemyPlayerBattle() ? _SEQ_PUZZLE._SEQ_PUZZLE_PVP_TURN_EVALUATION : tutorialController.tutorialFlag ? _SEQ_PUZZLE._SEQ_PUZZLE_TUTORIAL_TURNEND1 : getTurnStartSeq();
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_TUTORIAL_TURNEND1:
+                // (TURNEND2 のオートボタンの説明はチュートリアルを終わらせるので、チュートリアルの戦闘は通らない)
                 if (puzzleTutorial3Main())
                 {
-                    m_seqPuzzleTutorial5 = _SUB_SEQ_PUZZLE_TUTORIAL5._SUB_SEQ_PUZZLE_TUTORIAL5_INIT;
-                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_TUTORIAL_TURNEND2;
+                    mSeq = _SEQ_PUZZLE._SEQ_PUZZLE_UNIT_AROUSAL;
                 }
                 break;
             case _SEQ_PUZZLE._SEQ_PUZZLE_TUTORIAL_TURNEND2:

@@ -446,6 +446,7 @@ public partial class battleMain : MonoBehaviour
     private GameObject[] multiPlayerInfoName = new GameObject[0];
     [SerializeField] private GameObject tutorialBattleCautionObject;
     [SerializeField] private GameObject tutorialBattleNextObject;
+    [SerializeField] private GameObject tutorialCursorObject;
     [SerializeField] private GameObject tutorialPieceBallonObject;
     [SerializeField] private GameObject tutorialPieceCoverObject;
     private UISprite[] tutorialPieceCoverSprite = new UISprite[0];
@@ -3976,6 +3977,15 @@ public partial class battleMain : MonoBehaviour
                 m_selectMas.indexX = -1;
                 m_selectMas.indexY = -1;
                 m_bSelectTimeStart = false;
+                // チュートリアルの最初の一手: 決まったコマだけを選べ、カーソルがそのコマから決まったマスへ導く
+                if (tutorialController.tutorialFlag && turnCount == 0)
+                {
+                    tutorialController.setSelectPieceList1();
+                    Vector2 from = pzl[pzlMas[tutorialController.selectPieceList[0].selectPieceX][tutorialController.selectPieceList[0].selectPieceY].pzl].getLocalPos();
+                    Vector2 to = pzl[pzlMas[tutorialController.selectPieceList[0].targetPieceX][tutorialController.selectPieceList[0].targetPieceY].pzl].getLocalPos();
+                    tutorialController.setTutorialCursorAnime(from.x, from.y - 90, to.x, to.y - 90, 0f, fpsController.m_puzzleTutorialPieceMoveFrame, fpsController.m_puzzleTutorialPieceMoveStartFrame, fpsController.m_puzzleTutorialPieceMoveEndFrame, false, string.Empty);
+                    tutorialController.pieceSelectLimitFlag = true;
+                }
                 // 相手の手番はその操作を受け取って再生する
                 mSeqPuzzleSelect = checkReplayTurn() ? _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_MULTI_STAND_BY : GameManager.instance.AutoButtonFlag ? _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_AUTO : _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_SELECT;
                 break;
@@ -3995,7 +4005,7 @@ public partial class battleMain : MonoBehaviour
                 if (Input.GetMouseButtonDown(0))
                 {
                     SELECT_MAS_INDEX mas = getTouchMas();
-                    if (mas.indexX != -1 && !checkUnmovable(mas))
+                    if (mas.indexX != -1 && !checkUnmovable(mas) && tutorialController.checkTutorialSelectPiece(mas.indexX, mas.indexY))
                     {
                         m_selectMas = mas;
                         m_pieceMoveTime = 0.0f;
@@ -4028,6 +4038,11 @@ public partial class battleMain : MonoBehaviour
                     if (!Input.GetMouseButton(0) || m_pieceMoveTime >= PIECE_MOVE_TIME_MAX)
                     {
                         pzl[pzlMas[m_selectMas.indexX][m_selectMas.indexY].pzl].dragRelease();
+                        if (tutorialController.pieceSelectLimitFlag)
+                        {
+                            tutorialController.endTutorialCursorAnime();
+                            tutorialController.pieceSelectLimitFlag = false;
+                        }
                         m_bSelectTimeStart = false;
                         sendSelectHistoryEnd();
                         mSeqPuzzleSelect = _SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_PVP_STAND_BY;

@@ -74,6 +74,39 @@ public class StartTests
         }
     }
 
+    // A new user's tutorial (data-new-user: LOGIN's tutorial status 0) as the README runs it: the first battle's steps
+    // ask for their boards' taps (its start, its turn's end, its combos), the first drag is the one its cursor shows,
+    // and its end goes on to the tutorial's next step, the world map, with that step kept for the next start.
+    [Fact]
+    public void ANewUsersTutorialBattleRunsItsStepsAndGoesOnToTheWorldMap()
+    {
+        string oldDataDir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("new-user-").FullName);
+        try
+        {
+            string data = GameServer.DefaultDataDir;
+            using GameServer server = new GameServer(GameServer.FreePort(), Path.Combine(data, "..", "data-new-user") + Path.PathSeparator + data);
+            using ServerHost host = new ServerHost(server.Port);
+            UIManager manager = TestScene.Load();
+            Taps start = new Taps(new StringReader("ScreenDownloadTitle OnTapStart\nPopupAgreement OnAgree\n"));
+            Assert.True(LocalServer.RunUntil(() => start.Step(manager) != null && !start.Pending, 60000));
+            string board = "TutorialOverlay/CommonBoard OnClick\n";
+            TestScene.Tap(manager, board + "drag 5 1 1 2\n" + board + "drag 3 2 2 2\n" + board + "drag 0 2 1 1\n" + board
+                + string.Concat(Enumerable.Repeat("ModalStageClear DialogTapped\n", 6)));
+
+            Assert.Equal("ScreenWorldMap", manager.m_ActiveScreen.name);
+            Assert.Equal(TutorialManager._SEQ_TUTORIAL._SEQ_SHOW_TAP_ARROW_ON_SECOND_QUEST, TutorialManager.Instance.Sequence);
+            Assert.Equal((int)TutorialManager._SEQ_TUTORIAL._SEQ_SHOW_TAP_ARROW_ON_SECOND_QUEST, TutorialManager.Instance.CheckPoint);
+        }
+        finally
+        {
+            EngineHost.Reset();
+            NpOAuthController.clearInitialized();
+            Directory.Delete(Environment.GetEnvironmentVariable("GAME_DATA_DIR"), true);
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", oldDataDir);
+        }
+    }
+
     // A request that outlives its timeouts is told apart from other failures (its dialog's code is E-CL198).
     [Fact]
     public void ARequestPastItsTimeoutsIsReportedAsTimedOut()

@@ -36,7 +36,7 @@ public class WorldMapTests : NewDataFolderTest
     }
 
     // A new user (LOGIN's tutorial status 0) goes from the title's tap and the agreement into the tutorial's first
-    // battle, at its first puzzle step.
+    // battle, at its first puzzle step (its first board).
     [Fact]
     public void ANewUserGoesFromTheTitleIntoTheTutorialsFirstBattle()
     {
@@ -48,7 +48,7 @@ public class WorldMapTests : NewDataFolderTest
         bool ok = LocalServer.RunUntil(() => manager.m_ActiveScreen.name == "ScreenBattle", 60000);
         Assert.True(ok, manager.m_ActiveScreen.name + " " + manager.m_ActiveScreen.CurrentState + " " + UIManager.GetTopModal()?.name + " " + TutorialManager.Instance.Sequence + " " + masterDataManager.Instance.tutorialData.Status);
         Assert.Equal(TutorialData.STATUS.NOT_FINISH, masterDataManager.Instance.tutorialData.Status);
-        Assert.Equal(TutorialManager._SEQ_TUTORIAL._SEQ_PUZZLE_STEP_1_1, TutorialManager.Instance.Sequence);
+        Assert.InRange(TutorialManager.Instance.Sequence, TutorialManager._SEQ_TUTORIAL._SEQ_PUZZLE_STEP_1_1, TutorialManager._SEQ_TUTORIAL._SEQ_PUZZLE_STEP_1_3);
     }
 
     // A quest cut short (the tutorial's first battle, its start saved by QuestManager.QuestStart) resumes at the next
