@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// <summary>
 /// ガチャマシンの画面。マシンの中のカプセル (GachaBall) を持ち、取り出し口 (GachaFallout) に落ちたものを外す。
 /// 結果のモーダルは閉じるときに "AnimType" で次の演出の種類を返す。
-/// 画面遷移が終わると結果一覧 (ModalGachaResultList) を開き、獲得演出を挟んで続きを開き直し、一覧を閉じたらガチャトップへ戻る。
+/// 画面遷移が終わると結果一覧 (ModalGachaResultList) を開き、獲得演出を挟んで続きを開き直し、一覧を閉じたらガチャトップへ戻る (チュートリアルではその引き直しか終わりの選択へ)。
 /// </summary>
 public class ScreenGachaMachineMain : UIScreen
 {
@@ -85,6 +85,15 @@ public class ScreenGachaMachineMain : UIScreen
 			return;
 		}
 
+		// チュートリアルのガチャは、一覧を閉じたら引き直すか終えるかを選ぶ (PopupTutorialGachaRetry)
+		if (masterDataManager.Instance.tutorialData.IsTutorial)
+		{
+			List<GachaResult> results = masterDataManager.Instance.gachaData.m_gachaResultList;
+			Dictionary<string, object> retry = new Dictionary<string, object>();
+			retry.Add("LastMonsterId", results[results.Count - 1].m_hitMonsterId);
+			UIManager.ShowModal("PopupTutorialGachaRetry", retry);
+			return;
+		}
 		// 一覧を閉じたらガチャトップへ戻る
 		Dictionary<string, object> data = new Dictionary<string, object>();
 		if (m_data != null && m_data.ContainsKey("GachaHeaderId"))

@@ -10,7 +10,8 @@
 // (210001, 210002) are answered from the lines kept (Chat.cs); the data transfer issues a code for the
 // caller's user (000102) and, given that user's code and id, moves the sending install over to that user
 // (000103: its next sign-in is that user's), else answers an application error; a profile set (020005) is laid over
-// that user's player info (020001, 020002) from then on; a guild created, left or broken up changes the user's guild
+// that user's player info (020001, 020002) from then on, and a user's TUTORIAL_END (910002) finishes the tutorial
+// of its sign-ins (000001's tutorial status 1) from then on; a guild created, left or broken up changes the user's guild
 // (Guilds.cs). A search by a user's code (160006, 169001 with viewType 1) whose reply isn't held answers a not-found
 // error; a campaign code whose reply isn't held (040203) is refused.
 // A WebSocket request is the game socket (GameSocket.cs; its rooms are Rooms.cs, whose open multiplayer rooms 120101
@@ -40,6 +41,8 @@ public sealed class GameServer : IDisposable
 	readonly Dictionary<long, string> transferCodes = new Dictionary<long, string>();
 	// The profile fields that each user has set (020005), laid over its player info.
 	readonly Dictionary<long, JsonObject> profiles = new Dictionary<long, JsonObject>();
+	// The users that have sent TUTORIAL_END (910002): their sign-in's tutorial is finished from then on.
+	readonly HashSet<long> tutorialEnded = new HashSet<long>();
 	readonly Guilds guilds = new Guilds();
 	public readonly int Port;
 	public readonly string DataDir;
@@ -246,6 +249,17 @@ public sealed class GameServer : IDisposable
 		{
 			period["startDateTime"] = DateTime.Today.ToString("yyyy-MM-dd HH:mm:ss");
 			period["endDateTime"] = DateTime.Today.AddDays(days.Count).AddSeconds(-1).ToString("yyyy-MM-dd HH:mm:ss");
+		}
+		lock (tutorialEnded)
+		{
+			if (list["910002"] != null)
+			{
+				tutorialEnded.Add(userId);
+			}
+			if (results["000001"]?["tutorial"] is JsonObject tutorial && tutorialEnded.Contains(userId))
+			{
+				tutorial["status"] = 1;
+			}
 		}
 		guilds.Apply(list, results, userId, Data);
 		// The user's own info is the caller's, with the profile it has set (the fields that the player info holds).

@@ -76,7 +76,9 @@ public class StartTests
 
     // A new user's tutorial (data-new-user: LOGIN's tutorial status 0) as the README runs it: the first battle's steps
     // ask for their boards' taps (its start, its turn's end, its combos), the first drag is the one its cursor shows,
-    // and its end goes on to the tutorial's next step, the world map, with that step kept for the next start.
+    // and its end goes on to the tutorial's next step, the world map, with that step kept for the next start; the
+    // second quest's battle leads to the tutorial's gacha, whose end (TUTORIAL_END) takes the user, the tutorial done,
+    // back to the world map.
     [Fact]
     public void ANewUsersTutorialBattleRunsItsStepsAndGoesOnToTheWorldMap()
     {
@@ -97,6 +99,15 @@ public class StartTests
             Assert.Equal("ScreenWorldMap", manager.m_ActiveScreen.name);
             Assert.Equal(TutorialManager._SEQ_TUTORIAL._SEQ_SHOW_TAP_ARROW_ON_SECOND_QUEST, TutorialManager.Instance.Sequence);
             Assert.Equal((int)TutorialManager._SEQ_TUTORIAL._SEQ_SHOW_TAP_ARROW_ON_SECOND_QUEST, TutorialManager.Instance.CheckPoint);
+
+            TestScene.Tap(manager, "touch 2\nPopupQuestConfirm StartSinglePlay\ndrag 5 2 4 2\ndrag 2 2 1 2\ndrag 3 2 3 1\ndrag 4 1 4 0\n"
+                + "drag 5 1 5 0\ndrag 2 3 1 3\ndrag 1 2 4 2\n" + string.Concat(Enumerable.Repeat("ModalStageClear DialogTapped\n", 6)) + board
+                + "ShopResult OnTapClose\nListPartGachaDetailRun OnPushRunSingle\nPopupGachaConfirm OnOK\nModalMonsterGetAnimation OnPress\n"
+                + "TutorialOverlay/CommonBoardSmall OnClick\nTutorialOverlay/CommonBoardSmall OnClick\nModalMonsterInformation OnBack\n"
+                + "ModalGachaResultList/CloseButton OnClick\nPopupTutorialGachaRetry/RetryEndButton OnClick\n", maxMs: 180000);
+            Assert.Equal("ScreenWorldMap", manager.m_ActiveScreen.name);
+            Assert.Equal(TutorialManager._SEQ_TUTORIAL._SEQ_TUTORIAL_END, TutorialManager.Instance.Sequence);
+            Assert.Equal(TutorialData.STATUS.FINISH, masterDataManager.Instance.tutorialData.Status);
         }
         finally
         {
