@@ -763,7 +763,7 @@ public partial class battleMain : MonoBehaviour {
 
         for (int i = 0; i < autoSaveController.enemyData.Length; i++) {
             monsterId = i;
-            // 保存時に倒れていた敵(撤退敵情報にある敵)は戦闘中と同じく一覧に戻さない
+            // 保存時に倒れていた敵(倒れた敵の一覧 deadEnemyList にある敵)は戦闘中と同じく一覧に戻さない
             if (deadEnemyList.Exists(dead => dead.dataIndex == autoSaveController.enemyData[monsterId].id && dead.positionId == autoSaveController.enemyData[monsterId].positionId)) continue;
             // The saved enemy id is the index into the master battleEnemyLists.
             BattleEnemyList enemyBattleInfo = masterDataManager.Instance.battleData.battleEnemyLists[autoSaveController.enemyData[monsterId].id];
