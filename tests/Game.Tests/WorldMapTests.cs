@@ -204,7 +204,8 @@ public class WorldMapTests : NewDataFolderTest
 
     // With the user's trophies up to the astral's need (data-astral's world event reply), the divine palace opens the
     // astral selector (ASTRAL_TOP for world 3), whose beast point's button changes to the astral world's ScreenAstralMap;
-    // its stage's quest popup starts that stage.
+    // its closed stage shows its arrow and PopupNoEntry's hint until the popup closes; its open stage's quest popup starts
+    // that stage.
     [Fact]
     public void TheDivinePalaceOpensTheAstralMapAndItsStagesQuestStartsTheBattle()
     {
@@ -218,7 +219,12 @@ public class WorldMapTests : NewDataFolderTest
         Assert.True(masterDataManager.Instance.userCompletionData.AstralIsOpen);
         Assert.Equal(AstralMapDataManager.ASTRAL_TYPE.BEAST, manager.m_ActiveScreen.GetComponent<ScreenAstralMap>().GetAstralType());
 
-        TestScene.Tap(manager, "ModalWebWindow Hide\ntouch 951\nPopupQuestConfirm StartSinglePlay\n");
+        TestScene.Tap(manager, "ModalWebWindow Hide\ntouch 952\n");
+        Assert.Equal("NO_ENTRY_HINT_CHALLENGE", UnityEngine.Object.FindObjectOfType<PopupNoEntry>()?.transform.Find("Default/Text").GetComponent<UILabel>().text);
+        Assert.NotNull(GameObject.Find("StageArrow"));
+
+        TestScene.Tap(manager, "PopupNoEntry/Default/Close OnClick\ntouch 951\nPopupQuestConfirm StartSinglePlay\n");
+        Assert.Null(GameObject.Find("StageArrow"));
         Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenBattle", 60000));
         Assert.Equal(951, GameManager.instance.SelectDungeonId);
     }
