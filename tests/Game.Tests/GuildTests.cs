@@ -201,9 +201,10 @@ public class GuildTests : IDisposable
     }
 
     // The member search's name search (PopupGuildMemberSearch, from the search result's name button): the name typed
-    // enables the search, which lists the candidates of that name (GUILD_SEARCH_MEMBER_CANDIDATE by name).
+    // enables the search, which lists the candidates of that name (GUILD_SEARCH_MEMBER_CANDIDATE by name). The found
+    // user's invite (PopupGuildMemberInvite) sends the comment typed (GUILD_INVITE_REQUEST) and closes on its success.
     [Fact]
-    public void TheMemberSearchByNameListsTheCandidatesOfThatName()
+    public void TheMemberSearchByNameListsTheCandidatesOfThatNameAndInvitesOne()
     {
         using World world = new World(GameServer.DefaultDataDir);
         TestScene.Tap(world.Manager, "Footer ChangeToGuildTop\nPopupGuildList OnTapGuildTop\nModalGuildTop OnTapSearchMember\n"
@@ -211,6 +212,10 @@ public class GuildTests : IDisposable
 
         Assert.NotNull(UIManager.GetWindowLike("PopupGuildMemberSearchResult"));
         Assert.Equal(new[] { 6 }, Singleton<GuildManager>.Instance.GetSearchGuildMemberResult().Keys);
+        TestScene.Tap(world.Manager, "ListPartGuildMember/Buttons/Positive OnClick\nPopupGuildMemberInvite/Comment Insert Join us\n"
+            + "PopupGuildMemberInvite/Buttons/Yes OnClick\n");
+        Assert.Equal(GuildManager.RESULT_INVITE_REQ_TYPE.SUCCESS, Singleton<GuildManager>.Instance.GuildInviteReqResult);
+        Assert.Null(UIManager.GetWindowLike("PopupGuildMemberInvite"));
     }
 
     // A member's row in the guild's member list opens that member's profile, filled from the reply to the profile's
