@@ -165,6 +165,22 @@ public class DrawShopMonsterTests : IDisposable
         Assert.NotNull(UIManager.GetTopModal().GetComponentInChildren<ShopResult>());
     }
 
+    // From the world map the shop's third offer (060001: 550 crystals for mana, past the 500 held) opens the quick buy on
+    // its mana layout with the crystal offer that covers the 50 short (60); its close (the friend invite offered once)
+    // goes back to the shop, nothing paid.
+    [Fact]
+    public void AnExchangePastTheCrystalsHeldOpensTheQuickBuyAndClosesBackToTheShop()
+    {
+        using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
+        UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
+        TestScene.Tap(manager, "Footer OnTapShop\nListPartShop[3]/Wrap/ManaButton OnClick\n");
+        Assert.Equal("60", TestScene.Open<PopupQuickBuy>().transform.Find("Mana/Crystal").GetComponent<UILabel>().text);
+
+        TestScene.Tap(manager, "PopupQuickBuy/Close OnClick\nPopupInvite CloseBtn\n");
+        Assert.IsType<PopupShop>(UIManager.GetTopModal());
+        Assert.Equal(500, masterDataManager.Instance.userDataInfo.StarPiece);
+    }
+
     // From the world map, as the user taps it: the monster tab (its weapon tutorial's slides closed), the centre
     // monster's upgrade view (101, monster 1001, whose material 1 the stand-in user holds) and its evolve button, which
     // the unfinished evolution tutorial sends straight to MONSTER_EVOLUTION; the evolution screen shows 1001 becoming

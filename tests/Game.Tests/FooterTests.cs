@@ -53,7 +53,7 @@ public class FooterTests : NewDataFolderTest
         Assert.True(LocalServer.RunUntil(() => gacha.Step(manager) == null && manager.m_ActiveScreen is ScreenGachaTop, 60000));
     }
 
-    // From the world map the shop tab lists the stand-in server's goods (060001: a crystal offer and a mana offer, a row
+    // From the world map the shop tab lists the stand-in server's goods (060001: a crystal offer and two mana offers, a row
     // each, then the legal links). The mana row's buy, confirmed, sends SHOP_EXCHANGE and shows its result once the
     // server answers; the crystal row's buy, decided, ends in the buy error as the billing stand-in refuses it, unpaid:
     // no purchase result, the crystals as they were.
@@ -65,7 +65,7 @@ public class FooterTests : NewDataFolderTest
         UIManager manager = TestScene.Load();
         Tap(manager, "ScreenDownloadTitle OnTapStart\nPopupAgreement OnAgree\nFooter OnTapShop\n");
         ListPartShop[] rows = TestScene.Open<PopupShop>().GetComponentsInChildren<ListPartShop>();
-        Assert.Equal(3, rows.Length);
+        Assert.Equal(4, rows.Length);
         Assert.Equal("¥1,000", rows[0].transform.Find("Wrap/CrystalButton/Price").GetComponent<UILabel>().text);
         Assert.Equal("5,000", rows[1].transform.Find("Wrap/ManaButton/Amount").GetComponent<UILabel>().text);
 
