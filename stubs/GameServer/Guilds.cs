@@ -3,8 +3,11 @@
 // then on the user's player info (020001's playerInfo.guild) names it, and the guild's info and member list (220001,
 // 220002 asked for its gdId) answer it, with its leader as its one member. The creation's reply carries the user's
 // info (020001), as a reply may carry the common user info. A user who leaves a guild or breaks it up (220109, 220108)
-// is in no guild from then on. A join request that the guild has answered (GUILD_JOIN_REPLY, 220105) leaves the
-// guild's join request list (220004, viewT 1); one allowed (approvalT 1) is a member of the guild's list (220002).
+// is in no guild from then on. A guild's settings that its leader edits (GUILD_UPDATE_INFO, 220102, answered with
+// result 1: the request's gdId and the fields changed) are the guild's from then on, as a created guild's are: its info
+// (220001 asked for its gdId) and the name of its members' guild (020001's playerInfo.guild) hold them. A join request
+// that the guild has answered (GUILD_JOIN_REPLY, 220105) leaves the guild's join request list (220004, viewT 1); one
+// allowed (approvalT 1) is a member of the guild's list (220002).
 // A member search by name (GUILD_SEARCH_MEMBER_CANDIDATE, 220007, sType 1) answers the candidates whose names hold the
 // nickname asked for. The guild war's parties that a user sets (GUILD_WAR_SET_PARTY, 230102: deckData, a row of user
 // monster ids a deck, 0 for an empty slot, and selectDeckNum) are its parties' reply (230101) from then on.
@@ -22,6 +25,8 @@ sealed class Guilds
 	readonly Dictionary<(string, string), int> answered = new Dictionary<(string, string), int>();
 	// Each user's guild war parties as it has set them.
 	readonly Dictionary<long, JsonObject> warParties = new Dictionary<long, JsonObject>();
+	// The guilds' settings as their leaders have edited them, by the guild's id: the fields changed.
+	readonly Dictionary<string, JsonObject> edits = new Dictionary<string, JsonObject>();
 
 	/// <summary>Applies the call's guild activities (list) to the user's membership and lays it over the results;
 	/// data gives the data folder's reply to an id.</summary>
@@ -46,6 +51,31 @@ sealed class Guilds
 			if (list["220108"] != null || list["220109"] != null)
 			{
 				membership[userId] = null;
+			}
+			if (list["220102"] is JsonObject update && (int?)results["220102"]?["result"] == 1)
+			{
+				string id = update["gdId"]?.ToString();
+				JsonObject edit = edits.TryGetValue(id, out JsonObject held) ? held : edits[id] = new JsonObject();
+				JsonObject own = membership.GetValueOrDefault(userId);
+				foreach (KeyValuePair<string, JsonNode> field in update.Where(f => f.Key != "gdId"))
+				{
+					edit[field.Key] = field.Value?.DeepClone();
+					if (own?["gdId"]?.ToString() == id)
+					{
+						own[field.Key] = field.Value?.DeepClone();
+					}
+				}
+			}
+			if (results["220001"] is JsonObject shown && edits.TryGetValue(shown["gdId"]?.ToString() ?? "", out JsonObject settings))
+			{
+				foreach (KeyValuePair<string, JsonNode> field in settings)
+				{
+					shown[field.Key] = field.Value?.DeepClone();
+				}
+			}
+			if (results["020001"]?["playerInfo"]?["guild"] is JsonObject named && edits.TryGetValue(named["id"]?.ToString() ?? "", out JsonObject renamed) && renamed["gdName"] != null)
+			{
+				named["name"] = renamed["gdName"].DeepClone();
 			}
 			if (list["220105"] is JsonObject reply)
 			{

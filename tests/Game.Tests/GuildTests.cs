@@ -185,6 +185,19 @@ public class GuildTests : IDisposable
         Assert.Equal("Raids every evening.Also mornings.", Singleton<GuildManager>.Instance.GetMyGuild().GuildComment);
     }
 
+    // The server keeps the settings' edit: the guild top, closed and reopened, asks for the guild's info and shows the
+    // edited comment.
+    [Fact]
+    public void TheReopenedTopShowsTheEditedComment()
+    {
+        using World world = new World(GameServer.DefaultDataDir);
+        TestScene.Tap(world.Manager, "Footer ChangeToGuildTop\nPopupGuildList OnTapGuildTop\nModalGuildTop OnTapMenu\nListPartGuildMenu[2]/Button OnClick\n"
+            + "WidgetGuildEditStep1/Comment Insert Also mornings.\nWidgetGuildEditStep1/Next OnClick\nWidgetGuildEditStep2/Next OnClick\n"
+            + "WidgetGuildEditStep3/Decide OnClick\nTutorialOverlay OnTapBoard\nModalGuildTop OnBack\nFooter ChangeToGuildTop\nPopupGuildList OnTapGuildTop\n");
+
+        Assert.Equal("Raids every evening.Also mornings.", UIManager.GetWindowLike("ModalGuildTop").transform.Find("NamePlate/Comment").GetComponent<UILabel>().text);
+    }
+
     // The menu's join requests (PopupGuildRecruit, GUILD_RECRUIT_LIST) list the stand-in's one requester; its reply
     // button's confirm allows it (GUILD_JOIN_REPLY), and the list, asked again, has no one left.
     [Fact]
