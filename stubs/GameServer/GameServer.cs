@@ -44,6 +44,8 @@ public sealed class GameServer : IDisposable
 	// The users that have sent TUTORIAL_END (910002): their sign-in's tutorial is finished from then on.
 	readonly HashSet<long> tutorialEnded = new HashSet<long>();
 	readonly Guilds guilds = new Guilds();
+	// The news presents and mission prizes that each user has received, and its championship entry (Received.cs).
+	readonly Received received = new Received();
 	public readonly int Port;
 	public readonly string DataDir;
 
@@ -262,6 +264,7 @@ public sealed class GameServer : IDisposable
 			}
 		}
 		guilds.Apply(list, results, userId, Data);
+		received.Apply(list, results, userId, Data);
 		// The user's own info is the caller's, with the profile it has set (the fields that the player info holds).
 		if (results["020001"]?["playerInfo"] is JsonObject player && userId != 0)
 		{

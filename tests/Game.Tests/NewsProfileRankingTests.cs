@@ -133,6 +133,20 @@ public class NewsProfileRankingTests : NewDataFolderTest
         Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen is ScreenGachaTop, 60000));
     }
 
+    // What was received stays received: the news list that the receipt's reply brings offers no present, and the mission
+    // list, none to receive.
+    [Fact]
+    public void ReceivedPresentsAndMissionPrizesStayReceived()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        TestScene.Tap(Start(), "ScreenWorldMap OpenInformationPopup\nPopupNewsList OnAllKaifeng\nPopupNewsPresent Hide\nScreenWorldMap OnTapMissionListBtn\n"
+            + "PopupMission OnTapReceive\nWindowMissionClearListAnimation Hide\nModalMissionResultAll/CloseBtn OnClick\n");
+
+        Assert.All(masterDataManager.Instance.userEtcData.informationListItems, i => Assert.Empty(i.PrizeReceiveIds));
+        Assert.Equal(0, MissionManager.ClearCount);
+    }
+
     // The old brothers' top that the world map opens asks for the brothers' new count (BROTHER_GET_NEW) and shows it;
     // its list shows the server's brother and, seen, clears the count.
     [Fact]
