@@ -10,7 +10,9 @@
 // (210001, 210002) are answered from the lines kept (Chat.cs); the data transfer issues a code for the
 // caller's user (000102) and, given that user's code and id, moves the sending install over to that user
 // (000103: its next sign-in is that user's), else answers an application error; a profile set (020005) is laid over
-// that user's player info (020001, 020002) from then on, and a user's TUTORIAL_END (910002) finishes the tutorial
+// that user's player info (020001, 020002) from then on (on another signed-in user's profile too, asked by targetUserId;
+// Profiles.cs for the users that the replies name, any other is an application error), and a user's TUTORIAL_END
+// (910002) finishes the tutorial
 // of its sign-ins (000001's tutorial status 1) from then on; a guild created, left or broken up changes the user's guild
 // (Guilds.cs). A search by a user's code (160006, 169001 with viewType 1) whose reply isn't held answers a not-found
 // error; a campaign code whose reply isn't held (040203) is refused.
@@ -262,12 +264,8 @@ public sealed class GameServer : IDisposable
 			}
 		}
 		guilds.Apply(list, results, userId, Data);
-		// The user's own info is the caller's, with the profile it has set (the fields that the player info holds).
-		if (results["020001"]?["playerInfo"] is JsonObject player && userId != 0)
-		{
-			player["userId"] = userId;
-			player["userCode"] = userId.ToString();
-		}
+		// The user's own info is the caller's, with the profile it has set (the fields that the player info holds); so is
+		// the profile of another user signed in to this server, asked by its targetUserId.
 		lock (profiles)
 		{
 			if (list["020005"] is JsonObject set)
@@ -276,11 +274,15 @@ public sealed class GameServer : IDisposable
 			}
 			foreach (string id in new[] { "020001", "020002" })
 			{
-				// (not on another user's profile, asked by its targetUserId)
-				bool other = list[id]?["targetUserId"] is JsonNode target && target.ToString() != userId.ToString();
-				if (results[id]?["playerInfo"] is JsonObject info && !other && profiles.TryGetValue(userId, out JsonObject profile))
+				long whose = Asked(list[id], userId);
+				if (results[id]?["playerInfo"] is JsonObject info && (whose == userId || SignedIn(whose)))
 				{
-					foreach (KeyValuePair<string, JsonNode> field in profile.Where(f => info.ContainsKey(f.Key)))
+					if (whose != 0)
+					{
+						info["userId"] = whose;
+						info["userCode"] = whose.ToString();
+					}
+					foreach (KeyValuePair<string, JsonNode> field in profiles.GetValueOrDefault(whose)?.Where(f => info.ContainsKey(f.Key)).ToArray() ?? [])
 					{
 						info[field.Key] = field.Value?.DeepClone();
 					}
@@ -327,7 +329,28 @@ public sealed class GameServer : IDisposable
 		{
 			return new JsonObject { ["status"] = 0, ["message"] = "CAMPAIGN_INVALID" };
 		}
+		// Another user's profile (020002 asked by its targetUserId) whose reply isn't held: a user signed in to this server
+		// has the caller's data as its own (its ids and profile laid over above), a user that the replies name its rows'
+		// (Profiles.cs); a user not known is an application error.
+		if (byField == null && id == "020002" && Asked(request, userId) is long other && other != userId)
+		{
+			return SignedIn(other) ? Data(id) : Profiles.Named(other, DataDir) ?? throw new Refused(7, "E-US01", "ERROR_USER_NOT_FOUND");
+		}
 		return byField ?? Data(id);
+	}
+
+	/// <summary>The user that an activity asks for: its targetUserId, else (or 0) the caller.</summary>
+	static long Asked(JsonNode request, long userId)
+	{
+		return long.TryParse(request?["targetUserId"]?.ToString(), out long target) && target != 0 ? target : userId;
+	}
+
+	bool SignedIn(long userId)
+	{
+		lock (users)
+		{
+			return users.ContainsValue(userId);
+		}
 	}
 
 	/// <summary>data/<id>.<field><value>.json for the first field of the request whose file is held, else null.</summary>

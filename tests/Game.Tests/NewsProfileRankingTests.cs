@@ -95,6 +95,21 @@ public class NewsProfileRankingTests : NewDataFolderTest
         Assert.All(rows, r => Assert.IsType<ListPartLeaderRanking>(r));
     }
 
+    // A row of that ranking, another user's (Ace, whom only the ranking's rows name), opens that user's profile: the
+    // server's reply to the profile's request for its targetUserId.
+    [Fact]
+    public void ARankingsRowOpensThatUsersProfile()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        UIManager manager = Start();
+        RankingManager.Instance.SetupRequestData(0, 23, new[] { 1 }, 1, 10, 1, 5, 5, -1);
+        RankingManager.OpenRankingList(EventData.EVENT_TYPE.GUILD_RAID, string.Empty, false);
+        TestScene.Tap(manager, "00000000 OnTouch\n");
+
+        Assert.Equal("Ace", UIManager.GetWindowLike("PopupUserProfile").transform.Find("wrap/Main/Name").GetComponent<UILabel>().text);
+    }
+
     // The world map's mission button opens the mission list with the server's missions, each row with its description
     // and progress: receive-all shows the cleared missions, and once their list animation is closed receives the rewards
     // (MISSION_PRIZE_RECEIVE), a row each; closed, the result leaves a wait that closes once the indicator has shown the
