@@ -926,7 +926,8 @@ public partial class battleMain : MonoBehaviour
         seedRandomGenerator = new System.Random(_seed);
     }
 
-    // 乱数(シード値で再現される。中断からの再開でも同じ結果になる)
+    // 乱数(シード値で再現される。中断からの再開は保存したシード値、つまり戦闘の最初のシード値から引き直すので、
+    // 中断しなかった戦闘と同じ結果にはならない)
     public int random(int _min, int _max)
     {
         return _max <= _min ? _min : seedRandomGenerator.Next(_min, _max);

@@ -376,6 +376,36 @@ public class BattleTests
         Assert.Equal("ScreenWorldMap", manager.m_ActiveScreen.name);
     }
 
+    // A quest cut short on its boss floor (the first floor's two enemies down by two drags, the boss floor's start
+    // saved) resumes at the next start into the boss floor (its boss effect shown) and plays to its result.
+    [Fact]
+    public void AQuestCutShortOnItsBossFloorResumesAndPlaysToItsResult()
+    {
+        static battleMain AtBoard(UIManager manager)
+        {
+            battleMain battle = ((ScreenBattle)manager.m_ActiveScreen).m_battleMainObject.GetComponent<battleMain>();
+            Assert.True(LocalServer.RunUntil(() => Get<battleMain._SUB_SEQ_PUZZLE_SELECT>(battle, "mSeqPuzzleSelect") == battleMain._SUB_SEQ_PUZZLE_SELECT._SUB_SEQ_PUZZLE_SELECT_SELECT, 60000));
+            return battle;
+        }
+        using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
+        UIManager first = UnityEngine.Object.FindObjectOfType<UIManager>();
+        TestScene.Tap(first, "touch 2\nPopupQuestConfirm StartSinglePlay\ndrag 5 2 4 2\ndrag 5 2 1 2\n");
+        Assert.Equal(1, Get<int>(AtBoard(first), "stageNo"));
+        EngineHost.Reset();
+        NpOAuthController.clearInitialized();
+        WorldMapTests.ForgetQuestSaveData();
+        string data = GameServer.DefaultDataDir;
+        using GameServer server = new GameServer(GameServer.FreePort(), System.IO.Path.Combine(data, "..", "data-resume") + System.IO.Path.PathSeparator + data);
+        using ServerHost host = new ServerHost(server.Port);
+        UIManager manager = TestScene.Load();
+        TestScene.Tap(manager, "ScreenDownloadTitle OnTapStart\nModalMessage NextButton\n");
+        Assert.Equal(new[] { 3000 }, AtBoard(manager).EnemyList.ConvertAll(e => e.hp));
+        TestScene.Tap(manager, "drag 2 4 2 3\ndrag 4 3 3 3\ndrag 0 3 1 3\ndrag 3 2 3 3\ndrag 3 1 5 1\ndrag 4 0 1 0\n");
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is ModalStageClear, 60000));
+        TestScene.Tap(manager, string.Concat(Enumerable.Repeat("ModalStageClear DialogTapped\n", 5)));
+        Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenWorldMap", 10000));
+    }
+
     // The drag of a piece to a neighbouring cell (the two swap) that lines up three alike, else any.
     static string LineUp(battleMain battle)
     {

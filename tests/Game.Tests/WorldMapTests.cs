@@ -18,7 +18,7 @@ public class WorldMapTests : NewDataFolderTest
     }
 
     // What a new process forgets: LocalQuestMgr keeps the quest's save data it wrote and read in statics.
-    static void ForgetQuestSaveData()
+    internal static void ForgetQuestSaveData()
     {
         foreach (string name in new[] { "SaveOtherData", "LoadOtherData" })
         {
