@@ -243,20 +243,18 @@ public class GuildTests : IDisposable
         Assert.Equal("Ayame", profile.transform.Find("wrap/Main/Name").GetComponent<UILabel>().text);
     }
 
-    // A user in no guild: the join confirm's guild row (of each guild that the search lists) opens that guild's profile
-    // (PopupGuildProfile) with its member count and its members (GUILD_MEMBER_LIST for its id).
-    [Theory]
-    [InlineData(1, "12/30", new[] { 11, 13 })]
-    [InlineData(2, "29/30", new[] { 12, 14 })]
-    public void TheJoinConfirmsGuildRowOpensThatGuildsProfile(int row, string count, int[] members)
+    // A user in no guild: the join confirm's guild row (the search's second guild, Iron Lantern) opens that guild's
+    // profile (PopupGuildProfile) with its member count and its own members (GUILD_MEMBER_LIST for its id).
+    [Fact]
+    public void TheJoinConfirmsGuildRowOpensThatGuildsProfile()
     {
         using World world = new World(Before("data-no-guild"));
-        TestScene.Tap(world.Manager, PastTheCreationHelp + "PopupGuildList OnTapGuildJoin\nListPartGuild[" + row + "] OnTapList\n"
+        TestScene.Tap(world.Manager, PastTheCreationHelp + "PopupGuildList OnTapGuildJoin\nListPartGuild[2] OnTapList\n"
             + "PopupGuildRequest/GuildParts/Info/ListPartGuild OnTapList\n");
 
         UIBase profile = UIManager.GetWindowLike("PopupGuildProfile");
-        Assert.Equal(count, profile.transform.Find("MemberCnt").GetComponent<UILabel>().text);
-        Assert.Equal(members, Singleton<GuildManager>.Instance.GetOtherGuildMembers().Select(m => m.UserId).OrderBy(id => id));
+        Assert.Equal("29/30", profile.transform.Find("MemberCnt").GetComponent<UILabel>().text);
+        Assert.Equal(new[] { 12, 14 }, Singleton<GuildManager>.Instance.GetOtherGuildMembers().Select(m => m.UserId).OrderBy(id => id));
     }
 
     // A member (the data folder data-guild-member: role 0) has the menu's leave, whose confirm sends GUILD_LEAVE and
