@@ -71,6 +71,7 @@ public class SaveDataTests
     [Fact]
     public void QuestResumeDataComesBackAsItsTypes()
     {
+        WorldMapTests.ForgetQuestSaveData();   // as a new process: an earlier test's battle may have read its own save
         LocalQuestMgr.Add_SaveData("BasicData", new BasicData { DungeonID = 3012, GameMode = 1, tutorialSequence = 7 });
         LocalQuestMgr.Add_SaveData("playerNames", new Dictionary<int, string> { { 501, "ホスト" }, { 502, "guest" } });
         LocalQuestMgr.Add_SaveData("userList", new List<int> { 501, 502 });
