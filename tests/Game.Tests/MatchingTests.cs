@@ -226,15 +226,14 @@ public class MatchingTests
         TestScene.Tap(manager, "drag 1 2 4 2\n", true, 120000);
         Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is ModalStageClear, 30000, true), UIManager.GetTopModal()?.name);
         TestScene.Tap(manager, ResultTaps, true);
-        Assert.Equal("ScreenWorldMap", manager.m_ActiveScreen.name);
-        Assert.True(LocalServer.RunUntil(() => guest.Printed("ModalStageClear DialogTapped -> screen ScreenWorldMap"), 60000, true), string.Join("\n", guest.Lines));
-        Assert.True(guest.Printed("modals: ModalStageClear"));
+        Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenWorldMap", 10000, true));
+        Assert.True(LocalServer.RunUntil(() => guest.Lines.ToArray().SkipWhile(line => !line.Contains("modals: ModalStageClear")).Any(line => line.Contains("active screen ScreenWorldMap")), 60000, true), string.Join("\n", guest.Lines));
         Assert.False(guest.Printed("Exception"), string.Join("\n", guest.Lines));
     }
 
     // The result's taps (EXP, rank, bonus) back to the world map.
     const string ResultTaps = "ModalStageClear DialogTapped\nModalStageClear DialogTapped\nModalStageClear DialogTapped\n" +
-        "ModalStageClear DialogTapped\nModalStageClear DialogTapped\nModalStageClear DialogTapped\n";
+        "ModalStageClear DialogTapped\nModalStageClear DialogTapped\n";
 
     // The arena from its map object, as the user taps it, for a user past its tutorial (LOGIN's additionalTutorialStatus)
     // with a full party (010401): the choice's training button changes to the arena's top (110001, 110002), its battle

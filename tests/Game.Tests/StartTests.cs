@@ -94,14 +94,14 @@ public class StartTests
             Assert.True(LocalServer.RunUntil(() => start.Step(manager) != null && !start.Pending, 60000));
             string board = "TutorialOverlay/CommonBoard OnClick\n";
             TestScene.Tap(manager, board + "drag 5 1 1 2\n" + board + "drag 3 2 2 2\n" + board + "drag 0 2 1 1\n" + board
-                + string.Concat(Enumerable.Repeat("ModalStageClear DialogTapped\n", 6)));
+                + string.Concat(Enumerable.Repeat("ModalStageClear DialogTapped\n", 5)));
 
-            Assert.Equal("ScreenWorldMap", manager.m_ActiveScreen.name);
+            Assert.True(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name == "ScreenWorldMap", 10000));
             Assert.Equal(TutorialManager._SEQ_TUTORIAL._SEQ_SHOW_TAP_ARROW_ON_SECOND_QUEST, TutorialManager.Instance.Sequence);
             Assert.Equal((int)TutorialManager._SEQ_TUTORIAL._SEQ_SHOW_TAP_ARROW_ON_SECOND_QUEST, TutorialManager.Instance.CheckPoint);
 
             TestScene.Tap(manager, "touch 2\nPopupQuestConfirm StartSinglePlay\ndrag 5 2 4 2\ndrag 2 2 1 2\ndrag 3 2 3 1\ndrag 4 1 4 0\n"
-                + "drag 5 1 5 0\ndrag 2 3 1 3\ndrag 1 2 4 2\n" + string.Concat(Enumerable.Repeat("ModalStageClear DialogTapped\n", 6)) + board
+                + "drag 5 1 5 0\ndrag 2 3 1 3\ndrag 1 2 4 2\n" + string.Concat(Enumerable.Repeat("ModalStageClear DialogTapped\n", 5)) + board
                 + "ShopResult OnTapClose\nListPartGachaDetailRun OnPushRunSingle\nPopupGachaConfirm OnOK\nModalMonsterGetAnimation OnPress\n"
                 + "TutorialOverlay/CommonBoardSmall OnClick\nTutorialOverlay/CommonBoardSmall OnClick\nModalMonsterInformation OnBack\n"
                 + "ModalGachaResultList/CloseButton OnClick\nPopupTutorialGachaRetry/RetryEndButton OnClick\n", maxMs: 180000);
