@@ -12,10 +12,10 @@
 // (000103: its next sign-in is that user's), else answers an application error; a profile set (020005) is laid over
 // that user's player info (020001, 020002) from then on (on another signed-in user's profile too, asked by targetUserId;
 // Profiles.cs for the users that the replies name, any other is an application error), and a user's TUTORIAL_END
-// (910002) finishes the tutorial
-// of its sign-ins (000001's tutorial status 1) from then on; a guild created, edited, left or broken up changes the user's
-// guild (Guilds.cs); the news presents and mission prizes received and a championship entry are kept (Received.cs). A search by a user's code (160006, 169001 with viewType 1) whose reply isn't held answers a not-found
-// error; a campaign code whose reply isn't held (040203) is refused.
+// (910002) finishes the tutorial of its sign-ins (000001's tutorial status 1) from then on; a guild created, edited,
+// left or broken up changes the user's guild (Guilds.cs); the news presents and mission prizes received and a
+// championship entry are kept (Received.cs). A search by a user's code (160006, 169001 with viewType 1) whose reply
+// isn't held answers a not-found error; a campaign code whose reply isn't held (040203) is refused.
 // A WebSocket request is the game socket (GameSocket.cs; its rooms are Rooms.cs, whose open multiplayer rooms 120101
 // and 120106 list); /socket/ShardingOn names the chat's line socket (Chat.cs). Any other path is served as a file of
 // the data folder (a folder as the zip of its files: an asset bundle). The data folder is the setting
