@@ -294,7 +294,7 @@ public class GuildTests : IDisposable
 
     // A user in no guild creates one from the entrance: the first step's next waits for both the name and the comment,
     // the settings are picked, and the last step's decide sends GUILD_CREATE; the reply's user info names the new guild,
-    // whose top then opens with the name given.
+    // whose top then opens with the name given; the user's own profile (the header's) names it too.
     [Fact]
     public void AGuildCreatedFromTheEntranceOpensItsTopWithTheNameGiven()
     {
@@ -309,6 +309,8 @@ public class GuildTests : IDisposable
         ModalGuildTop top = Assert.IsType<ModalGuildTop>(UIManager.GetWindowLike("ModalGuildTop"));
         Assert.Equal("Sunrise", top.transform.Find("NamePlate/Name").GetComponent<UILabel>().text);
         Assert.True(Singleton<GuildManager>.Instance.IsInGuild());
+        TestScene.Tap(world.Manager, "Header OpenPlayerProfile\n");
+        Assert.Equal("Sunrise", UIManager.GetWindowLike("PopupUserProfile").transform.Find("wrap/Guild/Btn/Name").GetComponent<UILabel>().text);
     }
 
     // The war screen's first visit shows four help slides.
