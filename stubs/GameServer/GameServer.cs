@@ -333,11 +333,18 @@ public sealed class GameServer : IDisposable
 			return new JsonObject { ["status"] = 0, ["message"] = "CAMPAIGN_INVALID" };
 		}
 		// Another user's profile (020002 asked by its targetUserId) whose reply isn't held: a user signed in to this server
-		// has the caller's data as its own (its ids and profile laid over above), a user that the replies name its rows'
-		// (Profiles.cs); a user not known is an application error.
+		// has its own player info, as the caller's own is (020001's, with the guild that Guilds.cs keeps for that user; its
+		// ids and profile laid over above), a user that the replies name its rows' (Profiles.cs); a user not known is an
+		// application error.
 		if (byField == null && id == "020002" && Asked(request, userId) is long other && other != userId)
 		{
-			return SignedIn(other) ? Data(id) : Profiles.Named(other, DataDir) ?? throw new Refused(7, "E-US01", "ERROR_USER_NOT_FOUND");
+			if (!SignedIn(other))
+			{
+				return Profiles.Named(other, DataDir) ?? throw new Refused(7, "E-US01", "ERROR_USER_NOT_FOUND");
+			}
+			JsonNode profile = Data(id);
+			profile["playerInfo"] = guilds.LayOver(Data("020001")["playerInfo"].DeepClone().AsObject(), other);
+			return profile;
 		}
 		return byField ?? Data(id);
 	}

@@ -11,6 +11,7 @@
 // A member search by name (GUILD_SEARCH_MEMBER_CANDIDATE, 220007, sType 1) answers the candidates whose names hold the
 // nickname asked for. The guild war's parties that a user sets (GUILD_WAR_SET_PARTY, 230102: deckData, a row of user
 // monster ids a deck, 0 for an empty slot, and selectDeckNum) are its parties' reply (230101) from then on.
+// A user's guild so kept is also that of its profile that another user asks for (020002's playerInfo.guild).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -73,10 +74,6 @@ sealed class Guilds
 					shown[field.Key] = field.Value?.DeepClone();
 				}
 			}
-			if (results["020001"]?["playerInfo"]?["guild"] is JsonObject named && edits.TryGetValue(named["id"]?.ToString() ?? "", out JsonObject renamed) && renamed["gdName"] != null)
-			{
-				named["name"] = renamed["gdName"].DeepClone();
-			}
 			if (list["220105"] is JsonObject reply)
 			{
 				answered[(reply["gdId"]?.ToString(), reply["tageUsrId"]?.ToString())] = int.Parse(reply["approvalT"]?.ToString() ?? "0");
@@ -119,11 +116,43 @@ sealed class Guilds
 			{
 				results["230101"] = parties.DeepClone();
 			}
-			if (!membership.TryGetValue(userId, out JsonObject guild))
+			if (results["020001"]?["playerInfo"] is JsonObject info)
+			{
+				LayOver(info, userId);
+			}
+			if (!membership.TryGetValue(userId, out JsonObject guild) || guild == null)
 			{
 				return;
 			}
-			if (results["020001"]?["playerInfo"] is JsonObject info)
+			if (Asks(list, "220001", guild))
+			{
+				results["220001"] = guild.DeepClone();
+			}
+			if (Asks(list, "220002", guild))
+			{
+				results["220002"] = new JsonObject
+				{
+					["memberList"] = new JsonArray(new JsonObject
+					{
+						["userId"] = userId, ["name"] = guild["leName"]?.DeepClone(), ["lv"] = guild["leLv"]?.DeepClone(),
+						["mId"] = guild["iconId"]?.DeepClone(), ["role"] = 1, ["guildId"] = guild["gdId"]?.DeepClone(),
+					}),
+				};
+			}
+		}
+	}
+
+	/// <summary>Lays the user's guild as the server keeps it over a player info (the user's own, 020001's, or its profile
+	/// that another user asks for) and returns it: the guild it created, none once it left, the name as its leader edited it.</summary>
+	public JsonObject LayOver(JsonObject info, long userId)
+	{
+		lock (membership)
+		{
+			if (info["guild"] is JsonObject named && edits.TryGetValue(named["id"]?.ToString() ?? "", out JsonObject renamed) && renamed["gdName"] != null)
+			{
+				named["name"] = renamed["gdName"].DeepClone();
+			}
+			if (membership.TryGetValue(userId, out JsonObject guild))
 			{
 				info.Remove("guild");
 				if (guild != null)
@@ -135,21 +164,7 @@ sealed class Guilds
 					};
 				}
 			}
-			if (guild != null && Asks(list, "220001", guild))
-			{
-				results["220001"] = guild.DeepClone();
-			}
-			if (guild != null && Asks(list, "220002", guild))
-			{
-				results["220002"] = new JsonObject
-				{
-					["memberList"] = new JsonArray(new JsonObject
-					{
-						["userId"] = userId, ["name"] = guild["leName"]?.DeepClone(), ["lv"] = guild["leLv"]?.DeepClone(),
-						["mId"] = guild["iconId"]?.DeepClone(), ["role"] = 1, ["guildId"] = guild["gdId"]?.DeepClone(),
-					}),
-				};
-			}
+			return info;
 		}
 	}
 

@@ -77,7 +77,7 @@ public class ChatTests : IDisposable
 
     // The world chat (210003, 210002, 210001 over HTTP) and the guild chat (the line socket that /socket/ShardingOn
     // names) against the stand-in server: the lines that one install types into the world map's chat box and sends
-    // are shown in another install's chat box at its start, as another's lines.
+    // are shown in another install's chat box at its start, as another's lines, whose icon opens the sender's profile.
     [Fact]
     public void LinesSentFromOneInstallAreShownToAnotherAtItsStart()
     {
@@ -99,6 +99,11 @@ public class ChatTests : IDisposable
             Assert.True(LocalServer.RunUntil(() => Shown().FirstOrDefault() == "Other:Player:hello world"));
             TestScene.Tap(manager, Overlay + "ChatListWrap/Tabs/Guild/On OnClick\n");
             Assert.True(LocalServer.RunUntil(() => Shown().Take(2).SequenceEqual(new[] { "Other:Player:again", "Other:Player:hello guild" })));
+
+            // The newest line's sender icon opens the sender's profile: its own level and guild (the first install's).
+            TestScene.Tap(manager, Overlay + "ChatListWrap/Scroll/Panel/Wrap/ListPartChatText/Other/Icon OnClick\n");
+            Transform profile = UIManager.GetWindowLike("PopupUserProfile").transform;
+            Assert.Equal(("10", "Morning Star"), (profile.Find("wrap/Main/RankNumber").GetComponent<UILabel>().text, profile.Find("wrap/Guild/Btn/Name").GetComponent<UILabel>().text));
         }
         finally
         {
