@@ -405,6 +405,33 @@ public class APIAccessForGuild
 	}
 
 	/// <summary>
+	/// GUILD_USER_INVITE_LIST通信:リクエスト（自分を招待しているギルド）
+	/// </summary>
+	public static void setRequestOnline_GUILD_USER_INVITE_LIST(APIRequest request, APIAccessParameter param)
+	{
+		request.SetRequestId(APIRequest.REQUEST_ID.GUILD_USER_INVITE_LIST);
+	}
+
+	/// <summary>
+	/// GUILD_USER_INVITE_LIST通信:レスポンス（guildList は GUILD_USER_RECRUIT のものと同じ作りで、招待のコメントつき）
+	/// </summary>
+	public static void updateOnline_GUILD_USER_INVITE_LIST(APIRequestResult result)
+	{
+		JSONObject list = GetList(result, APIRequest.REQUEST_ID.GUILD_USER_INVITE_LIST, KEY_GUILD_LIST);
+		if (list == null)
+		{
+			return;
+		}
+
+		GuildManager manager = Singleton<GuildManager>.Instance;
+		manager.ClearInviteMeGuildList();
+		foreach (JSONObject guildJson in list.list)
+		{
+			manager.AddInviteMeGuildList(new GuildData(guildJson));
+		}
+	}
+
+	/// <summary>
 	/// GUILD_USER_RECRUIT通信:リクエスト（自分が加入依頼をかけているギルド）
 	/// addCReq が true なら他の通信にまとめる共通リクエストとして積みます
 	/// </summary>

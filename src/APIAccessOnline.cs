@@ -657,6 +657,9 @@ public class APIAccessOnline
 		case APIAccessId.ID.GUILD_USER_RECRUIT:
 			APIAccessForGuild.setRequestOnline_GUILD_USER_RECRUIT(request, param);
 			break;
+		case APIAccessId.ID.GUILD_USER_INVITE_LIST:
+			APIAccessForGuild.setRequestOnline_GUILD_USER_INVITE_LIST(request, param);
+			break;
 		case APIAccessId.ID.GUILD_INFO:
 			APIAccessForGuild.setRequestOnline_GUILD_INFO(request, param);
 			break;
@@ -1387,6 +1390,9 @@ public class APIAccessOnline
 			break;
 		case APIAccessId.ID.GUILD_USER_RECRUIT:
 			APIAccessForGuild.updateOnline_GUILD_USER_RECRUIT(result);
+			break;
+		case APIAccessId.ID.GUILD_USER_INVITE_LIST:
+			APIAccessForGuild.updateOnline_GUILD_USER_INVITE_LIST(result);
 			break;
 		case APIAccessId.ID.GUILD_INFO:
 			APIAccessForGuild.updateOnline_GUILD_INFO(result);

@@ -13,9 +13,9 @@
 // that user's player info (020001, 020002) from then on (on another signed-in user's profile too, asked by targetUserId;
 // Profiles.cs for the users that the replies name, any other is an application error), and a user's TUTORIAL_END
 // (910002) finishes the tutorial of its sign-ins (000001's tutorial status 1) from then on; a guild created, edited,
-// left or broken up changes the user's guild (Guilds.cs); the news presents and mission prizes received and a
-// championship entry are kept (Received.cs). A search by a user's code (160006, 169001 with viewType 1) whose reply
-// isn't held answers a not-found error; a campaign code whose reply isn't held (040203) is refused.
+// left, broken up or joined by an invite changes the user's guild (Guilds.cs); the news presents and mission prizes
+// received and a championship entry are kept (Received.cs). A search by a user's code (169001 with viewType 1) whose
+// reply isn't held answers a not-found error; a campaign code whose reply isn't held (040203) is refused.
 // A WebSocket request is the game socket (GameSocket.cs; its rooms are Rooms.cs, whose open multiplayer rooms 120101
 // and 120106 list); /socket/ShardingOn names the chat's line socket (Chat.cs). Any other path is served as a file of
 // the data folder (a folder as the zip of its files: an asset bundle). The data folder is the setting
@@ -319,10 +319,10 @@ public sealed class GameServer : IDisposable
 		// A reply that differs by a field of the request (the old brothers' list and its request by viewType, a
 		// search by the code searched for) is data/<id>.<field><value>.json where it is held.
 		JsonNode byField = ByField(id, request);
-		// A search by a user's code (the brothers' 160006, the old brothers' list asked with viewType 1) finds only
-		// a user whose reply is held for that code; any other code is not found, an error that the client shows and
-		// hands to the search's fail callback.
-		if (byField == null && (id == "160006" || id == "169001" && (int?)request["viewType"] == 1))
+		// A search by a user's code (the old brothers' list asked with viewType 1) finds only a user whose reply is
+		// held for that code; any other code is not found, an error that the client shows and hands to the search's
+		// fail callback.
+		if (byField == null && id == "169001" && (int?)request["viewType"] == 1)
 		{
 			throw new Refused(2, "E-US01", "ERROR_USER_NOT_FOUND");
 		}

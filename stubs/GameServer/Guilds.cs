@@ -7,7 +7,11 @@
 // result 1: the request's gdId and the fields changed) are the guild's from then on, as a created guild's are: its info
 // (220001 asked for its gdId) and the name of its members' guild (020001's playerInfo.guild) hold them. A join request
 // that the guild has answered (GUILD_JOIN_REPLY, 220105) leaves the guild's join request list (220004, viewT 1); one
-// allowed (approvalT 1) is a member of the guild's list (220002).
+// allowed (approvalT 1) is a member of the guild's list (220002). An invite that the user has answered (GUILD_INVITE_REPLY,
+// 220202, by the inviting guild's gdId) leaves the user's invites (220005) and their counts (220006: inviteCnt, and
+// newInviteCnt for a new one, isN 1); one allowed (approvalT 1) puts the user in that guild (its 220005 row, one member
+// more) from then on, as a created guild is its creator's, the user a member (role 0) of its list (220002) beside the
+// members held for it.
 // A member search by name (GUILD_SEARCH_MEMBER_CANDIDATE, 220007, sType 1) answers the candidates whose names hold the
 // nickname asked for. The guild war's parties that a user sets (GUILD_WAR_SET_PARTY, 230102: deckData, a row of user
 // monster ids a deck, 0 for an empty slot, and selectDeckNum) are its parties' reply (230101) from then on.
@@ -23,6 +27,8 @@ sealed class Guilds
 	int lastId = 1000;
 	// The join requests answered, by the guild's id and the requester's: the answer (approvalT).
 	readonly Dictionary<(string, string), int> answered = new Dictionary<(string, string), int>();
+	// The invites that each user has answered, by the user and the inviting guild's id.
+	readonly HashSet<(long, string)> invitesAnswered = new HashSet<(long, string)>();
 	// Each user's guild war parties as it has set them.
 	readonly Dictionary<long, JsonObject> warParties = new Dictionary<long, JsonObject>();
 	// The guilds' settings as their leaders have edited them, by the guild's id: the fields changed.
@@ -81,6 +87,35 @@ sealed class Guilds
 			{
 				answered[(reply["gdId"]?.ToString(), reply["tageUsrId"]?.ToString())] = int.Parse(reply["approvalT"]?.ToString() ?? "0");
 			}
+			if (list["220202"] is JsonObject invite)
+			{
+				string id = invite["gdId"]?.ToString();
+				invitesAnswered.Add((userId, id));
+				if (invite["approvalT"]?.ToString() == "1" && (data("220005")["guildList"] as JsonArray)?.FirstOrDefault(g => g["gdId"]?.ToString() == id) is JsonObject inviting)
+				{
+					JsonObject entered = inviting.DeepClone().AsObject();
+					entered.Remove("usComm");
+					entered.Remove("isN");
+					entered["mCnt"] = ((int?)inviting["mCnt"] ?? 0) + 1;
+					entered["roomId"] = "guild" + id;
+					entered["joinReqCnt"] = 0;
+					membership[userId] = entered;
+					results["020001"] ??= data("020001");
+				}
+			}
+			if (list["220005"] != null && results["220005"]?["guildList"] is JsonArray invites)
+			{
+				foreach (JsonNode row in invites.Where(r => invitesAnswered.Contains((userId, r["gdId"]?.ToString()))).ToArray())
+				{
+					invites.Remove(row);
+				}
+			}
+			if (results["220006"] is JsonObject counts && data("220005")["guildList"] is JsonArray invited)
+			{
+				JsonNode[] gone = invited.Where(r => invitesAnswered.Contains((userId, r["gdId"]?.ToString()))).ToArray();
+				counts["inviteCnt"] = ((int?)counts["inviteCnt"] ?? 0) - gone.Length;
+				counts["newInviteCnt"] = ((int?)counts["newInviteCnt"] ?? 0) - gone.Count(r => (int?)r["isN"] == 1);
+			}
 			if (list["220004"] is JsonObject asked && asked["viewT"]?.ToString() == "1" && results["220004"]?["memberList"] is JsonArray requests)
 			{
 				foreach (JsonNode row in requests.Where(r => answered.ContainsKey((asked["gdId"]?.ToString(), r["userId"]?.ToString()))).ToArray())
@@ -131,7 +166,7 @@ sealed class Guilds
 					info["guild"] = new JsonObject
 					{
 						["id"] = guild["gdId"]?.DeepClone(), ["name"] = guild["gdName"]?.DeepClone(), ["roomId"] = guild["roomId"]?.DeepClone(),
-						["role"] = 1, ["iconId"] = guild["iconId"]?.DeepClone(), ["skinId"] = 0, ["mStatBf"] = 0,
+						["role"] = Leads(guild, userId) ? 1 : 0, ["iconId"] = guild["iconId"]?.DeepClone(), ["skinId"] = 0, ["mStatBf"] = 0,
 					};
 				}
 			}
@@ -139,7 +174,16 @@ sealed class Guilds
 			{
 				results["220001"] = guild.DeepClone();
 			}
-			if (guild != null && Asks(list, "220002", guild))
+			if (guild != null && Asks(list, "220002", guild) && !Leads(guild, userId) && results["220002"]?["memberList"] is JsonArray guildMembers)
+			{
+				JsonObject player = (data("020001")["playerInfo"] as JsonObject) ?? new JsonObject();
+				guildMembers.Add(new JsonObject
+				{
+					["userId"] = userId, ["name"] = player["nickname"]?.DeepClone(), ["lv"] = player["level"]?.DeepClone(),
+					["mId"] = player["leaderMonster"]?["monsterId"]?.DeepClone(), ["role"] = 0, ["guildId"] = guild["gdId"]?.DeepClone(),
+				});
+			}
+			else if (guild != null && Asks(list, "220002", guild))
 			{
 				results["220002"] = new JsonObject
 				{
@@ -151,6 +195,11 @@ sealed class Guilds
 				};
 			}
 		}
+	}
+
+	static bool Leads(JsonObject guild, long userId)
+	{
+		return guild["leId"]?.ToString() == userId.ToString();
 	}
 
 	static bool Asks(JsonObject list, string id, JsonObject guild)

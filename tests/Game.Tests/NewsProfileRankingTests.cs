@@ -206,25 +206,24 @@ public class NewsProfileRankingTests : NewDataFolderTest
         Assert.Equal("3/5", search.transform.Find("FollowCount").GetComponent<UILabel>().text);
     }
 
-    // The world map's brother button opens the brothers' top with the new brothers' count (BROTHER_GET_NEW); its list
-    // shows the server's brothers (BROTHER_LIST), its search finds the user of a code (BROTHER_SEARCH), whose confirm
-    // sends the application (BROTHER_APPLY) and says so.
+    // A user in no guild (data-no-guild) whom two guilds have invited: the world map's brother button lists the invites
+    // (GUILD_USER_INVITE_LIST) with their comments; one denied leaves the list, the other allowed puts the user in that
+    // guild, whose top opens.
     [Fact]
-    public void TheBrothersTopListsTheServersBrothersAndItsSearchAppliesToTheFoundUser()
+    public void AGuildInviteDeniedLeavesTheListAndOneAllowedOpensThatGuildsTop()
     {
-        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        string data = GameServer.DefaultDataDir;
+        using GameServer server = new GameServer(GameServer.FreePort(), Path.Combine(data, "..", "data-no-guild") + Path.PathSeparator + data);
         using ServerHost host = new ServerHost(server.Port);
         UIManager manager = Start();
-        TestScene.Tap(manager, "ScreenWorldMap OnTapOpenBrotherTop\nPopupGuildInviteList/ListBtn OnClick\n");
-        Assert.Equal("1", TestScene.Open<PopupBrotherTop>().transform.Find("ListBtn/Alert/Num").GetComponent<UILabel>().text);
-        Assert.True(LocalServer.RunUntil(() => TestScene.Open<PopupBrotherList>()?.GetComponentsInChildren<ListPartBrother>().Length == 2));
-        Assert.Equal(new[] { "Brother", "Follower" }, TestScene.Open<PopupBrotherList>().GetComponentsInChildren<ListPartBrother>().Select(r => r.transform.Find("Name").GetComponent<UILabel>().text).OrderBy(n => n));
+        TestScene.Tap(manager, "PopupSlideHelp/Container1/WidgetTipsSlide OnTapRightButton\nPopupSlideHelp/Container0/WidgetTipsSlide OnTapRightButton\n"
+            + "PopupSlideHelp/Container1/WidgetTipsSlide OnTapRightNegaButton\nPopupGuildList OnBack\nScreenWorldMap OnTapOpenBrotherTop\n"
+            + "ListPartGuild[2] OnTapList\nPopupGuildRequest/Buttons/Deny OnClick\n");
+        Assert.Equal(new[] { "Come raid with us!" }, UIManager.GetWindowLike("PopupGuildInviteList").GetComponentsInChildren<ListPartGuild>().Select(r => r.transform.Find("Comment/Label").GetComponent<UILabel>().text));
 
-        TestScene.Tap(manager, "PopupBrotherList/CloseBtn OnClick\nPopupGuildInviteList/SearchBtn OnClick\nUserCodeInput Insert 200006\nPopupBrotherSearch/SearchBtn OnClick\n");
-        PopupBrotherConfirm confirm = Assert.IsType<PopupBrotherConfirm>(UIManager.GetTopModal());
-        Assert.Equal("Found Brother", confirm.transform.Find("NameFrame/Name").GetComponent<UILabel>().text);
-        TestScene.Tap(manager, "PopupBrotherConfirm/DoneBtn OnClick\n");
-        Assert.Equal("ブラザー申請を送りました。", ShownMessage());
+        TestScene.Tap(manager, "ListPartGuild OnTapList\nPopupGuildRequest/Buttons/Yes OnClick\n");
+        Assert.Equal("Quiet Harbour", Singleton<GuildManager>.Instance.GetMyGuild().GuildName);
+        Assert.NotNull(UIManager.GetWindowLike("ModalGuildTop"));
     }
 
     // A code that no user has is not found: the server's error is shown, and the search, told of the failure, asks for a
