@@ -14,8 +14,10 @@
 // Profiles.cs for the users that the replies name, any other is an application error), and a user's TUTORIAL_END
 // (910002) finishes the tutorial of its sign-ins (000001's tutorial status 1) from then on; a guild created, edited,
 // left or broken up changes the user's guild (Guilds.cs); the news presents and mission prizes received and a
-// championship entry are kept (Received.cs). A search by a user's code (160006, 169001 with viewType 1) whose reply
-// isn't held answers a not-found error; a campaign code whose reply isn't held (040203) is refused.
+// championship entry are kept (Received.cs); the souls that an evolution may add and their costs (010305) are
+// computed from the user's monster, its soul piece group and the pieces held (EvolutionSouls.cs). A search by a user's
+// code (160006, 169001 with viewType 1) whose reply isn't held answers a not-found error; a campaign code whose reply
+// isn't held (040203) is refused.
 // A WebSocket request is the game socket (GameSocket.cs; its rooms are Rooms.cs, whose open multiplayer rooms 120101
 // and 120106 list); /socket/ShardingOn names the chat's line socket (Chat.cs). Any other path is served as a file of
 // the data folder (a folder as the zip of its files: an asset bundle). The data folder is the setting
@@ -310,6 +312,8 @@ public sealed class GameServer : IDisposable
 		case "120101":
 		case "120106":
 			return gameSocket.Rooms.List(id, request, Data(id) as JsonObject ?? new JsonObject());
+		case "010305":
+			return EvolutionSouls.Offer(request, Data);
 		}
 		// A reply that differs by the world asked for (a map's progress) is data/<id>.w<worldId>.json where it is held.
 		if (request["worldId"] != null && File.Exists(DataFile(id + ".w" + request["worldId"] + ".json")))
