@@ -201,6 +201,27 @@ public class DrawShopMonsterTests : IDisposable
         Assert.IsType<ScreenMonsterManage>(manager.m_ActiveScreen);
     }
 
+    // Past the evolution tutorial (102, which can't evolve, shows its message, which ends it), 101's evolve opens the
+    // evolve with souls: its plus adds a soul that the server offers (010305: 600 mana), the ability reached shows,
+    // and its evolve (MONSTER_EVOLUTION) goes to the evolution screen with the monster as it was.
+    [Fact]
+    public void AnEvolutionPastTheTutorialAddsTheChosenSouls()
+    {
+        using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
+        UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
+        TestScene.Tap(manager, MonsterTab + "MonsterParty1/Slots/1 OnClick\nMonsterParty1 TappedMonsterCamp\n"
+            + "TutorialOverlay/Middle/TabS OnClick\nTutorialOverlay/Middle/TabS OnClick\nFooter OnTapBack\nFooter OnTapMonster\n"
+            + "MonsterParty1 TappedMonsterCamp\nUpgrade/Evolve OnClick\nPopupEvolveSoul/wrap/Soul/Plus OnClick\n");
+        PopupEvolveSoul popup = TestScene.Open<PopupEvolveSoul>();
+        Assert.Equal("600", popup.transform.Find("wrap/Soul/Cost").GetComponent<UILabel>().text);
+        Assert.Equal("火の心得", popup.GetComponentInChildren<WidgetSoulAbilityInfo>().transform.Find("Ability/Name").GetComponent<UILabel>().text);
+
+        TestScene.Tap(manager, "PopupEvolveSoul/wrap/Evolve OnClick\n");
+        ScreenEvolve screen = Assert.IsType<ScreenEvolve>(manager.m_ActiveScreen);
+        Assert.Equal(1004, screen.GetData()["EvolveMonsterID"]);
+        Assert.Equal(101, ((userMonsterData)screen.GetData()["OldUserMonster"]).UserMonsterId);
+    }
+
     // From the world map, as the user taps it: the monster tab (its weapon tutorial's slides closed), the party's
     // second slot (monster 102, no weapon) as the centre, its equip button's weapon list, the weapon (3001, on 101)
     // and its equip; the confirmation's WEAPON_EQUIP answered, the confirmation and the lists close (a failure
