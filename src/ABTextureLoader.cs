@@ -36,4 +36,9 @@ public class ABTextureLoader : MonoBehaviour
 
 		Destroy(this);
 	}
+
+	void Update()
+	{
+		Start();
+	}
 }
