@@ -245,9 +245,8 @@ public class APIAccessForExchange {
 
 		// Since the list is empty, all lists will be zero.
 		if (response.exchangeList != null && response.exchangeList.Count == 0){
-			// The empty-list case resets exchangeData, not workshopData, so the workshop list
-			// keeps its old entries.
-			masterDataManager.Instance.exchangeData = new ExchangeData();
+			// The empty-list case resets workshopData.
+			masterDataManager.Instance.workshopData = new ExchangeData();
 			return;
 		}
 
