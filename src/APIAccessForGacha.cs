@@ -264,7 +264,7 @@ public class APIAccessForGacha
 
 		gachaData.gachaLists = response.CreateGachaLists();
 		gachaData.gcachaTopMonsterList = response.gcachaTopMonsterList;
-		gachaData.gcachaTopMonsterListOrigin = response.gcachaTopMonsterList;
+		gachaData.gcachaTopMonsterListOrigin = new Dictionary<int, List<GachaTopMonster>>(response.gcachaTopMonsterList);
 
 		// Put the kept no-clear themes back after the rebuild; a theme id present in both the
 		// response and the kept list ends up with the kept entry.
