@@ -27,9 +27,9 @@ public class APIAccessForMonsterSkin
 		if (isRefresh) {
 			request.AddRequestParam("refreshFlg", 1);
 		}
-		// This registers the weapons request id, not a monster-skin id, while the update reads
+		// This registers the monster-skin request id, which the update reads as
 		// COMMON_GET_USER_MONSTER_SKINS.
-		request.SetRequestId( APIRequest.REQUEST_ID.COMMON_GET_USER_WEAPONS, true );
+		request.SetRequestId( APIRequest.REQUEST_ID.COMMON_GET_USER_MONSTER_SKINS, true );
 	}
 
 	public static void updateOnline_COMMON_GET_USER_MONSTER_SKINS( APIRequestResult result )
