@@ -1073,6 +1073,7 @@ public class APIAccessForSystem
         if (rsData == null || string.IsNullOrEmpty(rsData.Param)) 
         {
             UnityEngine.Debug.LogError("# INVALID PARAM:setRequestOnline_SCHEME_REFERER rsData=" + (rsData != null));
+            return;
         }
         request.AddRequestParam("eref", rsData.Param);
         request.SetRequestId(APIRequest.REQUEST_ID.SCHEME_REFERER, false);
