@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Globalization;
 
 public class APIRequest
 {
@@ -634,11 +635,11 @@ public class APIRequest
 		if (prec > 0)
 		{
 			string p_str = "{0:F" + prec + "}";
-			m_oDictRequestParam.Add(key, string.Format(p_str, val));
+			m_oDictRequestParam.Add(key, string.Format(CultureInfo.InvariantCulture, p_str, val));
 		}	
 		else
 		{
-			m_oDictRequestParam.Add(key, val.ToString());
+			m_oDictRequestParam.Add(key, val.ToString(CultureInfo.InvariantCulture));
 		}
 	}
 	
