@@ -74,12 +74,11 @@ public class APIRequestCreater
     }
     private string ConvertStr(string str)
     {
-        // Null or empty strings become nothing at all, not "", so a key with an empty value gives
-        // "key": with no value.
-        if (str != null && str.Length > 0)
+        // Null or empty strings become "", so a key with an empty value gives "key":"".
+        if (str == null)
         {
-            return "\"" + str + "\"";
+            str = string.Empty;
         }
-        return string.Empty;
+        return "\"" + str.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
     }
 }
