@@ -206,7 +206,7 @@ public class AlviVoTween : MonoBehaviour
 
         // is_paused_ is still set here when resuming, so a resume skips StartTween and the start
         // event. A Tween target such as MoveBy therefore keeps its first start position.
-        if (Status != CpTweenStatus.Pausing)
+        if (!is_paused_)
         {
             tween_object_.StartTween(this);
             DispatchStartEvent();
@@ -234,9 +234,9 @@ public class AlviVoTween : MonoBehaviour
     {
         if (Status != CpTweenStatus.Running) return;
         is_paused_ = true;
-        // Pause saves elapsed time relative to the start, including any delay not yet used, and
-        // Play(offset) rebuilds start_time_ from it.
-        pause_time_ = Time.time - start_time_;
+        // Pause saves elapsed time measured before the delay, so any delay not yet used is kept,
+        // and Play(offset) rebuilds start_time_ from it by adding the delay once.
+        pause_time_ = Time.time - start_time_ + delay_time_;
         enabled = false;
         DispatchPauseEvent();
     }
