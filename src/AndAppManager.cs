@@ -262,15 +262,14 @@ public class AndAppManager : MonoBehaviour
 			argment["Layout"] = ModalMessage.Layout.TWO_BUTTON;
 			cb = ( Dictionary< string, object > res ) =>
 			{
-				// Both answers lead to RESTORE_USER, so the YES/NO shown in the message does not
-				// change the outcome.
+				// YES restores the server user; NO keeps the local data and saves it to the server.
 				if( UIUtil.GetData< string >( res, "Response", "cancel" ).Equals( "success" ) )
 				{
 					m_initStatus	= INIT_STATUS.RESTORE_USER;
 				}
 				else
 				{
-					m_initStatus	= INIT_STATUS.RESTORE_USER;
+					m_initStatus	= INIT_STATUS.SAVE_USER;
 				}
 				IsModalOpen	= false;
 			};
