@@ -838,8 +838,11 @@ public class AssetData : LocalBaseData
 			case AssetData.CATEGORY.MONSTER:				//モンスター
 				{
 					monsterMasterData monsterMaster = masterDataManager.Instance.getMonsterMasterData(assetValue);
-					// Unlike the other cases, this does not check userMonster or the monster
-					// record for null. Souls are looked up by monster category, not by master id.
+					// Souls are looked up by monster category, not by master id.
+					if (monsterMaster == null || masterDataManager.Instance.userMonster == null)
+					{
+						break;
+					}
 					userMonsterData umd = masterDataManager.Instance.userMonster.getMonsterByCategory(monsterMaster.MonsterCategoryId);
 					if( umd != null )
 					{
