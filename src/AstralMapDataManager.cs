@@ -717,9 +717,11 @@ public sealed class AstralMapDataManager : MonoBehaviour, IWorldMapDataManager
             info.ActionFlag         = (jsonFIXMEBosstest3[3] == 1);
             info.isguerrillaBoss = true;
 
-            // Keyed by the current count, so this can collide with a position id already used by a
-            // regular event and throw.
-            wqData.worldEventInfoInAstral.Add(wqData.worldEventInfoInAstral.Count, info);
+            // Keyed from the current count upward, skipping position ids already used by a
+            // regular event.
+            int guerrillaKey = wqData.worldEventInfoInAstral.Count;
+            while (wqData.worldEventInfoInAstral.ContainsKey(guerrillaKey)) { guerrillaKey++; }
+            wqData.worldEventInfoInAstral.Add(guerrillaKey, info);
         }
     }
     #endregion
