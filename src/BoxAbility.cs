@@ -223,7 +223,9 @@ public class BoxAbility
 							break;
 						}
 						afterAmdData = MasterDataAssets.GetAbilityRecord (evolMonsterData.AbilityId);
-						_evolID = evolMonsterData.EvolutionAfterID;
+						if (afterAmdData == null) {
+							_evolID = evolMonsterData.EvolutionAfterID;
+						}
 					}
 				
 					if (afterAmdData != null) {
@@ -233,8 +235,8 @@ public class BoxAbility
 				} else {
 					SetActiveFlag (false, false, false, false);
 				}
-				// By now _evolID has moved along the chain, so the hint compares against the last
-				// monster visited and not the one passed in.
+				// By now _evolID has moved along the chain, stopping at the monster whose ability was
+				// found, so the hint compares against that monster and not the one passed in.
 				SetEvolHint (_amdID, _evolID, false);
 
 			}
