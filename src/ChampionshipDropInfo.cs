@@ -7,7 +7,7 @@ public class ChampionshipDropInfo
 
     public ChampionshipDropInfo( JSONObject json )
     {
-        // A null reply leaves the table null, and GetDropItemList then throws on it.
+        // A null reply leaves the table null, and GetDropItemList then returns an empty list.
         if(json == null)
         {
             return ;
@@ -64,7 +64,7 @@ public class ChampionshipDropInfo
     {
         List<DropItem> dropList = new List<DropItem>();
         int maxKey = int.MaxValue;
-        if (m_DropDict.ContainsKey(_roundType))
+        if (m_DropDict != null && m_DropDict.ContainsKey(_roundType))
         {
             foreach (var key in m_DropDict[_roundType].Keys)
             {
