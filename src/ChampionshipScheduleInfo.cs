@@ -209,6 +209,7 @@ public class ChampionshipScheduleInfo
 				}
 			}
 			if( TomorrowSchedule == null ) { return null; }
+			if( TomorrowSchedule.MatchInfoList == null ) { return null; }
 			foreach( var info in TomorrowSchedule.MatchInfoList )
 			{
 				if( info == null ) { continue; }
