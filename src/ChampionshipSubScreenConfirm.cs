@@ -532,7 +532,7 @@ public class ChampionshipSubScreenConfirm : ChampionshipSubScreenBase
         // The label is rebuilt only when the whole-second value changes, not every frame.
         if (LastCutOffLimitTime == (int)CutOffTime) return;
 
-        string sec = UIUtil.ConvertUnixTimeToLocalDateTime(CutOffTime).ToString("mm:ss");
+        string sec = UIUtil.ConvertRemainingSecToFormatString(CutOffTime, "mm:ss");
 
         CutOffTimerLabel.text = string.Format(UIManager.LocalizeKey("CHAMPIONSHIP_COIN_REMAINIG_TIME"), sec);
 
@@ -993,7 +993,7 @@ public class ChampionshipSubScreenConfirm : ChampionshipSubScreenBase
         if (CutOffTime > 0)
         {
             UIUtil.SetActive(CutOffTimeParent, true);
-            UIUtil.SetText(CutOffTimeLabel, UIUtil.ConvertUnixTimeToLocalDateTime(CutOffTime).ToString("mm:ss.ff"));
+            UIUtil.SetText(CutOffTimeLabel, UIUtil.ConvertRemainingSecToFormatString(CutOffTime, "mm:ss.ff"));
 
             UIUtil.SetActive(CloseTimeParent, false);
 
