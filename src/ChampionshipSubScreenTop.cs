@@ -190,7 +190,7 @@ public class ChampionshipSubScreenTop : ChampionshipSubScreenBase {
 		if (TopInfo == null) { return false; }
 
 		// A RoundId of 0 or below means there is no recent round to show as a result.
-		return (TopInfo.RecentData.RoundId > 0);
+		return (TopInfo.RecentData != null && TopInfo.RecentData.RoundId > 0);
 	}}
 	private bool					IsVictory { get {
 		if (TopInfo == null) { return false; }
@@ -287,14 +287,14 @@ public class ChampionshipSubScreenTop : ChampionshipSubScreenBase {
 		if (ScheduleInfo == null) { return; }
 		if (TodaySchedule == null) { return; }
 
+		if (TopInfo == null) { return; }
+
 		UIUtil.SetText (DefaultTitleLabel, TopInfo.LeagueText);
 
 		UIUtil.SetActive (DefaultTargetLabel,	HasImpossibleDescription == false);
 		UIUtil.SetText (DefaultTargetLabel, TopInfo.LeagueTarget);
 		UIUtil.SetActive (DefaultTargetLabelShadow,	HasImpossibleDescription == false);
 		UIUtil.SetText (DefaultTargetLabelShadow, TopInfo.LeagueTarget);
-
-		if (TopInfo == null) { return; }
 
 		UIUtil.SetText (TimeLabel, TopInfo.TimeText);
 	}
