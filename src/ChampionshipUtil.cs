@@ -130,7 +130,7 @@ public static class ChampionshipUtil
 		}
 
 		// XX日の午前0時0分
-		return GetLastDate(_nowDate.AddMonths(_month), System.DayOfWeek.Monday);
+		return GetLastDate(_nowDate.AddMonths(_month), System.DayOfWeek.Sunday).AddDays(1);
 	}
 
 	/// <summary>
