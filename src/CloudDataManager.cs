@@ -484,6 +484,10 @@ public class CloudDataManager : Singleton<CloudDataManager>
 	public void SaveData()
 	{
 		string saveDataStr = GetEncodedDataForUserBackup ();
+		if (string.IsNullOrEmpty (saveDataStr)) {
+			m_cdStatus = CLOUD_DATA_STATUS.SAVE_FAILED;
+			return;
+		}
 		
 		m_isClearSave = false;
 		_SaveData (saveDataStr);
