@@ -667,9 +667,9 @@ public class CpEaseSineInOut : ICpEase
 
     public static float Ease(float current_time, float duration_time, float start, float end)
     {
-        if ((current_time /= duration_time / 2) < 1) return end / 2 * Mathf.Sin(Mathf.PI * current_time / 2) + start;
+        if ((current_time /= duration_time / 2) < 1) return -end / 2 * (Mathf.Cos(Mathf.PI * current_time / 2) - 1) + start;
         // The pre-decrement shifts the second half to [0,1]. At 1 the value is start + end.
-        return -end / 2 * (Mathf.Cos(Mathf.PI * (--current_time) / 2) - 2) + start;
+        return end / 2 * (Mathf.Sin(Mathf.PI * (--current_time) / 2) + 1) + start;
     }
 }
 
