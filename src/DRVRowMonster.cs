@@ -51,7 +51,7 @@ public class DRVRowMonster : DRVRow
 
         int TempMonsterID = uimd.data.UserMonsterId;
         // At creation, grey-out is decided from the saved party, not from the current selection.
-        NewIcon = MonsterManager.LoadMonsterIconPrefab(TempMonsterID, WillDisableSelection(uimd, true), PowerUpDic);
+        NewIcon = MonsterManager.LoadMonsterIconPrefab(TempMonsterID, EditMode != -1 && WillDisableSelection(uimd, true), PowerUpDic);
         UIUtil.RecursiveLayerChange(NewIcon.transform, UIManager.LayerNoBlur);
 
         // A Mode of -1 means plain browsing: no selection is seeded and nothing is greyed out.
@@ -95,10 +95,13 @@ public class DRVRowMonster : DRVRow
     {
         if ((bool)PassingParameter["UpdateMonsterData"])
         {
-            // Clear runs on the old list before the new one is taken, so if both are the same
-            // object the data is emptied.
-            UserMonsterDataList.Clear();
-            UserMonsterDataList = (List<UIMonsterData>)PassingParameter["Data"];
+            // The old list is cleared only when it is a different object from the new one.
+            List<UIMonsterData> newData = (List<UIMonsterData>)PassingParameter["Data"];
+            if (UserMonsterDataList != null && UserMonsterDataList != newData)
+            {
+                UserMonsterDataList.Clear();
+            }
+            UserMonsterDataList = newData;
         }
         if (m_Childs != null && m_Childs.Count > 0)
         {
@@ -162,7 +165,10 @@ public class DRVRowMonster : DRVRow
             }
 
             // 討伐中は入場制限アイコンを変更するため
-            uimd.EntryLimitType = QuestManager.Instance.CheckEntryLimitMonster(uimd.data.MonsterId, WorldStageId);
+            if (uimd.data != null)
+            {
+                uimd.EntryLimitType = QuestManager.Instance.CheckEntryLimitMonster(uimd.data.MonsterId, WorldStageId);
+            }
 
             //DRVScrollWrapContent 使い回しバグ対応。アイコンは使いまわされていない＞＞使いまわされるのはデータのみ。ダミーデータなら、アイコン使い回しを回避。
             if (TempMonsterIconDict.ContainsKey(TempMonsterId))

@@ -36,8 +36,13 @@ public class DRVRowMonsterList : DRVRow
     {
         if ((bool)PassingParameter["UpdateMonsterData"])
         {
-            UserMonsterDataList.Clear();
-            UserMonsterDataList = (List<UIMonsterData>)PassingParameter["Data"];
+            // The old list is cleared only when it is a different object from the new one.
+            List<UIMonsterData> newData = (List<UIMonsterData>)PassingParameter["Data"];
+            if (UserMonsterDataList != null && UserMonsterDataList != newData)
+            {
+                UserMonsterDataList.Clear();
+            }
+            UserMonsterDataList = newData;
         }
         if (m_Childs != null && m_Childs.Count > 0)
         {
