@@ -183,10 +183,10 @@ public class DataAgent
 			    	}
 			    	else
 			    	{
-				    // Integer division on the divisor: value 50 gives 100/50 = 2, so a cost of 30
-				    // becomes 15; value 30 gives 100/30 = 3, so 30 becomes 10 (not 21). A value
-				    // above 100 makes the divisor 0 and throws DivideByZeroException.
-				    consume /= (100 / rate);
+				    // The value is the share of the cost still paid, in percent: value 50 turns a
+				    // cost of 30 into 15 and value 30 turns 30 into 9. A value of 100 or above
+				    // leaves the cost as it is.
+				    consume = consume * Mathf.Min(rate, 100) / 100;
 			    	}
 			   }
 		    }
