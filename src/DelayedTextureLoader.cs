@@ -32,10 +32,10 @@ public class DelayedTextureLoader : MonoBehaviour
 		{
 			while (wait())
 			{
-				// Polls every 0.1 seconds. If still waiting after 30 seconds, it gives up and sets
+				// Polls every frame. If still waiting after 30 seconds, it gives up and sets
 				// no texture.
-				yield return new WaitForSeconds(0.1f);
-				elapsedTime += 0.1f;
+				yield return null;
+				elapsedTime += Time.deltaTime;
 				if (elapsedTime > this.m_timeout)
 				{
 					yield break;
