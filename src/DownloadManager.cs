@@ -672,9 +672,9 @@ public class DownloadManager : MonoBehaviour
 					abvi.CurrentState = AssetBundleVersionInfo.DownloadState.EXTRACTING_FAIL;
 					return;
 				}
-				abvi.www.assetBundle.Unload(true);
 				obj = null;
 			}
+			abvi.www.assetBundle.Unload(true);
 		}
 
 		if (abvi.www != null)
@@ -899,7 +899,7 @@ public class DownloadManager : MonoBehaviour
 		try {
 			Directory.CreateDirectory(fullPath);
 		}catch{}
-		fullPath += Path.GetFileName(FilePath);
+		fullPath = Path.Combine(fullPath, Path.GetFileName(FilePath));
 
 		bool Downloadable = false;
 		if (!string.IsNullOrEmpty(URL))

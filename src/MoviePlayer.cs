@@ -117,9 +117,8 @@ public class MoviePlayer : MonoBehaviour
 		{
 			System.Action downloaded = delegate ()
 			{
-				// GetDirectoryName drops the separator, so "a/b.mp4" becomes Video/ab.mp4. The
-				// download presumably saves to the same name.
-				string localPath = GetMovieFolder() + Path.GetDirectoryName(FilePath) + Path.GetFileName(FilePath);
+				// The same path the download saves to: "a/b.mp4" becomes Video/a/b.mp4.
+				string localPath = Path.Combine(GetMovieFolder() + Path.GetDirectoryName(FilePath), Path.GetFileName(FilePath));
 				if(System.IO.File.Exists(localPath))
 				{
 					localPath = "file://" + localPath;
