@@ -101,10 +101,12 @@ public class DropItemObject : UICommonWidget
 
 		// Without a DropItem, nothing is built or hidden here, and the wrap collider is left as it
 		// is in the prefab.
-		if (DataSource == null) return;
+		if (Crystal != null) {
+			TW_CrystalSprite = Crystal.transform.FindChild("Sprite").GetComponent<UISprite>();
+			TW_CrystalLabel = Crystal.transform.FindChild("Num").GetComponent<UILabel>();
+		}
 
-		TW_CrystalSprite = Crystal.transform.FindChild("Sprite").GetComponent<UISprite>();
-		TW_CrystalLabel = Crystal.transform.FindChild("Num").GetComponent<UILabel>();
+		if (DataSource == null) return;
 
 		Init(data);
 
@@ -900,9 +902,10 @@ public class DropItemObject : UICommonWidget
 		if( (System.Action)this.GetData<System.Action>("onTap", null) != null ){
 			System.Action onTap = this.GetData<System.Action>("onTap", null);
 			// An "onTap" action passed in by the caller takes precedence over every category-based
-			// popup below. The wait-response flag set just above stays set until
-			// OnEndShowDropItemDetail runs, and this path never calls it.
+			// popup below. The wait-response flag set just above is cleared once the action
+			// returns.
 			onTap();
+			if( m_PopupQuestConfirm ) m_PopupQuestConfirm.setWaitResponse( false );
 		}else if( ( ( DataSource.prizeCategory != 6 || DataSource.prizeId != 50 )
 			&& ( DataSource.prizeCategory == 6 || DataSource.prizeCategory == 10 ) )
 		|| ( DataSource.prizeCategory == 1
