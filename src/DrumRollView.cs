@@ -78,6 +78,7 @@ public class DrumRollView : MonoBehaviour {
         if (SelectedList != null)
         {
             bool IsFull = true;
+            DataExistInSelectedList = false;
             foreach (object child in SelectedList)
             {
                 if (child == null)
