@@ -74,9 +74,14 @@ public class DrumRollViewEventMonster : DrumRollView
             //進化モンスター所持したら、モンスターデータ取得にいく
             if (ownUserMonster.EvolutionStep > 1)
             {
-                // Unlike the album version, nothing here checks for null, so a missing master
-                // entry or evolution step will throw instead of being logged.
+                // As in the album version, a missing master entry or evolution step is logged
+                // and skipped.
                 monsterMasterData ownMonsterData2 = masterDataManager.Instance.getMonsterMasterData(ownUserMonster.MonsterId);
+                if (ownMonsterData2 == null)
+                {
+                    Debug.LogError("Monster master data not found: " + ownUserMonster.MonsterId);
+                    continue;
+                }
                 //１進化より前
                 int _evoStep = ownUserMonster.EvolutionStep;
                 _evoStep--;
@@ -89,6 +94,11 @@ public class DrumRollViewEventMonster : DrumRollView
                 {
                     //進化前モンスターのデータ取得
                     monsterMasterData _befEvolutionMonsterMasterData = masterDataManager.Instance.getEvolutionMonsterMasterData(ownMonsterData2.MonsterCategoryId, _evoStep);
+                    if (_befEvolutionMonsterMasterData == null)
+                    {
+                        Debug.LogError("Evolution monster master data not found: " + ownMonsterData2.MonsterCategoryId + " step " + _evoStep);
+                        continue;
+                    }
                     //Ownモンスターのリストに追加
                     m_ownMonsterList.Add(_befEvolutionMonsterMasterData.MonsterId);
                 }
