@@ -341,8 +341,7 @@ public class DrumRollViewMonster : DrumRollView
 
     /// <summary>
     /// Compares the selection with the saved party slot by slot using UserMonsterId, with -1 for
-    /// empty; an index past the party list length throws, so the party must have at least as many
-    /// slots as the selection.
+    /// empty; slots past the party list length are treated as empty.
     /// </summary>
     public bool IsPartyDataGetDirty()
     {
@@ -363,7 +362,7 @@ public class DrumRollViewMonster : DrumRollView
         {
             UIMonsterData monster = (UIMonsterData)SelectedListItem[i];
             int userMonsterId = monster != null ? monster.data.UserMonsterId : -1;
-            if (userMonsterId != monsterIdFromParty[i])
+            if (userMonsterId != (i < monsterIdFromParty.Count ? monsterIdFromParty[i] : -1))
             {
                 this.DirtyFlags[i] = true;
                 result = true;
