@@ -31,7 +31,10 @@ public class EventCompletionSeriesData
                     {
                         this.SeriesList.Add(item);
                     }
-                    RewardData.AddRewardItem(item.CompletionReward);
+                    if (json != null && json.GetJSONObject("completionReward") != null)
+                    {
+                        RewardData.AddRewardItem(item.CompletionReward);
+                    }
                 }
                 catch (Exception e)
                 {
