@@ -329,9 +329,9 @@ public class EventDeckHolder
 					continue;
 				}
 
-				// Looks the weapon up through WeaponManager, not WeaponRelationList, so event-only
-				// assignments are not reflected here.
-				UserWeaponData weapon = Singleton<WeaponManager>.Instance.GetEquippedWeapon(mdata.data.UserMonsterId);
+				// Looks the weapon up through WeaponRelationList, so event-only assignments are
+				// reflected here.
+				UserWeaponData weapon = GetEquippedWeapon(mdata.data.UserMonsterId);
 				if( weapon == null )
 				{
 					continue;
