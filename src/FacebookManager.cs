@@ -200,8 +200,8 @@ public class FacebookManager<T> : MonoBehaviour where T : FacebookStructs.IFrien
       requestQueue_.Enqueue(req);
 
 
-      // Only toId is set; coroutine_feed also reads link, linkName and other keys, which throw
-      // KeyNotFoundException unless a subclass or caller adds them first.
+      // Only toId is set; coroutine_feed also reads link, linkName and other keys, which are empty
+      // unless a subclass or caller adds them first.
       req.UserData["toId"] = string.Empty;
     }
   }
@@ -430,9 +430,14 @@ public class FacebookManager<T> : MonoBehaviour where T : FacebookStructs.IFrien
     else {
       Debug.Log("CONNECT TEXT "+www.text);
       //連携に成功した場合->情報を取得して，返す．
-      Dictionary<string, object> dictResponse  = JsonReader.Deserialize<Dictionary<string, object>>(www.text);
+      Dictionary<string, object> dictResponse  = null;
+      try {
+        dictResponse = JsonReader.Deserialize<Dictionary<string, object>>(www.text);
+      }catch (Exception e){
+        Debug.Log ("Exception :: " + e.ToString());
+      }
       object outobj;
-      if (true == dictResponse.TryGetValue("venus_status", out outobj)) {
+      if (null != dictResponse && true == dictResponse.TryGetValue("venus_status", out outobj)) {
         int venus_status = Convert.ToInt32(outobj);
         // A response entry is added only when venus_status is 1 and the nickname and picture are
         // both non-empty. Otherwise the callback sees no "response" key.
@@ -815,22 +820,29 @@ public class FacebookManager<T> : MonoBehaviour where T : FacebookStructs.IFrien
     // before the SDK call.
     yield return new WaitForEndOfFrame();
 
-    string toId                     = Convert.ToString(requestActive_.UserData["toId"]);
-    string link                     = Convert.ToString(requestActive_.UserData["link"]);
-    string linkName                 = Convert.ToString(requestActive_.UserData["linkName"]);
-    string linkCaption              = Convert.ToString(requestActive_.UserData["linkCaption"]);
-    string linkDescription          = Convert.ToString(requestActive_.UserData["linkDescription"]);
-    string picture                  = Convert.ToString(requestActive_.UserData["picture"]);
+    string toId                     = getUserDataString("toId");
+    string link                     = getUserDataString("link");
+    string linkName                 = getUserDataString("linkName");
+    string linkCaption              = getUserDataString("linkCaption");
+    string linkDescription          = getUserDataString("linkDescription");
+    string picture                  = getUserDataString("picture");
 
-    string mediaSource              = Convert.ToString(requestActive_.UserData["mediaSource"]);
-    string actionName               = Convert.ToString(requestActive_.UserData["actionName"]);
-    string actionLink               = Convert.ToString(requestActive_.UserData["actionLink"]);
-    string reference                = Convert.ToString(requestActive_.UserData["reference"]);
+    string mediaSource              = getUserDataString("mediaSource");
+    string actionName               = getUserDataString("actionName");
+    string actionLink               = getUserDataString("actionLink");
+    string reference                = getUserDataString("reference");
 
     //今は使わない
     Dictionary<string, string[]> properties = null;
     // callback_feed later marks the request done and records "result".
     FB.Feed(toId, link, linkName, linkCaption, linkDescription, picture, mediaSource, actionName, actionLink, reference, properties, callback_feed);
+  }
+
+  private string getUserDataString(string key)
+  {
+    object value;
+    requestActive_.UserData.TryGetValue(key, out value);
+    return Convert.ToString(value);
   }
 
   //! リクエストのコールバック
