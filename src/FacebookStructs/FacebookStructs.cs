@@ -239,7 +239,10 @@ public class GrotamaFriendInfo : FacebookStructs.IFriendInfo {
      go.renderer.material.mainTexture = texture_ as Texture;
     }
 
-    // The callback argument is never invoked, so response is built but never delivered to anyone.
+    // The response is delivered to the callback when one was given.
+    if (null != callback) {
+      callback(response);
+    }
     response = null;
   }
 
@@ -303,8 +306,11 @@ public class GrotamaFriendInfo : FacebookStructs.IFriendInfo {
 
     if (www.texture != null) {
       Debug.Log("SET HERE");
-      // This reassigns only the local parameter; the caller's texture is not changed.
-      tex = www.texture;
+      // The image is loaded into the caller's texture when it is a Texture2D.
+      Texture2D tex2d = tex as Texture2D;
+      if (tex2d != null) {
+        www.LoadImageIntoTexture(tex2d);
+      }
     }
   }
 
