@@ -249,6 +249,10 @@ public class FriendInviteDialog : UIWindow
     //コピーボタンはコピーに該当するやつのみにする
     public void OnTapCopyUrl()
     {
+        if (masterDataManager.Instance.socialData.friendInviteData == null)
+        {
+            return;
+        }
         // The copied URL carries the COPY type number so copy shares can be told apart from other
         // channels.
         UIUtil.CopyClipBoard(this.getInviteUrl(SocialFriendInviteData.INVITE_TYPE.COPY));
@@ -413,7 +417,7 @@ public class FriendInviteDialog : UIWindow
     public void OnClick_InviteList()
     {
         //フレンドのページに入れるなら、押させ遅れたらいけない
-        if (m_InviteTopData.OpenAdditionalInvite==false)
+        if (m_InviteTopData == null || m_InviteTopData.OpenAdditionalInvite==false)
             return;
 
         if (m_InviteTopData.InviteCntNew)
