@@ -130,19 +130,19 @@ public class GachaResult
             this.m_standAssetCategory = (AssetData.CATEGORY)stand.GetInt("assetCategoryId", 1);
 
 			string standHash = null;
-			if (hit.HasField("hash"))
+			if (stand.HasField("hash"))
 			{
 				UnityEngine.Debug.LogError("monster asset for GachaResult using OLD hash.  Use hashAndroid and hashIos");
-				UnityEngine.Debug.LogError(hit.ToString());
-				standHash = hit.GetString("hash", string.Empty);
+				UnityEngine.Debug.LogError(stand.ToString());
+				standHash = stand.GetString("hash", string.Empty);
 			}
-			if (hit.HasField("hashAndroid"))
+			if (stand.HasField("hashAndroid"))
 			{
-				standHash = hit.GetString("hashAndroid", string.Empty);
+				standHash = stand.GetString("hashAndroid", string.Empty);
 			}
-			int standVer = hit.GetInt("ver", 0);
+			int standVer = stand.GetInt("ver", 0);
 
-			if (m_hitAssetCategory == AssetData.CATEGORY.MONSTER)
+			if (m_standAssetCategory == AssetData.CATEGORY.MONSTER)
 			{
 				response_GET_ASSET_BUNDLE_INFO_ITEM_MINI.ArgData arg;
 				arg
@@ -155,12 +155,12 @@ public class GachaResult
 
 				this.AddMonsterDownloadAssetData(arg);
 			}
-			else if (m_hitAssetCategory == AssetData.CATEGORY.WEAPON)
+			else if (m_standAssetCategory == AssetData.CATEGORY.WEAPON)
 			{
 				this.AddWeaponDownloadAssetData(
 					standHash,
 					standVer,
-					m_hitMonsterId);
+					m_standMonsterId);
 
 			}
 		}
