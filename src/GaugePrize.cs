@@ -25,12 +25,12 @@ public class GaugePrize
 		}
 	}
 	/// <summary>
-	/// The count properties divide by Plus, so a result with no gauge gain (after == before) throws
-	/// DivideByZeroException. For example, max 100, before 20 and Plus 10 give MaxCount 10,
+	/// The count properties divide by Plus, and give 0 for a result with no gauge gain (after == before).
+	/// For example, max 100, before 20 and Plus 10 give MaxCount 10,
 	/// CurrentCount 2 and NextGetCount 8.
 	/// </summary>
-	public int MaxCount { get{ return max / Plus; } }
-	public int CurrentCount { get{ return before / Plus; } }
+	public int MaxCount { get{ return Plus == 0 ? 0 : max / Plus; } }
+	public int CurrentCount { get{ return Plus == 0 ? 0 : before / Plus; } }
 	public int NextGetCount { get{ return MaxCount - CurrentCount; } }
 	
 	public static GaugePrize CreateByJson(JSONObject json){
