@@ -6,9 +6,9 @@ using UnityEngine.UI;
 public class GestureManager : MonoBehaviour {
     private const float _FLICK_TIME_LIMIT = 1.0f;
     //!< フリックが判定される左右距離
-    private float _FLICK_MOVEX = Screen.width / 4f;
+    private float _FLICK_MOVEX;
     //!< フリックが判定される上下距離
-    private float _FLICK_MOVEY = Screen.height / 5f;
+    private float _FLICK_MOVEY;
 
     /// <summary>
     /// Set only by the Instance getter, so Exists stays false until Instance has been read once.
@@ -236,6 +236,8 @@ public class GestureManager : MonoBehaviour {
             return;
         }
 
+        _FLICK_MOVEX = Screen.width / 4f;
+        _FLICK_MOVEY = Screen.height / 5f;
         // flickTime counts while the finger is down, so a flick held longer than 1 second does
         // nothing.
         if (flickTime <= _FLICK_TIME_LIMIT)
