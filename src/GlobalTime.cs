@@ -44,9 +44,13 @@ public class GlobalTime
             TimeZoneInfo jstZone = TimeZoneInfo.FindSystemTimeZoneById("Asia/Tokyo");
             TimeZoneInfo localZone = TimeZoneInfo.Local;
 
-            // The parsed Kind depends on the string. A trailing Z makes it a UTC instant converted
-            // to local time before the zone conversion runs.
+            // The parsed Kind depends on the string. A trailing Z makes it a UTC instant that is
+            // converted to local time; only a value without a zone is treated as Japan time.
             DateTime dateTime = ConvertStringToDateTime(timeString);
+            if (dateTime.Kind != DateTimeKind.Unspecified)
+            {
+                return TimeZoneInfo.ConvertTime(dateTime, localZone);
+            }
             return ConvertDateTime(dateTime, jstZone, localZone);
         }
         catch (FormatException e)
