@@ -596,9 +596,9 @@ public class MapObject_Glotama_GuildRaid : MapObjectEventLevel
             return;
         }
 
-        // Rebuilds the image only when the event type changes; a change of MapViewType alone with
-        // the same type keeps the old image.
-        if (m_eventType == m_eventInfo.EventType) return;
+        // Rebuilds the image only when the event type changes or no image is loaded; a change of
+        // MapViewType alone with the same type keeps the old image.
+        if (m_eventType == m_eventInfo.EventType && m_loadedImage != null) return;
 
         if (m_loadedImage != null)
         {
