@@ -71,7 +71,7 @@ public class GrotamaFB : FacebookManager<GrotamaFriendInfo>
     /// </summary>
     public void Login(Action<Dictionary<string, object>> callback = null)
     {
-        RequestLogin(callback_login);
+        RequestLogin(d => { callback_login(d); if (callback != null) callback(d); });
     }
 
     /// <summary>
@@ -79,7 +79,7 @@ public class GrotamaFB : FacebookManager<GrotamaFriendInfo>
     /// </summary>
     private void callback_login(Dictionary<string, object> d)
     {
-        if (!FB.IsLoggedIn)
+        if (FB.IsLoggedIn)
         {
             RequestConnect(null);
         }
@@ -252,8 +252,8 @@ public class GrotamaFB : FacebookManager<GrotamaFriendInfo>
 
             if (0 < (rankingdata).Length)
             {
-                Dictionary<string, object>[] friend_array =
-                    (Dictionary<string, object>[])work_data;
+                object[] friend_array =
+                    rankingdata;
 
                 foreach (Dictionary<string, object> private_data in friend_array)
                 {
