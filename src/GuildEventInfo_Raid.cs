@@ -148,13 +148,13 @@ public class GuildEventInfo_Raid
 			if(!DailyResetTime.HasValue)
 				return string.Empty;
 			
-			// The remaining seconds are formatted as an epoch-based UTC date. With "dd", 1 day 2
-			// hours (93600 s) shows as day 02, because the day-of-month starts at 1.
+			// The remaining seconds are formatted as an epoch-based UTC date. The day count is
+			// taken from the whole seconds, because the day-of-month starts at 1.
 			System.DateTime date = UIUtil.ConvertUnixTimeToUtcDateTime(RemainingDailyTime);
 			if(RemainingDailyTime >= 86400)
-				return date.ToString("dd:hh:mm:ss");
+				return (RemainingDailyTime / 86400).ToString("00") + ":" + date.ToString("HH:mm:ss");
 			else
-				return date.ToString("hh:mm:ss");
+				return date.ToString("HH:mm:ss");
 		}
 	}
 	
@@ -169,9 +169,9 @@ public class GuildEventInfo_Raid
 			
 			System.DateTime date = UIUtil.ConvertUnixTimeToUtcDateTime(TimeTillNextDailyStart);
 			if(TimeTillNextDailyStart >= 86400)
-				return date.ToString("dd:hh:mm:ss");
+				return (TimeTillNextDailyStart / 86400).ToString("00") + ":" + date.ToString("HH:mm:ss");
 			else
-				return date.ToString("hh:mm:ss");
+				return date.ToString("HH:mm:ss");
 		}
 	}
 	#endregion
