@@ -124,7 +124,8 @@ public class GuildMemberData
             UserId = json.GetInt("userId", 0);
             Nickname = json.GetString("name", string.Empty);
             Level = json.GetInt("lv", 0);
-            LeaderMonster = new LeaderMonsterData(json.GetInt("mId", 0), json.GetInt("skinId", 0), json.GetInt("mStatBf", 0));
+            m_monsterStateBf = json.GetInt("mStatBf", 0);
+            LeaderMonster = new LeaderMonsterData(json.GetInt("mId", 0), json.GetInt("skinId", 0), m_monsterStateBf);
             ArenaClassId = json.GetInt("aId", 0);
             TrophyCnt = json.GetInt("tCnt", 0);
             FrameId = json.GetInt("fId", 0);
