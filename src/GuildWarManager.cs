@@ -394,7 +394,7 @@ public class GuildWarManager : MonoBehaviour,IWorldMapDataManager {
 		});
 		
 		for(int i = 0;i<rankList.Count;i++){
-			if(rankDic[flag] == rankList[i]){
+			if(rankDic.ContainsKey(flag) && rankDic[flag] == rankList[i]){
 				return i+1;
 			}
 		}
