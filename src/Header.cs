@@ -134,6 +134,7 @@ public sealed class Header : UIWindow
 	public void ResetBlur()
 	{
 		// resets the blur count *and* the blur settings (leader darkening)
+		blurCount = 1;
 		ToggleBlur(true);
 		blurCount = 0;
 		ResetLeaderDarkenLevel();
@@ -570,6 +571,7 @@ public sealed class Header : UIWindow
 			tmpLife = DataAgent.Instance.AnimateLife;
 		else
 			tmpLife = masterDataManager.Instance.userDataInfo.Stamina;
+		tmpLifeMax = masterDataManager.Instance.userDataInfo.StaminaMax;
 
 		// The icon texture is reloaded only when the leader reference changes, not on every frame.
 		if(m_leaderMonster != masterDataManager.Instance.userDataInfo.LeaderMonster)
