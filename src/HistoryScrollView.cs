@@ -180,6 +180,9 @@ public class HistoryScrollView : MonoBehaviour {
 
             // For gifts the icon starts hidden. Only monsters turn it back on.
             UIUtil.SetActive(rare_icon_obj, false);
+            // Rarity text and star start shown; the categories below that hide them turn them off.
+            rare_obj.SetActive(true);
+            star_obj.SetActive(true);
             bool isMonster = false;
             switch (category)
             {
@@ -201,8 +204,7 @@ public class HistoryScrollView : MonoBehaviour {
                 case AssetData.CATEGORY.MATERIAL_CHUNK:
                 case AssetData.CATEGORY.SOUL_CHUNK:
                 case AssetData.CATEGORY.SOUL_BERRY:
-                    // These categories hide the rarity text and star. Categories that don't hide
-                    // them keep whatever visibility the row had before.
+                    // These categories hide the rarity text and star.
                     rare_obj.SetActive(false);
                     star_obj.SetActive(false);
                     break;
