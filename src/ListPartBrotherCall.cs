@@ -181,7 +181,8 @@ public class ListPartBrotherCall : DRVColumn
 		UserTitle.SetupTitle(m_titleLabel, m_titleSprite, m_titleSubTexture, Brother.TitleId);
 
 		// 選択チェック状態.
-		ChangeCheck(Singleton<BrotherManager>.Instance.IsContainsReqUserIdList(Brother.UserId));
+		m_isChecked = Singleton<BrotherManager>.Instance.IsContainsReqUserIdList(Brother.UserId);
+		ChangeCheck(m_isChecked);
 	}
 
 
