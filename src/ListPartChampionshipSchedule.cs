@@ -262,7 +262,7 @@ public class ListPartChampionshipSchedule : UICommonWidget
         m_ReserveObj.SetActive(false);
 
         //見えてる周期を今日と↑に比較し、Textを変更する
-        UIUtil.SetActive(m_TodayObject, info.SegmentID == TodaySchedule.SegmentId);
+        UIUtil.SetActive(m_TodayObject, TodaySchedule != null && info.SegmentID == TodaySchedule.SegmentId);
 
         // The history record stores the round as an int, cast to the same enum used for the sprite
         // table.
