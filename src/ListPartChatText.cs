@@ -446,8 +446,7 @@ public class ListPartChatText : UIDynamicListPart
         string[] strs = logData.Msg.Split(';');
         string title = (strs.Length > 1) ? strs[1] : null;
         string[] companions = strs[0].Split(',');
-        // Extra ids beyond the icon slots are dropped, and slots beyond the ids are left as they
-        // were.
+        // Extra ids beyond the icon slots are dropped, and slots beyond the ids are cleared.
         int companionCount = Mathf.Min(companions.Length, Mathf.Min(iconCompanions.Length, textureCompanions.Length));
         for (int i = 0; i < companionCount; i++)
         {
@@ -458,6 +457,11 @@ public class ListPartChatText : UIDynamicListPart
                 companionId = 0;
             }
             SetMonsterIcon(companionId, iconCompanions[i], textureCompanions[i]);
+        }
+        int slotCount = Mathf.Min(iconCompanions.Length, textureCompanions.Length);
+        for (int i = companionCount; i < slotCount; i++)
+        {
+            SetMonsterIcon(0, iconCompanions[i], textureCompanions[i]);
         }
 
         if (string.IsNullOrEmpty(title))
