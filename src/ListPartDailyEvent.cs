@@ -446,9 +446,8 @@ public class ListPartDailyEvent : ListPartEventBase
 			// Only map mode moves the camera. In schedule mode only the parent popup is hidden.
 			map.MoveCameraToObject(m_EventStageObject, map.DefaultZoomToPercent(), delegate
 			{
-				// Since m_useMap is true only when m_dailyInfo may be set, this check passes
-				// whenever m_dailyInfo exists, even if m_Allow is false.
-				if (m_dailyInfo != null || m_Allow)
+				// The stage is touched only when m_dailyInfo exists and entry is allowed.
+				if (m_dailyInfo != null && m_Allow)
 				{
 					m_EventStageObject.ForceTouch();
 				}
