@@ -122,7 +122,9 @@ public class ListPartDailySelect : UICommonWidget
 
 	private void Update()
 	{
-		if (m_popupDailySelect == null || m_popupDailySelect.DailyEventInfo == null || m_stageData == null || m_stageData.WorldStageId != m_popupDailySelect.DailyEventInfo.stageId)
+		if (m_popupDailySelect == null || m_popupDailySelect.DailyEventInfo == null || m_stageData == null || m_stageData.WorldStageId != m_popupDailySelect.DailyEventInfo.stageId
+			|| (m_popupDailySelect.OpenEventInfo != null && m_stageData.WorldStageId == m_popupDailySelect.OpenEventInfo.WorldStageId)
+			|| (m_popupDailySelect.OpenEventCrystalInfo != null && m_stageData.WorldStageId == m_popupDailySelect.OpenEventCrystalInfo.WorldStageId))
 		{
 			return;
 		}
