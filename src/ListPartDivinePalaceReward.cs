@@ -401,11 +401,11 @@ public class ListPartDivinePalaceReward : UICommonWidget
 
                     // A current marker needs "useCurrent", which SetUseCurrent sets, as well as
                     // "IsCurrent".
-                    if (m_data.ContainsKey("useCurrent"))
+                    if (m_currentRewardMarker != null && m_data.ContainsKey("useCurrent"))
                     {
                         m_currentRewardMarker.SetActive(true);
                     }
-                    else
+                    else if (m_currentRewardMarker != null)
                     {
                         m_currentRewardMarker.SetActive(false);
                     }
