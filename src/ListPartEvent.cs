@@ -201,6 +201,7 @@ public class ListPartEvent : ListPartEventBase {
 	{
 		base.Initialize(data, cb);
         
+        m_layoutType = -1;
         if (!ReferenceEquals(data, null) && data.ContainsKey("LayoutType"))
         {
             m_layoutType = (int)data["LayoutType"];
@@ -1896,7 +1897,7 @@ public class ListPartEvent : ListPartEventBase {
 		}
 		
         // バナーを取る
-        if (m_singleEventTexture != null && m_singleEventTexture.gameObject.activeSelf)
+        if (m_singleEventTexture != null && m_singleEventTexture.gameObject.activeSelf && m_WorldEventInfo != null)
         {
             DownloadTexture(m_singleEventTexture, m_WorldEventInfo.ImageDownLoadUrl, m_WorldEventInfo.FilePath, m_WorldEventInfo.ImageSaveId);
         }
