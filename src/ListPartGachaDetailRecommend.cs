@@ -759,18 +759,21 @@ public class ListPartGachaDetailRecommend : ListPartGachaDetailBase
 				UIUtil.SetActive(m_seasonalIconDouble, false);
 				
 				WeaponMasterCache weaponMaster = WeaponManager.Instance.GetWeaponMaster(topMonster.monsterId);
-				WeaponGrowthMasterCache tmpWeaponGrouth = WeaponManager.Instance.GetWeaponGrowthMasterLast(weaponMaster.WpnId);
+				WeaponGrowthMasterCache tmpWeaponGrouth = weaponMaster != null ? WeaponManager.Instance.GetWeaponGrowthMasterLast(weaponMaster.WpnId) : null;
 				if (weaponMaster != null && tmpWeaponGrouth != null)
 				{
 					UIUtil.SetText(V_MONSTERNAME, tmpWeaponGrouth.WpnName);
 					MonsterManager.SetAttributeSprite(weaponMaster.Attribute , attributWeapon , 0 , m_subAttributeWeapon);
 				}
 				
-				WeaponActionSkillMasterCache weaponActionSkillMaster = tmpWeaponGrouth.SkillMaster;
-				WeaponManager.SetSkillIconTexture(weaponActionSkillMaster, m_skillIcon, m_skillIconText);
-				if (m_skillPattern != null)
+				if (tmpWeaponGrouth != null)
 				{
-					m_skillPattern.SetSkillPatternForWeapon(weaponActionSkillMaster);
+					WeaponActionSkillMasterCache weaponActionSkillMaster = tmpWeaponGrouth.SkillMaster;
+					WeaponManager.SetSkillIconTexture(weaponActionSkillMaster, m_skillIcon, m_skillIconText);
+					if (m_skillPattern != null)
+					{
+						m_skillPattern.SetSkillPatternForWeapon(weaponActionSkillMaster);
+					}
 				}
 
 				//-- 2015014追加 ★装備条件の対応
@@ -781,6 +784,10 @@ public class ListPartGachaDetailRecommend : ListPartGachaDetailBase
 				// A weapon tied to a monster category shows a monster icon. It uses the player's
 				// own monster of that category if there is one. Otherwise it uses the category's
 				// master entry with the highest EvolutionStep.
+				if (weaponMaster == null)
+				{
+					break;
+				}
 				if (weaponMaster.MonsterCategoryId > 0) {
 					UIUtil.SetActive (m_weaponConditionMonster, true);
 					MonsterManager.SetTribeTexture (weaponMaster.EquipValue, m_weaponConditionTribe);
@@ -889,8 +896,6 @@ public class ListPartGachaDetailRecommend : ListPartGachaDetailBase
 			{
 				return;
 			}
-			m_screenGachaTop.IsBtnLock = true;
-			
 			string movieUrl = m_nowGachaTopMonster.movieUrl;
 			if (movieUrl == null)
 			{
@@ -900,6 +905,7 @@ public class ListPartGachaDetailRecommend : ListPartGachaDetailBase
 			{
 				return;
 			}
+			m_screenGachaTop.IsBtnLock = true;
 			
 			// URLs containing .mp4 play in the in-app full-screen player. Any other URL is opened
 			// externally.
