@@ -178,7 +178,7 @@ public class ListPartGachaTab : UICommonWidget {
 			// The shift is signed, so it pushes outward on both sides.
 			if (Math.Abs(m_xPosition) >= m_XOffsetStart) {
 				x = easeIn(
-					Mathf.Abs(m_xPosition) >= WrapContentsItemSize ? WrapContentsItemSize : Mathf.Abs(m_xPosition) - m_XOffsetStart,
+					Mathf.Max(0f, (Mathf.Abs(m_xPosition) >= WrapContentsItemSize ? WrapContentsItemSize : Mathf.Abs(m_xPosition)) - m_XOffsetStart),
 					m_XOffsetEnd,
 					0f,
 					m_XOffsetValue * Mathf.Sign (m_xPosition),
