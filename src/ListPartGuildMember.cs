@@ -174,6 +174,7 @@ public class ListPartGuildMember : UICommonWidget
         this.m_btnNegative.SetActive(false);
         this.m_btnCheckOff.SetActive(false);
         this.m_btnCheckOn.SetActive(false);
+        this.m_listTapCollider.enabled = true;
 
         if (this.m_guildMember == null)
         {
@@ -339,6 +340,14 @@ public class ListPartGuildMember : UICommonWidget
                 this.m_LoginDaysValueInvite.text = string.Format(UIManager.LocalizeKey("INVITE_TOTAL_LOGIN", "通算ログイン\u3000{0}日"), this.m_guildMember.TotalLoginDays.ToString("n0"));
                 this.m_btnPositive.SetActive(true);
                 UIUtil.SetDisableButtonWithLabel(this.m_btnPositive, false);
+            }
+            else
+            {
+                m_RankValue.transform.parent.gameObject.SetActive(true);
+                m_trophyValue.transform.parent.gameObject.SetActive(true);
+                m_inviteOnlyObj.SetActive(false);
+                m_RankValueInvite.gameObject.SetActive(false);
+                m_LoginDaysValueInvite.gameObject.SetActive(false);
             }
         }
     }
@@ -508,7 +517,7 @@ public class ListPartGuildMember : UICommonWidget
     /// </summary>
     public void Update()
     {
-        if (m_viewType != VIEW_TYPE.OTHER_MEMBERS)
+        if (m_viewType != VIEW_TYPE.OTHER_MEMBERS && m_guildMember != null)
         {
             UIUtil.SetActive(this.m_login[0], !m_guildMember.Active && !m_isEmptyLoginTime);
             UIUtil.SetActive(this.m_login[1], m_guildMember.Active);
