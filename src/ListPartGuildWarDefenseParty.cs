@@ -68,6 +68,13 @@ public class ListPartGuildWarDefenseParty : UICommonWidget
     public void SetData(RankingData data)
     {
         deckData = data;
+        foreach (Transform pos in IconPos)
+        {
+            for (int c = pos.childCount - 1; c >= 0; --c)
+            {
+                UnityEngine.Object.Destroy(pos.GetChild(c).gameObject);
+            }
+        }
         SetupParty();
     }
 
@@ -85,8 +92,8 @@ public class ListPartGuildWarDefenseParty : UICommonWidget
                     break;
                 }
                 RankingUserMonsterDetail monsterDetail = deckData.monsterDetail[i];
-                // Each call loads new icon widgets under the slot transforms, so calling SetData
-                // again adds another set.
+                // Each call loads new icon widgets under the slot transforms. SetData clears the
+                // old ones first.
                 MonsterIconLight monsterIconLight = (MonsterIconLight)UIManager.LoadCommonWidget("WidgetMonsterIconLight", null, IconPos[i], true);
                 monsterIconLight.SetMonster(monsterDetail.MonsterID, false, monsterDetail.Unlock, monsterDetail.ExUnlock, monsterDetail.SkinID);
             }
