@@ -68,9 +68,9 @@ public class ListPartPartyRanking : ListPartRankingBase
         }
       }
       MonsterManager.SetMonsterBorderTexture(AttributeId, MonsterBorders[i], MonsterAwakens[i], ExUnlock);
-      // Unlike the border step above, this reads monsterDetail[i] with no null or range check, so
-      // every slot must have a detail entry.
-      MonsterManager.SetMonsterIconTexture(RD.deckMonsterIds[i], MonsterIcons[i], monsterDetail[i].SkinID);
+      // A slot without a detail entry falls back to skin 0.
+      var skinDetail = (monsterDetail != null && i < monsterDetail.Count) ? monsterDetail[i] : null;
+      MonsterManager.SetMonsterIconTexture(RD.deckMonsterIds[i], MonsterIcons[i], skinDetail != null ? skinDetail.SkinID : 0);
     }
   }
 }
