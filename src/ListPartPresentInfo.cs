@@ -331,7 +331,7 @@ public class ListPartPresentInfo : ListPartEventBase
 			return;
 		}
 		// Flag 0x400 sends the information click to the present action instead of the news popup.
-		if ((m_presentInfo.Flags & 0x400) > 0)
+		if ((m_presentInfo.Flags & 0x400) > 0 && ((m_presentInfo.Flags & 2) > 0 || m_presentInfo.Type == PresentInfoItem.PresentInfoType.BROWSER))
 		{
 			OnClick_OpenPresent();
 			return;
