@@ -241,7 +241,7 @@ public class ListPartPrizeExchange : UICommonWidget
 
   private void LoadTexture()
   {
-    if (m_BannerTexture == null)
+    if (m_BannerTexture == null || m_exChangeData == null)
     {
       return;
     }
