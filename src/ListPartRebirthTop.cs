@@ -505,6 +505,7 @@ public class ListPartRebirthTop : UICommonWidget
 		m_questButton.SetActive(false);
 		m_levelUpButton.SetActive(false);
 		m_dropPositionObject.SetActive(false);
+		m_stageMasterData = null;
 		
 		switch (UserMonster.GetRebirthReqAssetCategory((UserMonster.REBIRTH_REQ_TYPE)m_requirement.NeedType)) {
 			// 進化モンスターの場合
