@@ -55,17 +55,22 @@ public class ListPartShopCommon : UICommonWidget
     }
 
     private ShopBothUserData m_shopBothData = null;
+    private object m_shopBothSource = null;
     public ShopBothUserData ShopBothData
     {
         get
         {
-            if (m_shopBothData == null)
+            if (m_shopBothData == null || !ReferenceEquals(m_shopBothSource, m_data))
+            {
                 m_shopBothData = UIUtil.GetData<ShopBothUserData>(m_data, "ShopBothData", null);
+                m_shopBothSource = m_data;
+            }
             return m_shopBothData;
         }
         set
         {
             m_shopBothData = value;
+            m_shopBothSource = m_data;
         }
     }
 
