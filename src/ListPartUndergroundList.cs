@@ -56,9 +56,12 @@ public class ListPartUndergroundList : UICommonWidget
 		{
 			uisprite.spriteName = pButtonName;
 		}
-		// LayerInfo is null-checked for the title but not here, so a row without "layerInfo"
-		// throws.
-		UIUtil.SetDisableButtonWithLabel(m_buttnObj, !LayerInfo.IsOpen);
+		// LayerInfo is null-checked here as for the title, so a row without "layerInfo"
+		// leaves the button state as it is.
+		if (LayerInfo != null)
+		{
+			UIUtil.SetDisableButtonWithLabel(m_buttnObj, !LayerInfo.IsOpen);
+		}
 	}
 
     /// <summary>
