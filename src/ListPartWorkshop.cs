@@ -203,13 +203,13 @@ public partial class ListPartWorkshop : UICommonWidget
 	}
 	
 	/// <summary>
-	/// This shows m_needAssetList, the cost list from data, even though it is wired as the prize
-	/// icon's tap handler.
+	/// This shows the prize list of the exchange entry. It is wired as the prize icon's tap
+	/// handler.
 	/// </summary>
 	public void OnPrizeDetail()
 	{
 		Dictionary<string, object> Param = new Dictionary<string, object>();
-		Param.Add("DataList",          m_needAssetList );
+		Param.Add("DataList",          m_exchangeRewardData.prizeAssetGroup );
 		Param.Add("IsExchange",        true );
 		UIManager.ShowModal("ModalPrizeOverview", Param, null, false );
 	}
@@ -231,8 +231,8 @@ public partial class ListPartWorkshop : UICommonWidget
 		
 		var data = m_exchangeRewardData.prizeAssetGroup[0];
 		if(data != null) {
-			// Only weapon prizes open a confirm. For other categories the parent stays locked,
-			// because only the confirm's close callback clears it.
+			// Only weapon prizes open a confirm. For other categories the parent lock is
+			// released right away, since no confirm close callback will clear it.
 			switch(data.AssetCategoryId) {
 				case AssetData.CATEGORY.WEAPON:
 				{
@@ -253,6 +253,7 @@ public partial class ListPartWorkshop : UICommonWidget
 				}
 				break;
 				default:
+					if(m_parentPopup) m_parentPopup.IsLock = false;
 				break;
 			}
 		}
@@ -345,12 +346,11 @@ public partial class ListPartWorkshop : UICommonWidget
 	}
 		
 	/// <summary>
-	/// Resends the same exchange call with no parameters, and routes the result back to these same
-	/// handlers.
+	/// Releases the parent lock so the workshop can be used again after a failed exchange.
 	/// </summary>
 	private void ExchangeFail()
 	{
-		APIAgent.Instance.Access( APIAccessId.ID.EXCHANGE_WORKSHOP_EXEC, this, "ExchangeSuccess", "ExchangeFail", null);
+		if(m_parentPopup) m_parentPopup.IsLock = false;
 	}
 	
 	/// <summary>
