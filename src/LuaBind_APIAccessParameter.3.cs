@@ -637,9 +637,15 @@ public sealed partial class LuaBind_APIAccessParameter : ICpLuaModule
 	    }
 		var o = CpLuaStackControl.ToInstance(lua, 1) as APIAccessParameter;
 		var arrayContent = CpLuaStackControl.ToArray(lua, 2);
-		// The result of ToArray is stored through an "as int[][]" cast. The field takes that value
-		// directly, with no element conversion.
-		o.m_naaMonsterIdsForPartys = arrayContent as int[][];
+		// Each inner list from ToArray is converted element by element into a new int[]. The field
+		// is assigned only after every element has converted.
+		var arrayResult = new int[arrayContent.Length][];
+		for (int i = 0; i < arrayContent.Length; i++)
+		{
+			arrayResult[i] = ((System.Collections.IEnumerable)arrayContent[i]).Cast<object>()
+				.Select(x => (int)System.Convert.ChangeType(x, typeof(int))).ToArray();
+		}
+		o.m_naaMonsterIdsForPartys = arrayResult;
 		return 0;
 	}
 	
