@@ -149,12 +149,33 @@ public sealed partial class LuaBind_APIAccessParameter : ICpLuaModule {
 		
 		var self = (APIAccessParameter)SELLEVIK.Zenbevan.Script.CpLuaStackControl.ToInstance(lua, (int)1);
 		
-		// With "as", the field ends up null whenever the array from ToArray is not an int[][] at
-		// runtime; no exception is thrown here in that case. A Lua table whose rows are built as
-		// object[] therefore clears the field instead of storing it.
-		self.m_naaPvpMyFloorUserMonsterIds = (object)((object[])CpLuaStackControl.ToArray(lua, (int)2)) as int[][];
+		// Each row from ToArray is converted into an int[] element by element, so a Lua table
+		// whose rows are built as object[] is stored as an int[][].
+		self.m_naaPvpMyFloorUserMonsterIds = ToIntJaggedArray((object[])CpLuaStackControl.ToArray(lua, (int)2));
 		
 		return 0;
+	}
+	
+	// Builds an int jagged array from an array of rows, converting each element with
+	// Convert.ChangeType. A null array or row stays null.
+	private static int[][] ToIntJaggedArray(object[] table) {
+		if (table == null) {
+			return null;
+		}
+		int[][] result = new int[table.Length][];
+		for (int i = 0; i < table.Length; i++) {
+			int[] intRow = table[i] as int[];
+			object[] row = table[i] as object[];
+			if (intRow != null) {
+				result[i] = intRow;
+			} else if (row != null) {
+				result[i] = new int[row.Length];
+				for (int j = 0; j < row.Length; j++) {
+					result[i][j] = (int)System.Convert.ChangeType(row[j], typeof(int));
+				}
+			}
+		}
+		return result;
 	}
 	
 	static int Get_m_nPvpUserId(UniLua.ILuaState lua) {
@@ -278,9 +299,9 @@ public sealed partial class LuaBind_APIAccessParameter : ICpLuaModule {
 		
 		var self = (APIAccessParameter)SELLEVIK.Zenbevan.Script.CpLuaStackControl.ToInstance(lua, (int)1);
 		
-		// The "as int[][]" conversion is the same as for the floor monster ids: the stored value
-		// is null unless ToArray produced a genuine int[][].
-		self.m_naaPvpDefeatMonsterFlags = (object)((object[])CpLuaStackControl.ToArray(lua, (int)2)) as int[][];
+		// The conversion is the same as for the floor monster ids: each row is converted into an
+		// int[] before the whole array is stored.
+		self.m_naaPvpDefeatMonsterFlags = ToIntJaggedArray((object[])CpLuaStackControl.ToArray(lua, (int)2));
 		
 		return 0;
 	}
