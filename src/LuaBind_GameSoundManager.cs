@@ -518,7 +518,7 @@ public sealed partial class LuaBind_GameSoundManager : SELLEVIK.Zenbevan.Script.
 		arg3_array = new GameSoundManager._SOUND_SE_TYPE[arg3_objarr.Length];
 		for( int arg3_obj=0; arg3_obj < arg3_objarr.Length; ++arg3_obj )
 		{
-			arg3_array[arg3_obj] = (GameSoundManager._SOUND_SE_TYPE)Convert.ChangeType( arg3_objarr[arg3_obj] , typeof(GameSoundManager._SOUND_SE_TYPE) );
+			arg3_array[arg3_obj] = (GameSoundManager._SOUND_SE_TYPE)Convert.ToInt64( arg3_objarr[arg3_obj] );
 		}
 		// The stack is cleared only after ToArray has read the table; clearing earlier would lose
 		// the list.
@@ -544,7 +544,7 @@ public sealed partial class LuaBind_GameSoundManager : SELLEVIK.Zenbevan.Script.
 		arg2_array = new GameSoundManager._SOUND_SE_TYPE[arg2_objarr.Length];
 		for( int arg2_obj=0; arg2_obj < arg2_objarr.Length; ++arg2_obj )
 		{
-			arg2_array[arg2_obj] = (GameSoundManager._SOUND_SE_TYPE)Convert.ChangeType( arg2_objarr[arg2_obj] , typeof(GameSoundManager._SOUND_SE_TYPE) );
+			arg2_array[arg2_obj] = (GameSoundManager._SOUND_SE_TYPE)Convert.ToInt64( arg2_objarr[arg2_obj] );
 		}
 		// The stack is cleared only after the table has been read into the array.
 		lua.SetTop(0);
