@@ -128,7 +128,7 @@ public class MapDrawable : MonoBehaviour
 			return false;
 		}
 
-		if(CUSTOM_INDEX.PUTI_AWAKE_METAL == (CUSTOM_INDEX)m_lastCustomIndex)
+		if(m_current == DrawableType.CUSTOM && CUSTOM_INDEX.PUTI_AWAKE_METAL == (CUSTOM_INDEX)m_lastCustomIndex)
 		{
 			return true;
 		}
