@@ -15,7 +15,10 @@ public class MapEventCheckMinigachaEvents : MapEvent
 		Debug.Log("MapEventCheckMinigachaEvents- OnFinish");
 
 		// マップを閉じる際にシーン移項判定を終えておく
-		masterDataManager.Instance.worldminigachaInfo.SaveMinigachaJson ();
+		if ( masterDataManager.Instance.worldminigachaInfo != null )
+		{
+			masterDataManager.Instance.worldminigachaInfo.SaveMinigachaJson ();
+		}
 	}
 
     #region UI表示
@@ -104,9 +107,10 @@ public class MapEventCheckMinigachaEvents : MapEvent
 				}
             }
 
-            // This reads the avatar before m_world is checked for null in the cancel condition
-            // below.
-            m_avaterPosMapObj = m_world.GetWorldmapAvatar().GetCurrentLocation();
+            // A map without an avatar leaves m_avaterPosMapObj null, which the cancel condition
+            // below ends on.
+            WorldMapAvatar currentAvatar = m_world.GetWorldmapAvatar();
+            m_avaterPosMapObj = currentAvatar != null ? currentAvatar.GetCurrentLocation() : null;
 
             //! 表示stage
             m_targetPosMapObj = GetLevelMarkerMapObjectByStageId(focusStId );
