@@ -36,6 +36,7 @@ public class MapEventFocusCamera : MapEvent
 			Debug.Log("Starting move camera event! target camera size = " + m_targetCameraSize);
 			m_state = EventState.PLAYING;
 			m_delayFinish = false;
+			m_timer = 0.0f;
 		}
 	}
 	
