@@ -684,8 +684,8 @@ public class MapObject
 	//Needed for initial inserting into mysql
 	public override string ToString()
 	{
-		// Column order must match LoadIndex; the description is not escaped, so a comma inside it
-		// shifts later columns.
+		// Column order must match LoadIndex; commas inside the description are written as
+		// semicolons so later columns stay in place.
 		return string.Empty + m_uniqueID + "," +		//uniqueID serial
 		((int)GetType()) + "," +	//mapObject type
 		GetID() + "," +				//mapObject id
@@ -699,7 +699,7 @@ public class MapObject
 		GetPathHandler().GetOutPosition().x + "," + 
 		GetPathHandler().GetOutPosition().y + "," + 
 		GetSpecialValue() + "," +
-		GetDescription() + "," +
+		(GetDescription() ?? string.Empty).Replace(",", ";") + "," +
 		GetReturnToPath() + "," +
 		GetReturnToProgress();
 	}
