@@ -189,10 +189,13 @@ public class MapObjectEventLevel : MapObjectAction
 			{
 				foreach (KeyValuePair<int, WorldEventInfo> keyValuePair in worldEventInfoByMapType)
 				{
+					if (this.WEI != null)
+					{
+						break;
+					}
 					WorldEventInfo value = keyValuePair.Value;
-					// The inner break only leaves the position loop, so a later matching event in
-					// the dictionary still overwrites WEI and adds to Param; a second match throws
-					// on the duplicate key.
+					// The inner break only leaves the position loop; the check above ends the
+					// dictionary loop once an event has matched, so the first match is kept.
 					for (int i = 0; i < this.m_possibleEvents.Length; i++)
 					{
 						if (value.WorldPositionId == this.m_possibleEvents[i] && value.IsValid)
