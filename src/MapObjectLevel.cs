@@ -534,6 +534,7 @@ public class MapObjectLevel : MapObject
                            {
                                if(m_pathBoss == null)
                                {
+                                   MapObjectEventLevel.IsEffectPlaying = false;
                                    return;
                                }
 
