@@ -467,6 +467,8 @@ public class MapObject_Glotama_DivinePalace : MapObjectEventLevel
 		};
 		UIManager.ShowModalNoBgmFade("ModalAstralMapSelect", param, delegate(Dictionary<string, object> x)
 		{
+			MapObjectEventLevel.IsEffectPlaying = false;
+			m_isAnimation = false;
 			GameSoundManager.Instance.playBGM(GameSoundManager._SOUND_BGM._SOUND_BGM_MAP, -1, 0f, 0f, true, true);
 			m_world.SetEventIfExists();
 			RefreshEventLocation(false);
