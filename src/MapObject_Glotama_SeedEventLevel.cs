@@ -643,8 +643,8 @@ public class MapObject_Glotama_SeedEventLevel : MapObjectEventLevel
 			yield return new WaitForEndOfFrame();
 		}
 
-		// IsEffectPlaying is released only at the end of PlayEffectStartAnim, once
-		// m_usingMoveCameraOpen is set.
+		// IsEffectPlaying is released at the end of PlayEffectStartAnim, or in PlayUnLockAnimation
+		// when the lock has no Animation, once m_usingMoveCameraOpen is set.
 		IsEffectPlaying = true;	
 		m_usingMoveCameraOpen = true;
 		
@@ -695,6 +695,12 @@ public class MapObject_Glotama_SeedEventLevel : MapObjectEventLevel
 		{
 			m_isUnlockEffect = false;
 			OpenEffect();
+			
+			if ( m_usingMoveCameraOpen )
+			{
+				IsEffectPlaying = false;
+				m_usingMoveCameraOpen = false;
+			}
 		}
 		
 		yield break;
