@@ -499,13 +499,14 @@ public class MapObject_Glotama_TowerEvent : MapObjectEventLevel
 			return;
 		}
 
-		if (EventInfo.IsValid)
+		if (!EventInfo.IsValid)
 		{
 			// 最新情報を取得
 			Debug.LogWarning("イベント非開催");
 
 			// Update EventList
 			RefreshEventLocation();
+			return;
 		}
 
 		if (!IsAccessAble)
