@@ -132,6 +132,9 @@ public class ModalChampionshipBlockRanking : UIWindow
 		if (!m_apiLock)
 		{
 			m_tabType = type;
+			offset = 1;
+			m_pageNum = 1;
+			view_type = RankingManager.ViewType.SELFRANK;
 			if (type == PvPInfomation.LeagueLevelType.VETERAN)
 			{
 				m_tabVeteranOn.SetActive(true);
