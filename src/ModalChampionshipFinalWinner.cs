@@ -143,7 +143,11 @@ public class ModalChampionshipFinalWinner : UIWindow
 		m_TitleText.text = UIUtil.Format(staffText, m_winnerInfo.EventCount);
 
 		// Ranks outside 1..m_RankUserObjes.Length are ignored by SetUserInfo, and slots with no
-		// entry keep their previous contents.
+		// entry are hidden.
+		for (int i = 0; i < m_RankUserObjes.Length; i++)
+		{
+			UIUtil.SetActive(m_RankUserObjes[i], m_winnerInfo.FinalUserResults.ContainsKey(i + 1));
+		}
 		foreach( int rank in m_winnerInfo.FinalUserResults.Keys )
 		{
 			SetUserInfo(rank, m_winnerInfo.FinalUserResults[rank]);
