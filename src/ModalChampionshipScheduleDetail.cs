@@ -232,9 +232,8 @@ public class ModalChampionshipScheduleDetail : UIWindow
 		this.SetupDailyReward();
 		UIUtil.SetDisableButtonWithLabel(this.NextButton, !this.HasNextSchedule, false, 0.6f, false);
 		UIUtil.SetDisableButtonWithLabel(this.PreviousButton, !this.HasPreviousSchedule, false, 0.6f, false);
-		// TargetSchedule is dereferenced without a null check here, so the target date must have a
-		// record once the response arrives.
-		if (this.TargetSchedule.MatchInfoList != null && this.TargetSchedule.MatchInfoList.Count > 0 && this.TargetSchedule.MatchInfoList[0] != null)
+		// A missing record for the target date falls through to the branch below.
+		if (this.TargetSchedule != null && this.TargetSchedule.MatchInfoList != null && this.TargetSchedule.MatchInfoList.Count > 0 && this.TargetSchedule.MatchInfoList[0] != null)
 		{
 			// The result button is enabled only after the first match has ended. Times are
 			// compared as Unix seconds in doubles.
@@ -327,7 +326,11 @@ public class ModalChampionshipScheduleDetail : UIWindow
 		{
 			return;
 		}
-		// SetupIcon also reads TargetSchedule without a null check.
+		// SetupIcon returns early when there is no record for the target date.
+		if (this.TargetSchedule == null)
+		{
+			return;
+		}
 		PvPInfomation.RoundType roundType = this.TargetSchedule.RoundType;
 		if (roundType == PvPInfomation.RoundType.QUALIFYING)
 		{
