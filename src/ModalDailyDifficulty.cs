@@ -388,10 +388,10 @@ public class ModalDailyDifficulty : UIWindow
 	private void SuccessInformatin()
 	{
 		// Asks the caller to refresh the event list after the information request succeeds.
-		Action action = UIUtil.GetData<Action>(m_data, "RefreshEvent");
+		Action<bool> action = UIUtil.GetData<Action<bool>>(m_data, "RefreshEvent");
 		if (action != null)
 		{
-			action.Invoke();
+			action.Invoke(true);
 		}
 		Hide();
 	}
