@@ -645,10 +645,12 @@ public class ModalEvolveInfo : UIWindow {
 				int index2 = masterDataManager.Instance.gachaData.GetDefaultIndex(GachaData.GachaCategory.PickupNomal);
 				if (masterDataManager.Instance.gachaData.gachaLists[index2].GachaType == GachaData.GachaCategory.PickupNomal) {
 					ChangeGacha(true, index2);
+					break;
 				} else {
 					index2 = masterDataManager.Instance.gachaData.GetDefaultIndex(GachaData.GachaCategory.Rare);
 					if (masterDataManager.Instance.gachaData.gachaLists[index2].GachaType == GachaData.GachaCategory.Rare) {
 						ChangeGacha(true, index2);
+						break;
 					}
 				}
 				if (index2 >= 0) {
