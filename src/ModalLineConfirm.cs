@@ -32,6 +32,7 @@ public class ModalLineConfirm : UIWindow {
 
 		m_lineInvite = false;
 		m_lineConnect = false;
+		m_lineBrother = false;
 		ClickedFlag = false;
 		// The result defaults to "cancel". Only TapPostButton changes it to "success".
 		AddToReturnData("Response", "cancel");
