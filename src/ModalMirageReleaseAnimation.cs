@@ -85,6 +85,7 @@ public class ModalMirageReleaseAnimation : UIWindow
 		monsterMasterData monsterData = masterDataManager.Instance.getMonsterMasterData(m_monsterId);
 
 		UIUtil.SetActive(m_MirageTitleImage, monsterData != null);
+		m_downloaded = monsterData == null;
 
 		if(monsterData != null)
 		{
