@@ -226,7 +226,9 @@ public class ModalMissionClearGradeGet : UIWindow
                 m_frameCornerSprites[i].gameObject.SetActive(true);
             }
         }
-        m_frameSideObjects[remain].SetActive(true);
+        if (remain >= 0) {
+            m_frameSideObjects[remain].SetActive(true);
+        }
     }
 
 	public void OnTapScreen()
