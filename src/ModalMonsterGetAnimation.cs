@@ -952,6 +952,10 @@ public class ModalMonsterGetAnimation : UIWindow
 					{
 						ShowSoulOverItemsPopup();
 					}
+					else
+					{
+						isDisplayInformation = true;
+					}
 				}
 				else
 				{
