@@ -446,6 +446,7 @@ public class ModalMonsterList : UIWindow
 		// swaps in a new instance.
 		if(DRVMonster.HasBegan)
 		{
+			CheckNoMonster();
 			return;
 		}
 
@@ -491,10 +492,13 @@ public class ModalMonsterList : UIWindow
 
 	private void CheckNoMonster()
 	{
-		// When monsters exist, the label is left as it was. The scroll bar is hidden only when the
+		// When monsters exist, the label is hidden. The scroll bar is hidden only when the
 		// list is empty.
 		bool noMonster = DRVMonster.GetMaxDataCount() <= 0;
-		if (noMonster) {
+		if (!noMonster) {
+			m_noMonsterLabel.gameObject.SetActive(false);
+		}
+		else {
 			if (!string.IsNullOrEmpty(m_noMonsterText))
 			{
 				m_noMonsterLabel.text = UIUtil.ReplaceLine(m_noMonsterText);
