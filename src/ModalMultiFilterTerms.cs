@@ -123,7 +123,7 @@ public class ModalMultiFilterTerms : UIWindow
         isFreeClicked = false;
         isWeakClicked = false;
         isClicking = false;
-        isFreeClicked = false;
+        isFriendOnly = false;
 
         // Lets the lobby close this dialog when it closes its own popups.
         MultiplayerSystem.Lobby.AddCloseCallBack(this.Hide);
