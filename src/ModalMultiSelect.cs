@@ -418,7 +418,7 @@ public class ModalMultiSelect : UIWindow
         Dictionary<string, object> param = new Dictionary<string, object>();
         SetChainParam(ref param);
         // The guild room settings are applied only after the stamina check passes. The refill and
-        // no-stamina paths leave ClickedFlag set, and in the no-stamina case the dialog hides.
+        // no-stamina path leaves ClickedFlag set and the dialog hides; the refill popup clears it on close.
         StaminaReFill(delegate {
             //ギルド限定のLINE招集をオフに。
             Lobby.IsPublicRoom = false;
@@ -448,7 +448,10 @@ public class ModalMultiSelect : UIWindow
             addParam.Add("SuccessCB", _success_CallBack);
             addParam.Add("IsMulti", true);
             addParam.Add("HIDE",        true);
-            UIManager.ShowModal("PopupRefillStamina", addParam, null,false);
+            UIManager.ShowModal("PopupRefillStamina", addParam, delegate (Dictionary<string, object> result)
+            {
+                ClickedFlag = false;
+            }, false);
         }
         else if (consumeLife > masterDataManager.Instance.userDataInfo.Stamina)
         {
