@@ -14,6 +14,11 @@ public class ModalMultiSelectPrivate : UIWindow
     private bool ClickedFlag = false;
 
     /// <summary>
+    /// LINEマルチ無効通知を表示済み
+    /// </summary>
+    private bool m_lineMultiDisabledShown = false;
+
+    /// <summary>
     /// コールバック{Friends} ギルドメンバーへコール
     /// </summary>
     private Action<Dictionary<string, object>> callFriends_callBack;
@@ -86,6 +91,7 @@ public class ModalMultiSelectPrivate : UIWindow
         Lobby.GetLobbyListSameStage = false;
 
         ClickedFlag = false;
+        m_lineMultiDisabledShown = false;
     }
     /// <summary>
     /// Update
@@ -113,9 +119,12 @@ public class ModalMultiSelectPrivate : UIWindow
                         if (firstMgr.forceTransitSchemeData.transitedRoute("ModalMultiSelectPrivate") == true)
                         {
                             // During a forced multi-join transition as host, the LINE invite is
-                            // pressed automatically. ClickedFlag stops it from firing again every
-                            // frame.
-                            this.CreateLobbyForLINE();
+                            // pressed automatically. ClickedFlag, and the disabled notice flag, stop it
+                            // from firing again every frame.
+                            if (!m_lineMultiDisabledShown)
+                            {
+                                this.CreateLobbyForLINE();
+                            }
                         }
                     }
                 }
@@ -139,6 +148,7 @@ public class ModalMultiSelectPrivate : UIWindow
         if (!masterDataManager.Instance.useLineMultiSystemFlg)
         {
             FirstExecManager.Instance.popupDisabledLineMulti();
+            m_lineMultiDisabledShown = true;
             ClickedFlag = false;
             return;
         }
