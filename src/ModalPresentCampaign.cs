@@ -642,8 +642,8 @@ public class ModalPresentCampaign : ModalWebWindow
 				ClientDataMgr.SaveAll();
 			}
 					
-			// ReTweetFail calls PresentCampaignReceive again, so a failing claim keeps retrying
-			// with no limit.
+			// ReTweetFail frees the window; a later tap resumes the claim through the stored
+			// id.
 			APIAgent.Instance.Access(
 					APIAccessId.ID.SYSTEM_PRESENT_CAMPAIGN_RECEIVE,
 				this,
@@ -824,6 +824,6 @@ public class ModalPresentCampaign : ModalWebWindow
 
 	public void ReTweetFail()
 	{
-		PresentCampaignReceive();
+		m_campaignState = CampaignState.FREE;
 	}
 }
