@@ -37,6 +37,7 @@ public class ModalPrizeExchangeSubList : UIWindow
 		if (m_viewSystem == null || !m_viewSystem.Init())
 		{
 			Hide();
+			return;
 		}
 
 		if (m_viewSystem.ScrollView != null)
