@@ -136,6 +136,7 @@ public class ModalPvPResult : UIWindow {
             // after its delay.
             SetupGuild();
 
+            m_resultItemList.Clear();
             LoadResultData();
 			
             GO_CoinWrap.SetActive(false);
