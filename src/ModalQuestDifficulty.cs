@@ -132,16 +132,22 @@ public class ModalQuestDifficulty : UIWindow
 						WorldAreaTable.WorldAreaData worldArea = MasterDataAssets.GetWorldArea(worldStageMasterByDungeonID.WorldAreaId);
 						m_areaLabel.text = worldArea.Name;
 					}
-					// Unlike event mode, this reads NeedStamina from the stage record without a
-					// null check.
-					SetConsumeDisp(j, worldStageId2, worldStageMasterByDungeonID.NeedStamina);
+					// Unlike event mode, this reads NeedStamina from the stage record, so the
+					// cost shows only when the record exists.
+					if (worldStageMasterByDungeonID != null)
+					{
+						SetConsumeDisp(j, worldStageId2, worldStageMasterByDungeonID.NeedStamina);
+					}
 					if (m_noStaminaLabels[j] != null)
 					{
 						m_noStaminaLabels[j].enabled = false;
 					}
 					// Tower stages pass true for both challenge flags, so capped life costs always
 					// apply.
-					SetConsumeLifeDisp(j, worldStageId2, worldStageMasterByDungeonID.NeedStamina, true, true);
+					if (worldStageMasterByDungeonID != null)
+					{
+						SetConsumeLifeDisp(j, worldStageId2, worldStageMasterByDungeonID.NeedStamina, true, true);
+					}
 					// Locked tower stages stay visible but greyed and unclickable, because isDisp
 					// is true.
 					if (stage.LockState == WorldTowerMultipleStages.LockStat.LOCKED)
