@@ -462,7 +462,7 @@ public class ModalScoreDropBonus : UIWindow
 	private void Finish()
 	{
 		// スコアが0のときはモーダルは開かない
-		if(m_resultScore.BestScore > 0)
+		if(m_resultScore != null && m_resultScore.BestScore > 0)
 		{
 			// ランキングを開く.
 			int stageId = 0;
