@@ -926,6 +926,13 @@ public class ModalStageClear : UIWindow
 			return;
 		}
 
+		// 今回の獲得経験値が0
+		if (m_info.memberMonsterGainedNetExp[i] == 0)
+		{
+			PlayMonsterExpAnimation(i + 1);
+			return;
+		}
+
 		// When any exp multiplier above 1 applies, the bonus label is shown first, and the gauge
 		// starts after its 1.9 second display.
 		if (m_info.totalExpBoost > 1)
