@@ -153,6 +153,23 @@ public class ModalStageClearItemGet : UIWindow
 		}
 	}
 
+	private void HideAllItemIcons()
+	{
+		string[] paths = { m_crystalPath, m_manaPath, m_materialPath, m_monsterPath, m_itemPath, m_chunkPath,
+			m_seedSpritePath, m_seedAttributePath, m_berrySoulPath, m_stoneSpritePath, m_stoneSpeciesPath,
+			m_CrownPath, m_Artifact, m_weaponPath };
+		foreach (string path in paths)
+		{
+			Transform child = transform.FindChild(path);
+			if (child != null)
+			{
+				child.gameObject.SetActive(false);
+			}
+		}
+		UIUtil.SetActive(m_Belt_ODD, false);
+		UIUtil.SetActive(m_Belt_EVEN, false);
+	}
+
 	void InitTreasureBoxTexture(ResultItem.PRIZE_CATEGORY category)
 	{
 		// The etc gacha ball replaces the treasure box; the box sprites are disabled rather than
@@ -208,6 +225,7 @@ public class ModalStageClearItemGet : UIWindow
 		// Drop items always use the normal treasure box sprites; only InitGetItem passes a prize
 		// category that can select the special ones.
 		InitTreasureBoxTexture(ResultItem.PRIZE_CATEGORY.QUEST);
+		HideAllItemIcons();
 
 		UISprite crystalSprite = transform.FindChild(m_crystalPath).gameObject.GetComponent<UISprite>();
 
@@ -869,6 +887,7 @@ public class ModalStageClearItemGet : UIWindow
 
 		anim.SetTrigger("Restart");
 		InitTreasureBoxTexture(item.PrizeCategory);
+		HideAllItemIcons();
 
 		string sGetFormat = UIManager.LocalizeKey("RESULT_GET_BODY", "{0}x{1}個");
 		bool HideNum = false;
@@ -1196,7 +1215,7 @@ public class ModalStageClearItemGet : UIWindow
 	{
 		WorldMap _map = WorldMapManager.GetNowWorldMap();
 		MapObject _obj = null;
-		if (seedInfo != null && seedInfo.Count > 0)
+		if (_map != null && seedInfo != null && seedInfo.Count > 0)
 		{
 			foreach (KeyValuePair<int, WorldSeedEventInfo> _i in seedInfo)
 			{
