@@ -150,7 +150,7 @@ public class ModalStageClearRewardList : UIWindow {
 		DungeonResultData resultData = masterDataManager.Instance.worldQuestData.dungeonResultData;
 		// With a retry button or retry message, the wrapper is moved down by the gap between
 		// m_bottomPos and the bottom edge of the screen. It is only ever lowered, never raised.
-		if (resultData.ShowRetryOnReward || !string.IsNullOrEmpty(resultData.questRetryMsg)) {
+		if (resultData != null && (resultData.ShowRetryOnReward || !string.IsNullOrEmpty(resultData.questRetryMsg))) {
 			if (m_bottomPos && m_wrapObj) {
 				var tapY = m_bottomPos.position.y;
 				var bottomY = UIManager.Camera.ViewportToWorldPoint(Vector2.zero).y;
