@@ -46,7 +46,7 @@ public class ModalTitleOption : UIWindow {
 		// On Android the offset is applied always, but set to zero when mail backup is already
 		// inactive, so the layout moves only when the account row was hidden for the platform
 		// reason alone.
-		bool offsetActive = !IsMailBkActive;
+		bool offsetActive = !masterDataManager.Instance.mailBkupFlg;
 		if(DeviceBridge.Platfortm == DeviceBridge.PLATFORM.ANDROID) {
 			if(offsetActive) {
 				m_offset = 0f;
