@@ -539,7 +539,7 @@ public class ModalWebWindow : UIWindow
 						if(UIUtil.ScreenWidth < uir.manualWidth) {
 							c = (float)uir.manualWidth / (float)UIUtil.ScreenWidth;
 						} else {
-							c = (float)uir.manualHeight / (float)UIUtil.ScreenHeight;
+							c = (float)UIUtil.ScreenHeight / (float)uir.manualHeight;
 						}
 					} else if( uir.manualHeight < UIUtil.ScreenHeight) {
 						c = (float)UIUtil.ScreenHeight / (float)uir.manualHeight;
