@@ -182,8 +182,9 @@ public class MonsterAuraSetup : MonoBehaviour
         }
         else
         {
-            SetMonsterData(allMonsters.Last());
+            UpdateData(monsterListIndex);
             monsterListIndex = allMonsters.Count - 1;
+            SetMonsterData(allMonsters.Last());
         }
     }
 
@@ -198,8 +199,9 @@ public class MonsterAuraSetup : MonoBehaviour
         }
         else
         {
-            SetMonsterData(allMonsters.First());
+            UpdateData(monsterListIndex);
             monsterListIndex = 0;
+            SetMonsterData(allMonsters.First());
         }
     }
 
