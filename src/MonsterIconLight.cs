@@ -171,6 +171,7 @@ public class MonsterIconLight : UIWindow
         MonsterManager.SetMonsterBorderTexture(0, m_MonsterBorder, m_MonsterKakusei, false);
         SetRotatingIcons(0);
         m_monsterID = -1;
+        MonsterData = null;
         if (_SetSelectActive)
         {
             if (m_SelectIcon != null)
@@ -198,10 +199,10 @@ public class MonsterIconLight : UIWindow
 
     public void SetMonster(UIMonsterData monster, bool withSoulsAndLv = false)
     {
-        // Stored before drawing so OpenInformationPopup can send the full user data rather than
+        // Stored after drawing so OpenInformationPopup can send the full user data rather than
         // only the id.
-        MonsterData = monster;
         SetMonster(monster.data.MonsterId, false, monster.data.Unlock, monster.data.ExUnlock, monster.data.MonsterSkinId);
+        MonsterData = monster;
         if (withSoulsAndLv==true)
         {
             SetMonsterSoul(monster.data.Souls);
@@ -219,6 +220,7 @@ public class MonsterIconLight : UIWindow
         if (_monsterID > 0 && m_MonsterTexture != null)
         {
             m_monsterID = _monsterID;
+            MonsterData = null;
             MonsterSkinId = _skinID;
             MonsterManager.SetMonsterIconTexture(_monsterID, m_MonsterTexture, _skinID);
 
