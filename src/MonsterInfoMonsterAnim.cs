@@ -330,6 +330,7 @@ public class MonsterInfoMonsterAnim : MonoBehaviour
 	private void FloatTextEnd()
 	{
 		// Sets the end trigger, clears the texts, sets the same trigger again, then calls back.
+		displayedMainText = false;
 		_floatTextEndAnimTrigger();
 		ClearFloatText();
 		_setFloatTextEndTrigger();
