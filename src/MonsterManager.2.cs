@@ -479,13 +479,11 @@ public partial class MonsterManager : Singleton<MonsterManager>
                 Singleton<MonsterManager>.Instance.LastGrepdList = MonsterManager.GetAbiltyGrepIdsNew();
             }
 
-            // On this path the attribute sort also stores the inverted direction in IsAscending,
-            // so consecutive attribute calls alternate. The path below inverts it only for that
-            // one sort.
+            // As on the path below, the attribute sort inverts the direction only for that one
+            // sort, without changing the stored flag.
             bool reverse = (behaviour == MONSTER_SORT_BEHAVIOUR.SORT_BEHAVIOUR_ATTRIBUTE) ? !IsAscending : IsAscending;
-            IsAscending = reverse;
 
-            MonsterManager.SortMonsterData(Singleton<MonsterManager>.Instance.LastGrepdList, behaviour, IsAscending);
+            MonsterManager.SortMonsterData(Singleton<MonsterManager>.Instance.LastGrepdList, behaviour, reverse);
             return Singleton<MonsterManager>.Instance.LastGrepdList;
         }
 
