@@ -667,9 +667,8 @@ public partial class MonsterManager : Singleton<MonsterManager>
 			
 			string iconName = "MonsterIcon_" + monsterID.ToString("D4");
 			tex = AssetManager.LoadGameObject("Images/MonsterIcons/" + iconName, iconName, typeof(Texture), false, false, false, false, monsterIconBundle) as Texture;
-			// Unlike the UITexture overload, the mask here is loaded from the main icon path, not
-			// from a path ending in "_a".
-			mask = AssetManager.LoadGameObject("Images/MonsterIcons/" + iconName, iconName + "_a", typeof(Texture), false, false, false, false, monsterIconBundle) as Texture;
+			// As in the UITexture overload, the mask here is loaded from a path ending in "_a".
+			mask = AssetManager.LoadGameObject("Images/MonsterIcons/" + iconName + "_a", iconName + "_a", typeof(Texture), false, false, false, false, monsterIconBundle) as Texture;
 			
 			if (tex != null)
 			{
@@ -898,7 +897,7 @@ public partial class MonsterManager : Singleton<MonsterManager>
 				Texture skinTex = AssetManager.LoadGameObject(assetBundleName, skinName, typeof(Texture) , false, false , true,false , null) as Texture;
 
 				// AssetBundleのロード失敗時は通常のロードに切り替え
-				if (skinTex != null && ut != null)
+				if (skinTex != null)
 				{
 					tex = skinTex;
 					cacheFlg = true;
