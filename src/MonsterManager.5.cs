@@ -58,6 +58,8 @@ public partial class MonsterManager : Singleton<MonsterManager>
 			APIAccessParameter Param = new APIAccessParameter();
 			Param.m_naMonsterIdsForConsume = materialIds.ToArray();
 
+			while(textureDl == true)
+				yield return new WaitForEndOfFrame();
 			textureDl = true;
 			APIAgent.Instance.Access(
                     APIAccessId.ID.MONSTER_ASSETBUNDLE,
