@@ -255,6 +255,7 @@ public class MotionDetector : MonoBehaviour
 			// m_MinDistance is not reset here, so it keeps the minimum across touches.
 			m_MaxDistance.Set (0f,0f);
 			touchDown          = touchStart;
+			m_Dictance         = new TouchDistance ();
 			m_Acceleration.Set (0f,0f);
 			m_TouchState       = TouchState.TOUCH;
 			
