@@ -118,7 +118,7 @@ public class MultiPlayerMonsters : MonoBehaviour
 
 		EventDelegate onPress = new EventDelegate(OnPressStart);
 		EventDelegate OnRelease = new EventDelegate(this.OnRelease);
-		EventDelegate handler = new EventDelegate(OnClicked);
+		EventDelegate handler = new EventDelegate(OnClickedByTrigger);
 		if (m_EventTrigger != null)
 		{
 			m_EventTrigger.onPress.Add(onPress);
@@ -242,6 +242,15 @@ public class MultiPlayerMonsters : MonoBehaviour
 	{
 		Debug.Log("on OnRelease!!!");
 		OnReleaseFlag = true;
+	}
+
+	private void OnClickedByTrigger()
+	{
+		if (ShowInfoFlag || m_isLock || (Time.realtimeSinceStartup - StartPressTime) > ShowInfoTime)
+		{
+			return;
+		}
+		OnClicked();
 	}
 
 
@@ -492,6 +501,10 @@ public class MultiPlayerMonsters : MonoBehaviour
 		Guest_MonsterData = CreateMultiUserMonsterData(_monsterData, true);
 		m_IsPowerUpMonster = false;
 
+		// check for check brother monster
+
+		CheckBrotherMonster(_userID, _monsterID);
+
 		// Check PowerUp Monster
 
 		if (PowerUpDic != null && m_IsBrotherMonster == false)
@@ -512,11 +525,6 @@ public class MultiPlayerMonsters : MonoBehaviour
 
 		// Get Host LobbyUser Data
 		LobbyUser lbUsr = GetLobbyUser(_userID);
-
-
-		// check for check brother monster
-
-		CheckBrotherMonster(_userID, _monsterID);
 
 		// IsPowerUp must run after CheckBrotherMonster, since it reads m_MultiBrotherMonster, and
 		// it sets m_IsPowerUpMonster as a side effect.
@@ -601,6 +609,10 @@ public class MultiPlayerMonsters : MonoBehaviour
 
 		Guest_MonsterData = _monsterData;
 
+		// check for check brother monster
+
+		CheckBrotherMonster(_userID, _monsterID);
+
 		// Check PowerUp Monster
 
 		if (PowerUpDic != null && m_IsBrotherMonster == false)
@@ -625,11 +637,6 @@ public class MultiPlayerMonsters : MonoBehaviour
 
 		// lookup lobbyuser data..  from _userID!!
 		LobbyUser lbUsr = GetLobbyUser(_userID);
-
-
-		// check for check brother monster
-
-		CheckBrotherMonster(_userID, _monsterID);
 
 		if (IsExistBrotherMonster == true && IsPowerUp() == true)
 		{
