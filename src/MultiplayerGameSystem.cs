@@ -1680,6 +1680,14 @@ public class MultiplayerGameSystem : battleMultiData
 			this.SendIsTurnOK();
 			this.allUserConnectStatus = true;
 			this.isCheckSendCalled = false;
+			if(this.isMyTurn)
+			{
+				MultiplayerSystem.Instance.GameState = MultiplayerSystem.MultiGameState.MY_TURN_NO_PLAY;
+			}
+			else
+			{
+				MultiplayerSystem.Instance.GameState = MultiplayerSystem.MultiGameState.WAITING_FIRST_DATA;
+			}
 		}
 	}
 
