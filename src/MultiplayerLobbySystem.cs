@@ -798,7 +798,7 @@ public class MultiplayerLobbySystem {
         _data.Add("wsNo", MultiplayerSystem.Instance.SocketNum);
 
 		if (isCreatelobbyWithSetting) {
-			_data.Add ("mood", RoomMood);
+			_data["mood"] = RoomMood;
 			_data.Add ("preference", RoomPreference);
 			isCreatelobbyWithSetting = false;
 		}
