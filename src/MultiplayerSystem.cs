@@ -751,6 +751,8 @@ public class MultiplayerSystem : MonoBehaviour{
 		return false;
 	}
 
+	private Coroutine m_guestBackGroundCheckCoroutine;
+
 	IEnumerator GuestBackGroundCheck(Action _func ,float _time)
 	{
 		while(true)
@@ -781,7 +783,11 @@ public class MultiplayerSystem : MonoBehaviour{
 			checkGuestTimeOut = true;
 			noBackGroundUser = new List<int>();
 			waitSecondsCallBack(am_i_connect,masterDataManager.Instance.userTemporary.m_SocketTimeData.Multi.HostKeepAliveSec);
-			StartCoroutine(GuestBackGroundCheck(guestBackGroundCheck,1f));
+			if(m_guestBackGroundCheckCoroutine != null)
+			{
+				StopCoroutine(m_guestBackGroundCheckCoroutine);
+			}
+			m_guestBackGroundCheckCoroutine = StartCoroutine(GuestBackGroundCheck(guestBackGroundCheck,1f));
 			Socket.addReceiveAction(am_i_Receive);
 			Socket.addReceiveAction(Host_Receive);
             Socket.addReceiveAction(ReciveState);
@@ -866,10 +872,14 @@ public class MultiplayerSystem : MonoBehaviour{
 
 		userType = UserType.NONE;
 		// Coroutines started by name can only be stopped by name. GuestBackGroundCheck is started
-		// through an IEnumerator in SuccessConnectSocketServer, so this string call may not stop
-		// it.
+		// through an IEnumerator in SuccessConnectSocketServer, so it is stopped through its handle.
 		StopCoroutine("wait");
 		StopCoroutine("GuestBackGroundCheck");
+		if(m_guestBackGroundCheckCoroutine != null)
+		{
+			StopCoroutine(m_guestBackGroundCheckCoroutine);
+			m_guestBackGroundCheckCoroutine = null;
+		}
 		isCheckingMe = false;
 		_is_connected = false;
 		_is_hostConnect = false;
