@@ -2517,7 +2517,7 @@ public class MultiplayerTeam : UIWindow
 
 
 		// The previous flag values are saved so the ticket confirm modal can restore them if it
-		// closes. Start and back stay locked only until the ticket step ends.
+		// closes without starting. Once the start is requested, start and back stay locked.
 		bool temp_startButtonClicked = m_startButtonClicked;
 		m_startButtonClicked = true;
 
@@ -2543,9 +2543,18 @@ public class MultiplayerTeam : UIWindow
 			//コスト必要だから、確認モーダルを表示する。
 			Dictionary<string, object> useTicketConfirmData = new Dictionary<string, object>();
 			useTicketConfirmData.Add("StageId", stageId);
-			useTicketConfirmData.Add("SuccessCallback", new Action(RequestStartGame));
+			bool startRequested = false;
+			useTicketConfirmData.Add("SuccessCallback", new Action(() =>
+			{
+				startRequested = true;
+				RequestStartGame();
+			}));
 			m_BorgCoinConfirm = UIManager.ShowModal("PopupUseTicketConfirm", useTicketConfirmData, (dict) =>
 			{
+				if (startRequested)
+				{
+					return;
+				}
 				m_startButtonClicked = temp_startButtonClicked;
 				m_backBtnClick = temp_backBtnClick;
 				MultiplayerSystem.Instance.RequestStartGameCalled = temp_RequestStartGameCalled;
@@ -3986,12 +3995,19 @@ public class MultiplayerTeam : UIWindow
         Debug.Log("nick name tutorial start");
 
         int row = 0;
+        int holder = 0;
+        int seen = 0;
         for (int i = 0; i < m_listLobbyInfo.Count; i++)
         {
             if (m_listLobbyInfo[i] != null && m_listLobbyInfo[i].UserID == NpOAuthController.getUserId())
             {
                 row = i;
+                holder = seen;
                 break;
+            }
+            if (m_listLobbyInfo[i] != null)
+            {
+                seen++;
             }
         }
 
@@ -4015,9 +4031,9 @@ public class MultiplayerTeam : UIWindow
             if (nickName != null && nickName.Length > 0)
             {
                 Debug.Log("nickname is " + nickName);
-                // The holder at the user's seat index is renamed with the stored user name, not
-                // with the label text.
-                m_playerList[row].SetPlayerName(row + 1, masterDataManager.Instance.userDataInfo.Name);
+                // The user's own holder is renamed with the stored user name, not with the label
+                // text.
+                m_playerList[holder].SetPlayerName(row + 1, masterDataManager.Instance.userDataInfo.Name);
             }
 
             try
@@ -4068,21 +4084,28 @@ public class MultiplayerTeam : UIWindow
         TutorialOverlayManager overlay = UIManager.ShowOverlay("TutorialOverlay", null, null).GetComponent<TutorialOverlayManager>();
 
         int row = 0;
+        int holder = 0;
         if (m_playerList != null)
         {
+            int seen = 0;
             for (int i = 0; i < m_listLobbyInfo.Count; i++)
             {
                 if (m_listLobbyInfo[i] != null && m_listLobbyInfo[i].UserID == NpOAuthController.getUserId())
                 {
                     row = i;
+                    holder = seen;
                     break;
+                }
+                if (m_listLobbyInfo[i] != null)
+                {
+                    seen++;
                 }
             }
         }
 
         // The cursor points at the monster position of the user's own row. If the user is not
         // found, row 0 is used.
-        Vector3 pos = m_playerList[row].getTutorialMonsterPosition(row);
+        Vector3 pos = m_playerList[holder].getTutorialMonsterPosition(row);
         Debug.Log("pos = " + pos);
         overlay.ShowCursor(pos, 2);
 
