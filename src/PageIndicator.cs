@@ -167,7 +167,7 @@ public class PageIndicator : UICommonWidget {
         for (int i = 0; i < AddNum; i++)
         {
             GameObject bulb =
-                Instantiate(m_Childs[0]) as GameObject;
+                Instantiate(m_Childs.Count > 0 ? m_Childs[0] : Bulb) as GameObject;
             m_Childs.Add(bulb);
             bulbCount++;
         }
