@@ -98,14 +98,14 @@ public class PageScroll : UICommonWidget
 		{
 			if (_parameterList.Count <= i)
 			{
-				//Loopタイプで、アイテム数が2の時、
+				//アイテム数が2の時、
 				//ScrollViewの仕様上必ず二つセットしないと挙動がバグるので
-				//最後のアイテム（2つ目）をDuplicateして配置する
-				if (scrollType == ScrollType.LOOP && _parameterList.Count == 2)
+				//左隣のアイテムをDuplicateして配置する
+				if (_parameterList.Count == 2)
 				{
-					// With two items in LOOP mode, the third slot duplicates the last item, so
-					// both neighbours exist and either direction can wrap.
-					Dictionary<string, object> param = ObjectDataList[_parameterList.Count - 1];
+					// With two items, the third slot duplicates the left neighbour's item, so
+					// both neighbours exist and either direction can be reached.
+					Dictionary<string, object> param = ObjectDataList[GetDataIndex((DIRECTION)i)];
 					UIBase ret_obj = UIManager.LoadCommonWidget(_prefabName, param, m_scrollView.transform, true);
 					ScrollObjectList.Add(ret_obj);
 				}
@@ -190,10 +190,10 @@ public class PageScroll : UICommonWidget
 					//その距離分ScrollViewを移動させる
 					float local_position_from_x = m_scrollView.gameObject.transform.localPosition.x;
 
-					float local_position_to_x = ease_out(m_animDeltaTime, m_scrollFrom, m_scrollTo, scrollTime);
+					float local_position_to_x = ease_out(m_animDeltaTime, m_scrollFrom, m_scrollTo - m_scrollFrom, scrollTime);
 					// Only this frame's step of the eased curve is applied, because MoveRelative
 					// shifts the view by the given amount rather than placing it.
-					float local_position_to_prev_x = local_position_to_x - ease_out(m_animDeltaTime - Time.deltaTime, m_scrollFrom, m_scrollTo, scrollTime);
+					float local_position_to_prev_x = local_position_to_x - ease_out(m_animDeltaTime - Time.deltaTime, m_scrollFrom, m_scrollTo - m_scrollFrom, scrollTime);
 					local_position_to_x = local_position_to_prev_x;
 					bool check_flg = false;
 					// This goes negative when the target is positive, or positive otherwise, once
