@@ -269,10 +269,10 @@ public class PathCreator : MonoBehaviour
 			p1 = p2;
 		}
 		
-		// If the curve is shorter than one width, iterations is 0 and only the closing quad is
-		// emitted.
+		// If the curve is shorter than one width, one step is still taken before the closing
+		// quad.
 		iterations = (int)(distSum / width);
-		iterations = Mathf.Abs(iterations);
+		iterations = Mathf.Max(1, Mathf.Abs(iterations));
 		float deltaT = 1f / iterations;
 		t2 = 0;
 		p1 = PathEditInfo.CalculateBezierPoint(0, start, outhandler, inhandler, end);
@@ -291,13 +291,13 @@ public class PathCreator : MonoBehaviour
 			}
 			
 			// Snaps the last step onto the end point; a leftover shorter than half a width is
-			// dropped instead of making a thin quad.
+			// dropped instead of making a thin quad, unless it is the segment's only step.
 			if(Vector3.Distance(p1, end) < Vector3.Distance(p1, p2))
 			{
 				p2 = end;
 				iterations = 0;
 				
-				if(Vector3.Distance(p1, p2) < width*0.5f)
+				if(Vector3.Distance(p1, p2) < width*0.5f && tri > 0)
 					break;
 			}
 			
@@ -522,7 +522,7 @@ public class PathCreator : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Destroys every mesh tracked by path number and resets counters, so numbering starts from
+	/// Destroys every path mesh under the path root and resets counters, so numbering starts from
 	/// zero again.
 	/// </summary>
 	public void ClearPaths()
@@ -534,6 +534,12 @@ public class PathCreator : MonoBehaviour
 		for(int i = 0 ; i < numObjs ; ++i)
 		{
 			Destroy( objs[i] );
+		}
+
+		if(m_rootObject != null)
+		{
+			foreach(Transform child in m_rootObject.transform)
+				Destroy( child.gameObject );
 		}
 		
 		m_createdPaths.Clear( );
