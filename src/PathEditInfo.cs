@@ -256,7 +256,7 @@ public class PathEditInfo : MonoBehaviour
 	
 	void UpdateBranchProgress(int p)
 	{
-		if(p >= 0 && p <= m_editor.GetPath( m_branchFromPath ).GetMaximumProgressInPath( ))
+		if(m_branchFromPath >= 0 && p >= 0 && p <= m_editor.GetPath( m_branchFromPath ).GetMaximumProgressInPath( ))
 		{
 			m_branchFromProgress = p;
 			
