@@ -163,10 +163,9 @@ public class PieceAnimationManager : MonoBehaviour {
 		if(playingAnimationState == null) {
 			return;
 		}
+		// The paused clip is played again by its own name, then its kept time is written back.
+		animation.Play(playingAnimationState.name);
 		playingAnimationState.time = pausedTime;
-		// Play with no name restarts the default clip, which playAutomatically being off does not
-		// change.
-		animation.Play();
 		pausedTime = 0.0f;
 	}
 
