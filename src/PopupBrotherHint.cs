@@ -318,7 +318,10 @@ public class PopupBrotherHint : ModalWebWindow
 				UIManager.ShowModal("PopupNewsInfo", dictionary, delegate
 				{
 					Hide();
-					OpenPopupBrotherTop();
+					if (Route != BeforeRoute.FriendButton && Route != BeforeRoute.MissionChallenge && Route != BeforeRoute.Multi)
+					{
+						OpenPopupBrotherTop();
+					}
 				});
 				break;
 			}
