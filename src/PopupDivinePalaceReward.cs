@@ -300,9 +300,9 @@ public class PopupDivinePalaceReward : UIWindow
             if (_TrophyTitle == null)
             {
                 _TrophyTitle = UIUtil.GetData<string>(m_data, "TrophyTitle", null);
-                if (string.IsNullOrEmpty(_TrophyTitle))
+                if (string.IsNullOrEmpty(_TrophyTitle) && RewardList != null && RewardList.Count > 0)
                 {
-                    // Needs at least one reward, otherwise this throws.
+                    // Only read when there is at least one reward.
                     switch (RewardList[0].RequiredAssetValue)
                     {
                         case AssetData.RAMBLE_SCORE_MAX:
@@ -380,7 +380,7 @@ public class PopupDivinePalaceReward : UIWindow
         get 
         {
             Texture texture = GetData<Texture>("TrophyTexture", null);
-            // Same need for a non-empty list as TrophyTitle.
+            // Needs a non-empty list.
             return texture ?? AssetManager.GetItemTexture(RewardList[0].RequiredAssetValue);
         }
     }
