@@ -819,7 +819,7 @@ public class PopupEncounterResult : UIWindow
             if (MoveCount == 0) return 1.0f;
             for (int i = 0; i < MoveIndex.Count; i++)
             {
-                if (index == MoveIndex[i]) return (Timer - DiffTime * i) / MoveTime;
+                if (index == MoveIndex[i]) return Mathf.Clamp01((Timer - DiffTime * i) / MoveTime);
             }
             return 1.0f;
         }
