@@ -208,7 +208,7 @@ public class PopupGuildProfile : UIWindow {
         ListPartGuildMember.VIEW_TYPE viewType = ListPartGuildMember.VIEW_TYPE.OTHER_MEMBERS;
         
         //自分のギルドのみオンライン状態チェック
-        if(m_guildId == Singleton<GuildManager>.Instance.GetMyGuild().GuildId)
+        if((m_guildData != null ? m_guildData.GuildId : m_guildId) == Singleton<GuildManager>.Instance.GetMyGuild().GuildId)
         {
             viewType = ListPartGuildMember.VIEW_TYPE.MEMBERS;
             Singleton<GuildManager>.Instance.UpdateMemberOnlineStatus(ListGuildMemberData);
