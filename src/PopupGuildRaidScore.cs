@@ -30,6 +30,7 @@ public class PopupGuildRaidScore : UIWindow
         if (RaidBattleResult == null)
         {
             m_isLock = false;
+            m_raidAnimState = RAID_SCROE_ANIM_STATE.FINISH;
             Hide();
             return;
         }
@@ -468,6 +469,10 @@ public class PopupGuildRaidScore : UIWindow
                     {
                         StartCoroutine(_waitDo(1.0f, () =>
                         {
+                            if (m_skipState != SKIP_STATE.NONE)
+                            {
+                                return;
+                            }
                             ShowDamageRewardList((x) =>
                             {
                                 UIUtil.SetActive(m_DamageGetRewardObj, true);
@@ -542,9 +547,8 @@ public class PopupGuildRaidScore : UIWindow
                 break;
             case RAID_SCROE_ANIM_STATE.SHOW_TEAM_MVP_OBJ:
                 {
-                    // Unlike the earlier check, this reads MvpList.Count directly, so MvpList must
-                    // not be null once this state is reached.
-                    if (RaidBattleResult.MvpList.Count > 0)
+                    // As in the earlier check, a null or empty MvpList skips the MVP cards.
+                    if (RaidBattleResult.MvpList != null && RaidBattleResult.MvpList.Count > 0)
                     {
                         UIUtil.SetActive(m_DamageObj, false);
                         UIUtil.SetActive(m_SoloRankingObj, false);
@@ -1319,8 +1323,8 @@ public class PopupGuildRaidScore : UIWindow
     //--------------------------------------------------------------
     public void OnTapNext()
     {
-        // Wait states that need a tap to go on are handled here. Any other state before FINISH is
-        // a skip.
+        // Wait states that need a tap to go on are handled here. Any other state after NONE and
+        // before FINISH is a skip.
         if (m_raidAnimState == RAID_SCROE_ANIM_STATE.SHOW_SOLO_RANKING_ANIM_WAIT)
         {//チームランキング表示に移動
             m_raidAnimState = RAID_SCROE_ANIM_STATE.SHOW_TEAM_MVP_OBJ;
@@ -1341,7 +1345,7 @@ public class PopupGuildRaidScore : UIWindow
                 return;
             }
         }
-        else if (m_raidAnimState != RAID_SCROE_ANIM_STATE.FINISH)
+        else if (m_raidAnimState != RAID_SCROE_ANIM_STATE.FINISH && m_raidAnimState != RAID_SCROE_ANIM_STATE.NONE)
         {
             DoSkip();
         }
