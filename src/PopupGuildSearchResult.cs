@@ -35,6 +35,7 @@ public class PopupGuildSearchResult : UIWindow {
 
 	private GuildManager.GSEARCH_TYPE m_searchType;
 	private bool m_isLock;
+	private bool m_isListRequesting;
 	private List<Dictionary<string, object>> m_paramList;
 
 	public override void Initialize( Dictionary<string,object> data, System.Action<Dictionary<string,object>> cb )
@@ -113,6 +114,7 @@ public class PopupGuildSearchResult : UIWindow {
 	public void RequestGuildListForParam( APIAccessParameter aparam )
 	{
 		m_isLock = true;
+		m_isListRequesting = true;
 		m_searchType = UIUtil.GetData<GuildManager.GSEARCH_TYPE>( aparam.m_parameterDictionary, "sType", GuildManager.GSEARCH_TYPE.NONE );
 		APIAgent.Instance.Access( APIAccessId.ID.GUILD_LIST, this, "cbListSuccess", "cbListFail", aparam, false );
 	}
@@ -138,6 +140,7 @@ public class PopupGuildSearchResult : UIWindow {
 	private void cbListSuccess()
 	{
 		m_isLock = false;
+		m_isListRequesting = false;
 
 		// Only recommend searches restart the interval, so name or condition searches never delay
 		// the next recommend refresh.
@@ -153,6 +156,7 @@ public class PopupGuildSearchResult : UIWindow {
 	private void cbListFail( object _cbarg = null )
 	{
 		m_isLock = false;
+		m_isListRequesting = false;
 
 		// The lock is released before error handling so the window can be closed or retried
 		// afterwards.
@@ -301,7 +305,7 @@ public class PopupGuildSearchResult : UIWindow {
 		popupParams.Add( "GuildSearchResult", this );
 		UIManager.ShowModal( "PopupGuildSearch", popupParams, ( Dictionary<string, object> result ) =>
 		{
-			m_isLock = false;
+			m_isLock = m_isListRequesting;
 		}, false );
 	}
 
