@@ -171,9 +171,9 @@ public class PopupMirageConfirm : UIWindow
 		stageNameLabel.text = QuestManager.Instance.GetNormalQuestTitle( m_eventLayerInfo.WorldStageId ) ;
 		areaNameLabel.text = QuestManager.Instance.GetAreaName (m_eventLayerInfo.WorldStageId).ToString();
 		for (int i = 0; i < AttributeHolders.Count; i ++) {
-			// Attribute is compared with the index straight, with no -1. The layer list subtracts
-			// 1 from the same value.
-			AttributeHolders [i].SetActive (i == m_eventInfo.Attribute ? true : false);
+			// Attribute is 1-based, so 1 is subtracted before comparing with the index, as the layer
+			// list does with the same value.
+			AttributeHolders [i].SetActive (i == m_eventInfo.Attribute - 1 ? true : false);
 		}
 		// When the floor is stamina-free this shows 0. CampaignLifeFreeFirstTime then animates the
 		// label down to 0 from the full cost.
