@@ -113,6 +113,7 @@ public class PopupPurchaseConfirm : UIWindow {
 	{
 		ConfirmUI.SetActive(false);
 		WaitAPI = false;
+		LoadShopResult();
 		Result.ShowResult(
 			ShopResult.RESULTTYPE.CRYSTAL,
 			CrystalAmount,
