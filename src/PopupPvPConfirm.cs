@@ -443,8 +443,8 @@ public class PopupPvPConfirm : UIWindow
 		{
 			try
 			{
-				// Destroys the WQPC component only, and the field keeps its reference afterwards.
-				Destroy(WQPC);
+				// Destroys the WQPC game object, and the field keeps its reference afterwards.
+				Destroy(WQPC.gameObject);
 			}
 			catch (Exception e)
 			{
