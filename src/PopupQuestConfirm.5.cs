@@ -230,6 +230,11 @@ public partial class PopupQuestConfirm : UIWindow
 		// callback runs.
 		UIManager.HideAllModals();
 
+		if (eventStage == null)
+		{
+			return;
+		}
+
 		map.MoveCameraToObject(
 			eventStage,
 			map.DefaultZoomToPercent(),
@@ -238,8 +243,8 @@ public partial class PopupQuestConfirm : UIWindow
 				// 解放済みの場合は、タッチさせる
 				if (m_Allow)
 				{
-					// eventStage is used here without a null check, so this callback relies on
-					// eventStage having been resolved above.
+					// eventStage is set here, since a null eventStage returns before the camera
+					// moves.
 					eventStage.ForceTouch();
 				}
 				// 解放済みでない場合は、ルート未解放であることをお知らせして現地点に戻る
@@ -326,6 +331,8 @@ public partial class PopupQuestConfirm : UIWindow
 		}
 	}
 
+	private bool m_isTryStartMultiPlayStarted = false;
+
 	// 待機
 	void Update()
 	{
@@ -372,9 +379,11 @@ public partial class PopupQuestConfirm : UIWindow
 				fe.isForceTransitActive () &&
 				(fe.forceTransitSchemeData.GetTransitType == ForceTransitSchemeData.TransitType.MULTIJOIN) &&
 				fe.forceTransitSchemeData.isHostEqualSelf () &&
-				fe.forceTransitSchemeData.transitedRoute (masterDataManager.Instance.confirmWindowName)
+				fe.forceTransitSchemeData.transitedRoute (masterDataManager.Instance.confirmWindowName) &&
+				!this.m_isTryStartMultiPlayStarted
 				)
 			{
+				this.m_isTryStartMultiPlayStarted = true;
 				// マルチプレイ開始を試みる（タイムアウトあり）
 				this.limitTryStartMultiPlay = 300;
 				StartCoroutine(this.tryStartMultiPlay());

@@ -30,6 +30,7 @@ public partial class PopupQuestConfirm : UIWindow {
             m_multiPlayDrop.text = UIManager.LocalizeKey("QUESTCONFIRM_MULTI_BTN_RATE_DEFAULT");
         }
         m_transTutorial = false;
+        m_isTryStartMultiPlayStarted = false;
 
 
         m_soloBtnEff  = BUTTON_EFFECT_TYPE.NONE;
