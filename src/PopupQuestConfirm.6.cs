@@ -1162,8 +1162,8 @@ public partial class PopupQuestConfirm : UIWindow
 
 
     /// <summary>
-    /// Waits until no other request is pending, then requests this stage's info. A failure reruns
-    /// this coroutine by name.
+    /// Waits until no other request is pending, then requests this stage's info. A failure clears
+    /// the wait flag and reruns this coroutine.
     /// </summary>
     IEnumerator AccessStageInfo()
     {
@@ -1185,9 +1185,15 @@ public partial class PopupQuestConfirm : UIWindow
             APIAccessId.ID.WORLD_STAGE_INFO,
             this,
             "CBStageInfoSuccess",
-            "AccessStageInfo",
+            "CBStageInfoFailed",
             _param
         );
+    }
+
+    private void CBStageInfoFailed()
+    {
+        setWaitResponse(false);
+        StartCoroutine(AccessStageInfo());
     }
 
     private void CBStageInfoSuccess()
