@@ -235,8 +235,8 @@ public class PopupQuestDetail : UIWindow
         // A missing MonsterID is left at 0, which makes LoadMonsterImage skip the image. A missing
         // DungeonID falls back to 1.
         m_monsterId = UIUtil.GetData<int>(m_data, "MonsterID", 0);
-        // EventInfo and WorldEventDifficultyInfo default to null, but SetMonsterInfo dereferences
-        // both without a check.
+        // EventInfo and WorldEventDifficultyInfo default to null; SetMonsterInfo dereferences
+        // EventInfo without a check only when WorldEventDifficultyInfo is present.
         m_eventInfo = UIUtil.GetData<WorldEventInfo>(m_data, "EventInfo", null);
         m_stageMaster = UIUtil.GetData<WorldStageMasterData>(m_data, "StageMasterData", null);
         m_dungeonID = UIUtil.GetData<int>(m_data, "DungeonID", 1);
@@ -252,6 +252,11 @@ public class PopupQuestDetail : UIWindow
         UIUtil.SetText(m_monsterNameLabel, QuestManager.Instance.GetNormalQuestTitle(m_dungeonID));
 
         LoadMonsterImage();
+
+        if (m_eventDiff == null)
+        {
+            return;
+        }
 
         // With a single difficulty, or when the chosen one is difficulty 2, there is nothing to
         // compare against, so only the plain boss values are shown.
@@ -414,6 +419,12 @@ public class PopupQuestDetail : UIWindow
      */
     private void SetDifficultyObj()
     {
+        if (m_eventDiff == null)
+        {
+            SetItemContainer();
+            return;
+        }
+
         // A difficulty other than 1, 2 or 3 leaves both containers and the badge untouched.
         switch (m_eventDiff.Difficulty)
         {
