@@ -409,12 +409,14 @@ public class PopupQuestPublicity : UIWindow
 
 			//アイテム入手ウィンドウのセットアップ
 			Dictionary<string, object> param = new Dictionary<string, object>();
-			// m_stageData is dereferenced here without a null check, so this branch expects the
-			// stage master lookup to have succeeded.
-			param.Add("stageType", m_stageData.Type);
-			var itemGetWindow = (WidgetItemGet)UIManager.LoadCommonWidget("WidgetItemGet", param, m_itemGetContainer.transform, true);
-			itemGetWindow.SetDepthByUIWindow(this);
-			itemGetWindow.LoadDropData(DungeonID, 0, true);
+			// The item window is set up only when the stage master lookup has succeeded.
+			if (m_stageData != null)
+			{
+				param.Add("stageType", m_stageData.Type);
+				var itemGetWindow = (WidgetItemGet)UIManager.LoadCommonWidget("WidgetItemGet", param, m_itemGetContainer.transform, true);
+				itemGetWindow.SetDepthByUIWindow(this);
+				itemGetWindow.LoadDropData(DungeonID, 0, true);
+			}
 			
 		}
 
@@ -519,9 +521,15 @@ public class PopupQuestPublicity : UIWindow
 		}
         param.m_parameterDictionary = new Dictionary<string, object>();
         param.m_parameterDictionary.Add("stageIdList", stageIdList);
-		// On success CBStageInfoSuccess releases the lock. The name given for the error path is
-		// this coroutine itself, and it waits while the lock is still held.
-		APIAgent.Instance.Access(APIAccessId.ID.WORLD_STAGE_INFO, this, "CBStageInfoSuccess" , "AccessStageInfo", param, false);
+		// On success CBStageInfoSuccess releases the lock. On error CBStageInfoError releases it
+		// and starts this coroutine again.
+		APIAgent.Instance.Access(APIAccessId.ID.WORLD_STAGE_INFO, this, "CBStageInfoSuccess" , "CBStageInfoError", param, false);
+	}
+
+	private void CBStageInfoError()
+	{
+		m_apiLock = false;
+		StartCoroutine(AccessStageInfo());
 	}
 
 	private void CBStageInfoSuccess()
