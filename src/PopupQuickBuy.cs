@@ -767,6 +767,7 @@ public class PopupQuickBuy : UIWindow
         if( matchCryID < 0 ){
             return ;
         }
+        m_MatchIndex = matchCryID ;
 
         // 購入の場合
         int AccquireMana = 0;
@@ -1016,7 +1017,7 @@ public class PopupQuickBuy : UIWindow
     public void BuyCrystal(){
         // Buying is blocked until FinializeUI has run, because m_MatchIndex and m_shopData are
         // only valid after that.
-        if( !m_buildUICompFlg )
+        if( !m_buildUICompFlg || m_MatchIndex < 0 )
         {
             return ;
         }
@@ -1108,8 +1109,8 @@ public class PopupQuickBuy : UIWindow
 
         // 適切な場所にマッチさせる
         ShopBothUserData sData = null ;
-        // Uses m_MatchIndex unchecked. BuyCrystal relies on m_buildUICompFlg, but FinializeUI sets
-        // that flag even when no match was found and the index is -1.
+        // Uses m_MatchIndex unchecked. BuyCrystal blocks buying until FinializeUI has run and a
+        // match was found.
         if( m_tabType == ShopData.SHOP_TAB_TYPE.RECOMMEND )
         {
             sData = m_shopData.shopRecommendUserDataArray[m_MatchIndex];
@@ -1120,6 +1121,7 @@ public class PopupQuickBuy : UIWindow
         // Sellability is checked again just before the purchase, because the item may have become
         // unsellable since the shop list was fetched.
         if( !sData.IsSellable(true) ){
+            IsConnecting = false;
             Hide();
             return ;
         }
