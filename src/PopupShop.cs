@@ -397,7 +397,7 @@ public class PopupShop : UIWindow
 		if( m_canSwitchPage == false )
 			return;
 
-		BuildShop( SHOP_LIST_TYPE.RECOMMEND );
+		BuildShop( SHOP_LIST_TYPE.CRYSTALSHOP );
 	}
 	public void ShowManaShop()
 	{
