@@ -335,7 +335,7 @@ public class PopupShopDetail : UIWindow
             // closed.
             if(IsBattle)
             {
-                Shop.Hide();
+                if(Shop != null){Shop.Hide();}
                 Hide();
                 return;
 
