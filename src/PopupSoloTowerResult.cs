@@ -57,8 +57,8 @@ public class PopupSoloTowerResult : UIWindow
 
 	private void InitScore()
 	{
-		// With no score data, the bonus rows keep their prefab state and OnSkip will throw on the
-		// null field.
+		// With no score data, the bonus rows keep their prefab state and OnSkip has no rows to
+		// finish.
 		m_soloTowerScoreData = masterDataManager.Instance.worldQuestData.soloTowerScoreData;
 		if (m_soloTowerScoreData == null)
 		{
@@ -86,6 +86,7 @@ public class PopupSoloTowerResult : UIWindow
 			// not shown.
 			if (i >= GO_BonusScoreList.Count)
 			{
+				m_totalScore += battleScoreData.ScoreDataList[i].Score;
 				continue;
 			}
 			GO_BonusScoreList[i].transform.FindChild("title").GetComponent<UILabel>().text = battleScoreData.ScoreDataList[i].ScoreTitle;
@@ -155,7 +156,7 @@ public class PopupSoloTowerResult : UIWindow
 			Hide();
 			return;
 		}
-		BattleScoreData battleScoreData = m_soloTowerScoreData.getBattleScore(m_soloTowerScoreData.ClearFloorNum());
+		BattleScoreData battleScoreData = m_soloTowerScoreData != null ? m_soloTowerScoreData.getBattleScore(m_soloTowerScoreData.ClearFloorNum()) : null;
 		if (battleScoreData != null)
 		{
 			for (int i = 0; i < battleScoreData.ScoreDataList.Count; ++i)
