@@ -204,19 +204,24 @@ public class PopupStampInfo : UIWindow
                     }
                     DebugEx.LogLime("BTNUP! " + TempDirection);
                 }
-                else if (beforeScrollPosition > scrollPosition)
+                else if (beforeScrollPosition > scrollPosition && nowPageIndex < totalPageNum - 1)
                 {//左にめくる
                     TempDirection = DIRECTION.LEFT;
                     animState = ANIMATION_STATE.ROTATION_START;
                     nowPageIndex++;
                     DebugEx.LogLime("BTNUP! " + TempDirection + " nowpage " + nowPageIndex);
                 }
-                else if (beforeScrollPosition < scrollPosition)
+                else if (beforeScrollPosition < scrollPosition && nowPageIndex > 0)
                 {//右にめくる
                     TempDirection = DIRECTION.RIGHT;
                     animState = ANIMATION_STATE.ROTATION_START;
                     nowPageIndex--;
                     DebugEx.LogLime("BTNUP! " + TempDirection + " nowpage " + nowPageIndex);
+                }
+                else
+                {//端のページでは戻す
+                    TempDirection = DIRECTION.CENTER;
+                    animState = ANIMATION_STATE.ROTATION_START;
                 }
                 // The indicator is updated on every release, including a snap back, so it always
                 // shows nowPageIndex.
@@ -231,6 +236,13 @@ public class PopupStampInfo : UIWindow
     {
         masterDataManager.Instance.stampBonus.loginStampData.TryGetValue(stampSheetId,out stampBaseInfo);
         masterDataManager.Instance.stampBonus.loginStampList.TryGetValue(stampSheetId, out stampDataList);
+
+        //おかしい時はゴミ箱へPart2
+        if (stampBaseInfo == null || stampDataList == null || stampBaseInfo.nowDayId <= 0)
+        {
+            Hide();
+            return;
+        }
 
         // This gives "BG_" followed by the sheet id, the name the downloaded image is stored
         // under.
@@ -248,14 +260,6 @@ public class PopupStampInfo : UIWindow
                 UIUtil.ConvertUnixTimeToLocalDateTime(int.Parse(stampBaseInfo.end)).ToString("yyyy/MM/dd H:mm")
             )
         );
-        //おかしい時はゴミ箱へPart2
-
-        if (stampBaseInfo == null || stampDataList == null || stampBaseInfo.nowDayId <= 0)
-        {
-            Hide();
-            return;
-        }
-
         BuildStampSheet();
 
         // The fade panel sits one depth above the scroll panel, so the effect overlay covers the
@@ -529,7 +533,8 @@ public class PopupStampInfo : UIWindow
     public override void Hide()
     {
         //はじめて見た、を消す
-        masterDataManager.Instance.stampBonus.loginStampData[stampSheetId].isDisp = false;
+        if (stampBaseInfo != null)
+            stampBaseInfo.isDisp = false;
 
         Singleton<ChatManager>.Instance.ShowOverlayChat(null, null);
 
