@@ -385,7 +385,7 @@ public class PopupSummonCardConfirm : UIWindow
             m_ExchangeData.Limit = 1;
             APIAgent.Instance.Access(APIAccessId.ID.SHOP_GET_GACHA_LIST, this, "ShowExchangeResult", "ExchangeFail", null, false);
         }
-        else if (m_isBothData == true)
+        else
         {
             APIAgent.Instance.Access(APIAccessId.ID.SHOP_GET_LIST, this, "ShowExchangeResult", "ExchangeFail", null, false);
         }
@@ -668,6 +668,7 @@ public class PopupSummonCardConfirm : UIWindow
 
                 UIManager.ShowModalNoBgmFade("ModalMonsterGetAnimation", _param, delegate (Dictionary<string, object> x) {
                     MonsterManager.UpdateMonsterData();
+                    ShowExchangeItem(queue, finishCallback);
                 });
             }
             else if (_asset.AssetCategoryId == AssetData.CATEGORY.WEAPON && exchangeExtraRewardOverall != null)
@@ -819,13 +820,13 @@ public class PopupSummonCardConfirm : UIWindow
                     }
                     UIMonsterData _uimonster = new UIMonsterData(_userMonsterData, null, null);
                     _monsterData.Add(_uimonster);
-                    // With several matching skins, a second Add of "SkinId" would throw because
-                    // the key already exists.
+                    // With several matching skins, the last match sets "SkinId" and
+                    // "SkinMonsterId".
                     if (skinId != 0 && skinId == _userMonsterData.MonsterSkinId)
                     {
                         // スキン指定のあるスキンモンスターはスキン指定パラメータを渡す(スキル表示がスキン優先になるように)
-                        param.Add("SkinId", skinId);
-                        param.Add("SkinMonsterId", monsterMasterId);
+                        param["SkinId"] = skinId;
+                        param["SkinMonsterId"] = monsterMasterId;
                     }
                 }
             }
