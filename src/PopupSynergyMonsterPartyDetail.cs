@@ -112,8 +112,7 @@ public class PopupSynergyMonsterPartyDetail : UIWindow
     {
         get
         {
-            // Cached on first access. UpdateMonster does not reset this cache, so a reused popup
-            // keeps the first monster's data.
+            // Cached on first access. UpdateMonster resets this cache when it swaps the data.
             if (this._UserMonsterData == null)
             {
                 if (this.m_data.ContainsKey("UserMonsterData"))
@@ -246,8 +245,8 @@ public class PopupSynergyMonsterPartyDetail : UIWindow
         {
             if (this._MonsterMasterData == null)
             {
-				// Cached on first access, keyed by MonsterId at that time. It is not refreshed
-				// when UpdateMonster swaps the data.
+				// Cached on first access, keyed by MonsterId at that time. UpdateMonster clears it
+				// when it swaps the data.
 				this._MonsterMasterData = masterDataManager.Instance.getMonsterMasterData(MonsterId);
             }
 
@@ -351,6 +350,9 @@ public class PopupSynergyMonsterPartyDetail : UIWindow
     {
         this.gameObject.SetActive(true);
         // Reinitializes with the old callback so one open popup can show another monster.
+        this._UserMonsterData = null;
+        this._MonsterMasterData = null;
+        this._Magnification = null;
         base.Initialize(data, this.m_callback);
 
         //ここだけローカル
