@@ -433,8 +433,7 @@ public class PopupTradeConfirm : UIWindow
     public void ShowDetail()
     {
 		// isLock blocks re-entry while a modal or API request is open. The modal callbacks clear
-		// it, but no callback runs when monsterData is null or the category is neither monster nor
-		// material, so the lock then stays set.
+		// it, and when no modal opens the lock is cleared at once.
 		if (isLock)
 			return;
 
@@ -450,6 +449,8 @@ public class PopupTradeConfirm : UIWindow
                 monsterBasedata.Add ("MonsterId", monsterData.MonsterId);
                 monsterBasedata.Add ("GachaTop", true);
                 UIManager.ShowModal("ModalMonsterInformation", monsterBasedata, delegate(Dictionary<string, object> returnValue){isLock=false;}, false);
+            } else {
+                isLock = false;
             }
         } 
         else if(category == AssetData.CATEGORY.MATERIAL)
@@ -466,6 +467,10 @@ public class PopupTradeConfirm : UIWindow
             dropItem.IconID = itemId;
             materialData.Add("DropItem", dropItem);
             UIManager.ShowModal("PopupItemListDetail", materialData, delegate(Dictionary<string, object>returnValue){isLock=false;}, false);
+        }
+        else
+        {
+            isLock = false;
         }
     }
 
