@@ -131,8 +131,8 @@ public class PopupUseTicketConfirm : UIWindow
 		m_TitleSub.text = string.Empty;
 		// The single-item encounter layout replaces the normal one. Index 0 is the normal view and
 		// index 1 is the encounter view, and exactly one of them stays active.
-		UIUtil.SetActive(UseViewType[0], !(RequestItemList.Count == 1 && IsEncounter));
-		UIUtil.SetActive(UseViewType[1],  (RequestItemList.Count == 1 && IsEncounter));
+		UIUtil.SetActive(UseViewType[0], !(null != RequestItemList && RequestItemList.Count == 1 && IsEncounter));
+		UIUtil.SetActive(UseViewType[1],  (null != RequestItemList && RequestItemList.Count == 1 && IsEncounter));
 
 		//ワールド、マルチタワーはIDから表示文言設定
 		if (m_stageId > 0)
@@ -228,6 +228,9 @@ public class PopupUseTicketConfirm : UIWindow
 	private void Clear()
 	{
 		m_reqItemList = null;
+		UseEffect = null;
+		m_effectAnimation.Clear();
+		m_freeItemCount = 0;
 
 		foreach(GameObject itemNumObj in ItemRootList)
 		{
@@ -400,7 +403,7 @@ public class PopupUseTicketConfirm : UIWindow
 			UseEffect += delegate()
 			{
 				// どのアイテムから消費するか算出する
-				int requiredNumber = GetCurrentRequiredNumber();   // このクエストで必要なこのアイテムの数
+				int requiredNumber = (RequestItemList.Count > 1) ? totalReqNum : GetCurrentRequiredNumber();   // このクエストで必要なこのアイテムの数
 				int oldDisplayedNumber;
 
 				switch (reqItem.Category)
