@@ -432,6 +432,9 @@ public class PopupUserProfile : UIWindow {
 							alreadyLookedTypes[item.BonusType] = true;
 						}
 					}
+					else {
+						alreadyLookedTypes[item.BonusType] = false;
+					}
 					
 					param["bonusItem"] = item;
 					param["Parent"] = this;
