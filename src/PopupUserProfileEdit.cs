@@ -98,7 +98,9 @@ public class PopupUserProfileEdit : UIWindow {
 	public void SetupLeader() {
 		// リーダーアイコン
 		monsterMasterData mData = masterDataManager.Instance.getMonsterMasterData(m_currentLeader.MonsterId);
-		// mData is used here before its null check below, so an unknown MonsterId will throw here.
+		// An unknown MonsterId has no master data, so setup stops here.
+		if(mData == null)
+			return;
 		// The user's monster is matched by category, not by exact id.
 		userMonsterData data = masterDataManager.Instance.userMonster.getMonsterByCategory(mData.MonsterCategoryId);
 		
@@ -107,8 +109,6 @@ public class PopupUserProfileEdit : UIWindow {
 			return;
 		}
 		
-		if(mData == null)
-			return;
 		// 特殊能力開放
 		bool isAbilityUnlock = MonsterManager.IsAbilityUnlocked(data, mData.SecretAbilityId1);
 		//Download Icon
