@@ -71,11 +71,12 @@ public class PopupWorkshop : UIWindow
 	{
 		base.Initialize(data, cb);
 		m_isLock = false;
-		// Hide() here does nothing because m_isLock was just cleared to false, not set true, so a
-		// failed Init still lets the lines below run.
+		// Hide() here closes the popup because m_isLock was just cleared to false, and a failed
+		// Init returns before the lines below run.
 		if (m_viewSystem == null || !m_viewSystem.Init())
 		{
 			Hide();
+			return;
 		}
 		if (m_viewSystem.ScrollView != null)
 		{
