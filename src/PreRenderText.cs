@@ -70,6 +70,7 @@ public class PreRenderText : MonoBehaviour
         RenderTexture target = new RenderTexture((int)width, (int)height, 0, RenderTextureFormat.ARGB32);
 
         target.Create();
+        m_target = target;
 
         GameObject quad = renderCam.transform.FindChild("Quad").gameObject;
         quad.renderer.material.mainTexture = target;
@@ -111,6 +112,16 @@ public class PreRenderText : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        if (m_target != null)
+        {
+            m_target.Release();
+            Destroy(m_target);
+        }
+    }
+
     GameObject m_renderObject;
     Camera m_GUICamera;
+    RenderTexture m_target;
 }
