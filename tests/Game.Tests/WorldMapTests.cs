@@ -135,6 +135,20 @@ public class WorldMapTests : NewDataFolderTest
         Assert.NotNull(TowerMapDataManager.Instance.TowerMap.GetComponent<TowerMap>().GetMapObjectFromStageId(901));
     }
 
+    // The tower's event ends (its remaining time runs out) while the world map is open: a touch on the tower's entrance
+    // refreshes the marker and stays on the world map; it does not enter the tower.
+    [Fact]
+    public void AnEndedTowerEventsEntranceDoesNotEnterTheTower()
+    {
+        using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+        using ServerHost host = new ServerHost(server.Port);
+        UIManager manager = Start(server);
+
+        masterDataManager.Instance.worldQuestData.towerEventInfo.RemainingSecond = 0;
+        TestScene.Tap(manager, "touch TowerEventMarker\n");
+        Assert.False(LocalServer.RunUntil(() => manager.m_ActiveScreen?.name != "ScreenWorldMap", 10000));
+    }
+
     // The encounter's gate (the world event reply's encounter event at its position) changes to ScreenEncounter, which
     // reads the event's top info from the server (WORLD_ENCOUNTER_INFO); past its first help, the level select's stage
     // opens the boss quest's confirm (PopupRebirthQuestConfirm), whose start begins that level's stage.
