@@ -126,4 +126,25 @@ public class ResponseTests
         Assert.Equal(EventCompletionTrophyMasterItem.TrophyType.NONE, trophies.GetTrophyType(99));
         EngineHost.Reset();
     }
+
+    // The workshop and the exchange keep their lists apart: an empty workshop reply empties the workshop's
+    // list and leaves the exchange's as it was.
+    [Fact]
+    public void AnEmptyWorkshopReplyEmptiesTheWorkshopAndKeepsTheExchange()
+    {
+        APIRequestResult result = Read("{\"venus_status\":1,\"resData\":{" +
+            "\"140001\":{\"2\":[{\"assetExchangeId\":1,\"name\":\"Exchange\",\"rewardList\":[]}]}," +
+            "\"140101\":{\"1\":[{\"assetExchangeId\":101,\"name\":\"Workshop\",\"rewardList\":[]}]}}}");
+        APIAccessForExchange.updateOnline_EXCHANGE_TOP(result);
+        APIAccessForExchange.updateOnline_EXCHANGE_WORKSHOP_TOP(result);
+        Assert.Equal(new[] { 1 }, masterDataManager.Instance.workshopData.exchangeList.Keys.ToArray());
+
+        APIRequestResult empty = new APIRequestResult();
+        empty.SetData("{\"venus_status\":1,\"resData\":{\"140101\":{}}}");
+        APIAccessForExchange.updateOnline_EXCHANGE_WORKSHOP_TOP(empty);
+
+        Assert.Empty(masterDataManager.Instance.workshopData.exchangeList);
+        Assert.Equal(new[] { 2 }, masterDataManager.Instance.exchangeData.exchangeList.Keys.ToArray());
+        EngineHost.Reset();
+    }
 }
