@@ -151,8 +151,8 @@ public class PresentInfoItem
     {
         MapBannerDownloadFinished = false;
 
-        // The cache file name is taken from BannerPath, not MapBannerPath.
-        string fileName = System.IO.Path.GetFileNameWithoutExtension(BannerPath);
+        // The cache file name is taken from MapBannerPath.
+        string fileName = System.IO.Path.GetFileNameWithoutExtension(MapBannerPath);
         DownloadManager.Instance.StartDownloadRawImage(MapBannerPath, MapBannerUrl, fileName, () =>
             {
                 MapBannerDownloadFinished = true;
@@ -160,11 +160,11 @@ public class PresentInfoItem
     }
 
     /// <summary>
-    /// Tests the list banner fields, the same check as HasBanner, not the map banner fields.
+    /// Tests the map banner fields.
     /// </summary>
     public bool HasMapBanner()
     {
-        return (string.IsNullOrEmpty(BannerPath) == false && string.IsNullOrEmpty(BannerUrl) == false);
+        return (string.IsNullOrEmpty(MapBannerPath) == false && string.IsNullOrEmpty(MapBannerUrl) == false);
     }
 
     public override string ToString()
