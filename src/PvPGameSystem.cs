@@ -326,8 +326,8 @@ public class PvPGameSystem
 
 		PvPSystem.GameInfo.PlayingUserID = PvPSystem.Instance.UserID;
 
-		// Reads the last entry before any count check, so an empty history throws here.
-		if ( hist[ hist.Count - 1 ].state == battleMultiData.MULTI_ACTION_STATE.MULTI_ACTION_STATE_END )
+		// Reads the last entry only when the history is not empty.
+		if ( hist.Count > 0 && hist[ hist.Count - 1 ].state == battleMultiData.MULTI_ACTION_STATE.MULTI_ACTION_STATE_END )
 		{
 			PvPSystem.GameInfo.CanSendPieceData = true;
 		}
@@ -412,7 +412,7 @@ public class PvPGameSystem
 			histCounter ++;
 		}
 
-		if ( hist[ hist.Count - 1 ].state == battleMultiData.MULTI_ACTION_STATE.MULTI_ACTION_STATE_END )
+		if ( hist.Count > 0 && hist[ hist.Count - 1 ].state == battleMultiData.MULTI_ACTION_STATE.MULTI_ACTION_STATE_END )
 		{
 			FinishPieceHanding();
 		}
