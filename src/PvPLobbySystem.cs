@@ -271,11 +271,15 @@ public class PvPLobbySystem
 		{
 			_quit();
 			ResetLobbyCallBacks();
+			PvPSystem.LobbyInfo.CloseTapCount++;
+			return;
 		}
 		if(PvPSystem.LobbyInfo.CloseTapCount > 3 && _quit != null)
 		{
 			_quit();
 			ResetLobbyCallBacks();
+			PvPSystem.LobbyInfo.CloseTapCount++;
+			return;
 		}
 		// Counted on every call, including ones that already quit above.
 		PvPSystem.LobbyInfo.CloseTapCount++;
