@@ -41,7 +41,7 @@ public class PvPStageData
 	/// </summary>
 	public PvPStageData( JSONObject json )
 	{
-		Debug.Log( "<color=Lime>" + json.ToString() + "</color>" );
+		Debug.Log( "<color=Lime>" + (json != null ? json.ToString() : "null") + "</color>" );
 		if( json != null && !json.IsNull )
 		{
 			needStamina = json.GetInt( "needStamina", 0 );
