@@ -1289,8 +1289,9 @@ public class PvPSystem : MonoBehaviour {
 	{
 		//checkバッティングなど実行処理が何もない時は抜ける
 		if (m_RoutineFunc == null) {
-			// If no action is registered when the coroutine starts it exits, but m_isStartRoutine
-			// stays true, so later calls will not restart it until StopFuncRoutineWait runs.
+			// If no action is registered when the coroutine starts it exits and clears
+			// m_isStartRoutine, so a later call can start it again.
+			m_isStartRoutine = false;
 			yield break;
 		}
 
