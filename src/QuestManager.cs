@@ -196,7 +196,7 @@ public sealed class QuestManager : MonoBehaviour
 		if (questPartyContainer != null)
 		{
 			try{
-				GameObject.Destroy(questPartyContainer);
+				GameObject.Destroy(questPartyContainer.gameObject);
 			}catch(Exception e){
 				Debug.Log(e.Message);
 			}
@@ -475,8 +475,9 @@ public sealed class QuestManager : MonoBehaviour
 		{
 			int originalLifeValue = DataAgent.Instance.GetConsumeLife(DungeonID, false, false);
 			int downLifeValue = DataAgent.Instance.GetConsumeLife(DungeonID, false, true);
-			// The override and campaign id 52 are sent only when the full cost is lower than the
-			// discounted cost.
+			// GetConsumeLife gives the campaign cost without its last argument and the master cost
+			// with it, so the override and campaign id 52 are sent only when the discounted cost
+			// is lower than the full cost.
 			if (originalLifeValue < downLifeValue)
 			{
 				param.m_nWorldOverrideNeedLife = originalLifeValue;
