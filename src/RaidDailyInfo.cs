@@ -593,8 +593,8 @@ public class RaidDailyInfo {
 		ClearRewardData = new EventCompletionRewardItem((int)EVENT_COMPLETION_REWARD_ITEM_TYPE.CLEAR, json.GetJSONObject("clrReward"));
 		
 		GuildRankReward = new EventCompletionRewardItem((int)EVENT_COMPLETION_REWARD_ITEM_TYPE.RANKING, json.GetJSONObject("gRankReward"));
-		// The next-rank reward is built with the DAMAGE type, not RANKING as for GuildRankReward.
-		GuildNextRankReward = new EventCompletionRewardItem((int)EVENT_COMPLETION_REWARD_ITEM_TYPE.DAMAGE, json.GetJSONObject("gNextRankReward"));
+		// The next-rank reward is built with the RANKING type, as for GuildRankReward.
+		GuildNextRankReward = new EventCompletionRewardItem((int)EVENT_COMPLETION_REWARD_ITEM_TYPE.RANKING, json.GetJSONObject("gNextRankReward"));
 	}
 	#endregion
 }
