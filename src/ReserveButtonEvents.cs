@@ -170,6 +170,7 @@ public class ReserveButtonEvents : MonoBehaviour
 					// are cleared locally and the server is not called.
 					if( IsSetPushIds() ){
 						CancelPushNotification();
+						if( CallbackReserveApiFinish != null ){ CallbackReserveApiFinish(); }
 					}
 					else{
 						APIAccessReserve(1);
@@ -208,6 +209,7 @@ public class ReserveButtonEvents : MonoBehaviour
 
 		switch (e_ReserveType) {
 		case RESEARVE_TYPE.SOULGATE:
+			if( m_dailyScheduleInfo == null ){ ReserveError(); return; }
 			// One entry per schedule slot; all slots are reserved or cancelled together with the
 			// same cancelFlg.
 			foreach (WorldSeedEventInfo _data in m_dailyScheduleInfo)
@@ -403,10 +405,12 @@ public class ReserveButtonEvents : MonoBehaviour
 	/// </summary>
 	void CancelPushNotification()
 	{
+		if( m_dailyScheduleInfo == null ){ return; }
 		//ローカルプッシュ通知の設定
 		for(int i = 0; i< m_dailyScheduleInfo.Count ;i++ ){
 			APIAgent.Instance.CancelLocalPushForEventSchedule( m_dailyScheduleInfo[i].PushId );
 		}
+		SetPushButton(false);
 	}
 	
 
@@ -416,6 +420,7 @@ public class ReserveButtonEvents : MonoBehaviour
 	bool IsPastAllSeedEvent()
 	{
 		bool isFinished = true;
+		if( m_dailyScheduleInfo == null ){ return isFinished; }
 		for(int i = 0; i< m_dailyScheduleInfo.Count ;i++ ){
 			
 			if( masterDataManager.Instance.worldQuestData.GetSchedulePushSecond( m_dailyScheduleInfo[i].PushBaseSecond ) > 0 ){
