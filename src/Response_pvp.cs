@@ -49,9 +49,9 @@ public class response_PVP_HISTORY_DATA : responseBase
     public response_PVP_HISTORY_DATA(JSONObject json)
     {
         JSONObject hisList = json.GetJSONObject("battleHistoryList");
-        // hisList is dereferenced without a null check, so a reply without "battleHistoryList"
-        // throws here rather than giving an empty list.
-        if( hisList.Count > 0
+        // hisList is checked for null first, so a reply without "battleHistoryList"
+        // gives an empty list.
+        if( hisList != null && hisList.Count > 0
             && hisList.IsProperArray("targetName"))
         {
             for (int i = 0; i < hisList.Count; i++)
