@@ -731,8 +731,7 @@ public class ResultItem {
             // For SINGLE the prize id is the first argument, for example "5階クリア報酬で…".
             displayName = string.Format(format, m_prizeId, itemName, numStr);
         }
-        else if (rewardType == ResultItem.REWARD_TYPE.REWARD_SCORE_CLEAR ||
-                    rewardType == ResultItem.REWARD_TYPE.REWARD_GUILD_RAID_SOLO)
+        else if (rewardType == ResultItem.REWARD_TYPE.REWARD_SCORE_CLEAR)
         {
             // Score rewards pass exValue already formatted with separators, so 12345 shows as
             // "12,345".
