@@ -207,8 +207,8 @@ public class RumbleSystem : MonoBehaviour
 		yield return new WaitForSeconds(1f);
 
 		Debug.Log("Start SetSocketIOConnection!!!!!!!!!!!!!!!");
-        // The retry uses the FOR_MULTI index, while the first connection used FOR_RUMBLE.
-        m_socketSystem.SetSocketIOConnection(this.gameObject, _connectionRetry_Success, _connectionRetry_Failure, m_BaseSystem.socketConnectURL, m_BaseSystem.useMessagePack, SOCKET_INDEX_TYPE.FOR_MULTI);
+        // The retry uses the FOR_RUMBLE index, the same as the first connection.
+        m_socketSystem.SetSocketIOConnection(this.gameObject, _connectionRetry_Success, _connectionRetry_Failure, m_BaseSystem.socketConnectURL, m_BaseSystem.useMessagePack, SOCKET_INDEX_TYPE.FOR_RUMBLE);
 	}
 
 	void SetFuncAfterRetry()
