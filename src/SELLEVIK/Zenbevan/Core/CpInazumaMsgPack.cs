@@ -977,11 +977,23 @@ namespace SELLEVIK.Zenbevan.Core
 				throw new IOException("Can't write stream.");
 			}
 
-			// Record types are checked before any tag is read, so a registered type always goes
-			// through UnpackUserData even when the stream holds nil or another kind.
+			// Record types are checked before any tag is read. Outside raw mode a nil tag means a
+			// null record; otherwise a registered type goes through UnpackUserData.
 			CpSerializeInfo info = default(CpSerializeInfo);
 			if (Analyze(type, ref info))
 			{
+				if (pack_mode_ != CpCustomDataPackMode.Raw)
+				{
+					int head = stream.ReadByte();
+					if (head == (int)PackFormat.Nil)
+					{
+						return null;
+					}
+					if (head >= 0)
+					{
+						stream.Seek(-1, SeekOrigin.Current);
+					}
+				}
 				return UnpackUserData(stream, ref info);
 			}
 
@@ -1009,7 +1021,7 @@ namespace SELLEVIK.Zenbevan.Core
 			}
 			else if (IsMapFormat(format))
 			{
-				return UnpackTable(stream, format, param, type);
+				return ToTypedTable(UnpackTable(stream, format, param, type), type);
 			}
 			else if (IsStringFormat(format))
 			{
@@ -1137,6 +1149,36 @@ namespace SELLEVIK.Zenbevan.Core
 			}
 
 			return table;
+		}
+
+		/// <summary>
+		/// テーブルを要求された型のテーブルに詰め替えて返す。
+		/// </summary>
+		private static object ToTypedTable(Dictionary<object, object> table, Type order_type)
+		{
+			if (! order_type.IsGenericType || order_type.IsAssignableFrom(table.GetType()))
+			{
+				return table;
+			}
+			Type[] args = order_type.GetGenericArguments();
+			if (args.Length != 2)
+			{
+				return table;
+			}
+			Type target = (order_type.IsInterface || order_type.IsAbstract) ?
+				typeof(Dictionary<,>).MakeGenericType(args) : order_type;
+			IDictionary typed = Activator.CreateInstance(target) as IDictionary;
+			if (typed == null || ! order_type.IsAssignableFrom(target))
+			{
+				return table;
+			}
+			foreach (KeyValuePair<object, object> pair in table)
+			{
+				object key = (pair.Key == null || args[0].IsInstanceOfType(pair.Key)) ? pair.Key : Convert.ChangeType(pair.Key, args[0]);
+				object value = (pair.Value == null || args[1].IsInstanceOfType(pair.Value)) ? pair.Value : Convert.ChangeType(pair.Value, args[1]);
+				typed.Add(key, value);
+			}
+			return typed;
 		}
 
 		/// <summary>
