@@ -465,9 +465,9 @@ namespace SELLEVIK.Zenbevan
 			}
 
 			AlviVoTweenPunchPosition punch = new AlviVoTweenPunchPosition();
-			Vector3 ePos = new Vector3(Convert.ToSingle(pos["x"]),
-				Convert.ToSingle(pos["y"]),
-				Convert.ToSingle(pos["z"]));
+			Vector3 ePos = new Vector3(Convert.ToSingle(amount["x"]),
+				Convert.ToSingle(amount["y"]),
+				Convert.ToSingle(amount["z"]));
 
 			punch.X = ePos.x;
 			punch.Y = ePos.y;
@@ -502,9 +502,9 @@ namespace SELLEVIK.Zenbevan
 			}
 
 			AlviVoTweenPunchRotation punch = new AlviVoTweenPunchRotation();
-			Vector3 ePos = new Vector3(Convert.ToSingle(pos["x"]),
-				Convert.ToSingle(pos["y"]),
-				Convert.ToSingle(pos["z"]));
+			Vector3 ePos = new Vector3(Convert.ToSingle(amount["x"]),
+				Convert.ToSingle(amount["y"]),
+				Convert.ToSingle(amount["z"]));
 
 			punch.X = ePos.x;
 			punch.Y = ePos.y;
@@ -538,9 +538,9 @@ namespace SELLEVIK.Zenbevan
 			}
 
 			AlviVoTweenPunchScale punch = new AlviVoTweenPunchScale();
-			Vector3 ePos = new Vector3(Convert.ToSingle(pos["x"]),
-				Convert.ToSingle(pos["y"]),
-				Convert.ToSingle(pos["z"]));
+			Vector3 ePos = new Vector3(Convert.ToSingle(amount["x"]),
+				Convert.ToSingle(amount["y"]),
+				Convert.ToSingle(amount["z"]));
 
 			punch.X = ePos.x;
 			punch.Y = ePos.y;
