@@ -371,9 +371,18 @@ public class ScreenArtifactGachaAnimation : UIScreen
 		// 変換データのResultIdが無効な場合は何もしない
 		if (!_resultdata.IsValid)
 		{
-			// An invalid result is not shown and m_resultIndex is not advanced, so the loop comes
-			// back to the same entry.
-			m_animator.SetBool("isLoop", true);
+			// An invalid result is not shown; m_resultIndex moves on to the next entry, or the
+			// animator ends when none is left.
+			m_resultIndex++;
+			if (m_resultIndex >= GachaResultList.Count)
+			{
+				m_animator.SetBool("isEnd", true);
+			}
+			else
+			{
+				m_animator.SetBool("isLoop", true);
+				m_animState = ANIMATION_STATE.PLAYING;
+			}
 			return;
 		}
 
