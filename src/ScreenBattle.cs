@@ -7,6 +7,10 @@ public class ScreenBattle : UIScreen {
 	public GameObject m_battleMainObject;
 
 	private battleMain m_battleMain;
+
+	private CameraClearFlags m_savedClearFlags;
+	private float m_savedDepth;
+	private bool m_cameraSaved;
 	
 	//---------------------------------
 	// 初期化
@@ -17,6 +21,9 @@ public class ScreenBattle : UIScreen {
 		// Battle camera only clears depth and draws one step above the UI camera, so the battle
 		// renders over the UI.
 		if(UIManager.BattleCamera != null) {
+			m_savedClearFlags = UIManager.BattleCamera.clearFlags;
+			m_savedDepth = UIManager.BattleCamera.depth;
+			m_cameraSaved = true;
 			UIManager.BattleCamera.clearFlags = CameraClearFlags.Depth;
 			UIManager.BattleCamera.depth = UIManager.Camera.depth + 1.0f;
 		}
@@ -28,10 +35,11 @@ public class ScreenBattle : UIScreen {
 	{
 		UIManager.controlCacheBeforeChangeScreen();
 
-		// The camera order is set again on exit, in case something changed it during the battle.
-		if(UIManager.BattleCamera != null) {
-			UIManager.BattleCamera.clearFlags = CameraClearFlags.Depth;
-			UIManager.BattleCamera.depth = UIManager.Camera.depth + 1.0f;
+		// The camera settings from before the battle are restored on exit.
+		if(UIManager.BattleCamera != null && m_cameraSaved) {
+			UIManager.BattleCamera.clearFlags = m_savedClearFlags;
+			UIManager.BattleCamera.depth = m_savedDepth;
+			m_cameraSaved = false;
 		}
 
 		//chat prevnext
