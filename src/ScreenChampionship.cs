@@ -3091,7 +3091,7 @@ public class ScreenChampionship : UIScreen, IScreenChampionship
 			CreateTime = UIUtil.LocalNowDateTime;
 
 			//更新チェックで初期化されちゃう、かつ、無いと見た目の取り残しが起きてしまう為、セットで改変
-			LeaguBoxWaitTime = (int)topInfo.BoxInfo.WaitTime;
+			LeaguBoxWaitTime = (topInfo.BoxInfo != null) ? (int)topInfo.BoxInfo.WaitTime : 0;
 		}
 
 		public ChampionshipTopInfo TopInfo { get; private set; }
