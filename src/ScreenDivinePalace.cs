@@ -319,6 +319,7 @@ public class ScreenDivinePalace : UIScreen
     {
         EventCompletionSeriesData data = masterDataManager.Instance.userCompletionData.GetSeriesData();
         m_textureMap.Clear();
+        if (data == null) return;
         foreach(EventCompletionSeriesItem item in data.SeriesList)
         {
             // Same block key as GetSeriesBannerTexture; each texture is loaded once per block even
@@ -356,7 +357,8 @@ public class ScreenDivinePalace : UIScreen
         //retrieve their favorite monsters by getting trophies
         //The main monster changes constantly, so it is refreshed here before use
 
-        masterDataManager.Instance.userCompletionData.GetEventProfile().UpdateMainMonsterId();
+        if (masterDataManager.Instance.userCompletionData.GetEventProfile() != null)
+            masterDataManager.Instance.userCompletionData.GetEventProfile().UpdateMainMonsterId();
 		EventCompletionProfile profile = masterDataManager.Instance.userCompletionData.GetEventProfile();
 		if(profile != null && profile.MainMonsterId > 0)
 		{
@@ -401,7 +403,7 @@ public class ScreenDivinePalace : UIScreen
 				EventCompletionProfile profile = completionData.GetEventProfile();
 				// Clamped at zero so a reward already reached shows 0 to go rather than a negative
 				// count.
-				int numToGo = Mathf.Max(next.RequiredAssetNum - profile.CurrentTrophies,0);
+				int numToGo = Mathf.Max(next.RequiredAssetNum - (profile != null ? profile.CurrentTrophies : 0),0);
 
                 m_nextRewardTrophyCount.text = string.Format(UIManager.LocalizeKey("ITEM_NUM"), numToGo);
 				m_nextRewardTitle.text = next.Title;
@@ -607,6 +609,11 @@ public class ScreenDivinePalace : UIScreen
 			yield return new WaitForEndOfFrame();
 		}
 
+		if(masterDataManager.Instance.userCompletionData.GetEventProfile() == null)
+		{
+			NextState();
+			yield break;
+		}
 		// Runs again after each successful evolution, so a monster that can evolve several times
 		// goes through every stage in one visit.
 		userMonsterData umd = masterDataManager.Instance.userMonster.GetUserMonsterData(masterDataManager.Instance.userCompletionData.GetEventProfile().MainMonsterId);
