@@ -725,7 +725,10 @@ public class ScreenDownloadTitle : UIScreen
 		m_isUsingDownloadBar = false;
 
 		//ここでダウンロード開始
-		DownloadAssetBundle();
+		if (!m_isUserDataDownloading)
+		{
+			DownloadAssetBundle();
+		}
 		
 		//なんか出ているかもしれないので一回消しとく
 		UIManager.CloseOverlay("SpinnerBottomLeft");
@@ -1691,10 +1694,14 @@ public class ScreenDownloadTitle : UIScreen
 			}
 		}
 
-		// Added to, not replaced, so the total covers every bundle check run by this screen.
-		downloadMax += m_downloadList.Count;
+		// Added to, not replaced, so the total covers every download started by this screen. A
+		// download still running from an earlier check keeps its own step.
+		if (!m_isUserDataDownloading)
+		{
+			downloadMax += m_downloadList.Count;
+			DownloadStateAction = DownloadAssetBundle;
+		}
 		UpdateBar(downloadCount, downloadMax);
-		DownloadStateAction = DownloadAssetBundle;
 		// Without agreement, the agreement popup comes first and the download runs behind it.
 		if (!ClientDataMgr.CheckClientFlag(ClientDataMgr.DATA_ID.SYSTEM_AGREEMENT))
 		{
