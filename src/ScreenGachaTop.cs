@@ -1347,6 +1347,7 @@ public class ScreenGachaTop : UIScreen
 		// so it is shown once.
 		if (masterDataManager.Instance.gachaData.ForceExchangeSpMana <= 0)
 		{
+			UnLockButton(null);
 			return;
 		}
 		GameSoundManager.Instance.playSE(GameSoundManager._SOUND_SE._SOUND_SE_OK);
