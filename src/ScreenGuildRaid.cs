@@ -483,6 +483,7 @@ public partial class ScreenGuildRaid : UIScreen
 	private Action ReloadCallback		= null;
 	private bool OnReLoad				= false;
 	private bool ReLoadWait				= false;
+	private bool IsReturningToMap		= false;
 
 	private GuildEventInfo_Raid			_RaidInfo;
 	private Texture						_BgTexture;
@@ -697,6 +698,7 @@ public partial class ScreenGuildRaid : UIScreen
 		base.Initialize(data, cb);
 		OnReLoad	= false;
 		ReLoadWait	= false;
+		IsReturningToMap	= false;
 	}
 
 	private void Update()
@@ -737,11 +739,14 @@ public partial class ScreenGuildRaid : UIScreen
 		// No refresh happens while the opening runs, because TopAPITimer and the day data are not
 		// ready yet.
 		if(IsOpening) { return; }
+		if(IsReturningToMap) { return; }
 		if(!IsNeedRefresh) { return; }
 
 		if(EventInfo != null && !EventInfo.IsValid)
 		{
+			IsReturningToMap = true;
 			StartCoroutine(ReturnToWorldMap());
+			return;
 		}
 		Refresh();
 	}
