@@ -2808,7 +2808,7 @@ public class ScreenMonsterManage : UIScreen, IAlviVoTweenListener
         }
 
         m_editUserMonsterData.Exp = CalcMonster.CalcExp(m_masterMonsterData, m_editUserMonsterData.Level) + initialExp;
-        masterDataManager.Instance.userDataInfo.Gamemoney += tmpEnhancedExp;
+        masterDataManager.Instance.userDataInfo.Gamemoney += tmpEnhancedExp / MANA_TO_EXP_MULTIPLIER;
         
         float expRange = CalcMonster.CalcExp(m_masterMonsterData, m_editUserMonsterData.Level + 1) - CalcMonster.CalcExp(m_masterMonsterData, m_editUserMonsterData.Level);
         m_enhanceDisc.SetMana((float)(m_editUserMonsterData.ExpFromLevel) / (float)expRange);
