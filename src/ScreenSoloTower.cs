@@ -145,8 +145,8 @@ public class ScreenSoloTower : UIScreen
     }
 
     /// <summary>
-    /// The badge is evaluated against the index from before the update. On a page change it
-    /// reflects the old page until the next change. The index is synced only after that check.
+    /// The badge is evaluated against the page scroll's current index, so it matches the visible
+    /// page. The stored index is synced after that check.
     /// </summary>
     private void _SetSpeedRewardStatus()
     {
@@ -154,9 +154,9 @@ public class ScreenSoloTower : UIScreen
         var speedReward = m_soloTowerInfo.GetSpeedReward();
         // The bounds check keeps an index past the reward list (for example an empty list) from
         // throwing. The badge just stays hidden.
-        if (speedReward.Count > m_currentDataIndex)
+        if (speedReward.Count > m_pageScroll.DataIndex)
         {
-            if (speedReward[m_currentDataIndex].IsGet)
+            if (speedReward[m_pageScroll.DataIndex].IsGet)
                 GO_GET_BADGE.SetActive(true);
         }
         if (m_pageScroll.DataIndex != m_currentDataIndex)
