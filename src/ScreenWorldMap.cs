@@ -1731,7 +1731,7 @@ public class ScreenWorldMap : UIScreen
     protected bool IsDateChanged()
     {
         // Only the day-of-month part of the date is compared with LastNotifyDate.
-        var todayString = DateTime.Now.ToString("MM/dd/yyyy");
+        var todayString = DateTime.Now.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
         var day = todayString.Split('/')[1];
 
         return !day.Equals(LastNotifyDate);
@@ -1747,7 +1747,7 @@ public class ScreenWorldMap : UIScreen
 		if( CanNotify() || WillNotify() )
 		{
 			Notified = true;
-            var todayString = DateTime.Now.ToString("MM/dd/yyyy");
+            var todayString = DateTime.Now.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
             var day = todayString.Split('/')[1];
 
             Debug.Log("Date:" + day);
