@@ -514,7 +514,7 @@ public class ScrollViewSystem : MonoBehaviour
 				{
 					for (int c = 0; c < m_Column; ++c)
 					{
-						if (paramCount >= m_ParamaterList.Count)
+						if (paramCount >= m_ParamaterList.Count || paramCount >= m_ObjectList.Count)
 							break;
 						m_ObjectList[paramCount].UpdateData(m_ParamaterList[paramCount]);
 						++paramCount;
@@ -536,7 +536,7 @@ public class ScrollViewSystem : MonoBehaviour
 				}
 				else
 				{
-					if (paramCount >= m_ParamaterList.Count)
+					if (paramCount >= m_ParamaterList.Count || paramCount >= m_ObjectList.Count)
 						break;
 					m_ObjectList[paramCount].UpdateData(m_ParamaterList[paramCount]);
 					++paramCount;
@@ -573,14 +573,18 @@ public class ScrollViewSystem : MonoBehaviour
 	{
 		float height = 0f;
 
+		int activeCount = 0;
 		for( int i = 0; i < m_ObjectList.Count; i++)
 		{
+			if (!m_ObjectList[i].IsActive)
+				continue;
 			height += m_ObjectList[i].MyGameObject.GetComponent<UIWidget>().height;
+			activeCount++;
 		}
 
 		// Padding is counted twice between items and once more at the end, then the visible panel
 		// height is taken off so the last item lines up with the bottom.
-		height += Item_Padding.y * 2f * (m_ObjectList.Count - 1);
+		height += Item_Padding.y * 2f * (activeCount - 1);
 
 		height += Item_Padding.y;
 		
