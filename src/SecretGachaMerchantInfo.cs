@@ -20,7 +20,7 @@ public class SecretGachaMerchantInfo
 	private int merchant_shop_type;			//秘密ガシャのタイプ
 	
 	private int merchant_shop_attribute;						// 属性
-	private List<SecretGachaMerchantItem> m_itemList;			// ガシャラインナップ
+	private List<SecretGachaMerchantItem> m_itemList = new List<SecretGachaMerchantItem>();			// ガシャラインナップ
 	
 	private int background_type;								// 背景
 
@@ -63,8 +63,7 @@ public class SecretGachaMerchantInfo
 		merchant_shop_attribute = json.GetInt ("attribute",0);
 		background_type = json.GetInt ("backgroundType",0);
 
-		// On failure the method returns before creating the item list, so ItemList and AddItem
-		// then see null.
+		// On failure the method returns early, so the item list stays empty.
 		if (merchant_shop_status == 0) {
 			Debug.Log("Shop miss, reason: "+ errorCode);
 			return;
