@@ -48,6 +48,9 @@ public class SeedIcon : DRVColumn {
 	/// <summary> 魂Num. </summary>
 	private int soulAddNum = -1;
 
+	/// <summary> アイテムID. </summary>
+	private int itemId = -1;
+
 	/// <summary> アイコン種別. </summary>
 	private IconType m_iconType = IconType.Non;
 
@@ -366,6 +369,11 @@ public class SeedIcon : DRVColumn {
 			isRankChanged = true;
 		}
 
+		if (iconType == IconType.Non && this.itemId != ItemId) {
+			this.itemId = ItemId;
+			isRankChanged = true;
+		}
+
 		// 属性.
 		if(attribute <= 0) {
 			this.attribute = -1;
@@ -383,7 +391,7 @@ public class SeedIcon : DRVColumn {
 			this.tribe = -1;
 		}
 
-		// Images are rebuilt only when rank, icon type, attribute or tribe changed. A count-only
+		// Images are rebuilt only when rank, icon type, attribute, tribe or item id changed. A count-only
 		// update leaves the textures alone.
 		if (isRankChanged) {
 			if(m_seedMaster != null) {
