@@ -155,13 +155,10 @@ public class SocketSystem : MonoBehaviour
         {
             _connectSuccess_callback();
             _doingRetry = false;
-            // isDone makes sure the send loop starts only on the first success after each close;
-            // destroyConnection clears it again.
-            if (!isDone)
-            {
-                isDone = true;
-                Send();
-            }
+            // isDone is set on each success; destroyConnection clears it again. Send() starts the
+            // send loop only once.
+            isDone = true;
+            Send();
         }
     }
 
@@ -254,6 +251,7 @@ public class SocketSystem : MonoBehaviour
 
         if (conn != null)
         {
+            FinishClose_callback = null;
             conn.Close();
             StartCoroutine("destroyConnection");
         }
