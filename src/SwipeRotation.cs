@@ -510,8 +510,8 @@ public class SwipeRotation : MonoBehaviour, IAlviVoTweenListener
 				if (!IsLooping && DataIndex >= DataTotal - 1)
 				{
 					// At the non-looping end the request turns into a move the other way.
-					// TweenCount is already 1, so that call does nothing, and this move is dropped
-					// with TweenCount stuck at 1.
+					// TweenCount goes back to 0 first so that call can start its own move.
+					TweenCount = 0;
 					MoveParty(DIRECTION.RIGHT);
 					return;
 				}
