@@ -181,6 +181,10 @@ public class TW_PopupOldBrotherSearch : UIWindow
 			Dictionary<string, object> data = obj;
 			UIManager.ShowModal("TW_PopupOldBrotherConfirm", data);
 		}
+		else if (searchResultdata == null)
+		{
+			m_TxtState.text = "請輸入正確的邀請碼";
+		}
 		else if ((searchResultdata.rType & 1) == 1)
 		{
 			m_TxtState.text = "被邀請者等級未大於20級";
