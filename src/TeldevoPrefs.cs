@@ -599,8 +599,8 @@ public static class TeldevoPrefs
 
 	/// <summary>
 	/// Turns buffered values into forms the serializer can write. Structs become field dictionaries
-	/// tagged with their type, enums become ints, and arrays become lists. A null value would throw
-	/// on GetType.
+	/// tagged with their type, enums become ints, and arrays become lists. A null value is written
+	/// as is.
 	/// </summary>
 	static Dictionary<string, object> bePrimitive (Dictionary<string, object> data){
 		if (data == null) {
@@ -608,7 +608,9 @@ public static class TeldevoPrefs
 		}
 		Dictionary<string, object> writeHash = new Dictionary<string, object> ();
 		foreach (string key in data.Keys) {
-			if (IsStruct(data[key].GetType())) {
+			if (data[key] == null) {
+				writeHash.Add (key, null);
+			} else if (IsStruct(data[key].GetType())) {
 				writeHash.Add (key, structToDictionary (data [key], data [key].GetType ()));
 			} else if (data [key] is Enum) {
 				writeHash.Add (key, (int)data [key]);
@@ -883,7 +885,7 @@ public static class TeldevoPrefs
 			return s1;
 			
 		}else if(json.type == JSONObject.Type.STRING) {
-			string s2 = json.ToString();
+			string s2 = json.str;
 			return s2;
 		}else if(json.type == JSONObject.Type.BOOL) {
 			bool b;
@@ -900,7 +902,7 @@ public static class TeldevoPrefs
 			if (member.MemberType == MemberTypes.Field) {
 				FieldInfo field = t.GetField (member.Name);
 				// Fields stored as JSON null are skipped and keep the value set by CreateInstance.
-				if(json[member.Name].ToString () == "null"){
+				if((object)json[member.Name] == null || json[member.Name].ToString () == "null"){
 					continue;
 				}
 				if (field.FieldType == typeof(int)) {
@@ -914,15 +916,15 @@ public static class TeldevoPrefs
 				} else if (field.FieldType.IsArray){//配列のとき
 					Type elementType = field.FieldType.GetElementType ();
 					if (elementType == typeof(int)) {
-						// Whether an array is null or empty is judged from its first element only,
+						// Whether an array is null or empty is judged from its length and first element,
 						// and such arrays become empty arrays.
-						if (json [member.Name][0].ToString () == "null") {
+						if (json [member.Name].Count == 0 || json [member.Name][0].ToString () == "null") {
 							field.SetValue (obj, new int[]{});
 						} else {
 							field.SetValue (obj, json.GetIntArray (member.Name));
 						}
 					} else if (elementType == typeof(float)) {
-						if (json [member.Name][0].ToString () == "null") {
+						if (json [member.Name].Count == 0 || json [member.Name][0].ToString () == "null") {
 							field.SetValue (obj, new float[]{});
 						} else {
 							float[] f = new float[json [member.Name].Count];
@@ -932,7 +934,7 @@ public static class TeldevoPrefs
 							field.SetValue (obj, f);
 						}
 					} else if (elementType == typeof(bool)) {
-						if (json [member.Name][0].ToString () == "null") {
+						if (json [member.Name].Count == 0 || json [member.Name][0].ToString () == "null") {
 							field.SetValue (obj, new bool[]{});
 						} else {
 							bool[] b = new bool[json [member.Name].Count];
