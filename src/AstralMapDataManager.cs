@@ -914,7 +914,7 @@ public sealed class AstralMapDataManager : MonoBehaviour, IWorldMapDataManager
         else
         {
             // パス番号の進捗度が解放されているとき
-            MapPath path = this.MapPaths[pathAndProgress[0]];		// 指定されたパスIDに存在する、対象マスの座標情報
+            MapPath path = this.MapPaths != null ? this.MapPaths[pathAndProgress[0]] : null;		// 指定されたパスIDに存在する、対象マスの座標情報
             if (path != null && path.GetProgress() >= pathAndProgress[1])
             {
                 return true;

@@ -752,7 +752,7 @@ public sealed class TowerMapDataManager : MonoBehaviour, IWorldMapDataManager
         else
         {
             // Progress is inclusive here: a stage at progress 3 is unlocked when the path is at 3.
-            MapPath path = m_Paths[pathAndProgressList[0]];
+            MapPath path = m_Paths != null ? m_Paths[pathAndProgressList[0]] : null;
             if (path != null && path.GetProgress() >= pathAndProgressList[1])
             {
                 return true;

@@ -1238,9 +1238,9 @@ public sealed class WorldMapDataManager : MonoBehaviour, IWorldMapDataManager //
         }
         else
         {
-            // This lookup throws if the path from the table is not in m_Paths, or if no paths are
-            // loaded yet.
-            MapPath pathToCheck = m_Paths[progress[0]];
+            // This lookup throws if the path from the table is not in m_Paths; with no paths
+            // loaded yet the stage counts as locked.
+            MapPath pathToCheck = m_Paths != null ? m_Paths[progress[0]] : null;
             if (pathToCheck != null && pathToCheck.GetProgress() >= progress[1])
             {
                 return true;
