@@ -358,11 +358,13 @@ public class TransferAndroidInOut : UIWindow
 	/// </summary>
 	private void FailedAction()
 	{
-		// Failure always signs out, regardless of the skip flags.
+		// Failure signs out whenever the manager exists, regardless of the skip flags.
 		UIManager.CloseOverlay("Spinner");
 
 		// サインアウト
-		Singleton<CloudDataManager>.Instance.SignOut(masterDataManager.Instance.fastConfCloudSignOutDelaySec);
+		var cdManager = Singleton<CloudDataManager>.Instance;
+		if (cdManager != null)
+			cdManager.SignOut(masterDataManager.Instance.fastConfCloudSignOutDelaySec);
 
 		// エラーメッセージ
 		Dictionary<string, object> param = new Dictionary<string, object>();
