@@ -836,7 +836,7 @@ public class TransitionFade : UITransitionComponent
 		LoadingOverwriteItem selectedItem = null;
 		// Each key holds one group of overwrite items. Each group draws one weighted lot. A later
 		// group runs only if the chosen item sets LogicContinue.
-		Dictionary<int, List<LoadingOverwriteItem>> allItems = masterDataManager.Instance.loadingInfo.GetAllLoadingOverwriteItems();
+		Dictionary<int, List<LoadingOverwriteItem>> allItems = masterDataManager.Instance.loadingInfo != null ? masterDataManager.Instance.loadingInfo.GetAllLoadingOverwriteItems() : null;
 		if (allItems != null)
 		{
 			Dictionary<int, LoadingOverwriteItem> hitItems = new Dictionary<int, LoadingOverwriteItem>();
@@ -852,6 +852,7 @@ public class TransitionFade : UITransitionComponent
 				{
 					// 初回起動時には一度もローカルでガチャを引いたことがないけど強制でガチャ引け！
 					if (pair.Value[i].Priority <= 0 &&
+						masterDataManager.Instance.gachaData != null &&
 						masterDataManager.Instance.gachaData.GetRunGachaLocalHistory(advertiseGachaIndex) == false &&
 						((int)currentType & ((int)UITransitionComponent.TRANSITION_OVERWRITE_TYPE.MONSTER |
 											 (int)UITransitionComponent.TRANSITION_OVERWRITE_TYPE.MONSTER_TEXT |
@@ -1001,7 +1002,7 @@ public class TransitionFade : UITransitionComponent
 			transitionFadeType == UITransitionComponent.TRANSITION_TYPE.MONSTER_IMAGE ||
 			transitionFadeType == UITransitionComponent.TRANSITION_TYPE.MONSTER_TEXT)
 		{
-			Dictionary<int, int> loadingGachaRarityLot = masterDataManager.Instance.loadingInfo.GetloadingGachaRarityLot();
+			Dictionary<int, int> loadingGachaRarityLot = masterDataManager.Instance.loadingInfo != null ? masterDataManager.Instance.loadingInfo.GetloadingGachaRarityLot() : null;
 			if (loadingGachaRarityLot == null || loadingGachaRarityLot.Count == 0)
 			{
 				// ガチャやめる
