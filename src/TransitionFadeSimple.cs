@@ -10,10 +10,10 @@ public class TransitionFadeSimple : UITransitionComponent
 	}
 
 	/// <summary>
-	/// This is declared virtual rather than override, so it hides the base method. A call made
-	/// through a UITransitionComponent reference does not run it.
+	/// This is declared override, so it replaces the base method. A call made
+	/// through a UITransitionComponent reference runs it.
 	/// </summary>
-	public virtual void FinishTransition()
+	public override void FinishTransition()
 	{
 		base.FinishTransition();
 		UIManager.CloseOverlaySoft("SpinnerBottomLeft");
