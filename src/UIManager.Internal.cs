@@ -291,11 +291,12 @@ public partial class UIManager
     /// </summary>
     void _InitiateObject(string name)
     {
-        // Skips a window that was created through another path meanwhile. Note that this return
-        // leaves the entry in m_loadedUIObj.
+        // Skips a window that was created through another path meanwhile. This return also
+        // drops the entry from m_loadedUIObj.
         if (m_activeWindows.ContainsKey(name) || m_inactiveWindows.ContainsKey(name))
         {
             m_reservedCacheUIObjList.Remove(name);
+            m_loadedUIObj.Remove(name);
             return;
         }
 
