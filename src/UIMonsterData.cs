@@ -111,9 +111,8 @@ public class UIMonsterData
 			}
 
 			bool isEvo = data.EvolutionStep > baseData.EvolutionStep;
-			// Compares the base level against the master max level, so any base below max counts
-			// as a level-up.
-			bool isLevelUp = data.MonsterMaster.MaxLevel > baseData.Level;
+			// Compares the preview level against the base level.
+			bool isLevelUp = data.Level > baseData.Level;
 			bool isSoulUp = data.Souls > baseData.Souls;
 			// Both checks use the base monster's secret ability id, so an unlock counts only if
 			// data has it and base lacks it.
