@@ -280,7 +280,8 @@ public class UIWrapContentMulti : MonoBehaviour
         }
 
         float offset = moveToPosition;
-        m_scrollPosition.y = offset;
+        if (mHorizontal) m_scrollPosition.x = offset;
+        else m_scrollPosition.y = offset;
 
         // MoveToPosition raises onClipMove, which calls OnMove. The flag stops that call from
         // writing the scrollbar value back while the bar is being dragged.
@@ -466,15 +467,15 @@ public class UIWrapContentMulti : MonoBehaviour
                 else
                 {
                     gOffset += (int)(groupEntry.Value.ItemHeight * 0.5f);
-                    // The running offset uses PoolSize, while the offset in RegisterGroup uses
-                    // TotalCount. realIndex depends on this being applied the same way in both
+                    // The running offset uses TotalCount, as the offset in RegisterGroup does.
+                    // realIndex depends on this being applied the same way in both
                     // WrapContent and UpdateAllItems.
-                    gOffset += (groupEntry.Value.PoolSize - 1) * groupEntry.Value.ItemHeight;
+                    gOffset += (groupEntry.Value.TotalCount - 1) * groupEntry.Value.ItemHeight;
                 }
             }
             else
             {
-                gOffset += groupEntry.Value.PoolSize * groupEntry.Value.ItemHeight;
+                gOffset += groupEntry.Value.TotalCount * groupEntry.Value.ItemHeight;
             }
 
             
@@ -697,12 +698,12 @@ public class UIWrapContentMulti : MonoBehaviour
                 else
                 {
                     groupOffset += (int)(groupEntry.Value.ItemHeight * 0.5f);
-                    groupOffset += (groupEntry.Value.PoolSize - 1) * groupEntry.Value.ItemHeight;
+                    groupOffset += (groupEntry.Value.TotalCount - 1) * groupEntry.Value.ItemHeight;
                 }
             }
             else
             {
-                groupOffset += groupEntry.Value.PoolSize * groupEntry.Value.ItemHeight;
+                groupOffset += groupEntry.Value.TotalCount * groupEntry.Value.ItemHeight;
             }
             groupListIndex++;
         }
