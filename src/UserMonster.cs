@@ -285,6 +285,9 @@ public class UserMonster {
 
         // 進化用素材があるか確認
         var masterData = masterDataManager.Instance.getMonsterMasterData(monsterId);
+        if (masterData == null) {
+            return false;
+        }
         if (hasMaterial (masterData.MaterialId)) {
             return true;
         }
