@@ -81,11 +81,11 @@ public class VersionDataMgr
                 num = 0;
                 Debug.LogWarning("% [ASSET BUNDLE VERSION] s_strAssetFileForNum parse fail : " + e.Message);
             }
-            // The count file decides how many entries are read, so it must match the number of
-            // separated entries in the data file.
+            // The count file decides how many entries are read, up to the number of separated
+            // entries in the data file.
             string[] strInputBuffer = strStringData.Split(SaveDataMgr.s_cSepObj.ToCharArray());
 
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < num && i < strInputBuffer.Length; i++)
             {
                 AssetBundleVersionInfo abvi = new AssetBundleVersionInfo();
                 abvi.LoadDataString(strInputBuffer[i]);
@@ -118,7 +118,7 @@ public class VersionDataMgr
             int num = int.Parse(numString);
             string[] strInputBuffer = strStringData.Split(SaveDataMgr.s_cSepObj.ToCharArray());
 
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < num && i < strInputBuffer.Length; i++)
             {
                 AssetBundleVersionInfo abvi = new AssetBundleVersionInfo();
                 abvi.LoadDataString(strInputBuffer[i]);
