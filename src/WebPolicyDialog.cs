@@ -23,7 +23,7 @@ public class WebPolicyDialog : ModalWebWindow
 			dialogTitle.text = (string)data["title"];
 		}
 		
-		base.Initialize(data, null);
+		base.Initialize(data, cb);
 	}
 	
 	// ========================================================================================
