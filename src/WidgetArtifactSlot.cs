@@ -365,7 +365,7 @@ public class WidgetArtifactSlot : UICommonWidget
 
 		//指定数がデータ数以上ならロック表示指定 
 		//バトルパーティにスロット数以下が渡ってこなかったとき用 
-		if( _slotIdx >= m_btAfData.Length )
+		if( m_btAfData == null || _slotIdx >= m_btAfData.Length )
 		{
 			artifactId = 0;
 			// Slots beyond the battle data are locked; slots inside it get a zero view mask,
