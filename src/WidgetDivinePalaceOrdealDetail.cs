@@ -426,11 +426,10 @@ public class WidgetDivinePalaceOrdealDetail : UIWindow
 
 		for (int i = 0; i < m_trophyList.Count; i++)
 		{
-			// Active widgets come first, so the first inactive one ends the scan and nothing below
-			// runs for that call.
+			// Active widgets come first, so the first inactive one ends the scan.
 			if(!m_trophyList[i].gameObject.activeSelf)
 			{
-				return;
+				break;
 			}
 
 			if (m_trophyList[i].GetTrophyData().Status == EventCompletionMonsterTrophyItem.TrophyStatus.NEW)
