@@ -27,10 +27,10 @@ public partial class WidgetEncounterMission : UICommonWidget {
 		if (FadeObject != null) {
 			// Alpha starts at 0.01 rather than 0, matching the start value of the fade step so the
 			// first eased frame does not jump.
-			FadeObject.alpha = 0.01f;
+			FadeObject.alpha = UseOpening ? 0.01f : 1f;
 		}
 
-		if (SlideConditionList != null) {
+		if (UseOpening && SlideConditionList != null) {
 			foreach (var obj in SlideConditionList) {
 				var pos = obj.transform.localPosition;
 				// 800 is the off-screen x that OpeningSlideCondition eases from back to 0.
@@ -583,7 +583,7 @@ public partial class WidgetEncounterMission : UICommonWidget {
 		UIUtil.SetText(GoalChestCountLabel, FormatCount(reward.num));
 		// Remaining points to the goal, floored at 0. Example: goal 30, current 12 shows 18.
 		UIUtil.SetText(GoalCountLabel, FormatCount(reward.point > CurrentPoint ? reward.point - CurrentPoint : 0));
-		if (GoalChestTexture != null) {
+		if (GoalChestTexture != null && GetChestTexture != null) {
 			GoalChestTexture.mainTexture = GetChestTexture(reward.rewardType);
 		}
 	}

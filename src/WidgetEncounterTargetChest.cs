@@ -33,9 +33,8 @@ public class WidgetEncounterTargetChest : UICommonWidget {
 	#region  SETUP
 	void Setup()
 	{
-		if (ChestTexture != null) {
-			// GetChestTexture must be supplied whenever ChestTexture is assigned; a missing reward
-			// entry gives the default struct with type 0 and zero counts.
+		if (ChestTexture != null && GetChestTexture != null) {
+			// A missing reward entry gives the default struct with type 0 and zero counts.
 			ChestTexture.mainTexture = GetChestTexture(RewardInfo.rewardType);
 		}
 
