@@ -196,7 +196,16 @@ public class WidgetGachaList : UICommonWidget
 		switch (CategoryIndex)
 		{
 			case UICategoryIndex.MONSTER:
-				monsterMasterData mst = masterDataManager.Instance.getMonsterMasterData(m_gachaMonster.monsterId);
+				int mstMonsterId = m_gachaMonster.monsterId;
+				if (m_gachaMonster.assetCategory == AssetData.CATEGORY.SKIN_MONSTER)
+				{
+					MonsterSkinData skinData = MonsterSkinData.GetSkinData(m_gachaMonster.monsterId);
+					if (skinData != null)
+					{
+						mstMonsterId = skinData.GetMonsterIdForMaxEvoStep();
+					}
+				}
+				monsterMasterData mst = masterDataManager.Instance.getMonsterMasterData(mstMonsterId);
 				actionSkillMasterData SkillMst = masterDataManager.Instance.getActionSkillMasterData(mst.ActionSkillId);
 				//名前,スキル名を設定する
 				MonsterManager.SetRarityIcon(m_rarityIconList[(int)CategoryIndex], mst.BaseRare);
