@@ -275,8 +275,8 @@ public class WidgetGradeChallenge : UICommonWidget
     /// </summary>
     public void PlayWidgetClearAnimation()
     {
-        // Indexes m_challengeWidgets by condition position, so this assumes every condition got a
-        // widget (no more conditions than locators).
+        // Indexes m_challengeWidgets by condition position; conditions beyond the locators have no
+        // widget and play no effect.
         FrameConditionData[] conditions = MasterDataAssets.GetAllFrameConditionByFrame(m_frameId);
 
         if (conditions == null || conditions.Length == 0 || m_playedCompletedAnimations == null)
@@ -296,7 +296,7 @@ public class WidgetGradeChallenge : UICommonWidget
                 m_playedCompletedAnimations.Add(conditions[i].FrameConditionId);
 
                 // エフェクト開始
-                if (!m_useMinimumAnimation)
+                if (!m_useMinimumAnimation && i < m_challengeWidgets.Count)
                 {
                     m_challengeWidgets[i].PlayClearAnimation();
                 }
