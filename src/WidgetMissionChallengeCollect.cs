@@ -588,11 +588,18 @@ public class WidgetMissionChallengeCollect : UICommonWidget, IAlviVoTweenListene
 		// With three slots, i runs -1, 0, 1. This refills the previous, current and next slot,
 		// around CurrentIndex, with prizes PartyIndex-1, PartyIndex and PartyIndex+1, wrapping
 		// both indexes. For example, with PartyMax 5 and PartyIndex 0, the prizes are 4, 0 and 1.
-		for (int i = -1; i < m_prizeObjectList.Count - 1; i++)
+		if (m_prizeObjectList.Count == 1)
 		{
-			num2 = Mathf.Abs((CurrentIndex + VisibleItem + i) % VisibleItem);
-			num3 = Mathf.Abs((PartyIndex + PartyMax + i) % PartyMax);
-			UpdatePrize(num3, m_prizeObjectList[num2]);
+			UpdatePrize(0, m_prizeObjectList[0]);
+		}
+		else
+		{
+			for (int i = -1; i < m_prizeObjectList.Count - 1; i++)
+			{
+				num2 = Mathf.Abs((CurrentIndex + VisibleItem + i) % VisibleItem);
+				num3 = Mathf.Abs((PartyIndex + PartyMax + i) % PartyMax);
+				UpdatePrize(num3, m_prizeObjectList[num2]);
+			}
 		}
 		SetEnabledCollider(true);
 	}
