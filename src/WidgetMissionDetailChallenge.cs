@@ -79,9 +79,10 @@ public class WidgetMissionDetailChallenge : UICommonWidget {
 		// 全部消す
 		m_monsterObject.SetActive(false);
 		// Every container is hidden first so that a reused widget shows only the branch chosen
-		// below. The ability object is not hidden here, so it can stay visible after an earlier
+		// below. The ability object is hidden here too, so it cannot stay visible after an earlier
 		// BOOST_DISK prize.
 		m_monsterPieceObject.SetActive(false);
+		m_abilityObject.SetActive(false);
 		m_evolveIconObject.SetActive(false);
 		m_otherObject.SetActive(false);
 		m_evolveIconSelectionObject.SetActive(false);
