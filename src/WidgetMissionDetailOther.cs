@@ -82,6 +82,9 @@ public class WidgetMissionDetailOther : UIWindow
 	private UILabel TW_Card_RewardLabel;					//TW用
 	private UISprite TW_Card_RewardSprite1;
 	private UISprite TW_Card_RewardSprite2;
+	private UIAtlas m_crystalSprite2Atlas;
+	private string m_crystalSprite2Name;
+	private Vector3 m_crystalSprite2Pos;
 	private int m_type;
 	private int m_value = 0;
 	
@@ -100,6 +103,9 @@ public class WidgetMissionDetailOther : UIWindow
 		TW_Card_RewardLabel = crystalObj.gameObject.transform.FindChild("T_RewardLabel").GetComponent<UILabel>();		//TW用
 		TW_Card_RewardSprite1 = crystalObj.gameObject.transform.FindChild("CrystalSprite1").GetComponent<UISprite>();	//TW用
 		TW_Card_RewardSprite2 = crystalObj.gameObject.transform.FindChild("CrystalSprite2").GetComponent<UISprite>();	//TW用
+		m_crystalSprite2Atlas = TW_Card_RewardSprite2.atlas;
+		m_crystalSprite2Name = TW_Card_RewardSprite2.spriteName;
+		m_crystalSprite2Pos = TW_Card_RewardSprite2.cachedTransform.localPosition;
 	}
 
     public override void Initialize(System.Collections.Generic.Dictionary<string, object> data, System.Action<System.Collections.Generic.Dictionary<string, object>> cb)
@@ -513,6 +519,11 @@ public class WidgetMissionDetailOther : UIWindow
 	private void setCrystalImage()
 	{
 		crystalObj.SetActive(true);
+		TW_Card_RewardSprite1.cachedGameObject.SetActive(true);
+		TW_Card_RewardLabel.cachedGameObject.SetActive(true);
+		TW_Card_RewardSprite2.cachedTransform.localPosition = m_crystalSprite2Pos;
+		TW_Card_RewardSprite2.atlas = m_crystalSprite2Atlas;
+		TW_Card_RewardSprite2.spriteName = m_crystalSprite2Name;
 		UIUtil.LocalizeObject(crystalObj);
 	}
 
@@ -552,8 +563,8 @@ public class WidgetMissionDetailOther : UIWindow
 
 	/// <summary>
 	/// Starts from the crystal layout with the first sprite and the label hidden and the second
-	/// sprite moved to (0,-65), then picks the sprite by category. The artifact case instead swaps
-	/// to otherItemObj.
+	/// sprite moved to (0,-65) with its own atlas, then picks the sprite by category. The artifact
+	/// case instead swaps to otherItemObj.
 	/// </summary>
 	private void SetTWCardImage()
 	{
@@ -561,6 +572,7 @@ public class WidgetMissionDetailOther : UIWindow
 		TW_Card_RewardSprite1.cachedGameObject.SetActive(false);
 		TW_Card_RewardLabel.cachedGameObject.SetActive(false);
 		TW_Card_RewardSprite2.cachedTransform.localPosition = new Vector3(0, -65, 0);
+		TW_Card_RewardSprite2.atlas = m_crystalSprite2Atlas;
 		switch(m_type){
 		case (int)AssetData.CATEGORY.TW_ARTIFACT:
 			crystalObj.SetActive(false);
