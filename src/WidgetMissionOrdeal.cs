@@ -59,9 +59,10 @@ public class WidgetMissionOrdeal : DRVColumn {
 		m_clearObject.SetActive(DecentData.ClearFlg);
 		m_clearRibbonObject.SetActive(DecentData.ClearFlg);
 
-		// The open state is reset on every Setup, but eventInfo and m_difficultyInfo are not
-		// cleared and may keep values from earlier data.
+		// The open state, eventInfo and m_difficultyInfo are reset on every Setup.
 		isOpen = false;
+		eventInfo = null;
+		m_difficultyInfo = null;
 
 		// World map events are searched first and tower events only if nothing matched. The first
 		// difficulty whose WorldStageId equals the mission stage wins.
