@@ -154,6 +154,7 @@ public class WidgetMissionRewardObject : UICommonWidget
 		iconSeed.SetActive(false);
 		prizeTexIcon.gameObject.SetActive(false);
 		m_honorObject.SetActive(false);
+		prizeIcon.gameObject.SetActive(true);
 
 		// None, and any value outside the enum, hides both backgrounds and leaves the reward text
 		// labels as they were.
@@ -212,8 +213,8 @@ public class WidgetMissionRewardObject : UICommonWidget
 		{
 			// イメージセット
 			AssetManager.SetGeneralIcon(UserFrame.GetFrameIconImage(PrizeData.PrizeValue), prizeTexIcon);
-			// This hides prizeIcon itself, and nothing at the start of SetIconData turns it back
-			// on, so a frame reward leaves it hidden for later updates of the same widget.
+			// This hides prizeIcon itself; the start of SetIconData turns it back on for later
+			// updates of the same widget.
 			prizeIcon.gameObject.SetActive(false);
 			prizeTexIcon.gameObject.SetActive(true);
 			prizeTexNum.text = string.Empty;
