@@ -903,13 +903,12 @@ public class WidgetMonsterIconForceOpen : UIWindow
     		}
 
     		/// <summary>
-    		/// Clears the in-flight flag and replays the click. Because the event info is still
-    		/// null, this sends the request again.
+    		/// Clears the in-flight flag and drops the click without sending the request again,
+    		/// so a later tap can retry it.
     		/// </summary>
     		private void ApiFail()
     		{
     			this.m_isCalledSeasonalApi = false;
-    			this.OnClick();
     		}
 
     		/// <summary>
