@@ -295,6 +295,8 @@ public class WidgetMonsterStatus : UICommonWidget
 	public void UpdateMonsterMaster( monsterMasterData _mmd )
 	{
 		m_addLeve = 0;
+		m_addHp = 0;
+		m_addAtk = 0;
 
 		m_monsterMaster  = _mmd;
 
@@ -310,6 +312,8 @@ public class WidgetMonsterStatus : UICommonWidget
 	public void UpdateUserMonster( userMonsterData _umd )
 	{
 		m_addLeve = 0;
+		m_addHp = 0;
+		m_addAtk = 0;
 
 		m_userMonsterData = _umd;
 
