@@ -129,6 +129,7 @@ public class WidgetNews : DRVColumn
 		{
 			UIUtil.SetActive(this.SmallBannerParent, true);
 			UIUtil.SetActive(this.NormalParent, false);
+			this.item = null;
 			this.SetupBanner();
 		}
 	}
@@ -301,7 +302,7 @@ public class WidgetNews : DRVColumn
 	/// </summary>
 	public void OpenNews()
 	{
-		if (this.m_newObject == null || this.m_readObject == null)
+		if (this.m_newObject == null || this.m_readObject == null || this.item == null)
 		{
 			return;
 		}
