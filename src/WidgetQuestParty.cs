@@ -150,6 +150,8 @@ public class WidgetQuestParty : UICommonWidget {
 			PartyData = MonsterManager.Instance.GetPartyByNo(PartyNumber);
 		}
 
+		m_stageId = UIUtil.GetData<int>(data, "StageId", 0);
+
 		BuildMonsterIcons();
 
 		if (data.ContainsKey("hideBg"))
@@ -160,8 +162,6 @@ public class WidgetQuestParty : UICommonWidget {
 		
 		if (data.ContainsKey("PopupQuestConfirm"))
 			m_PopupQuestConfirm = (PopupQuestConfirm)data["PopupQuestConfirm"];
-
-		m_stageId = UIUtil.GetData<int>(data, "StageId", 0);
 
 		BG_IMAGE bgImage = BG_IMAGE.DEFAULT;
 		
@@ -360,7 +360,7 @@ public class WidgetQuestParty : UICommonWidget {
 			// Each slot in MonsterIconList is paired by index with monsterData, so monsterData
 			// must have at least as many entries as MonsterIconList. Empty slots get a blank icon.
 			if(PartyData != null && PartyData.monsterData[i] != null) {
-        int userMonsterId = PartyData.monsterData[i].data.UserMonsterId;
+        int userMonsterId = PartyData.monsterData[i].data != null ? PartyData.monsterData[i].data.UserMonsterId : 0;
         prefab = MonsterManager.LoadMonsterIconPrefab( PartyData.monsterData[i], this.PowerUpDic);
 			}
 			else {
