@@ -184,7 +184,7 @@ public class WidgetQuestPartyContainerLight : UICommonWidget, IAlviVoTweenListen
 
 			if (this.CBOnIndexChange != null)
 			{
-				this.CBOnIndexChange(userData.ConvertTotalPartyIdxToByGrp(m_partyIdxByGrp));
+				this.CBOnIndexChange(masterDataManager.Instance.userDataInfo.ConvertPartyIdxByGrpToTotal(m_partyIdxByGrp));
 			}
 		}
 	}
