@@ -94,9 +94,17 @@ public class WidgetQuestPartyLight : UICommonWidget
 	{
 		if (this.MonsterIconList != null && this.MonsterIconList.Count > _index && this.MonsterIconList[_index] != null)
 		{
-			// Indexed by slot position; this assumes MonsterIconLightList lines up one-to-one with
-			// MonsterIconList.
-			MonsterIconLight MonsterLight = MonsterIconLightList[_index];
+			// Null slots have no icon, so map the slot position to its icon by counting the
+			// non-null slots before it.
+			int iconIndex = 0;
+			for (int i = 0; i < _index; i++)
+			{
+				if (this.MonsterIconList[i] != null)
+				{
+					iconIndex++;
+				}
+			}
+			MonsterIconLight MonsterLight = MonsterIconLightList[iconIndex];
 			if (_isNullMonster)
 			{
 				MonsterLight.SetupDefaultIcon(true);
