@@ -711,9 +711,9 @@ public class WidgetSkillComponent : UIWindow
 	public void SetSoulAbility(monsterMasterData _monsterMasterData, int _soulNum,bool _grayOut=false)
 	{
 		var soulAbilityData = masterDataManager.Instance.getSoulAbilityMasterData(_monsterMasterData.SoulAbilityGroupId ,_soulNum );
-		// A soul count of 0 means the view has no individual monster, so the ability at the soul
-		// limit is shown instead.
-		if( _soulNum == 0 )
+		// A soul count of 0 in a view with no individual monster shows the ability at the soul
+		// limit instead.
+		if( _soulNum == 0 && m_UserMonsterID == 0 )
 		{
 			 soulAbilityData = masterDataManager.Instance.getSoulAbilityMasterData(_monsterMasterData.SoulAbilityGroupId ,masterDataManager.Instance.getSoulLimit(m_monsterID) );
 		}
@@ -1057,7 +1057,7 @@ public class WidgetSkillComponent : UIWindow
 
 		// For a first-stage monster without a second skill and without its evolution material, the
 		// exchange footer is hidden in the popup.
-		if ( m_monster.EvolutionStep == 1 )
+		if ( m_monster != null && m_monster.EvolutionStep == 1 )
 		{
 			var monsterMaster = masterDataManager.Instance.getMonsterMasterData( m_monster.MonsterId );
 			if( monsterMaster != null )
@@ -1101,6 +1101,9 @@ public class WidgetSkillComponent : UIWindow
 			m_requiresAbilityRefresh = false;
 			gameObject.SetActive(false);
 			gameObject.SetActive(true);
+			// A soul update replaces the user monster objects, so the current one is looked up again.
+			if (m_monster != null) m_monster = masterDataManager.Instance.userMonster.getMonsterData(m_UserMonsterID) ?? m_monster;
+			if (m_monster != null) m_MonsterSoulNum = m_monster.Souls;
 			SetCommonUI();
 		}
 
