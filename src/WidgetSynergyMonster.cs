@@ -228,7 +228,7 @@ public class WidgetSynergyMonster : UICommonWidget
 	public void SetAbilityIcon()
 	{
 		// The mere presence of "showAbi" hides the skill marker, even if its value is false.
-		UIUtil.SetActive(m_SkillPatternObject, !m_data.ContainsKey("showAbi"));
+		UIUtil.SetActive(m_SkillPatternObject, !m_data.ContainsKey("showAbi") && UIUtil.GetData<bool>(m_data, "showSkillIcon", true));
 		
 		bool showAbi = UIUtil.GetData<bool>(m_data, "showAbi", false);
 		
