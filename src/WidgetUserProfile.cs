@@ -22,6 +22,7 @@ public class WidgetUserProfile : UICommonWidget
     // ゲーム関係//
     private userData m_userData = null;
     private bool m_popupLock = false;
+    private float m_nextRowY = 0f;
 
     /// <summary>
     /// Values map to m_widgetObjects by array position, so the inspector order of the accordion
@@ -467,9 +468,14 @@ public class WidgetUserProfile : UICommonWidget
         UIWidget uiWidget = listPartUserProfile.GetComponent<UIWidget>();
 
         float headerOffset = parent.GetHeaderHeight();
-        // Position assumes every earlier row had this row's height, e.g. header 80, height 40,
-        // index 2 gives y -160; mixing short and full rows can overlap or leave gaps.
-        float containerY = headerOffset + (uiWidget.height * index);
+        // Position follows the summed heights of the rows added before it in this section;
+        // index 0 starts a new section.
+        if (index == 0)
+        {
+            m_nextRowY = 0f;
+        }
+        float containerY = headerOffset + m_nextRowY;
+        m_nextRowY += uiWidget.height;
 
         listPartUserProfile.transform.localPosition = new Vector3(0, -containerY, 0);
 
