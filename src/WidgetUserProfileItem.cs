@@ -53,6 +53,7 @@ public class WidgetUserProfileItem : WidgetAccordionObject
         // type.
         UIUtil.SetActive(m_elementalTextBox, false);
         UIUtil.SetActive(m_textBox, false);
+        UIUtil.SetDisableButtonWithLabel(m_buyBtnSprite.gameObject, false, true, 0.6f);
 
         UIUtil.SetActive(m_cardExpireDate, true);
         m_itemSprite.color = Color.white;
