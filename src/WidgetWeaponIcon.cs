@@ -489,7 +489,7 @@ public class WidgetWeaponIcon : UICommonWidget
 		}
 
 		//role武器の装備条件設定
-		if (isEnableView(CTRL_VIEW.WEAPON_CONDITION)) {
+		if (isEnableView(CTRL_VIEW.WEAPON_CONDITION) && m_wpnMasterData != null) {
 			goWeaponCondition.SetActive(true);
 			goWeaponCondition.SetActive(true);
 			txWeaponConditionIcon.gameObject.SetActive(false);
@@ -545,9 +545,11 @@ public class WidgetWeaponIcon : UICommonWidget
 		// 装備モンスター追加
 		if (isEnableView(CTRL_VIEW.SET_MONSTER)) {
 			if (m_usrWpnData != null && m_usrWpnData.UserMonsterId > 0) {
-				// A new light monster icon is loaded under goSetMonster on every refresh while a
-				// monster is equipped.
-				monsterIconLight = (MonsterIconLight)UIManager.LoadCommonWidget("WidgetMonsterIconLight", null, goSetMonster.transform);
+				// A light monster icon is loaded under goSetMonster once and reused on later
+				// refreshes while a monster is equipped.
+				if (monsterIconLight == null) {
+					monsterIconLight = (MonsterIconLight)UIManager.LoadCommonWidget("WidgetMonsterIconLight", null, goSetMonster.transform);
+				}
 
 				//递归panel
 				UIPanel panel = goSetMonster.GetComponent<UIPanel>();
