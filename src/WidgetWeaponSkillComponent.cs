@@ -308,7 +308,7 @@ public class WidgetWeaponSkillComponent : UICommonWidget
         {
             idx = (int)CATEGORY_TAB_TYPE.ABILITY;
         }
-        else if (m_wpGrowthMaster.AbilityId == 0)
+        else if (m_wpGrowthMaster == null || m_wpGrowthMaster.AbilityId == 0)
         {
             idx = (int)CATEGORY_TAB_TYPE.ABILITY;
         }
