@@ -760,7 +760,7 @@ public class WindowMonsterPartyEdit : UIWindow
 					}
 				});
 				UIUtil.SetActive(abilityIcons[_abiIndex].gameObject, true);
-				UIUtil.SetActive(abilityIcons[(_startIndex < showIconNum) ? _abiIndex + showIconNum: _abiIndex - showIconNum].gameObject, false);
+				UIUtil.SetActive(abilityIcons[(m_AbilityType == ABILITY_TYPE.TYPE_UNTIL_REBIRTH) ? _abiIndex + showIconNum: _abiIndex - showIconNum].gameObject, false);
 			}
 		}
 
@@ -1557,8 +1557,10 @@ public class WindowMonsterPartyEdit : UIWindow
 		}
 		else
 		{
-			// A reserved access is only queued. No Success or Fail callback is attached here.
+			// A reserved access is only queued. No Success or Fail callback is attached here, so
+			// Success is run at once to clear the block and close the window.
 			APIAgent.Instance.ReserveAccess(APIAccessId.ID.MONSTER_SET_PARTY_ALL, param, null, null, null);
+			Success();
 		}
 	}
 
