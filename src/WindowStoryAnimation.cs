@@ -462,6 +462,7 @@ public class WindowStoryAnimation : UIWindow
 	private void CompleteMessage()
 	{
 		IsMessageComplete = true; // 会話が出終わったら.
+		CallBackOnTouch = null;
 		MessageArrow.gameObject.SetActive (true);
 	}
 	/// <summary>
