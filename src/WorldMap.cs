@@ -1369,7 +1369,7 @@ public class WorldMap : MonoBehaviour
         }
         // The list is shared by reference, so events inserted later are seen by this check event.
         // It is queued as unique, so only one waits at a time.
-        mv.SetList(m_newEventList, MapEventCheckNewEvents.EVENT_TYPE.ORDEAL);
+        mv.SetList(m_newEventList, EventType);
         AddMapEvent(mv , true);
         
         if (m_State >= MapState.EVENT)
