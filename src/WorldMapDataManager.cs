@@ -217,8 +217,8 @@ public sealed class WorldMapDataManager : MonoBehaviour, IWorldMapDataManager //
     /// <summary>
     /// The art is loaded here synchronously only when PreloadMapAssets has not already produced it,
     /// or when a reload was forced. After the map is built, the dungeon table, used actions and
-    /// path progress are loaded in that order. m_mapLoading stays true until DestroyWorld, so the
-    /// WorldMapObj getter never starts a second build.
+    /// path progress are loaded in that order. m_mapLoading stays true until DestroyWorld, or until
+    /// the art fails to load, so the WorldMapObj getter never starts a second build.
     /// </summary>
     private GameObject MakeWorldMap()
     {
@@ -241,10 +241,13 @@ public sealed class WorldMapDataManager : MonoBehaviour, IWorldMapDataManager //
                 {
                     var res = AssetManager.LoadGameObject(
                         path, "WorldMapAssets", typeof(GameObject), true, false, false, false) as GameObject;
-                    // If the asset bundle load fails, this returns null without creating the art,
-                    // although the map instance has already been created.
+                    // If the asset bundle load fails, the map instance is destroyed again and this
+                    // returns null, so a later access can build the map again.
                     if (!res)
                     {
+                        UnityEngine.GameObject.Destroy(worldMap);
+                        worldMap = null;
+                        m_mapLoading = false;
                         return null;
                     }
                     m_worldMapAssets = res;
@@ -371,7 +374,7 @@ public sealed class WorldMapDataManager : MonoBehaviour, IWorldMapDataManager //
                         m_worldMapAssets = Instantiate(m_worldMapAssets) as GameObject;
                         m_worldMapAssets.name = "WorldMapAssets";
                     }
-                    m_spriteMap = m_worldMapAssets.GetComponent<WorldMapSpriteMap>();
+                    m_spriteMap = m_worldMapAssets != null ? m_worldMapAssets.GetComponent<WorldMapSpriteMap>() : null;
                     Debug.Log("PreloadMapAssets Finish");
                     UnityEngine.Resources.UnloadUnusedAssets();
                     m_finishedLoadingAssets = true;
