@@ -228,7 +228,7 @@ public class WorldMapEditor : MonoBehaviour
 
 		foreach( MapObject objInPath in GetPath( obj.GetPath() ).GetObjectList() )
 		{
-			if( objInPath.GetUnlockProgress() > obj.GetUnlockProgress() )
+			if( obj.GetUnlockProgress() >= 0 && objInPath.GetUnlockProgress() > obj.GetUnlockProgress() )
 			{
 				objInPath.SetUnlockProgress( objInPath.GetUnlockProgress() - 1 );
 				MapEditInfo editInfo = objInPath.GetGameObject().GetComponent<MapEditInfo>();
