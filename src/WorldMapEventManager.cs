@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 public class WorldMapEventManager : MonoBehaviour
 {
-    private const bool DEBUG_LOAD_ALL = true;
+    private const bool DEBUG_LOAD_ALL = false;
 
     private WorldMap m_world = null;
     public List<GameObject> m_loadedEvents;
@@ -95,14 +95,13 @@ public class WorldMapEventManager : MonoBehaviour
             foreach (KeyValuePair<int, int> buff in kv.Value)
             {
                 MapPath p = m_world.GetPathByNumber(buff.Key);
-                // DEBUG_LOAD_ALL is a const true, so every event in the table is spawned
+                // When DEBUG_LOAD_ALL is set, every event in the table is spawned
                 // regardless of path progress.
                 if (p.GetProgress() >= buff.Value || DEBUG_LOAD_ALL)
                 {
                     Dictionary<int, int> optionals;
                     bool isFail = false;
-                    // isFail is computed from the optional conditions but does not stop the spawn
-                    // below.
+                    // isFail is computed from the optional conditions and stops the spawn below.
                     if (optional.TryGetValue(kv.Key, out optionals))
                     {
                         foreach(KeyValuePair<int, int> o in optionals)
@@ -113,6 +112,12 @@ public class WorldMapEventManager : MonoBehaviour
                                 isFail = true;
                             }
                         }
+                    }
+
+                    if (isFail && !DEBUG_LOAD_ALL)
+                    {
+                        Debug.Log("Event " + kv.Key + " FAILS optional conditions");
+                        break;
                     }
 
                     // The prefab name is built from the event ID, e.g. ID 12 loads
