@@ -20,11 +20,11 @@ public class WorldMinigachaInfo
     }
 
     /// <summary>
-    /// For null or empty JSON, targetStages and targetJson stay null. Later calls that read
-    /// targetStages.Length would then throw.
+    /// For null or empty JSON, targetJson stays null and targetStages is an empty list.
     /// </summary>
     public WorldMinigachaInfo(JSONObject _json)
     {
+        targetStages = new int[0];
         if(_json != null && !_json.IsNull && !_json.IsEmpty)
         {
             targetStages = _json.GetIntArray("miniGachaStageIdList");
