@@ -189,7 +189,7 @@ public class WorldPvPEventInfo
 		}
 		else
 		{
-			System.TimeSpan subTime = System.DateTime.Now - new System.DateTime(1970, 1, 1);
+			System.TimeSpan subTime = System.DateTime.UtcNow - new System.DateTime(1970, 1, 1);
 			int nowTimeStamp = (int)subTime.TotalSeconds;
 			// When not valid, counts down to open_time instead, which is read as seconds since
 			// 1970 to match nowTimeStamp.
