@@ -114,15 +114,15 @@ public class WorldStageLifeInfo
 
 		public StageLifeInfo GetMultiLifeInfo()
 		{
-			// Filters on NONE and SINGLE_ONLY exactly like GetSingleLifeInfo, so both return the
-			// same entry.
+			// Considers NONE entries, which serve single and multi play alike, and MULTI_ONLY
+			// entries; a NONE entry can be the one that GetSingleLifeInfo returns too.
 			int _minLine = m_stageMasterData.NeedStamina;
 			int _minIndex = -1;
 			
 			for( int i = 0 ; i < m_StageLifeInfoList.Count ; ++i )
 			{
 				if( QuestManager.Instance.CheckMultiPlayParsonType ( m_StageLifeInfoList[i].MultiPlayType, WorldStageMasterData.MULTIPLAY_PERSON_TYPE.NONE )
-				|| QuestManager.Instance.CheckMultiPlayParsonType ( m_StageLifeInfoList[i].MultiPlayType, WorldStageMasterData.MULTIPLAY_PERSON_TYPE.SINGLE_ONLY ) )
+				|| QuestManager.Instance.CheckMultiPlayParsonType ( m_StageLifeInfoList[i].MultiPlayType, WorldStageMasterData.MULTIPLAY_PERSON_TYPE.MULTI_ONLY ) )
 				{
 					if( m_StageLifeInfoList[i].NeedLife <= _minLine )
 					{
