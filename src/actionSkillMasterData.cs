@@ -486,8 +486,7 @@ public class actionSkillMasterData
 
         if (isFromServer)
         {
-            // In this branch no targetType key is read, so targetType keeps its default 0 for JSON
-            // records from either source.
+            // Server camelCase key names, including targetType as in the dictionary factory.
             newData.skillID = json.GetInt("monsterActionSkillId", 0);
             newData.skillName = json.GetString("name", string.Empty);
             newData.skillDescription = json.GetString("description", string.Empty);
@@ -497,6 +496,7 @@ public class actionSkillMasterData
             newData.animationLevel = json.GetInt("animationLevel", 0);
             newData.type = json.GetInt("type", 0);
             newData.skillAttribute = json.GetInt("skillAttribute", 0);
+            newData.targetType = json.GetInt("targetType", 0);
             newData.puzzleWidth = json.GetInt("width", 0);
             newData.puzzleHeight = json.GetInt("height", 0);
             newData.puzzleParam = json.GetString("puzzleParam", string.Empty);
@@ -541,6 +541,7 @@ public class actionSkillMasterData
             newData.animationLevel = json.GetInt("animation_level", 0);
             newData.type = json.GetInt("type", 0);
             newData.skillAttribute = json.GetInt("skill_attribute", 0);
+            newData.targetType = json.GetInt("target_type", 0);
             newData.puzzleWidth = json.GetInt("width", 0);
             newData.puzzleHeight = json.GetInt("height", 0);
             newData.puzzleParam = json.GetString("puzzle_param", string.Empty);
@@ -585,8 +586,8 @@ public class actionSkillMasterData
     }
 
     /// <summary>
-    /// Dictionary version of the JSON factory with the same key sets. Unlike the JSON version, it
-    /// does read targetType / target_type. A missing key leaves the field at its default, so
+    /// Dictionary version of the JSON factory with the same key sets, including targetType /
+    /// target_type. A missing key leaves the field at its default, so
     /// puzzleParam stays null and LoadSkillPattern throws unless the puzzle param key is present.
     /// Convert.ToInt32 throws on values it cannot convert. The parameter i is not read.
     /// </summary>
