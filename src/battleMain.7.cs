@@ -28,7 +28,7 @@ public partial class battleMain : MonoBehaviour
 			{
 				// The received-damage-up bonus is applied before any cut, so every later
 				// percentage reduction also shrinks this bonus.
-				num = this.getSkillParam(num, num5);
+				num += this.getSkillParam(num, num5);
 			}
 			// The HP-range ability zeroes the hit here, but later steps still run on the zero
 			// value.

@@ -349,7 +349,7 @@ public partial class battleMain : MonoBehaviour
 		int damage = (int)(_damage * skill.getDamageUp(true));
 		if (skill.getWeaponSkillReceiveDamageUp() > 0)
 		{
-			damage = getSkillParam(damage, skill.getWeaponSkillReceiveDamageUp());
+			damage += getSkillParam(damage, skill.getWeaponSkillReceiveDamageUp());
 		}
 		if (checkAbilityHpRangeDamageDisable(ref _battlePlayer, _unit, damage))
 		{
