@@ -188,17 +188,18 @@ public partial class battleMain : MonoBehaviour {
 						}
 						//アリーナの相手も抽出スキルをもつキャラから見たパーティを参照して対象の性別がいた場合はパーティ1+キャラ位置を入れる
 						targetBattlePlayer = getBattleEnemyPlayer( _battlePlayer.playerUserId );
+						int _enemyIndexOffset = _battlePlayer.unitData.Length + ( ( targetBattlePlayer != null ) ? targetBattlePlayer.unitData.Length : 0 );
 						if ( targetBattlePlayer != null ) {
 							for ( int l = 0; l < targetBattlePlayer.unitData.Length; l++ ) {
 								if ( targetBattlePlayer.unitData[ l ].checkDead() ) {
 									continue;
 								}
 								if ( targetBattlePlayer.unitData[ l ].skillData.checkGender( _gender, targetBattlePlayer.unitData[ l ].gender ) ) {
-									// Enemy units are stored with m_weatherPoisonDamageRatio added
+									// Enemy units are stored with _enemyIndexOffset added
 									// to their slot, so own and enemy entries can share one list
 									// of ints. Values below the offset are own slots, and values
 									// at or above it are enemy slots.
-									int _customPartyPlayerIndex = m_weatherPoisonDamageRatio + l;
+									int _customPartyPlayerIndex = _enemyIndexOffset + l;
 									_customPartyCharacterList.Add( _customPartyPlayerIndex );
 								}	
 							}
@@ -214,7 +215,7 @@ public partial class battleMain : MonoBehaviour {
 								// the unit slot for either party. With an offset of 10, entry 12
 								// gives enemy slot 2 and entry 2 gives own slot 2. This only works
 								// while the offset is larger than any party's unit count.
-								targetCharaIndex = ( _customPartyCharacterList[ selectRandomPlayerIndex ] % m_weatherPoisonDamageRatio );
+								targetCharaIndex = ( _customPartyCharacterList[ selectRandomPlayerIndex ] % _enemyIndexOffset );
 								if ( targetCharaIndex < 0 ) {
 									//指定キャラがいない(通常はあり得ない)
 									continue;
@@ -223,7 +224,7 @@ public partial class battleMain : MonoBehaviour {
 								// Values below the offset came from the own-party loop, so the
 								// target is in _battlePlayer. Any other value belongs to
 								// targetBattlePlayer.
-								if ( _customPartyCharacterList[ selectRandomPlayerIndex ] < m_weatherPoisonDamageRatio ) {
+								if ( _customPartyCharacterList[ selectRandomPlayerIndex ] < _enemyIndexOffset ) {
 									//自分パーティ
 									if ( ( _battlePlayer.unitData.Length - 1 >= targetCharaIndex ) && ( checkAbilityTargetUnitHpRatioSacrifice( ref _battlePlayer, targetCharaIndex, true ) == true ) ) {
 										usedAbility = true;
