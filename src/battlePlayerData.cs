@@ -179,10 +179,10 @@ public class battlePlayerData {
 	//--------------------------------------
 	// 封印したコマ配色.
 	public void setPieceSealedLot(gb2Puzzle._PZL_TYPE _sealedPieceType, int _sealedValue) {
-		// Maps puzzle types to colour indices 0-4, with _PZL_TYPE_NONE taking index 0. Other types
+		// Maps puzzle types to colour indices 0-4, with _PZL_TYPE_RED taking index 0. Other types
 		// are ignored, and sealed counts accumulate until clearPieceSealedLot.
 		int _color = -1;
-		if( _sealedPieceType == gb2Puzzle._PZL_TYPE._PZL_TYPE_NONE ){
+		if( _sealedPieceType == gb2Puzzle._PZL_TYPE._PZL_TYPE_RED ){
 			_color = 0;
 		}else if( _sealedPieceType == gb2Puzzle._PZL_TYPE._PZL_TYPE_BLUE ){
 			_color = 1;
