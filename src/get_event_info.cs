@@ -266,8 +266,9 @@ public class response_WORLD_GET_EVENT_INFO : responseBase
 		int[] bannerOrderList = json.GetIntArray("eventBannerViewPriorityList");
 		// The order list is cleared before it is refilled, so a missing or empty priority list
 		// leaves no order rather than a stale one.
-		masterDataManager.Instance.worldQuestData.m_worldBannerOrder.Clear();
-		if(bannerOrderList != null && bannerOrderList.Length > 0)
+		if(masterDataManager.Instance.worldQuestData != null)
+			masterDataManager.Instance.worldQuestData.m_worldBannerOrder.Clear();
+		if(masterDataManager.Instance.worldQuestData != null && bannerOrderList != null && bannerOrderList.Length > 0)
 		{
 			foreach(int worldBannerId in bannerOrderList)
 				masterDataManager.Instance.worldQuestData.m_worldBannerOrder.Add(worldBannerId);
@@ -280,7 +281,7 @@ public class response_WORLD_GET_EVENT_INFO : responseBase
 		JSONObject championshipInfo = json.GetJSONObject("championshipInfo");
 		// A missing or empty championshipInfo clears all three championship values. Each
 		// sub-object that is missing or empty clears only its own value.
-		if(championshipInfo != null && !championshipInfo.IsEmpty)
+		if(masterDataManager.Instance.worldQuestData != null && championshipInfo != null && !championshipInfo.IsEmpty)
 		{
 			JSONObject bannerData = championshipInfo.GetJSONObject("bannerData");
 			if(bannerData != null && !bannerData.IsEmpty)
@@ -315,7 +316,7 @@ public class response_WORLD_GET_EVENT_INFO : responseBase
 				masterDataManager.Instance.worldQuestData.worldChampionshipScheduleData = null;
 			}
 		}
-		else
+		else if(masterDataManager.Instance.worldQuestData != null)
 		{
 			masterDataManager.Instance.worldQuestData.worldChampionshipEventInfo = null;
 			masterDataManager.Instance.worldQuestData.worldChampionshipUserData = null;
