@@ -564,7 +564,7 @@ public FromWhere GetFromWhere
             // At most six row objects are created. The wrap content reuses them for any number of
             // rewards.
             int maxIndex = 6;
-            for (int i = 0; i < rewardList.Count && i < maxIndex; ++i)
+            for (int i = 0; i < paramList.Count && i < maxIndex; ++i)
             {
                 GameObject go = Instantiate(m_listPartPrefab) as GameObject;
                 UIUtil.SetParent(go.transform, m_wrapContent.transform, true);
@@ -580,10 +580,10 @@ public FromWhere GetFromWhere
 
             m_wrapContent.ResetFirstTime();
             m_wrapContent.onInitializeItem = UpdateTradePart;
-            // The wrap content counts rows downward with negative indices. With 10 rewards,
+            // The wrap content counts rows downward with negative indices. With 10 list entries,
             // minIndex is -9, and UpdateTradePart turns negative indices back into positive list
             // positions.
-            m_wrapContent.minIndex = -(rewardList.Count - 1);
+            m_wrapContent.minIndex = -(paramList.Count - 1);
             m_wrapContent.InitialSetup();
         }
 
