@@ -57,9 +57,9 @@ public class response_GUILD_WAR_PLAYER_DATA
 
        
        JSONObject deckDataJson = json.GetJSONObject("deckData");
-       // deckData must be present; only a missing or empty array gives an empty deck, never a null
+       // A missing deckData or an empty array gives an empty deck, never a null
        // one.
-       if (deckDataJson.IsArray == true && deckDataJson.Count > 0)
+       if (deckDataJson != null && deckDataJson.IsArray == true && deckDataJson.Count > 0)
        {
           m_deck = new response_PVP_START_DECK_MONSTER[deckDataJson.Count];
           for (int i = 0; i < deckDataJson.Count; i++)
