@@ -543,7 +543,7 @@ public class userMonsterData : MonsterBaseForSort
         }
         if (exunlock)
         {
-            pum.ExAbilityId = ExAbilityId;
+            pum.ExAbilityId = MonsterMaster.ExAbilityId;
         }
         return pum;
     }
