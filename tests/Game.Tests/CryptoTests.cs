@@ -133,6 +133,15 @@ public class CryptoTests
         Assert.Equal(value, unpack.Invoke(null, new object[] { Pack(value, CpCustomDataPackMode.Raw) }));
     }
 
+    // A table comes back as the table type asked for, its keys and values of that type.
+    [Fact]
+    public void ATableUnpacksAsTheTypeAskedFor()
+    {
+        Dictionary<string, int> table = new Dictionary<string, int> { { "gold", 1200 }, { "stage", 3 } };
+
+        Assert.Equal(table, CpInazumaMsgPack.Unpack<Dictionary<string, int>>(Pack(table, CpCustomDataPackMode.Raw)));
+    }
+
     // A key that the reading class doesn't have (a field dropped in a later version) is skipped.
     [Fact]
     public void AMapRecordWithAFieldTheReaderLacksStillUnpacks()
