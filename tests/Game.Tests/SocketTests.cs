@@ -123,6 +123,31 @@ public class SocketTests : IDisposable
         Assert.True(LocalServer.RunUntil(() => sockets.MessageList.Count == 0));
     }
 
+    // A first attempt that finds no server, then one that connects: the message goes out on the connection
+    // that came up.
+    [Fact]
+    public void AMessageGoesOutOnAConnectionMadeAfterAFailedAttempt()
+    {
+        using SocketPeer peer = new SocketPeer(frame => new string[0]);
+        TakeSocketSettings(peer, "\"multiTime\":{\"timeOutSec\":30}");
+        GameObject go = new GameObject("socket");
+        SocketSystem sockets = go.AddComponent<SocketSystem>();
+        sockets.playerID = 42;
+        bool failed = false, connected = false;
+        using (new ServerHost(LocalServer.FreePort()))  // a port where no server listens
+        {
+            sockets.SetSocketIOConnection(go, null, () => failed = true, masterDataManager.Instance.userTemporary.m_sSocketUrl, false, SOCKET_INDEX_TYPE.FOR_MULTI);
+            Assert.True(LocalServer.RunUntil(() => failed));
+        }
+        sockets.SetSocketIOConnection(go, () => connected = true, null, masterDataManager.Instance.userTemporary.m_sSocketUrl, false, SOCKET_INDEX_TYPE.FOR_MULTI);
+        Assert.True(LocalServer.RunUntil(() => connected));
+        Message message = new Message(SendCategory.FROM_SENDER, null, null, 42, SOCKET_INDEX_TYPE.NONE);
+        message.SetUserList(new List<int> { 9 });
+
+        sockets.AddMessage(message);
+        Assert.True(LocalServer.RunUntil(() => Stage(peer, "SYN").Any()));
+    }
+
     [Fact]
     public void TheServersPingIsAnsweredWithAPong()
     {
