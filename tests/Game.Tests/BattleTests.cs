@@ -965,6 +965,32 @@ public class BattleEndTests : IDisposable
         Assert.True(LocalServer.RunUntil(() => { tap.SendMessage("OnClick"); return UIManager.GetTopModal() is ModalStageClear; }, 20000));
     }
 
+    // A story whose message types out by itself: the tap after it ends that step only; a tap during the next step (the
+    // monster moving in, no message) doesn't cut that step short.
+    [Fact]
+    public void ATapAfterAMessageTypedOutEndsOnlyItsStep()
+    {
+        (UIManager manager, battleMain battle) = QuestBattle();
+        masterDataManager.Instance.battleData.battleInfo.AnimationType = 1;
+        masterDataManager.Instance.worldQuestData.worldStoryInfo = new List<WorldStoryInfo> {
+            new WorldStoryInfo(1, 0, 0, 0, 0, false, false, "STORY_TEST", 0, 0), new WorldStoryInfo(1, 0, 0, 0, 2, false, false, "", 0, 0) };
+        foreach (gb2Enemy enemy in battle.EnemyList) enemy.totalDamage = enemy.hp;
+        battle.GetType().GetMethod("enemyDamageHit", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(battle, new object[] { false });
+        Set(battle, "stageNo", 1);
+        Set(battle, "mSeq", battleMain._SEQ_PUZZLE._SEQ_PUZZLE_PLAYER_ABILITY_TURN_END);
+
+        Assert.True(LocalServer.RunUntil(() => UIManager.GetTopModal() is WindowStoryAnimation, 20000));
+        WindowStoryAnimation story = (WindowStoryAnimation)UIManager.GetTopModal();
+        Transform tap = story.transform.Find("Tap");
+        tap.SendMessage("OnClick");
+        Assert.True(LocalServer.RunUntil(() => Get<bool>(story, "IsMessageComplete"), 20000));
+        tap.SendMessage("OnClick");
+        Assert.True(LocalServer.RunUntil(() => Get<int>(story, "CurrentComma") == 1 && Get<int>(story, "WaitingCount") == 1, 20000));
+        tap.SendMessage("OnClick");
+        EngineHost.Run(3, 1f / 30f);
+        Assert.Equal(1, Get<int>(story, "CurrentComma"));
+    }
+
     // A score event's battle: the party wiped out, no continue is offered; the loss sent, its reply's score is shown
     // before the way back.
     [Fact]
