@@ -94,6 +94,25 @@ public class MasterDataTests : System.IDisposable
         EngineHost.Reset();
     }
 
+    // A power-up that grants the ex ability previews the monster with its master's ex ability, also for one that
+    // has none yet.
+    [Fact]
+    public void APowerUpsExUnlockPreviewsTheMastersExAbility()
+    {
+        EngineHost.Reset();
+        masterDataManager master = new GameObject("masterDataManager").AddComponent<masterDataManager>();
+        DataAssetManager.Instance.LoadTableSync("MonsterTable");
+        ((MonsterTable)DataAssetManager.Instance.GetTable("MonsterTable")).AddData(new MonsterTable.MonsterData { monster_id_ = 101, monster_category_id_ = 7, evolution_step_ = 1, max_level_ = 50, ex_ability_id_ = 801 });
+        MasterDataAssets.LoadMonsterData();
+        MonsterPowerUp powerUp = MonsterPowerUp.CreateDict(new JSONObject("{\"7\":[1,0,0,0,1]}"))[7];
+
+        userMonsterData preview = new userMonsterData { UserMonsterId = 5001, MonsterId = 101, Level = 1 }.GetPowerUpData(powerUp);
+
+        Assert.True(preview.ExUnlock);
+        Assert.Equal(801, preview.ExAbilityId);
+        EngineHost.Reset();
+    }
+
     // A monster's soul ability is the one of the highest growth tier that its souls have reached.
     [Theory]
     [InlineData(7, 0, 501)]
