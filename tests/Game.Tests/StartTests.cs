@@ -74,6 +74,34 @@ public class StartTests
         }
     }
 
+    // A new install that declines the terms is shown the policy; once that is closed, the title's tap asks for the
+    // terms again, and agreeing to them starts the game into the world map.
+    [Fact]
+    public void TermsDeclinedShowThePolicyAndOnceItIsClosedTheTitlesTapAsksAgain()
+    {
+        string oldDataDir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+        string dataDir = Directory.CreateTempSubdirectory("new-install-").FullName;
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+        ClientDataMgr.ResetAll();
+        try
+        {
+            using GameServer server = new GameServer(GameServer.FreePort(), GameServer.DefaultDataDir);
+            using ServerHost host = new ServerHost(server.Port);
+            UIManager manager = TestScene.Load();
+            TestScene.Tap(manager, "ScreenDownloadTitle OnTapStart\nPopupAgreement OnCancel\nPopupTopPolicy BackButton\n"
+                + "ScreenDownloadTitle OnTapStart\nPopupAgreement OnAgree\n");
+
+            Assert.Equal("ScreenWorldMap", manager.m_ActiveScreen.name);
+        }
+        finally
+        {
+            EngineHost.Reset();
+            NpOAuthController.clearInitialized();
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", oldDataDir);
+            Directory.Delete(dataDir, true);
+        }
+    }
+
     // A new user's tutorial (data-new-user: LOGIN's tutorial status 0) as the README runs it: the first battle's steps
     // ask for their boards' taps (its start, its turn's end, its combos), the first drag is the one its cursor shows,
     // and its end goes on to the tutorial's next step, the world map, with that step kept for the next start; the
