@@ -77,7 +77,7 @@ namespace SELLEVIK.Zenbevan.Script
 
 		public static CpLuaGameObject Copy(GameObject original, string name)
 		{
-			GameObject gameObject = (GameObject)Object.Instantiate(original);
+			GameObject gameObject = Object.Instantiate(original);
 			gameObject.name = name;
 			return new CpLuaGameObject(gameObject);
 		}
