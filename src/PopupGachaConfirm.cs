@@ -101,7 +101,7 @@ public class PopupGachaConfirm : UIWindow
 	private void gachaPlaySuccess()
 	{
 		// マナのガチャはクライアント側のマナ表示を合わせる (レスポンスにマナは帰ってこない)
-		if (m_gachaList.PriceType != 1)
+		if (m_gachaList.PriceType != (int)GachaData.GachaPrice.Crystal)
 		{
 			Singleton<StageResultManager>.Instance.AddPreMana(-Cost);
 		}
