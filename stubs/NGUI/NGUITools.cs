@@ -8,7 +8,7 @@ public static class NGUITools
 	/// <summary>Instantiates the prefab under the parent with a reset local transform and the parent's layer.</summary>
 	public static GameObject AddChild(GameObject parent, GameObject prefab)
 	{
-		GameObject go = Object.Instantiate(prefab) as GameObject;
+		GameObject go = Object.Instantiate(prefab);
 		if (go == null) return null;
 		if (parent != null) go.layer = parent.layer;
 		return AddChildWithoutInstantiate(parent, go);

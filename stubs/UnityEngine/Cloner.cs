@@ -36,7 +36,7 @@ namespace UnityEngine
 			if (position.HasValue) { t.position = position.Value; t.rotation = rotation.Value; }
 			else if (parent == null) { t.localPosition = st.position; t.localRotation = st.rotation; t.localScale = st.lossyScale; }
 			EngineHost.Adopt(copy);
-			return go != null ? (Object)copy : (Object)map[comp];
+			return go != null ? (Object)copy : map[comp];
 		}
 
 		static GameObject CopyTree(GameObject source, Dictionary<Object, Object> map)
