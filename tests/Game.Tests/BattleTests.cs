@@ -34,7 +34,7 @@ public class BattleTests
     static battleMain BattleObject()
     {
         GameObject screen = Resources.Load<GameObject>("UIPrefabs/ScreenBattle");
-        return ((GameObject)UnityEngine.Object.Instantiate(screen.GetComponent<ScreenBattle>().m_battleMainObject)).GetComponent<battleMain>();
+        return UnityEngine.Object.Instantiate(screen.GetComponent<ScreenBattle>().m_battleMainObject).GetComponent<battleMain>();
     }
 
     // A battle with its board of pieces (initPuzzle) laid out cell by cell, and the player's party of the given

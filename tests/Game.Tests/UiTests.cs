@@ -239,7 +239,7 @@ public class UiTests
         Dictionary<string, MessageTable.MessageData> messages = DataAssetManager.Instance.GetMessageLookup();
         messages["EVENT_TIME_UNIT_TEXT"] = new MessageTable.MessageData { search_key_ = "EVENT_TIME_UNIT_TEXT", message_text_ = "残り{0}分\\n開催中" };
         messages["EVENT_TIME_A_LITTLE"] = new MessageTable.MessageData { search_key_ = "EVENT_TIME_A_LITTLE", message_text_ = "まもなく終了" };
-        TimeEventText text = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("TimeEventText"))).GetComponent<TimeEventText>();
+        TimeEventText text = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("TimeEventText")).GetComponent<TimeEventText>();
         text.endTimeSecond = UIUtil.UtcNowTime + secondsLeft;
         return text;
     }
