@@ -33,7 +33,7 @@ namespace UnityEngine
 		public void Normalize()
 		{
 			float m = magnitude;
-			if (m > 1E-05f) this = this / m; else this = zero;
+			if (m > Vector3.kEpsilon) this = this / m; else this = zero;
 		}
 		public void Scale(Vector2 scale) { x *= scale.x; y *= scale.y; }
 
