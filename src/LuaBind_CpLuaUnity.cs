@@ -197,7 +197,7 @@ public sealed class LuaBind_CpLuaUnity : SELLEVIK.Zenbevan.Script.ICpLuaModule
 		int defaultValue = ((UniLua.ILuaAPI)lua).ToInteger(2);
 		((UniLua.ILuaAPI)lua).SetTop(0);
 		int value = SELLEVIK.Zenbevan.Script.CpLuaUnity.PlayerPrefs_GetInt(key, defaultValue);
-		((UniLua.ILuaAPI)lua).PushInteger((int)value);
+		((UniLua.ILuaAPI)lua).PushInteger(value);
 		return 1;
 	}
 	

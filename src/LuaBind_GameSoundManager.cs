@@ -510,7 +510,7 @@ public sealed partial class LuaBind_GameSoundManager : SELLEVIK.Zenbevan.Script.
 		var arg1 = SELLEVIK.Zenbevan.Script.CpLuaStackControl.ToInstance( lua, 1) as GameSoundManager;
 		// The flag sits before the type list, so the list is argument 3 here but argument 2 in
 		// unloadAllSEofType.
-		bool arg2 = (bool)lua.ToBoolean(2);
+		bool arg2 = lua.ToBoolean(2);
 		GameSoundManager._SOUND_SE_TYPE[] arg3_array = null;
 		// The table at index 3 is read into an object array. Each element is then converted in
 		// order, so the resulting array keeps the script's ordering and length.

@@ -58,7 +58,7 @@ public sealed class LuaBind_LuaAPICaller : ICpLuaModule
 		CpLuaSandbox p2 = (global::SELLEVIK.Zenbevan.Script.CpLuaSandbox)lua.ToObject( 2 ) ;
 
 		// System.Int32 nFuncRef
-		int p3 = (int)lua.ToInteger( 3 ) ;
+		int p3 = lua.ToInteger( 3 ) ;
 
 		// _g.APIAccessParameter rParam
 		APIAccessParameter p4 = (APIAccessParameter)lua.ToInstance( 4 ) ;
@@ -67,10 +67,10 @@ public sealed class LuaBind_LuaAPICaller : ICpLuaModule
 		DictionaryTable p5 = lua.ToTable( 5 ) ;
 
 		// System.String szAPIBeforeActionName
-		string p6 = (string)lua.ToString( 6 ) ;
+		string p6 = lua.ToString( 6 ) ;
 
 		// System.String szAPIAfterActionName
-		string p7 = (string)lua.ToString( 7 ) ;
+		string p7 = lua.ToString( 7 ) ;
 
 		// Clears the Lua stack only after all seven arguments have been read, since the values are
 		// taken from stack slots 1 to 7.

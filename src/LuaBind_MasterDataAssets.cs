@@ -129,7 +129,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 	{
 		// ToInteger yields 0 for a non-numeric argument or a missing one. A script that omits the
 		// id therefore looks up id 0 rather than getting an error.
-		var id = (int)lua.ToInteger(1);
+		var id = lua.ToInteger(1);
 		// Clearing the stack leaves the pushed result as the only value. That makes "return 1"
 		// hand back exactly that value.
 		lua.SetTop(0);
@@ -143,7 +143,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetFrameById(UniLua.ILuaState lua)
 	{
-		var id = (int)lua.ToInteger(1);
+		var id = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetFrameById(id);
 		SELLEVIK.Zenbevan.Script.CpLuaStackControl.PushInstance(lua, "FrameData", ret);
@@ -172,7 +172,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetFrameConditionById(UniLua.ILuaState lua)
 	{
-		var id = (int)lua.ToInteger(1);
+		var id = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetFrameConditionById(id);
 		SELLEVIK.Zenbevan.Script.CpLuaStackControl.PushInstance(lua, "FrameConditionData", ret);
@@ -181,7 +181,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetAllFrameConditionByFrame(UniLua.ILuaState lua)
 	{
-		var id = (int)lua.ToInteger(1);
+		var id = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetAllFrameConditionByFrame(id);
 		if (ret == null)
@@ -195,7 +195,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetMonsterRebirthDataListArray(UniLua.ILuaState lua)
 	{
-		var monsterId = (int)lua.ToInteger(1);
+		var monsterId = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetMonsterRebirthDataListArray(monsterId);
 		if (ret == null)
@@ -209,7 +209,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetBrotherAbilityArray(UniLua.ILuaState lua)
 	{
-		var monsterId = (int)lua.ToInteger(1);
+		var monsterId = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetBrotherAbilityArray(monsterId);
 		if (ret == null)
@@ -230,9 +230,9 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 		// The (int) cast keeps only the low 32 bits of Lua's integer. For example, 4294967297
 		// becomes 1 and 2147483648 becomes -2147483648, so out-of-range ids alias other ids rather
 		// than failing.
-		var brotherAbilityGrp_id = (int)lua.ToInteger(1);
-		var lv = (int)lua.ToInteger(2);
-		var grp_lv = (int)lua.ToInteger(3);
+		var brotherAbilityGrp_id = lua.ToInteger(1);
+		var lv = lua.ToInteger(2);
+		var grp_lv = lua.ToInteger(3);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetBrotherMappingDataArray(brotherAbilityGrp_id, lv, grp_lv);
 		if (ret == null)
@@ -246,7 +246,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetRebirthMonsterFromStageId(UniLua.ILuaState lua)
 	{
-		var worldStageId = (int)lua.ToInteger(1);
+		var worldStageId = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetRebirthMonsterFromStageId(worldStageId);
 		SELLEVIK.Zenbevan.Script.CpLuaStackControl.PushInstance(lua, "MonsterData", ret);
@@ -255,8 +255,8 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetMonsterRecordWithCategoryAndEvolutionStep(UniLua.ILuaState lua)
 	{
-		var monsterCategory = (int)lua.ToInteger(1);
-		var evolutionStep = (int)lua.ToInteger(2);
+		var monsterCategory = lua.ToInteger(1);
+		var evolutionStep = lua.ToInteger(2);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetMonsterRecordWithCategoryAndEvolutionStep(monsterCategory, evolutionStep);
 		SELLEVIK.Zenbevan.Script.CpLuaStackControl.PushInstance(lua, "MonsterData", ret);
@@ -265,7 +265,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetMonsterRecordsByCategoryArray(UniLua.ILuaState lua)
 	{
-		var category_id = (int)lua.ToInteger(1);
+		var category_id = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetMonsterRecordsByCategoryArray(category_id);
 		if (ret == null)
@@ -279,7 +279,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetMonsterRecord(UniLua.ILuaState lua)
 	{
-		var monsterCategory = (int)lua.ToInteger(1);
+		var monsterCategory = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetMonsterRecord(monsterCategory);
 		SELLEVIK.Zenbevan.Script.CpLuaStackControl.PushInstance(lua, "MonsterData", ret);
@@ -288,7 +288,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetMonsterRecordWithMaterial(UniLua.ILuaState lua)
 	{
-		var monsterCategory = (int)lua.ToInteger(1);
+		var monsterCategory = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetMonsterRecordWithMaterial(monsterCategory);
 		SELLEVIK.Zenbevan.Script.CpLuaStackControl.PushInstance(lua, "MonsterData", ret);
@@ -297,7 +297,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetMonsterActionSkillRecord(UniLua.ILuaState lua)
 	{
-		var type = (int)lua.ToInteger(1);
+		var type = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetMonsterActionSkillRecord(type);
 		SELLEVIK.Zenbevan.Script.CpLuaStackControl.PushInstance(lua, "MonsterActionSkillData", ret);
@@ -306,7 +306,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetWorldStageMasterByDungeonID(UniLua.ILuaState lua)
 	{
-		var dungen_id = (int)lua.ToInteger(1);
+		var dungen_id = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetWorldStageMasterByDungeonID(dungen_id);
 		SELLEVIK.Zenbevan.Script.CpLuaStackControl.PushInstance(lua, "WorldStageData", ret);
@@ -315,7 +315,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetWorldArea(UniLua.ILuaState lua)
 	{
-		var worldStageId = (int)lua.ToInteger(1);
+		var worldStageId = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetWorldArea(worldStageId);
 		SELLEVIK.Zenbevan.Script.CpLuaStackControl.PushInstance(lua, "WorldAreaData", ret);
@@ -324,8 +324,8 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetWorldStageChunkItemByCategoryArray(UniLua.ILuaState lua)
 	{
-		var worldStageId = (int)lua.ToInteger(1);
-		var category = (int)lua.ToInteger(2);
+		var worldStageId = lua.ToInteger(1);
+		var category = lua.ToInteger(2);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetWorldStageChunkItemByCategoryArray(worldStageId, category);
 		if (ret == null)
@@ -339,7 +339,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetWorldStageChunkItemArray(UniLua.ILuaState lua)
 	{
-		var worldStageId = (int)lua.ToInteger(1);
+		var worldStageId = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetWorldStageChunkItemArray(worldStageId);
 		if (ret == null)
@@ -353,8 +353,8 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetWorldStageChunkReverseLookupArray(UniLua.ILuaState lua)
 	{
-		var category = (int)lua.ToInteger(1);
-		var chunk_id = (int)lua.ToInteger(2);
+		var category = lua.ToInteger(1);
+		var chunk_id = lua.ToInteger(2);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetWorldStageChunkReverseLookupArray(category, chunk_id);
 		if (ret == null)
@@ -368,7 +368,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetMonsterChunkRecord(UniLua.ILuaState lua)
 	{
-		var MonsterChunkGroupId = (int)lua.ToInteger(1);
+		var MonsterChunkGroupId = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetMonsterChunkRecord(MonsterChunkGroupId);
 		SELLEVIK.Zenbevan.Script.CpLuaStackControl.PushInstance(lua, "MonsterChunkData", ret);
@@ -377,7 +377,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetMonsterChunkCollectionDataArray(UniLua.ILuaState lua)
 	{
-		var MonsterId = (int)lua.ToInteger(1);
+		var MonsterId = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetMonsterChunkCollectionDataArray(MonsterId);
 		if (ret == null)
@@ -395,7 +395,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 	/// </summary>
 	private static int getMonsterChunkCount(UniLua.ILuaState lua)
 	{
-		var undisclosue = (int)lua.ToInteger(1);
+		var undisclosue = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.getMonsterChunkCount(undisclosue);
 		lua.PushInteger(ret);
@@ -404,7 +404,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetAbilityRecord(UniLua.ILuaState lua)
 	{
-		var dungen_id = (int)lua.ToInteger(1);
+		var dungen_id = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetAbilityRecord(dungen_id);
 		SELLEVIK.Zenbevan.Script.CpLuaStackControl.PushInstance(lua, "AbilityData", ret);
@@ -413,8 +413,8 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetSoulAbilityRecord(UniLua.ILuaState lua)
 	{
-		var monsterCategory = (int)lua.ToInteger(1);
-		var lv = (int)lua.ToInteger(2);
+		var monsterCategory = lua.ToInteger(1);
+		var lv = lua.ToInteger(2);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetSoulAbilityRecord(monsterCategory, lv);
 		SELLEVIK.Zenbevan.Script.CpLuaStackControl.PushInstance(lua, "AbilityData", ret);
@@ -423,7 +423,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetSoulAbilityData(UniLua.ILuaState lua)
 	{
-		var grep_id = (int)lua.ToInteger(1);
+		var grep_id = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetSoulAbilityData(grep_id);
 		SELLEVIK.Zenbevan.Script.CpLuaStackControl.PushInstance(lua, "AbilityGrowthData", ret);
@@ -432,7 +432,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetAllAbilityGrowthRecordByGroupIdArray(UniLua.ILuaState lua)
 	{
-		var abilityGrpId = (int)lua.ToInteger(1);
+		var abilityGrpId = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetAllAbilityGrowthRecordByGroupIdArray(abilityGrpId);
 		if (ret == null)
@@ -450,7 +450,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 	/// </summary>
 	private static int GetAllAbilityGrowthRecordByMonsterId(UniLua.ILuaState lua)
 	{
-		var monsterId = (int)lua.ToInteger(1);
+		var monsterId = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetAllAbilityGrowthRecordByMonsterId(monsterId);
 		// ToArray builds a new array from the collection before PushArray receives it.
@@ -460,8 +460,8 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetNextAbilityGrowthRecord(UniLua.ILuaState lua)
 	{
-		var abilityGrowthId = (int)lua.ToInteger(1);
-		var lv = (int)lua.ToInteger(2);
+		var abilityGrowthId = lua.ToInteger(1);
+		var lv = lua.ToInteger(2);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetNextAbilityGrowthRecord(abilityGrowthId, lv);
 		SELLEVIK.Zenbevan.Script.CpLuaStackControl.PushInstance(lua, "AbilityGrowthData", ret);
@@ -470,7 +470,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetAbilityRecordBySearchGrpId(UniLua.ILuaState lua)
 	{
-		var search_grp_id = (int)lua.ToInteger(1);
+		var search_grp_id = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetAbilityRecordBySearchGrpId(search_grp_id);
 		SELLEVIK.Zenbevan.Script.CpLuaStackControl.PushInstance(lua, "AbilityData", ret);
@@ -479,7 +479,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetEvolutionMaterialRecord(UniLua.ILuaState lua)
 	{
-		var materialCategory = (int)lua.ToInteger(1);
+		var materialCategory = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetEvolutionMaterialRecord(materialCategory);
 		SELLEVIK.Zenbevan.Script.CpLuaStackControl.PushInstance(lua, "MaterialData", ret);
@@ -501,7 +501,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetFountainData(UniLua.ILuaState lua)
 	{
-		var id = (int)lua.ToInteger(1);
+		var id = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetFountainData(id);
 		SELLEVIK.Zenbevan.Script.CpLuaStackControl.PushInstance(lua, "FountainData", ret);
@@ -510,7 +510,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetBannerDataByGeneralMngId(UniLua.ILuaState lua)
 	{
-		var general_mng_id = (int)lua.ToInteger(1);
+		var general_mng_id = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetBannerDataByGeneralMngId(general_mng_id);
 		SELLEVIK.Zenbevan.Script.CpLuaStackControl.PushInstance(lua, "BannerData", ret);
@@ -519,7 +519,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetBannerDataByType(UniLua.ILuaState lua)
 	{
-		var type = (int)lua.ToInteger(1);
+		var type = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetBannerDataByType(type);
 		SELLEVIK.Zenbevan.Script.CpLuaStackControl.PushInstance(lua, "BannerData", ret);
@@ -537,7 +537,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetStageChallengeData(UniLua.ILuaState lua)
 	{
-		var stageId = (int)lua.ToInteger(1);
+		var stageId = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetStageChallengeData(stageId);
 		SELLEVIK.Zenbevan.Script.CpLuaStackControl.PushInstance(lua, "WorldChallengeData", ret);
@@ -546,7 +546,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetTipsData(UniLua.ILuaState lua)
 	{
-		var id = (int)lua.ToInteger(1);
+		var id = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetTipsData(id);
 		SELLEVIK.Zenbevan.Script.CpLuaStackControl.PushInstance(lua, "TipsData", ret);
@@ -559,11 +559,11 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 	/// </summary>
 	private static int GetTipsListArray(UniLua.ILuaState lua)
 	{
-		var reaction = (int)lua.ToInteger(1);
-		var is_trap = (int)lua.ToInteger(2);
-		var attackAudioSe = (int)lua.ToInteger(3);
+		var reaction = lua.ToInteger(1);
+		var is_trap = lua.ToInteger(2);
+		var attackAudioSe = lua.ToInteger(3);
 		// Uses Lua truthiness rather than a numeric test. An omitted fourth argument means false.
-		var is_open = (bool)lua.ToBoolean(4);
+		var is_open = lua.ToBoolean(4);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetTipsListArray(reaction, is_trap, attackAudioSe, is_open);
 		if (ret == null)
@@ -577,8 +577,8 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetTipsStageData(UniLua.ILuaState lua)
 	{
-		var stageId = (int)lua.ToInteger(1);
-		var tipsId = (int)lua.ToInteger(2);
+		var stageId = lua.ToInteger(1);
+		var tipsId = lua.ToInteger(2);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetTipsStageData(stageId, tipsId);
 		SELLEVIK.Zenbevan.Script.CpLuaStackControl.PushInstance(lua, "TipsData", ret);
@@ -600,7 +600,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetWorldAdviceResultData(UniLua.ILuaState lua)
 	{
-		var strengthTableGroupId = (int)lua.ToInteger(1);
+		var strengthTableGroupId = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetWorldAdviceResultData(strengthTableGroupId);
 		SELLEVIK.Zenbevan.Script.CpLuaStackControl.PushInstance(lua, "WorldAdviceResultData", ret);
@@ -609,7 +609,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetMonsterSeed(UniLua.ILuaState lua)
 	{
-		var monsterId = (int)lua.ToInteger(1);
+		var monsterId = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetMonsterSeed(monsterId);
 		SELLEVIK.Zenbevan.Script.CpLuaStackControl.PushInstance(lua, "MonsterSoulPieceData", ret);
@@ -622,7 +622,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 	/// </summary>
 	private static int GetSeedGroupTable(UniLua.ILuaState lua)
 	{
-		var groupId = (int)lua.ToInteger(1);
+		var groupId = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetSeedGroupTable(groupId);
 		SELLEVIK.Zenbevan.Script.CpLuaStackControl.PushTable(lua, ret);
@@ -635,8 +635,8 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 	/// </summary>
 	private static int GetSeedGroupForMonsterArray(UniLua.ILuaState lua)
 	{
-		var groupId = (int)lua.ToInteger(1);
-		var monsterId = (int)lua.ToInteger(2);
+		var groupId = lua.ToInteger(1);
+		var monsterId = lua.ToInteger(2);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetSeedGroupForMonsterArray(groupId, monsterId);
 		if (ret == null)
@@ -650,7 +650,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetMonsterStone(UniLua.ILuaState lua)
 	{
-		var monsterId = (int)lua.ToInteger(1);
+		var monsterId = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetMonsterStone(monsterId);
 		SELLEVIK.Zenbevan.Script.CpLuaStackControl.PushInstance(lua, "MonsterEvolutionPieceData", ret);
@@ -659,7 +659,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetStoneGroupForMaterialArray(UniLua.ILuaState lua)
 	{
-		var quest_group_id = (int)lua.ToInteger(1);
+		var quest_group_id = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetStoneGroupForMaterialArray(quest_group_id);
 		if (ret == null)
@@ -686,7 +686,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetMonsterBerry(UniLua.ILuaState lua)
 	{
-		var grep_id = (int)lua.ToInteger(1);
+		var grep_id = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetMonsterBerry(grep_id);
 		SELLEVIK.Zenbevan.Script.CpLuaStackControl.PushInstance(lua, "MonsterSoulBerryData", ret);
@@ -695,7 +695,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetBerryGroupArray(UniLua.ILuaState lua)
 	{
-		var quest_group_id = (int)lua.ToInteger(1);
+		var quest_group_id = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetBerryGroupArray(quest_group_id);
 		if (ret == null)
@@ -709,7 +709,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetArtifact(UniLua.ILuaState lua)
 	{
-		var artifactId = (int)lua.ToInteger(1);
+		var artifactId = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetArtifact(artifactId);
 		SELLEVIK.Zenbevan.Script.CpLuaStackControl.PushInstance(lua, "ArtifactData", ret);
@@ -722,9 +722,9 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 	/// </summary>
 	private static int GetStageIdFromBossIdAndTypeAndDifficulty(UniLua.ILuaState lua)
 	{
-		var bossId = (int)lua.ToInteger(1);
-		var stageType = (int)lua.ToInteger(2);
-		var DifficultyID = (int)lua.ToInteger(3);
+		var bossId = lua.ToInteger(1);
+		var stageType = lua.ToInteger(2);
+		var DifficultyID = lua.ToInteger(3);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetStageIdFromBossIdAndTypeAndDifficulty(bossId, stageType, DifficultyID);
 		SELLEVIK.Zenbevan.Script.CpLuaStackControl.PushInstance(lua, "WorldStageData", ret);
@@ -733,7 +733,7 @@ public sealed class LuaBind_MasterDataAssets : SELLEVIK.Zenbevan.Script.ICpLuaMo
 
 	private static int GetItemData(UniLua.ILuaState lua)
 	{
-		var item_id = (int)lua.ToInteger(1);
+		var item_id = lua.ToInteger(1);
 		lua.SetTop(0);
 		var ret = MasterDataAssets.GetItemData(item_id);
 		SELLEVIK.Zenbevan.Script.CpLuaStackControl.PushInstance(lua, "ItemData", ret);

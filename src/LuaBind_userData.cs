@@ -430,7 +430,7 @@ public sealed class LuaBind_userData : ICpLuaModule
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
         // The Lua number is cast to int. Values outside the int range wrap rather than clamp, and
         // non-numeric input arrives as 0.
-        _self.UserId = (int)lua.ToInteger(2);
+        _self.UserId = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     private static int Get_UserCode(ILuaState lua)
@@ -448,7 +448,7 @@ public sealed class LuaBind_userData : ICpLuaModule
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
         // ToString gives null for nil and for values that are neither strings nor numbers. Numbers
         // are stored in their string form.
-        _self.UserCode = (string)lua.ToString(2);
+        _self.UserCode = lua.ToString(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     private static int Get_Lv(ILuaState lua)
@@ -462,7 +462,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_Lv is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.Lv = (int)lua.ToInteger(2);
+        _self.Lv = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     private static int Get_FrameId(ILuaState lua)
@@ -476,7 +476,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_FrameId is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.FrameId = (int)lua.ToInteger(2);
+        _self.FrameId = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     private static int Get_TitleId(ILuaState lua)
@@ -490,7 +490,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_TitleId is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.TitleId = (int)lua.ToInteger(2);
+        _self.TitleId = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     private static int Get_HoldingTitles(ILuaState lua)
@@ -578,7 +578,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_GuildRoomId is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.GuildRoomId = (string)lua.ToString(2);
+        _self.GuildRoomId = lua.ToString(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     private static int Get_GuildRole(ILuaState lua)
@@ -608,7 +608,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_Name is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.Name = (string)lua.ToString(2);
+        _self.Name = lua.ToString(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     private static int Get_Description(ILuaState lua)
@@ -622,7 +622,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_Description is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.Description = (string)lua.ToString(2);
+        _self.Description = lua.ToString(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     private static int Get_StarPiece(ILuaState lua)
@@ -636,7 +636,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_StarPiece is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.StarPiece = (int)lua.ToInteger(2);
+        _self.StarPiece = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     private static int Get_Stamina(ILuaState lua)
@@ -650,7 +650,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_Stamina is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.Stamina = (int)lua.ToInteger(2);
+        _self.Stamina = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     private static int Get_StaminaMax(ILuaState lua)
@@ -664,7 +664,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_StaminaMax is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.StaminaMax = (int)lua.ToInteger(2);
+        _self.StaminaMax = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     private static int Get_RecoverySec(ILuaState lua)
@@ -678,7 +678,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_RecoverySec is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.RecoverySec = (int)lua.ToInteger(2);
+        _self.RecoverySec = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     private static int Get_Exp(ILuaState lua)
@@ -692,7 +692,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_Exp is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.Exp = (int)lua.ToInteger(2);
+        _self.Exp = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     private static int Get_LeaderMonster(ILuaState lua)
@@ -731,7 +731,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_Gamemoney is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.Gamemoney = (int)lua.ToInteger(2);
+        _self.Gamemoney = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一樣调用 push，所以 0 个回传值就好
     }
     /// <summary>
@@ -755,7 +755,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_FriendPoint is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.FriendPoint = (int)lua.ToInteger(2);
+        _self.FriendPoint = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     private static int Get_UnitLimitMax(ILuaState lua)
@@ -769,7 +769,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_UnitLimitMax is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.UnitLimitMax = (int)lua.ToInteger(2);
+        _self.UnitLimitMax = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     private static int Get_FriendLimitMax(ILuaState lua)
@@ -783,7 +783,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_FriendLimitMax is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.FriendLimitMax = (int)lua.ToInteger(2);
+        _self.FriendLimitMax = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     private static int Get_PartyCostMax(ILuaState lua)
@@ -797,7 +797,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_PartyCostMax is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.PartyCostMax = (int)lua.ToInteger(2);
+        _self.PartyCostMax = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     private static int Get_Vip(ILuaState lua)
@@ -829,7 +829,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_ClassId is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.ClassId = (int)lua.ToInteger(2);
+        _self.ClassId = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     private static int Get_ClassName(ILuaState lua)
@@ -843,7 +843,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_ClassName is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.ClassName = (string)lua.ToString(2);
+        _self.ClassName = lua.ToString(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     private static int Get_StraightWinCount(ILuaState lua)
@@ -857,7 +857,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_StraightWinCount is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.StraightWinCount = (int)lua.ToInteger(2);
+        _self.StraightWinCount = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     private static int Get_MaxClassId(ILuaState lua)
@@ -871,7 +871,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_MaxClassId is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.MaxClassId = (int)lua.ToInteger(2);
+        _self.MaxClassId = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     private static int Get_MaxClassName(ILuaState lua)
@@ -885,7 +885,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_MaxClassName is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.MaxClassName = (string)lua.ToString(2);
+        _self.MaxClassName = lua.ToString(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     private static int Get_MaxStraightWinCount(ILuaState lua)
@@ -899,7 +899,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_MaxStraightWinCount is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.MaxStraightWinCount = (int)lua.ToInteger(2);
+        _self.MaxStraightWinCount = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一樣调用 push，所以 0 个回传值就好
     }
     private static int Get_TotalWinCount(ILuaState lua)
@@ -913,7 +913,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_TotalWinCount is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.TotalWinCount = (int)lua.ToInteger(2);
+        _self.TotalWinCount = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     private static int Get_TotalBattleCount(ILuaState lua)
@@ -927,7 +927,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_TotalBattleCount is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.TotalBattleCount = (int)lua.ToInteger(2);
+        _self.TotalBattleCount = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一樣调用 push，所以 0 个回传值就好
     }
     private static int Get_MaterialBonusRatio(ILuaState lua)
@@ -950,7 +950,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_ClearEventCount is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.ClearEventCount = (int)lua.ToInteger(2);
+        _self.ClearEventCount = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     private static int Get_MaxClearEventCount(ILuaState lua)
@@ -964,7 +964,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_MaxClearEventCount is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.MaxClearEventCount = (int)lua.ToInteger(2);
+        _self.MaxClearEventCount = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     private static int Get_ClearEventCountDetail(ILuaState lua)
@@ -1007,7 +1007,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_TrophyCount is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.TrophyCount = (int)lua.ToInteger(2);
+        _self.TrophyCount = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     private static int Get_MaxTrophyCount(ILuaState lua)
@@ -1021,7 +1021,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_MaxTrophyCount is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.MaxTrophyCount = (int)lua.ToInteger(2);
+        _self.MaxTrophyCount = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     private static int Get_TrophyCountDetail(ILuaState lua)
@@ -1055,7 +1055,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_ChallengeStarCount is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.ChallengeStarCount = (int)lua.ToInteger(2);
+        _self.ChallengeStarCount = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     private static int Get_MaxChallengeStarCount(ILuaState lua)
@@ -1069,7 +1069,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_MaxChallengeStarCount is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.MaxChallengeStarCount = (int)lua.ToInteger(2);
+        _self.MaxChallengeStarCount = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     private static int Get_ChallengeStarCountDetail(ILuaState lua)
@@ -1103,7 +1103,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_SoulMaxCount is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.SoulMaxCount = (int)lua.ToInteger(2);
+        _self.SoulMaxCount = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     private static int Get_MaxSoulMaxCount(ILuaState lua)
@@ -1117,7 +1117,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_MaxSoulMaxCount is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.MaxSoulMaxCount = (int)lua.ToInteger(2);
+        _self.MaxSoulMaxCount = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一樣调用 push，所以 0 个回传值就好
     }
     private static int Get_SoulMaxCountDetail(ILuaState lua)
@@ -1151,7 +1151,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_SoloTowerClearCount is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.SoloTowerClearCount = (int)lua.ToInteger(2);
+        _self.SoloTowerClearCount = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     private static int Get_SoloTowerMaxClearCount(ILuaState lua)
@@ -1165,7 +1165,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_SoloTowerMaxClearCount is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.SoloTowerMaxClearCount = (int)lua.ToInteger(2);
+        _self.SoloTowerMaxClearCount = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一樣调用 push，所以 0 个回传值就好
     }
     private static int Get_CanChallengeChampionship(ILuaState lua)
@@ -1212,7 +1212,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_missionNum is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.missionNum = (int)lua.ToInteger(2);
+        _self.missionNum = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     private static int Get_AddDeckNum(ILuaState lua)
@@ -1226,7 +1226,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_AddDeckNum is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.AddDeckNum = (int)lua.ToInteger(2);
+        _self.AddDeckNum = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     /// <summary>
@@ -1275,7 +1275,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_ArtifactSlotNum is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.ArtifactSlotNum = (int)lua.ToInteger(2);
+        _self.ArtifactSlotNum = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一樣调用 push，所以 0 个回传值就好
     }
     /// <summary>
@@ -1325,7 +1325,7 @@ public sealed class LuaBind_userData : ICpLuaModule
     {
         if (!lua.IsTable(1)) return lua.L_Error("Set_TimeForRecovery is function not static.");
         userData _self = CpLuaStackControl.ToInstance(lua, 1) as userData;
-        _self.TimeForRecovery = (int)lua.ToInteger(2);
+        _self.TimeForRecovery = lua.ToInteger(2);
         return 0; // C# 的机制，不跟 Lua 内建的 set 方法一样调用 push，所以 0 个回传值就好
     }
     private static int Get_StaminaRecovery(ILuaState lua)
