@@ -123,7 +123,7 @@ public sealed class AdditionalTutorialManager : MonoBehaviour
 		LoadAdditionalTutorialStep();
 		
 		// The cast to uint keeps only the low 32 bits of Step.
-		AdditionalTutorialStep = AdditionalTutorialStep | (uint)(TUTORIAL_STEP)Step;
+		AdditionalTutorialStep = AdditionalTutorialStep | (uint)Step;
 		
 		PlayerPrefs.SetString("AdditionalTutorialStep", AdditionalTutorialStep.ToString(System.Globalization.CultureInfo.InvariantCulture));
 		PlayerPrefs.Save();

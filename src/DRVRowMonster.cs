@@ -44,7 +44,7 @@ public class DRVRowMonster : DRVRow
         // SelectedList is always taken from the parameters, so the caller's array is the one that
         // gets written by AddToSelectedList.
         SelectedList = (object[])PassingParameter["SelectedList"];
-        CantSelectList = UIUtil.GetData<object[]>((Dictionary<string, object>)PassingParameter, "CantSelectList", null);
+        CantSelectList = UIUtil.GetData<object[]>(PassingParameter, "CantSelectList", null);
         GameObject NewIcon;
 
         UIMonsterData uimd = GetUIMonsterDataFromListIndex(index);
@@ -226,12 +226,12 @@ public class DRVRowMonster : DRVRow
                 EventDelegate onPressed = new EventDelegate();
                 onPressed.Set(Singleton<MonsterManager>.Instance, "_MonsterIconOnPress");
                 // Press and click get the entry as their argument; release takes none.
-                onPressed.parameters[0] = new EventDelegate.Parameter((UIMonsterData)uimd);
+                onPressed.parameters[0] = new EventDelegate.Parameter(uimd);
                 uiEventTrigger.onPress.Add(onPressed);
 
                 EventDelegate func = new EventDelegate();
                 func.Set(Singleton<MonsterManager>.Instance, "_MonsterIconOnClick");
-                func.parameters[0] = new EventDelegate.Parameter((UIMonsterData)uimd);
+                func.parameters[0] = new EventDelegate.Parameter(uimd);
                 uiEventTrigger.onClick.Add(func);
 
                 EventDelegate onReleased = new EventDelegate();

@@ -147,12 +147,12 @@ public class DRVRowMonsterList : DRVRow
 
                 EventDelegate onPressed = new EventDelegate();
                 onPressed.Set(Singleton<MonsterManager>.Instance, "_MonsterIconOnPress");
-                onPressed.parameters[0] = new EventDelegate.Parameter((UIMonsterData)uimd);
+                onPressed.parameters[0] = new EventDelegate.Parameter(uimd);
                 uiEventTrigger.onPress.Add(onPressed);
 
                 EventDelegate func = new EventDelegate();
                 func.Set(Singleton<MonsterManager>.Instance, "_MonsterIconOnClick");
-                func.parameters[0] = new EventDelegate.Parameter((UIMonsterData)uimd);
+                func.parameters[0] = new EventDelegate.Parameter(uimd);
                 uiEventTrigger.onClick.Add(func);
 
                 EventDelegate onReleased = new EventDelegate();

@@ -899,7 +899,7 @@ public class DropItemObject : UICommonWidget
 		}
 
 		// タップ拡張（外部からタップ時の動作を上書きしたい場合使用。新イベント表示で使用中）
-		if( (System.Action)this.GetData<System.Action>("onTap", null) != null ){
+		if( this.GetData<System.Action>("onTap", null) != null ){
 			System.Action onTap = this.GetData<System.Action>("onTap", null);
 			// An "onTap" action passed in by the caller takes precedence over every category-based
 			// popup below. The wait-response flag set just above is cleared once the action

@@ -66,9 +66,9 @@ public class ListPartChampionshipBattlePlayer : UIWindow {
         m_isLock = false;
 
         // メンバーデータ
-        m_userData = (ChampionshipResultBattleUser)UIUtil.GetData<ChampionshipResultBattleUser>(m_data, "BattleUser", null);
+        m_userData = UIUtil.GetData<ChampionshipResultBattleUser>(m_data, "BattleUser", null);
         // 描画種類
-        m_viewType = (VIEW_TYPE)UIUtil.GetData<VIEW_TYPE>(m_data, "ViewType", VIEW_TYPE.DEFAULT);
+        m_viewType = UIUtil.GetData<VIEW_TYPE>(m_data, "ViewType", VIEW_TYPE.DEFAULT);
 
 
         // ユーザーステータス情報の表示

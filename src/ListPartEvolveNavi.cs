@@ -485,7 +485,7 @@ public class ListPartEvolveNavi : UICommonWidget
 		{
 			// Copies of the template are placed at the parent's origin at unit scale so all
 			// overlap in one spot for the blink.
-			GameObject detileBlinkLabelObj = (GameObject)GameObject.Instantiate(m_detileBlinkLabal);
+			GameObject detileBlinkLabelObj = GameObject.Instantiate(m_detileBlinkLabal);
 			detileBlinkLabelObj.transform.SetParent(m_detileBlinkParent.transform);
 			detileBlinkLabelObj.transform.localPosition = Vector3.zero;
 			detileBlinkLabelObj.transform.localScale = Vector3.one;

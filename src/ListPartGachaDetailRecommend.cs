@@ -531,7 +531,7 @@ public class ListPartGachaDetailRecommend : ListPartGachaDetailBase
 		{
 			UIBase tmpUIBase = UIManager.LoadCommonWidget("WidgetGachaTopMonster");
 
-			GameObject obj = (GameObject)tmpUIBase.gameObject;
+			GameObject obj = tmpUIBase.gameObject;
 			
 			if(obj!= null)
 			{

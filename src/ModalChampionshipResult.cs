@@ -269,7 +269,7 @@ public class ModalChampionshipResult : UIWindow
 						m_totalPts.text = m_totalCoinNum.ToString();
 						m_winPts.text = string.Format(m_winPointFormat, m_getCoinNum);
 						m_winPtsObj.SetActive(true);
-						GameObject clone = (GameObject)GameObject.Instantiate(m_coinGetEffect);
+						GameObject clone = GameObject.Instantiate(m_coinGetEffect);
 						clone.transform.parent = m_cointObject.transform;
 						clone.transform.localPosition = new Vector3(0, 0, 0);
 						clone.transform.localScale = new Vector3(1, 1, 1);
@@ -385,7 +385,7 @@ public class ModalChampionshipResult : UIWindow
 		{
 			prefabPath = "Quest/Parts/PvPLoseObject";
 		}
-		pvpResultEffectObject = (GameObject)Instantiate(Resources.Load(prefabPath) as GameObject);
+		pvpResultEffectObject = Instantiate(Resources.Load(prefabPath) as GameObject);
 		pvpResultAnimation = pvpResultEffectObject.GetComponent<Animation>();
 		pvpResultEffectObject.transform.parent = transform;
 		Util.SetLocalX(pvpResultEffectObject.transform, 0);

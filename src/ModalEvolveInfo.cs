@@ -991,7 +991,7 @@ public class ModalEvolveInfo : UIWindow {
 		}
 		
 		if(monsterId > -1){
-			userMonsterData monster = (userMonsterData)masterDataManager.Instance.userMonster.GetUserMonsterData(monsterId);
+			userMonsterData monster = masterDataManager.Instance.userMonster.GetUserMonsterData(monsterId);
 			AddToReturnData("ReturningMonster", monster);
 		}
 		
@@ -1186,7 +1186,7 @@ public class ModalEvolveInfo : UIWindow {
 				}
 				
 				if(monsterId > -1){
-					userMonsterData monster = (userMonsterData)masterDataManager.Instance.userMonster.GetUserMonsterData(monsterId);
+					userMonsterData monster = masterDataManager.Instance.userMonster.GetUserMonsterData(monsterId);
 					AddToReturnData("ReturningMonster", monster);
 				}
 				Hide();

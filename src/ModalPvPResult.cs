@@ -182,7 +182,7 @@ public class ModalPvPResult : UIWindow {
                 animationEffectPath = "Quest/Parts/PvPWinObject";
             }
 
-            GameObject effect = (GameObject)Instantiate(Resources.Load(animationEffectPath) as GameObject);
+            GameObject effect = Instantiate(Resources.Load(animationEffectPath) as GameObject);
 			effect.transform.parent = this.transform;
 			
 			Util.SetLocalX(effect.transform, 0);
@@ -207,7 +207,7 @@ public class ModalPvPResult : UIWindow {
             }
 
 				
-			GameObject effect = (GameObject)Instantiate(Resources.Load(animationEffectPath) as GameObject);
+			GameObject effect = Instantiate(Resources.Load(animationEffectPath) as GameObject);
 			
 			if (m_guildWar)
 			{

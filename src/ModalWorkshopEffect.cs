@@ -97,7 +97,7 @@ public class ModalWorkshopEffect : UIWindow
 		}
 
 		//エフェクト生成
-		GameObject effect = (GameObject)Instantiate(effectObj);
+		GameObject effect = Instantiate(effectObj);
 
 		if(effect != null && effect.transform != null)
 		{

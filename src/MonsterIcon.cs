@@ -1420,9 +1420,9 @@ public class MonsterIcon : DRVColumn
         {
             // These three sprites were tinted channel-wise above, so they are excluded from the
             // full frame colour.
-            if (item == (UISprite)TX_border) { continue; }
-            if (item == (UISprite)TX_kakusei) { continue; }
-            if (item == (UISprite)SP_WeaponIconFrame) { continue; }
+            if (item == TX_border) { continue; }
+            if (item == TX_kakusei) { continue; }
+            if (item == SP_WeaponIconFrame) { continue; }
 
             item.color = frameColor;
         }

@@ -84,7 +84,7 @@ public class MonsterInfoMonsterAnim : MonoBehaviour
 
 		for (int i = 0; i < mainFloatTextPositions.Length; i++)
 		{
-			var text = (GameObject)Instantiate(mainFloatTextPrefabList[(int)m_mainRiseType - 1]);
+			var text = Instantiate(mainFloatTextPrefabList[(int)m_mainRiseType - 1]);
 			FloatText floatText = text.GetComponent<FloatText>();
 			floatText.SetStartPosition(mainFloatTextPositions[i].position);
 			text.transform.parent = floatTextParent.transform;
@@ -94,7 +94,7 @@ public class MonsterInfoMonsterAnim : MonoBehaviour
 
 		for (int i = 0; i < subFloatTextPositions.Length; i++)
 		{
-			var text = (GameObject)Instantiate(floatTextPrefab);
+			var text = Instantiate(floatTextPrefab);
 			FloatText floatText = text.GetComponent<FloatText>();
 			floatText.SetStartPosition(subFloatTextPositions[i].position);
 			text.transform.parent = floatTextParent.transform;

@@ -145,7 +145,7 @@ public class PopupBrotherApplyList : UIWindow
 		Dictionary<string,object> data = new Dictionary<string,object>();
 		// The new popup's callback runs the old callback and then closes this one, so the chain
 		// grows by one Hide with each refresh.
-		data.Add("callback", (System.Action)callback + Hide);
+		data.Add("callback", callback + Hide);
 
 		// Refreshing opens a fresh copy of this popup instead of rebuilding the list in place.
 		UIManager.ShowModal("PopupBrotherApplyList", data, null, false);

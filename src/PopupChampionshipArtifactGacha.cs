@@ -637,7 +637,7 @@ public class PopupChampionshipArtifactGacha : UIWindow
 			component.SetMonster(m_ShowMonsterIdArray[i]);
 			GameObject gameObject2 = NGUITools.AddChildWithoutInstantiate(m_MonsterContainer, gameObject);
 			component.OffsetDepth();
-			NGUITools.AddChildWithoutInstantiate(gameObject2, (GameObject)UnityEngine.Object.Instantiate(m_MonsterMoveEffect));
+			NGUITools.AddChildWithoutInstantiate(gameObject2, UnityEngine.Object.Instantiate(m_MonsterMoveEffect));
 			UIUtil.SetActive(gameObject2, false);
 			// The start is given in the container's local space, since icons are parented to
 			// m_MonsterContainer rather than the knock-down container.

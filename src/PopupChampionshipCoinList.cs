@@ -157,7 +157,7 @@ public class PopupChampionshipCoinList : UIWindow
             copyData.Add("settingIndex", i);
             copyData.Add("roundType", RoundType);
             copyData.Add("coinInfo", CoinInfo);
-            GameObject listObj = ((UIBase)UIManager.LoadCommonWidget("ListPartChampionshipCoinList", copyData, m_table.transform, true)).gameObject;
+            GameObject listObj = UIManager.LoadCommonWidget("ListPartChampionshipCoinList", copyData, m_table.transform, true).gameObject;
             // Eight-digit indices, for example _00000003, keep the table sort in tier order.
             listObj.name = "ListPartChampionshipCoinList_" + (i + 1).ToString("D8");
             listObj.transform.localPosition = Vector3.zero;

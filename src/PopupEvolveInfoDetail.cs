@@ -37,7 +37,7 @@ public class PopupEvolveInfoDetail : UIWindow
 		int materialId = ( int )data["materialId"];
 		// The record is cast without a null check, so a materialId with no master record throws on
 		// the name assignment below.
-		MaterialTable.MaterialData materialMaterData = ( MaterialTable.MaterialData )MasterDataAssets.GetEvolutionMaterialRecord( materialId );
+		MaterialTable.MaterialData materialMaterData = MasterDataAssets.GetEvolutionMaterialRecord( materialId );
 		MonsterManager.SetEvolutionMaterialIconTexture( materialId, m_materialIcon );
 		m_materialName.text = materialMaterData.Name;
 

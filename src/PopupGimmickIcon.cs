@@ -106,7 +106,7 @@ public class PopupGimmickIcon : UIWindow
 		for( int i = 0; i < m_gimmickWidgetParamList.Count && i < setPartsMaxIconNum; i++ ) {
 
 
-			GameObject newObjcet = (GameObject)GameObject.Instantiate( m_forceOpenWidgetPrefab );
+			GameObject newObjcet = GameObject.Instantiate( m_forceOpenWidgetPrefab );
 			UIUtil.SetParent( newObjcet.transform, m_wrapContent.transform, true );
 
 			ListpartGimmickIcon part = newObjcet.GetComponent<ListpartGimmickIcon>();

@@ -408,7 +408,7 @@ public class PopupMirageConfirm : UIWindow
 		Dictionary<string, object> dict = new Dictionary<string, object>();
 		dict.Add("transitionType", UITransitionComponent.TRANSITION_TYPE.SOLO_BATTLE);
 		dict.Add("minWaitTime", masterDataManager.Instance.BATTLE_LOAD_WAIT_TIME);
-		UIManager.ChangeScreen("ScreenBattle", (Dictionary<string, object>)dict, "FadeImage");
+		UIManager.ChangeScreen("ScreenBattle", dict, "FadeImage");
 		// Hide runs after the screen change is requested. If m_waitingForResponse is set, the
 		// window stays open.
 		Hide();

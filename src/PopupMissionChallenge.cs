@@ -2070,7 +2070,7 @@ public class PopupMissionChallenge : UIWindow, IAlviVoTweenListener
 
     private void UpdatePrize(int index, GameObject prizeObject)
     {
-        WidgetMissionDetailChallenge temp = (WidgetMissionDetailChallenge)prizeObject.GetComponent<WidgetMissionDetailChallenge>();
+        WidgetMissionDetailChallenge temp = prizeObject.GetComponent<WidgetMissionDetailChallenge>();
         var data = new Dictionary<string, object>();
         data.Add("PrizeData", MissionData.PrizeList[index]);
         data.Add("PopupMissionChallenge", this);

@@ -205,7 +205,7 @@ public class PopupRefillStamina : UIWindow
 	private IEnumerator ShowRefillHint() {
 		// The short wait gives the window time to appear before the overlay is laid over it.
 		yield return new WaitForSeconds(0.25f);
-		TutorialOverlayManager TOM = (TutorialOverlayManager)UIManager.ShowOverlay("TutorialOverlay").GetComponent<TutorialOverlayManager>();
+		TutorialOverlayManager TOM = UIManager.ShowOverlay("TutorialOverlay").GetComponent<TutorialOverlayManager>();
 		TOM.HideCursors();
 		TOM.HideBoard(true);
 
@@ -431,7 +431,7 @@ public class PopupRefillStamina : UIWindow
 		}
 		else
 		{
-			TutorialOverlayManager TOM = (TutorialOverlayManager)UIManager.ShowOverlay("TutorialOverlay").GetComponent<TutorialOverlayManager>();
+			TutorialOverlayManager TOM = UIManager.ShowOverlay("TutorialOverlay").GetComponent<TutorialOverlayManager>();
 			TOM.ShowMessage("可使用次數不足", TutorialOverlayManager.Middle, true);
 			TOM.OnTap = delegate () {
 				UIManager.CloseOverlay("TutorialOverlay");

@@ -146,12 +146,12 @@ public class PopupSynergyMonsterPartyList : UIWindow
 		m_viewSystem.SetData("WidgetSynergyMonster", scrollData);
 		// スクロール制御
 		if(dataList.Count >= useScrollBarNumMin){
-			((UIScrollView)m_viewSystem.ScrollView.GetComponent<UIScrollView> ()).enabled = true;
+			m_viewSystem.ScrollView.GetComponent<UIScrollView> ().enabled = true;
 		}else if(dataList.Count >= enableScrollNumMin){
-			((UIScrollView)m_viewSystem.ScrollView.GetComponent<UIScrollView> ()).enabled = true;
+			m_viewSystem.ScrollView.GetComponent<UIScrollView> ().enabled = true;
 			m_scrollBar.gameObject.SetActive(false);
 		}else{
-			((UIScrollView)m_viewSystem.ScrollView.GetComponent<UIScrollView> ()).enabled = true;
+			m_viewSystem.ScrollView.GetComponent<UIScrollView> ().enabled = true;
 		}
 	}
 

@@ -42,7 +42,7 @@ public class RarityStars : MonoBehaviour {
 		// Each slot in stars_all gets its own star instance with a reset local transform.
 		for (int i = stars_all.Length - 1; i >= 0; i--) {
 			GameObject tmp = stars_all[i];
-			Transform t = (Transform)Instantiate( RarityStarPrefab );
+			Transform t = Instantiate( RarityStarPrefab );
 			t.parent = tmp.transform;
 			t.localPosition = Vector3.zero;
 			t.localRotation = Quaternion.identity;

@@ -116,7 +116,7 @@ public class ScreenEvolve : UIScreen
   void Awake()
 	{
     // 星演出の準備
-		GameObject rarityStars = (GameObject)Instantiate(rarityStarsPrefab);
+		GameObject rarityStars = Instantiate(rarityStarsPrefab);
 		rarityStars.transform.parent = transform;
 		rareStars = rarityStars.gameObject.GetComponent<RarityStars>();
 		Debug.Log ("rarityStars "+rareStars);
@@ -183,7 +183,7 @@ public class ScreenEvolve : UIScreen
 		SetEffectColor();
 
 
-		this.burstEffect = (GameObject)Instantiate(this.burstEffectPrefab);
+		this.burstEffect = Instantiate(this.burstEffectPrefab);
 		this.burstEffect.transform.parent = burstEffectParent.transform;
 		this.burstEffect.transform.localPosition = Vector3.zero;
 		this.burstEffect.transform.localScale =Vector3.one;

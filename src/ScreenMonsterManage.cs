@@ -1139,7 +1139,7 @@ public class ScreenMonsterManage : UIScreen, IAlviVoTweenListener
             m_levelUpDiscEffectOrder.Add(i + 1);
             if (i != 0)
             {
-                GameObject discClone = (GameObject)Instantiate(FX_LevelUpDisc.gameObject);
+                GameObject discClone = Instantiate(FX_LevelUpDisc.gameObject);
                 discClone.transform.parent = FX_LevelUpDisc.transform.parent;
                 discClone.transform.localScale = FX_LevelUpDisc.transform.localScale;
                 discClone.transform.localPosition = FX_LevelUpDisc.transform.localPosition;

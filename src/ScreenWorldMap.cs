@@ -3211,7 +3211,7 @@ public class ScreenWorldMap : UIScreen
 				UITexture uiTexture = StageForceOpenBanner.gameObject.transform.FindChild("ForceOpen").GetComponent<UITexture>();
 				uiTexture.mainTexture = tex;
 			}
-			UITexture monsterIconTexture = (UITexture)StageForceOpenBanner.gameObject.transform.FindChild("ForceOpen/MonsterBorder/MonsterIconTexture").GetComponent<UITexture>();
+			UITexture monsterIconTexture = StageForceOpenBanner.gameObject.transform.FindChild("ForceOpen/MonsterBorder/MonsterIconTexture").GetComponent<UITexture>();
 			MonsterManager.SetMonsterIconTexture( m_forceOpenEventInfo.MonsterId1, monsterIconTexture );
 
 			//注釈テキスト

@@ -313,7 +313,7 @@ public partial class UIManager
         {
             Debug.LogError("Could not load prefab named3:  " + name);
         }
-        var item = (GameObject)Instantiate(gameObject);
+        var item = Instantiate(gameObject);
 
         var window = item.GetComponent<UIBase>();
         if (window == null)

@@ -932,7 +932,7 @@ public sealed partial class UIManager : MonoBehaviour
                     Debug.LogWarning("COULD NOT FIND " + resourcePath);
                     return null;
                 }
-                var item = (GameObject)Instantiate((GameObject)resource);
+                var item = Instantiate((GameObject)resource);
                 item.name = name;
                 UIUtil.SetParent(item.transform, m_HolderOverlays);
                 item.SetActive(false);
@@ -1090,7 +1090,7 @@ public sealed partial class UIManager : MonoBehaviour
             List<UIBase> activeList = new List<UIBase>();
             foreach (KeyValuePair<string, UIBase> kvp in m_activeWindows)
             {
-                if ((UIBase)kvp.Value != m_ActiveScreen)
+                if (kvp.Value != m_ActiveScreen)
                     activeList.Add(kvp.Value);
             }
 

@@ -470,7 +470,7 @@ public class WidgetSkillComponent : UIWindow
 		Transform child = SkillHintText[pos].transform.FindChild( "Label");
 		if ( child != null )
 		{
-			UILabel lb = (UILabel)child.gameObject.GetComponent<UILabel>();
+			UILabel lb = child.gameObject.GetComponent<UILabel>();
 			// Only counts 1 and 2 have text; any other count leaves the label unchanged.
 			if( m_skillinfo[pos].EvoCount == 1)
 			{
@@ -489,7 +489,7 @@ public class WidgetSkillComponent : UIWindow
 		Transform child = SkillHintButton[pos].transform.FindChild( "Label");
 		if ( child != null )
 		{
-			UILabel lb = (UILabel)child.gameObject.GetComponent<UILabel>();
+			UILabel lb = child.gameObject.GetComponent<UILabel>();
 			if( m_skillinfo[pos].EvoCount == 1)
 			{
 				if ( m_skillinfo[pos].viewType == SKILL_VIEW_TYPE.EVO_HINT_ONLY )
