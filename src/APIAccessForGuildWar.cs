@@ -181,7 +181,7 @@ public class APIAccessForGuildWar
         if (response == null || response.IsEmpty)
             return;
 
-        int resultType = (int)response.GetInt("resultType", 0);
+        int resultType = response.GetInt("resultType", 0);
 
         // Stage info is applied, which also clears IsHoldTcp.
         updateOnline_GUILD_WAR_STAGE_INFO(result);

@@ -299,7 +299,7 @@ public class APIAccessForMission
 
             for (var i = 0; i < rewardSelectList.Count; i++)
             {
-                MissionManager.RewardSelectList.Add(MissionRewardSelectData.GetKey(rewardSelectList[i].GetInt("monsterId", 0), (int)rewardSelectList[i].GetInt("rewardUniqueId", 0)));
+                MissionManager.RewardSelectList.Add(MissionRewardSelectData.GetKey(rewardSelectList[i].GetInt("monsterId", 0), rewardSelectList[i].GetInt("rewardUniqueId", 0)));
             }
         }
     }

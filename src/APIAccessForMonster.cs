@@ -414,8 +414,8 @@ public class APIAccessForMonster
 		int[][] wPartyList = new int[wPartyNo.Length][];
 		for(int ii=0; ii<wPartyNo.Length; ii++ )
 		{
-			int pNo = (int)wPartyNo[ii] -1;
-			wPartyList[pNo] = (int[]) wMosnterIds[ii];
+			int pNo = wPartyNo[ii] -1;
+			wPartyList[pNo] = wMosnterIds[ii];
 		}
 
 		request.AddRequestParam("deckData", wPartyList);

@@ -80,7 +80,7 @@ public class APIAccessForMonsterSkin
 		request.AddRequestParam( "userMonsterIds", monsterIds );
 		// setType is meant to carry an EQUIP_TYPE value, where 1 means equip and 2 means unequip;
 		// a missing key sends 0.
-		request.AddRequestParam( "setType", (int)setType );
+		request.AddRequestParam( "setType", setType );
 		request.SetRequestId( APIRequest.REQUEST_ID.MONSTER_SKIN_CHANGE );
 
 		APIAccessForSystem.setRequestOnline_GET_USER_INFO_AND_ITEMS(request, param

@@ -234,26 +234,26 @@ public class AdventHintData
             bEnableData = false;
         }
         AdventHintPartyData npsData = new AdventHintPartyData();
-        npsData.userMonsterId = bEnableData ? (int)monsterData.GetInt(USER_MONSTER_ID, 0) : (int) (0);
-        npsData.userId        = bEnableData ? (int)monsterData.GetInt(USER_ID, 0) : (int) (0);
-        npsData.monsterId     = bEnableData ? (int)monsterData.GetInt(MONSTER_ID, 0) : (int) (0);
-        npsData.skinId        = bEnableData ? (int)monsterData.GetInt(SKIN_ID, 0) : (int)(0);
-        npsData.level         = bEnableData ? (int)monsterData.GetInt(LEVEL, 0) : (int) (0);
-        npsData.levelLimitPlus= bEnableData ? (int)monsterData.GetInt(LEVEL_LIMIT_PLUS, 0) : (int) (0);
-        npsData.ex           = bEnableData ? (int)monsterData.GetInt(EX, 0) : (int) (0);
-        npsData.levelEx       = bEnableData ? (int)monsterData.GetInt(LEVEL_EX, 0) : (int) (0);
-        npsData.nextLevelEx   = bEnableData ? (int)monsterData.GetInt(NEXT_LEVEL_EX, 0) : (int) (0);
-        npsData.hp            = bEnableData ? (int)monsterData.GetInt(HP, 0) : (int) (0);
-        npsData.attack        = bEnableData ? (int)monsterData.GetInt(ATTACK, 0) : (int) (0);
-        npsData.abilityUnlockFlg1  = bEnableData ? (int)monsterData.GetInt(ABILITY_UNLOCK_FLAG, 0) : (int) (0);
-        npsData.souls              = bEnableData ? (int)monsterData.GetInt(SOULS, 0) : (int) (0);
-        npsData.statusFlgs         = bEnableData ? (int)monsterData.GetInt(STATUS_FLAGS, 0) : (int) (0);
+        npsData.userMonsterId = bEnableData ? monsterData.GetInt(USER_MONSTER_ID, 0) : 0;
+        npsData.userId        = bEnableData ? monsterData.GetInt(USER_ID, 0) : 0;
+        npsData.monsterId     = bEnableData ? monsterData.GetInt(MONSTER_ID, 0) : 0;
+        npsData.skinId        = bEnableData ? monsterData.GetInt(SKIN_ID, 0) : 0;
+        npsData.level         = bEnableData ? monsterData.GetInt(LEVEL, 0) : 0;
+        npsData.levelLimitPlus= bEnableData ? monsterData.GetInt(LEVEL_LIMIT_PLUS, 0) : 0;
+        npsData.ex           = bEnableData ? monsterData.GetInt(EX, 0) : 0;
+        npsData.levelEx       = bEnableData ? monsterData.GetInt(LEVEL_EX, 0) : 0;
+        npsData.nextLevelEx   = bEnableData ? monsterData.GetInt(NEXT_LEVEL_EX, 0) : 0;
+        npsData.hp            = bEnableData ? monsterData.GetInt(HP, 0) : 0;
+        npsData.attack        = bEnableData ? monsterData.GetInt(ATTACK, 0) : 0;
+        npsData.abilityUnlockFlg1  = bEnableData ? monsterData.GetInt(ABILITY_UNLOCK_FLAG, 0) : 0;
+        npsData.souls              = bEnableData ? monsterData.GetInt(SOULS, 0) : 0;
+        npsData.statusFlgs         = bEnableData ? monsterData.GetInt(STATUS_FLAGS, 0) : 0;
         // Any positive value counts as unlocked.
-        npsData.ExUnlock           = bEnableData ? ((int)monsterData.GetInt(EX_UNLOCK, 0)>0) : false;
+        npsData.ExUnlock           = bEnableData ? (monsterData.GetInt(EX_UNLOCK, 0)>0) : false;
 
         if( monsterData != null && monsterData.HasField( RIBBONFLG ) )
         {
-            npsData.ribbonFlg = bEnableData ? (int)monsterData.GetInt(RIBBONFLG, 0) : (int) (0);
+            npsData.ribbonFlg = bEnableData ? monsterData.GetInt(RIBBONFLG, 0) : 0;
         }
         else
         {

@@ -95,36 +95,36 @@ public class BrotherData
         // JSON without userId only logs an error and leaves all values at their defaults.
         if(json!=null && json.HasField("userId"))
         {
-            UserId = (int)json.GetInt("userId", 0);
+            UserId = json.GetInt("userId", 0);
             Nickname = json.GetString("name", string.Empty);
-            Level = (int)json.GetInt("lv", 0);
-            LeadMonsterId = (int)json.GetInt("mId", 0);
-            IsLeadMonsterAwake = (int)json.GetInt("isAbi", 0)>0;
-            ArenaClassId = (int)json.GetInt("aId", 0);
-            EventClrCnt = (int)json.GetInt("eCnt", 0);
-            MonsterCnt = (int)json.GetInt("mCnt",0);
-            TrophyCnt = (int)json.GetInt("tCnt",0);
-            FrameId = (int)json.GetInt("frameId", 0);
-            TitleId = (int)json.GetInt("titleId", 0);
-            isNew = (int)json.GetInt("isN",0)>0;
+            Level = json.GetInt("lv", 0);
+            LeadMonsterId = json.GetInt("mId", 0);
+            IsLeadMonsterAwake = json.GetInt("isAbi", 0)>0;
+            ArenaClassId = json.GetInt("aId", 0);
+            EventClrCnt = json.GetInt("eCnt", 0);
+            MonsterCnt = json.GetInt("mCnt",0);
+            TrophyCnt = json.GetInt("tCnt",0);
+            FrameId = json.GetInt("frameId", 0);
+            TitleId = json.GetInt("titleId", 0);
+            isNew = json.GetInt("isN",0)>0;
             // [JP-2189] 故にログウィンドウ(アプリを開いた時に出るのやつ)のみで参照する文字列と秒数を記録する
             LoginTime = json.GetString("lt", string.Empty);
             // Read without a cast, because GetInt is already used as an int here.
             LoginMinutes = json.GetInt("ltNum", 0);
-            IsLeadMonsterExUnlock = (int)json.GetInt("exUnlock", 0) > 0;
+            IsLeadMonsterExUnlock = json.GetInt("exUnlock", 0) > 0;
 
             if (needFollowType)
             {
                 // Any isF above 0 means FOLLOW and anything else means FOLLOWER. NONE only appears
                 // when needFollowType is false.
-                FollowType = (int)json.GetInt("isF", 0) > 0 ? FOLLOW_TYPE.FOLLOW : FOLLOW_TYPE.FOLLOWER;
+                FollowType = json.GetInt("isF", 0) > 0 ? FOLLOW_TYPE.FOLLOW : FOLLOW_TYPE.FOLLOWER;
             }
             else
             {
                 FollowType = FOLLOW_TYPE.NONE;
             }
 
-            DisCallReasonType = (int)json.GetInt("dcrt", 0);
+            DisCallReasonType = json.GetInt("dcrt", 0);
 
             rType = json.GetInt("rtype", 0);
 

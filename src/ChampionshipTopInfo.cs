@@ -22,7 +22,7 @@ public class ChampionshipTopInfo
 		this.LeagueTarget = json.GetString("leagueTarget", string.Empty);
 		// Kept as the raw int rather than a bool, so values other than 0 and 1 reach the caller
 		// unchanged.
-		this.IsShowRanking = (int)json.GetInt("showRankingFlg", 0);
+		this.IsShowRanking = json.GetInt("showRankingFlg", 0);
 		this.IsBlockReady = json.GetInt("blockReadyFlg", 0) > 0;
 		this.HistoryPeriod = json.GetString("historyPeriod", UIManager.LocalizeKey("PVP_HISTORY_LOG", null));
 		this.SeasonalId = json.GetInt("seasonalId", 0);
@@ -282,7 +282,7 @@ public class ChampionshipTopInfo
 					return 30; // 火
 				}
 
-				return (int)ChampionshipTopInfo.ChampionshipWeekData.SeedItemIdDic[this.NextSchedule.Attribute];
+				return ChampionshipTopInfo.ChampionshipWeekData.SeedItemIdDic[this.NextSchedule.Attribute];
 			}
 		}
 	}

@@ -61,16 +61,16 @@ public class EventSkillPatternData
 		this.Puzzle_Array = int_array;
 
 		// Outer index is x (width), inner is y (height).
-		Puzzle_Array_Two_Dimension = new int[(int)Width][];
+		Puzzle_Array_Two_Dimension = new int[Width][];
 		for( int cnt = 0; cnt < Puzzle_Array_Two_Dimension.Length; ++cnt ) {
-			Puzzle_Array_Two_Dimension[cnt] = new int[(int)Height];
+			Puzzle_Array_Two_Dimension[cnt] = new int[Height];
 		}
 
 		// Cells fill row by row: with Width 3, index 4 goes to x 1, y 1. More tokens than Width
 		// times Height throws IndexOutOfRangeException, and Width 0 throws DivideByZeroException.
 		for( int cnt = 0; cnt < Puzzle_Array.Length; ++cnt ) {
-			int x = (int)( cnt % Width );
-			int y = (int)( cnt / Width );
+			int x = cnt % Width;
+			int y = cnt / Width;
 
 			Puzzle_Array_Two_Dimension[x][y] = Puzzle_Array[cnt];
 		}

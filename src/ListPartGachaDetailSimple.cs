@@ -335,7 +335,7 @@ public class ListPartGachaDetailSimple : ListPartGachaDetailBase
 		{
 			UIUtil.SetActive(gachaContinuityPriceTypeSpr, false);
 			UIUtil.SetActive(gachaContinuityPriceTypeTex, true);
-			AssetManager.SetItemTexture((int) this.m_gachaList.PriceType, gachaContinuityPriceTypeTex);
+			AssetManager.SetItemTexture(this.m_gachaList.PriceType, gachaContinuityPriceTypeTex);
 		}
 
 		// Fills every label in the list so all copies of the button caption show the same roll

@@ -547,7 +547,7 @@ public class ListPartGachaResult : UICommonWidget {
 				var userMonsters = masterDataManager.Instance.userMonster.GetUserMonsterCacheDataList();
 				foreach (int key in userMonsters.Keys) {
 					if (userMonsters [key].UserMonsterId == Result.m_userMonsterId) {
-						userType = (int)userMonsters [key].Souls;
+						userType = userMonsters [key].Souls;
 						// Walks up from the cached soul count in steps of the hit soul amount
 						// until one more step would reach 99, giving the count just before this
 						// draw. A zero step never ends the loop, so this relies on
@@ -567,7 +567,7 @@ public class ListPartGachaResult : UICommonWidget {
                 }
 			}
 
-			return (int)(_OldSoul ?? 0);
+			return _OldSoul ?? 0;
 		}
 	}
 	private bool IsAbilityUnlocked {

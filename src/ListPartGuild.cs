@@ -102,7 +102,7 @@ public class ListPartGuild : UICommonWidget
 			
 			if(m_monsterIconLight != null)
 			{
-				monsterMasterData md = masterDataManager.Instance.getMonsterMasterData((int)m_guildData.LeaderMonster.MonsterId);
+				monsterMasterData md = masterDataManager.Instance.getMonsterMasterData(m_guildData.LeaderMonster.MonsterId);
 				
 				if(md != null)
 				{
@@ -114,8 +114,8 @@ public class ListPartGuild : UICommonWidget
 			
 			// Index 0 stands for auto-accept and index 1 for approval, and exactly one of them is
 			// shown.
-			m_acceptObjList[0].SetActive((bool)m_guildData.IsAutoAccept);
-			m_acceptObjList[1].SetActive(!(bool)m_guildData.IsAutoAccept);
+			m_acceptObjList[0].SetActive(m_guildData.IsAutoAccept);
+			m_acceptObjList[1].SetActive(!m_guildData.IsAutoAccept);
 			
 			// Mood and time types start at 1. A value of 0, or one past the list, leaves every
 			// checkmark hidden.

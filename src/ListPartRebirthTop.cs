@@ -167,7 +167,7 @@ public class ListPartRebirthTop : UICommonWidget
 				
 			// Displacement is the width of one repeating group of cards; e.g. 6 items of 200 each
 			// wrap every 1200 units, so the scroll offset folds back into one group.
-			int Displacement = (int)m_groupCount * m_itemSize;
+			int Displacement = m_groupCount * m_itemSize;
 			
 			// Truncating to int before the modulo keeps the fold in whole units; C# % keeps the
 			// sign of the left operand, so a card left of centre stays negative and mirrors the

@@ -182,7 +182,7 @@ public static class LocalQuestMgr
 
 		// Structs, enums and arrays are flattened first because the serializer only handles
 		// dictionaries, lists and primitive values.
-		string saveString = (string) Json.Serialize( bePrimitive( SaveOtherData ) );
+		string saveString = Json.Serialize( bePrimitive( SaveOtherData ) );
 
 		_Save( SaveDirName, saveString, SaveOtherFileName );
 	}
@@ -312,7 +312,7 @@ public static class LocalQuestMgr
 				OtherSaveData.Add( "app_version", NpDeviceInfoController.GetAppVersion() );
 			}
 			
-			string saveString = (string) Json.Serialize( bePrimitive( OtherSaveData ) );
+			string saveString = Json.Serialize( bePrimitive( OtherSaveData ) );
 			
 			_Save( SaveOtherDataDirName, saveString, SaveOtherDataFileName );
 		}
@@ -444,7 +444,7 @@ public static class LocalQuestMgr
 			targetDic.Add( "file_ver", fileVer );
 		}
 
-		string saveString = (string) Json.Serialize( bePrimitive( targetDic ) );
+		string saveString = Json.Serialize( bePrimitive( targetDic ) );
 
 		_Save( dirName, saveString, fileName );
 	}
@@ -771,7 +771,7 @@ public static class LocalQuestMgr
 	{
 		Dictionary<string,object> saveData = bePrimitive( data );
 
-		string saveString = (string) Json.Serialize( saveData );
+		string saveString = Json.Serialize( saveData );
 
 		return _Save( SaveDirName, saveString, SaveGameFileName );
 	}
@@ -1224,7 +1224,7 @@ public static class LocalQuestMgr
 									int areaId = 0;
 									WorldStageMasterData wsmData = masterDataManager.Instance.getWorldStageMasterData( GameManager.instance.SelectDungeonId );
 									// The area id stays 0 when the stage master data is not found.
-									if (wsmData != null) { areaId = (int)wsmData.WorldAreaID; }
+									if (wsmData != null) { areaId = wsmData.WorldAreaID; }
 									AstralMapDataManager.Instance.GetAstralInfoToBattle( areaId );
 								}
 								

@@ -27,7 +27,7 @@ public class MapEventCheckMinigachaEvents : MapEvent
 	private void Awake()
 	{
 		// Cameraが初めからお見合い位置にいるので、Event実行タイミング早めから遅めに変更する
-		SortPriority = (int)0;
+		SortPriority = 0;
 	}
 
 
@@ -36,7 +36,7 @@ public class MapEventCheckMinigachaEvents : MapEvent
 	{
 		// Moves this event back in the order once notices have been shown. Awake sets 0, so this
 		// raises the value to 10.
-		SortPriority = (int)10;
+		SortPriority = 10;
 	}
 
 

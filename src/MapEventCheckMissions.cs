@@ -18,7 +18,7 @@ public class MapEventCheckMissions : MapEvent
 	{
 		// マスターデータ読み込み後の左上バナー表示の一つ前に実行させる
 		// MessageCheckIsolandOpenの次に動作させる
-		SortPriority = (int)1000;
+		SortPriority = 1000;
 	}
 
 	//! イベント終了開始タイミングで呼ばれる

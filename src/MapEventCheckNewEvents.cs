@@ -27,7 +27,7 @@ public class MapEventCheckNewEvents : MapEvent
 	{
 		// マスターデータ読み込み後の左上バナー表示の一つ前に実行させる
 		// MessageCheckIsolandOpenの次に動作させる
-		SortPriority = (int)2;
+		SortPriority = 2;
 	}
 
 	//! イベント終了開始タイミングで呼ばれる

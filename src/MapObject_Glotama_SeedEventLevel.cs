@@ -811,7 +811,7 @@ public class MapObject_Glotama_SeedEventLevel : MapObjectEventLevel
 		if ( interval > 0 && masterDataManager.Instance.worldQuestData.m_worldSeedInfoHeader.WebviewFlg )
 		{
 			// Seconds.
-			interval = (int)System.Math.Abs( interval ) * 60 * 60;
+			interval = System.Math.Abs( interval ) * 60 * 60;
 			
 			int lastOpenTime = TeldevoPrefs.GetInt( TeldevoPrefs.GKEY.IS_SOULGATE_HINT_DISPLAY );
 			

@@ -254,7 +254,7 @@ public class ModalChallengeSelect: UIWindow
             data.Add("stageId",m_reserveEventInfo.WorldStageId );
             // OpenTime is narrowed to int before it is widened back into the long dictionary, so
             // values above int range would wrap.
-            data.Add("openTime",(int)m_reserveEventInfo.OpenTime );
+            data.Add("openTime",m_reserveEventInfo.OpenTime );
             data.Add("cancelFlg",_cancelFlg );
             eventScheduleList.Add(data);
         }else {

@@ -87,7 +87,7 @@ public class ModalEncounterReleaseAnimation : UIWindow
             m_monsterNameLabel.text = monsterMasterData.MonsterName;
             // Attribute values start at 1, so attribute 1 selects m_attributeEffects[0];
             // out-of-range results leave every effect off.
-            m_attributeIndex = (int)monsterMasterData.Attribute - 1;
+            m_attributeIndex = monsterMasterData.Attribute - 1;
 			if (m_attributeIndex >= 0 && m_attributeIndex < m_attributeEffects.Length)
 			{
 				m_attributeEffects[m_attributeIndex].SetActive(true);

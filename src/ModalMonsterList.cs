@@ -768,7 +768,7 @@ public class ModalMonsterList : UIWindow
 		// 特性 Grep 時専用の処理
 		DRVWrap = DRVMonster.WrapViewComponent;
 		// itemSize must equal the icon height, or the wrap content lays out its rows wrongly.
-		DRVWrap.itemSize = (int)MonsterIcon.GetHeight (); // 特性 Grep 時もこのアイテム長では合っていないと死
+		DRVWrap.itemSize = MonsterIcon.GetHeight (); // 特性 Grep 時もこのアイテム長では合っていないと死
 		DRVWrap.SortBasedOnScrollMovement();
 
 		//ドラムロールビューの表示区分とスクロール方向・アイコン表示行数を設定

@@ -490,7 +490,7 @@ public class MonsterIcon : DRVColumn
                 if (m_currentId != _umd.MonsterId)
                 {
                     m_currentId = _umd.MonsterId;
-                    setExInfoNumLabel(EX_STATUS.EX_STATUS_NO, (int)_mmd.MonsterCollectionId);
+                    setExInfoNumLabel(EX_STATUS.EX_STATUS_NO, _mmd.MonsterCollectionId);
                 }
             }
         }

@@ -2376,7 +2376,7 @@ public class MultiplayerLobbySystem {
 
         Message m = new Message(SendCategory.VIA_SERVER, null, RequestUnLockLobbyServerNoResponse, GetPlayerID(), SOCKET_INDEX_TYPE.FOR_MULTI);
         Dictionary<string, object> data = new Dictionary<string, object>();
-        data.Add("roomId", (int)GetLobbyID());
+        data.Add("roomId", GetLobbyID());
         data.Add("pass", GetPassCode());
         m.socketAddActivityList("120107", data);
         MessageLocalID = MultiplayerSystem.Socket.getLocalID();

@@ -78,7 +78,7 @@ public class MultiplayerSelectPanel : MonoBehaviour
         {
             if (MultiplayerSystem.Lobby.IsBrotherOnly)
             {
-                if ((int)(lobbyList[emptyCounter].preference & (int)Multi.LobbyData.Preference.Brother) == 0)
+                if ((lobbyList[emptyCounter].preference & (int)Multi.LobbyData.Preference.Brother) == 0)
                 {
                     emptyCounter++;
                     continue;
@@ -100,7 +100,7 @@ public class MultiplayerSelectPanel : MonoBehaviour
         {
             if (MultiplayerSystem.Lobby.IsBrotherOnly)
             {
-                if ((int)(lobbyList[i].preference & (int)Multi.LobbyData.Preference.Brother) == 0)
+                if ((lobbyList[i].preference & (int)Multi.LobbyData.Preference.Brother) == 0)
                 {
                     continue;
                 }

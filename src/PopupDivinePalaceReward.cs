@@ -1013,7 +1013,7 @@ public class PopupDivinePalaceReward : UIWindow
             Dictionary<string, object> param = new Dictionary<string, object>();
             param.Add("RewardItem", item);
             param.Add("RequiredTrophies", item.DisplayRequiredNum);
-            DropItem dItem = new DropItem((AssetData.CATEGORY)item.AssetCategoryId, (int)item.AssetValue, item.Message, DropItem.ITEM_STATE.NONE, 0);
+            DropItem dItem = new DropItem((AssetData.CATEGORY)item.AssetCategoryId, item.AssetValue, item.Message, DropItem.ITEM_STATE.NONE, 0);
             dItem.Num = item.AssetNum;
 
             param.Add("DropItem", dItem );

@@ -129,7 +129,7 @@ public class PopupDivinePalaceTrophy : UIWindow
 		Dictionary<string, object> data2 = new Dictionary<string, object>();
 		data2.Add("TrophyCount", string.Format(m_currentMaxCountFormat, total_current_project_count, total_max_project_count));
 		data2.Add("TrophyMessage", string.Format(m_categoryTotalFormat, pGroup.Description));
-		data2.Add("IsTotal", (bool)true);
+		data2.Add("IsTotal", true);
 		GameObject elmentGo2 = UIManager.LoadCommonWidget("ListPartDivinePalaceTrophy", data2, trophy_root, true).gameObject;
 		UIWidget widget2 = elmentGo2.GetComponent<UIWidget>();
 		// The total row reuses the final count, so it lands directly below the last trophy row, or

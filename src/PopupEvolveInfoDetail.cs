@@ -48,16 +48,16 @@ public class PopupEvolveInfoDetail : UIWindow
 			int type = 1;
 
 			//この素材を配布している迷宮を見つける
-			if ( masterDataManager.Instance.worldQuestData.userStageDataList.ContainsKey( ( int )type ))
+			if ( masterDataManager.Instance.worldQuestData.userStageDataList.ContainsKey( type ))
 			{
 				// Only main-quest stages (type 1) are searched on the push path. A stage qualifies
 				// only if it lists this material with a count above zero.
-				foreach ( int key in masterDataManager.Instance.worldQuestData.userStageDataList[ ( int )type ].Keys )
+				foreach ( int key in masterDataManager.Instance.worldQuestData.userStageDataList[ type ].Keys )
 				{
-					if ( masterDataManager.Instance.worldQuestData.userStageDataList[ ( int )type ][key].material.ContainsKey( materialId ) && masterDataManager.Instance.worldQuestData.userStageDataList[ ( int )type ][key].material[materialId] > 0 )
+					if ( masterDataManager.Instance.worldQuestData.userStageDataList[ type ][key].material.ContainsKey( materialId ) && masterDataManager.Instance.worldQuestData.userStageDataList[ type ][key].material[materialId] > 0 )
 					{
 						//当日だけ入手できる迷宮の場合
-						WorldStageTable.WorldStageData worldMaster = MasterDataAssets.GetWorldStageMasterByDungeonID( masterDataManager.Instance.worldQuestData.userStageDataList[ ( int )type ][key].StageId );
+						WorldStageTable.WorldStageData worldMaster = MasterDataAssets.GetWorldStageMasterByDungeonID( masterDataManager.Instance.worldQuestData.userStageDataList[ type ][key].StageId );
 						// Stages of type 2 are added only when their difficulty is 2. Every other
 						// type is added whatever its difficulty.
 						if ( worldMaster.Type == 2 )
@@ -65,12 +65,12 @@ public class PopupEvolveInfoDetail : UIWindow
 							//当日開催迷宮なら特定の難易度に所属の迷宮のみ入手できる
 							if ( worldMaster.Difficulty == 2 )
 							{
-								m_userStageDataList.Add( masterDataManager.Instance.worldQuestData.userStageDataList[ ( int )type ][key] );
+								m_userStageDataList.Add( masterDataManager.Instance.worldQuestData.userStageDataList[ type ][key] );
 							}
 						}
 						else
 						{
-							m_userStageDataList.Add( masterDataManager.Instance.worldQuestData.userStageDataList[ ( int )type ][key] );
+							m_userStageDataList.Add( masterDataManager.Instance.worldQuestData.userStageDataList[ type ][key] );
 						}
 					}
 				}

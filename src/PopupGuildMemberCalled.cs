@@ -328,7 +328,7 @@ public class PopupGuildMemberCalled : UIWindow
 
 		// Ordeal stages get a difficulty display and boss portrait; every other stage type uses
 		// the normal area and quest layout.
-		if( (int)m_worldStageData.Type == (int)ProtocolEnum.STAGE_TYPE.ORDEAL )
+		if( m_worldStageData.Type == (int)ProtocolEnum.STAGE_TYPE.ORDEAL )
 		{
 			if( null != m_ordealStageRoot )
 			{

@@ -858,7 +858,7 @@ public class PopupQuestPublicity : UIWindow
 				string updateTimeFormat = UIManager.LocalizeKey("LEFT_COUNT_FORMAT", "残り {0}");
 				updateTimeFormat = string.Format(updateTimeFormat, UIUtil.ConvertRemainingSecToString(ordealRestSec));
 				m_ordealRestLabel.text = updateTimeFormat;
-				m_lastDispTime = (int)ordealRestSec;
+				m_lastDispTime = ordealRestSec;
 			}
 			else if (ordealRestSec <= 0 && m_lastDispTime != ordealRestSec)
 			{

@@ -280,7 +280,7 @@ public class PopupScore : UIWindow
 				if ( masterDataManager.Instance.worldQuestData.eventRankingScore.EventType == (int)EventData.EVENT_TYPE.TOWER)
 				{
 					id = masterDataManager.Instance.worldQuestData.towerEventInfo.WorldTowerEventId;
-					type = (int)masterDataManager.Instance.worldQuestData.eventRankingScore.EventType;
+					type = masterDataManager.Instance.worldQuestData.eventRankingScore.EventType;
 					title = masterDataManager.Instance.worldQuestData.towerEventInfo.WorldTowerEventTitle;
 					isEvent = false;
 				}

@@ -161,7 +161,7 @@ public class PopupSkillEvent : UIWindow
 	private void Update(){
 		#region //スキルポイント変更
 		if(widgetSkillEvent != null){
-			int skillIndex = (int)widgetSkillEvent.GetSkillIndex();
+			int skillIndex = widgetSkillEvent.GetSkillIndex();
 			// The widget's selected index is polled every frame and the album is switched only
 			// when it changes.
 			if(skillIndex != m_skillIndex){

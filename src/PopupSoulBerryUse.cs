@@ -434,7 +434,7 @@ public class PopupSoulBerryUse : UIWindow
                 m_addSoul = masterDataManager.Instance.getSoulLimit(m_userMonster.MonsterId) - m_userMonster.Souls;
             }
 
-            m_maxUseNum = (int)m_addSoul / m_useNum;
+            m_maxUseNum = m_addSoul / m_useNum;
             if(m_addSoul % m_useNum > 1)
             {
                 m_maxUseNum ++;

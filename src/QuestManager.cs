@@ -949,7 +949,7 @@ public sealed class QuestManager : MonoBehaviour
 		{
 			foreach (KeyValuePair<int, int> pair in m_material_dic)
 			{
-				int materialId = (int)pair.Key;
+				int materialId = pair.Key;
 				if (!masterDataManager.Instance.userMonster.hasMaterial(materialId))
 					return false;
 			}

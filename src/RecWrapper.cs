@@ -216,7 +216,7 @@ public class RecWrapper : MonoBehaviour
     {
         if (MicEnableErrorCallbackEvent != null)
         {
-            MicEnableErrorCallbackEvent((string)_message);
+            MicEnableErrorCallbackEvent(_message);
         }
     }
 
@@ -224,7 +224,7 @@ public class RecWrapper : MonoBehaviour
     {
         if (DismissingPostVideoViewCallbackEvent != null)
         {
-            DismissingPostVideoViewCallbackEvent((string)_message);
+            DismissingPostVideoViewCallbackEvent(_message);
         }
     }
 

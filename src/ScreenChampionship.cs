@@ -2015,7 +2015,7 @@ public class ScreenChampionship : UIScreen, IScreenChampionship
 				param2.Add("ParamList", WidgetArtifactFirstGet.ArtifactFirstGetParam);
 				UIManager.ShowModal("PopupSlideHelp", param2, (x2) =>
 				{
-					TeldevoPrefs.SetData(TeldevoPrefs.GKEY.ARTIFACT_TUTORIAL_DISP, (int)1);
+					TeldevoPrefs.SetData(TeldevoPrefs.GKEY.ARTIFACT_TUTORIAL_DISP, 1);
 					TeldevoPrefs.Save();
 
 					FinishShowReward();

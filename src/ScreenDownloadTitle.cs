@@ -340,8 +340,8 @@ public class ScreenDownloadTitle : UIScreen
 	/// </summary>
 	void LoadBackground()
 	{
-		int Loaded = PlayerPrefs.GetInt("TitleThemeLoad", (int)BACKGROUND_LOAD_SUCCESS);
-		PlayerPrefs.SetInt("TitleThemeLoad", (int)BACKGROUND_LOAD_FAIL);
+		int Loaded = PlayerPrefs.GetInt("TitleThemeLoad", BACKGROUND_LOAD_SUCCESS);
+		PlayerPrefs.SetInt("TitleThemeLoad", BACKGROUND_LOAD_FAIL);
 		PlayerPrefs.Save();
 		GameObject bg = null;
 

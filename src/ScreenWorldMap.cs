@@ -918,7 +918,7 @@ public class ScreenWorldMap : UIScreen
 			// クリアミッションはパス
 			if( miss.IsClear ) continue;
 
-			AddMyMonPopToMap( miss.DestinationId, (int)miss.PrizeExtraValue, (int)POP_TYPE.MONSTER );
+			AddMyMonPopToMap( miss.DestinationId, miss.PrizeExtraValue, (int)POP_TYPE.MONSTER );
 		}
 	}
 

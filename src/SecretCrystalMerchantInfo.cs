@@ -133,7 +133,7 @@ public class SecretCrystalMerchantInfo
 			}
 
 			TimeSpan t = DateTime.UtcNow - new DateTime(1970, 1, 1);
-			return (int)time_end - (int)t.TotalSeconds;
+			return time_end - (int)t.TotalSeconds;
 		}
 		set
 		{

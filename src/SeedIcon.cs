@@ -245,8 +245,8 @@ public class SeedIcon : DRVColumn {
 			drop.AssetCategory = AssetData.CATEGORY.ITEM;
 			// ItemCount is read from the live user data on every access, so the popup gets the
 			// current count, not the count shown on the badge.
-			drop.Num = (int)ItemCount;
-			drop.IconID = (int)ItemId;
+			drop.Num = ItemCount;
+			drop.IconID = ItemId;
 			param.Add("DropItem", drop);
 		}
 
@@ -311,7 +311,7 @@ public class SeedIcon : DRVColumn {
 
 		if(m_seedData == null && m_uBerryData == null) {
 			//シードが存在しない場合はベリー数を参照する
-			count = (int)ItemCount;
+			count = ItemCount;
 		} else if(m_seedData != null) {
 			count = m_seedData.SeedCount;
 		} else if(m_uBerryData != null) {

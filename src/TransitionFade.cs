@@ -1123,7 +1123,7 @@ public class TransitionFade : UITransitionComponent
 				monsterName.text = monster.MonsterName;
 				break;
 			case AssetData.CATEGORY.WEAPON:
-				WeaponGrowthMasterCache weaponMaster = Singleton<WeaponManager>.Instance.GetWeaponGrowthMasterLast( (int)selectedGtm.monsterId );
+				WeaponGrowthMasterCache weaponMaster = Singleton<WeaponManager>.Instance.GetWeaponGrowthMasterLast( selectedGtm.monsterId );
 				if( weaponMaster == null ) {
 					Debug.LogError( "No weapon with id: " + selectedGtm.monsterId );
 					return;
@@ -1452,7 +1452,7 @@ public class TransitionFade : UITransitionComponent
 				string name = "BnrGuildEvent_";
 				// For example, 10 plus the GUILD_RAID type value, padded to three digits, forms
 				// the banner name.
-				int num = (int)10 + (int)GuildEvent.TYPE.GUILD_RAID;
+				int num = 10 + (int)GuildEvent.TYPE.GUILD_RAID;
 				tex.mainTexture = AssetManager.GetEventBannerTexture(name + num.ToString("D3"));
 				m_rankingTitleTexture.gameObject.SetActive(true);
 			}

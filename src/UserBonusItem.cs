@@ -208,7 +208,7 @@ public class UserBonusItem
 			int nowTime = (int)timeSpan.TotalSeconds;
 			// Strictly greater than zero, so a pass whose expiry equals the current second already
 			// counts as expired.
-			if (((int)m_expireTime - nowTime) > 0) {
+			if ((m_expireTime - nowTime) > 0) {
 				return true;
 			}
 			return false;
@@ -222,7 +222,7 @@ public class UserBonusItem
 	public TimeSpan TimeSpan
 	{
 		get {
-			var exp = UIUtil.ConvertUnixTimeToUtcDateTime ((int)m_expireTime);
+			var exp = UIUtil.ConvertUnixTimeToUtcDateTime (m_expireTime);
 			TimeSpan leftTime = exp - DateTime.UtcNow;
 			return leftTime;
 		}
@@ -265,7 +265,7 @@ public class UserBonusItem
 			TimeSpan timeSpan = DateTime.UtcNow - new DateTime (1970, 1, 1);
 			int nowTime = (int)timeSpan.TotalSeconds;
 
-			if (((int)ReuseTime - nowTime) > 0) {
+			if ((ReuseTime - nowTime) > 0) {
 				return false;
 			}
 			return true;

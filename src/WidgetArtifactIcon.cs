@@ -613,7 +613,7 @@ public class WidgetArtifactIcon : UICommonWidget {
 		// Clears only the given flags within the low 16 bits; any higher bits are also cleared.
 		int bitMask = 0xFFFF; //下位16ビットがすべて1であるビット
 		bitMask  ^= (int)ctrlView; //クリアしたいビットだけ反転
-		m_viewBf &= (int)bitMask;
+		m_viewBf &= bitMask;
 	}
 	
 	/// <summary>

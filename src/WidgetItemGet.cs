@@ -137,7 +137,7 @@ public class WidgetItemGet : UICommonWidget
         // of its variants must be called later.
         if(preload) return;
 
-        _LoadDropData(worldId:(int)(1));
+        _LoadDropData(worldId:1);
 
     }//public override void Initialize()
     //
@@ -211,7 +211,7 @@ public class WidgetItemGet : UICommonWidget
         m_LoadObjectCount = 0;
     }
 
-    private void _LoadDropData(int worldId=(int)(1))
+    private void _LoadDropData(int worldId=1)
     {
         // Without a positive dungeon id there is nothing to load, and the icons keep whatever they
         // showed before.

@@ -66,7 +66,7 @@ public class WindowStoryAnimation : UIWindow
 	[SerializeField] private UISprite		MessageArrow;		// 会話文クリックしてねマーク.
 	[SerializeField] private GameObject		MonsterIcon;		// 演出に使われるモンスター画像. メソッドによってUITextureにしたりする.
 	public float secondsPerCharacter = 0.01f;					// 会話表示に必要な秒数.
-	private int LastComma = (int)-1;							// カンマの後のカンマ.
+	private int LastComma = -1;							// カンマの後のカンマ.
 	private string StoryMessage = string.Empty;					// 会話文格納用.
 
 	// 戻るキー.
@@ -898,7 +898,7 @@ public class WindowStoryAnimation : UIWindow
 		
 		//進化元があるかチェック機能を入れる.
 		
-		int getMId = (int)AnimationData[CurrentComma].subMonsterId;
+		int getMId = AnimationData[CurrentComma].subMonsterId;
 		// A subMonsterId of 0 means no pre-evolution id is set, so the picture stays on
 		// bMonsterId.
 		if (getMId == 0)

@@ -126,7 +126,7 @@ public class WorldTowerMultipleStages
 
         // Sentinel above any expected difficulty value, so the first stage always becomes the
         // initial minimum.
-        int min = (int)(0x00FFFFFF);
+        int min = 0x00FFFFFF;
         int minIdx = -1;
         int idx = 0;
         foreach(MulStage stage in m_stagesList[categoryId])

@@ -100,29 +100,29 @@ public class response_SHOP_GET_LIST_BOTH_SHOP_ITEM : responseBase
             {
                 if (json.HasField("shopPurchaseId"))
                 {
-                    this.m_purchaseId = (int)json.GetInt("shopPurchaseId", 0);
+                    this.m_purchaseId = json.GetInt("shopPurchaseId", 0);
     				this.productTitle = json.GetString("productTitle", string.Empty);
                     this.productDescription = json.GetString("productDescription", string.Empty);
                     this.productId = json.GetString("productId", string.Empty);
                     this.price = json.GetString("price", string.Empty);
-                    this.remainingSeconds = (int)json.GetInt("remainingSecond", -1);
-                    this.limitCount = (int)json.GetInt("limitCount", 0);
+                    this.remainingSeconds = json.GetInt("remainingSecond", -1);
+                    this.limitCount = json.GetInt("limitCount", 0);
                     // Note that a missing displayType here reads as 0, while the field's own
                     // default and the null branch both use 1.
-                    this.displayType = (int)json.GetInt("displayType", 0);
-                    this.recommendId = (int)json.GetInt("recommendId", -1);
+                    this.displayType = json.GetInt("displayType", 0);
+                    this.recommendId = json.GetInt("recommendId", -1);
                     this.banner = json.GetString("banner", string.Empty);
-                    this.bannerSection = (int)json.GetInt("bannerSection", -1);
+                    this.bannerSection = json.GetInt("bannerSection", -1);
                     this.detailImg = json.GetString("detailImg", string.Empty);
-                    this.detourFlg = (int)json.GetInt("detourFlg", 0);
-                    this.m_newFlg = (int)json.GetInt("newFlg", 0) > 0;
+                    this.detourFlg = json.GetInt("detourFlg", 0);
+                    this.m_newFlg = json.GetInt("newFlg", 0) > 0;
 
                     this.exchangeDetailBanner = json.GetString("exchangeDetailBanner", string.Empty);
 
                     this.ticketCloseTime = json.GetString("ticketCloseTime", string.Empty);
                     this.ticketCampaignTitle = json.GetString("ticketCampaignTitle", string.Empty);
                     this.exchangeMonsterList = json.GetIntArray("exchangeMonsterList");
-                    this.MainAssetCategoryId = (int)json.GetInt("mainAssetCategoryId", 0);
+                    this.MainAssetCategoryId = json.GetInt("mainAssetCategoryId", 0);
 
                     this.tabType = _tabType;
 
@@ -151,17 +151,17 @@ public class response_SHOP_GET_LIST_BOTH_SHOP_ITEM : responseBase
                 else if(json.HasField("shopExchangeId"))
                 {
                     // 交換所共通
-                    this.shopExchangeId = (int)json.GetInt("shopExchangeId", 0);
+                    this.shopExchangeId = json.GetInt("shopExchangeId", 0);
                     this.productTitle = json.GetString("productTitle", string.Empty);
                     this.description = json.GetString("description", string.Empty);
                     this.isNew = json.GetInt("newFlg", 0) > 0;
                     this.notes = json.GetString("notes", string.Empty);
-                    this.remainingSeconds = (int)json.GetInt("remainingSecond", -1);
-                    this.limitNum = (int)json.GetInt("limitNum", 0);
-                    this.limit = (int)json.GetInt("limit", 0);
+                    this.remainingSeconds = json.GetInt("remainingSecond", -1);
+                    this.limitNum = json.GetInt("limitNum", 0);
+                    this.limit = json.GetInt("limit", 0);
 
                     this.banner = json.GetString("banner", string.Empty);
-                    this.bannerSection = (int)json.GetInt("bannerSection", -1);
+                    this.bannerSection = json.GetInt("bannerSection", -1);
                     this.detailImg = json.GetString("detailImg", string.Empty);
 
                     this.shopName = sname;

@@ -94,7 +94,7 @@ public class response_SHOP_GET_LIST_EXCHANGE_SHOP_ITEM : responseBase
     {
         // Missing numeric keys fall back to 0, and the -1 defaults for remainingSecond and
         // bannerSection mean "not set", so IsTimeLimited stays false.
-        this.shopExchangeId = (int)json.GetInt("shopExchangeId", 0);
+        this.shopExchangeId = json.GetInt("shopExchangeId", 0);
         this.productTitle = json.GetString("productTitle", string.Empty);
         this.description = json.GetString("description", string.Empty);
         this.isNew = json.GetInt("newFlg", 0) > 0;
@@ -106,7 +106,7 @@ public class response_SHOP_GET_LIST_EXCHANGE_SHOP_ITEM : responseBase
         this.shopName = sname;
         this.tabType = _tabType;
         this.banner = json.GetString("banner", string.Empty);
-        this.bannerSection = (int)json.GetInt("bannerSection", -1);
+        this.bannerSection = json.GetInt("bannerSection", -1);
         this.detailImg = json.GetString("detailImg", string.Empty);
 
         // [JP-1740] ナインランド限定商品対応
