@@ -1637,7 +1637,7 @@ public class gb2Puzzle
 			// In the charge branch the piece rises 100 units in 0.05 s. It then moves to (_x,_y)
 			// in 0.1 s, but only when neither is -1.
 			iTween.MoveTo(puzzleObj,iTween.Hash("y", getLocalPos().y + 100.0f, "time", 0.05f,"islocal", true, "easetype", iTween.EaseType.linear));
-			if (_x != (float)(-1.0f) && _y != (float)(-1.0f)) iTween.MoveTo(puzzleObj, iTween.Hash("x", _x, "y", _y, "time", 0.1f, "delay", 0.05f, "islocal", true, "easetype", iTween.EaseType.linear));
+			if (_x != -1.0f && _y != -1.0f) iTween.MoveTo(puzzleObj, iTween.Hash("x", _x, "y", _y, "time", 0.1f, "delay", 0.05f, "islocal", true, "easetype", iTween.EaseType.linear));
 		}
 		sprite.spriteName = GameBattle2Constant.instance.getPuzzleSpriteName(type, true, coreAttribute, 
 													corePlayerFlag, conditionType, m_floorBoardGimmickInfo.type);
