@@ -580,7 +580,7 @@ public class WidgetQuestPartyContainer : UICommonWidget
                 // The slots are put back at 0, +PARTYSIZE and -PARTYSIZE. The scroll view is then
                 // shifted by -position in the same frame, so the centred party stays where it was
                 // on screen.
-                for (int i = 0; i < 3; ++i)
+                for (int i = 0; i < VisibleItem; ++i)
                 {
                     ResetPosition(MonsterPartyList[i], i);
                 }

@@ -522,8 +522,8 @@ public class WidgetSkillComponentForBattle : UIWindow
 		//アビリティ
 		//アビリティ一旦全消し
 		iTween.StopByName(gameObject, "aaa");
-		bool[] Ability_Bool = new bool[5];
-		for(int i = 0; i < 5; i++)
+		bool[] Ability_Bool = new bool[MaxAbilityNum];
+		for(int i = 0; i < MaxAbilityNum; i++)
 		{
 			Ability_Bool[i] = false;
 		}
