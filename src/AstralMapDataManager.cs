@@ -222,7 +222,7 @@ public sealed class AstralMapDataManager : MonoBehaviour, IWorldMapDataManager
                         // The bundle prefab is instantiated so the loaded asset itself is never
                         // parented or destroyed; the fixed name keeps it findable under Root.
                         worldMapAssets = AssetManager.LoadGameObject(folderPath, "AstralMapAssets_" + areaName, typeof(GameObject)) as GameObject;
-                        worldMapAssets = Instantiate(worldMapAssets) as GameObject;
+                        worldMapAssets = Instantiate(worldMapAssets);
                         worldMapAssets.name = "AstralMapAssets";
                     }
                     else

@@ -25,7 +25,7 @@ public class DRVObjectPool {
 			m_ObjectPool = new List<GameObject>();
 			for(int i = 0; i < MaxObjectInPool; i++){
 				GameObject newObject =
-					UnityEngine.Object.Instantiate(PoolObject) as GameObject;
+					UnityEngine.Object.Instantiate(PoolObject);
 				newObject.name = "RowView[" + i + "]";
 				m_ObjectPool.Add(newObject);
 			}    

@@ -70,7 +70,7 @@ public class GachaManager : Singleton<GachaManager>
 
 		// An unknown theme id reports null to the caller and does nothing else.
 		if( masterDataManager.Instance.gachaData.gachaLists.ContainsKey( gachaThemeId ) ) {
-			gachaList = masterDataManager.Instance.gachaData.gachaLists[ gachaThemeId ] as GachaList;
+			gachaList = masterDataManager.Instance.gachaData.gachaLists[ gachaThemeId ];
 		} else {
 			// 無いケースはないはず
 			if( m_cb != null ) {
@@ -291,7 +291,7 @@ public class GachaManager : Singleton<GachaManager>
 		GachaList gachaList = null;
 
 		if( masterDataManager.Instance.gachaData.gachaLists.ContainsKey( gachaThemeId ) ) {
-			gachaList = masterDataManager.Instance.gachaData.gachaLists[ gachaThemeId ] as GachaList;
+			gachaList = masterDataManager.Instance.gachaData.gachaLists[ gachaThemeId ];
 		} else {
 			// Unlike ConfirmGacha, an unknown id here returns without notifying m_cb.
 			return;

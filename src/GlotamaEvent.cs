@@ -170,7 +170,7 @@ public class MapObject_Glotama_Encounter : MapObjectEventLevel
             m_loadedImage = AssetManager.MapEventObjects.GetObject<GameObject>("MapObj_Encounter");
             if (m_loadedImage != null)
             {
-                m_loadedImage = UnityEngine.Object.Instantiate(m_loadedImage) as GameObject;
+                m_loadedImage = UnityEngine.Object.Instantiate(m_loadedImage);
                 UIUtil.SetParent(m_loadedImage.transform, m_loadLocator, true);
 
                 Transform door = m_loadedImage.transform.FindChild("Wrap/Obj1/DoorSprite");
@@ -630,7 +630,7 @@ public class MapObject_Glotama_GuildRaid : MapObjectEventLevel
 
         if (m_loadedImage != null)
         {
-            m_loadedImage = UnityEngine.Object.Instantiate(m_loadedImage) as GameObject;
+            m_loadedImage = UnityEngine.Object.Instantiate(m_loadedImage);
             UIUtil.SetParent(m_loadedImage.transform, m_loadLocator, true);
 
             m_animation = m_loadedImage.GetComponent<Animation>();

@@ -738,7 +738,7 @@ public class GuildWarManager : MonoBehaviour,IWorldMapDataManager {
 					
 					if(APIAgent.Instance!=null && APIAgent.Instance.IsUseAssetBundle ){
 						mapAssets = AssetManager.LoadGameObject("WorldMap/GuildWarMap_"+strType,"GuildWarMapAssets_"+strType,typeof(GameObject),true,false,false,false,null) as GameObject;
-						mapAssets = UnityEngine.Object.Instantiate(mapAssets) as GameObject;
+						mapAssets = UnityEngine.Object.Instantiate(mapAssets);
 						mapAssets.name = "GuildWarMapAssets";
 					}else{
 						mapAssets = UnityEngine.Object.Instantiate(Resources.Load("WorldMap/GuildWarMapAssets_"+strType,typeof(GameObject))) as GameObject;

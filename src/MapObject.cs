@@ -260,7 +260,7 @@ public class MapObject
 	public void SetupGameObject()
 	{
 		//Create the game object
-		GameObject obj = CreateGameObject() as GameObject;
+		GameObject obj = CreateGameObject();
 		if(obj != null)
 		{
 			m_drawable = obj.GetComponent<MapDrawable>();

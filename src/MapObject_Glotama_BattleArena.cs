@@ -500,7 +500,7 @@ public class MapObject_Glotama_BattleArena : MapObjectEventLevel
 			if (prefab == null) return;
 			
 			// コピー
-			prefab = UnityEngine.Object.Instantiate(prefab) as GameObject;
+			prefab = UnityEngine.Object.Instantiate(prefab);
 			UIUtil.SetParent(prefab.transform, m_gameObject.transform, true);
 			m_logoDrawable = prefab.GetComponent<MapDrawable>();
 		}
@@ -707,7 +707,7 @@ public class MapObject_Glotama_BattleArena : MapObjectEventLevel
 			if (prefab == null) return;
 			
 			// コピー
-			prefab = UnityEngine.Object.Instantiate(prefab) as GameObject;
+			prefab = UnityEngine.Object.Instantiate(prefab);
 			UIUtil.SetParent(prefab.transform, m_gameObject.transform, true);
 			m_logoDrawable = prefab.GetComponent<MapDrawable>();
 			if( m_logoDrawable == null )

@@ -274,7 +274,7 @@ public class MapObject_Glotama_TowerEvent : MapObjectEventLevel
 				var _prefab = AssetManager.MapEventObjects.GetObject<GameObject>("MapObj_Tower");
 				if (_prefab != null)
 				{
-					m_loadChildObject = Object.Instantiate(_prefab) as GameObject;
+					m_loadChildObject = Object.Instantiate(_prefab);
 					UIUtil.SetParent(m_loadChildObject.transform, m_loadLocator);
 				}
 			}
@@ -329,7 +329,7 @@ public class MapObject_Glotama_TowerEvent : MapObjectEventLevel
 				var _prefab = AssetManager.MapEventObjects.GetObject<GameObject>(MapAssetName);
 				if (_prefab != null)
 				{
-					m_loadChildObject = Object.Instantiate(_prefab) as GameObject;
+					m_loadChildObject = Object.Instantiate(_prefab);
 					UIUtil.SetParent(m_loadChildObject.transform, m_loadLocator);
 				}
 			}

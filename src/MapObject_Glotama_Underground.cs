@@ -501,7 +501,7 @@ public class MapObject_Glotama_Underground : MapObjectEventLevel
 
         if (m_transitionObject != null)
         {
-            m_transitionObject = GameObject.Instantiate(m_transitionObject) as GameObject;
+            m_transitionObject = GameObject.Instantiate(m_transitionObject);
             m_transitionObject.SetActive(true);
             // The prefab's own local position and scale are saved before reparenting and set again
             // afterwards, so its layout is kept relative to the marker rather than changed by the

@@ -436,7 +436,7 @@ public class ModalAstralMapSelect : UIWindow
         }
 
         // ウィジェットをインスタンス化
-        widgetAsset     = Instantiate(widgetAsset) as GameObject;
+        widgetAsset     = Instantiate(widgetAsset);
         UIUtil.SetParent(widgetAsset.transform, Scroll.transform, true);
         m_widgetMapSelect    = widgetAsset.GetComponent<WidgetAstralMapSelect>();
         if(m_widgetMapSelect == null)

@@ -70,7 +70,7 @@ public class ModalChampionshipBattleHistory : UIWindow
         m_UserName.text = masterDataManager.Instance.userDataInfo.Name;
         int total = 0;
         // Coins default to zero when the top data or its week data has not been fetched.
-        ChampionshipTopInfo _info = ChampionshipDataManager.Instance.GetData<ChampionshipTopInfo>(APIAccessForChampionship.ManagementKey.TOP) as ChampionshipTopInfo;
+        ChampionshipTopInfo _info = ChampionshipDataManager.Instance.GetData<ChampionshipTopInfo>(APIAccessForChampionship.ManagementKey.TOP);
         if (_info != null && _info.WeekData != null)
         total = _info.WeekData.TotalWinPoint;
         string valueText = string.Format(UIManager.LocalizeKey("CHAMPIONSHIP_WEEKLY_COIN_NUM"), total);
@@ -102,7 +102,7 @@ public class ModalChampionshipBattleHistory : UIWindow
             UIUtil.SetText(DisplayPeriodLabel, TopInfo.HistoryPeriod);
         }
 
-        m_histInfo = ChampionshipDataManager.Instance.GetData<ChampionshipHistoryInfo>(APIAccessForChampionship.ManagementKey.HISTORY) as ChampionshipHistoryInfo;
+        m_histInfo = ChampionshipDataManager.Instance.GetData<ChampionshipHistoryInfo>(APIAccessForChampionship.ManagementKey.HISTORY);
         // A null info, a null list and an empty list are all handled the same way: the notice is
         // shown and no scroll view is built.
         if(m_histInfo == null || m_histInfo.RecentHistoryList == null || m_histInfo.RecentHistoryList.Count==0)

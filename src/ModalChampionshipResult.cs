@@ -563,7 +563,7 @@ public class ModalChampionshipResult : UIWindow
 		if (EnemyData == null) return null;
 
 		var artifacts = new List<Dictionary<string, object>>();
-		var artifactList = EnemyData.artifactData.artifactList as List<BattleArtifactData>;
+		var artifactList = EnemyData.artifactData.artifactList;
 
 		// Always four slots; an empty or missing slot gets id 0 and level 0 with a different
 		// viewBf, so the widget still draws four icons.

@@ -1870,7 +1870,7 @@ public class ModalStageClear : UIWindow
 			comEffectPanel.transform.FindChild("PreEffect").gameObject.SetActive(false);
 
 			GameObject goAwakenAnimationRef = AssetManager.LoadGameObject("Quest/Parts/ArousalAbility", string.Empty, typeof(GameObject), true, false, false, false, null) as GameObject;
-			GameObject go = Instantiate (goAwakenAnimationRef) as GameObject;
+			GameObject go = Instantiate (goAwakenAnimationRef);
 			ArousalAnimationManager animManager = go.GetComponent<ArousalAnimationManager>();
 			Transform trans = go.transform;
 			trans.parent = comEffectPanel.transform;

@@ -81,7 +81,7 @@ public class PageIndicator : UICommonWidget {
         for (int i = 0; i < BulbCount; i++)
         {
             GameObject bulb =
-                Instantiate(Bulb) as GameObject;           
+                Instantiate(Bulb);           
             m_Childs.Add(bulb);
             bulbCount++;
         }

@@ -78,7 +78,7 @@ public class PopupDivinePalaceTrophy : UIWindow
 
 	private void CreateProfileGroup(int index, EventCompletionProfileGroup pGroup)
 	{
-		GameObject target = GameObject.Instantiate(m_TrophyCategoryPrefab) as GameObject;
+		GameObject target = GameObject.Instantiate(m_TrophyCategoryPrefab);
 		UIUtil.SetParent(target.transform, m_gridTransform, true);
 		target.transform.localPosition = Vector3.zero;
 		// Names are zero-padded from 1 so each group sorts after the general widget named

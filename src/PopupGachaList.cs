@@ -279,7 +279,7 @@ public class PopupGachaList : UIWindow
 		
 		if(realIndex >= 0 && realIndex < m_paramList.Count)
 		{
-			Dictionary<string,object> param1 = m_paramList[realIndex] as Dictionary<string,object>;
+			Dictionary<string,object> param1 = m_paramList[realIndex];
 			WidgetGachaList widget = gobj.GetComponent<WidgetGachaList>();
 			if(widget != null) {
 				widget.UpdateData(param1, null);

@@ -62,7 +62,7 @@ public class PopupPartyIconEdit : UIWindow {
 		
 		widgetList.Clear();
 		for(int i=0; i<ICON_MAX; ++i) {
-			GameObject _parts = Instantiate(m_listPartPrefab) as GameObject;
+			GameObject _parts = Instantiate(m_listPartPrefab);
 			UIUtil.SetParent(_parts.transform, m_iconRoots[i].transform);
 			
 			ListPartPartyIconEdit _widget = _parts.GetComponent<ListPartPartyIconEdit>();

@@ -123,7 +123,7 @@ public class PopupViewSettingsDetail : UIWindow
 		int num = 6 * 2;
 		for (int i = 0; i < m_listPartParamList.Count && i < num; i++)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(m_ListPartPrefab) as GameObject;
+			GameObject gameObject = UnityEngine.Object.Instantiate(m_ListPartPrefab);
 			UIUtil.SetParent(gameObject.transform, m_wrapContent.transform);
 			ListPartViewSettingsDetail component = gameObject.GetComponent<ListPartViewSettingsDetail>();
 			component.ListIndex = i;

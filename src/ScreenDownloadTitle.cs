@@ -354,7 +354,7 @@ public class ScreenDownloadTitle : UIScreen
 				bg = AssetManager.Title.GetObject<GameObject>("ThemeBackground");
 				if (bg != null)
 				{
-					bg = GameObject.Instantiate(bg) as GameObject;
+					bg = GameObject.Instantiate(bg);
 				}
 			}
 			catch (Exception e)
@@ -369,7 +369,7 @@ public class ScreenDownloadTitle : UIScreen
 			bg = Resources.Load("UIPrefabs/ThemeBackgroundDefault") as GameObject;
 			if (bg != null)
 			{
-				bg = GameObject.Instantiate(bg) as GameObject;
+				bg = GameObject.Instantiate(bg);
 			}
 		}
 

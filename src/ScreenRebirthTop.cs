@@ -469,7 +469,7 @@ public class ScreenRebirthTop : UIScreen
             this.m_isRebirthItemUse = false;
             for (int i = 0; i < this.m_numberOfParts; i++)
             {
-                GameObject prefab = UnityEngine.Object.Instantiate(this.m_listPartPrefab) as GameObject;
+                GameObject prefab = UnityEngine.Object.Instantiate(this.m_listPartPrefab);
                 UIUtil.SetParent(prefab.transform, this.m_wrapContents.transform, true);
                 UIUtil.LocalizeObject(prefab, false);
                 float num3 = this.m_wrapContents.itemSize * i;
@@ -507,7 +507,7 @@ public class ScreenRebirthTop : UIScreen
                 // Background pages are laid out toward negative x and start half the list ahead.
                 // This matches the mirrored scroll in LateUpdate.
                 int num5 = (this.m_listParts.Length / 2) + j;
-                GameObject obj3 = UnityEngine.Object.Instantiate(this.m_listPartBackgroundPrefab) as GameObject;
+                GameObject obj3 = UnityEngine.Object.Instantiate(this.m_listPartBackgroundPrefab);
                 UIUtil.SetParent(obj3.transform, this.m_wrapContentsBack.transform, true);
                 float num7 = this.m_wrapContentsBack.itemSize * -j;
                 obj3.transform.localPosition = new Vector3(num7, obj3.transform.localPosition.y, 0f);

@@ -168,7 +168,7 @@ public sealed class TowerMapDataManager : MonoBehaviour, IWorldMapDataManager
 
                         // The bundle returns a cached prefab, so an instance is made from it. That
                         // instance is the object later parented under Root and destroyed.
-                        m_worldMapAssets = GameObject.Instantiate(m_worldMapAssets) as GameObject;
+                        m_worldMapAssets = GameObject.Instantiate(m_worldMapAssets);
                         m_worldMapAssets.name = "TowerMapAssets";
                     }
                     else

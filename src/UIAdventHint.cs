@@ -63,12 +63,12 @@ public class UIAdventHint : UIWindow
                         float posXNum = (i % 6) * ROCK_WIDTH;
 
                         // 石生成
-                        GameObject obj = Resources.Load<GameObject>("UIPrefabs/Stones/Stone_" + puzzleBoards[i]) as GameObject;
+                        GameObject obj = Resources.Load<GameObject>("UIPrefabs/Stones/Stone_" + puzzleBoards[i]);
                         // If no prefab matches the token, obj stays null and the transform access
                         // below throws.
                         if (obj != null)
                         {
-                            obj = Instantiate(obj) as GameObject;
+                            obj = Instantiate(obj);
                         }
                         obj.transform.parent = rockTemplate.transform.parent;
                         obj.transform.localScale = Vector3.one;
@@ -101,10 +101,10 @@ public class UIAdventHint : UIWindow
                             float posXNum = (i % 6) * ROCK_WIDTH;
 
                             // 石生成
-                            GameObject obj = Resources.Load<GameObject>("UIPrefabs/Stones/Stone_" + type) as GameObject;
+                            GameObject obj = Resources.Load<GameObject>("UIPrefabs/Stones/Stone_" + type);
                             if (obj != null)
                             {
-                                obj = Instantiate(obj) as GameObject;
+                                obj = Instantiate(obj);
                             }
                             obj.transform.parent = rockTemplate.transform.parent;
                             obj.transform.localScale = Vector3.one;
@@ -117,10 +117,10 @@ public class UIAdventHint : UIWindow
                             if (obj.transform.FindChild("Piece") != null)
                             {
                                 GameObject pieceObj = obj.transform.FindChild("Piece").gameObject;
-                                GameObject piece = Resources.Load<GameObject>("UIPrefabs/Stones/Piece_" + targetNum.ToString()) as GameObject;
+                                GameObject piece = Resources.Load<GameObject>("UIPrefabs/Stones/Piece_" + targetNum.ToString());
                                 if (piece != null)
                                 {
-                                    piece = Instantiate(piece) as GameObject;
+                                    piece = Instantiate(piece);
                                     piece.transform.parent = pieceObj.transform;
                                     piece.transform.localScale = Vector3.one;
                                     piece.transform.localPosition = Vector3.zero;
@@ -129,12 +129,12 @@ public class UIAdventHint : UIWindow
                             if (obj.transform.FindChild("Core_Piece") != null)
                             {
                                 GameObject pieceObj = obj.transform.FindChild("Core_Piece").gameObject;
-                                GameObject piece = Resources.Load<GameObject>("UIPrefabs/Stones/Core_Piece_" + targetNum.ToString()) as GameObject;
+                                GameObject piece = Resources.Load<GameObject>("UIPrefabs/Stones/Core_Piece_" + targetNum.ToString());
                                 // Unlike the "Piece" branch, a missing Core_Piece prefab leaves
                                 // piece null and the parent assignment below throws.
                                 if (piece != null)
                                 {
-                                    piece = Instantiate(piece) as GameObject;
+                                    piece = Instantiate(piece);
                                 }
                                 piece.transform.parent = pieceObj.transform;
                                 piece.transform.localScale = Vector3.one;

@@ -435,7 +435,7 @@ public partial class UIManager
             foreach (GameObject o in OverlayList)
             {
                 string name = o.name;
-                var newObj = Instantiate(o) as GameObject;
+                var newObj = Instantiate(o);
                 newObj.name = name;
                 UIUtil.SetParent(newObj.transform, m_HolderOverlays);
                 newObj.SetActive(false);

@@ -549,7 +549,7 @@ public sealed partial class UIManager : MonoBehaviour
 
         if (go != null)
         {
-            go = Instantiate(go) as GameObject;
+            go = Instantiate(go);
         }
         else
         {
@@ -1369,7 +1369,7 @@ public sealed partial class UIManager : MonoBehaviour
             }
             if (item != null)
             {
-                item = Instantiate(item) as GameObject;
+                item = Instantiate(item);
             }
             else
             {

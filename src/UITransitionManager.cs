@@ -59,7 +59,7 @@ public class UITransitionManager
 				string name = m_transitions[i].name;
 				// Each prefab in the caller's array is swapped for its instance, and the instance
 				// keeps the prefab's name so it can be looked up by name.
-				m_transitions[i] = Object.Instantiate(m_transitions[i]) as GameObject;
+				m_transitions[i] = Object.Instantiate(m_transitions[i]);
 				m_transitions[i].name = name;
 
 				UIUtil.SetParent(m_transitions[i].transform, UIManager.Internal.Transitions, true);

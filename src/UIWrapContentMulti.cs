@@ -140,7 +140,7 @@ public class UIWrapContentMulti : MonoBehaviour
             GameObject go = null;
             if (prefab != null)
             {
-                go = Instantiate(prefab) as GameObject;
+                go = Instantiate(prefab);
             }
             else
             {

@@ -98,7 +98,7 @@ public class WidgetMarquee : UICommonWidget
 			//If we don't have enough items in the pool, create one
 			if (labelPoolIndex >= m_labelPool.Count)
 			{
-				GameObject newLabelGo = Instantiate(m_baseLabel.gameObject) as GameObject;
+				GameObject newLabelGo = Instantiate(m_baseLabel.gameObject);
 				UIUtil.SetParent(newLabelGo.transform, m_messageHolder.transform, true);
 				m_labelPool.Add(newLabelGo.GetComponent<UILabel>());
 			}

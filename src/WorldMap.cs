@@ -371,7 +371,7 @@ public class WorldMap : MonoBehaviour
             {
                 if (m_nguiPanel[i] != null)
                 {
-                    m_nguiPanel[i] = GameObject.Instantiate(m_nguiPanel[i]) as GameObject;
+                    m_nguiPanel[i] = GameObject.Instantiate(m_nguiPanel[i]);
 
                     UIUtil.SetParent(m_nguiPanel[i].transform, m_Root, false);
                     m_nguiPanel[i].SetActive(true);
@@ -384,7 +384,7 @@ public class WorldMap : MonoBehaviour
             {
                 if (m_nguiFarPanel[i] != null)
                 {
-                    m_nguiFarPanel[i] = GameObject.Instantiate(m_nguiFarPanel[i]) as GameObject;
+                    m_nguiFarPanel[i] = GameObject.Instantiate(m_nguiFarPanel[i]);
 
                     UIUtil.SetParent(m_nguiFarPanel[i].transform, m_Root, false);
                     m_nguiFarPanel[i].SetActive(false);
@@ -397,7 +397,7 @@ public class WorldMap : MonoBehaviour
 
         if (m_CurrentLocationMarker != null)
         {
-            m_CurrentLocationMarker = GameObject.Instantiate(m_CurrentLocationMarker) as GameObject;
+            m_CurrentLocationMarker = GameObject.Instantiate(m_CurrentLocationMarker);
             m_CurrentLocationMarker.SetActive(false);
         }
 
@@ -670,7 +670,7 @@ public class WorldMap : MonoBehaviour
 					{
 		                if(diffPair.Value.WorldStageId == stageID)
 						{
-							mObj = GetAdventMapObject(wei.WorldPositionId) as MapObject;
+							mObj = GetAdventMapObject(wei.WorldPositionId);
 		                    break;
 						}
 					}

@@ -251,7 +251,7 @@ public sealed class WorldMapDataManager : MonoBehaviour, IWorldMapDataManager //
                         return null;
                     }
                     m_worldMapAssets = res;
-                    m_worldMapAssets = Instantiate(m_worldMapAssets) as GameObject;
+                    m_worldMapAssets = Instantiate(m_worldMapAssets);
                     m_worldMapAssets.name = "WorldMapAssets";
                 }
                 else
@@ -371,7 +371,7 @@ public sealed class WorldMapDataManager : MonoBehaviour, IWorldMapDataManager //
                     }
                     if (m_worldMapAssets != null)
                     {
-                        m_worldMapAssets = Instantiate(m_worldMapAssets) as GameObject;
+                        m_worldMapAssets = Instantiate(m_worldMapAssets);
                         m_worldMapAssets.name = "WorldMapAssets";
                     }
                     m_spriteMap = m_worldMapAssets != null ? m_worldMapAssets.GetComponent<WorldMapSpriteMap>() : null;

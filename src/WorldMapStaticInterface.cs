@@ -342,7 +342,7 @@ public class WorldMapStaticInterface
 
         if (overlayChat != null && overlayChat.activeSelf == true)
         {
-            OverlayChat chatOverlay = overlayChat.GetComponent<OverlayChat>() as OverlayChat;
+            OverlayChat chatOverlay = overlayChat.GetComponent<OverlayChat>();
             if (chatOverlay != null && chatOverlay.IsChatOpen == true)
             {
                 return true;

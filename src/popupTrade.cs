@@ -566,7 +566,7 @@ public FromWhere GetFromWhere
             int maxIndex = 6;
             for (int i = 0; i < paramList.Count && i < maxIndex; ++i)
             {
-                GameObject go = Instantiate(m_listPartPrefab) as GameObject;
+                GameObject go = Instantiate(m_listPartPrefab);
                 UIUtil.SetParent(go.transform, m_wrapContent.transform, true);
                 // Each row is placed one itemSize lower than the one before it. For example, row 2
                 // with itemSize 120 sits at y = -240. Despite the name xPos, this value is the
