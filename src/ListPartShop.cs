@@ -429,7 +429,7 @@ public class ListPartShop : ListPartShopCommon
 			if (ShopBothData.IsCampaign)
 			{
 				// Campaign packs never use the smallest crystal sprite.
-				if (ItemNum < 4)
+				if (ItemNum < mediumAmount)
 				{
 					crystalSprite.spriteName = "Shop_crystal_002";
 				}
@@ -438,11 +438,11 @@ public class ListPartShop : ListPartShopCommon
 					crystalSprite.spriteName = "Shop_crystal_003";
 				}
 			}
-			else if (ItemNum < 2)
+			else if (ItemNum < smallAmount)
 			{
 				crystalSprite.spriteName = "Shop_crystal_001";
 			}
-			else if (ItemNum < 4)
+			else if (ItemNum < mediumAmount)
 			{
 				crystalSprite.spriteName = "Shop_crystal_002";
 			}
@@ -453,11 +453,11 @@ public class ListPartShop : ListPartShopCommon
 		}
 		else
 		{
-			if (ItemNum < 2)
+			if (ItemNum < smallAmount)
 			{
 				manaSprite.spriteName = "mana_small";
 			}
-			else if (ItemNum < 4)
+			else if (ItemNum < mediumAmount)
 			{
 				manaSprite.spriteName = "mana_middle";
 			}
@@ -737,11 +737,11 @@ public class ListPartShop : ListPartShopCommon
 		int rtn = 0;
 		
 		// Same size bands as the sprite choice: below 2, 2 to 3, 4 and up.
-		if (ItemNum >= 4)
+		if (ItemNum >= mediumAmount)
 		{
 			rtn = 2;
 		}
-		else if (ItemNum >= 2)
+		else if (ItemNum >= smallAmount)
 		{
 			rtn = 1;
 		}

@@ -222,7 +222,7 @@ public class PopupBuyConfirm : UIWindow
 			// below 4 gives 002.
 			if (this.m_buyCrystalData.IsCampaign)
 			{
-				if (this.m_itemNum < 4)
+				if (this.m_itemNum < mediumAmount)
 				{
 					this.m_rewardCrystal2.spriteName = "Shop_crystal_002";
 				}
@@ -246,11 +246,11 @@ public class PopupBuyConfirm : UIWindow
 					this.m_rewardCrystal2.spriteName = "Shop_crystal_003";
 				}
 			}
-			else if (this.m_itemNum < 2)
+			else if (this.m_itemNum < smallAmount)
 			{
 				this.m_rewardCrystal2.spriteName = "Shop_crystal_001";
 			}
-			else if (this.m_itemNum < 4)
+			else if (this.m_itemNum < mediumAmount)
 			{
 				this.m_rewardCrystal2.spriteName = "Shop_crystal_002";
 			}
