@@ -203,7 +203,7 @@ public class MapObject_Glotama_Encounter : MapObjectEventLevel
         UIUtil.SetActive(m_effectLow, (m_eventInfo.MapEffectLevel == 1));
         UIUtil.SetActive(m_effectMid, (m_eventInfo.MapEffectLevel == 2));
         UIUtil.SetActive(m_effectHigh, (m_eventInfo.MapEffectLevel == 3));
-        UIUtil.SetActive(m_effectRainbow, (m_eventInfo.MapEffectLevel == 4));
+        UIUtil.SetActive(m_effectRainbow, (m_eventInfo.MapEffectLevel == RAINBOW));
 
         if (m_gate != null )
         {

@@ -256,7 +256,7 @@ public class ModalChampionshipRanking : UIWindow
 			bool hasPrevious = this.m_offset > 1;
 			// A short page is taken as the end of the list; 10 matches RANKING_LIMIT_NUM and the
 			// "limit" sent to the server.
-			if (this.m_rankinginfo.ChampionshipRankingDataList.Count < 10)
+			if (this.m_rankinginfo.ChampionshipRankingDataList.Count < RANKING_LIMIT_NUM)
 			{
 				hasNext = false;
 			}
@@ -558,7 +558,7 @@ public class ModalChampionshipRanking : UIWindow
 		parameters.Add("ViewType", this.m_viewType);
 		parameters.Add("EventType", 14);
 		parameters.Add("GroupId", this.m_groupId);
-		parameters.Add("limit", 10);
+		parameters.Add("limit", RANKING_LIMIT_NUM);
 		parameters.Add("offset", this.m_offset);
 		accessParameter.m_parameterDictionary = parameters;
 		// The callbacks are named by string, so renaming either method breaks them without a
@@ -685,14 +685,14 @@ public class ModalChampionshipRanking : UIWindow
 		this.m_viewType = 2;
 		// Clamped to 1..totalRecord so a step of one page (10) never requests an offset past the
 		// end or below the first rank.
-		this.m_offset = Mathf.Clamp(this.m_offset + 10, 1, this.m_rankinginfo.totalRecord);
+		this.m_offset = Mathf.Clamp(this.m_offset + RANKING_LIMIT_NUM, 1, this.m_rankinginfo.totalRecord);
 		this.ReLoadRankingData();
 	}
 
 	private void ShowPrevious()
 	{
 		this.m_viewType = 2;
-		this.m_offset = Mathf.Clamp(this.m_offset - 10, 1, this.m_rankinginfo.totalRecord);
+		this.m_offset = Mathf.Clamp(this.m_offset - RANKING_LIMIT_NUM, 1, this.m_rankinginfo.totalRecord);
 		this.ReLoadRankingData();
 	}
 }

@@ -257,9 +257,9 @@ public class ModalMonsterGetAnimation : UIWindow
 		}
 		// Caps the countdown at LOOPSOULMAX, so a grant of 40 souls still plays at most 15 soul-up
 		// loops.
-		if (m_remainingSouls > 15)
+		if (m_remainingSouls > LOOPSOULMAX)
 		{
-			m_remainingSouls = 15;
+			m_remainingSouls = LOOPSOULMAX;
 		}
 		Init(num);
 		MonsterManager.UpdateMonsterData();

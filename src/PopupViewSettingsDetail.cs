@@ -143,7 +143,7 @@ public class PopupViewSettingsDetail : UIWindow
 		scrollOffset = 0;
 		m_wrapContent.scrolloffset = (int)scrollOffset;
 		// The scroll bar shows only above 8 entries, matching LIST_UNSCROLLABLE_COUNT.
-		if (m_listPartParamList.Count > 8)
+		if (m_listPartParamList.Count > LIST_UNSCROLLABLE_COUNT)
 		{
 			m_wrapContent.m_scrollBar.gameObject.SetActive(true);
 			m_wrapContent.m_scrollThumb.gameObject.SetActive(true);
