@@ -198,7 +198,7 @@ public class TransitionFadeTrailer : UITransitionComponent
 					UILabel component4 = transform4.GetComponent<UILabel>();
 					// Balloon stage id 3 selects the target-3 wording. Any other value uses the
 					// default stage 1 text.
-					if (masterDataManager.Instance.missionCmBalloonStageId == 3)
+					if (masterDataManager.Instance.missionCmBalloonStageId == STAGE_3)
 					{
 						component4.text = UIManager.LocalizeKey("NEXT_REWARD_SUB_TITLE_STAGE01_TATGET3", null);
 					}
@@ -234,7 +234,7 @@ public class TransitionFadeTrailer : UITransitionComponent
 				if (transform7 != null)
 				{
 					UILabel component6 = transform7.GetComponent<UILabel>();
-					if (masterDataManager.Instance.missionCmBalloonStageId == 3)
+					if (masterDataManager.Instance.missionCmBalloonStageId == STAGE_3)
 					{
 						component6.text = UIManager.LocalizeKey("NEXT_REWARD_SUB_TITLE_STAGE01_TATGET3", null);
 					}
@@ -269,7 +269,7 @@ public class TransitionFadeTrailer : UITransitionComponent
 					if (component8 != null)
 					{
 						string text2 = string.Empty;
-						if (masterDataManager.Instance.missionCmBalloonStageId == 3)
+						if (masterDataManager.Instance.missionCmBalloonStageId == STAGE_3)
 						{
 							text2 = "cm_mission_image_target3";
 						}
@@ -301,7 +301,7 @@ public class TransitionFadeTrailer : UITransitionComponent
 					{
 						component10.text = UIManager.LocalizeKey("NEXT_REWARD_SUB_TITLE_STAGE01CM_70GACHA", null);
 					}
-					else if (masterDataManager.Instance.missionCmBalloonStageId == 3)
+					else if (masterDataManager.Instance.missionCmBalloonStageId == STAGE_3)
 					{
 						component10.text = UIManager.LocalizeKey("NEXT_REWARD_SUB_TITLE_STAGE01CM_TARGET3", null);
 					}
@@ -370,7 +370,7 @@ public class TransitionFadeTrailer : UITransitionComponent
 									transform18.gameObject.SetActive(false);
 								}
 							}
-							else if (masterDataManager.Instance.missionCmBalloonStageId == 3)
+							else if (masterDataManager.Instance.missionCmBalloonStageId == STAGE_3)
 							{
 								// Both branches behave the same: with balloon stage 3 and no
 								// special gacha, the trailer is always hidden.
