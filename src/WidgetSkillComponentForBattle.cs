@@ -437,8 +437,8 @@ public class WidgetSkillComponentForBattle : UIWindow
 
 		//スキル配列　
 		// 0-1-2: アイコン
-		int[] skills = new int[3];
-		int[] originalSkill = new int[3];
+		int[] skills = new int[MaxSkillNum];
+		int[] originalSkill = new int[MaxSkillNum];
 
 		skills[0] = originalSkill[0] = mmd.ActionSkillId1;
 		skills[1] = originalSkill[1] = mmd.ActionSkillId2;
@@ -450,10 +450,10 @@ public class WidgetSkillComponentForBattle : UIWindow
 		// slot that is empty now may take the final form's skill.
 		GetFinalSkillList(mmd.EvolutionAfterID, ref originalSkill);
 		//スキルを開放しているかは、現在のアクティブスキル配列と最終進化の常設スキルを比較し、合致していれば解放済み
-		bool[] SkillLocks = new bool[3];
+		bool[] SkillLocks = new bool[MaxSkillNum];
 
 		//SkillRestNoの獲得
-		int[] ActiveSkillRestNo = new int[3];
+		int[] ActiveSkillRestNo = new int[MaxSkillNum];
 		for(int i = 0; i < ActiveSkillRestNo.Length; i++)
 		{
 			string skillName = "skillLimitNum" + i;

@@ -568,8 +568,8 @@ public class WindowMonsterPartyEdit : UIWindow
 		// Each party slot owns 8 consecutive ability icons: slot 2 uses icons 16 to 23. They are
 		// all cleared first, and then only the unlocked abilities are packed in from the start of
 		// the block.
-		int base_index = index*8;
-		for (int i = 0; i < 8; i++) {
+		int base_index = index*iconNum;
+		for (int i = 0; i < iconNum; i++) {
 			this.abilityIcons [base_index + i].SetEmpty ();
 		}
 
@@ -672,7 +672,7 @@ public class WindowMonsterPartyEdit : UIWindow
 		if (open_ex_ability) iconNum += 1;
 		// With more than 4 abilities, the slot's 8 icons alternate between their first half and
 		// second half in the fade animation.
-		return iconNum > 4;
+		return iconNum > showIconNum;
 	}
 
 	void ResetAbilityAnim()

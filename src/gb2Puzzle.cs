@@ -164,7 +164,7 @@ public class gb2Puzzle
 	/// The array length must stay equal to _CORE_LV_MAX. setCoreLevelIcon can show up to five
 	/// icons, one per level.
 	/// </summary>
-	public GameObject[] coreLvObj = new GameObject[5] {null, null, null, null, null};	// コアレベルアイコン
+	public GameObject[] coreLvObj = new GameObject[_CORE_LV_MAX] {null, null, null, null, null};	// コアレベルアイコン
 	public GameObject coreLvAuraObj = null;											// コアレベルのオーラアイコン
 	public UISprite sprite = null;												// スプライト
 	public UISprite changeColorBaseSprite;

@@ -97,7 +97,7 @@ public class userMonsterPartyData{
 	{
 		// The result always has four entries in slot order, with 0 wherever the user monster ID
 		// does not resolve to data.
-		int[] aResult = new int[4];
+		int[] aResult = new int[MEMBER_MAX];
 
 		userMonsterData wMonsterData = masterDataManager.Instance.userMonster.getMonsterData( userMonsterId1 );
 		if(wMonsterData != null){
