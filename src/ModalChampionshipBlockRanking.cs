@@ -193,9 +193,8 @@ public class ModalChampionshipBlockRanking : UIWindow
 		m_NonDataLabel.gameObject.SetActive(false);
 		EventListItem eventItemFromEventType = masterDataManager.Instance.userEtcData.GetEventItemFromEventType(EventData.EVENT_TYPE.EVENT_CHAMPIONSHIP);
 		string overallType = RankingManager.CHAMPIONSHIP_OVERALL_RANKING_TYPE.Monthly.ToString();
-		// The page size 10 matches RANKING_LIMIT_NUM. offset is only reset here, never advanced,
-		// so paging relies on pageNo.
-		RankingManager.Instance.SetupRequestData(eventItemFromEventType.eventId, 14, null, (int)view_type, 10, offset, 5, 5, overallType);
+		// offset is only reset here, never advanced, so paging relies on pageNo.
+		RankingManager.Instance.SetupRequestData(eventItemFromEventType.eventId, 14, null, (int)view_type, RANKING_LIMIT_NUM, offset, 5, 5, overallType);
 		UIManager.ShowOverlay("Spinner", null, null);
 		APIAccessParameter aPIAccessParameter = new APIAccessParameter();
 		Dictionary<string, object> dictionary = new Dictionary<string, object>();

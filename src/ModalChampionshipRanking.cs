@@ -254,8 +254,8 @@ public class ModalChampionshipRanking : UIWindow
 			// row ranked 40, turns it back off.
 			bool hasNext = this.m_offset + 1 < this.m_rankinginfo.totalRecord;
 			bool hasPrevious = this.m_offset > 1;
-			// A short page is taken as the end of the list; 10 matches RANKING_LIMIT_NUM and the
-			// "limit" sent to the server.
+			// A short page is taken as the end of the list; RANKING_LIMIT_NUM is also the "limit" sent
+			// to the server.
 			if (this.m_rankinginfo.ChampionshipRankingDataList.Count < RANKING_LIMIT_NUM)
 			{
 				hasNext = false;

@@ -250,7 +250,7 @@ public class WorldQuestData
     /// <summary>
     /// Starts at MAIN_WORLD_ID.
     /// </summary>
-    private int m_currentWorld = 1;
+    private int m_currentWorld = MAIN_WORLD_ID;
 
     /// <summary>
     /// UserStageデータの格納
@@ -394,12 +394,11 @@ public class WorldQuestData
             {
                 if(info.Value.WorldStageId == worldStageId)
                 {
-                    // This literal equals TOWER_WORLD_ID.
-                    return 2;
+                    return TOWER_WORLD_ID;
                 }
                 else if(info.Value.GetDifficultyInfoByStageId(worldStageId) != null)
                 {
-                    return 2;
+                    return TOWER_WORLD_ID;
                 }
             }
         }
@@ -410,18 +409,16 @@ public class WorldQuestData
             {
                 if(info.Value.WorldStageId == worldStageId)
                 {
-                    // This literal equals ASTRAL_WORLD_ID.
-                    return 3;
+                    return ASTRAL_WORLD_ID;
                 }
                 else if(info.Value.GetDifficultyInfoByStageId(worldStageId) != null)
                 {
-                    return 3;
+                    return ASTRAL_WORLD_ID;
                 }
             }
         }
         
-        // This literal equals MAIN_WORLD_ID.
-        return 1;
+        return MAIN_WORLD_ID;
     }
 
     // 降臨 
