@@ -577,9 +577,9 @@ public partial class PopupQuestConfirm : UIWindow {
 		int StepType = 0;
 		// A missing action key counts as step 0, which only turns off the party hint and ungreys
 		// the buttons.
-		if (TutorialManager.Instance.TutorialAction.ContainsKey(1))
+		if (TutorialManager.Instance.TutorialAction.ContainsKey((int)TutorialManager.TUTORIAL_CHECK_ACTION_ID.TRANS_SKILL))
 		{
-			StepType = TutorialManager.Instance.TutorialAction[1];
+			StepType = TutorialManager.Instance.TutorialAction[(int)TutorialManager.TUTORIAL_CHECK_ACTION_ID.TRANS_SKILL];
 		}
 		for (int i = 0; i < BottomButtonContainer.Length; i ++) {
 			BottomButtonContainer[i].SetActive(false);

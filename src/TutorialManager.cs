@@ -1680,9 +1680,8 @@ public class TutorialManager : MonoBehaviour
 
 	public bool NeedTransTutorialMonster()
 	{	
-		// Action id 1 is TRANS_SKILL; a missing key and a zero value both mean no monster
-		// tutorial.
-		if(Instance.TutorialAction.ContainsKey(1) && Instance.TutorialAction[1] != 0)
+		// A missing key and a zero value both mean no monster tutorial.
+		if(Instance.TutorialAction.ContainsKey((int)TUTORIAL_CHECK_ACTION_ID.TRANS_SKILL) && Instance.TutorialAction[(int)TUTORIAL_CHECK_ACTION_ID.TRANS_SKILL] != 0)
 		{
 			return true;
 		}

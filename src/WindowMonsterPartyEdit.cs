@@ -1941,10 +1941,10 @@ public class WindowMonsterPartyEdit : UIWindow
 	private IEnumerator PartyEditTutorialTrans()
 	{
 		int transStatus = 0;
-		// Tutorial action 1 holds the transform lesson status. A missing key is treated as 0.
-		if( TutorialManager.Instance.TutorialAction.ContainsKey( 1))
+		// The TRANS_SKILL tutorial action holds the lesson status. A missing key is treated as 0.
+		if( TutorialManager.Instance.TutorialAction.ContainsKey( (int)TutorialManager.TUTORIAL_CHECK_ACTION_ID.TRANS_SKILL))
 		{
-			transStatus = TutorialManager.Instance.TutorialAction[1];
+			transStatus = TutorialManager.Instance.TutorialAction[(int)TutorialManager.TUTORIAL_CHECK_ACTION_ID.TRANS_SKILL];
 		}
 
 		if( transStatus != 0 )
