@@ -2382,8 +2382,7 @@ public class ScreenMonsterManage : UIScreen, IAlviVoTweenListener
             m_consumePool -= consumeMana;
 
             masterDataManager.Instance.userDataInfo.Gamemoney -= consumeMana;
-            // Each mana unit gives MANA_TO_EXP_MULTIPLIER (2) exp. This factor has to match the /2
-            // conversions used in the level-up, max-level and refund code.
+            // Each mana unit gives MANA_TO_EXP_MULTIPLIER exp.
             m_editUserMonsterData.Exp += consumeMana * MANA_TO_EXP_MULTIPLIER;
 
             // The level only changes when exp passes the next level's threshold. The exp is then
@@ -2408,9 +2407,10 @@ public class ScreenMonsterManage : UIScreen, IAlviVoTweenListener
                     GameSoundManager.Instance.playSE(GameSoundManager._SOUND_SE._SOUND_SE_MONSTER_LV_MAX, false, false, 3);
 
                     // Mana for the level is recomputed from the balance at the start of the level
-                    // as exp / 2. Any odd exp unit carried from earlier levels is added first.
+                    // as exp / MANA_TO_EXP_MULTIPLIER. Any odd exp unit carried from earlier levels is
+                    // added first.
                     int displayMana = spare + m_manaModulo;
-                    masterDataManager.Instance.userDataInfo.Gamemoney = m_manaEnhanceStarted - displayMana / 2;
+                    masterDataManager.Instance.userDataInfo.Gamemoney = m_manaEnhanceStarted - displayMana / MANA_TO_EXP_MULTIPLIER;
                 }
                 else
                 {
@@ -2418,8 +2418,8 @@ public class ScreenMonsterManage : UIScreen, IAlviVoTweenListener
                     // The odd unit carries into the next level. Example: spare 301 with a carry of
                     // 0 charges 150 and carries 1. If the next spare is 299, 300 is charged and
                     // the carry goes back to 0.
-                    m_manaModulo = (displayMana) % 2;
-                    masterDataManager.Instance.userDataInfo.Gamemoney = m_manaEnhanceStarted - displayMana / 2;
+                    m_manaModulo = (displayMana) % MANA_TO_EXP_MULTIPLIER;
+                    masterDataManager.Instance.userDataInfo.Gamemoney = m_manaEnhanceStarted - displayMana / MANA_TO_EXP_MULTIPLIER;
 
                     m_editUserMonsterData.Level++;
                     PlayLevelUpTextEffect(m_editUserMonsterData.Level);
@@ -2757,7 +2757,7 @@ public class ScreenMonsterManage : UIScreen, IAlviVoTweenListener
         // Only exp added during this session is refunded, at 2 exp per mana. Exp the monster had
         // before the session (initialExp) is kept. Example: 150 exp in the level, 50 of them
         // original, refunds 50 mana.
-        int manaLeftOver = (m_editUserMonsterData.ExpFromLevel - initialExp) / 2;
+        int manaLeftOver = (m_editUserMonsterData.ExpFromLevel - initialExp) / MANA_TO_EXP_MULTIPLIER;
         float expNext = CalcMonster.CalcExp(m_masterMonsterData, m_editUserMonsterData.Level + 1) - CalcMonster.CalcExp(m_masterMonsterData, m_editUserMonsterData.Level);
         // The refund animation time scales with how full the level is. A level half full rewinds
         // in 0.5 × REVERSE_TIME = 0.15 s.
