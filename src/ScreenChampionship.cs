@@ -1943,9 +1943,8 @@ public class ScreenChampionship : UIScreen, IScreenChampionship
 			string id = "ModalStageClearItemGet";
 			bool isDisplayIcon = false;
 
-			// Category 1 takes the monster animation modal, the same value as the MONSTER check in
-			// StartDownloadData. All other categories use the item get modal.
-			if (_item.AssetCategoryId == 1)
+			// A monster takes the monster animation modal. All other categories use the item get modal.
+			if (_item.AssetCategoryId == (int)AssetData.CATEGORY.MONSTER)
 			{
 				isDisplayIcon = true;
 				id = "ModalMonsterGetAnimation";
