@@ -118,9 +118,9 @@ public class PopupViewSettingsDetail : UIWindow
 			m_listPartParamList.Add(dictionary);
 			SetReturnData(genreData.viewSettingKeyId, genreData.isSelected);
 		}
-		// Only LIST_ROW * LIST_COLUMN widgets exist (12); the wrap content recycles them for
-		// longer lists.
-		int num = 6 * 2;
+		// Only LIST_ROW * LIST_COLUMN widgets exist; the wrap content recycles them for longer
+		// lists.
+		int num = LIST_ROW * LIST_COLUMN;
 		for (int i = 0; i < m_listPartParamList.Count && i < num; i++)
 		{
 			GameObject gameObject = UnityEngine.Object.Instantiate(m_ListPartPrefab);
