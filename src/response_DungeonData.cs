@@ -245,10 +245,9 @@ public class response_WORLD_START_DUNGEON_UNLOCK_ABILITY : responseBase
 	}
 
 	/// <summary>
-	/// This builds ability data from abilityId and rate, though it shares its name with the BGM
-	/// builders.
+	/// Builds ability data from abilityId and rate.
 	/// </summary>
-	public DungeonUnlockAbilityData CreateDungeonBgmData()
+	public DungeonUnlockAbilityData CreateDungeonUnlockAbilityData()
 	{
 		return new DungeonUnlockAbilityData(abilityId, rate);
 	}
@@ -789,11 +788,9 @@ public class response_WORLD_START_MULTI_DUNGEON : responseBase
 		}
 		data.Floors = floorInfos;
 
-		// Each entry's CreateDungeonBgmData returns a DungeonUnlockAbilityData, despite the
-		// method's name.
 		Dictionary<int, DungeonUnlockAbilityData> convert = new Dictionary<int, DungeonUnlockAbilityData>();
 		foreach (int key in unlockAbilityMonster.Keys)
-			convert.Add(key, unlockAbilityMonster[key].CreateDungeonBgmData());
+			convert.Add(key, unlockAbilityMonster[key].CreateDungeonUnlockAbilityData());
 			
 		data.unlockAbilityList = convert;
 		

@@ -423,9 +423,7 @@ public class response_WORLD_START_DUNGEON : responseBase
 			while (enumerator.MoveNext())
 			{
 				int key = enumerator.Current;
-				// Despite its name, CreateDungeonBgmData here builds the unlock-ability data for
-				// each monster key.
-				unlockAbilityList.Add(key, this.unlockAbilityMonster[key].CreateDungeonBgmData());
+				unlockAbilityList.Add(key, this.unlockAbilityMonster[key].CreateDungeonUnlockAbilityData());
 			}
 		}
 		dungeonStartData.unlockAbilityList = unlockAbilityList;

@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Reply for an ability unlocked on multi-dungeon start; the method below builds unlock data
-/// despite its name.
+/// Reply for an ability unlocked on multi-dungeon start; the method below builds unlock data.
 /// </summary>
 public class response_WORLD_START_MULTI_DUNGEON_UNLOCK_ABILITY : responseBase
 {
@@ -16,7 +15,7 @@ public class response_WORLD_START_MULTI_DUNGEON_UNLOCK_ABILITY : responseBase
         rate = json.GetInt("rate");
     }
 
-    public DungeonUnlockAbilityData CreateDungeonBgmData()
+    public DungeonUnlockAbilityData CreateDungeonUnlockAbilityData()
     {
         return new DungeonUnlockAbilityData(this.abilityId, this.rate);
     }
