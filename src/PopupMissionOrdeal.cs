@@ -88,9 +88,9 @@ public class PopupMissionOrdeal : UIWindow
 			// 24時間未満の場合は 時間:分:秒で表示する	    
 			if( remSec < (60*60*24) )
 			{
-				// Despite the name this holds total seconds; it is compared with m_lastRemTime so
-				// the label is rebuilt once per second, not every frame.
-				int		totalHour		= remSec;
+				// Compared with m_lastRemTime so the label is rebuilt once per second, not every
+				// frame.
+				int		totalSec		= remSec;
 				int		hour			= remSec / 3600;
 				int		min				= (remSec % 3600) / 60;
 				int		sec				= (remSec % 3600) % 60;
@@ -103,7 +103,7 @@ public class PopupMissionOrdeal : UIWindow
 					hour				= 99;
 				}
 				
-				if( totalHour != m_lastRemTime )
+				if( totalSec != m_lastRemTime )
 				{
 					string	format				= "{0}:{1}:{2}";
 					string	limitationStrTime	= UIUtil.Format( format, hour.ToString().PadLeft(2,'0'), min.ToString().PadLeft(2,'0'), sec.ToString().PadLeft(2,'0') );				
@@ -112,7 +112,7 @@ public class PopupMissionOrdeal : UIWindow
 				
 				// m_lastRemTime stores seconds here but whole days in the other branch, so a
 				// switch between branches can skip one redraw when the values collide.
-				m_lastRemTime						= totalHour;
+				m_lastRemTime						= totalSec;
 			}
 			// 24時間以上の場合は、n日 表示
 			else

@@ -287,10 +287,9 @@ public class WidgetGradeChallenge : UICommonWidget
         for (int i = 0; i < conditions.Length; i++)
         {
             bool isCleared = UserFrame.IsConditionCleared(conditions[i]);
-            // Despite the name, true means the effect has not yet been played for this condition.
-            bool playedAnimation = !m_playedCompletedAnimations.Contains(conditions[i].FrameConditionId);
+            bool notPlayedAnimation = !m_playedCompletedAnimations.Contains(conditions[i].FrameConditionId);
 
-            if (isCleared && playedAnimation)
+            if (isCleared && notPlayedAnimation)
             {
                 // 再生済みとして記録
                 m_playedCompletedAnimations.Add(conditions[i].FrameConditionId);

@@ -569,10 +569,9 @@ public FromWhere GetFromWhere
                 GameObject go = Instantiate(m_listPartPrefab);
                 UIUtil.SetParent(go.transform, m_wrapContent.transform, true);
                 // Each row is placed one itemSize lower than the one before it. For example, row 2
-                // with itemSize 120 sits at y = -240. Despite the name xPos, this value is the
-                // vertical offset.
-                float xPos = m_wrapContent.itemSize * -i;
-                go.transform.localPosition = new Vector3(go.transform.localPosition.x, xPos, 0);
+                // with itemSize 120 sits at y = -240.
+                float yPos = m_wrapContent.itemSize * -i;
+                go.transform.localPosition = new Vector3(go.transform.localPosition.x, yPos, 0);
                 UpdateTradePart(go, i, i);
                 var trade = go.GetComponent<ListPartTrade>();
                 trade.SetParentTradeWindow (this);
