@@ -896,7 +896,7 @@ public static class LocalQuestMgr
 				// int float だった場合の処置
 				if (obj[keys[i]].type == JSONObject.Type.NUMBER)
 				{
-					dict.Add(keys[i], obj.GetInt(keys[i],0));
+					dict.Add(keys[i], jsonToArrayObj(obj[keys[i]]));
 				}
 				else if (obj[keys[i]].type == JSONObject.Type.STRING)
 				{

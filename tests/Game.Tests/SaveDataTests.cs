@@ -52,6 +52,7 @@ public class SaveDataTests
             { "auto", true },
             { "mode", GameManager.GAME_MODE.GAME_MODE_MULTI },
             { "hp", new[] { 300, 0, 125 } },
+            { "rate", 1.5f },
         };
         Assert.True(LocalQuestMgr.Save_GAME_DATA(data));
         Assert.DoesNotContain("leader", File.ReadAllText(AssetManager.SavPath() + "/battleData/games"));
@@ -63,6 +64,7 @@ public class SaveDataTests
         Assert.Equal(true, back["auto"]);
         Assert.Equal((int)GameManager.GAME_MODE.GAME_MODE_MULTI, back["mode"]);
         Assert.Equal(new object[] { 300, 0, 125 }, (object[])back["hp"]);
+        Assert.Equal(1.5f, back["rate"]);
         LocalQuestMgr.DeleteSaveFile();
     }
 
