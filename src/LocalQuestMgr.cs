@@ -1022,7 +1022,7 @@ public static class LocalQuestMgr
 		{
 			string stringResult;
 
-			stringResult = json.ToString();
+			stringResult = json.str;
 			
 			return stringResult;
 		}

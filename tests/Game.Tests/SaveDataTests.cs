@@ -53,6 +53,7 @@ public class SaveDataTests
             { "mode", GameManager.GAME_MODE.GAME_MODE_MULTI },
             { "hp", new[] { 300, 0, 125 } },
             { "rate", 1.5f },
+            { "names", new[] { "leader", "guest" } },
         };
         Assert.True(LocalQuestMgr.Save_GAME_DATA(data));
         Assert.DoesNotContain("leader", File.ReadAllText(AssetManager.SavPath() + "/battleData/games"));
@@ -65,6 +66,7 @@ public class SaveDataTests
         Assert.Equal((int)GameManager.GAME_MODE.GAME_MODE_MULTI, back["mode"]);
         Assert.Equal(new object[] { 300, 0, 125 }, (object[])back["hp"]);
         Assert.Equal(1.5f, back["rate"]);
+        Assert.Equal(new object[] { "leader", "guest" }, (object[])back["names"]);
         LocalQuestMgr.DeleteSaveFile();
     }
 
