@@ -396,6 +396,12 @@ public static class TeldevoPrefs
     private static object _getData(PrefsFileName pfName, string key)
     {
         string fileName = _getPrefsFileName(pfName);
+        // Once a set or delete has loaded the file into its buffer, reads come from the buffer, so
+        // a change shows before Save writes it.
+        if (m_saveDataBuffer.ContainsKey(fileName))
+        {
+            return m_saveDataBuffer[fileName].ContainsKey(key) ? m_saveDataBuffer[fileName][key] : null;
+        }
         return _readSaveData(key, fileName, ROOT_DIR_NAME);
     }
 

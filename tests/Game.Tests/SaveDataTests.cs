@@ -105,6 +105,20 @@ public class SaveDataTests
         Assert.Equal("seen", TeldevoPrefs.GetString("CM_COMBACK_INFO_3"));
     }
 
+    // A set or a delete reads back at once, before Save writes it out.
+    [Fact]
+    public void APreferenceReadsItsUnsavedChange()
+    {
+        TeldevoPrefs.SetInt(TeldevoPrefs.GKEY.FIRST_CLEAR_STAGE_ID, 1204);
+        TeldevoPrefs.Save();
+
+        TeldevoPrefs.SetInt(TeldevoPrefs.GKEY.FIRST_CLEAR_STAGE_ID, 1301);
+        Assert.Equal(1301, TeldevoPrefs.GetInt(TeldevoPrefs.GKEY.FIRST_CLEAR_STAGE_ID));
+        TeldevoPrefs.DeleteKey(TeldevoPrefs.GKEY.FIRST_CLEAR_STAGE_ID.ToString());
+        Assert.Equal(0, TeldevoPrefs.GetInt(TeldevoPrefs.GKEY.FIRST_CLEAR_STAGE_ID));
+        TeldevoPrefs.Save();
+    }
+
     [Fact]
     public void AnEncryptedPreferenceThatNoLongerOpensIsDeletedAndReadsEmpty()
     {
