@@ -1349,14 +1349,14 @@ public class APIAgent : MonoBehaviour
 			currency = oProductInfo.CurrencyCode;
 
 			// Price falls back through PriceNumber, then the display price with the yen sign and
-			// commas removed, then only the yen sign removed; a later parse overwrites an earlier
-			// one, and a failed parse leaves 0.
+			// commas removed, then only the yen sign removed; each is tried only when the one
+			// before fails, and when all fail the price is 0.
 			if( !double.TryParse( oProductInfo.PriceNumber, out price ) ) {
-			}
-			string priceString = oProductInfo.Price;
-			if(! double.TryParse(priceString.Replace("￥", string.Empty).Replace(",", string.Empty), out price)
-			   && ! double.TryParse(priceString.Replace("￥", string.Empty), out price)
-			   ) {
+				string priceString = oProductInfo.Price;
+				if(! double.TryParse(priceString.Replace("￥", string.Empty).Replace(",", string.Empty), out price)
+				   && ! double.TryParse(priceString.Replace("￥", string.Empty), out price)
+				   ) {
+				}
 			}
 
 			// An unknown product, or one with no currency code, is reported in TWD with the
