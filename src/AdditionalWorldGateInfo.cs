@@ -37,6 +37,8 @@ public abstract class AdditionalWorldGateInfo
 		EventId = json.GetInt("eventId", 0);
 		CloseTime = json.GetInt("closeTime", 0);
 		ListPartType = json.GetInt("listType", 0);
+		ConfirmType = json.GetInt("confirmType", 1);
+		ModalType = json.GetInt("modalType", 0);
 
 		// Any positive value counts as open, not only 1.
 		IsLayerOpen = json.GetInt("layerOpenFlg", 0) > 0;
@@ -137,8 +139,8 @@ public abstract class AdditionalWorldGateInfo
 	/// </summary>
 	public int ConfirmType
 	{
-		// ConfirmType and ModalType both return ListPartType unchanged.
-		get { return this.ListPartType; }
+		get;
+		private set;
 	}
 
 	/// <summary>
@@ -152,6 +154,7 @@ public abstract class AdditionalWorldGateInfo
 	/// </summary>
 	public int ModalType
 	{
-		get { return this.ListPartType; }
+		get;
+		private set;
 	}
 }

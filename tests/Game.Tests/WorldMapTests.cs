@@ -192,6 +192,17 @@ public class WorldMapTests : NewDataFolderTest
         Assert.Equal(masterDataManager.Instance.worldQuestData.UndergroundStageDic[1][1][0].StageId, GameManager.instance.SelectDungeonId);
     }
 
+    // A gate's confirm and modal kinds are its own, not its list kind: a FieldEvent-listed gate (list type 2) with no
+    // modal and no confirm has neither.
+    [Fact]
+    public void AGatesConfirmAndModalKindsAreItsOwnNotItsListKind()
+    {
+        UndergroundGateInfo gate = new UndergroundGateInfo(new JSONObject("{\"gateStageId\":3,\"listType\":2,\"confirmType\":1,\"modalType\":0}"));
+        Assert.Equal(2, gate.ListPartType);
+        Assert.Equal(1, gate.ConfirmType);
+        Assert.Equal(0, gate.ModalType);
+    }
+
     // The divine palace (open in the world event reply, the astral world not yet reached) enters ScreenDivinePalaceTop
     // on the server's completion data; its first visit's gift and help closed, it is free: the ranking opens, and the
     // open events' challenge jumps to the event's level on the world map, whose quest popup starts its stage.
