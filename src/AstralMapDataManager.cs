@@ -560,7 +560,7 @@ public sealed class AstralMapDataManager : MonoBehaviour, IWorldMapDataManager
 
             var assetbundleData = json.GetJSONObject("assetbundleData");
             if (assetbundleData != null && !assetbundleData.IsNull) {
-                info.AssetBundleInfoImage = new response_GET_ASSET_BUNDLE_INFO_ITEM(assetbundleData, false);
+                info.AssetBundleInfoData = new response_GET_ASSET_BUNDLE_INFO_ITEM(assetbundleData, false);
             }
 
             // When typeId keys repeat, the first entry wins.

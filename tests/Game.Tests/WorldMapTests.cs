@@ -254,6 +254,18 @@ public class WorldMapTests : NewDataFolderTest
         Assert.Equal(951, GameManager.instance.SelectDungeonId);
     }
 
+    // An astral top reply with both the image and the data bundle keeps each in its own slot of the area's info.
+    [Fact]
+    public void TheAstralTopKeepsTheImageAndTheDataBundlesApart()
+    {
+        TestScene.Load();
+        AstralMapDataManager.Instance.SetupAstralTopFromJson(new JSONObject("{\"astralList\":{\"1\":{\"worldAreaId\":25}},"
+            + "\"assetbundleImage\":{\"version\":1,\"assetbundlePath\":\"astral_image\"},\"assetbundleData\":{\"version\":2,\"assetbundlePath\":\"astral_data\"}}"));
+        AstralAreaInfo info = masterDataManager.Instance.worldQuestData.astralAreaInfoDic[1];
+        Assert.Equal("astral_image", info.AssetBundleInfoImage.CreateAssetBundleVersionInfo().FileName);
+        Assert.Equal("astral_data", info.AssetBundleInfoData.CreateAssetBundleVersionInfo().FileName);
+    }
+
     // Right after a cold start no tower map reply has filled the tower's events, yet a tower stage is known as the
     // tower world's by its master (so a resumed tower quest fetches the tower's data first); a normal stage stays in
     // the world map's world.
