@@ -679,8 +679,8 @@ public class FacebookManager<T> : MonoBehaviour where T : FacebookStructs.IFrien
   //! リクエスト：ランキングリストを取得(Coroutine)
   protected virtual IEnumerator coroutine_get_ranking_list(int area, int charms)
   {
-    string url = string.Empty;
-    // Builds only a query string from area and charms, for example area 3 and charms 10 give
+    string url = NpAddrController.FACEBOOK_RANKING_LIST;
+    // Appends area and charms to the ranking address, for example area 3 and charms 10 give
     // "?area_id=3&charms=10".
     url += "?area_id="+area+"&charms="+charms;
 

@@ -28,6 +28,11 @@ public static class NpAddrController
 		get { return NpSettings.RootUrl + "app/FacebookFriendController"; }
 	}
 
+	public static string FACEBOOK_RANKING_LIST
+	{
+		get { return NpSettings.RootUrl + "app/FacebookRankingController"; }
+	}
+
 	public static string GetApiRootUrl()
 	{
 		return NpSettings.RootUrl;
