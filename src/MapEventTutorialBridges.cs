@@ -109,8 +109,10 @@ public class MapEventTutorialBridges : MapEvent {
             {
                 case BridgeState.START_MOVE_TO_PVP:
                     {
-                        MoveToPvp();
+                        // State is set before MoveToPvp, because without an arena object it
+                        // sets SHOW_PVP_TUTO at once.
                         m_bridgeState = BridgeState.WAIT_MOVE_TO_PVP;
+                        MoveToPvp();
                     }
                     break;
                 case BridgeState.WAIT_MOVE_TO_PVP:
