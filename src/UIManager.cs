@@ -1002,14 +1002,14 @@ public sealed partial class UIManager : MonoBehaviour
     [CpLuaIgnoreBind]
     public void ForceDestroyInactive(string windowName)
     {
-        // Finds by substring, but indexes and removes by the exact name. Removing inside the
+        // Finds by substring and removes the entry found. Removing inside the
         // foreach is safe only because the loop breaks right after.
         foreach (var o in m_inactiveWindows)
         {
             if (o.Value.Name.Contains(windowName))
             {
-                UIBase window = m_inactiveWindows[windowName];
-                m_inactiveWindows.Remove(windowName);
+                UIBase window = o.Value;
+                m_inactiveWindows.Remove(o.Key);
                 if (window.ParentUI != null)
                 {
                     if (m_modalStack.Count > 0)

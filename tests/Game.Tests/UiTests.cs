@@ -206,6 +206,23 @@ public class UiTests
         EngineHost.Reset();
     }
 
+    // A cached window is unloaded by a part of its name (the search that UnloadCachedWindow makes).
+    [Fact]
+    public void ACachedWindowIsUnloadedByAPartOfItsName()
+    {
+        GameScene.Start();
+        UIBase window = UIManager.ShowCommonWindow("PopupCredit");
+        window.KeepCached = true;
+        window.Hide();
+        GameScene.Frames(5);
+        Assert.Same(window, UIManager.GetWindow("PopupCredit"));
+
+        UIManager.UnloadCachedWindow("Credit");
+
+        Assert.Null(UIManager.GetWindow("PopupCredit"));
+        EngineHost.Reset();
+    }
+
     [Fact]
     public void AnOverlayShownTwiceStaysUntilItsSecondSoftClose()
     {
