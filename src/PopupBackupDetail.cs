@@ -9,8 +9,8 @@ public class PopupBackupDetail : UIWindow {
 
 	public override void Initialize( Dictionary<string, object> data, System.Action<Dictionary<string, object>> cb ) {
 		base.Initialize( data, cb ) ;
-		// The window hides itself right after opening. The lock makes a later Hide a no-op.
-		Hide();
+		// The lock is cleared on each opening; it makes a second Hide a no-op.
+		isLock = false;
 	}
 	
 	public override void Hide(){

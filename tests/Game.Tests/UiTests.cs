@@ -223,6 +223,21 @@ public class UiTests
         EngineHost.Reset();
     }
 
+    // The backup detail opened in the ordinary way stays open until it is closed.
+    [Fact]
+    public void TheBackupDetailStaysOpenUntilItIsClosed()
+    {
+        GameScene.Start();
+        UIBase detail = UIManager.ShowModal("PopupBackupDetail", null);
+        GameScene.Frames(10);
+        Assert.Same(detail, UIManager.GetTopModal());
+
+        detail.Hide();
+
+        Assert.Equal(0, UIManager.GetModalCount());
+        EngineHost.Reset();
+    }
+
     [Fact]
     public void AnOverlayShownTwiceStaysUntilItsSecondSoftClose()
     {
