@@ -69,6 +69,8 @@ public class PopupGuildRequest : UIWindow
 		// Target user profile hide
 		m_userProfObj.SetActive( false );
 
+		m_isLock = false; 
+
 		// ギルドリスト情報からの表示の場合ギルド情報のリクエストなし
 		if( m_guildData != null )
 		{
@@ -80,8 +82,6 @@ public class PopupGuildRequest : UIWindow
 			// success callback.
 			RequestGuildInfo();
 		}
-
-		m_isLock = false; 
 	}
 
 	public override void Hide()

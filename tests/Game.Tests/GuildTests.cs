@@ -257,6 +257,22 @@ public class GuildTests : IDisposable
         Assert.Equal(new[] { 12, 14 }, Singleton<GuildManager>.Instance.GetOtherGuildMembers().Select(m => m.UserId).OrderBy(id => id));
     }
 
+    // The join confirm opened with a guild's id alone (as a user's profile opens it) asks for the guild (GUILD_INFO);
+    // its yes tapped before the answer is ignored, and the answer fills the confirm's guild row.
+    [Fact]
+    public void AJoinConfirmOpenedByAGuildsIdIgnoresItsYesUntilTheGuildArrives()
+    {
+        using World world = new World(GameServer.DefaultDataDir);
+        PopupGuildRequest confirm = (PopupGuildRequest)UIManager.ShowModal("PopupGuildRequest", new Dictionary<string, object>
+            { { "GuildId", 7 }, { "ReqType", PopupGuildRequest.REQUEST_TYPE.JOIN_REQ } });
+
+        confirm.BtnDecide();
+
+        Assert.True(LocalServer.RunUntil(() => confirm.GetComponentInChildren<ListPartGuild>() != null, 60000));
+        Assert.Equal(7, Singleton<GuildManager>.Instance.GetOtherGuild().GuildId);
+        Assert.NotNull(UIManager.GetWindowLike("PopupGuildRequest"));
+    }
+
     // A member (the data folder data-guild-member: role 0) has the menu's leave, whose confirm sends GUILD_LEAVE and
     // leaves the user in no guild, the guild's windows closed. The guild top showed the member count before.
     [Fact]
