@@ -42,7 +42,7 @@ public class ModalSelectCommunity : UIWindow
 
         // コミュニティリストの情報を設定.
         m_viewSystem.SetData("ListPartCommunity", lists);
-        // Called after SetData so the colliders of the spawned list parts are covered as well.
+        // Called after SetData, which may turn the scroll view's drag collider back on; the list parts keep theirs.
         m_viewSystem.OffBoxCollider();
     }
 
