@@ -71,7 +71,7 @@ public class PopupMultiPublicCheck : UIWindow{
 
 		
 		Dictionary<string, object> paramsDialog = new Dictionary<string, object>();
-		// The server's title and message keys are shown as given.
+		// The title and message come already localized from the lobby (UnlockLobbyFailure).
 		paramsDialog.Add("Title", titleKey);
 		paramsDialog.Add("Message", msgKey);
 		paramsDialog.Add("ConfirmText", UIManager.LocalizeKey("BATTLEMENU_BUTTON1"));
