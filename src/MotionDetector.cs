@@ -310,12 +310,12 @@ public class MotionDetector : MonoBehaviour
 		touchEnd.x = m_FingerWorldPosition.x;
 		touchEnd.y = m_FingerWorldPosition.y;
 		
-		// Direction and the flick test use only the last segment, from the previous TouchDown to
-		// release, not the whole swipe from touchStart.
+		// The flick test uses only the last segment, from the previous TouchDown to release; the
+		// direction is that of the whole swipe from touchStart.
 		SetDistance (touchEnd, touchDown);
 		
 		CalcAcceleration ();
-		DecisionDirecton (touchEnd, touchDown);
+		DecisionDirecton (touchEnd, touchStart);
 
 		// The state is cleared before the callback runs, so the callback sees the touch as
 		// finished.

@@ -235,6 +235,29 @@ public class MatchingTests
     const string ResultTaps = "ModalStageClear DialogTapped\nModalStageClear DialogTapped\nModalStageClear DialogTapped\n" +
         "ModalStageClear DialogTapped\nModalStageClear DialogTapped\n";
 
+    // The lobby's ability board reads a flick as MultiplayerTeam sets its MotionDetector up (its touch area, its flick
+    // action, enabled): a swipe to the left, released on the frame after its last move at the same point, is a left
+    // flick.
+    [Fact]
+    public void AFlickOnTheLobbysAbilityBoardTakesTheDirectionOfTheWholeSwipe()
+    {
+        GameScene.Start();
+        MotionDetector board = new GameObject("BrotherAbilityBoard").AddComponent<MotionDetector>();
+        Vector3 min = UIManager.Camera.ScreenToWorldPoint(Vector3.zero);
+        Vector3 max = UIManager.Camera.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0f));
+        board.SetTouchArea(min.x, min.y, max.x, max.y);
+        bool flicked = false;
+        board.RegisterFlickAction(() => flicked = true);
+        board.EnableMotion();
+
+        Input.Drag(new[] { new Vector2(500f, 500f), new Vector2(400f, 500f), new Vector2(200f, 500f) });
+        GameScene.Frames(5);
+
+        Assert.True(flicked);
+        Assert.Equal(MotionDetector.MotionDirection.LEFT, board.Direction);
+        EngineHost.Reset();
+    }
+
     // The arena from its map object, as the user taps it, for a user past its tutorial (LOGIN's additionalTutorialStatus)
     // with a full party (010401): the choice's training button changes to the arena's top (110001, 110002), its battle
     // button opens the battle choice, whose random match opens the matching popup, which makes a room and enters it.
