@@ -110,8 +110,8 @@ public class MonsterInfoMonsterAnim : MonoBehaviour
 
 	/// <summary>
 	/// One main text uses the single positions; any other count uses the double layout. The text
-	/// objects are rebuilt only on first use or when the rise type changes. The content arrays must
-	/// have at least as many entries as the text lists.
+	/// objects are rebuilt on first use, when the rise type changes or when their count differs from the
+	/// layout's positions. The content arrays must have at least as many entries as the text lists.
 	/// </summary>
 	public void SetFloatTextContent(string[] mainText, string[] subText, FloatText.RISE_TYPE mainRiseType = FloatText.RISE_TYPE.TYPE1)
 	{
@@ -120,7 +120,7 @@ public class MonsterInfoMonsterAnim : MonoBehaviour
 		mainFloatTextContent = mainText;
 		subFloatTextContent = subText;
 
-		if ( ( mainFloatTexts == null && subFloatTexts == null ) || m_mainRiseType != mainRiseType )
+		if ( ( mainFloatTexts == null && subFloatTexts == null ) || m_mainRiseType != mainRiseType || mainFloatTexts.Count != mainFloatTextPositions.Length )
 		{
 			m_mainRiseType = mainRiseType;
 
