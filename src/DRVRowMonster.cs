@@ -185,15 +185,16 @@ public class DRVRowMonster : DRVRow
                 }
                 else
                 {
-                    // When the row changes monsters, the old id's entry is overwritten rather than
-                    // added, so Add never throws on a duplicate key.
+                    // When the row changes monsters, the icon that showed the old one is parked under
+                    // its id; an existing entry is overwritten rather than added, so Add never throws
+                    // on a duplicate key.
                     if (TempMonsterIconDict.ContainsKey(OldId))
                     {
-                        TempMonsterIconDict[OldId] = uimd.comMonsterIcon;
+                        TempMonsterIconDict[OldId] = Icon;
                     }
                     else
                     {
-                        TempMonsterIconDict.Add(OldId, uimd.comMonsterIcon);
+                        TempMonsterIconDict.Add(OldId, Icon);
                     }
                 }
 

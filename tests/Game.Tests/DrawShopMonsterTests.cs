@@ -276,6 +276,29 @@ public class DrawShopMonsterTests : IDisposable
         Assert.Equal((103, 0), (saved.UserMonsterId3, saved.UserMonsterId4));
     }
 
+    // The party edit's row of icons moved one monster on, as the list's wrap moves a row (DrumRollView sets its
+    // first index and count and builds it again), then back: each monster is linked again to the icon that shows it.
+    [Fact]
+    public void APartyEditRowMovedOnAndBackLinksEachMonsterToTheIconThatShowsIt()
+    {
+        using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
+        UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
+        TestScene.Tap(manager, MonsterTab + "MonsterParty1/EditButton_Small OnClick\n");
+        DRVRowMonster row = TestScene.Open<DRVRowMonster>();
+        int columns = row.Column;
+
+        row.Column = columns - 1;
+        row.IndexToData = 1;
+        row.InitColumns();
+        row.Column = columns;
+        row.IndexToData = 0;
+        row.InitColumns();
+
+        MonsterIcon[] icons = row.GetComponentsInChildren<MonsterIcon>();
+        Assert.Equal(columns, icons.Length);
+        Assert.All(icons, icon => Assert.Same(icon, icon.uimd.comMonsterIcon));
+    }
+
     // The upgrade view of 103 (monster 1003, whose next form 1005 is a rebirth's: its rebirth button shows once the
     // tutorials' messages are tapped away) opens the rebirth's top, set up with the reborn form, then its first visit's
     // how-to; its challenge plays the trial's opening, whose end opens the trial's confirm. The monster list's button
