@@ -278,8 +278,8 @@ public class MultiPlayerMonsters : MonoBehaviour
 	
 	private void ShowOtherMonsterInfo(Dictionary<string,object> dict)
 	{
-		// sendData refers to the same object as Guest_MonsterData, so the power-up values written
-		// below also stay in the slot's guest data after the modal closes.
+		// MultiUserMonsterData is a struct, so sendData is a copy: the power-up values written below
+		// go to the modal only, and the slot's guest data keeps the values that IsPowerUp compares.
 		MultiUserMonsterData sendData = Guest_MonsterData;
 
 		if(m_IsPowerUpMonster)
@@ -530,8 +530,8 @@ public class MultiPlayerMonsters : MonoBehaviour
 		// it sets m_IsPowerUpMonster as a side effect.
 		if (IsExistBrotherMonster == true && IsPowerUp() == true)
 		{
-			// This is an alias of Guest_MonsterData, not a copy, so the upgraded ID, attack and HP
-			// stay in the guest data.
+			// A copy of Guest_MonsterData (a struct): the upgraded ID, attack and HP are shown, and
+			// the guest data keeps the values that IsPowerUp compares.
 			MultiUserMonsterData PowerUp = Guest_MonsterData;
 			
 			// PowerUp!!
@@ -751,9 +751,8 @@ public class MultiPlayerMonsters : MonoBehaviour
 			// effect.
 			StartCoroutine(co_EffectWait());
 
-			// The level animation counts up from Guest_MonsterData.level. At this point the level
-			// has been overwritten only when IsSameMonster is true, and in that case
-			// ParticleEffectON returns early unless the boost grew.
+			// The level animation counts up from Guest_MonsterData.level, which the boost does not
+			// overwrite (it is written to copies).
 			if (IsPowerUpLevel())
 			{
 				StartCoroutine(co_StartLvAnimaion());
