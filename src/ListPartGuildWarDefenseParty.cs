@@ -98,10 +98,9 @@ public class ListPartGuildWarDefenseParty : UICommonWidget
                 monsterIconLight.SetMonster(monsterDetail.MonsterID, false, monsterDetail.Unlock, monsterDetail.ExUnlock, monsterDetail.SkinID);
             }
         }
-        // Nickname and CPU flag are read even when deckData is null, so Party layout needs deck
-        // data.
-        UIUtil.SetText(NicknameLabel, deckData.nickName);
-        UIUtil.SetActive(CpuObj, deckData.IsCpu);
+        // Without deck data the nickname is empty and the CPU mark hidden.
+        UIUtil.SetText(NicknameLabel, deckData != null ? deckData.nickName : null);
+        UIUtil.SetActive(CpuObj, deckData != null && deckData.IsCpu);
     }
 
     private void SetupButton()

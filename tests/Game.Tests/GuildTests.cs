@@ -376,6 +376,17 @@ public class GuildTests : IDisposable
         Assert.Equal(new[] { "South Fort" }, UnityEngine.Object.FindObjectsOfType<ListPartGuildWarBonus>().Select(r => r.transform.Find("Name").GetComponent<UILabel>().text));
     }
 
+    // A fort's defence party row on its default (party) layout, given no deck, shows no name and no CPU mark.
+    [Fact]
+    public void ADefencePartyRowWithoutADeckShowsNoNameAndNoCpuMark()
+    {
+        UIManager manager = GameScene.Start();
+        UIBase row = UIManager.LoadCommonWidget("ListPartGuildWarDefenseParty", new Dictionary<string, object>(), manager.Screens);
+
+        Assert.Equal("", row.transform.Find("Party/Name").GetComponent<UILabel>().text);
+        Assert.False(row.transform.Find("Party/Cpu").gameObject.activeSelf);
+    }
+
     // A user in no guild whom guilds have invited: the world map's information request (with GUILD_USER_RECRUIT in its
     // batch) gives the invites' counts, and the map shows the invites' button with the new ones on its badge.
     [Fact]
