@@ -79,12 +79,12 @@ public class PopupSoloTowerScore : UIWindow {
 
 		m_totalScore = 0;
 		for(int i = 0; i < m_scoreDataList.Count ; i++){
+			m_totalScore += m_scoreDataList[i].Score;
 			// Scores beyond the available rows are still added to the total but never shown; rows
 			// without a score stay hidden.
 			if(i >= GO_BonusScoreList.Count) continue;
 			GO_BonusScoreList[i].transform.FindChild("title").GetComponent<UILabel>().text = m_scoreDataList[i].ScoreTitle;
 			GO_BonusScoreList[i].transform.FindChild("Value").GetComponent<UILabel>().text = string.Format("{0:#,##0}", 0);
-			m_totalScore += m_scoreDataList[i].Score;
 		}
 		L_SCORE.text = string.Format("{0:#,##0}", 0);
 

@@ -815,6 +815,24 @@ public class BattleTests
         GameManager.instance.GameMode = GameManager.GAME_MODE.GAME_MODE_NORMAL;
         EngineHost.Reset();
     }
+
+    // The solo tower's score popup (as the result opens it) totals every score of the dungeon's result, also those past
+    // its rows of bonus scores (the popup without its prefab has none).
+    [Fact]
+    public void TheSoloTowersScoreTotalsEveryScoreOfTheResult()
+    {
+        GameScene.Start();
+        masterDataManager.Instance.worldQuestData.dungeonResultData = new DungeonResultData
+            { scoreDataList = new List<ScoreData> { new ScoreData { Score = 1200 }, new ScoreData { Score = 300 } } };
+
+        UIManager.ShowModal("PopupSoloTowerScore", null, null);
+        PopupSoloTowerScore score = Assert.IsType<PopupSoloTowerScore>(UIManager.GetTopModal());
+
+        Assert.True(LocalServer.RunUntil(() => Get<GameObject>(score, "GO_NEXT_BUTTON").activeSelf));
+        Assert.True(Get<GameObject>(score, "GO_BEST_SCORE").activeSelf);
+        Assert.True(LocalServer.RunUntil(() => Get<UILabel>(score, "L_SCORE").text == "1,500"));
+        EngineHost.Reset();
+    }
 }
 
 // The end of a quest battle against a server that answers the dungeon result (090003) as the stand-in server does.
