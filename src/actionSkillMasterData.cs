@@ -423,12 +423,11 @@ public class actionSkillMasterData
     /// <summary>
     /// Splits PuzzleParam on '_' into ints and lays them into the width-by-height grid, filling
     /// each row left to right. For example, with width 3, height 2 and "1_0_2_0_3_0", cell [2][0]
-    /// is 2 and cell [1][1] is 3. A null PuzzleParam throws here. An empty string splits to one
-    /// empty token, which becomes a single 0.
+    /// is 2 and cell [1][1] is 3. A null PuzzleParam throws here. An empty string gives no cells.
     /// </summary>
     public void LoadSkillPattern()
     {
-        string[] splitStr = puzzleParam.Split('_');
+        string[] splitStr = puzzleParam.Length > 0 ? puzzleParam.Split('_') : new string[0];
 
         //convert the string array to int array
         int[] arrayInt = new int[splitStr.Length];

@@ -113,6 +113,26 @@ public class MasterDataTests : System.IDisposable
         EngineHost.Reset();
     }
 
+    // Action skill rows become masters with their grid laid out, also a skill that changes no pieces (no width, no
+    // puzzle param): its grid is empty.
+    [Fact]
+    public void ActionSkillRowsBecomeMastersWithTheirGrid()
+    {
+        EngineHost.Reset();
+        masterDataManager master = new GameObject("masterDataManager").AddComponent<masterDataManager>();
+        DataAssetManager.Instance.LoadTableSync("MonsterActionSkillTable");
+        MonsterActionSkillTable table = (MonsterActionSkillTable)DataAssetManager.Instance.GetTable("MonsterActionSkillTable");
+        table.AddData(new MonsterActionSkillTable.MonsterActionSkillData { monster_action_skill_id_ = 31 });
+        table.AddData(new MonsterActionSkillTable.MonsterActionSkillData { monster_action_skill_id_ = 32, width_ = 3, height_ = 2, puzzle_param_ = "1_0_2_0_3_0" });
+
+        MasterDataAssets.LoadMonsterActionData();
+
+        Assert.Empty(master.getActionSkillMasterData(31).Puzzle_param_Array_Two_Dimension);
+        Assert.Equal(2, master.getActionSkillMasterData(32).Puzzle_param_Array_Two_Dimension[2][0]);
+        Assert.Equal(3, master.getActionSkillMasterData(32).Puzzle_param_Array_Two_Dimension[1][1]);
+        EngineHost.Reset();
+    }
+
     // A monster's soul ability is the one of the highest growth tier that its souls have reached.
     [Theory]
     [InlineData(7, 0, 501)]
