@@ -130,15 +130,15 @@ public class UIAdventHint : UIWindow
                             {
                                 GameObject pieceObj = obj.transform.FindChild("Core_Piece").gameObject;
                                 GameObject piece = Resources.Load<GameObject>("UIPrefabs/Stones/Core_Piece_" + targetNum.ToString());
-                                // Unlike the "Piece" branch, a missing Core_Piece prefab leaves
-                                // piece null and the parent assignment below throws.
+                                // As in the "Piece" branch, a missing Core_Piece prefab leaves the
+                                // slot empty.
                                 if (piece != null)
                                 {
                                     piece = Instantiate(piece);
+                                    piece.transform.parent = pieceObj.transform;
+                                    piece.transform.localScale = Vector3.one;
+                                    piece.transform.localPosition = Vector3.zero;
                                 }
-                                piece.transform.parent = pieceObj.transform;
-                                piece.transform.localScale = Vector3.one;
-                                piece.transform.localPosition = Vector3.zero;
                             }
 
                             if (obj.transform.FindChild("Change_Piece") != null)
