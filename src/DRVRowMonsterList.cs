@@ -117,11 +117,11 @@ public class DRVRowMonsterList : DRVRow
                 {
                     if (TempMonsterIconDict.ContainsKey(TempOldMonsterId))
                     {
-                        TempMonsterIconDict[TempOldMonsterId] = uimd.comMonsterIcon;
+                        TempMonsterIconDict[TempOldMonsterId] = Icon;
                     }
                     else
                     {
-                        TempMonsterIconDict.Add(TempOldMonsterId, uimd.comMonsterIcon);
+                        TempMonsterIconDict.Add(TempOldMonsterId, Icon);
                     }
                 }
 

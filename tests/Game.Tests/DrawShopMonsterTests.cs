@@ -299,6 +299,27 @@ public class DrawShopMonsterTests : IDisposable
         Assert.All(icons, icon => Assert.Same(icon, icon.uimd.comMonsterIcon));
     }
 
+    // The same for a row of the monster list (the monster screen's list button).
+    [Fact]
+    public void AMonsterListRowMovedOnAndBackLinksEachMonsterToTheIconThatShowsIt()
+    {
+        using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
+        UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
+        TestScene.Tap(manager, MonsterTab + "Party/List OnClick\n");
+        DRVRowMonsterList row = TestScene.Open<DRVRowMonsterList>();
+        int columns = row.Column;
+
+        row.Column = columns - 1;
+        row.IndexToData = 1;
+        row.InitColumns();
+        row.Column = columns;
+        row.IndexToData = 0;
+        row.InitColumns();
+
+        MonsterIcon[] icons = row.GetComponentsInChildren<MonsterIcon>();
+        Assert.All(icons, icon => Assert.Same(icon, icon.uimd.comMonsterIcon));
+    }
+
     // The upgrade view of 103 (monster 1003, whose next form 1005 is a rebirth's: its rebirth button shows once the
     // tutorials' messages are tapped away) opens the rebirth's top, set up with the reborn form, then its first visit's
     // how-to; its challenge plays the trial's opening, whose end opens the trial's confirm. The monster list's button
