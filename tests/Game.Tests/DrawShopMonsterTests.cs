@@ -276,37 +276,19 @@ public class DrawShopMonsterTests : IDisposable
         Assert.Equal((103, 0), (saved.UserMonsterId3, saved.UserMonsterId4));
     }
 
-    // The party edit's row of icons moved one monster on, as the list's wrap moves a row (DrumRollView sets its
-    // first index and count and builds it again), then back: each monster is linked again to the icon that shows it.
-    [Fact]
-    public void APartyEditRowMovedOnAndBackLinksEachMonsterToTheIconThatShowsIt()
+    // A row of icons moved one monster on, as the list's wrap moves a row (DrumRollView sets its first index and count
+    // and builds it again), then back: each monster is linked again to the icon that shows it. The party edit's rows
+    // (DRVRowMonster) and the monster list's (DRVRowMonsterList, the monster screen's list button).
+    [Theory]
+    [InlineData("MonsterParty1/EditButton_Small OnClick\n", typeof(DRVRowMonster))]
+    [InlineData("Party/List OnClick\n", typeof(DRVRowMonsterList))]
+    public void AMonsterRowMovedOnAndBackLinksEachMonsterToTheIconThatShowsIt(string open, Type rowType)
     {
         using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
         UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
-        TestScene.Tap(manager, MonsterTab + "MonsterParty1/EditButton_Small OnClick\n");
-        DRVRowMonster row = TestScene.Open<DRVRowMonster>();
-        int columns = row.Column;
-
-        row.Column = columns - 1;
-        row.IndexToData = 1;
-        row.InitColumns();
-        row.Column = columns;
-        row.IndexToData = 0;
-        row.InitColumns();
-
-        MonsterIcon[] icons = row.GetComponentsInChildren<MonsterIcon>();
-        Assert.Equal(columns, icons.Length);
-        Assert.All(icons, icon => Assert.Same(icon, icon.uimd.comMonsterIcon));
-    }
-
-    // The same for a row of the monster list (the monster screen's list button).
-    [Fact]
-    public void AMonsterListRowMovedOnAndBackLinksEachMonsterToTheIconThatShowsIt()
-    {
-        using MatchingTests.NewInstall game = new MatchingTests.NewInstall();
-        UIManager manager = UnityEngine.Object.FindObjectOfType<UIManager>();
-        TestScene.Tap(manager, MonsterTab + "Party/List OnClick\n");
-        DRVRowMonsterList row = TestScene.Open<DRVRowMonsterList>();
+        TestScene.Tap(manager, MonsterTab + open);
+        DRVRow row = TestScene.Open<DRVRow>();
+        Assert.IsType(rowType, row);
         int columns = row.Column;
 
         row.Column = columns - 1;
