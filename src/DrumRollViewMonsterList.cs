@@ -234,8 +234,8 @@ public class DrumRollViewMonsterList : DrumRollView
     }
 
 	/// <summary>
-	/// Party slots are compared by UserMonsterId, with -1 for empty; the party must have at least
-	/// as many slots as the selection, or the lookup throws.
+	/// Party slots are compared by UserMonsterId, with -1 for empty; slots past the party list
+	/// length are treated as empty.
 	/// </summary>
 	public bool IsPartyDataGetDirty()
 	{
@@ -267,7 +267,7 @@ public class DrumRollViewMonsterList : DrumRollView
 		{
 			UIMonsterData monster = (UIMonsterData)SelectedListItem[i];
 			int userMonsterId = monster != null ? monster.data.UserMonsterId : -1;
-			if (userMonsterId != monsterIdFromParty[i])
+			if (userMonsterId != (i < monsterIdFromParty.Count ? monsterIdFromParty[i] : -1))
 			{
 				result = true;
 			}
